@@ -1,0 +1,5 @@
+/// <summary>
+/// Declares no members, so any encoding must be added here before use.
+/// </summary>
+internal sealed class ByteEncoder {
+}

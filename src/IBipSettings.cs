@@ -1,0 +1,11 @@
+/// <summary>
+/// Extends the charge profile, so implementers must also supply every charge value.
+/// </summary>
+internal interface IBipSettings : IChargeProfile
+{
+    int BIPFangWindow { get; set; }
+
+    int BIPVoltage { get; set; }
+
+    int BIPCalulcationWindow { get; set; }
+}

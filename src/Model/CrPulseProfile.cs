@@ -1,0 +1,156 @@
+using Cascade.Analysis;
+using Cascade.Analysis.BoschCR;
+using Cascade.Analysis.BoschCR.Comparison;
+using Cascade.Analysis.Petrol;
+using Cascade.Core;
+using Cascade.Database;
+using Cascade.Database.Helpers;
+using Cascade.Database.TestPlanExport;
+using Cascade.Microgram.SerialCommunication;
+using Cascade.Model.Bosch;
+using Cascade.Model.Coding;
+using Cascade.Model.Coding.Bosch;
+using Cascade.Model.CoreCommand;
+using Cascade.Model.CrossOver;
+using Cascade.Model.Data;
+using Cascade.Model.DeviceCommunication;
+using Cascade.Model.EcoTronics.Communication;
+using Cascade.Model.Jobs;
+using Cascade.Model.Preferences;
+using Cascade.Model.Report;
+using Cascade.Model.Report.Scripting;
+using Cascade.Model.TestPlanExport;
+using Cascade.Model.Testplans;
+using Cascade.MsMigrate;
+using Cascade.Resources;
+using Microgram.SerialCommunications;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.IO.Ports;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using System.Xml.Serialization;
+
+namespace Cascade.Model
+{
+    /// <summary>
+    /// Abstract base for all injector pulse profiles. XmlSerializer can only write or read a
+    /// derived profile through a base-typed member if that type is listed here, so a new subclass
+    /// that is missing from this list fails to serialize.
+    /// </summary>
+    [Serializable()]
+    [XmlInclude(typeof(CrPulseProfileBoschSolenoid))]
+    [XmlInclude(typeof(CrPulseProfileBoschNewSolenoid))]
+    [XmlInclude(typeof(CrPulseProfileBoschSolenoidTwoCoil))]
+    [XmlInclude(typeof(CrPulseProfileBoschPiezo))]
+    [XmlInclude(typeof(CrPulseProfileBoschUIS))]
+    [XmlInclude(typeof(CrPulseProfileBridelixSolenoid))]
+    [XmlInclude(typeof(CrPulseProfileValderiaSolenoid))]
+    [XmlInclude(typeof(CrPulseProfileSiemensPiezo))]
+    [XmlInclude(typeof(CrPulseProfileValderiaPiezo))]
+    [XmlInclude(typeof(CrPulseProfileHEUISolenoid))]
+    [XmlInclude(typeof(CrPulseProfileVDOChargePiezo))]
+    [XmlInclude(typeof(CrPulseProfileUser))]
+    [XmlInclude(typeof(CrPulseProfileUserUIS))]
+    [XmlInclude(typeof(PrPulseProfileUser))]
+    [XmlInclude(typeof(CrPulseProfileFenberenSolenoid))]
+    [XmlInclude(typeof(PrPulseProfilePetrol))]
+    [XmlInclude(typeof(PrPulseProfilePetrol6bar))]
+    [XmlInclude(typeof(PrPulseProfilePetrolVDO))]
+    [XmlInclude(typeof(PrPulseProfilePetrolBoschPiezo))]
+    public abstract class CrPulseProfile : FactoryDatabaseMember, ICorrectionsTargetInterface
+    {
+        private List<Correction> _corrections;
+        private int _dataRecordID;
+        private CrPulseProfileType _pulseProfileType;
+        private int _id;
+        private string _name;
+        private string _pulseProfilesTableName;
+        private CorrectionsObject _correctionsObject;
+
+        public event System.EventHandler CorrectionsObjectChangedEvent;
+
+        /// <summary>
+        /// Corrections and CorrectionsObject are not written to XML and come back null after
+        /// deserialization; callers must fill them again before use.
+        /// </summary>
+        [XmlIgnore()]
+        public virtual List<Correction> Corrections { get => _corrections; set => _corrections = value; }
+
+        public int DataRecordID { get => _dataRecordID; set => _dataRecordID = value; }
+        public CrPulseProfileType PulseProfileType { get => _pulseProfileType; set => _pulseProfileType = value; }
+
+        /// <summary>
+        /// Id is left out of XML, so after a profile is deserialized it stays 0 until it is set
+        /// again.
+        /// </summary>
+        [XmlIgnore()]
+        public int Id { get => _id; set => _id = value; }
+        public string Name { get => _name; set => _name = value; }
+
+        /// <summary>
+        /// Each subtype fills its own pulse data asynchronously; the base class itself loads
+        /// nothing.
+        /// </summary>
+        public abstract Task LoadPulseProfileData();
+
+        /// <summary>
+        /// Returns a user-profile copy of this profile. The source profile is left as its own type.
+        /// </summary>
+        public abstract Task<CrPulseProfileUser> CloneAsUserProfile();
+
+        [XmlIgnore()]
+        protected string PulseProfilesTableName { get => _pulseProfilesTableName; set => _pulseProfilesTableName = value; }
+
+        /// <summary>
+        /// Only the types in the first group count as piezo. Any value not listed, including types
+        /// added later, falls to false, so a new piezo type must be added to the first group.
+        /// </summary>
+        public bool IsPiezoProfile
+        {
+            get
+            {
+                switch (PulseProfileType)
+                {
+                    case CrPulseProfileType.PULSE_TYPE_BOSCH_PIEZO:
+                    case CrPulseProfileType.PULSE_TYPE_BRIDELIX_PIEZO:
+                    case CrPulseProfileType.PULSE_TYPE_VALDERIA_PIEZO:
+                    case CrPulseProfileType.PULSE_TYPE_VDO_PIEZO:
+                    case CrPulseProfileType.PULSE_TYPE_VDO_EURO5_PIEZO:
+                    case CrPulseProfileType.PULSE_TYPE_CURRENT_PIEZO:
+                    case CrPulseProfileType.PULSE_TYPE_VDO_EURO6_PIEZO:
+                    case CrPulseProfileType.PULSE_TYPE_UIS_PIEZO:
+                    case CrPulseProfileType.PULSE_TYPE_PETROL_PIEZO:
+                    case CrPulseProfileType.PULSE_TYPE_UIS_PIEZO_CHARGE:
+                    {
+                        return true;
+                    }
+
+                    case CrPulseProfileType.PULSE_TYPE_BOSCH:
+                    case CrPulseProfileType.PULSE_TYPE_BRIDELIX:
+                    case CrPulseProfileType.PULSE_TYPE_VALDERIA:
+                    case CrPulseProfileType.PULSE_TYPE_HEUI:
+                    case CrPulseProfileType.PULSE_TYPE_UNDEFINED:
+                    {
+                        return false;
+                    }
+
+                    // Kept apart from the explicit false group so that solenoid and undefined
+                    // types read as a deliberate choice rather than an accident of the fallback.
+                    default:
+                    {
+                        return false;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Setting this does not raise CorrectionsObjectChangedEvent; the setter only stores the
+        /// value.
+        /// </summary>
+        [XmlIgnore()]
+        public CorrectionsObject CorrectionsObject { get => _correctionsObject; set => _correctionsObject = value; }
+    }
+}

@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using Newtonsoft.Json;
+
+namespace Cascade.Model.DeviceCommunication
+{
+   public class ActivationCommand : DeviceCommand
+   {
+      /// <param name="isActivation">true if activation, false if deactivation</param>
+      public ActivationCommand(bool isActivation)
+      {
+         // The flag is applied through IsActivation before Stop, so the command always carries
+         // both the requested state and the stop call.
+         if (isActivation) {
+            this.IsActivation(trueValue: true);
+         } else {
+            this.IsActivation(trueValue: false);
+         }
+
+         this.Stop();
+      }
+
+      /// <summary>
+      /// Order 100 places this list after members with a lower order in the serialized JSON; it
+      /// stays null unless set inside the class.
+      /// </summary>
+      [JsonProperty("transducers", Order = 100)]
+      public List<string> Transducers { get; private set; }
+   }
+}

@@ -1,0 +1,21 @@
+using Newtonsoft.Json;
+
+namespace Cascade.Model.DeviceCommunication
+{
+    /// <summary>
+    /// Asks a thermo controller for one measurement, sent as JSON with the unit under the "unit"
+    /// key.
+    /// </summary>
+    public class ThermoControllerSingleMeasurementCommand : DeviceCommand
+    {
+        [JsonProperty("unit")]
+        public int Unit { get; set; }
+
+        public ThermoControllerSingleMeasurementCommand()
+        {
+            // Every construction reports a warning and an error against this command instance.
+            CommandWarningReporter.Report(this, StringTable.GetString(12254));
+            CommandErrorReporter.Report(this, StringTable.GetString(12257));
+        }
+    }
+}

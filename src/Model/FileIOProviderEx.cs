@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Cascade.Model
+{
+    public static class FileIOProviderEx
+    {
+        /// <summary>
+        /// Replaces each invalid character one for one, so the result has the same length as the
+        /// input, e.g. "a:b" with '_' becomes "a_b" on Windows.
+        /// </summary>
+        public static string RemoveInvalidCharsFromFileName(this IFileIOProvider fileIOProvider, string fileName,
+            char replaceWith)
+        {
+            if (fileName == null)
+            {
+                throw new ArgumentNullException(nameof(fileName));
+            }
+
+            // Empty input returns empty even when replaceWith is itself invalid, since that check
+            // comes later.
+            if (fileName.Length == 0)
+            {
+                return "";
+            }
+            {
+                HashSet<char> invalidCharSet =
+                    new HashSet<char>(fileIOProvider.GetInvalidFileNameChars());
+                // Rejected so the output never contains a character the provider reports as
+                // invalid.
+                if (invalidCharSet.Contains(replaceWith))
+                    throw new ArgumentException("ReplaceWith can not be an invalid char");
+                char[] result = new char[fileName.Length];
+                for (int i = 0; i < fileName.Length; i++)
+                {
+                    char ch = fileName[i];
+                    bool contains = invalidCharSet.Contains(ch);
+                    if (contains)
+                    {
+                        result[i] = replaceWith;
+                    }
+                    else
+                    {
+                        result[i] = ch;
+                    }
+                }
+
+                return new string(result);
+            }
+        }
+    }
+}

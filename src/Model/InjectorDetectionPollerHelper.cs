@@ -1,0 +1,129 @@
+using Cascade.Model.Coding.Bosch;
+using Cascade.Model.Coding.InjectorCode;
+using Cascade.Model.Coding.InjectorCode.EMEA;
+using Cascade.Model.DataCollection;
+using Cascade.Model.DeviceCommunication;
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace Cascade.Model
+{
+    public class InjectorDetectionPollerHelper : DevicePollerBase, IDevicePoller
+    {
+        #region -------------------------------------------- Member Variables --------------------------------------------
+
+        private CrTester crTester;
+
+        #endregion
+
+        #region -------------------------------------------- Events --------------------------------------------
+
+        public event EventHandler Detected;
+
+        #endregion
+
+        #region -------------------------------------------- Event-Handling Functions --------------------------------------------
+
+        private void RaiseDetected()
+        {
+            // Copying the delegate first means a handler removed between the null check and the
+            // call cannot cause a null invocation.
+            var temp = Detected;
+            if (temp == null) return;
+
+            var msg = EventArgs.Empty;
+            temp(this, msg);
+        }
+
+        #endregion
+
+        #region -------------------------------------------- Constructor --------------------------------------------
+
+        public InjectorDetectionPollerHelper(CrTester tester, DeviceCommunicator com)
+        {
+            PollingFrequency = 16;
+            this.crTester = tester;
+
+            this.ApplyDeviceCommunicator(com);
+        }
+
+        #endregion
+
+        #region -------------------------------------------- Initialize --------------------------------------------
+
+        // Method to initialize 'DevicePoller'
+        public async Task InitializeAsync()
+        {
+            this.DeviceCommunicator.AddInitialDetectTask(this);
+        }
+
+        #endregion
+
+        #region -------------------------------------------- Polling --------------------------------------------
+
+        public override async Task Poll()
+        {
+            // Step 1: Poll the hardware to test if the injectors are detected
+            DeviceTransducersDetectedResponse detectedResponse;
+            {
+                var command = new DeviceCommandPingTransducers();
+                // The cast throws if the queue returns any other response type.
+                detectedResponse = (DeviceTransducersDetectedResponse)await this.DeviceCommunicator.ExecuteCommandQueued(command);
+            }
+
+            // Step 2: Check for differences from the existing set of detected injectors
+            bool differenceFound;
+            {
+                var detectedList = detectedResponse.InjectorList;
+                var existingList = crTester.TestPlan.BridelixTest.OrderedInjectorList;
+                // An empty plan counts as a difference, so the first poll always fills the plan,
+                // starts the session and raises Detected, even when the bench reports no
+                // injectors.
+                if (existingList.Count == 0)
+                {
+                    differenceFound = true;
+                }
+                else
+                {
+                    differenceFound = false;
+
+                    // Only additions are caught: an injector removed from the bench leaves the
+                    // plan unchanged, and when the detected list is empty no difference is found.
+                    foreach (var detectedInjector in detectedList)
+                    {
+                        if (existingList.Exists(i => i.SetupUuid == detectedInjector.SetupUuid)) continue;
+                        differenceFound = true;
+                        break;
+                    }
+                }
+            }
+
+            // Step 3: If the injector detection differs from the currently-detected set, then update the UI
+            if (differenceFound)
+            {
+                // Both lists are cleared and refilled from the same response so they hold the same
+                // injectors in the same order.
+                crTester.TestPlan.InjectorList.Clear();
+                crTester.TestPlan.BridelixTest.OrderedInjectorList.Clear();
+                foreach (var injector in detectedResponse.InjectorList)
+                {
+                    crTester.TestPlan.InjectorList.Add(injector);
+                    crTester.TestPlan.BridelixTest.OrderedInjectorList.Add(injector);
+                }
+
+                // The session is started on every detected change, not just the first one.
+                crTester.CrSession.Start();
+
+                RaiseDetected();
+            }
+
+            // The delay runs after every poll, whether or not a difference was found, and paces
+            // the next one; the 16 set in the constructor is passed straight to Task.Delay as
+            // milliseconds.
+            await Task.Delay((Int32)PollingFrequency);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,118 @@
+using Bosch.Comm;
+using Cascade.Common.Compatibility.Core;
+using Cascade.Common.Compatibility.MVVM;
+using Cascade.Common.Compatibility.PropertyGridHelper;
+using Cascade.Common.Contracts.Coding;
+using Cascade.Common.Contracts.Coding.YearCode;
+using Cascade.Common.Contracts.Constants;
+using Cascade.Common.Contracts.Enums;
+using Cascade.Common.Contracts.Extensions;
+using Cascade.Common.Hardware.FlowMeter;
+using Cascade.Model.DeviceCommunication;
+using Cascade.Model.HandlerCommunication;
+using Cascade.Model.Testplans;
+using Cascade.Resources;
+using Cascade.View;
+using Cascade.View.CrudeTestResultReview;
+using Cascade.View.TestScreen;
+using Cascade.ViewModel;
+using Cascade.ViewModel.Mediators;
+using Cascade.ViewModel.Testplans;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Xml.Serialization;
+
+namespace Cascade.Model
+{
+    public class PrPulseProfilePetrol6bar : PrPulseProfilePetrol
+    {
+        #region - Properties -
+
+        private List<Correction> corrections;
+
+        /// <summary>
+        /// Corrections are left out of XML serialization, so a deserialized profile has a null list
+        /// until it is set again.
+        /// </summary>
+        [XmlIgnore]
+        override public List<Correction> Corrections
+        {
+            get { return corrections; }
+
+            set
+            {
+                corrections = value;
+            }
+        }
+        #endregion
+
+        #region - Constructor -
+        public PrPulseProfilePetrol6bar()
+            : base()
+        {
+            // Fixes the profile type and display name on construction; loading data sets the same
+            // type again.
+            this.Type = CrPulseProfileType.P066k_PULSE_PROFILE;
+            this.Name = ELanguageResource.default_pulse_profile_68.GetDescription();
+        }
+        #endregion
+
+        /// <inheritdoc />
+        public override async Task<CrPulseProfileUser> CloneAsUserProfile()
+        {
+            // Reloads the row from the database first so the copy carries current timing values
+            // rather than whatever was last loaded.
+            await this.LoadPulseProfileData();
+
+            CrPulseProfileUser prPulseProfile = new CrPulseProfileUser();
+            prPulseProfile.Code = this.Code;
+            prPulseProfile.Type = this.Type;
+            prPulseProfile.WesDescription = this.WesDescription;
+            prPulseProfile.AgentSpecifier = this.AgentSpecifier;
+            prPulseProfile.Name = this.Name;
+            prPulseProfile.Fuel = this.Fuel;
+            // The list reference is assigned, not copied, so the user profile and this profile
+            // share one Corrections list until either side replaces it.
+            prPulseProfile.Corrections = this.Corrections;
+            prPulseProfile.Curve = this.Curve;
+
+            return prPulseProfile;
+        }
+
+        /// <inheritdoc />
+        public override async Task LoadPulseProfileData()
+        {
+            DataTable pulseProfileData;
+            // The query text is built from the table name and this profile's Id, so both must be
+            // set before loading.
+            pulseProfileData = await this.LoadTableAsync(string.Concat(new string[]
+            {
+                StringTable.rnf(54934),
+                this.TableName,
+                StringTable.rnf(56087),
+                this.Id.ToString(),
+                StringTable.rnf(56072)
+            }));
+
+            // Each row overwrites the same properties, so with several rows the last one wins;
+            // with no rows every property keeps its previous value.
+            foreach (DataRow dataRow in pulseProfileData.Rows)
+            {
+                this.OpenTime = Convert.ToInt32(dataRow[StringTable.rnf(56796)]);
+                this.Frequency = Convert.ToDouble(dataRow[StringTable.rnf(56788)]);
+                this.CloseTime = Convert.ToInt32(dataRow[StringTable.rnf(56796)]);
+                this.Description = Convert.ToString(dataRow[StringTable.rnf(56776)]);
+                this.PulseCount = Convert.ToInt32(dataRow[StringTable.rnf(56775)]);
+                // Type is forced back to the 6 bar petrol value on every row, whatever was
+                // assigned in between.
+                this.Type = CrPulseProfileType.P066k_PULSE_PROFILE;
+                this.PauseTime = Convert.ToInt32(dataRow[StringTable.rnf(56639)]);
+                this.Cycles = Convert.ToInt32(dataRow[StringTable.rnf(56607)]);
+            }
+        }
+    }
+}

@@ -1,0 +1,70 @@
+using Cascade.Model.Coding.Bridelix.Web;
+using Cascade.Model.Coding.Renault;
+using Cascade.Model.DeviceCommunication;
+using Cascade.Model.Search;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+
+namespace Cascade.Model
+{
+    public class ResponseBufferPoller : DevicePollerBase, IDevicePoller
+    {
+        public event EventHandler DataChanged;
+
+        public double MaxPollingfrequency = EmbeddedData.GetDouble(1);
+        public double MinPollingfrequency = EmbeddedData.GetDouble(16);
+        /// <summary>
+        /// CoilNumber is accepted but never stored or used. Polling starts at MaxPollingfrequency.
+        /// </summary>
+        public ResponseBufferPoller(DeviceCommunicator com, int InjectorNumber, int CoilNumber)
+        {
+            this.InjectorNumber = InjectorNumber;
+            Communicator = com;
+            PollingFrequency = MaxPollingfrequency;
+        }
+
+        public async Task InitializeAsync()
+        {
+        }
+
+        public List<int> RBuffer { get => rBuffer; set => rBuffer = value; }
+
+        public string GraphColor { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+
+        /// <summary>
+        /// Does nothing while automatic polling is off: no command is sent, DataChanged is not
+        /// raised and OnPollCompleted is not called.
+        /// </summary>
+        public override async Task Poll()
+        {
+            if (IsPollingAutomatically)
+            {
+                var command = new ResponseBufferCommand();
+                command.InjectorNumber = InjectorNumber;
+                command.Name = StringTable.Get(42642);
+                var _message = await Communicator.SendCommandWaitForResultAsync<PulseCurveResponse>(command);
+
+                // A null result leaves RBuffer holding the previous curve and raises no
+                // DataChanged, but OnPollCompleted still runs.
+                if (_message != null)
+                {
+                    RBuffer = _message.PulseCurve;
+                    if (DataChanged != null)
+                    {
+                        // Listeners receive null event args and must read RBuffer for the new
+                        // curve.
+                        DataChanged(this, null);
+                    }
+                }
+
+                OnPollCompleted();
+            }
+        }
+
+        public int InjectorNumber;
+        private List<int> rBuffer;
+    }
+
+}

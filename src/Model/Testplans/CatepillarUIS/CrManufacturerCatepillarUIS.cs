@@ -1,0 +1,69 @@
+using Cascade.Common.Communication;
+using Cascade.Common.Diagnostics;
+using Cascade.Common.Testplans;
+using Cascade.Model.Coding;
+using Cascade.Model.Common.Coding;
+using Cascade.Model.Common.Database;
+using Cascade.Model.Database;
+using Cascade.Resources;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Threading.Tasks;
+
+namespace Cascade.Model.Testplans.CatepillarUIS
+{
+    public class CrManufacturerCatepillarUIS : CrManufacturer
+    {
+        public CrManufacturerCatepillarUIS()
+        {
+            Type = ManufacturerType.Catepillar;
+            Name = nameof(ManufacturerType.Catepillar);
+            TableName = "Testplan_Header";
+        }
+
+        public override async Task<List<ICrInjector>> GetInjectorsList()
+        {
+            // Any cached list is returned before the database is read, so the count check below
+            // never finds a cached list.
+            if (Injectors != null)
+            {
+                return Injectors;
+            }
+
+            DataTable l_dt = await DBConnection.GetTable(this, "SELECT COUNT(*) AS Count FROM " + TableName);
+
+            // Reuses the cache only when its size equals the stored row count.
+            if (Injectors != null && l_dt.Rows.Count > 0 && Injectors.Count == Convert.ToInt32(l_dt.Rows[0]["Count"]))
+            {
+                return Injectors;
+            }
+
+            l_dt = await DBConnection.GetTable(this, "SELECT * FROM " + TableName);
+
+            List<ICrInjector> l_listInjector = new List<ICrInjector>();
+
+            // Each row becomes one injector; a NULL in Version, Core_ID, Date or ID makes the
+            // conversion throw and aborts the whole load.
+            foreach (DataRow dr in l_dt.Rows)
+            {
+                CrInjector l_injector = new CrInjectorCatepillarUIS();
+                l_injector.SerialNumber = dr["Serial_Number"].ToString();
+                // ImportDate is the time of this load, not a stored value.
+                l_injector.ImportDate = DateTime.Now;
+                l_injector.Testplan.Version = Convert.ToInt32(dr["Version"]);
+                // Core_ID is converted to int before the uint cast, so a negative stored value
+                // wraps to a large unsigned ID.
+                l_injector.ID = (uint)Convert.ToInt32(dr["Core_ID"]);
+                l_injector.Name = dr["Draft_Name"].ToString();
+                l_injector.TestDate = Convert.ToDateTime(dr["Date"]);
+                (l_injector as CrInjectorCatepillarUIS).TestplanID = (uint)Convert.ToInt32(dr["ID"]);
+                l_listInjector.Add(l_injector);
+            }
+
+            Injectors = l_listInjector;
+
+            return Injectors;
+        }
+    }
+}

@@ -1,0 +1,346 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Serialization;
+using Cascade.Model.Protocols.Worksheets;
+using System.Threading.Tasks;
+using Cascade.Core;
+
+namespace Cascade.Model.Testplans
+{
+    /// <summary>
+    /// Every concrete injector type that may be written to XML must be registered here. Without its
+    /// entry, Serialize and Deserialize fail for that type.
+    /// </summary>
+    [Serializable]
+    [XmlInclude(typeof(CrInjectorBosch))]
+    [XmlInclude(typeof(CrInjectorBoschNew))]
+    [XmlInclude(typeof(CrInjectorBoschSolenoid))]
+    [XmlInclude(typeof(CrInjectorBoschPiezo))]
+    [XmlInclude(typeof(CrInjectorBridelix))]
+    [XmlInclude(typeof(CrInjectorBridelixC3i))]
+    [XmlInclude(typeof(CrInjectorBridelixC4i))]
+    [XmlInclude(typeof(CrInjectorValderia))]
+    [XmlInclude(typeof(CrInjectorSiemens))]
+    [XmlInclude(typeof(CrInjectorUser))]
+    [XmlInclude(typeof(CrInjectorUserUIS))]
+    [XmlInclude(typeof(PrInjectorUser))]
+    [XmlInclude(typeof(CrInjectorFenberen))]
+    [XmlInclude(typeof(CrInjectorBoschUIS))]
+    [XmlInclude(typeof(CrInjectorBridelixUIS))]
+    [XmlInclude(typeof(CrInjectorCatepillarUIS))]
+    [XmlInclude(typeof(PrInjectorPetrol6bar))]
+    [XmlInclude(typeof(PrInjectorPetrolVDO))]
+    [XmlInclude(typeof(PrInjectorPetrolBoschPiezo))]
+    [XmlInclude(typeof(PrInjectorPetrol))]
+    public abstract class CrInjector : FactoryDatabaseMember, ICrInjector, ICorrectionsTargetInterface
+    {
+        #region Testplans
+
+        /// <summary>
+        /// Subclasses supply the plans, and they may return null when none are available.
+        /// SetTestplanType treats null as "no selection".
+        /// </summary>
+        public abstract Task<List<CrTestPlan>> GetTestplansList();
+
+        #endregion
+        
+        #region Properties
+
+        [XmlIgnore]
+        public TestPlanInfo TestPlanInfo
+        {
+            get;
+            set;
+        }
+
+        [XmlIgnore]
+        public bool Normality
+        {
+            get;
+            set;
+        }
+
+        public virtual string Info
+        {
+            get;
+            set;
+        }
+
+        public virtual string InjectorHolder
+        {
+            get;
+            set;
+        }
+
+        [XmlIgnore]
+        public string Source
+        {
+            get;
+            set;
+        }
+
+        [XmlIgnore]
+        public List<Correction> Corrections
+        {
+            get;
+            set;
+        } = null;
+
+        private string filename;
+
+        [XmlIgnore]
+        public string FileName
+        {
+            get => filename;
+            set => filename = value;
+        }
+        
+        private string identificator;
+        public string Identificator
+        {
+            get => identificator;
+            set => identificator = value;
+        }
+
+        private uint _data_record_id = 0;
+        public uint DataRecordID
+        {
+            get => _data_record_id;
+            set => _data_record_id = value;
+        }
+
+        private string _Origin = null;
+        public string Origin
+        {
+            // When no origin was set, or it was set to null, readers see "Cascade". The serialized
+            // value therefore always carries an origin.
+            get => _Origin ?? "Cascade";
+            set
+            {
+                _Origin = value;
+            }
+        }
+
+        private DateTime creationDate;
+
+        public DateTime CreationDate
+        {
+            get => creationDate;
+            set => creationDate = value;
+        }
+
+        private CrPulseProfile pulseProfile = null;
+
+        public CrPulseProfile PulseProfile
+        {
+            get => pulseProfile;
+            set => pulseProfile = value;
+        }
+
+        private List<CrTestPlan> testplansList = null;
+
+        /// <summary>
+        /// This list is kept out of XML because it is not public. A deserialized object always
+        /// starts without plans.
+        /// </summary>
+        protected List<CrTestPlan> TestplansList
+        {
+            get => testplansList;
+            set => testplansList = value;
+        }
+
+        public async Task<bool> SetTestplanType(TestPlanType type)
+        {
+            List<CrTestPlan> tps = await GetTestplansList();
+            // A null list leaves the current selection untouched and returns false.
+            if (tps == null) return false;
+            
+            // Find returns the first plan of the requested type. When none matches, this assigns
+            // null, which wipes any plan chosen earlier, and the getter then falls back to its
+            // default search.
+            Testplan = tps.Find(a => a.TestPlanType == type);
+
+            if (Testplan != null) return true;
+            else return false;
+        }
+
+        public event EventHandler CorrectionsObjectChangedEvent;
+
+        private CrTestPlan _Testplan;
+
+        public CrTestPlan Testplan
+        {
+            get
+            {
+                
+                // An explicitly set plan takes priority. Without one, the getter picks the first
+                // CodingAndTesting plan and then the first Other plan, and it does not cache that
+                // choice in _Testplan.
+                if (_Testplan == null)
+                {
+                    // A null list yields null even if plans could be loaded later. Await
+                    // GetTestplansList or SetTestplanType first.
+                    if (TestplansList == null) return null;
+                    else
+                    {
+                        CrTestPlan tp = TestplansList.Find(a => a.TestPlanType == TestPlanType.CodingAndTesting);
+
+                        if (tp == null)
+                        {
+                            tp = TestplansList.Find(a => a.TestPlanType == TestPlanType.Other);
+                        }
+
+                        return tp;
+                    }
+                }
+
+                return _Testplan;
+            }
+
+            set
+            {
+                _Testplan = value;
+            }
+        }
+
+
+
+        [XmlIgnore]
+        public virtual bool CodingPlanPresent
+        {
+            get
+            {
+                if (TestplansList == null) return false;
+                else
+                {
+                    // Other plans count as coding plans here. The setter discards the value, and
+                    // it is presumably there only so that two-way bindings or serializers accept
+                    // the property.
+                    return TestplansList.Where(a => a.TestPlanType == TestPlanType.Other).Count() > 0;
+                }
+            }
+            set
+            {
+            }
+        }
+
+        [XmlIgnore]
+        public virtual bool TestingPlanPresent
+        {
+            get
+            {
+                if (TestplansList == null) return false;
+                else
+                {
+                    // CodingAndTesting plans count as testing plans. The empty setter means
+                    // assignments have no effect.
+                    return TestplansList.Where(a => a.TestPlanType == TestPlanType.CodingAndTesting).Count() > 0;
+                }
+            }
+            set
+            {
+            }
+        }
+
+        public virtual bool TestPlanValid
+        {
+            get
+            {
+                if (TestplansList == null) return false;
+                else
+                {
+                    // A null list is reported as invalid. An empty list is valid, because the
+                    // check only fails when at least one Corrupted plan is present.
+                    return TestplansList.Where(a => a.TestPlanType == TestPlanType.Corrupted).Count() < 1;
+                }
+            }
+            set
+            {
+            }
+        }
+
+        private string testplansTableName = null;
+
+        [XmlIgnore]
+        public string TestplansTableName
+        {
+            get => testplansTableName;
+            set => testplansTableName = value;
+        }
+
+
+        private string pulseProfilesTableName = null;
+
+        [XmlIgnore]
+        protected string PulseProfilesTableName
+        {
+            get => pulseProfilesTableName;
+            set => pulseProfilesTableName = value;
+        }
+
+        CorrectionsObject _CorrectionsObject;
+
+        [XmlIgnore]
+        public CorrectionsObject CorrectionsObject
+        {
+            get => _CorrectionsObject;
+            set => _CorrectionsObject = value;
+        }
+
+        public double ResponseTime
+        {
+            get;
+            set;
+        }
+
+        #endregion
+
+
+        #region Serialize and Deserialize
+
+        public  void Serialize(Stream stream)
+        {
+            // The serializer is built for the abstract base type, so the concrete subclass has to
+            // be listed in the XmlInclude attributes on this class, or serialization throws.
+            XmlSerializer serializer = new XmlSerializer(typeof(CrInjector));
+            serializer.Serialize(stream, this);
+        }
+
+        public static CrInjector Deserialize(Stream stream)
+        {
+            XmlSerializer serializer = new XmlSerializer(typeof(CrInjector));
+
+            CrInjector cr = (CrInjector)serializer.Deserialize(stream);
+            
+            // Deserialize always leaves the plan list null, so the Testplan fallback and the
+            // Present and Valid flags report nothing until a subclass fills the list again.
+            cr.TestplansList = null;
+
+            return cr;
+        }
+
+        #endregion
+
+        #region Methods
+
+        public void CorrectionsObjectChangedHandler(object sender, EventArgs e)
+        {
+        }
+
+        public void CreateCorrectionObject(uint? correction_object_id)
+        {
+        }
+
+        public void UpdateCorrectionsID(uint id)
+        {
+        }
+
+        public async Task LoadCorrectionObject(uint correction_object_id)
+        {
+            
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Threading.Tasks;
+using Cascade.Injector.Model;
+using Cascade.Model.Coding.Bosch;
+
+namespace Cascade.Model.Testplans
+{
+    public abstract class CrInjectorBosch : CrInjector
+    {
+        private string ojj;
+        public uint CodeType;
+        private bool ojk;
+        private double ojl;
+        private string ojm;
+        public override string InjectorHolder
+        {
+            get => ojj;
+            set
+            {
+                if (string.IsNullOrEmpty(value))
+                {
+                    return;
+                }
+                ojj = value;
+            }
+        }
+
+        public bool AllowRelaxedCodingTolerances
+        {
+            get => ojk;
+            set => ojk = value;
+        }
+
+        public double IMAQuantifier
+        {
+            get => ojl;
+            set => ojl = value;
+        }
+
+        public string IdentificatorExtender
+        {
+            get => ojm;
+            set => ojm = value;
+        }
+
+        public CrInjectorBosch()
+        {
+            ojj = "D";
+        }
+
+        public override bool CodingPlanPresent
+        {
+            get
+            {
+                return CodingPointsPerInjector > 0;
+            }
+        }
+
+        public override async Task<List<CrTestPlan>> GetTestplansList()
+        {
+            if (CrInjectorHelpers.GetTestPlans(this) != null)
+            {
+                return CrInjectorHelpers.GetTestPlans(this);
+            }
+            DataTable table = await Fill(string.Concat(new string[]
+            {
+                "SELECT * FROM InjectorTests WHERE inj_id=",
+                IdentCodeTrim,
+                " ORDER BY ",
+                Id.ToString(),
+                ", CYUS DESC, Date DESC"
+            }));
+            List<CrTestPlan> testPlans = new List<CrTestPlan>();
+            if (table.Rows.Count > 0)
+            {
+                CrTestPlanBosch testPlan = new CrTestPlanBosch();
+                if (CodingPointsPerInjector > 0)
+                {
+                    CrTestplanHelpers.SetTestPlanType(testPlan, TestPlanType.Coding);
+                    CodingEnabled = true;
+                }
+                else
+                {
+                    CrTestplanHelpers.SetTestPlanType(testPlan, TestPlanType.Standard);
+                }
+                CrTestplanHelpers.SetID(testPlan, Id);
+                testPlans.Add(testPlan);
+            }
+            CrInjectorHelpers.SetTestPlans(this, testPlans);
+            return testPlans;
+        }
+    }
+}

@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using System.Data;
+using System.Data.SQLite;
+using Cascade.Properties;
+
+namespace Cascade.Model.Testplans
+{
+    public class CrInjectorBoschNew : CrInjectorBosch
+    {
+        private string ncm;
+
+        public bool Checked;
+
+        public string BoschInjectorType
+        {
+            get
+            {
+                return this.ncm;
+            }
+            set
+            {
+                this.ncm = value;
+            }
+        }
+
+        public CrInjectorBoschNew()
+        {
+            this.Checked = false;
+        }
+
+        /// <summary>
+        /// Reports only the Checked flag, not whether any plans were loaded.
+        /// </summary>
+        public override bool TestingPlanPresent
+        {
+            get
+            {
+                return this.Checked;
+            }
+        }
+        public override bool CodingPlanPresent
+        {
+            get
+            {
+                return this.CodeType > 0;
+            }
+        }
+        public async override Task<List<CrTestPlan>> GetTestplansList()
+        {
+            // Returns the cached list once it exists, so the database is queried only on the first
+            // call; an empty list is cached too and is not reloaded.
+            if (this.TestingPlanList != null)
+                return this.TestingPlanList;
+
+            // The key is cast to uint before formatting, so the query filters on its unsigned
+            // value.
+            DataTable table = await this.GetDataTableAsync("SELECT * FROM " + this.TestplansTableName + " WHERE Injector_UID = " + ((uint)this.PrimaryKey).ToString() + ";");
+
+            List<CrTestPlan> testplans = new List<CrTestPlan>();
+            foreach (DataRow row in table.Rows)
+            {
+                CrTestPlanBoschNew testPlan = new CrTestPlanBoschNew();
+                testPlan.TestplanType = TestPlanType.zeroborts_correction;
+                testPlan.TestplansUid = (uint)Convert.ToInt64(row["TEST_SUB_TYPE_UID"]);
+                testPlan.InjectorCodeType = this.CodeType;
+                testplans.Add(testPlan);
+                // Every stored row yields a test plan, and with a positive CodeType also a coding
+                // copy, so the list holds either one or two entries per row, in row order.
+                if (this.CodeType > 0)
+                {
+                    CrTestPlanBoschNew codingPlan = (CrTestPlanBoschNew)ConvertControlPlanToBoschNew(testPlan);
+                    codingPlan.TestplanType = TestPlanType.hydraulic_correction;
+                    testplans.Add(codingPlan);
+                }
+            }
+
+            this.TestingPlanList = testplans;
+            return testplans;
+        }
+    }
+}

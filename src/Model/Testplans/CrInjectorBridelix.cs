@@ -1,0 +1,289 @@
+using Cascade.Model.Coding.Bridelix;
+using Cascade.Model.DeviceCommunication;
+using Cascade.ViewModel;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Xml.Serialization;
+
+namespace Cascade.Model.Testplans
+{
+    public class CrInjectorBridelix : CrInjector
+    {
+
+        [XmlIgnore]    public BridelixTarget CodingTarget;
+        private TargetType selectedTargetType;
+        private string injectorFamily;
+        private string codeType;
+        private int famMethod200;
+        private int famMethod1600;
+        private int famMethodCheck;
+        private int famMaxPressure;
+        private string oldCode;
+        private List<String> userTargetFiles;
+        private List<String> factoryTargetFiles;
+
+        public TargetType SelectedTargetType
+        {
+            get => selectedTargetType;
+            set => selectedTargetType = value;
+        }
+
+        public string InjectorFamily
+        {
+            get => injectorFamily;
+            set => injectorFamily = value;
+        }
+        public string CodeType
+        {
+            get => codeType;
+            set => codeType = value;
+        }
+        public int FamMethod200
+        {
+            get => famMethod200;
+            set => famMethod200 = value;
+        }
+        public int FamMethod1600
+        {
+            get => famMethod1600;
+            set => famMethod1600 = value;
+        }
+        public int FamMethodCheck
+        {
+            get => famMethodCheck;
+            set => famMethodCheck = value;
+        }
+
+        /// <summary>
+        /// Built from the steps above step 29, latest first: up to four readings whose second value
+        /// lies between 0 and 5 are folded into the result.
+        /// </summary>
+        public double ResponseTime
+        {
+            get
+            {
+                // Without a finished test the response time is 0.0, which is the same as when no
+                // reading passes the filter.
+                if (GetLastDoneStep(this) != null)
+                {
+                    var resultSteps = GetLastDoneStep(this).GetAllMeasurementSteps();
+
+                    // This keeps each step number above 29 only once and orders them newest
+                    // (highest) first, so the first four usable readings are those from the latest
+                    // steps.
+                    var validSteps = resultSteps.FindAll(a => a.TestPlanStepNumber > 29)
+                        .GroupBy(a => a.TestPlanStepNumber)
+                        .Select(a => a.First().TestPlanStepNumber).OrderByDescending(a => a).ToArray();
+
+                    int count = validSteps.Count();
+                    double result = 0.0;
+                    Tuple<double, double> step;
+                    int k = 0;
+                    for (int i = 0; i < count;)
+                    {
+                        step = (GetLastDoneStep(this) as CrTestPlanBridelix)
+                            .GetMeasurementStepByQuantityType(QuantityType.Flow, validSteps[i])
+                            .MeasurementData;
+                        // Only readings whose second value is strictly between 0 and 5 count, and
+                        // k < 4 caps them at four. The loop still walks the remaining steps but
+                        // ignores them once four are taken.
+                        if (step.Item2 > 0 && step.Item2 < 5 && k < 4)
+                        {
+                            k++;
+                            // This folds each reading into the running value and then divides by
+                            // the new count. Readings 2, 4 and 6 give 2, then (2+4)/2 = 3, then
+                            // (3+6)/3 = 3.
+                            result = (result + step.Item1) / k;
+                        }
+                        i++;
+                    }
+                    return result;
+                }
+                else
+                {
+                    return 0.0;
+                }
+            }
+        }
+        
+
+        /// <summary>
+        /// A stored value of 0 is treated as unset and reported as 35.
+        /// </summary>
+        public int FamMaxPressure {get => famMaxPressure == 0 ? 35 : famMaxPressure; set => famMaxPressure = value;}
+        public string OldCode {get => oldCode;set => oldCode = value;}
+
+        [XmlIgnore]    public List<String> UserTargetFiles {get => userTargetFiles;set => userTargetFiles = value;}
+        [XmlIgnore]    public List<String> FactoryTargetFiles{get => factoryTargetFiles; set => factoryTargetFiles = value;}
+        
+        [XmlIgnore]
+        public bool UserTargetExists
+        {
+            get
+            {
+                // A null list and an empty list both count as no user target.
+                return UserTargetFiles != null && UserTargetFiles.Count > 0;
+            }
+        }
+        [XmlIgnore]
+        public bool FactoryTargetExists
+        {
+            get
+            {
+                return  FactoryTargetFiles != null && FactoryTargetFiles.Count > 0;
+            }
+        }
+
+        public async Task LoadTargetFiles() 
+        {
+            var provider = FileIOProvider.GetInstance(); 
+            // Enumeration runs on a pool thread, so both lists are replaced together once it
+            // completes. Callers must await it before reading the *TargetExists flags.
+            await Task.Run(() =>
+            {
+                // The pattern matches names ending in the target extension, an underscore and the
+                // injector family.
+                UserTargetFiles = provider.EnumerateFiles(CrInjectorUserTargetPath, "*"+ GetTargetExtension() + "_"+ GetInjectorFamily()).ToList();
+
+                FactoryTargetFiles = provider.EnumerateFiles(CrInjectorTargetPath, "*" + GetTargetExtension() + "_" + GetInjectorFamily()).ToList();
+            });
+        }
+
+        public bool ShortTestplanExists
+        {
+            get
+            {
+                // This reads the list stored by GetTestplansList, so it is false until that has
+                // run and produced a C3I plan.
+                return GetTestPlansList() != null && GetTestPlansList().Count(a => a is CrTestPlanBridelixC3IShort) > 0;
+            }
+        }
+
+        public void SelectShortTestplan()
+        {
+            // First throws when there is no short plan. Check ShortTestplanExists before calling
+            // this.
+            SetSelectedTestPlan(GetTestPlansList().First(a => a is CrTestPlanBridelixC3IShort));
+        }
+
+        public BridelixTarget LoadFirstAvailableTarget()
+        {
+            var fileIO = FileIOProvider.GetInstance();
+
+            // Any type other than Factory falls back to the user target files.
+            var targetExists = SelectedTargetType == TargetType.Factory
+                ? FactoryTargetExists
+                : UserTargetExists;
+            if (!targetExists)
+                return null;
+
+            var listOfTargetDatas = new List<BridelixTarget>();
+
+            var files = SelectedTargetType == TargetType.Factory
+                ? FactoryTargetFiles
+                : UserTargetFiles;
+
+            foreach (var file in files)
+            {
+                var stream = fileIO.LoadFile(file);
+                var target = new BridelixTarget().ParseTarget(stream);
+                listOfTargetDatas.Add(target);
+                // The stream is closed only after parsing. If ParseTarget throws, the loop stops
+                // and the stream stays open.
+                stream.Close();
+            }
+            // Newest calibration date first, so the chosen target is the most recently calibrated
+            // file and not the first one enumerated.
+            var l = listOfTargetDatas.OrderByDescending(a=> a.CalibrationDate);
+            CodingTarget = l.First();
+            if (CodingTarget != null)
+                return CodingTarget;
+            else
+                return null;
+        }
+
+        /// <summary>
+        /// Creates a new instance of a BridelixInjector
+        /// </summary>
+        public CrInjectorBridelix()
+        {
+            Settings = "Test settings";
+        }
+
+        public override async Task<List<CrTestPlan>> GetTestplansList()
+        {
+            var testPlans = new List<CrTestPlan>();
+
+            // Any other manufacturer yields an empty list, and that empty list is still stored
+            // below.
+            if (Manufacturer == "Bridelix")
+            {
+                if (InjectorType == "C2I")
+                {
+                    DataTable iqDataTable = await QueryTableAsync("SELECT * FROM IQResults WHERE InjectorId = " + InjectorId + ";");
+                    foreach (DataRow iqDataTableRow in iqDataTable.Rows)
+                    {
+                        var tp = new CrTestPlanBridelixC2I();
+                        tp.SetTestPlanType(TestPlanType.IQ);
+                        tp.SetParentInjector(InjectorId);
+                        testPlans.Add(tp);
+                    }
+                }
+
+                if (InjectorType == "C3I")
+                {
+                    // Each pending C3I row adds a pair of plans, the full one followed by the
+                    // short one.
+                    DataTable iqDataTable = await QueryTableAsync("SELECT * FROM PendingC3ITestPlans WHERE InjectorId = " + InjectorId + ";");
+                    foreach (DataRow iqDataTableRow in iqDataTable.Rows)
+                    {
+                        var tp = new CrTestPlanBridelixC3I();
+                        tp.SetTestPlanType(TestPlanType.IQ);
+                        tp.SetParentInjector(InjectorId);
+                        testPlans.Add(tp);
+
+                        tp = new CrTestPlanBridelixC3IShort();
+                        tp.SetTestPlanType(TestPlanType.IQ);
+                        tp.SetParentInjector(InjectorId);
+                        testPlans.Add(tp);
+                    }
+                }
+
+                if (InjectorType == "C4I")
+                {
+                    DataTable iqDataTable = await QueryTableAsync("SELECT * FROM IQResults WHERE InjectorId = " + InjectorId + ";");
+
+                    foreach (DataRow iqDataTableRow in iqDataTable.Rows)
+                    {
+                        var tp = new CrTestPlanBridelixC4I();
+                        tp.SetTestPlanType(TestPlanType.IQ);
+                        tp.SetParentInjector(InjectorId);
+                        testPlans.Add(tp);
+                    }
+                }
+            }
+            else if (Manufacturer == "BridelixRS")
+            {
+                DataTable smaiDataTable = await QueryTableAsync("SELECT * FROM CR_MeasurementAmbiancePressure WHERE InjectorId = " + InjectorId + ";");
+                // A BridelixRS injector gets at most one Smai plan, however many pressure rows
+                // exist.
+                if (smaiDataTable.Rows.Count > 0)
+                {
+                    var tp = new CrTestPlanBridelixRS();
+                    tp.SetTestPlanType(TestPlanType.Smai);
+                    tp.SetParentInjector(InjectorId);
+                    testPlans.Add(tp);
+                }
+            }
+
+            // The list is stored as well as returned, so ShortTestplanExists and
+            // SelectShortTestplan work on this result.
+            SetTestPlansList(testPlans);
+            return testPlans;
+        }
+    }
+}

@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Threading.Tasks;
+
+namespace Cascade.Model.Testplans
+{
+    public class CrInjectorCatepillarUIS : CrInjector
+    {
+        /// <summary>
+        /// Concatenated directly into the WHERE clause of the plan query; zero is used unless set
+        /// beforehand.
+        /// </summary>
+        public UInt32 TestplanID = 0;
+
+        public CrInjectorCatepillarUIS()
+        {
+            this.Name = "Catepillar UIS";
+            this.Manufacturer = "Catepillar";
+        }
+
+        /// <summary>
+        /// Returns the cached list once set, even if it is empty, so the query runs only on the
+        /// first call and a later change to TestplanID is not seen.
+        /// </summary>
+        public override async Task<List<CrTestPlan>> GetTestplansList()
+        {
+            if (this.TestPlans != null)
+            {
+                return this.TestPlans;
+            }
+
+            string queryStatement = "SELECT TESTPLAN_ID AS TestPlanId, TESTPLAN_ERROR AS Error, TOOL_NAME AS ToolName,"
+                + " TOOL_NAME_LINE AS Line, TOOL_NAME_STATION AS Station, FAM_LEVEL1 AS level1, FAM_LEVEL2 AS level2, FAM_LEVEL3 AS level3,"
+                + " TESTPLAN_STATUS AS Status, TESTP_TYPE AS TestPlanType, DESC_TESTPLAN AS TestPlanName FROM " + this.TableName
+                + " WHERE TESTPLAN_ID = " + TestplanID + ";";
+
+            DataTable queryResultTable = await this.ExecuteQuery(queryStatement);
+            List<CrTestPlan> testplanContainers = new List<CrTestPlan>();
+            // Any matching row yields exactly one plan carrying TestplanID; the selected columns
+            // are not read, and no row gives an empty list.
+            if (queryResultTable.Rows.Count > 0)
+            {
+                CrTestPlanCatepillarUIS testplanContainer = new CrTestPlanCatepillarUIS();
+                testplanContainer.TestPlanType = TestPlanType.Injector;
+                testplanContainer.TestPlanId = TestplanID;
+
+                testplanContainers.Add(testplanContainer);
+            }
+
+            this.TestPlans = testplanContainers;
+            return this.TestPlans;
+        }
+
+        private string identificatorExtender;
+
+        public string IdentificatorExtender
+        {
+            get { return this.identificatorExtender; }
+            set { this.identificatorExtender = value; }
+        }
+    }
+}

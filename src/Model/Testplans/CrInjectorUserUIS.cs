@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SQLite;
+using System.Reflection;
+using System.Threading.Tasks;
+
+namespace Cascade.Model.Testplans {
+    public class CrInjectorUserUIS : CrInjectorUser {
+        #region Constructor
+        public CrInjectorUserUIS() { }
+        #endregion
+
+        #region Public methods
+        public async Task<List<CrPulseProfile>> GetProfilesList() {
+            List<CrPulseProfile> profileList = new List<CrPulseProfile>();
+            DataTable tProfiles = await GetDataTable(cProfileSQLAttribute.SelectProfilesOfInjector + Id);
+            foreach (DataRow rProfile in tProfiles.Rows) {
+                int profileType = Convert.ToInt32(rProfile[cProfileSQLAttribute.tpepType]);
+                CrPulseProfileUserUIS profile = new CrPulseProfileUserUIS();
+                profile.Classification = rProfile[cProfileSQLAttribute.tpepClasificationType].ToString();
+                profile.Type = (CrPulseProfileType)profileType;
+                profile.Id = Convert.ToInt32(rProfile[cProfileSQLAttribute.tpepId]);
+
+                // Each profile loads in turn, so n profiles make n further awaited loads after the
+                // one list query.
+                await profile.LoadPulseProfile();
+
+                profileList.Add(profile);
+            }
+            return profileList;
+        }
+        public override async Task<List<CrTestPlan>> GetTestplansList() {
+            if (Testplans != null) {
+                return Testplans;
+            }
+            // An injector with no test plans gets a new empty list, never null.
+            return new List<CrTestPlan>();
+        }
+        #endregion
+
+        #region Constructors
+        public CrInjectorUserUIS(CrInjectorUser ch) {
+            // A failure is only logged, so a copy that stops partway leaves the earlier properties
+            // copied and the rest at their defaults.
+            try {
+                // copy all attributes
+                PropertyInfo[] properties = ch.GetType().GetProperties();
+                for (int i = 0; i < properties.Length; ++i) {
+                    PropertyInfo property = properties[i];
+                    // Copies every public property of the source's runtime type by name onto this
+                    // instance. It throws if the source is a subclass with a property this type
+                    // lacks, or if a property has no setter.
+                    GetType().GetProperty(property.Name).SetValue(this, property.GetValue(ch, null), null);
+                }
+            }
+            catch (Exception e) {
+                Output.DebugOutput(e);
+            }
+        }
+        #endregion
+    }
+}

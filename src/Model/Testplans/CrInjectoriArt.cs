@@ -1,0 +1,47 @@
+using Cascade.Model.DeviceCommunication;
+using Cascade.ViewModel;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace Cascade.Model.Testplans
+{
+    public class CrInjectoriArt : CrInjector
+    {
+        public CrInjectoriArt()
+        {
+            TestplanTable = "Testplan";
+        }
+
+        public async override Task<List<CrTestPlan>> GetTestplansList()
+        {
+            List<CrTestPlan> testplans = TestplansListMember;
+            // The list is read from the database only on the first call and then kept, so later
+            // calls return the same list even if the table has changed since.
+            if (TestplansListMember is null)
+            {
+                // The series id is put into the query as a quoted string, so it is compared with
+                // KMID_Serie as text.
+                DataTable testplansTable = await DB_Interaction.GetTableFromDB(this, "SELECT Filename, Filepath, KMID from " + TestplanTable + " WHERE KMID_Serie=\"" + this.KMID.ToString() + "\"");
+
+                testplans = new();
+                foreach (DataRow row in testplansTable.Rows)
+                {
+                    CrTestPlaniArt crTestPlanBoschUIS = new();
+                    crTestPlanBoschUIS.TestPlanType = TestPlanType.iArt;
+                    // The id is read as a signed 32-bit value and then cast, so a negative stored
+                    // id becomes a large unsigned number rather than failing.
+                    crTestPlanBoschUIS.TestplanKMID = (UInt32)System.Convert.ToInt32(row["KMID"]);
+                    crTestPlanBoschUIS.Manufacturer = this.Manufacturer;
+
+                    testplans.Add(crTestPlanBoschUIS);
+                }
+                TestplansListMember = testplans;
+            }
+
+            return testplans;
+        }
+    }
+}

@@ -1,0 +1,132 @@
+using Cascade.Model.Messages;
+using Newtonsoft.Json;
+using Cascade.Model.Coding;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Xml.Serialization;
+using Cascade.Model.Coding.Bosch;
+using Cascade.Model.DeviceCommunication;
+using Cascade.Model.Exceptions;
+using Cascade.Model.Services;
+using Cascade.Model.UnitConverters;
+using Cascade.Model.Logging;
+using Cascade.Model.Security;
+
+namespace Cascade.Model.Testplans
+{
+    /// <summary>
+    /// Контейнер тестплана
+    /// </summary>
+    [XmlInclude(typeof(CrManufacturerBosch))]
+    [XmlInclude(typeof(CrManufacturerBoschNew))]
+    [XmlInclude(typeof(CrManufacturerBoschUIS))]
+    [XmlInclude(typeof(CrManufacturerBridelix))]
+    [XmlInclude(typeof(Testplans.BridelixUIS.CrManufacturerBridelixUIS))]
+    [XmlInclude(typeof(Testplans.CatepillarUIS.CrManufacturerCatepillarUIS))]
+    [XmlInclude(typeof(CrManufacturerUser))]
+    [XmlInclude(typeof(CrManufacturerUserUIS))]
+    [XmlInclude(typeof(PrManufacturerUser))]
+    [XmlInclude(typeof(CrManufacturerValderia))]
+    [XmlInclude(typeof(CrManufacturerSiemens))]
+    [XmlInclude(typeof(CrManufacturerFenberen))]
+    [XmlInclude(typeof(PetrolBase.PrManufacturerPetrol))]
+    [XmlInclude(typeof(PetrolBase.PrManufacturerPetrol6bar))]
+    [XmlInclude(typeof(PetrolBase.PrManufacturerPetrolBoschPiezo))]
+    [XmlInclude(typeof(PetrolBase.PrManufacturerPetrolVDO))]
+    [XmlRoot("CrManufacturer")]
+    public abstract class CrManufacturer : FactoryDatabaseMember, ICrManufacturer
+    {
+        /// <summary>
+        /// A const is not serialized as an instance member anyway; this count is separate from the
+        /// number of XmlInclude types listed on the class.
+        /// </summary>
+        [XmlIgnore]
+        public const int ManufacturersCount = 5;
+
+        private ManufacturerType _type;
+        public ManufacturerType ManufacturerType
+        {
+            get { return _type; }
+            set { _type = value; }
+        }
+
+        private string _name;
+        public string Name
+        {
+            get { return _name; }
+            set { _name = value; }
+        }
+
+        /// <summary>
+        /// The injector list is kept out of the XML, so after Deserialize it is null until filled
+        /// again, for example from GetInjectorsList.
+        /// </summary>
+        [XmlIgnore]
+        private List<ICrInjector> _injectorsList;
+        [XmlIgnore]
+        public List<ICrInjector> InjectorsList
+        {
+            get { return _injectorsList; }
+            set { _injectorsList = value; }
+        }
+
+        private CrInjector _selectedInjector;
+        public CrInjector SelectedInjector
+        {
+            get { return _selectedInjector; }
+            set { _selectedInjector = value; }
+        }
+
+        [XmlIgnore]
+        private string _injectorsTableName;
+        [XmlIgnore]
+        protected string InjectorsTableName
+        {
+            get { return _injectorsTableName; }
+            set { _injectorsTableName = value; }
+        }
+
+        /// <summary>
+        /// Serializing with the abstract base type as root relies on the XmlInclude list above; a
+        /// derived type missing from that list fails here. Any failure is shown to the user rather
+        /// than thrown, so a partially written stream may remain.
+        /// </summary>
+        public void Serialize(Stream stream)
+        {
+            try
+            {
+                XmlSerializer serializer = new XmlSerializer(typeof(CrManufacturer));
+                serializer.Serialize(stream, this);
+            }
+            catch (Exception ex)
+            {
+                ExceptionViewer.ShowException(ex);
+            }
+        }
+
+        /// <summary>
+        /// Returns null on any failure, including malformed XML or an unlisted derived type, and
+        /// only logs the message, so callers must check for null.
+        /// </summary>
+        public static CrManufacturer Deserialize(Stream stream)
+        {
+            XmlSerializer serializer = new XmlSerializer(typeof(CrManufacturer));
+            try
+            {
+                return (CrManufacturer)serializer.Deserialize(stream);
+            }
+            catch (Exception ex)
+            {
+                AnalysisErrorResponseSalvoListener.Log.Info("CrManufacturer Deserialize","Ошибка "+ ex.Message);
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Each manufacturer supplies its injector list asynchronously.
+        /// </summary>
+        public abstract System.Threading.Tasks.Task<List<ICrInjector>> GetInjectorsList();
+
+    }
+}

@@ -1,0 +1,264 @@
+using Cascade.Common.Collections;
+using Cascade.Common.Interfaces;
+using Cascade.Model.Testplans.Valderia;
+
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Xml.Serialization;
+
+namespace Cascade.Model.Testplans
+{
+    /// <summary>
+    /// XmlSerializer can only write and read a concrete step through this abstract base if that
+    /// step type is listed here, so each new serialized step type needs its own entry.
+    /// </summary>
+    [XmlInclude(typeof(CrTestPlanStepPrepare))]
+    [XmlInclude(typeof(CrTestPlanStepMeasure))]
+    [XmlInclude(typeof(CrTestPlanStepValderiaMeasureWidth))]
+    [XmlInclude(typeof(CrTestPlanStepValderiaMeasureMDP))]
+    [XmlInclude(typeof(CrTestPlanStepPrepareUIS))]
+    [XmlInclude(typeof(CrTestPlanStepPrepare4pinUIS))]
+    [XmlInclude(typeof(CrTestPlanStepMeasureUIS))]
+    [XmlInclude(typeof(CrTestPlanStepMeasure4pinUIS))]
+    [XmlInclude(typeof(CrTestPlanStepMeasureBosch))]
+    [XmlInclude(typeof(CrTestPlanStepSiemensCoding))]
+    [XmlInclude(typeof(CrTestPlanStepTemperatureCheck))]
+    [XmlInclude(typeof(CrTestPlanStepValveTest))]
+    [XmlInclude(typeof(CrTestPlanStepCleanRun))]
+    [XmlInclude(typeof(CrTestPlanStepInjectorConditioning))]
+    public abstract class CrTestPlanStep : ICrTestPlanStep, ICorrectionsTargetInterface
+    {
+        #region ICrTestStep Interface
+
+        public event EventHandler CorrectionsObjectChangedEvent;
+
+        /// <summary>
+        /// Not serialized with the step; the corrections are rebuilt from an id through
+        /// CreateCorrectionObject or LoadCorrectionObject.
+        /// </summary>
+        [XmlIgnore]
+        public CorrectionsObject CorrectionsObject { get; set; }
+
+        public string Name { get; set; }
+
+        public string Description { get; set; }
+
+        public uint DataRecordID { get; set; }
+
+        public int PreparePulseCount { get; set; }
+
+        public int Pressure { get; set; }
+
+        public int PumpSpeed { get; set; }
+
+        public int PulseWidth { get; set; }
+
+        public int PulsesPerMinute { get; set; }
+
+        public int MaxCycleCount { get; set; }
+
+        public int MaxTestTimeInSeconds { get; set; }
+
+        public CrPulseProfile PulseProfile { get; set; }
+
+        public int PulseProfileId { get; set; }
+
+        public double FlowRate { get; set; }
+
+        public double FlowTolerance { get; set; }
+
+        public double OverFlowRate { get; set; }
+
+        public double OverFlowTolerance { get; set; }
+        
+        public bool IsFlowMeasurementActive { get; set; }
+
+        public bool IsOverFlowMeasurementActive { get; set; }
+
+        /// <summary>
+        /// This is a public field, not a property, but XmlSerializer still writes it along with the
+        /// properties.
+        /// </summary>
+        public bool StepSkippingEnabled;
+
+        #endregion // ICrTestStep Interface
+
+        #region Constructor
+
+        protected CrTestPlanStep()
+        {
+        }
+        #endregion // Constructor
+
+        #region Methods
+
+        #region // Private
+
+        /// <summary>
+        /// Builds a new step of the same runtime type as step_type. Only the type of step_type is
+        /// used, never its values; the values are copied from this step. Because the checks use
+        /// "is", a branch for a derived type must come before the branch for its base type, or the
+        /// base branch would catch it first.
+        /// </summary>
+        internal CrTestPlanStep CreateMatchingStep(CrTestPlanStep step_type)
+        {
+            CrTestPlanStep clone_step = null;
+
+            if (step_type is CrTestPlanStepValderiaMeasureMDP)
+            {
+                clone_step = new CrTestPlanStepValderiaMeasureMDP { FlowRate = FlowRate, FlowTolerance = FlowTolerance,
+                                                        IsFlowMeasurementActive = IsFlowMeasurementActive};
+            }
+            else if (step_type is CrTestPlanStepValderiaMeasureWidth)
+            {
+                clone_step = new CrTestPlanStepValderiaMeasureWidth { FlowRate = FlowRate, FlowTolerance = FlowTolerance,
+                                                        IsFlowMeasurementActive = IsFlowMeasurementActive};
+            }
+            else if (step_type is CrTestPlanStepPrepareUIS)
+            {
+                // Switching between the two UIS prepare variants also carries over the pre-lift
+                // pressure and the supply start time.
+                clone_step =   new CrTestPlanStepPrepareUIS { FlowRate = FlowRate, FlowTolerance = FlowTolerance,
+                                                        IsFlowMeasurementActive = IsFlowMeasurementActive,
+                                                        PreLiftPressure = (this as CrTestPlanStepPrepare4pinUIS).PreLiftPressure,
+                                                        SupplyStartTime = (this as CrTestPlanStepPrepare4pinUIS).SupplyStartTime};
+            }
+            else if (step_type is CrTestPlanStepPrepare4pinUIS)
+            {
+                clone_step =   new CrTestPlanStepPrepare4pinUIS { FlowRate = FlowRate, FlowTolerance = FlowTolerance,
+                                                        IsFlowMeasurementActive = IsFlowMeasurementActive,
+                                                        PreLiftPressure = (this as CrTestPlanStepPrepareUIS).PreLiftPressure,
+                                                        SupplyStartTime = (this as CrTestPlanStepPrepareUIS).SupplyStartTime};
+            }
+            else if (step_type is CrTestPlanStepPrepare)
+            {
+                clone_step = new CrTestPlanStepPrepare { FlowRate = FlowRate, FlowTolerance = FlowTolerance,
+                                                        IsFlowMeasurementActive = IsFlowMeasurementActive};
+            }
+            else if (step_type is CrTestPlanStepMeasureUIS)
+            {
+                // Switching between the two UIS measure variants also carries over the small-flow
+                // maximum pressure and its tolerance.
+                clone_step = new CrTestPlanStepMeasureUIS
+                {
+                    FlowRate = FlowRate,
+                    FlowTolerance = FlowTolerance,
+                    IsFlowMeasurementActive = IsFlowMeasurementActive,
+                    SmallFlowMaxPressure = (this as CrTestPlanStepMeasure4pinUIS).SmallFlowMaxPressure,
+                    SmallFlowMaxPressureTolerance = (this as CrTestPlanStepMeasure4pinUIS).SmallFlowMaxPressureTolerance
+                };
+            }
+            else if (step_type is CrTestPlanStepMeasure4pinUIS)
+            {
+                clone_step = new CrTestPlanStepMeasure4pinUIS
+                {
+                    FlowRate = FlowRate,
+                    FlowTolerance = FlowTolerance,
+                    IsFlowMeasurementActive = IsFlowMeasurementActive,
+                    SmallFlowMaxPressure = (this as CrTestPlanStepMeasureUIS).SmallFlowMaxPressure,
+                    SmallFlowMaxPressureTolerance = (this as CrTestPlanStepMeasureUIS).SmallFlowMaxPressureTolerance
+                };
+            }
+            else if (step_type is CrTestPlanStepMeasure)
+            {
+                // Only the plain measure step also takes the over-flow rate and over-flow
+                // tolerance.
+                clone_step = new CrTestPlanStepMeasure { FlowRate = FlowRate, FlowTolerance = FlowTolerance,
+                                                    OverFlowRate = OverFlowRate, OverFlowTolerance = OverFlowTolerance,
+                                                    IsFlowMeasurementActive = IsFlowMeasurementActive};
+            }
+            else if (step_type is CrTestPlanStepInjectorConditioning)
+            {
+                // Conditioning, temperature, valve and ISA steps start from their default values,
+                // and only the name is carried over.
+                clone_step = new CrTestPlanStepInjectorConditioning();
+            }
+            else if (step_type is CrTestPlanStepTemperatureCheck)
+            {
+                clone_step = new CrTestPlanStepTemperatureCheck();
+            }
+            else if (step_type is CrTestPlanStepValveTest)
+            {
+                clone_step = new CrTestPlanStepValveTest();
+            }
+            else if (step_type is CrTestPlanStepBoschISA)
+            {
+                clone_step = new CrTestPlanStepBoschISA();
+            }
+
+            // An empty name keeps the default name of the new step instead of blanking it.
+            clone_step.Name = Name.Length > 0 ? Name : clone_step.Name;
+            return clone_step;
+        }
+
+
+        // Correction Object Changed Handler
+        public void CorrectionsObjectChangedHandler(object sender, EventArgs e)
+        {
+            // The handler is copied to a local first, so a listener that unsubscribes between the
+            // null check and the call cannot cause a null call. The step is passed as the sender,
+            // not the corrections object.
+            var handler = CorrectionsObjectChangedEvent;
+            handler?.Invoke(this, null);
+        }
+
+
+        // Create new correction object
+        public void CreateCorrectionObject(uint? correction_object_id)
+        {
+            // load correction object
+            CorrectionsObject = new CorrectionsObject(correction_object_id);
+
+            // update correction
+            CorrectionsObject.CorrectionsObjectChangedEvent += CorrectionsObjectChangedHandler;
+        }
+
+
+        // Load correction object by id from database
+        public async Task LoadCorrectionObject(uint correction_object_id)
+        {
+            // The object is assigned before it loads, so while the await runs, CorrectionsObject
+            // already points at an object that is not yet filled.
+            CorrectionsObject = new CorrectionsObject(correction_object_id);
+            await CorrectionsObject.LoadAsync();
+
+            // An id that loads no corrections leaves the step with no corrections object (null).
+            // The change handler is attached only when the object is kept.
+            if (CorrectionsObject.LoadedCorrections.Count() < 1)
+            {
+                CorrectionsObject = null;
+            }
+            else
+            {
+                // update correction
+                CorrectionsObject.CorrectionsObjectChangedEvent += CorrectionsObjectChangedHandler;
+            }
+        }
+
+        #endregion // Private
+
+        #endregion // Methods
+
+        #region Events
+
+        #region ICorrectionsTargetInterface members
+
+        public event EventHandler UpdateCorrectionReference;
+
+        public void UpdateCorrectionsID (uint id)
+        {
+            var handler = UpdateCorrectionReference;
+            // With no subscribers, nothing is raised and the id is dropped.
+            if (handler == null) return;
+
+            // The listener receives the new correction id in CorrectionArgs so it can update its
+            // reference.
+            handler(this, new CorrectionArgs { Correction_id = id });
+        }
+
+        #endregion
+
+        #endregion // Events
+    }
+}

@@ -1,0 +1,82 @@
+using System.Xml.Serialization;
+
+namespace Cascade.Model.Testplans
+{
+    /// <summary>
+    /// These attributes let XmlSerializer write and read these derived step types wherever a
+    /// CrTestPlanStepMeasure is expected.
+    /// </summary>
+    [XmlInclude(typeof(CrTestPlanStepBoschISA))]
+    [XmlInclude(typeof(CrTestPlanStepMeasureBosch))]
+    [XmlInclude(typeof(CrTestPlanStepSiemensCoding))]
+    public class CrTestPlanStepMeasure : CrTestPlanStep
+    {
+        private bool _canMeasurementEndTest;
+
+        private bool _canValidResultEndTest;
+
+        private ResultsList _results;
+
+        public bool CanMeasurementEndTest
+        {
+            get
+            {
+                return this._canMeasurementEndTest;
+            }
+            set
+            {
+                this._canMeasurementEndTest = value;
+            }
+        }
+
+        public bool CanValidResultEndTest
+        {
+            get
+            {
+                return this._canValidResultEndTest;
+            }
+            set
+            {
+                this._canValidResultEndTest = value;
+            }
+        }
+
+        /// <summary>
+        /// This overrides the base-class limits for measuring steps. Pressure_Min and Pressure_Max
+        /// equal float.MinValue. Stabilization and device initialization are switched off.
+        /// </summary>
+        public CrTestPlanStepMeasure()
+        {
+            base.Stabilization_Used = false;
+            base.Device_Initialization_Used = false;
+            base.Volume_Min = 204.37782f;
+            base.Volume_Max = 0f;
+            base.Pressure_Min = -3.4028235E+38f;
+            base.Pressure_Max = -3.4028235E+38f;
+            base.Density_Min = -2f;
+            base.Density_Max = -2f;
+            base.Inject_Min = 0u;
+            base.Inject_Max = 0u;
+            base.Temperature_Min = -340.28235f;
+            base.Temperature_Max = -340.28235f;
+        }
+
+        /// <summary>
+        /// The list is serialized as a Results element holding one Result element per entry. It
+        /// stays null until it is assigned or filled by deserialization.
+        /// </summary>
+        [XmlArray("Results")]
+        [XmlArrayItem(ElementName = "Result")]
+        public ResultsList Results
+        {
+            get
+            {
+                return this._results;
+            }
+            set
+            {
+                this._results = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,102 @@
+using System;
+using System.Threading.Tasks;
+using Cascade.Model.Coding.Bosch;
+using DebugLogger = Cascade.Model.Logging.DebugLogger;
+using Cascade.Model;
+using System.Data.SQLite;
+using Database = Cascade.Model.Coding.Bosch.Database;
+
+namespace Cascade.Model.Testplans
+{
+    /// <summary>
+    /// FactoryCorrectionDatabase connects to the factory database, inherits the factory
+    /// member class, and includes additional methods for executing SQL asynchronously on
+    /// the database, logging a message from an exception and getting a database connection.
+    /// </summary>
+    [Serializable]
+    public class FactoryCorrectionDatabase : FactoryDatabaseMember
+    {
+        #region variables
+        private DebugLogger logger;
+        #endregion
+        #region constructor
+        public FactoryCorrectionDatabase() 
+        {
+            logger = Cascade.Model.Logging.DebugLogger.GetInstance();
+        }
+        #endregion
+        #region Asynchronous Operations
+
+        /// <summary>
+        /// ExecuteNonQuery asynchronously invokes the SQL Command ExecuteNonQuery method.
+        /// </summary>
+        /// <param name="sql">The SQL being executed.</param>
+        /// <returns></returns>
+        public async Task ExecuteNonQuery(string sql)
+        {
+            // GetConnection always returns an already opened connection or throws, so this never
+            // yields a closed one; the state check only matters if an override returns it
+            // unopened.
+            SQLiteConnection conn = this.GetConnection();
+            if (conn.State != System.Data.ConnectionState.Open) conn.Open();
+            SQLiteCommand cmd = new SQLiteCommand(conn);
+            cmd.CommandText = sql;
+            try
+            {
+                // The command runs on a thread-pool thread so the caller is not blocked, and the
+                // inner catch swallows every SQL error, so the outer catch and its log only see
+                // failures from scheduling the task.
+                await Task.Run(() =>
+                {
+                    try
+                    {
+                        cmd.ExecuteNonQuery();
+                    }
+                    catch (Exception)
+                    {
+                    }
+                });
+            }
+            catch (Exception ex)
+            {
+                logger.Fatal(ex.Message);
+            }
+            // Close runs only after the task finishes; an exception thrown before the try, from
+            // opening or building the command, skips this and leaves the connection open.
+            conn.Close();
+        }
+        #endregion
+        
+        #region Get a Database and Connection
+        
+        //Connection Section
+        /// <summary>
+        /// GetConnection is an Override for the GetConnection Method in Database class.
+        /// </summary>
+        /// <returns>SQLite Connection that is open</returns>
+        public override SQLiteConnection GetConnection()
+        {
+            // The path is built from the user profile, so each Windows account reads its own copy
+            // of factory.db.
+            string dbPath = string.Concat(Environment.GetEnvironmentVariable("USERPROFILE"),
+                "//Documents//MATLAB//Line_Proj//factory.db");
+            string fileName = string.Concat(new object[]
+            {
+                "Data Source=", dbPath,
+                ";Version=3;"
+                + "Max Pool Size=2000;Pooling=True;Connection Timeout=60;Synchronous=Off;"
+            });
+            // Checked before connecting because opening a missing file would create a new empty
+            // database instead of failing.
+            bool fileExists = System.IO.File.Exists(dbPath);
+            if (!fileExists)
+            {
+                // Callers get an exception with no message, so the missing path must be inferred
+                // from context.
+                throw new Exception();
+            }
+            return new SQLiteConnection(fileName).OpenAndReturn();
+        }
+        #endregion
+    }
+}

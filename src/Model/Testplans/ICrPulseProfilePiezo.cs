@@ -1,0 +1,14 @@
+namespace Cascade.Model.Testplans
+{
+	using Cascade.Model.Resources.DataAccess.SQLite;
+
+	public interface ICrPulseProfilePiezo
+	{
+		/// <summary>
+		/// Piezo charge time and voltage for a piezo pulse.
+		/// </summary>
+		int TChargePiezo { get; set; }
+		double UPiezo { get; set; }
+
+	}
+}

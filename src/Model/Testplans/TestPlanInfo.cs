@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+
+namespace Cascade.Model.Testplans
+{
+    [Serializable]
+    public class TestPlanInfo
+    {
+        public List<string> Texts { get; set; }
+        public List<string> Pictures { get; set; }
+        public List<string> Files { get; set; }
+        /// <summary>
+        /// Each new instance goes, with the current execution context, to three helpers in this
+        /// order; no list is assigned here.
+        /// </summary>
+        public TestPlanInfo()
+        {
+            TestPlanCompleter.aeax(this, ExecutionContext.accx());
+            TestPlanAborter.aeaz(this, ExecutionContext.accx());
+            TestPlanFinisher.aeav(this, ExecutionContext.accx());
+        }
+    }
+}

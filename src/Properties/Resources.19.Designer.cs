@@ -1,0 +1,9 @@
+namespace Cascade.Properties {
+    public partial class Resources {
+        public static string vdo_testplan_warning {
+            get {
+                return ResourceManager.GetString("vdo_testplan_warning", resourceCulture);
+            }
+        }
+    }
+}

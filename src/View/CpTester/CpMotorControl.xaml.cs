@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace Cascade.View.CpTester
+{
+    public partial class CpMotorControl : UserControl {
+		/// <summary>
+		/// InitializeComponent loads the paired XAML; without it the control shows nothing.
+		/// </summary>
+		public CpMotorControl() => InitializeComponent();
+    }
+}

@@ -1,0 +1,18 @@
+using System.Windows;
+using System.Windows.Controls;
+using Cascade.Model.AutomatedXportTool;
+
+namespace Cascade.View
+{
+    /// <summary>
+    /// Interaction logic for InformationDialogControl.xaml
+    /// </summary>
+    public partial class InformationDialogControl : UserControl
+    {
+        public InformationDialogControl()
+        {
+            // Loads the XAML markup; named elements stay null until this runs.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,56 @@
+using Cascade.Model;
+using Cascade.ViewModel;
+using System;
+using System.Windows;
+
+namespace Cascade.View
+{
+    public partial class MainWindow
+    {
+        /// <summary>
+        /// Builds the window, loads component data through a file provider that is closed once
+        /// loading returns, and wires closing, new-component and size events.
+        /// </summary>
+        public MainWindow()
+        {
+            ResourceLoader.Initialize();
+            InitializeComponent();
+            
+            FileIOProvider fileIoProvider = new FileIOProvider();
+            this.Closing += OnClosing;
+            ViewModel.LoadComponents(fileIoProvider);
+            // Subscribed after LoadComponents, so new components reported during that load never
+            // open a dialog.
+            ViewModel.NewComponents += Data_NewDataEvent;
+            ViewModel.SizeChanged += OnSizeChanged;
+            fileIoProvider.Close();
+        }
+
+        private void Data_NewDataEvent(object sender, NewDialogEventArgs e)
+        {
+            NewDialog.CreateNewDialog(ViewModel, this, e);
+        }
+
+        private void OnSizeChanged(object sender, EventArgs e)
+        {
+            UpdateLayout();
+        }
+
+        /// <summary>
+        /// Async void returns at the first await, so closing proceeds before the database update
+        /// finishes.
+        /// </summary>
+        private async void OnClosing(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            if (!ViewModel.IsDatabaseUpToDate)
+            {
+                await ViewModel.UpdateDatabaseAsync();
+            }
+        }
+
+        private void MenuItemEditConnectionSettings_Click(object sender, RoutedEventArgs e)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,127 @@
+using Cascade.Connections;
+using Cascade.Model.Correction;
+using Cascade.Model.Coding;
+using Cascade.Model.DeviceCommunication;
+using Cascade.Model.DeviceCommunication.Commands;
+using Cascade.Model.Testplans;
+using COMTester.CommunicationUnits;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Timers;
+
+using System.Windows.Threading;
+
+namespace Cascade.ViewModel
+{
+    public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, ApplyAdjustments, IDialogCloseNotifier
+    {
+        public bool TestplanExecutionToTheEnd { get => testplanToEndFlag; set { testplanToEndFlag = value; this.NotifyOfPropertyChange(StringTable.GetString(63086)); } }
+
+        public int StepSkipAmount { get => stepSkipValue; set { stepSkipValue = value; this.NotifyOfPropertyChange(StringTable.GetString(63367)); } }
+
+        public double LastError { get => lastErrorValue; set { lastErrorValue = value; this.NotifyOfPropertyChange(StringTable.GetString(63292)); } }
+
+        /// <summary>
+        /// Fits a straight line Y = InterceptA + SlopeB * X through the step points and returns the
+        /// summed residual.
+        /// </summary>
+        private double GetCorrelation(List<TestPlanStepResultViewModel> stepResults)
+        {
+            PointMetrics metrics = new PointMetrics();
+            List<Point> points = new List<Point>();
+            double correlation;
+
+            foreach (TestPlanStepResultViewModel stepResult in stepResults)
+            {
+                try
+                {
+                    Point p = new Point();
+                    // Each X comes from this step result and each Y from the testplan item just
+                    // before it; a result that is first in the list or fails to read throws and is
+                    // skipped by the catch below.
+                    TestPlanItemViewModel previousItem = testplanSteps[testplanSteps.IndexOf(stepResult) - 1];
+                    p.X = FlowValueReader.ReadFlow(StepValueSource.GetValue(stepResult));
+                    p.Y = ValueConverter.ToDouble(ItemValueReader.GetValue(previousItem));
+
+                    points.Add(p);
+                }
+                catch(Exception)
+                {
+                    continue;
+                }
+            }
+
+            metrics.OriginX = points.Sum(x => x.X) / points.Count();
+            metrics.OriginY = points.Sum(y => y.Y) / points.Count();
+
+            // When the mean Y is below 50, no line is fitted and the correlation is 0.
+            if (metrics.OriginY < 50)
+            {
+                correlation = 0;
+            }
+            else
+            {
+                //straight line fit correlation
+                metrics.SlopeB = points.Sum(n => metrics.ComputeCrossProduct(n)) / points.Sum(x => metrics.ComputeSquaredX(x));
+                // Least-squares line: the intercept makes the line pass through the mean point
+                // (OriginX, OriginY).
+                metrics.InterceptA = metrics.OriginY - (metrics.SlopeB * metrics.OriginX);
+
+                // The correlation is the sum of the per-point residual values against the fitted
+                // line.
+                correlation = points.Sum(r => metrics.ComputeResidual(r));
+            }
+
+            return correlation;
+        }
+
+        private double GetCoggingCorrelation(TestPlanStepResultViewModel step)
+        {
+            ResultMatcher matcher = new ResultMatcher();
+            matcher.TargetResult = step;
+            var relevant = testplanSteps.OfType<TestPlanStepResultViewModel>().Where(data => matcher.IsSameResultGroup(data)).ToList();
+            int stepIndex = relevant.IndexOf(matcher.TargetResult);
+            int start = stepIndex - delayStep;
+            // Takes up to delayStep results that come before the target, never the target itself.
+            // For example, stepIndex 2 and delayStep 5 give start -3, so GetRange(0, 2) returns
+            // only the two earlier results.
+            var stepResults = relevant.GetRange(start < 0 ? 0 : start, start < 0 ? delayStep + start : delayStep);
+            return GetCorrelation(stepResults);
+        }
+
+        [AsyncStateMachine(typeof(ReleaseStateMachine))]
+        private Task ExecutionLoop()
+        {
+            // State -1 marks the state machine as not yet started; Start runs it on this thread
+            // until its first await.
+            ReleaseStateMachine stateMachine = new ReleaseStateMachine();
+            stateMachine.Owner = this;
+            stateMachine.Builder = AsyncTaskMethodBuilder.Create();
+            stateMachine.State = -1;
+            stateMachine.Builder.Start(ref stateMachine);
+            return stateMachine.Builder.Task;
+        }
+        private bool IsExecutionActive
+        {
+            get => executionActiveFlag;
+            set => executionActiveFlag = value;
+        }
+
+        [AsyncStateMachine(typeof(FlowRateCommandRunner))]
+        private Task StartTemperatureTest()
+        {
+            // Same start pattern as ExecutionLoop; the returned Task completes when the runner
+            // finishes.
+            FlowRateCommandRunner stateMachine = new FlowRateCommandRunner();
+            stateMachine.Owner = this;
+            stateMachine.Builder = AsyncTaskMethodBuilder.Create();
+            stateMachine.State = -1;
+            stateMachine.Builder.Start(ref stateMachine);
+            return stateMachine.Builder.Task;
+        }
+    }
+}

@@ -1,0 +1,169 @@
+namespace Cascade.ViewModel
+{
+    using Model;
+    using Model.Testplans;
+    using System;
+    using System.Collections.Generic;
+    using System.Collections.ObjectModel;
+    using System.Linq;
+    using System.Runtime.CompilerServices;
+    using System.Threading.Tasks;
+
+    public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, ApplyAdjustments, IDialogCloseNotifier
+    {
+        private void RunTemperatureControl()
+        {
+            // Aborts silently when the diagnostics check fails.
+            if (!DiagnosticsCheck.wtp(this))
+            {
+                return;
+            }
+            // Temperature control starts only above a fixed threshold; otherwise a message is
+            // shown instead.
+            if (InstanceHolder002.upg(this) > EmbeddedData.GetDouble(53))
+            {
+                ModuleTaskFactory.wtr(this);
+                cti.wtt(this, this, null);
+            }
+            else
+            {
+                ctj.wtv(this, StringTable.rnf(63336));
+            }
+        }
+
+        /// <summary>
+        /// Hand-built async state machine; State starts at -1 so the first MoveNext runs from the
+        /// beginning.
+        /// </summary>
+        [AsyncStateMachine(typeof(ResultDialogStateMachine))]
+        private Task StartTemperatureTestAsync(bool isRetry)
+        {
+            ResultDialogStateMachine stateMachine = new ResultDialogStateMachine();
+            stateMachine.IsRetry = isRetry;
+            stateMachine.State = -1;
+            stateMachine.Owner = this;
+            stateMachine.Builder = AsyncTaskMethodBuilder.Create();
+            stateMachine.Builder.Start(ref stateMachine);
+            return stateMachine.Builder.Task;
+        }
+
+        [AsyncStateMachine(typeof(FlagResetRunner))]
+        private Task StopTemperatureTest()
+        {
+            FlagResetRunner stateMachine = new FlagResetRunner();
+            stateMachine.Builder = AsyncTaskMethodBuilder.Create();
+            stateMachine.State = -1;
+            stateMachine.Owner = this;
+            stateMachine.Builder.Start(ref stateMachine);
+            return stateMachine.Builder.Task;
+        }
+
+        [AsyncStateMachine(typeof(CommandErrorStateMachine))]
+        private Task ResetTestAsync()
+        {
+            CommandErrorStateMachine stateMachine = new CommandErrorStateMachine();
+            stateMachine.Builder = AsyncTaskMethodBuilder.Create();
+            stateMachine.Owner = this;
+            stateMachine.State = -1;
+            stateMachine.Builder.Start(ref stateMachine);
+            return stateMachine.Builder.Task;
+        }
+
+        private void ApplyMdpWidths(object sender, EventArgs args)
+        {
+            ctk.wtx(this);
+            // Only the final result of the current measure step is updated; Last throws if that
+            // step has no results yet.
+            CrTestPlanStepResult lastResult = bjq.uao(ItemValueReader.ufe(CurrentStepProvider.ufc(this)) as CrTestPlanStepMeasure).Last();
+            foreach (FlowChannelMeasurementResult channel in bjr.uaq(lastResult))
+            {
+                // Channel indices are offset by a fixed amount before looking up the injector on
+                // the tester, so channel numbering and injector list order must stay aligned.
+                ctl.wtz(channel, InjectorLookup.ugk(InjectorListProvider.udk(crTester), ChannelIndexProvider.ter(channel) - EmbeddedData.GetInt(1)).MDPWidth);
+            }
+            InstanceHolder314.vnh(this);
+        }
+
+        /// <summary>
+        /// Appends one width/flow point for the first valid channel's injector to its graph series,
+        /// then may raise the stored upper bound when the measured value exceeds it minus a margin.
+        /// </summary>
+        private void RecordWidthFlowValues(object sender, EventArgs args)
+        {
+            InjectorMatcher matcher = ctm.wub();
+            ObservableCollection<FlowChannelViewModel> channels = ChannelCollectionProvider.wud(FlowMeterAccessor.wrn(this));
+            // Lazily caches the predicate delegate so later calls reuse one instance instead of
+            // allocating a new one.
+            Func<FlowChannelViewModel, bool> isValid = PredicateCache.IsFlowChannelValid;
+            if (isValid == null)
+            {
+                isValid = new Func<FlowChannelViewModel, bool>(PredicateCache.Instance.IsFlowChannelValidMatch);
+                PredicateCache.IsFlowChannelValid = isValid;
+            }
+            // First throws if no channel satisfies the predicate, so at least one valid flow
+            // channel must exist before this handler runs.
+            matcher.TargetInjector = ChannelSourceProvider.wuf(channels.First(isValid));
+            // The result list is used directly below; if no graph entry matches the target
+            // injector it is dereferenced without a check.
+            MDPResult result = ctp.wuh(mdpGraphViewModel.MDPInjectors, new Predicate<MDPResult>(matcher.IsSameInjector));
+
+            List<Tuple<double, double>> widthFlowValues = result.WidthFlowValues;
+            double width = TesterNameProvider.vzt(ConfigReader.udu(this));
+            double? flow = InstanceHolder306.vmr(matcher.TargetInjector);
+            double flowValue;
+            // When the flow reading has no value the point is still recorded, using a fallback
+            // flow value instead of skipping it.
+            if (NullableChecker.svf(ref flow))
+            {
+                flow = InstanceHolder306.vmr(matcher.TargetInjector);
+                flowValue = bec.tpl(ref flow);
+            }
+            else
+            {
+                flowValue = EmbeddedData.GetDouble(0);
+            }
+            widthFlowValues.Add(LinearCoefficientFactory.wsj(width, flowValue));
+
+            ctq.wuj(mdpGraphViewModel);
+            InstanceHolder446.vxl(ConfigReader.udu(this), mdpTester.ActivePulseWidth);
+            int? measured = CrTesterSerialReader.wul(crTester);
+            int limit = cos.wkn(ConfigReader.udu(this)) - EmbeddedData.GetInt(58);
+            // Non-short-circuit "&" evaluates both sides; the bound is raised only when a value is
+            // present and above the limit.
+            if (!(ValueExtractor.wun(ref measured) > limit & HasValueChecker.wup(ref measured)))
+            {
+                return;
+            }
+            // The new bound is the current one plus the same margin that was subtracted for the
+            // comparison.
+            InstanceHolder445.vxj(ConfigReader.udu(this), cos.wkn(ConfigReader.udu(this)) + EmbeddedData.GetInt(58));
+        }
+
+        [AsyncStateMachine(typeof(DeviceBindingStateMachine))]
+        private Task RunPulseCycleAsync()
+        {
+            DeviceBindingStateMachine stateMachine = new DeviceBindingStateMachine();
+            stateMachine.Builder = AsyncTaskMethodBuilder.Create();
+            stateMachine.Owner = this;
+            stateMachine.State = -1;
+            stateMachine.Builder.Start(ref stateMachine);
+            return stateMachine.Builder.Task;
+        }
+
+        private void ApplyAdjustedPulseWidths(object sender, EventArgs args)
+        {
+            ctk.wtx(this);
+            CrTestPlanStepResult lastResult = bjq.uao(ItemValueReader.ufe(CurrentStepProvider.ufc(this)) as CrTestPlanStepMeasure).Last();
+            foreach (FlowChannelMeasurementResult channel in bjr.uaq(lastResult))
+            {
+                ctu.wur(channel, InjectorLookup.ugk(InjectorListProvider.udk(crTester), ChannelIndexProvider.ter(channel) - EmbeddedData.GetInt(1)).AdjustedPulseWidth);
+            }
+            InstanceHolder314.vnh(this);
+        }
+
+        private void HandleInjectorChanged(object sender, EventArgs args)
+        {
+            InstanceHolder446.vxl(ConfigReader.udu(this), injectorData.pulseWidth);
+        }
+    }
+}

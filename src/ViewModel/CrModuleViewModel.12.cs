@@ -1,0 +1,57 @@
+namespace Cascade.ViewModel
+{
+	using Cascade.Core.Data.DataAnalysis.Plot;
+	using Cascade.Core.DeviceInformation;
+	using Cascade.Core.Enum;
+	using Cascade.Core.Extensions;
+	using Cascade.Core.Types;
+	using Cascade.Core.Utility;
+	using Cascade.Model.Core;
+	using Cascade.Model.Core.PropertyMethods;
+	using Cascade.Model.Coding;
+	using Cascade.Model.DataAnalysis;
+	using Cascade.Model.Device;
+	using Cascade.Model.DeviceCommunication;
+	using Cascade.Model.Module;
+	using Cascade.Model.Serialization;
+	using Cascade.Resources;
+	
+	public partial class CrModuleViewModel : Cascade.ViewModel.TestModuleViewModel, Cascade.ViewModel.GraphInterface, Cascade.ViewModel.ApplyAdjustments, Cascade.Model.Device.IDialogCloseNotifier
+	{        
+        /// <summary>
+        /// Only code inside this class can change the value; outside callers can read it but never
+        /// assign it.
+        /// </summary>
+        public double CurrentHighVoltageLevel
+        {
+            get
+            {
+                return this.highVoltageLevel;
+            }
+            private set
+            {
+                // No range check is made, so any double, including NaN or a negative value, is
+                // stored as given.
+                this.highVoltageLevel = value;
+                // Using nameof keeps the passed name in step with the property if it is renamed.
+                PropertyNotifier.uaa(this, nameof(CurrentHighVoltageLevel));
+                PropertyNotifier.uaa(this, nameof(CurrentHighVoltageLevel));
+            }
+        }
+        
+        public double CurrentLowVoltageLevel
+        {
+            get
+            {
+                return this.lowVoltageLevel;
+            }
+            private set
+            {
+                // As with the high level, any double is stored unchecked.
+                this.lowVoltageLevel = value;
+                PropertyNotifier.uaa(this, nameof(CurrentLowVoltageLevel));
+                PropertyNotifier.uaa(this, nameof(CurrentLowVoltageLevel));
+            }
+        }
+	}
+}

@@ -1,0 +1,68 @@
+using Cascade.Model;
+using Cascade.Model.DeviceCommunication;
+using Cascade.Resources;
+using System;
+using Cascade.Model.Coding;
+using System.Windows;
+using System.Windows.Interop;
+using Cascade.ViewModel.Behaviours;
+using Cascade.View;
+using Cascade.Model.FileImportExport;
+
+namespace Cascade.ViewModel
+{
+    public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, ApplyAdjustments, IDialogCloseNotifier
+    {
+        public double ActualHighVoltageLevel { get { return highVoltageLevel2; } private set { highVoltageLevel2 = value; NotifyPropertyChanged(nameof(ActualHighVoltageLevel)); } }
+
+        public double ActualLowVoltageLevel { get { return lowVoltageLevel2; } private set { lowVoltageLevel2 = value; NotifyPropertyChanged(nameof(ActualLowVoltageLevel)); } }
+
+        public String CrTesterConnectionPort { get { return connectionMessage; } set { connectionMessage = value; NotifyPropertyChanged(nameof(CrTesterConnectionPort)); } }
+        public ConnectionStateEnum CrTesterConnectionState { get { return connectionState; } set { connectionState = value; NotifyPropertyChanged(nameof(CrTesterConnectionState)); } }
+        /// <summary>
+        /// async void, so exceptions thrown after an await are not returned to the event raiser;
+        /// only the Connected state is acted on, other states fall through with nothing done.
+        /// </summary>
+        protected virtual async void On_comms_established(object sender, EventArgs e)
+        {
+            Int32 versionValue;
+            switch (((CrTesterConnectionEventArgs)e).NewState)
+            {
+                case ConnectionStateEnum.Connected:
+                    crTester = ((CrTesterConnectionEventArgs)e).CrTester;
+
+                    //Get the firmware version number
+                    CrTesterInfoBoschUISCommand crTesterFwVersionCommand = new CrTesterInfoBoschUISCommand(crTester, CrTesterInfoItemEnum.Version);
+                    // The version query must finish before Get_Adjustment so the two commands
+                    // reach the tester in this order.
+                    await communicator.EnqueueAndWait(crTesterFwVersionCommand);
+                    if (crTesterFwVersionCommand.IsSuccessful)
+                    {
+                        CrTesterInfoBoschUISCommand info = (CrTesterInfoBoschUISCommand)crTesterFwVersionCommand;
+                        // A parsed version goes into a local that is not kept, so only a parse
+                        // failure has any visible effect, a log line.
+                        if (!Int32.TryParse(info.Result, out versionValue))
+                            CascadeLog.LogMessage("Warning! Couldn't parse FirmwareVersion = \"" + info.Result + "\"");
+                    }
+                    else CascadeLog.LogMessage("Warning! Couldn't get FirmwareVersion");
+
+                    // Adjustments are read even when the version query failed or did not parse.
+                    await Get_Adjustment();
+                    break;
+            }
+        }
+        private void ShowPulse()
+        {
+            // The default profile is assigned before the early return, so CrUISModuleViewModel
+            // instances also end up with a non-null currentTest.
+            if (currentTest == null)
+                currentTest = new CrPulseProfileBoschSolenoid();
+            if (this is CrUISModuleViewModel)
+                return;
+            PulseSimpleGraphDialogViewModel pulseVm = new PulseSimpleGraphDialogViewModel(communicator, currentTest, crTester);
+            // Non-modal, so the graph stays open alongside the module view.
+            pulseVm.ShowModal = false;
+            DialogCloseNotifierViewModel.Show(this, pulseVm);
+        }
+    }
+}

@@ -1,0 +1,355 @@
+using Cascade.Model;
+using Cascade.Model.Coding;
+using Cascade.Model.Communication;
+using Cascade.Model.Communication.FormZ;
+using Cascade.Model.Computation;
+using Cascade.Model.DeviceCommunication;
+using Cascade.Model.Generic;
+using Cascade.Model.Licensing;
+using Cascade.Model.Reporting;
+using Cascade.Model.Serializables;
+using Cascade.Model.Settings;
+using Cascade.Model.Testplans;
+using Cascade.View;
+using Cascade.ViewModel.Commands;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.IO.Ports;
+using System.Linq;
+using System.Windows;
+using System.Windows.Forms;
+using System.Windows.Input;
+using Cascade.Resources;
+using MessageBox = System.Windows.MessageBox;
+
+namespace Cascade.ViewModel
+{
+    public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, ApplyAdjustments, IDialogCloseNotifier
+    {
+        #region Properties
+
+        public ICommand FKeyProcess
+        {
+            get { return fKeyProcess; }
+            private set { fKeyProcess = value; }
+        }
+
+        public RelayCommand OpenOrCloseTestPlanCommand
+        {
+            get { return openOrCloseTestPlanCommand; }
+            private set { openOrCloseTestPlanCommand = value; }
+        }
+
+        public ICommand EditCorrectionsCommand
+        {
+            get { return editCorrectionsCommand; }
+            private set { editCorrectionsCommand = value; }
+        }
+
+        public ICommand AddResultCommand
+        {
+            get { return addResultCommand; }
+            private set { addResultCommand = value; }
+        }
+
+        public ICommand DeleteResultCommand
+        {
+            get { return deleteResultCommand; }
+            private set { deleteResultCommand = value; }
+        }
+
+        public ICommand SaveResultCommand
+        {
+            get { return saveResultCommand; }
+            private set { saveResultCommand = value; }
+        }
+
+        public ICommand OpenReportPrintingWindow
+        {
+            get { return openReportPrintingWindow; }
+            private set { openReportPrintingWindow = value; }
+        }
+
+        public RelayCommand RunTestCommand
+        {
+            get { return runTestCommand; }
+            private set { runTestCommand = value; }
+        }
+
+        public RelayCommand StopTestCommand
+        {
+            get { return stopTestCommand; }
+            private set { stopTestCommand = value; }
+        }
+
+        public RelayCommand PauseTestCommand
+        {
+            get { return pauseTestCommand; }
+            private set { pauseTestCommand = value; }
+        }
+
+        public RelayCommand PreviousTestCommand
+        {
+            get { return previousTestCommand; }
+            private set { previousTestCommand = value; }
+        }
+
+        public RelayCommand NextTestCommand
+        {
+            get { return nextTestCommand; }
+            private set { nextTestCommand = value; }
+        }
+
+        public RelayCommand ExitCommand
+        {
+            get { return exitCommandField; }
+            private set { exitCommandField = value; }
+        }
+
+        public RelayCommand PowerCommand
+        {
+            get { return powerCommandField; }
+            private set { powerCommandField = value; }
+        }
+
+        public RelayCommand PumpCommand
+        {
+            get { return pumpCommandField; }
+            private set { pumpCommandField = value; }
+        }
+
+        public RelayCommand HelpCommand
+        {
+            get { return helpCommandField; }
+            private set { helpCommandField = value; }
+        }
+
+        public RelayCommand TestInfoCommand
+        {
+            get { return testInfoCommandField; }
+            private set { testInfoCommandField = value; }
+        }
+
+        public RelayCommand FlowMeterDrainCommand
+        {
+            get { return flowMeterDrainCommandField; }
+            private set { flowMeterDrainCommandField = value; }
+        }
+
+        public RelayCommand FlowMeterResetCommand
+        {
+            get { return flowMeterResetCommandField; }
+            private set { flowMeterResetCommandField = value; }
+        }
+
+        public RelayCommand NextInjectorCommand
+        {
+            get { return nextInjectorCommandField; }
+            private set { nextInjectorCommandField = value; }
+        }
+
+        public int PumpVol
+        {
+            get { return pumpVolumeValue; }
+            set
+            {
+                // Writes happen only when the value actually changes. Setting the same number
+                // again touches neither the settings nor the stored entry, and raises no change
+                // notification.
+                if (value != pumpVolumeValue)
+                {
+                    pumpVolumeValue = value;
+                    // The new volume goes to two places, the live Settings and the stored entry,
+                    // so both hold the same number after each change.
+                    Settings.FlowMeterPreconditionVolume = value;
+                    // The stored settings must already hold an entry named "PumpVol", because its
+                    // Value is written straight away without a check. The name comes from nameof,
+                    // so renaming this property also changes the key it looks up.
+                    SoftwareSetting setting = settingsStore.StoredSettings.Find(s => s.Name == nameof(PumpVol));
+                    setting.Value = value;
+                    OnPropertyChanged(nameof(PumpVol));
+                }
+            }
+        }
+        #endregion
+
+        #region Constructors
+
+        /// <summary>
+        /// Rebuilds the F-key button view model, then binds each button by its header to one of the
+        /// commands created in SubscribeViewActions.
+        /// </summary>
+        private void RefreshCommandButtons()
+        {
+            CommandButtonsViewModel = new FCommandButtonsViewModel();
+
+            foreach (var button in CommandButtons)
+            {
+                string header = button.Header;
+                // Buttons are matched by their exact header text, including the F-key prefix, the
+                // colon and the space. A header that differs in any character falls through the
+                // switch and its button gets no command.
+                switch (header)
+                {
+                    case "F1: 帮助":
+                        button.SetCommand(HelpCommand);
+                        break;
+                    case "F2: 品名":
+                        button.SetCommand(TestInfoCommand);
+                        break;
+                    case "F3: 新建":
+                        button.SetCommand(AddResultCommand);
+                        break;
+                    case "F4: 保存":
+                        button.SetCommand(SaveResultCommand);
+                        break;
+                    case "F5: 打印":
+                        button.SetCommand(OpenReportPrintingWindow);
+                        break;
+                    case "F6: 删除":
+                        button.SetCommand(DeleteResultCommand);
+                        break;
+                    case "F7: 电源":
+                        button.SetCommand(PowerCommand);
+                        // The power button is the only one that starts out checked.
+                        button.IsChecked = true;
+                        break;
+                    case "F8: 引导":
+                        button.SetCommand(OpenOrCloseTestPlanCommand);
+                        break;
+                    case "F9: 校正":
+                        button.SetCommand(EditCorrectionsCommand);
+                        break;
+                    case "F10: 泵":
+                        button.SetCommand(PumpCommand);
+                        break;
+                    case "F11: 排液":
+                        button.SetCommand(FlowMeterDrainCommand);
+                        break;
+                    case "F12: 复位":
+                        button.SetCommand(FlowMeterResetCommand);
+                        break;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Creates the F-key handler and all commands exposed by this screen. It has to run before
+        /// RefreshCommandButtons, which hands these commands to the buttons.
+        /// </summary>
+        private void SubscribeViewActions()
+        {
+            FKeyProcess = new B33ActionCommand(delegate
+            {
+                // Key presses are ignored while a dialog is open, so an F-key cannot start a
+                // command behind a modal dialog.
+                if (DialogViewModel != null) return;
+                UserInput += Keyboard.KeyState.GetKeyName(Keyboard.VirtualKeyStates.VK_F1);
+                foreach (var button in CommandButtons)
+                {
+                    // Only the first button whose scan code matches is executed. The loop stops
+                    // there even if more buttons share that code.
+                    if (button.ScanCode == Keyboard.VirtualKeyStates.VK_F1)
+                    {
+                        ExecuteCommand(button);
+                        break;
+                    }
+                }
+            });
+            // The F-key buttons look these properties up when the headers are matched. If the
+            // buttons are bound before this method has run, they receive null commands.
+            OpenOrCloseTestPlanCommand = new RelayCommand(new Action<object>(OpenOrCloseTestPlan));
+            EditCorrectionsCommand = new RelayCommand(new Action<object>(OpenCorrectionDialog));
+            AddResultCommand = new RelayCommand(new Action<object>(AddResult));
+            SaveResultCommand = new RelayCommand(new Action<object>(SaveResult));
+            DeleteResultCommand = new RelayCommand(new Action<object>(DeleteResult));
+            OpenReportPrintingWindow = new RelayCommand(new Action<object>(PrintTestReport));
+            RunTestCommand = new RelayCommand(new Action<object>(RunTest));
+            StopTestCommand = new RelayCommand(new Action<object>(StopTest));
+            PauseTestCommand = new RelayCommand(new Action<object>(PauseTest));
+            PreviousTestCommand = new RelayCommand(new Action<object>(SelectPreviousTest));
+            NextTestCommand = new RelayCommand(new Action<object>(SelectNextTest));
+            ExitCommand = new RelayCommand(new Action<object>(Close));
+            PowerCommand = new RelayCommand(new Action<object>(Power));
+            PumpCommand = new RelayCommand(new Action<object>(Pump));
+            HelpCommand = new RelayCommand(new Action<object>(Help));
+            TestInfoCommand = new RelayCommand(new Action<object>(ShowTestInfoDialog));
+            FlowMeterDrainCommand = new RelayCommand(new Action<object>(FlowMeterDrain));
+            FlowMeterResetCommand = new RelayCommand(new Action<object>(FlowMeterReset));
+            NextInjectorCommand = new RelayCommand(new Action<object>(HandleInjectorChange));
+        }
+        #endregion
+
+        #region Methods
+
+        private void PrintTestReport(object sender)
+        {
+            // Printing is passed on to crTester with no null check here, unlike the correction
+            // dialog.
+            crTester.PrintReport();
+        }
+
+        private void OpenCorrectionDialog(object sender)
+        {
+            // Nothing happens without a tester or with no injectors loaded. The dialog needs
+            // CurrentInjector further down.
+            if (crTester == null || crTester.Injectors.Count() < 1) return;
+            // The command parameter must be the test plan step itself. Any other argument is
+            // silently ignored.
+            if (!(sender is TestPlanStepViewModel tpsvm)) return;
+            // A missing user correction is created here, before the dialog opens, so the dialog
+            // always edits a non-null correction on the step's test.
+            if (tpsvm.Test.UserCorrection == null) tpsvm.Test.UserCorrection = new Correction();
+            var checkCorrectionsDVM = new CorrectionDialogViewModel();
+            // Only IDs 157, 158 and 160 fill in the x1 fields, and only 159 fills in the Fwx
+            // fields. Any other ID leaves both sets at their defaults. The target, degassed flag
+            // and correction target below are set for every ID.
+            switch(CurrentInjector.BoschID)
+            {
+                case 157:
+                case 158:
+                    checkCorrectionsDVM.x1TipText = AATranslation.CorrectionsX1TipText;
+                    checkCorrectionsDVM.x1Target = tpsvm.Test.ID;
+                    checkCorrectionsDVM.x1CorrectionType = tpsvm.CorrectionType;
+                    checkCorrectionsDVM.x1ActionFlush = CurrentInjector.ActionFlush;
+                    break;
+                case 159:
+                    checkCorrectionsDVM.FwxTipText = AATranslation.CorrectionsFwxTipText;
+                    checkCorrectionsDVM.FwxTarget = tpsvm.Test.ID;
+                    break;
+                case 160:
+                    checkCorrectionsDVM.x1TipText = AATranslation.CorrectionsX1TipText;
+                    checkCorrectionsDVM.x1Target = tpsvm.Test.ID;
+                    checkCorrectionsDVM.x1CorrectionType = tpsvm.CorrectionType;
+                    checkCorrectionsDVM.x1ActionFlush = CurrentInjector.ActionFlush;
+                    break;
+            }
+            // This reads CurrentInjector.Correction, so the current injector must already carry a
+            // correction object.
+            checkCorrectionsDVM.Degassed = CurrentInjector.Correction.Degassed;
+            checkCorrectionsDVM.CorrectionsTarget = tpsvm.Test;
+            ShowDialog(checkCorrectionsDVM);
+        }
+
+        private void ShowTestInfoDialog(object obj)
+        {
+            // With no current injector there is nothing to show, so the dialog is not opened.
+            if (CurrentInjector == null)
+                return;
+
+            string title = AATranslation.TestInfoTitle;
+            // The list order sets the order the dialog receives them in: the correction info
+            // first, then the test plan info.
+            List<TestPlanInfo> objects = new List<TestPlanInfo>
+            {
+                CurrentInjector.Correction,
+                CurrentInjector.TestplanInfo
+            };
+            InformationDialogWithTestInfoViewModel informationDialogWithTestInfoViewModel = new InformationDialogWithTestInfoViewModel(title, objects);
+            ShowDialog(informationDialogWithTestInfoViewModel);
+        }
+
+        #endregion
+    }
+}

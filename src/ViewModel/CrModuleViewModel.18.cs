@@ -1,0 +1,117 @@
+using Cascade.Common.Communication.IO.Usb.Flowstand;
+using Cascade.Common.Testplans;
+using Cascade.Model;
+using Cascade.Model.Coding;
+using Cascade.Model.Coding.Computherm;
+using Cascade.Model.Communication;
+using Cascade.Model.DeviceCommunication;
+using Cascade.Model.Json;
+using Cascade.Model.Testplans;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Timers;
+using System.Windows;
+using ViewOxy.ViewModel;
+
+namespace Cascade.ViewModel
+{
+    public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, ApplyAdjustments, IDialogCloseNotifier
+    {
+        /// <summary>
+        /// Builds a fresh list of the distinct result categories across all measurement steps of
+        /// the current injector; each read rescans the test plan, so bindings see a new list
+        /// instance every time.
+        /// </summary>
+        public List<Tuple<int, string>> ResultSelectionList
+        {
+            get
+            {
+                var List = new List<Tuple<int, string>>(); ;
+                try
+                {
+                    IEnumerable<CrTestPlanStepMeasure> Measures = CurrentInjector.TestPlan.Steps.OfType<CrTestPlanStepMeasure>();
+
+                    foreach (CrTestPlanStepMeasure crTestPlanStepMeasure in Measures)
+                    {
+                        // Steps without results are skipped rather than treated as empty.
+                        bool Test = crTestPlanStepMeasure.Results != null;
+                        if (Test)
+                        {
+                            foreach (var result in crTestPlanStepMeasure.Results)
+                            {
+                                // Deduplicates by the category's string name, not its integer
+                                // value, so two enum members sharing a number would still both
+                                // appear.
+                                bool flag = List.Find(p => p.Item2 == result.result.ToString()) == null;
+                                if (flag)
+                                {
+                                    // Item1 carries the numeric enum value for selection, Item2
+                                    // the display text; order follows first appearance in step
+                                    // order.
+                                    List.Add(new Tuple<int, string>((int)result.result, result.result.ToString()));
+                                }
+                            }
+                        }
+                    }
+                    return List;
+                }
+                catch (NullReferenceException)
+                {
+                    // A missing injector, plan or step list yields an empty list instead of
+                    // failing the binding.
+                    return new List<Tuple<int, string>>();
+                }
+            }
+        }
+
+        public override void OnDebugOptionsVisibleChanged()
+        {
+            // Toggling debug options rewrites the flow meter report into the shared report
+            // context.
+            FlowMeter.WriteReport(ReportContext);
+        }
+
+        public CrManufacturer Manufacturer
+        {
+            get
+            {
+                return manufacturer;
+            }
+            // Setters are private; changes come only from inside this view model and always raise
+            // notification, even when the value is unchanged.
+            private set
+            {
+                manufacturer = value;
+                OnPropertyChanged("Manufacturer");
+            }
+        }
+
+        public string InjectorName
+        {
+            get
+            {
+                return injectorName;
+            }
+            private set
+            {
+                injectorName = value;
+                OnPropertyChanged("InjectorName");
+            }
+        }
+
+        public string PulseProfileName
+        {
+            get
+            {
+                return pulseProfileName;
+            }
+            private set
+            {
+                pulseProfileName = value;
+                OnPropertyChanged("PulseProfileName");
+            }
+        }
+    }
+}

@@ -1,0 +1,117 @@
+using Cascade.Model;
+using Cascade.Model.Coding;
+using Cascade.Model.DeviceCommunication;
+using Cascade.Model.DeviceCommunication.LDF.CRI;
+using Cascade.Model.DeviceCommunication.LDF.EOL;
+using Cascade.Model.Testplans;
+using Cascade.Model.Testplans.CrTestPlanTests;
+using Cascade.Model.Util;
+using Cascade.Presentation;
+using Cascade.Resources;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+using System;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Windows.Threading;
+
+namespace Cascade.ViewModel
+{
+    public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, ApplyAdjustments, IDialogCloseNotifier
+    {
+        /// <summary>
+        /// Setting this adds or removes CodingTolerances in Coder before raising the change notice,
+        /// so bound views see the list already updated.
+        /// </summary>
+        public bool AllowRelaxedTolerances
+        {
+            get => allowRelaxedTolerances;
+            set
+            {
+                allowRelaxedTolerances = value;
+                if (value)
+                {
+                    // The Contains check keeps CodingTolerances in Coder at most once, so repeated
+                    // true assignments add no duplicates.
+                    if (!Coder.Contains(CodeCalulationOptions.CodingTolerances))
+                    {
+                        Coder.Add(CodeCalulationOptions.CodingTolerances);
+                    }
+                }
+                else
+                {
+                    // RemoveAll clears every copy of the option, so turning the switch off leaves
+                    // none behind even if one was added elsewhere.
+                    Coder.RemoveAll(a => a.Equals(CodeCalulationOptions.CodingTolerances));
+                }
+                OnPropertyChanged(nameof(AllowRelaxedTolerances));
+            }
+        }
+        /// <summary>
+        /// This switch only stores the value and notifies; it does not touch Coder.
+        /// </summary>
+        public bool BoschRelaxedTolerances
+        {
+            get => boschRelaxedTolerances;
+            set
+            {
+                boschRelaxedTolerances = value;
+                OnPropertyChanged(nameof(BoschRelaxedTolerances));
+            }
+        }
+        public bool ValderiaRelaxedTolerances
+        {
+            get => valderiaRelaxedTolerances;
+            set
+            {
+                valderiaRelaxedTolerances = value;
+                OnPropertyChanged(nameof(ValderiaRelaxedTolerances));
+            }
+        }
+
+        public override void ProcessMenuCommand(object sender)
+        {
+            // The sender is cast straight to CrModuleMenuItems; any other type throws here.
+            // Unknown enum values fall to default and do nothing.
+            switch ((CrModuleMenuItems)sender)
+            {
+                case CrModuleMenuItems.Tasks: base.Dispatcher.DebugInvoke(new Action(this.ShowTaskList), DispatcherPriority.Default); break;
+                case CrModuleMenuItems.Response: base.Dispatcher.DebugInvoke(new Action(this.ShowResponse), DispatcherPriority.Default); break;
+                case CrModuleMenuItems.Options: base.Dispatcher.DebugInvoke(new Action(this.OpenOptionsWindow), DispatcherPriority.Default); break;
+                // This runs directly, not through the dispatcher, and the awaited result is not
+                // used.
+                case CrModuleMenuItems.Generatec3iresults: this.Generatec3iresults(); break;
+                default: return;
+            }
+        }
+        private void ShowTaskList()
+        {
+            TaskListViewModel taskListViewModel = new TaskListViewModel(this.modelRoot);
+            taskListViewModel.ShowModal = true;
+            ApplicationViewModel.Current.OpenDialog(this, taskListViewModel);
+        }
+        private void ShowResponse()
+        {
+            // First throws if no stored device part number contains the injector type value.
+            EEPROMDeviceViewModel injector = Settings.EEPROMDeviceVMs.First(a => a.StoredSettings.Information.PartNumber.Contains(TestPlanDefaults.DEVICE_TYPE_VALUE_0_INJ));
+            ResponseGraphDialogViewModel responseGraphDialogViewModel = new ResponseGraphDialogViewModel(communicator, crTester.TestPlan, injector);
+            responseGraphDialogViewModel.ShowModal = true;
+            ApplicationViewModel.Current.OpenDialog(this, responseGraphDialogViewModel);
+        }
+        private void OpenOptionsWindow()
+        {
+            // Without a settings store the options dialog is not opened at all.
+            if (settingsStore == null)
+            {
+                return;
+            }
+            SoftwareOptionsViewModel shiftViewModel = new SoftwareOptionsViewModel(settingsStore.StoredSettings);
+            ApplicationViewModel.Current.OpenDialog(this, shiftViewModel);
+        }
+
+        private async void Generatec3iresults()
+        {
+            int result = await this.crTester.WriteC3IResults(communicator);
+        }
+    }
+}

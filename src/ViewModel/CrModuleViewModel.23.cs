@@ -1,0 +1,204 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Cascade.Model;
+using System.Collections;
+using Cascade.Model.Testplans;
+using System.Threading;
+
+namespace Cascade.ViewModel
+{
+    public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, ApplyAdjustments, IDialogCloseNotifier
+    {
+        /// <summary>
+        /// The order matters because each stage can overwrite the same flow meter offsets. The
+        /// baseline comes first, then injector, pulse profile and step, so the step's corrections
+        /// win.
+        /// </summary>
+        public void ApplyAdjustments(CrInjector injector, CrTestPlanStep step)
+        {
+            if (injector != null)
+            {
+                ApplyFlowMeterAdjustments(injector, step);
+                ApplyCorrections(injector);
+                if (injector.PulseProfile != null)
+                {
+                    ApplyCorrections(injector.PulseProfile);
+                }
+            }
+            if (step != null)
+            {
+                ApplyCorrections(step);
+            }
+        }
+        /// <summary>
+        /// Every call first resets the flow meter to the base values, so corrections from a
+        /// previous injector or step never carry over. The later branches then only override that
+        /// baseline.
+        /// </summary>
+        public virtual void ApplyFlowMeterAdjustments(CrInjector injector, CrTestPlanStep step)
+        {
+            if (crTester.flowMeter10k == null)
+            {
+                return;
+            }
+            crTester.flowMeter10k.flow_offset = EmbeddedData.GetDouble(0);
+            crTester.flowMeter10k.overflow_offset = EmbeddedData.GetDouble(0);
+            crTester.flowMeter10k.flow_multiplier = EmbeddedData.GetDouble(18) / Configuration.FlowScale;
+            crTester.flowMeter10k.overflow_multiplier = EmbeddedData.GetDouble(18) / Configuration.FlowScale;
+            if (ReportSource == null)
+            {
+                return;
+            }
+            // This check uses the injector from ReportSource rather than the injector argument. It
+            // applies only when the current plan item's injector index matches as well.
+            if (ReportSource.Injector.ModelName == StringTable.GetString(23893) && CurrentTestPlanItem.InjectorIndex == EmbeddedData.GetInt(29))
+            {
+                crTester.flowMeter10k.overflow_offset = EmbeddedData.GetDouble(0);
+                crTester.flowMeter10k.overflow_multiplier = EmbeddedData.GetDouble(17);
+            }
+            // This branch runs after the model-specific one, so for this pulse profile type its
+            // values win. It also replaces the flow multiplier, which the model branch leaves
+            // alone.
+            if (!(ReportSource.Injector.PulseProfile is CrPulseProfileBoschUIS))
+            {
+                return;
+            }
+            crTester.flowMeter10k.overflow_offset = EmbeddedData.GetDouble(0);
+            crTester.flowMeter10k.flow_multiplier = EmbeddedData.GetDouble(17);
+            crTester.flowMeter10k.overflow_multiplier = EmbeddedData.GetDouble(17);
+        }
+        /// <summary>
+        /// Only Flow and Backflow corrections are used; other types are skipped. If a list holds
+        /// several of one type, the last one sets the offset.
+        /// </summary>
+        private void ApplyCorrections(ICorrectionsTargetInterface step)
+        {
+            if (step.MCR_SteppedpulseCorrections == null)
+            {
+                return;
+            }
+            if (crTester.flowMeter10k == null)
+            {
+                return;
+            }
+            List<Correction>.Enumerator enumerator = step.MCR_SteppedpulseCorrections.GetEnumerator();
+            try
+            {
+                while (enumerator.MoveNext())
+                {
+                    Correction current = enumerator.Current;
+                    CorrectionType correctionType = current.CorrectionType;
+                    if (correctionType == CorrectionType.Flow)
+                    {
+                        crTester.flowMeter10k.flow_offset = current.Value;
+                    }
+                    else if (correctionType == CorrectionType.Backflow)
+                    {
+                        crTester.flowMeter10k.overflow_offset = current.Value;
+                    }
+                }
+            }
+            finally
+            {
+                enumerator.Dispose();
+            }
+        }
+        public TestPlanStepViewModel CurrentTestPlanItem
+        {
+            get
+            {
+                return selectedPlanStep;
+            }
+            set
+            {
+                CrPulseProfile crPulseProfile = null;
+                // Selecting the same step again returns early, which avoids detaching the flow
+                // meter and raising notifications for nothing.
+                if (value == selectedPlanStep)
+                {
+                    return;
+                }
+                selectedPlanStep = value;
+                // All items are deselected before the new one is marked, so only one step shows as
+                // selected.
+                using (IEnumerator<TestPlanStepViewModel> enumerator = ((IEnumerable)Items).OfType<TestPlanStepViewModel>().GetEnumerator())
+                {
+                    while (enumerator.MoveNext())
+                    {
+                        enumerator.Current.IsSelected = false;
+                    }
+                }
+                selectedPlanStep.IsSelected = true;
+                FlowMeter.Detach();
+                crTester.NotifyStepChanged();
+                uiDispatcher.Invoke(new Action(InitializeCommands));
+                if (CurrentInjector != null)
+                {
+                    // A step's own pulse profile is used only for Siemens injectors. Every other
+                    // injector keeps its own profile.
+                    crPulseProfile = ((CurrentTestPlanItem.Step.PulseProfile != null && CurrentInjector is CrInjectorSiemens) ? CurrentTestPlanItem.Step.PulseProfile : CurrentInjector.PulseProfile);
+                }
+                // A null candidate never clears a profile that is already set. The profile is
+                // replaced only when none is set yet or the candidate differs.
+                if (GetPulseProfile() == null)
+                {
+                    SetPulseProfile(crPulseProfile);
+                }
+                else if (crPulseProfile != null && GetPulseProfile() != crPulseProfile)
+                {
+                    SetPulseProfile(crPulseProfile);
+                }
+                RefreshSteps();
+                OnPropertyChanged(StringTable.GetString(24200));
+                RaiseCurrentTestplanItemChanged();
+            }
+        }
+        public event EventHandler CurrentTestplanItemChanged
+        {
+            add
+            {
+                EventHandler eventHandler = null;
+                EventHandler eventHandler2 = testplanItemChanged;
+                // This lock-free retry loop repeats until no other thread has swapped the delegate
+                // between the read and the exchange.
+                while (true)
+                {
+                    eventHandler = eventHandler2;
+                    EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler, value);
+                    eventHandler2 = Interlocked.CompareExchange(ref testplanItemChanged, value2, eventHandler);
+                    if (eventHandler2 == eventHandler)
+                    {
+                        break;
+                    }
+                }
+            }
+            remove
+            {
+                EventHandler eventHandler = null;
+                EventHandler eventHandler2 = testplanItemChanged;
+                while (true)
+                {
+                    eventHandler = eventHandler2;
+                    EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler, value);
+                    eventHandler2 = Interlocked.CompareExchange(ref testplanItemChanged, value2, eventHandler);
+                    if (eventHandler2 == eventHandler)
+                    {
+                        break;
+                    }
+                }
+            }
+        }
+        private void RaiseCurrentTestplanItemChanged()
+        {
+            OnPropertyChanged(StringTable.GetString(24167));
+            // The handler is copied to a local first, so an unsubscribe after the null check
+            // cannot make the call fail.
+            EventHandler handler = testplanItemChanged;
+            if (handler != null)
+            {
+                handler(this, null);
+            }
+        }
+    }
+}

@@ -1,0 +1,91 @@
+using System;
+using System.Windows;
+using Cascade.Model;
+using Cascade.Model.Settings;
+using Cascade.Model.Coding;
+using Cascade.Model.Coding.Bosch;
+using Cascade.Model.Testplans;
+using Cascade.Model.DeviceCommunication;
+using Cascade.ViewModel.Commands;
+
+namespace Cascade.ViewModel
+{
+    public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, ApplyAdjustments, IDialogCloseNotifier
+    {
+        #region Public properties
+        /// <summary>
+        /// Each setter raises the change notification even when the same value is assigned again.
+        /// </summary>
+        public FlowMeterViewModel FlowMeter
+        {
+            get => flowMeterValue;
+            set
+            {
+                flowMeterValue = value;
+                base.NotifyPropertyChanged(nameof(this.FlowMeter));
+            }
+        }
+        public DebugOptionsViewModel dbgOptions
+        {
+            get => debugOptionsValue;
+            set
+            {
+                debugOptionsValue = value;
+                base.NotifyPropertyChanged(nameof(this.dbgOptions));
+            }
+        }
+        public string StatusText
+        {
+            get => statusTextValue;
+            set
+            {
+                statusTextValue = value;
+                base.NotifyPropertyChanged(nameof(this.StatusText));
+            }
+        }
+        public object KeyBinging => keyBindingValue;
+        public object InputBindings => inputBindingsValue;
+        #endregion
+
+        #region Buttons
+        private bool IsCurrentStep(TestPlanStepViewModel item) => item == this.SelectedTestPlanStep;
+        private void UpdateCommandStates()
+        {
+            // Stop stays enabled while IsStopped is null or false, so an unknown tester state
+            // still allows stopping; it is disabled during an analysis.
+            this.StopCommand
+                .SetCanExecute(this.crTester.IsStopped != true && this.IsAnalyzeRunning == false);
+            // Full QS, analysis and power-on are offered only for a Bridelix rail profile and never
+            // while a sensor measurement or an analysis runs.
+            this.StartFullQsCommand
+                .SetCanExecute(!this.crTester.SensorMeasurementRunning
+                && this.IsAnalyzeRunning == false
+                && CrHardware.Default.CrProfile.Type == CrType.Bridelix);
+            this.AnalyzeInjectorCommand
+                .SetCanExecute(!this.crTester.SensorMeasurementRunning
+                && CrHardware.Default.CrProfile.Type == CrType.Bridelix
+                && IsTestplanRunning == false
+                && IsAnalyzeRunning == false);
+            this.PowerOnAndStart
+                .SetCanExecute(!this.crTester.SensorMeasurementRunning
+                && CrHardware.Default.CrProfile.Type == CrType.Bridelix
+                && IsTestplanRunning == false
+                && IsAnalyzeRunning == false);
+            // Cancel is the reverse of the analysis guards, so exactly one of analyze and cancel
+            // is usable when the other conditions hold.
+            this.AnalyzeInjectorCancelCommand
+                .SetCanExecute(IsAnalyzeRunning == true);
+        }
+        private void ApplyInput(object type) => AnalyzeInector(type);
+        private void InitializeCommands()
+        {
+            // IndexOf returns -1 when no step is selected and 0 for the first step, so the command
+            // needs a selected step after the first.
+            this.InjectorCommand
+                .SetCanExecute(this.TestPlanSteps.IndexOf(this.SelectedTestPlanStep) > 0);
+            this.ResetCommand
+                .SetCanExecute(this.SelectedTestPlanStep != null);
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Cascade.Model;
+using Cascade.Model.Testplans;
+
+namespace Cascade.ViewModel
+{
+	public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, ApplyAdjustments, IDialogCloseNotifier
+	{
+		private async void GenerateC3iResults()
+		{
+			CrManufacturerUser manufacturerUser = new CrManufacturerUser();
+			IList<ICrManufacturer> manufacturers = await manufacturerUser.GetCrManufacturer();
+			// First throws unless some manufacturer has a C3i injector; that injector is the
+			// fallback when no test plan matches TestPlanName.
+			CrInjector injector = manufacturers.First(a => a.Injector is CrInjectorBridelixC3i).Injector;
+			Tuple<object, string> lookupResult = LoadTestPlan(TestPlanName, TestPlanCatalog.Instance);
+			if (lookupResult != null)
+			{
+				injector = (lookupResult.Item1 as CrManufacturer).Injector;
+			}
+			List<CrTestPlanStep> planSteps = await injector.matProductionTestPlan.GetSteps();
+			int stepIndex = 0;
+			foreach (CrTestPlanStep step in planSteps)
+			{
+				stepIndex++;
+				if (step is CrTestPlanStepMeasure)
+				{
+					if ((step as CrTestPlanStepMeasure).TestplanStepResult == null)
+					{
+						continue;
+					}
+					// Keeps the ElementAt call below within the bounds of Steps.
+					if (stepIndex > Steps.Count - 1)
+					{
+						continue;
+					}
+					TestPlanStepViewModel stepViewModel = Steps.OfType<TestPlanStepViewModel>().ElementAt(stepIndex);
+					// Results are added only when the view model at that position has the same
+					// step number, so plan and view order must match.
+					if (stepViewModel.TestPlanStepNo != step.TestPlanStepNo)
+					{
+						continue;
+					}
+					foreach (CrTestPlanStepResult result in (step as CrTestPlanStepMeasure).TestplanStepResult)
+					{
+						TestPlanStepResultViewModel resultViewModel = new TestPlanStepResultViewModel();
+						resultViewModel.Measurements.Add(result.Measurement);
+						// The sub-step label is "U" plus the result id, e.g. ResultId 3 gives
+						// "U3".
+						resultViewModel.SubStep = "U" + result.ResultId.ToString();
+						resultViewModel.ResultId = result.ResultId;
+						resultViewModel.Locale = Locale;
+						AddStepResult(stepViewModel, resultViewModel);
+					}
+				}
+			}
+		}
+
+		private async Task ShowCodeDialog()
+		{
+			if (SelectedManufacturer != null)
+			{
+				CodeDialogViewModel codeDialog = new CodeDialogViewModel(Coder, CodingReport);
+				codeDialog.Injector = SelectedManufacturer.Injector;
+				ShowDialog(codeDialog);
+				// Coding data is logged once ShowDialog returns.
+				debuglogger.WriteCoding(Coder.CodingData);
+			}
+		}
+
+		private async Task Setup()
+		{
+			Settings = new SettingsViewModel();
+			Settings.ModuleType = ModuleType;
+			// Every device listed here is handed to the settings view model in a single
+			// ConfigureDevices call.
+			List<DeviceBase> devices = new List<DeviceBase>();
+			devices.Add(crTester);
+			devices.Add(crTester.Relais);
+			devices.Add(crTester.StimulationDevice);
+			devices.Add(Product);
+			devices.Add(modelRoot);
+			await Settings.ConfigureDevices(devices);
+		}
+
+		private async void OnDisposing(object sender)
+		{
+			await ShutdownModule(true, 1);
+		}
+	}
+}

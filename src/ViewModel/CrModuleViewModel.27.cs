@@ -1,0 +1,151 @@
+using Cascade.Dialog.ViewModel;
+using Cascade.Model.Measuring;
+using Cascade.ViewModel.Ids;
+using Cascade.ViewModel.Measuring;
+using Cascade.ViewModel.Reports;
+using Cascade.View.Dialog;
+using Cascade.ViewModel.DeviceCommunication;
+using System;
+using System.Linq;
+using Cascade.Lib;
+using Cascade.Model.Reports;
+using Cascade.Resources;
+using Cascade.Ids;
+using Cascade.Dialog.Model;
+using Cascade.EOL.ViewModel;
+using Cascade.EOL.Model;
+using Cascade.View.Common;
+using System.Windows;
+using System.Windows.Threading;
+using Cascade.EOL;
+using Cascade.Lib.BridelixProtocol;
+using Cascade.Lib.Bridelix;
+using Cascade.Lib.BridelixProtocol.Commands;
+using Cascade.Lib.Logging;
+using Cascade.Model.Coding.BridelixT3;
+using Cascade.Model.Coding.Bosch;
+using Cascade.Model.Coding;
+using Cascade.ViewModel.Coding;
+using Cascade.Model.DeviceCommunication.CrTestDevice;
+using Cascade.ViewModel.Configuration;
+using Cascade.Model.Configuration;
+using Cascade.Ids.Model;
+using Cascade.Lib.BridelixProtocol.Requests;
+using Cascade.ViewModel.Adjustments;
+
+
+namespace Cascade.ViewModel
+{
+    public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, ApplyAdjustments, IDialogCloseNotifier
+    {
+        private async void On_connect()
+        {
+            await crTester.enableAutomaticSolenoidAndInputsUpdates();
+
+            // Removing before adding keeps one subscription when connect runs again, so the
+            // handler does not fire twice per event.
+            crTester.PiezoInjectorSettingsChanged -= ApplyPiezoInjectorSettings;
+            crTester.PiezoInjectorSettingsChanged += ApplyPiezoInjectorSettings;
+            // Unlike the lines above, these two are added without removing first, so each repeated
+            // connect adds another call per event.
+            crTester.InjectorOperationChanged += ApplyInjectorOperation;
+            crTester.InjectorSelected += HandleInjectorSelected;
+
+            ControlsEnabled.Value = true;
+            ControlsVisible.Value = true;
+
+            crTester.Temperatures.Changed -= OnTemperaturesChanged;
+            crTester.Temperatures.Changed += OnTemperaturesChanged;
+
+            FlowMeter.CrTester = crTester;
+            RefreshCrTester();
+            CanStartTest = true;
+            isConnected = true;
+
+            await LoadTestPlanAsync();
+
+            EEPROMSettingViewModel setting;
+            try
+            {
+                // First throws InvalidOperationException when no device or group matches; the
+                // catch below turns that into 0.
+                setting = this.Settings.Devices.First(d => d.Name == "D").Groups.First(s => s.Name == "C");
+                // Only a missing device or group falls back to 0; a value that is not an integer
+                // throws FormatException, which escapes this method.
+                EepromSettingValue = Convert.ToInt32(setting.Value.ToString());
+            }
+            catch (InvalidOperationException e)
+            {
+                EepromSettingValue = 0;
+            }
+
+            await TestSequence.startStabilisationRun();
+
+            modelRoot.startIO();
+
+            communicator.registerForDEVNP();
+
+            RefreshSteps();
+        }
+
+
+        /// <summary>
+        /// Also serves as the retry timer's Tick handler, so it runs again every three seconds
+        /// until stopping cyclic comms succeeds.
+        /// </summary>
+        private async void On_comms_lost(Object sender, System.EventArgs e)
+        {
+            if (tim == null)
+            {
+                // Created once on first loss and reused, so the Tick handler is attached only
+                // once.
+                tim = new DispatcherTimer();
+                tim.Interval = new TimeSpan(0, 0, 3);
+                tim.Tick += On_comms_lost;
+            }
+
+            // Stopping first means a tick cannot fire again while the asynchronous stop below is
+            // still running.
+            tim.Stop();
+
+            debuglogger.log("On_comms_lost");
+
+            if (communicator != null)
+            {
+
+                // While openingProtection is set nothing is stopped and the timer is not
+                // restarted, so no retry is scheduled.
+                if (communicator.openingProtection == false)
+                {
+                    bool stopsuccess = await communicator.StopCyclicCommsAsync();
+
+                    if (stopsuccess == false)
+                    {
+                        tim.Start();
+                    }
+                }
+            }
+        }
+
+
+        private async void OpenTestPlanSelection(object sender)
+        {
+            TestPlanSelectionBaseDialogViewModel dialog = new TestPlanSelectionDialogViewModel(LastSearch);
+            dialog.Closed += DialogViewModel_Closed;
+            dialog.ShowModal = true;
+            ShowDialog(dialog);
+        }
+
+
+        private async void RunDiagnostics(object sender)
+        {
+            await crTester.runDiagnostics();
+        }
+
+
+        private async void Configure(object sender)
+        {
+            await ConfigureAsync(true, 0);
+        }
+    }
+}

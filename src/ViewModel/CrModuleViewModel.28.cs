@@ -1,0 +1,337 @@
+using Cascade.Core;
+using Cascade.Core.Components;
+using Cascade.Core.Helpers;
+using Cascade.Core.Testplan;
+using Cascade.FileWatcher;
+using Cascade.Model;
+using Cascade.Model.Coding;
+using Cascade.Model.Coding.Bosch;
+using Cascade.Model.Coding.Siemens;
+using Cascade.Model.Testplans;
+using Cascade.Model.Testplans.Valderia;
+using Cascade.Plugin;
+using Cascade.ViewModel.Plotting;
+using Cascade.ViewModel.Results;
+using Cascade.View.Dialogs;
+using OxyPlot;
+using System;
+using System.Collections.Generic;
+using System.Data.SQLite;
+using System.Linq;
+using System.Windows.Threading;
+using Cascade.View.Dialogs.IMADialog;
+
+namespace Cascade.ViewModel
+{
+    public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, ApplyAdjustments, IDialogCloseNotifier
+    {
+        /// <summary>
+        /// Dispatches a tool-menu command string. A parameter that is not a string becomes null and
+        /// matches no case, so nothing happens. Command09 and any unknown command are silently
+        /// ignored.
+        /// </summary>
+        private async void Open_Offset_Files_Tool(object parameter)
+        {
+            string command = parameter as string;
+            switch (command)
+            {
+                case "Command01":
+                    OpenToolFile("File01");
+                    break;
+                case "Command02":
+                    OpenToolFile("File02");
+                    break;
+                case "Command03":
+                    OpenToolFile("File03");
+                    break;
+                case "Command04":
+                    OpenToolFile("File04");
+                    break;
+                case "Command05":
+                    OpenTool1();
+                    break;
+                case "Command06":
+                    OpenTool2();
+                    break;
+                case "Command07":
+                    OpenTool3();
+                    break;
+                case "Command08":
+                    OpenTool4();
+                    break;
+                case "Command09":
+                    break;
+                case "Command10":
+                    OpenTool5();
+                    break;
+                case "Command11":
+                    OpenTool6();
+                    break;
+                case "Command12":
+                    OpenTool7();
+                    break;
+                case "Command13":
+                    OpenTool8();
+                    break;
+                case "Command14":
+                    OpenTool9();
+                    break;
+                case "Command15":
+                    OpenTool10();
+                    break;
+                case "Command16":
+                    OpenTool11();
+                    break;
+                // Command16, Command17 and Command18 all open the same tool, so changing
+                // OpenTool11 affects all three menu entries.
+                case "Command17":
+                    OpenTool11();
+                    break;
+                case "Command18":
+                    OpenTool11();
+                    break;
+                case "Command19":
+                    OpenTool12();
+                    break;
+                case "Command20":
+                    OpenTool13();
+                    break;
+                case "Command21":
+                    OpenTool14();
+                    break;
+                case "Command22":
+                    OpenTool15();
+                    break;
+                case "Command23":
+                    OpenTool16();
+                    break;
+                case "Command24":
+                    {
+                        // Valderia injectors bypass the IsCodingEnabled check, so Valderia codes can be
+                        // decoded even when coding is disabled. Every other type needs coding
+                        // enabled.
+                        if (!this.IsCodingEnabled && !(this.CurrentInjector is Cascade.Model.Testplans.CrInjectorValderia))
+                        {
+                            return;
+                        }
+                        InputDialogViewModel inputDialog = new InputDialogViewModel();
+                        inputDialog.SetMessage("Code");
+                        inputDialog.ShowModal = true;
+                        this.ShowDialog(inputDialog);
+                        // Only a result of 1 continues. Any other dialog result skips decoding and
+                        // shows no dialog.
+                        if ((int)inputDialog.Result == 1)
+                        {
+                            string code = inputDialog.Input;
+                            // Result text builds up across the branches below. If the injector
+                            // matches no branch, or a Bosch plan has no steps, an empty
+                            // information dialog is still shown.
+                            string result = "";
+                            if (this.CurrentInjector is Cascade.Model.Testplans.CrInjectorBosch)
+                            {
+                                if (this.CurrentInjector.CurrentTestPlan != null && this.CurrentInjector.CurrentTestPlan.Steps != null)
+                                {
+                                    BoschIMA boschIma = new BoschIMA();
+                                    boschIma.injector = (Cascade.Model.Testplans.CrInjectorBosch)this.CurrentInjector;
+                                    List<BoschOffsetBase> boschOffsets = boschIma.Decode(code);
+                                    // The query is lazy, so it is re-run for every offset in the
+                                    // loop below. Only steps flagged IncludeInCsv can be matched
+                                    // to an offset by name.
+                                    IEnumerable<Cascade.Model.Testplans.CrTestPlanStepMeasureBosch> measureSteps = this.CurrentInjector.CurrentTestPlan.Steps.OfType<Cascade.Model.Testplans.CrTestPlanStepMeasureBosch>().Where(f => f.IncludeInCsv);
+                                    foreach (BoschOffsetBase offset in boschOffsets)
+                                    {
+                                        try
+                                        {
+                                            // First throws when no step has this offset's name.
+                                            // The catch turns that into a "No step for" line
+                                            // instead of aborting the whole listing.
+                                            Cascade.Model.Testplans.CrTestPlanStepMeasureBosch measure = measureSteps.First(s => s.Name == offset.Name);
+                                            // The tolerance is the nominal value minus the offset.
+                                            // For example, a nominal value of 10 and an offset of
+                                            // 2.5 gives a tolerance of 7.5.
+                                            result = result + offset.Name + " = " + offset.Value + "  Tolerance = " + (measure.NominalValue - offset.Value) + "\n";
+                                        }
+                                        catch (Exception)
+                                        {
+                                            result = result + "\nNo step for " + offset.Name + " = " + offset.Value;
+                                        }
+                                    }
+                                    // Re-encodes the decoded offsets with the layout for this
+                                    // injector's code type. This lets the logged code be compared
+                                    // with the entered one.
+                                    this.debuglogger.Log(BoschIMA.EncodeOffsets(BoschIMA.GetCodeLayout(boschIma.injector.CodeType), boschOffsets));
+                                    result = result + "\nCode: " + BoschIMA.EncodeOffsets(BoschIMA.GetCodeLayout(boschIma.injector.CodeType), boschOffsets);
+                                }
+                            }
+                            else if (this.CurrentInjector is Cascade.Model.Testplans.CrInjectorValderia)
+                            {
+                                // The width-based path applies to the three DLW-style plan types.
+                                // It also applies to a user plan that holds at least one
+                                // width-measure step. Every other Valderia plan uses the encoder path
+                                // below.
+                                if (this.CurrentInjector.CurrentTestPlan is Cascade.Model.Testplans.CrTestPlanValderiaOtherDLW || this.CurrentInjector.CurrentTestPlan is Cascade.Model.Testplans.CrTestPlanValderiaDLW || this.CurrentInjector.CurrentTestPlan is Cascade.Model.Testplans.CrTestPlanValderiaDLWR || (this.CurrentInjector.CurrentTestPlan is Cascade.Model.Testplans.CrTestPlanUser && this.CurrentInjector.CurrentTestPlan.Steps.OfType<CrTestPlanStepValderiaMeasureWidth>().ToList<CrTestPlanStepValderiaMeasureWidth>().Count > 0))
+                                {
+                                    ValderiaMeasureContext valderiaContext = new ValderiaMeasureContext();
+                                    // For code types 3 and 5, a leading "0" is prepended before
+                                    // decoding. The same rule is repeated in the encoder branch
+                                    // below.
+                                    if ((int)(this.CurrentInjector as Cascade.Model.Testplans.CrInjectorValderia).CodeType == 3 || (int)(this.CurrentInjector as Cascade.Model.Testplans.CrInjectorValderia).CodeType == 5)
+                                    {
+                                        code = "0" + code;
+                                    }
+                                    List<double> valderiaFactors = valderiaContext.Decode(code).Values;
+                                    List<CrTestPlanStepValderiaMeasureWidth> widthSteps = this.CurrentInjector.CurrentTestPlan.Steps.OfType<CrTestPlanStepValderiaMeasureWidth>().ToList<CrTestPlanStepValderiaMeasureWidth>();
+                                    int valderiaIndex = 0;
+                                    // Width steps are reversed so that the first decoded factor
+                                    // pairs with the last width step in plan order.
+                                    widthSteps.Reverse();
+                                    try
+                                    {
+                                        foreach (CrTestPlanStepValderiaMeasureWidth widthStep in widthSteps)
+                                        {
+                                            // If there are more width steps than factors, this
+                                            // index throws. The catch logs the exception, and the
+                                            // result keeps only the lines built before the
+                                            // failure.
+                                            double valderiaOffset = valderiaFactors[valderiaIndex];
+                                            // This value is the nominal width plus the offset. For
+                                            // example, a nominal width of 300 and an offset of -4
+                                            // gives 296.
+                                            result = result + widthStep.Name + " Offset = " + valderiaOffset.ToString() + "  Value = " + (widthStep.NominalWidth + valderiaOffset).ToString() + "\r\n";
+                                            valderiaIndex++;
+                                        }
+                                    }
+                                    catch (Exception ex)
+                                    {
+                                        this.debuglogger.Log(ex.ToString());
+                                    }
+                                }
+                                else
+                                {
+                                    ValderiaCodeEncoder valderiaEncoder = new ValderiaCodeEncoder();
+                                    if ((int)(this.CurrentInjector as Cascade.Model.Testplans.CrInjectorValderia).CodeType == 3 || (int)(this.CurrentInjector as Cascade.Model.Testplans.CrInjectorValderia).CodeType == 5)
+                                    {
+                                        code = "0" + code;
+                                    }
+                                    List<double> calcFactors = valderiaEncoder.Decode(code).Values;
+                                    List<CrTestPlanStep> calcSteps = this.CurrentInjector.CurrentTestPlan.Steps.OfType<CrTestPlanStep>().Where(f => f.IncludeInCsv).ToList<CrTestPlanStep>();
+                                    int calcIndex = 0;
+                                    // Here the factors are reversed, not the steps, which is the
+                                    // opposite of the width branch. The last decoded factor pairs
+                                    // with the first IncludeInCsv step.
+                                    calcFactors.Reverse();
+                                    try
+                                    {
+                                        foreach (double calcValue in calcFactors)
+                                        {
+                                            // If there are more factors than IncludeInCsv steps,
+                                            // this index throws. The exception is only logged, and
+                                            // the dialog shows the partial result.
+                                            CrTestPlanStep calcStep = calcSteps[calcIndex];
+                                            // The tolerance is ToleranceMeasure1 minus the offset.
+                                            // For example, 5 minus 1.5 gives 3.5.
+                                            result = result + calcStep.Name + " Offset = " + calcValue.ToString() + "  Tolerance = " + (calcStep.ToleranceMeasure1 - calcValue).ToString() + "\n";
+                                            calcIndex++;
+                                        }
+                                    }
+                                    catch (Exception ex)
+                                    {
+                                        this.debuglogger.Log(ex.ToString());
+                                    }
+                                }
+                            }
+                            else if (this.CurrentInjector is Cascade.Model.Testplans.CrInjectorSiemens)
+                            {
+                                // Converts the entered code to measure data, evaluates it into
+                                // offsets, and then re-evaluates those offsets into a text that is
+                                // appended at the end.
+                                List<SiemensOffset> siemensOffset = (this.CurrentInjector as Cascade.Model.Testplans.CrInjectorSiemens).Evaluator.SiemensOffset_Evaluate(Siemensresult2Measuredata(code));
+                                string str2 = (this.CurrentInjector as Cascade.Model.Testplans.CrInjectorSiemens).Evaluator.SiemensOffset_Reevaluate(siemensOffset);
+                                List<CrTestPlanStepSiemensCoding> list5 = this.CurrentInjector.CurrentTestPlan.Steps.OfType<CrTestPlanStepSiemensCoding>().Where(f => f.IncludeInCsv).ToList<CrTestPlanStepSiemensCoding>();
+                                int num15 = 0;
+                                foreach (SiemensOffset current in siemensOffset)
+                                {
+                                    // Unlike the other branches, the offset is added to
+                                    // ToleranceMeasure1. For example, 5 plus 1.5 gives 6.5. This
+                                    // list index has no try/catch, so having fewer coding steps
+                                    // than offsets throws out of the whole command.
+                                    result = result + "Offset = " + current.Value.ToString() + "  Tolerance = " + (list5[num15].ToleranceMeasure1 + current.Value).ToString() + "\n";
+                                    ++num15;
+                                }
+                                result = result + "\n" + str2;
+                            }
+                            else if (this.CurrentInjector is Cascade.Model.Testplans.CrInjectorBridelixC4i)
+                            {
+                                CurveCatalog curveCatalog = new CurveCatalog();
+                                List<double> c4iFactors = curveCatalog.DecodeFactors(code);
+                                // Factors are numbered from 1 in the dialog text.
+                                int c4iIndex = 1;
+                                foreach (double c4iValue in c4iFactors)
+                                {
+                                    result = result + c4iIndex.ToString() + ": " + c4iValue.ToString() + "\n";
+                                    c4iIndex++;
+                                }
+                                PressureCurve c4iResult = curveCatalog.DecodeCurve(code);
+                                // A decoded curve with zero points falls back to the injector's
+                                // DefaultPointCount before it is described.
+                                if (c4iResult.PointCount == 0)
+                                {
+                                    c4iResult.PointCount = (this.CurrentInjector as Cascade.Model.Testplans.CrInjectorBridelixC4i).DefaultPointCount;
+                                }
+                                string c4iSummary = curveCatalog.Describe(c4iResult);
+                                result = result + c4iSummary;
+                            }
+                            else if (this.CurrentInjector is Cascade.Model.Testplans.CrInjectorBridelixC3i)
+                            {
+                                CalibrationData calibrationData = new CalibrationData();
+                                C3iOffsets c3iOffsets = calibrationData.Decode(code);
+                                // Encodes and decodes the offsets again. The resulting reference
+                                // offsets are not used further in this method.
+                                C3iOffsets c3iRefOffsets = calibrationData.Decode(calibrationData.Encode(c3iOffsets));
+                                // Only the base offset reaches the dialog. All other C3i offsets
+                                // go to the debug log only.
+                                result = result + "A0 = " + c3iOffsets.BaseOffset.ToString() + "\n";
+                                this.debuglogger.Log("method_chk: " + c3iOffsets.method_chk.ToString());
+                                this.debuglogger.Log("O1_400: " + c3iOffsets.Offset1At400.ToString());
+                                this.debuglogger.Log("O2_400: " + c3iOffsets.Offset2At400.ToString());
+                                this.debuglogger.Log("O1_800: " + c3iOffsets.Offset1At800.ToString());
+                                this.debuglogger.Log("O2_800: " + c3iOffsets.Offset2At800.ToString());
+                                this.debuglogger.Log("O3_800: " + c3iOffsets.Offset3At800.ToString());
+                                this.debuglogger.Log("O4_800: " + c3iOffsets.Offset4At800.ToString());
+                                this.debuglogger.Log("O1_pmax: " + c3iOffsets.O1_pmax.ToString());
+                                this.debuglogger.Log("O2_pmax: " + c3iOffsets.O2_pmax.ToString());
+                                this.debuglogger.Log("O3_pmax: " + c3iOffsets.O3_pmax.ToString());
+                                this.debuglogger.Log("O4_pmax: " + c3iOffsets.O4_pmax.ToString());
+                                this.debuglogger.Log("Qmin_800: " + c3iOffsets.MinFlowAt800.ToString());
+                                this.debuglogger.Log("Qmax_800: " + c3iOffsets.MaxFlowAt800.ToString());
+                                this.debuglogger.Log("Qmin_pmax: " + c3iOffsets.Qmin_pmax.ToString());
+                                this.debuglogger.Log("Qmax_pmax: " + c3iOffsets.Qmax_pmax.ToString());
+                            }
+                            else if (this.CurrentInjector is Cascade.Model.Testplans.CrInjectorBridelix)
+                            {
+                                BridelixContext bridelixContext = new BridelixContext();
+                                List<double> bridelixFactors = bridelixContext.DecodeFactors(code);
+                                int bridelixIndex = 1;
+                                foreach (double bridelixValue in bridelixFactors)
+                                {
+                                    result = result + bridelixIndex.ToString() + ": " + bridelixValue.ToString() + "\n";
+                                    bridelixIndex++;
+                                }
+                            }
+                            // Runs for every injector type once the input dialog returned 1,
+                            // including when result is empty.
+                            InformationDialogViewModel vm = new InformationDialogViewModel();
+                            vm.SetInformation(result);
+                            this.ShowDialog(vm);
+                            // Also writes the same text to the console.
+                            Console.WriteLine(result);
+                        }
+                        break;
+                    }
+                case "Command25":
+                    OpenTool17();
+                    break;
+            }
+        }
+    }
+}

@@ -1,0 +1,315 @@
+namespace Cascade.ViewModel
+{
+
+    using Cascade.Model;
+    using Cascade.Model.Testplans;
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Threading.Tasks;
+
+    public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, ApplyAdjustments, IDialogCloseNotifier
+    {
+        private async void CheckInjectorsAndStart()
+        {
+            // With no profile chosen the check falls back to a Bosch solenoid profile, which also
+            // sets the drive type the channels must match.
+            if (this.PulseProfile == null)
+            {
+                this.PulseProfile = new CrPulseProfileBoschSolenoid();
+            }
+
+            // At least one channel must be active, otherwise the run is refused with a dialog and
+            // polling keeps going.
+            if (this.crTester.Injectors.Where(inj => inj.IsActive == true).ToList().Count < 1)
+            {
+                InformationDialogViewModel dialogVm = new InformationDialogViewModel();
+                dialogVm.Message = StringTable.Get(42404);
+                this.LoadDialog(dialogVm);
+                return;
+            }
+
+            bool injectorFound = false;
+
+            foreach (Injector injector in this.crTester.Injectors)
+            {
+                // Drive type 2 is taken as piezo and 1 as solenoid, so one mounted channel of the
+                // profile's kind is enough to start; the match does not check IsActive.
+                if ((int)injector.DriveType == (this.PulseProfile.IsPiezo ? 2 : 1))
+                {
+                    injectorFound = true;
+                }
+            }
+
+            if (injectorFound == false)
+            {
+                InformationDialogViewModel dialogVm = new InformationDialogViewModel();
+                dialogVm.Message = StringTable.Get(42475) + (this.PulseProfile.IsPiezo ? StringTable.Get(43658) : StringTable.Get(42453)) + StringTable.Get(43763);
+                this.LoadDialog(dialogVm);
+                return;
+            }
+
+            // Polling stops only once both checks pass, so a refused start leaves live readings
+            // running.
+            this.pollingTimer.Stop();
+
+            await this.RunTestAsync();
+        }
+
+#pragma warning disable CS1998
+        /// <summary>
+        /// Returns true only when the step actually changes, letting callers skip work when the
+        /// index resolves to the current step. The layout flag is cleared even when nothing
+        /// changes.
+        /// </summary>
+        private async Task<bool> SelectTestPlanStepAsync(uint stepIndex)
+        {
+            this.isLayoutLoaded = false;
+
+            TestPlanStepViewModel previousStep = this.CurrentTestPlanStep;
+
+            this.CurrentTestPlanStep = this.GetTestPlanStep(this.CurrentTestPlanStep, stepIndex);
+
+            if (this.CurrentTestPlanStep != previousStep)
+            {
+                this.SelectedTestPlanStep = this.CurrentTestPlanStep;
+                return true;
+            }
+
+            return false;
+        }
+#pragma warning restore CS1998
+
+        private async void ApplyManufacturer(CrManufacturer manufacturer)
+        {
+            // The plan is marked unloaded before any early return, so a null manufacturer, a
+            // missing test plan or an empty step list all leave it false.
+            this.IsTestPlanLoaded = false;
+
+            if (this.IsRunning)
+            {
+                this.RefreshView(this);
+            }
+
+            if (manufacturer == null || manufacturer.Injector == null)
+            {
+                return;
+            }
+
+            // The notification list is rebuilt for each manufacturer; a Bridelix coding target is
+            // appended at the end only when one exists.
+            this.NotificationTargets.Clear();
+            this.NotificationTargets.Add(this);
+
+            this.CurrentInjector = manufacturer.Injector;
+            this.Manufacturer = manufacturer;
+
+            // Any CrInjectorBoschNew whose test plan has ValveSpringType 0 gets a bilingual
+            // notice, but loading goes on; the dialog does not stop the apply.
+            if (this.CurrentInjector is CrInjectorBoschNew && (int)this.CurrentInjector.TestPlan.ValveSpringType == 0)
+            {
+                InformationDialogViewModel dialogVm7 = new InformationDialogViewModel("В форсунке установлен дифференцированный клапан!" + Converter.Synchronization + "A differentiated valve is installed in the injector!");
+                this.LoadDialog(dialogVm7);
+                dialogVm7 = null;
+            }
+
+            CrInjector injector = manufacturer.Injector;
+
+            if (injector.PulseProfile != null)
+            {
+                await injector.PulseProfile.LoadAsync();
+                this.PulseProfileParameters = injector.PulseProfile.Parameters;
+            }
+            else
+            {
+                // A missing profile is replaced on the injector itself, so the flow meter modes
+                // below always have a profile to read.
+                injector.PulseProfile = new CrPulseProfileBoschSolenoid();
+            }
+
+            if (injector.PulseProfile.IsPiezo)
+            {
+                this.FlowMeter.IsPiezoMode = true;
+            }
+            else
+            {
+                this.FlowMeter.IsPiezoMode = false;
+            }
+
+            if (injector.PulseProfile is CrPulseProfileVDOChargePiezo || injector.PulseProfile is CrPulseProfileVDOUISPiezoCharge)
+            {
+                this.FlowMeter.IsVdoChargeMode = true;
+            }
+            else
+            {
+                this.FlowMeter.IsVdoChargeMode = false;
+            }
+
+            this.NotifyPropertyChanged(StringTable.Get(36013));
+
+            if ((int)injector.PulseProfile.DriveType == 2 && !(injector is CrInjectorUser))
+            {
+                // Only drive type 2 with a non-user injector reaches here, and the code relies on
+                // such an injector being ICrInjectorPiezo and its profile being
+                // CrPulseProfileBoschPiezo; either cast coming back null would throw below.
+                ICrInjectorPiezo qSactivePiezo = injector as ICrInjectorPiezo;
+
+                foreach (var channelInjector in this.crTester.Injectors)
+                {
+                    CrInjectorBoschCommonRailCalibrationData calibrationData = qSactivePiezo.GetCalibrationDataForTestPlanStepFromInjectorSetup(channelInjector.ValveCode);
+
+                    if (calibrationData != null)
+                    {
+                        // A channel gets an ISA class only when both the pulse profile code and
+                        // the chapter match its calibration data; channels with no match keep
+                        // whatever ISA they had.
+                        BoschISAClass isaObject = (injector.PulseProfile as CrPulseProfileBoschPiezo).ISADefinitions.Find(
+                            new Predicate<BoschISAClass>(isa => (byte)isa.PulseProfileCode == calibrationData.ValveCode && isa.ISAChapter == calibrationData.LanguageSpecificIsaChapter));
+                        if (isaObject != null)
+                        {
+                            channelInjector.ISA = isaObject;
+                        }
+                    }
+                }
+            }
+
+            if (injector.TestPlan == null)
+            {
+                return;
+            }
+
+            // Steps are loaded lazily once; a plan loaded earlier is reused as is.
+            if (injector.TestPlan.Steps == null)
+            {
+                await injector.TestPlan.LoadStepsAsync();
+            }
+
+            this.Corrections = manufacturer.Injector.Corrections;
+            this.NotifyPropertyChanged(StringTable.Get(36092));
+            this.UpdateCorrectionOptions();
+            this.NotifyPropertyChanged(StringTable.Get(36067));
+
+            if (injector.TestPlan.Document != null || injector.Information != null)
+            {
+                this.Status.HasInjectorData = true;
+            }
+            else
+            {
+                this.Status.HasInjectorData = false;
+            }
+
+            this.Coder.SetInjector(this.Manufacturer.Injector);
+
+            // Old rows are cleared before the empty-plan return, so a plan with no steps shows an
+            // empty list.
+            this.PlanItems.Clear();
+
+            if (injector.TestPlan.Steps.Count < 1)
+            {
+                return;
+            }
+
+            foreach (CrTestPlanStep step in injector.TestPlan.Steps)
+            {
+                if (step == null)
+                {
+                    continue;
+                }
+
+                TestPlanStepViewModel stepViewModel = new TestPlanStepViewModel();
+                stepViewModel.TestPlanStep = step;
+                stepViewModel.Tester = this.CrTester;
+                stepViewModel.PlotManager = this.PlotManager;
+                stepViewModel.InjectorAttached += this.AttachInjector;
+                stepViewModel.Initialize();
+                // Each step subscribes to correction changes here and is never unsubscribed in
+                // this method, so reapplying a manufacturer adds more handlers.
+                this.CorrectionOptionsChanged += stepViewModel.CorrectionOptionsChangedHandler;
+
+                if (step.PulseProfile != null)
+                {
+                    await step.PulseProfile.LoadAsync();
+                }
+
+                this.PlanItems.Add(stepViewModel);
+
+                // The cast to CrTestPlanStepMeasure runs for CrTestPlanStepBoschISA too, so an ISA
+                // step that is not also a measure step makes the cast null and the Results read
+                // throws.
+                if ((step is CrTestPlanStepMeasure || step is CrTestPlanStepBoschISA) && (step as CrTestPlanStepMeasure).Results != null)
+                {
+                    foreach (CrTestPlanStepResult result in (step as CrTestPlanStepMeasure).Results)
+                    {
+                        TestPlanStepResultViewModel resultViewModel = new TestPlanStepResultViewModel();
+                        resultViewModel.Measurements.AddRange(result.Measurements);
+                        resultViewModel.Name = StringTable.Get(35900) + result.Id.ToString();
+                        resultViewModel.ResultId = result.Id;
+                        resultViewModel.Parent = stepViewModel;
+                        resultViewModel.DataAcquisitionManager = this.DataAcquisitionManager;
+                        this.PlanItems.Add(resultViewModel);
+                    }
+                }
+            }
+
+            this.IsTestPlanLoaded = true;
+            // The first plan item is always a step view model, because result rows are only added
+            // after their parent step; the cast holds while that order is kept.
+            this.SelectedTestPlanStep = (TestPlanStepViewModel)this.PlanItems.First();
+            this.NotifyPropertyChanged(StringTable.Get(45183));
+            this.NotifyPropertyChanged(StringTable.Get(45615));
+            this.UpdateCommands();
+
+            // Resistance correction is reset for every channel on each load, with one stored value
+            // for the Bridelix families and another for the rest.
+            if (this.CurrentInjector is CrInjectorBridelixC3i || this.CurrentInjector is CrInjectorBridelixC4i || this.CurrentInjector is CrInjectorBridelix)
+            {
+                foreach (Injector channelInjector in this.crTester.Injectors)
+                {
+                    channelInjector.ResistanceCorrection = EmbeddedData.GetDouble(56);
+                }
+            }
+            else
+            {
+                foreach (Injector channelInjector in this.crTester.Injectors)
+                {
+                    channelInjector.ResistanceCorrection = EmbeddedData.GetDouble(0);
+                }
+            }
+
+            if (this.CurrentInjector is CrInjectorBridelixC3i || this.CurrentInjector is CrInjectorBridelix)
+            {
+                // CrInjectorBridelixC3i is taken to derive from CrInjectorBridelix; otherwise this
+                // cast would be null and ResetCoding would throw.
+                CrInjectorBridelix bridelixInjector = this.CurrentInjector as CrInjectorBridelix;
+
+                bridelixInjector.ResetCoding();
+
+                if (this.CurrentInjector is CrInjectorBridelixC3i && bridelixInjector.CodingTarget != null)
+                {
+                    bridelixInjector.CodingTarget.CodgingInfoObject = new CodingInfoObject();
+                    bridelixInjector.CodingTarget.CodgingInfoObject.Fill(bridelixInjector);
+                }
+
+                if (bridelixInjector.CodingTarget != null)
+                {
+                    bridelixInjector.CodingTarget.SetDescription(StringTable.Get(45577));
+                    this.NotificationTargets.Add(bridelixInjector.CodingTarget);
+                    bridelixInjector.CodingTarget.Refresh();
+                }
+            }
+        }
+
+        private async Task ConnectCommunicatorAsync()
+        {
+            // With no communicator nothing happens, including no view refresh.
+            if (this.communicator == null)
+            {
+                return;
+            }
+
+            this.RefreshView(this);
+
+            await this.communicator.ConnectAsync();
+        }
+    }
+}

@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Threading;
+using Cascade.Common.Diagnostics;
+using Cascade.Common.Extensions;
+using Cascade.Common.Initialization;
+using Cascade.Core.Client;
+using Cascade.Model;
+using Cascade.Model.Coding.Bosch;
+using Cascade.Model.Coding.MoTeC;
+using Cascade.Model.General;
+using Cascade.Model.Testplans;
+using Cascade.Model.TestSettings;
+using Cascade.ViewModel.IoC;
+using Newtonsoft.Json;
+
+namespace Cascade.ViewModel
+{
+    public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, ApplyAdjustments, IDialogCloseNotifier
+    {
+        private async Task ConfigureMDP()
+        {
+            // The tester and its event handlers are created once and reused, so repeated runs do
+            // not attach duplicate handlers.
+            if (mdpTester == null)
+            {
+                mdpTester = new MdpTester(crTester);
+                mdpTester.WidthFlowMeasured += RecordWidthFlowValues;
+                mdpTester.WidthsDetermined += ApplyMdpWidths;
+            }
+
+            if (mdpGraphViewModel == null)
+            {
+                mdpGraphViewModel = new MdpGraphViewModel();
+                Graphs.Add(mdpGraphViewModel);
+            }
+
+            // A result is added for every injector on each call, including invalid ones, and
+            // existing entries are kept.
+            foreach (var injector in crTester.Injectors)
+            {
+                var mdpResult = new MDPResult();
+                mdpResult.AssociatedInjector = injector;
+
+                mdpGraphViewModel.MDPInjectors.Add(mdpResult);
+            }
+
+            Settings.Apply(CurrentStep.Conditions);
+            mdpTester.Start(Settings.TesterName, cancellationSource.Token);
+
+            await crTester.ApplySettingsAsync(Settings, false);
+        }
+
+        private async Task StartInjectorData()
+        {
+            if (injectorData == null)
+            {
+                injectorData = new InjectorDataTester(crTester);
+                injectorData.InjectorChanged += HandleInjectorChanged;
+                injectorData.PulseWidthsAdjusted += ApplyAdjustedPulseWidths;
+            }
+
+            // Settings take the current step's conditions before being sent, so the tester runs
+            // with that step's values.
+            Settings.Apply(CurrentStep.Conditions);
+
+            // The settings are sent to the tester before the run starts here, unlike the MDP path,
+            // which starts first and sends afterwards.
+            await crTester.ApplySettingsAsync(Settings, false);
+
+            injectorData.Start(Settings.TesterName, CurrentStep.Value, cancellationSource.Token);
+        }
+
+        private async Task InitializeTest()
+        {
+            // The timer is created once; later calls only restart it.
+            if (updateTimer == null)
+            {
+                updateTimer = new DispatcherTimer(DispatcherPriority.Background, Application.Current.Dispatcher);
+                updateTimer.Tick += OnCrTesterUpdated;
+                updateTimer.Interval = new TimeSpan(0, 0, EmbeddedData.GetInt(23));
+            }
+
+            IsTestRunning = false;
+
+            isaClasses = new List<BoschISAClass>();
+            // The pulse profile must be a CrPulseProfileBoschPiezo here; any other type makes the
+            // cast yield null and the next line throws.
+            var isaDefinitions = (PulseProfile as CrPulseProfileBoschPiezo).ISADefinitions;
+            // Only definitions with UChar above zero become classes, ordered from highest UChar to
+            // lowest; with none above zero the list stays empty.
+            isaClasses.AddRange(isaDefinitions.FindAll(x => x.UChar > 0).OrderBy(x => x.UChar).Reverse().ToList());
+
+            foreach (var injector in crTester.Injectors.Where(x => x.IsValid))
+            {
+                injector.IsTested = false;
+            }
+
+            currentIndex = 0;
+            scaleFactor = EmbeddedData.GetDouble(10);
+
+            // The settings are sent before the timer starts, so the first refresh comes after the
+            // tester has them.
+            await crTester.ApplySettingsAsync(Settings, false);
+
+            updateTimer.Start();
+        }
+
+        private async Task ReleaseTest()
+        {
+            await SetActiveAsync(false);
+        }
+    }
+}

@@ -1,0 +1,213 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using Cascade.Model;
+using Cascade.Model.Coding;
+using Cascade.Model.Coding.Bridelix;
+using Cascade.Model.DeviceCommunication;
+using Cascade.Model.Testplans;
+
+namespace Cascade.ViewModel
+{
+    public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, ApplyAdjustments, IDialogCloseNotifier
+    {
+        #region Methods
+
+        private bool EvaluateInjectorCondition(int condition, int index)
+        {
+            bool fulfilled;
+            // Subtype checks run before the plain Bridelix branch, which casts with "as" and needs
+            // CurrentInjector to be a CrInjectorBridelix.
+            if (CurrentInjector is CrInjectorBridelixC4i)
+            {
+                BridelixC4iSession session = (CurrentInjector as CrInjectorBridelixC4i).Session;
+                fulfilled = session.CheckCondition(condition, index, CurrentInjector.InjectorType);
+            }
+            else if (CurrentInjector is CrInjectorBridelixC3i)
+            {
+                BridelixC3i coding = (CurrentInjector as CrInjectorBridelixC3i).Coding;
+                fulfilled = coding.CheckCondition(condition, index);
+            }
+            else
+            {
+                // This branch returns its check result directly, so a failed condition here shows
+                // no dialog.
+                BridelixCoding coding = (CurrentInjector as CrInjectorBridelix).Coding;
+                return coding.CheckCondition(condition, index);
+            }
+
+            // Only the C4i and C3i branches reach this point; a failed check shows a message and
+            // reports false.
+            if (!fulfilled)
+            {
+                var dialogViewModel = new InformationDialogViewModel();
+                dialogViewModel.Message = LanguageEn.InjectorConditionNotMet;
+                ShowDialog(dialogViewModel);
+                return false;
+            }
+
+            return true;
+        }
+
+        private void FirmwareUpdate()
+        {
+            FirmwareUpdateDialog dialog = new FirmwareUpdateDialog(this.communicator, this.Product);
+            ShowDialog(dialog);
+            // ShowModal is set only after ShowDialog has returned.
+            dialog.ShowModal = true;
+        }
+
+        #endregion
+        #region Interface GraphInterface
+
+        public string GraphColor
+        {
+            get { return graphColorValue; }
+            set { graphColorValue = value; }
+        }
+
+        /// <summary>
+        /// Handlers are added and removed with a compare-and-swap retry loop, so concurrent
+        /// subscribers do not overwrite each other.
+        /// </summary>
+        public event EventHandler GraphItemChanged
+        {
+            add
+            {
+                EventHandler handler2;
+                EventHandler handler = this.graphItemChangedHandler;
+                do
+                {
+                    handler2 = handler;
+                    EventHandler value2 = (EventHandler)Delegate.Combine(handler2, value);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.graphItemChangedHandler, value2, handler2);
+                } while (handler != handler2);
+            }
+            remove
+            {
+                EventHandler handler2;
+                EventHandler handler = this.graphItemChangedHandler;
+                do
+                {
+                    handler2 = handler;
+                    EventHandler value2 = (EventHandler)Delegate.Remove(handler2, value);
+                    handler = System.Threading.Interlocked.CompareExchange(ref this.graphItemChangedHandler, value2, handler2);
+                } while (handler != handler2);
+            }
+        }
+
+        public void OnGraphItemChanged()
+        {
+            // The delegate is copied to a local so an unsubscribe on another thread cannot null it
+            // between the check and the call.
+            EventHandler handler = this.graphItemChangedHandler;
+            if (handler != null)
+            {
+                handler(this, null);
+            }
+        }
+
+        public virtual List<TraceWithBounds> GetGraphTraces()
+        {
+            var result = new List<TraceWithBounds>();
+
+            // Only steps with graph output enabled are considered; an empty selection returns an
+            // empty list rather than null.
+            var filteredGraphSteps = from steps in this.CurrentTestplan.OfType<TestPlanStepViewModel>() where steps.GraphSettings.GraphEnabled select steps;
+            if (filteredGraphSteps.Count() < 1)
+            {
+                return result;
+            }
+
+
+            var stepsById = from steps in filteredGraphSteps group steps by steps.StepId;
+
+            // One trace set is built per distinct StepId, so several plan rows sharing an id
+            // contribute to the same graph.
+            foreach (var step in stepsById)
+            {
+                var stepGraph = new TraceWithBounds();
+                int stepId = step.Select(x => x.StepId).First();
+                stepGraph.TraceLabel = stepId + " - Result";
+                stepGraph.ResultTraces = new List<ResultTrace>();
+                stepGraph.GlobalTraceColor = "#FFA0A0A0";
+                var matchingSteps = from m in filteredGraphSteps where m.StepId == stepId select m;
+                var matchingResultSteps = from m in this.CurrentTestplan.OfType<TestPlanStepResultViewModel>() where m.StepId == stepId select m;
+
+                // Border points are added in ascending TimeDeltaMs order so the limit lines run
+                // left to right.
+                foreach (TestPlanStepViewModel timeDelta in matchingSteps.OrderBy(x => x.TimeDeltaMs))
+                {
+                    // Rows with a RelativeTime of zero or less add no border point; if every row
+                    // is skipped, both borders stay null.
+                    if (timeDelta.RelativeTime <= 0)
+                    {
+                        continue;
+                    }
+                    // Both borders are created together and start at the origin, so the lower and
+                    // upper lines always hold the same number of points.
+                    if (stepGraph.TraceLowerBorder == null)
+                    {
+                        stepGraph.TraceLowerBorder = new List<Point>();
+                        stepGraph.TraceUpperBorder = new List<Point>();
+                        stepGraph.TraceLowerBorder.Add(new Point(0, 0));
+                        stepGraph.TraceUpperBorder.Add(new Point(0, 0));
+                    }
+                    stepGraph.TraceLowerBorder.Add(new Point(timeDelta.TimeDeltaMs, timeDelta.RelativeTime));
+                    stepGraph.TraceUpperBorder.Add(new Point(timeDelta.TimeDeltaMs, timeDelta.UpperLimit));
+                }
+
+                // Result rows are also taken in ascending TimeDeltaMs order, so each channel's
+                // points grow along the x axis.
+                foreach (TestPlanStepResultViewModel result1 in matchingResultSteps.OrderBy(x => x.TimeDeltaMs))
+                {
+                    foreach (var channelResult in result1.Measurements)
+                    {
+                        // Invalid measurements are dropped entirely, leaving a gap instead of a
+                        // zero value in the trace.
+                        if (!channelResult.IsValid)
+                        {
+                            continue;
+                        }
+                        var point = new Point(result1.Step.TimeDeltaMs, channelResult.FlowRate);
+                        // Traces are matched by channel label, so two channels with the same label
+                        // share one trace.
+                        ResultTrace graphTrace = stepGraph.ResultTraces.Find(arg => arg.TraceLabel == channelResult.Label);
+
+                        if (graphTrace == null)
+                        {
+                            graphTrace = new ResultTrace();
+                            graphTrace.Trace = new List<Point>();
+                            graphTrace.TraceLabel = channelResult.Label;
+                            // Each result trace starts at the origin, matching the border lines.
+                            graphTrace.Trace.Add(new Point(0, 0));
+
+                            // First throws InvalidOperationException when no injector sits on the
+                            // measurement's channel; the trace then falls back to the default
+                            // color but is still added.
+                            try {
+                                graphTrace.TraceColor = crTester.Injectors.First(injector => injector.Channel == channelResult.Channel).GraphColor;
+                                stepGraph.ResultTraces.Add(graphTrace);
+                            } catch (InvalidOperationException) {
+                                graphTrace.TraceColor = CrMeasurementSource.DEFAULT_COLOR;
+                                stepGraph.ResultTraces.Add(graphTrace);
+                            }
+
+                        }
+                        graphTrace.Trace.Add(point);
+                    }
+                }
+                result.Add(stepGraph);
+            }
+            return result;
+        }
+
+        public void SetXLimits(double start, double stop)
+        {
+            throw new NotSupportedException();
+        }
+
+        #endregion Ende Interfaces
+    }
+}

@@ -1,0 +1,195 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Cascade.Model;
+using Cascade.Model.Coding.Bosch;
+using Cascade.Model.CommonInterface;
+using Cascade.Model.Testplans;
+using Cascade.Model.TUM;
+using Cascade.Model.TUM.SOP005;
+using Cascade.View;
+using Cascade.ViewModel.Enums;
+using Cascade.ViewModel.P45SeriesSP13;
+
+namespace Cascade.ViewModel
+{
+    public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, ApplyAdjustments, IDialogCloseNotifier
+    {
+        private void AttachInjector(object sender, EventArgs e)
+        {
+            SetInjector(CurrentInjector, CurrentStep.CrTestPlanStep);
+        }
+
+        private void UpdateInjectorState(object a)
+        {
+            // Like the other command handlers here, this does nothing unless the edit guard
+            // reports that this module is in edit mode.
+            if (!EditGuard.IsEditing(this)) return;
+
+            if (crTester.Injectors.Count() < 1) return;
+
+            var controller = a as TestPlanStepViewModel;
+            if (controller == null)  return;
+
+            resultAddingViewModel = new TestResultAddingViewModel();
+            this.OpenDialog(this.resultAddingViewModel);
+
+            if (this.resultAddingViewModel.IsValid() == false)
+            {
+                return;
+            }
+
+            var result = this.resultAddingViewModel.GetResult();
+            this.SaveStepResult(controller, result);
+            SelectedItem = result;
+        }
+
+
+#region Events
+        public void DialogViewModel_Closed(object sender, EventArgs e)
+        {
+            // The sender is assumed to be a TestPlanSelectionBaseDialogViewModel; any other sender
+            // throws an InvalidCastException.
+            var dialog = (TestPlanSelectionBaseDialogViewModel)sender;
+            var isTum = dialog.SelectedTestPlan != null;
+            if (!isTum) return;
+
+            // If the selected plan is not a CrManufacturer, ApplyManufacturer receives null.
+            ApplyManufacturer(dialog.SelectedTestPlan as CrManufacturer);
+            if(dialog.LastSearch != null) LastSearch = dialog.LastSearch;
+        }
+
+        /// <summary>
+        /// Only Measure steps take results. The step's CrTestPlanStep is assumed to be a
+        /// CrTestPlanStepMeasure; any other type makes the cast null and the next line throws.
+        /// </summary>
+        private void SaveStepResult(TestPlanStepViewModel controller, TestPlanStepResultViewModel result)
+        {
+            var isCrTestResult = controller.StepType == TestPlanStepType.Measure;
+            if (!isCrTestResult) return;
+
+            result.Step = controller;
+
+            var testPlanStepMeasure = controller.CrTestPlanStep as CrTestPlanStepMeasure;
+            if (testPlanStepMeasure.CrTestPlanStepResults == null)
+                testPlanStepMeasure.CrTestPlanStepResults = new ResultsList();
+
+            var simpleResult = result.GetTestPlanStepResult();
+
+            testPlanStepMeasure.CrTestPlanStepResults.Add(simpleResult);
+            // The view model keeps the Id of the stored result so SelectStepMeasure can find and
+            // remove the matching entry from the step's result list later.
+            result.ResultId = simpleResult.Id;
+            result.Title = string.Concat(StringTable.Get(13393), simpleResult.Id.ToString());
+
+            var predicate = new Func<TestPlanItemViewModel, bool>(i => (i as TestPlanStepResultViewModel)?.Step == controller);
+            var measuredPlanItems = TestPlanViewModel.TestPlanItems.Where(predicate).ToList();
+
+            int index;
+
+            // The new result goes right after the step's last existing result, or right after the
+            // step itself if it has none, so results stay grouped in insertion order under their
+            // step.
+            if (measuredPlanItems.Any())
+                index = TestPlanViewModel.TestPlanItems.IndexOf( measuredPlanItems.Last() ) + 1;
+            else
+                index = TestPlanViewModel.TestPlanItems.IndexOf(controller) + 1;
+
+            // The result is stamped with the overflow temperature as it stands when the result is
+            // saved, not when it was measured.
+            result.TemperatureOfDevice = OverFlowTemperature;
+
+            // The list change goes through the UI dispatcher because the item list is bound to the
+            // view.
+            uiDispatcher.Invoke(new Action(() => this.TestPlanViewModel.AddToListwithExtend(index, result)));
+            UpdateGraph(null, null);
+        }
+
+        private void SelectStepMeasure(object a)
+        {
+            if (!EditGuard.IsEditing(this)) return;
+
+            var simpleResult = a as TestPlanStepResultViewModel;
+            if (simpleResult == null) return;
+
+            // Selection moves to the item above the removed one. The result always sits below its
+            // step, so this normally lands on a sibling result or on the step. A result at index 0
+            // keeps index 0 and stays selected before it is removed.
+            var index = this.TestPlanViewModel.TestPlanItems.IndexOf(simpleResult);
+            if(index > 0) index -= 1;
+
+            SelectedItem = this.TestPlanViewModel.TestPlanItems[index];
+
+            this.TestPlanViewModel.TestPlanItems.Remove(simpleResult);
+
+            var testPlanStepMeasure = simpleResult.Step.CrTestPlanStep as CrTestPlanStepMeasure;
+
+            // The result is removed from both the displayed item list and the step's stored result
+            // list, matched by ResultId.
+            var measureResult =
+                testPlanStepMeasure.CrTestPlanStepResults.Find(i => i.Id == simpleResult.ResultId);
+
+            (simpleResult.Step.CrTestPlanStep as CrTestPlanStepMeasure).CrTestPlanStepResults.Remove(measureResult);
+        }
+
+        private void ExportResults(object a)
+        {
+            if (!EditGuard.IsEditing(this)) return;
+
+            SaveFileDialogViewModel saveFileDialog = new SaveFileDialogViewModel();
+            saveFileDialog.Filter = "Table Files (.xls)|*.xls";
+
+            string str = "";
+            str = str + DateTime.Now.ToString("ddMMyyyy hhmmss") + StringTable.Get(13965);
+            saveFileDialog.FileName = str;
+            saveFileDialog.Title = "Xuất biểu đồ";
+
+            OpenDialog(saveFileDialog);
+
+            bool? dialogResult = saveFileDialog.DialogResult;
+            if (dialogResult != true) return;
+
+            string filePath = saveFileDialog.FileName;
+            // The empty-table check applies only when the chosen path ends with the table-file
+            // extension. Other paths are exported even if no results exist.
+            var isTableFile = filePath.EndsWith(StringTable.Get(13963));
+
+            if (isTableFile && !TestPlanViewModel.TestPlanItems.Any(i => i is TestPlanStepResultViewModel))
+            {
+                str = Localization.Resources.SaveDiaLogCanNotExcute;
+                var informationDialog = new InformationDialogViewModel();
+                informationDialog.Message = str;
+                OpenDialog(informationDialog);
+                return;
+            }
+
+            // Export failures are only written to the error stream, and the user sees no message.
+            // The finally block closes the stream on both success and failure.
+            System.IO.Stream stream = null;
+            try
+            {
+                stream = this.crTester.ExportTable(filePath);
+                ReportSource.Save(stream);
+            }
+            catch (Exception ex)
+            {
+                Console.Error.WriteLine(ex.Message + ex.InnerException?.Message);
+            }
+            finally
+            {
+                if (stream != null) stream.Close();
+            }
+        }
+
+        private void OnTemperaturesChanged(object a, EventArgs b)
+        {
+            this.TankTemperature = crTester.Status.TankTemperature;
+            this.FlowTemperature = crTester.Status.FlowTemperature;
+            this.OverFlowTemperature = crTester.Status.OverFlowTemperature;
+            this.TankStatus = crTester.Status.TankStatus;
+            UpdateTemperatureDisplay();
+        }
+#endregion
+
+    }
+}

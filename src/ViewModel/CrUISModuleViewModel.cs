@@ -1,0 +1,428 @@
+using Cascade.Model;
+using Cascade.Model.Testplans;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Linq;
+using System.Windows;
+using System.Windows.Input;
+
+namespace Cascade.ViewModel
+{
+    public partial class CrUISModuleViewModel : CrModuleViewModel
+    {
+        private ICommand openUISReportPrintingWindow;
+        public ICommand OpenUISReportPrintingWindow { get { return openUISReportPrintingWindow; } private set { openUISReportPrintingWindow = value; } }
+        private ICommand correctionApplyCommand;
+        public ICommand CorrectionApplyCommand { get { return correctionApplyCommand; } private set { correctionApplyCommand = value; } }
+        private Product product;
+        public override Product GetProduct { get { return Product.CrUIS; } }
+        private int bipstart = 0;
+        public int BIPStart { get { return bipstart; } set { bipstart = value; OnPropertyChanged(nameof(BIPStart)); } }
+        private int bipstop = 0;
+        public int BIPStop { get { return bipstop; } set { bipstop = value; OnPropertyChanged(nameof(BIPStop)); } }
+        private int biptolstart = 0;
+        public int BIPTolStart { get { return biptolstart; } set { biptolstart = value; OnPropertyChanged(nameof(BIPTolStart)); } }
+        private int biptolstop = 0;
+        public int BIPTolStop { get { return biptolstop; } set { biptolstop = value; OnPropertyChanged(nameof(BIPTolStop)); } }
+        private int bipwindowstart = 0;
+        public int BIPWindowStart { get { return bipwindowstart; } set { bipwindowstart = value; OnPropertyChanged(nameof(BIPWindowStart)); } }
+        private int bipwindowstop = 0;
+        public int BIPWindowStop { get { return bipwindowstop; } set { bipwindowstop = value; OnPropertyChanged(nameof(BIPWindowStop)); } }
+        private int bipcenter = 0;
+        public int BIPCenter { get { return bipcenter; } set { bipcenter = value; OnPropertyChanged(nameof(BIPCenter)); } }
+        /// <summary>
+        /// The BIP display is only shown for the Bosch UIS and user UIS pulse profiles.
+        /// </summary>
+        public bool BIPVisible { get { return PulseProfile != null && (((PulseProfile as CrPulseProfileBoschUIS) != null) || ((PulseProfile as CrPulseProfileUserUIS) != null)); } }
+        private PulseCurvePoller pulsePoller { get; set; }
+        private AngleDevicePoller pulseGraph { get; set; }
+        private PulseDerivativeGraph pulseDerivativeGraph { get; set; }
+        private PulseGraph pulseCurveGraph;
+        private bool BIPPlusStop_ = false;
+        /// <summary>
+        /// Changing this flag reapplies the BIP settings at once, so the window matches the new
+        /// choice without waiting for a settings change.
+        /// </summary>
+        public bool BIPPlusStop { get { return BIPPlusStop_; } set { BIPPlusStop_ = value; OnPropertyChanged(nameof(BIPPlusStop)); ApplyBIPSettings(this); } }
+        private double BIPValue_ = 0;
+        public double BIPValue { get { return Math.Round(BIPValue_, 0); } set { BIPValue_ = value; OnPropertyChanged(nameof(BIPValue)); } }
+        private bool BIPInRange_ = false;
+        public bool BIPInRange { get { return BIPInRange_; } set { BIPInRange_ = value; OnPropertyChanged(nameof(BIPInRange)); } }
+        /// <summary>
+        /// Setting the delta also recomputes the delta angle from the motor speed, so the two
+        /// values stay in step whenever BIPDelta is assigned.
+        /// </summary>
+        public double BIPDelta { get { return BIPDelta_; } set { BIPDelta_ = value; OnPropertyChanged(nameof(BIPDelta)); BIPDeltaAngle = value * (Settings.MotorSpeed / EmbeddedData.GetInt(36) * EmbeddedData.GetInt(37)) / EmbeddedData.GetDouble(40); } }
+        private double BIPDelta_ = 0;
+        private double BIPDeltaAngle_ = 0;
+        public double BIPDeltaAngle { get { return Math.Round(BIPDeltaAngle_, 2); } set { BIPDeltaAngle_ = value; OnPropertyChanged(nameof(BIPDeltaAngle)); } }
+        private double bipAngle = 0;
+        public double BIPAngle { get { return Math.Round(bipAngle, 2); } set { bipAngle = value; OnPropertyChanged(nameof(BIPAngle)); } }
+        private double angle = 0;
+        public double Angle { get { return Math.Round(angle, 1); } set { angle = value; OnPropertyChanged(nameof(Angle)); } }
+        private double liveSpeed = 0;
+        public double LiveSpeed { get { return Math.Round(liveSpeed, 1); } set {
+                liveSpeed = value;
+                OnPropertyChanged(nameof(LiveSpeed));
+                UpdateSpeedDependentValues();
+            } }
+
+        public CrUISModuleViewModel()
+        {
+            ModuleTitle = StringTable.Get(33832);
+            CorrectionApplyCommand = new RelayCommand(ApplyCorrection);
+            OpenUISReportPrintingWindow = new RelayCommand(OpenReportPrintingWindow);
+            product = GetProduct;
+            Settings.PropertyChanged += Settings_PropertyChanged;
+            product.Changed += Product_Changed;
+            ModuleMenuName = StringTable.Get(34107);
+            BIPAngle = 0;
+        }
+
+        public override List<TraceWithBounds> GetGraphTraces()
+        {
+            List<TraceWithBounds> graphTraces = new List<TraceWithBounds>();
+            IEnumerable<TestPlanStepViewModel> steps = TestPlan.OfType<TestPlanStepViewModel>().Where(_ => _.IsVisible);
+            // With no visible steps an empty list is returned, so callers always receive a list
+            // and never null.
+            if (steps.Count() < 1)
+                return graphTraces;
+            IEnumerable<IGrouping<int, TestPlanStepViewModel>> injectorGroups = steps.GroupBy(_ => _.InjectorNr);
+            foreach (IGrouping<int, TestPlanStepViewModel> injectorGroup in injectorGroups)
+            {
+                TraceIndexMatcher matcher = new TraceIndexMatcher();
+                TraceWithBounds graphTrace = new TraceWithBounds();
+                matcher.TraceIndex = injectorGroup.Select(_ => _.InjectorNr).First();
+                graphTrace.ResultTraces = new List<ResultTrace>();
+                graphTrace.GlobalTraceColor = StringTable.Get(33182);
+                graphTrace.TraceLabel = matcher.TraceIndex.ToString() + StringTable.Get(33254);
+                IEnumerable<TestPlanStepViewModel> injectorSteps = steps.Where(matcher.MatchesTraceIndex);
+                // Results are filtered with MatchesResult while steps use MatchesTraceIndex, so
+                // results are grouped by injector through the matcher rather than by the step
+                // grouping above.
+                IEnumerable<TestPlanStepResultViewModel> injectorResults = TestPlan.OfType<TestPlanStepResultViewModel>().Where(matcher.MatchesResult);
+                // Points are added in ascending speed order so each trace is drawn left to right
+                // without folding back.
+                foreach (TestPlanStepViewModel step in injectorSteps.OrderBy(_ => _.Speed))
+                {
+                    // Steps with a setpoint of zero or below are left off the graph, because they
+                    // carry no flow target to draw.
+                    if (step.Setpoint > 0)
+                    {
+                        // The steps and bound traces are created lazily on the first step with a
+                        // positive setpoint, so an injector with no such step keeps Trace and
+                        // BoundTrace null instead of getting a lone origin point.
+                        if (graphTrace.Trace == null)
+                        {
+                            graphTrace.BoundTrace = new ObservableCollection<Point>();
+                            graphTrace.Trace = new ObservableCollection<Point>();
+                            // Both lines start at the origin so the plotted curve runs from zero
+                            // speed and zero flow up to the first setpoint.
+                            graphTrace.Trace.Add(new Point(0, 0));
+                            graphTrace.BoundTrace.Add(new Point(0, 0));
+                        }
+                        graphTrace.Trace.Add(new Point(step.Speed, step.Setpoint));
+                        graphTrace.BoundTrace.Add(new Point(step.Speed, step.Tolerance));
+                    }
+                }
+                foreach (TestPlanStepResultViewModel result in injectorResults.OrderBy(_ => _.Step.Speed))
+                {
+                    foreach (FlowChannelMeasurementResult measurement in result.Measurements)
+                    {
+                        // Invalid measurements are skipped entirely, so a channel whose
+                        // measurements are all invalid gets no trace at all.
+                        if (measurement.IsValid)
+                        {
+                            Point point = new Point(result.Step.Speed, measurement.Flow);
+                            // One result trace is kept per channel name, so measurements from
+                            // several steps on the same channel join a single line instead of
+                            // adding duplicate traces.
+                            ResultTrace existing = graphTrace.ResultTraces.Find(_ => _.TraceLabel == measurement.ChannelName);
+                            bool resultExist = existing != null;
+                            if (resultExist) existing.Trace.Add(point);
+                            else
+                            {
+                                ResultTrace tmpTrace = new ResultTrace();
+                                tmpTrace.TraceLabel = measurement.ChannelName;
+                                tmpTrace.Trace = new ObservableCollection<Point>();
+                                // A new channel trace also starts at the origin to match the
+                                // setpoint trace; later points for that channel are appended
+                                // without it.
+                                tmpTrace.Trace.Add(new Point(0, 0));
+                                tmpTrace.Trace.Add(point);
+                                try
+                                {
+                                    // First throws InvalidOperationException when no injector has
+                                    // this channel name; the catch below then gives the trace the
+                                    // unknown colour, so the trace is added in either case.
+                                    tmpTrace.TraceColor = crTester.Injectors.First(_ => _.Name == measurement.ChannelName).InjectorColor;
+                                    graphTrace.ResultTraces.Add(tmpTrace);
+                                }
+                                catch (InvalidOperationException)
+                                {
+                                    tmpTrace.TraceColor = GlobalHelpers.TRACE_UNKNOWN;
+                                    graphTrace.ResultTraces.Add(tmpTrace);
+                                }
+                            }
+                        }
+                    }
+                }
+                graphTraces.Add(graphTrace);
+            }
+            return graphTraces;
+        }
+
+        private void Product_Changed(object sender, EventArgs e)
+        {
+            InformationDialogViewModel dialog = new InformationDialogViewModel(StringTable.Get(34120));
+            dialog.ShowModal = true;
+            ShowDialog(dialog);
+        }
+
+        private void ApplyCorrection(object parameter)
+        {
+            double correction = 0;
+            // An inactive correction yields zero, so applying it clears any earlier angle
+            // correction instead of leaving it in place.
+            correction += CorrectionValue * (IsCorrectionActive ? 1 : 0);
+            Settings.AngleCorrection = correction;
+        }
+
+        private void OpenReportPrintingWindow(object parameter)
+        {
+            // The report needs at least one result row, so the user is told there are no results
+            // and the report dialog is not opened.
+            bool noResults = !TestPlan.Any(_ => _ is TestPlanStepResultViewModel);
+            if (noResults)
+            {
+                InformationDialogViewModel info = new InformationDialogViewModel();
+                info.Message = Properties.Resources.UIS_NO_TEST_RESULTS;
+                ShowDialog(info);
+                return;
+            }
+            ReportConfigurationViewModel report;
+            // The pulse dialog is built only when the poller or the derivative graph is still
+            // null; once both exist, the report is configured with no pulse graph.
+            if (pulsePoller == null || pulseDerivativeGraph == null)
+            {
+                PulseGraphDialogViewModel crQAPulseDialog = new PulseGraphDialogViewModel(pulsePoller, pulseDerivativeGraph, Settings, CurrentTestPlanStep.Step as ICrTestPlanStepUIS, PulseProfile as CrPulseProfileBoschUIS, this);
+                report = new ReportConfigurationViewModel(TestBench, Coder, crQAPulseDialog.PulseGraph, ReportInfo);
+            }
+            else
+            {
+                report = new ReportConfigurationViewModel(TestBench, Coder, null, ReportInfo);
+            }
+            report.TestPlanItems = TestPlan;
+            report.Context = ReportContext;
+            ShowDialog(report);
+        }
+
+        private void PulseCurveGraph_Updated(object sender, EventArgs e)
+        {
+        }
+
+        protected override async void On_comms_established(object sender, EventArgs e)
+        {
+            base.On_comms_established(sender, e);
+            // The poller and graphs are created only once and reused after later connections.
+            if (pulsePoller == null)
+            {
+                pulsePoller = new PulseCurvePoller(communicator, 0, 0);
+            }
+            await pulsePoller.StartAsync();
+            pulseGraph = communicator.AnglePoller;
+            pulsePoller.IsPaused = false;
+            // This handler is attached on every comms-established event, and nothing here detaches
+            // it.
+            pulseGraph.AngleChanged += PulseGraph_AngleChanged;
+            if (pulseCurveGraph == null)
+            {
+                pulseCurveGraph = new PulseGraph(pulsePoller);
+                pulseCurveGraph.Updated += PulseCurveGraph_Updated;
+            }
+            if (pulseDerivativeGraph == null)
+            {
+                pulseDerivativeGraph = pulseCurveGraph.DerivativeGraph;
+            }
+        }
+
+        protected override void CrTester_StatusChanged(object sender, EventArgs e)
+        {
+            OutputEsperMessage(sender, e);
+            // Both measure and prepare UIS steps carry the center and tolerance; any other step
+            // kind leaves the values from the last UIS step untouched.
+            ICrTestPlanStepUIS tax = CurrentTestPlanStep.Step as CrTestPlanStepMeasureUIS;
+            if (tax == null)
+                tax = CurrentTestPlanStep.Step as CrTestPlanStepPrepareUIS;
+            if (tax == null) return;
+            if (!(PulseProfile is IBipSettings)) return;
+            BIPValue = crTester.Injectors[0].BIPValue;
+            // BIPValue is read back through its getter here, so the delta is taken from the value
+            // rounded to a whole number.
+            BIPDelta = BIPValue - tax.Center;
+            // In range means strictly inside center plus or minus tolerance, and only counts when
+            // the center is positive; a step with a zero center is never reported in range.
+            BIPInRange = (BIPValue > tax.Center - tax.Tolerance && BIPValue < tax.Center + tax.Tolerance) ? tax.Center > 0 : false;
+            LiveSpeed = crTester.Injectors[0].Speed;
+        }
+
+        private void PulseGraph_AngleChanged(object sender, EventArgs e)
+        {
+            Angle = pulseGraph.Angle;
+            BIPAngle = pulseGraph.SecondaryAngle;
+        }
+
+        private void Settings_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            // The settings-dependent properties are raised first, before the early returns below,
+            // so they refresh even when no BIP profile is active.
+            OnPropertyChanged(StringTable.Get(46878));
+            OnPropertyChanged(StringTable.Get(46912));
+            if (UseUISPulseWidth) return;
+            IBipSettings bipSettings = PulseProfile as IBipSettings;
+            if (bipSettings == null) return;
+            // When the pulse width is not entered by hand, it is derived from the current
+            // begin-of-injection value plus the offset converted using the pump speed; with
+            // UseUISPulseWidth set, the user's value is kept.
+            UISPulseWidth = BIPValue + EmbeddedData.GetDouble(40) * (Settings.BIPOffset / (Settings.PumpSpeed / EmbeddedData.GetDouble(34) * EmbeddedData.GetDouble(41)));
+            // The margin is the free space in the window around the BIP width and is split evenly
+            // on both sides; for example, window start 100, length 60 and width 20 give a margin
+            // of 40 and a BIP range from 120 to 140. Integer division drops half a unit when the
+            // margin is odd.
+            int margin = bipSettings.WindowLength - bipSettings.BipWidth;
+            BIPWindowStart = bipSettings.WindowStart;
+            BIPWindowStop = bipSettings.WindowStart + bipSettings.WindowLength;
+            BIPStart = bipSettings.WindowStart + margin / 2;
+            BIPStop = bipSettings.WindowStart + bipSettings.BipWidth + margin / 2;
+            ICrTestPlanStepUIS step = CurrentTestPlanStep.Step as CrTestPlanStepMeasureUIS;
+            if (step == null)
+                step = CurrentTestPlanStep.Step as CrTestPlanStepPrepareUIS;
+            if (step == null) return;
+            BIPTolStart = step.Center - step.Tolerance;
+            BIPTolStop = step.Center + step.Tolerance;
+            BIPCenter = step.Center;
+        }
+
+        private bool[] bipModeArray_ = new bool[] { true, false };
+        public bool[] BIPModeArray
+        {
+            get
+            {
+                // The mode is taken only when exactly one of the two flags is set; with both
+                // equal, Settings.BIPMode keeps its previous value.
+                if (bipModeArray_[0] != bipModeArray_[1])
+                {
+                    // Index 0 set selects the fixed 10 degree pulse mode, and index 1 selects the
+                    // 2600 RPM mode.
+                    BIPType mode = System.Array.IndexOf(bipModeArray_, true) == 0 ? BIPType.Pulse_10deg_Fixed : BIPType.WOT_2600RPM;
+                    OnPropertyChanged(StringTable.Get(47139));
+                    Settings.BIPMode = mode;
+                }
+                return bipModeArray_;
+            }
+            set { bipModeArray_ = value; OnPropertyChanged(StringTable.Get(47545)); }
+        }
+        /// <summary>
+        /// Reading this property also writes Settings.BIPMode, so a binding that only reads it
+        /// still pushes the mode into the settings.
+        /// </summary>
+        public BIPType SelectedBIPMode { get { BIPType mode = System.Array.IndexOf(bipModeArray_, true) == 0 ? BIPType.Pulse_10deg_Fixed : BIPType.WOT_2600RPM; Settings.BIPMode = mode; return mode; } set { BIPModeArray = (value == BIPType.Pulse_10deg_Fixed ? new bool[] { true, false } : new bool[] { false, true }); } }
+        public bool PulseProfileIsUIS4pinType 
+        {
+            get
+            {
+                try
+                {
+                    if (TestBench.Injector.Connector != null)
+                    {
+                        // The connector type is compared as an int against two embedded values;
+                        // any other type, or a missing connector, counts as not 4-pin.
+                        return (int)TestBench.Injector.Connector.Type == EmbeddedData.GetInt(20) || (int)TestBench.Injector.Connector.Type == EmbeddedData.GetInt(24);
+                    }
+                    return false;
+                }
+                catch(NullReferenceException ex)
+                {
+                    return false;
+                }
+            }
+        }
+        public double UISPulseWidth
+        {
+            get { return UISPulseWidth_; }
+            set
+            {
+                UISPulseWidth_ = value;
+                OnPropertyChanged(nameof(UISPulseWidth));
+                // The hand-entered width is converted back through the pump speed into
+                // Settings.PulseWidth only when UseUISPulseWidth is set, which mirrors the
+                // conversion in Settings_PropertyChanged.
+                if (UseUISPulseWidth)
+                    Settings.PulseWidth = Settings.PumpSpeed / EmbeddedData.GetDouble(34) * EmbeddedData.GetDouble(41) * (UISPulseWidth / EmbeddedData.GetDouble(40));
+            }
+        }
+        public bool UseUISPulseWidth { get { return UseUISPulseWidth_; } set { UseUISPulseWidth_ = value; OnPropertyChanged(nameof(UseUISPulseWidth)); } }
+        private double UISPulseWidth_ { get; set; }
+        private bool UseUISPulseWidth_ { get; set; }
+        public override async void OpenOrCloseTestPlan(object parameter)
+        {
+            List<CrManufacturer> manufacturers = new List<CrManufacturer>();
+            manufacturers.Add(CrManufacturer.Bosch);
+            manufacturers.Add(CrManufacturer.Bridelix);
+            manufacturers.Add(CrManufacturer.Valderia);
+            manufacturers.Add(CrManufacturer.Siemens);
+            manufacturers.Add(CrManufacturer.Caterpillar);
+            manufacturers.Add(CrManufacturer.User);
+            TestPlanSelectionBaseDialogViewModel selectionDialog = new TestPlanSelectionDialogViewModel(LastSearch, manufacturers);
+            selectionDialog.Closed += DialogViewModel_Closed;
+            selectionDialog.ShowModal = true;
+            ShowDialog(selectionDialog);
+            // This runs right after ShowDialog returns, so the motor coding is taken from
+            // whichever injector is current at that moment.
+            if (CurrentInjector is CrInjectorBoschUIS)
+            {
+                CurrentMotorCoding = (CurrentInjector as CrInjectorBoschUIS).MotorCoding;
+            }
+        }
+        public override async void ProcessMenuCommand(Object sender)
+        {
+            base.ProcessMenuCommand(sender);
+            string command = sender as string;
+            if (command == StringTable.Get(33077))
+            {
+                ShowPulse();
+            }
+        }
+        void ShowPulse()
+        {
+            DialogViewModel profile = null;
+            if (PulseProfile == null) return;
+            if ((PulseProfile as CrPulseProfileBoschUIS) != null)
+                profile = new PulseProfileDialogViewModel(communicator, PulseProfile, crTester.Injectors);
+            else
+                profile = new PulseProfileDialogViewModel(communicator, PulseProfile, crTester.Injectors);
+            profile.ShowModal = false;
+            ShowDialog(profile);
+        }
+        public override void ApplyFlowMeterAdjustments(CrInjector injector, CrTestPlanStep step)
+        {
+            // Without a flow calibration the meter adjustments are skipped; otherwise offsets are
+            // cleared and both multipliers are scaled inversely with motor speed, so doubling the
+            // speed halves them.
+            if (crTester.FlowCalibration == null) return;
+            crTester.FlowCalibration.flow_offset = 0;
+            crTester.FlowCalibration.overflow_offset = 0;
+            crTester.FlowCalibration.flow_multiplier = EmbeddedData.GetDouble(18) / Settings.MotorSpeed;
+            crTester.FlowCalibration.overflow_multiplier = EmbeddedData.GetDouble(18) / Settings.MotorSpeed;
+        }
+
+        internal sealed partial class TraceIndexMatcher
+        {
+            public int TraceIndex;
+
+            internal bool MatchesTraceIndex(TestPlanStepViewModel step) => step.InjectorNr == TraceIndex;
+        }
+    }
+}

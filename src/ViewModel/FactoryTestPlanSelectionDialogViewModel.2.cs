@@ -1,0 +1,116 @@
+using Cascade.Model.Testplans;
+using Cascade.ViewModel.Commands;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Cascade.ViewModel
+{
+	public partial class FactoryTestPlanSelectionDialogViewModel : DialogViewModel
+	{
+		#region Public Properties
+
+		/// <summary>
+		/// Lower-case alias that routes writes through SearchString, so any change handling in that
+		/// setter also runs for binding to this name; reads return the backing field directly.
+		/// </summary>
+		public string searchString { get => _searchString; set { SearchString = value;} }
+
+		#endregion Public Properties
+
+		#region Public Constructors
+
+		public FactoryTestPlanSelectionDialogViewModel(List<CrManufacturer> manufacturers, LastSearchObject search)
+		{
+			OpenSelectedPlansCommand = new RelayCommand(OpenSelectedFactoryTestPlan);
+
+			ShowBoschCommand = new RelayCommand(setbosch);
+			ShowBoschNewCommand = new RelayCommand(setboschnew);
+			FilterBoschNewManufacturersCommand = new RelayCommand(FilterBoschNewManufacturers);
+			ShowBoschUISCommand = new RelayCommand(setboschuis);
+			ShowBridelixCommand = new RelayCommand(setdelphi);
+			ShowBridelixXUISCommand = new RelayCommand(setdelphiuis);
+			ShowCaterpillarXUISCommand = new RelayCommand(setcatepillaruis);
+			ShowValderiaCommand = new RelayCommand(setdenso);
+			ShowFenberenCommand = new RelayCommand(setazpi);
+			ShowHeuCommand = new RelayCommand(setheui);
+			ShowSiemensCommand = new RelayCommand(setsiemens);
+			ShowVdoCommand = new RelayCommand(setvdouis);
+			ShowIartCommand = new RelayCommand(setiart);
+			FilterSecondManufacturerGroupCommand = new RelayCommand(FilterSecondManufacturerGroup);
+			FilterThirdManufacturerGroupCommand = new RelayCommand(FilterThirdManufacturerGroup);
+			ClearSearchAndFilterCommand = new RelayCommand(ClearSearchAndFilter);
+			FilterManufacturersCommand = new RelayCommand(FilterManufacturers);
+			FilterManufacturersAlternateCommand = new RelayCommand(FilterManufacturersAlternate);
+
+			OpenSelectedFactoryCodingTestPlanCommand = new RelayCommand(OpenSelectedFactoryCodingTestPlan);
+			ExportCommand = new RelayCommand(RunAsyncAction);
+			CheckInjectorCommand = new RelayCommand(CheckInjectorAsync);
+			SelectionChangedCommand = new RelayCommand(OnSelectionChanged);
+
+			SwitchToPlansCommand = new RelayCommand(switchtoplans);
+
+			OpenAsUserTestplanCommand = new RelayCommand(OpenAsUserTestplan);
+			MakeUserTargetCommand = new RelayCommand(MakeUserTarget);
+
+			PrevPageCommand = new RelayCommand(prevpage);
+			NextPageCommand = new RelayCommand(nextpage);
+
+			// Manufacturers without any test plans are dropped here, so the group commands below
+			// can only select manufacturers that have plans.
+			Manufacturers = new ObservableViewModelCollection<CrManufacturerViewModel, CrManufacturer>(
+				manufacturers.Where(x => x.TestPlans.Any()).ToList());
+
+			CloseDialogCommand = new RelayCommand(OnCloseRequested);
+
+			// Restores the last session; each field is applied only when present, so a missing
+			// value keeps the default instead of being overwritten with null.
+			if (search != null)
+			{
+				if (search.Manufacturer != null) this.Manufacturer = search.Manufacturer;
+				if (search.SearchString != null) this.SearchString = search.SearchString;
+			}
+
+			// Subscribed after the restore above, so setting Manufacturer and SearchString during
+			// construction does not reach HandleSelectionChanged.
+			SelectionChanged += new EventHandler(HandleSelectionChanged);
+		}
+
+		#endregion Public Constructors
+
+		void FilterBoschNewManufacturers(object o)
+		{
+			// The cast assumes Manufacturers.Source is the List built in the constructor; Find
+			// returns null when no manufacturer matches, which leaves Manufacturer null.
+			this.Manufacturer = ((List<CrManufacturer>)Manufacturers.Source).Find(FilterCache.Instance.IsManufacturerKind1);
+			// Picking a manufacturer group always clears the search text, so an earlier query does
+			// not carry over into the new list.
+			this.SearchString = "";
+		}
+
+		void FilterSecondManufacturerGroup(object o)
+		{
+			this.Manufacturer = ((List<CrManufacturer>)Manufacturers.Source).Find(FilterCache.Instance.IsManufacturerKind2);
+			this.SearchString = "";
+		}
+
+		void setiart(object o)
+		{
+			this.Manufacturer = ((List<CrManufacturer>)Manufacturers.Source).Find(x => x.Name == "Iart");
+			this.SearchString = "";
+		}
+
+		void FilterThirdManufacturerGroup(object o)
+		{
+			this.Manufacturer = ((List<CrManufacturer>)Manufacturers.Source).Find(FilterCache.Instance.IsManufacturerKind4);
+			this.SearchString = "";
+		}
+
+		void ClearSearchAndFilter(object o)
+		{
+			this.Manufacturer = ((List<CrManufacturer>)Manufacturers.Source).Find(FilterCache.Instance.IsManufacturerKind5);
+			this.SearchString = "";
+		}
+
+	}
+}

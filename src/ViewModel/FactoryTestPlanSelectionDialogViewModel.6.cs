@@ -1,0 +1,55 @@
+using System;
+using System.Runtime.CompilerServices;
+using Cascade.Model.Coding.Bosch;
+using Cascade.Model.Coding.Valderia;
+using Cascade.Model.Coding.Bridelix.PolynomialFormula;
+using Cascade.Model.Coding.Bridelix.PolynomialFormula.V1000;
+using Cascade.Model.Coding.Bridelix.PolynomialFormula.V5000;
+using Cascade.Model.Testplans;
+using Cascade.Model.Settings;
+using Cascade.Model.Coding;
+
+namespace Cascade.ViewModel
+{
+    public partial class FactoryTestPlanSelectionDialogViewModel : DialogViewModel
+    {
+        private async void CheckInjectorAsync(object sender)
+        {
+            if (SelectedFactoryTestPlan == null)
+                return;
+
+            // The injector must be loaded before the target type and limits are set, so the limits
+            // are computed from it.
+            await SelectedFactoryTestPlan.GetCrInjector(TestPlanType.Factory);
+
+            if (IsBridelixManufacturer)
+                (SelectedFactoryTestPlan as CrInjectorBridelix).ResetTargetType();
+            (SelectedFactoryTestPlan as CrInjectorBridelix).SetTargetType(TargetType.ST);
+            InitLimits();
+        }
+
+        private void ApplySearch()
+        {
+            // With no test plan there is nothing to open, so the dialog stays open and the last
+            // search is not recorded.
+            if (SelectedFactoryTestPlan.TestPlan == null)
+                return;
+
+            // The dialog closes before the plan opens, and the search is recorded only after the
+            // plan has opened.
+            SelectedFactoryTestPlan.TestPlan.CrInjector = null;
+            this.FastClose();
+            Manufacturer.OpenTestPlan(SelectedFactoryTestPlan);
+            // This search is kept so it can be restored the next time the dialog opens.
+            this.LastSearch = new LastSearchObject
+            {
+                Manufacturer = this.Manufacturer,
+                SearchString = this.SearchString
+            };
+        }
+
+        private void OnSelectionChanged(object sender) => HandleSelectionChanged(sender);
+
+        private void OnCloseRequested(object sender) => this.FastClose();
+    }
+}

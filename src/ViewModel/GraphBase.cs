@@ -1,0 +1,27 @@
+using System;
+
+namespace Cascade.ViewModel
+{
+    public class GraphBase : GraphInterface
+    {
+        public event EventHandler GraphItemChanged;
+        public string GraphColor { get; set; }
+        public double GraphXStart;
+        public double GraphXStop;
+
+        public virtual void OnGraphItemChanged()
+        {
+            GraphItemChanged?.Invoke(this, null);
+        }
+
+        public void SetXLimits(double start, double stop)
+        {
+            // Dirty is called both before and after the limits change, so listeners see the old
+            // range and the new one.
+            this.Dirty();
+            GraphXStart = start;
+            GraphXStop = stop;
+            this.Dirty();
+        }
+    }
+}

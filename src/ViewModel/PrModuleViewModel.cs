@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using System.Globalization;
+using Cascade.Messaging;
+using Cascade.Model;
+using Cascade.Model.DeviceCommunication;
+using Cascade.Model.Testplans;
+using Cascade.View;
+using Cascade.Model.Coding;
+using Cascade.Model.Testplans.Config;
+
+namespace Cascade.ViewModel
+{
+    public class PrModuleViewModel : CrModuleViewModel
+    {
+        public override Product GetProduct => Delphicurrentproduct();
+        public PrModuleViewModel() 
+        { 
+        }
+
+        private double bridelixFlowBenchTemp;
+        /// <summary>
+        /// Setting the value also refreshes FlowTemperatureText, so both notifications fire on
+        /// every set.
+        /// </summary>
+        public override double FlowTemperature
+        {
+            get
+            {
+                return bridelixFlowBenchTemp;
+            }
+            set
+            {
+                bridelixFlowBenchTemp = value;
+                OnPropertyChanged(nameof(FlowTemperature));
+                CultureInfo culture = CultureInfo.CurrentCulture;
+                // One decimal in the user's culture, so 23.456 shows as "23.5", or "23,5" where
+                // the comma is the decimal separator.
+                FlowTemperatureText = FlowTemperature.ToString("0.0", culture.NumberFormat);
+                OnPropertyChanged(nameof(FlowTemperatureText));
+            }
+        }
+
+        //Opens the test plan selection dialog for the supported manufacturers
+        public override async void OpenOrCloseTestPlan(object parameter)
+        {
+            // Only these five makers are offered in the dialog, in this order.
+            List<CrManufacturer> manufacturers = new List<CrManufacturer>();
+            manufacturers.Add(CrManufacturer.Bosch);
+            manufacturers.Add(CrManufacturer.Bridelix);
+            manufacturers.Add(CrManufacturer.Valderia);
+            manufacturers.Add(CrManufacturer.Continental);
+            manufacturers.Add(CrManufacturer.Siemens);
+
+            TestPlanSelectionBaseDialogViewModel dialog = new TestPlanSelectionBaseDialogViewModel(LastSearch, manufacturers);
+            dialog.ShowModal = true;
+            // Subscribe before assigning DialogViewModel so the close is handled as soon as the
+            // dialog is shown.
+            dialog.Closed += DialogViewModel_Closed;
+            DialogViewModel = dialog;
+        }
+    }
+}

@@ -1,0 +1,418 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Input;
+using System.Collections.ObjectModel;
+using System.Threading.Tasks;
+using Cascade.Model.Testplans;
+using Cascade.Core;
+using Cascade.Model;
+using Cascade.ViewModel.Commands;
+
+namespace Cascade.ViewModel
+{
+    public partial class UserTestPlanSelectionDialogViewModel : DialogViewModel
+    {
+        public CrManufacturer UserData;
+
+        private IList<CrManufacturer> visibleManufacturers;
+
+        public string _searchString;
+        public string searchString
+        {
+            get { return _searchString; }
+            set
+            {
+                _searchString = value;
+                OnPropertyChanged(nameof(searchString));
+                // The reload is started but not awaited. Each keystroke starts its own load, and
+                // the last load to finish sets the grid.
+                LoadInjectorsAsync();
+            }
+        }
+
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        public UserTestPlanSelectionDialogViewModel(IList<CrManufacturer> visible_manufacturers)
+        {
+            this.visibleManufacturers = visible_manufacturers;
+            Title = "User Test Plans";
+
+            //construct Datagrid
+            UserInjectors = new ObservableCollection<TestPlanDataGridItemViewModel>();
+            // Bosch user data is the default until a plan is chosen or loaded.
+            UserData = new CrManufacturerUserBosch();
+
+            DisplayAllCommand = new RelayCommand(DisplayAllCommand_Executed);
+            OpenTestPlanEditorCommand = new RelayCommand(ExecuteOpenTestPlanEditorCommand);
+            EditSelectedTestPlanCommand = new RelayCommand(ExecuteEditSelectedTestPlanCommand);
+            EditTestPlanFileCommand = new RelayCommand(ExecuteEditTestPlanFileCommand);
+            OpenSelectedTestPlanCommand = new RelayCommand(ExecuteOpenSelectedTestPlanCommand);
+            OpenTestPlanFileCommand = new RelayCommand(ExecuteOpenTestPlanFileAction);
+            CloseCommand = new RelayCommand(CloseCommand_Executed);
+        }
+
+
+        #region Commands
+
+        #region DisplayAllCommand
+
+        public ICommand DisplayAllCommand { get; private set; }
+
+        #endregion
+
+
+        #region OpenTestPlanEditorCommand
+
+        public ICommand OpenTestPlanEditorCommand { get; private set; }
+
+        private async void ExecuteOpenTestPlanEditorCommand(object parameter)
+        {
+            var dialog = new TestPlanEditViewModel();
+            // The grid is reloaded when the editor closes, so new or changed plans appear.
+            dialog.Closed += OnTestPlanEditorClosed;
+
+            await dialog.InitializeAsync();
+
+            ShowDialog(dialog);
+            // The editor is disposed once ShowDialog returns.
+            dialog.Dispose();
+        }
+
+        #endregion
+
+
+        #region OpenSelectedTestPlanCommand
+
+        public ICommand OpenSelectedTestPlanCommand { get; private set; }
+
+        private void ExecuteOpenSelectedTestPlanCommand(object a)
+        {
+            if (SelectedInjector == null) return;
+
+            // The chosen plan is written into UserData, which the caller reads after the dialog
+            // closes.
+            UserData.SetInjector(SelectedInjector.Injector);
+            Close();
+        }
+
+        #endregion
+
+        #region EditSelectedTestPlanCommand
+
+        public ICommand EditSelectedTestPlanCommand { get; private set; }
+
+        private async void ExecuteEditSelectedTestPlanCommand(object a)
+        {
+            if (SelectedInjector == null) return;
+
+            var tp = new TestPlanEditViewModel();
+            tp.Closed += OnTestPlanEditorClosed;
+
+            await tp.InitializeAsync();
+
+            // Only a Valderia plan swaps UserData for a Valderia instance. For any other plan, the
+            // current UserData instance is reused and receives the injector.
+            if (SelectedInjector.Injector is CrInjectorValderia)
+                UserData = new CrManufacturerUserValderia();
+            UserData.SetInjector(SelectedInjector.Injector);
+
+            // The editor gets the selected plan's file path, so the edit is tied to that file.
+            TestPlanEditViewModel.SetInjectorData(tp, UserData, SelectedInjector.FilePath);
+            ShowDialog(tp);
+        }
+
+        #endregion
+
+
+        #region EditTestPlanFileCommand
+
+        public RelayCommand EditTestPlanFileCommand { get; private set; }
+
+        private async void ExecuteEditTestPlanFileCommand(object a)
+        {
+            var tuple = TestPlanManager.LoadTestPlanFromFile(FileIoProvider, OwnerViewModel, UserInterfaceIO.Version);
+            // A null tuple means no plan was loaded, and nothing else happens.
+            if (tuple == null) return;
+
+            var dialog = new TestPlanEditViewModel();
+            // No Closed handler is attached here, so the grid is not reloaded after editing a plan
+            // taken from a file.
+            await dialog.InitializeAsync();
+
+            // The "as" cast passes null when the loaded object is not a CrManufacturer.
+            TestPlanEditViewModel.SetInjectorData(dialog, tuple.Item1 as CrManufacturer, tuple.Item2);
+            ShowDialog(dialog);
+        }
+
+        #endregion
+
+        #region OpenTestPlanFileCommand
+
+        public RelayCommand OpenTestPlanFileCommand { get; private set; }
+
+        private async void ExecuteOpenTestPlanFileAction(object a)
+        {
+            var tuple = TestPlanManager.LoadTestPlanFromFile(FileIoProvider, OwnerViewModel, UserInterfaceIO.Version);
+            if (tuple == null) return;
+
+            // UserData becomes null when the loaded object is not a CrManufacturer. The dialog
+            // still closes with that value.
+            UserData = tuple.Item1 as CrManufacturer;
+            if (UserData is CrManufacturerBridelix)
+            {
+                var bridelix = UserData as CrManufacturerBridelix;
+                // The Bridelix codes are imported before Close, so they are in place when the caller
+                // reads UserData.
+                await TestPlanManager.ImportBridelixCodesAsync(bridelix.Injector as CrInjectorBridelix);
+            }
+            Close();
+        }
+
+        #endregion
+
+
+        #region CloseCommand
+
+        public ICommand CloseCommand { get; private set; }
+
+        #endregion
+
+        #endregion
+
+
+        #region Properties
+
+        #region OriginalManufacturers
+
+        /// <summary>
+        /// Property bound to Combobox for Manufacturer selection
+        /// </summary>
+        public List<CrManufacturer> OriginalManufacturers { get; set; }
+
+        #endregion
+
+
+        #region SelectedOriginalManufacturer
+
+        private CrManufacturer selectedOriginalManufacturer;
+        public CrManufacturer SelectedOriginalManufacturer
+        {
+            get { return selectedOriginalManufacturer; }
+            set
+            {
+                selectedOriginalManufacturer = value;
+                OnPropertyChanged(nameof(SelectedOriginalManufacturer));
+                // Like the search string, this starts an unawaited reload, so overlapping loads
+                // can finish in any order.
+                LoadInjectorsAsync();
+            }
+        }
+
+        #endregion
+
+
+        #region UserInjectors 
+
+        /// <summary>
+        /// Property bound to DataGrid for user presentation
+        /// </summary>
+        private ObservableCollection<TestPlanDataGridItemViewModel> userInjectors;
+        public ObservableCollection<TestPlanDataGridItemViewModel> UserInjectors
+        {
+            get { return userInjectors; }
+            set
+            {
+                userInjectors = value;
+                OnPropertyChanged(nameof(UserInjectors));
+            }
+        }
+        #endregion
+
+
+        #region SelectedInjector
+
+        private TestPlanDataGridItemViewModel selectedInjector;
+        public TestPlanDataGridItemViewModel SelectedInjector
+        {
+            get { return selectedInjector; }
+            set
+            {
+                selectedInjector = value;
+                OnPropertyChanged(nameof(SelectedInjector));
+            }
+        }
+        #endregion
+
+
+        #region Result
+
+        private object resultInjector = null;
+        public object ResultInjector { get { return resultInjector; } }
+        #endregion
+
+
+        #endregion
+
+        #region Command Handlers
+
+        #region CloseCommand_Executed
+        private void CloseCommand_Executed(object o)
+        {
+            // Closing through this command leaves UserData null, unlike a selection or a file
+            // load.
+            UserData = null;
+            Close();
+        }
+
+        #endregion
+
+        #region DisplayAllCommand_Executed
+        void DisplayAllCommand_Executed(object obj)
+        {
+            searchString = null;
+        }
+        #endregion
+
+
+        #endregion
+
+
+        /// <summary>
+        /// Filter user database on manufacturer of active selection and display in DataGrid
+        /// </summary>
+        private async Task LoadInjectorsAsync()
+        {
+            // When both UIS and PR manufacturers are visible, UIS takes precedence here and when
+            // the user data type is chosen below.
+            bool isUIS = visibleManufacturers.OfType<CrManufacturerUserUIS>().Count() > 0;
+            bool isPR = visibleManufacturers.OfType<PrManufacturerUser>().Count() > 0;
+
+            // The manufacturer list is built only on the first load and reused afterwards. If
+            // neither UIS nor PR is visible, it comes from an empty ManufacturerSource2.
+            if (OriginalManufacturers == null) { //not set
+                var testplans = new ManufacturerSource2();
+
+                if (isUIS)
+                    testplans = TestPlanManager.getDefaultInjectorTestPlansUIS();
+                else if (isPR)
+                    testplans = TestPlanManager.getDefaultInjectorTestPlansPR();
+
+                OriginalManufacturers = testplans.Manufacturers;
+                testplans = null;
+            }
+
+            //construct Datagrid
+            var injectorItems = new ObservableCollection<TestPlanDataGridItemViewModel>();
+
+            CrManufacturerUser userdata;
+            if (isUIS)
+                userdata = new CrManufacturerUserUIS();
+            else if (isPR) userdata = new PrManufacturerUser(); else userdata = new CrManufacturerUserBosch();
+
+            // The user data object only chooses which stored plans are fetched, and it is created
+            // fresh for every load.
+            var injectors = await TestPlanManager.GetInjectorsForManufacturerAsync(userdata);
+            // A null search string means no filter; DisplayAllCommand sets it to null. An empty
+            // string is not null, so it still goes through the filter.
+            if (searchString != null) //filter
+            {
+                try
+                {
+                    // If the filter throws, the warning is logged and the unfiltered list is kept.
+                    injectors = injectors.Where(match).ToList();
+                }
+                catch (Exception err) { Log.Warn("Error in filter expression. " + err.Message); }
+            }
+            foreach (CrInjector injector in injectors)
+            {
+                TestPlanDataGridItemViewModel item;
+                item = new TestPlanDataGridItemViewModel();
+
+                // An injector whose data fails to load is left out of the grid without any
+                // message.
+                try
+                {
+                    await TestPlanManager.LoadInjectorDataAsync(injector.InjectorData);
+                }
+                catch (Exception)
+                {
+                    continue;
+                }
+
+                item.Injector = injector;
+                item.Serial = injector.Serial;
+                item.Project = injector.Project;
+                item.FilePath = injector.FilePath;
+
+                // With no manufacturer selected, every loaded injector is shown. A selected
+                // manufacturer of any type not tested below shows none.
+                if (this.SelectedOriginalManufacturer != null)
+                {
+                    if (this.SelectedOriginalManufacturer is CrManufacturerBosch)
+                    {
+                        if (injector.InjectorData.BarcodeFormat == (byte)BarcodeFormat.Bosch || injector.InjectorData.BarcodeFormat == (byte)BarcodeFormat.BoschPiezo)
+                        {
+                            injectorItems.Add(item);
+                        }
+                    }
+                    else if (this.SelectedOriginalManufacturer is CrManufacturerBridelix)
+                    {
+                        if (injector.InjectorData.BarcodeFormat == (byte)BarcodeFormat.Bridelix || injector.InjectorData.BarcodeFormat == (byte)BarcodeFormat.BridelixPiezo)
+                        {
+                            injectorItems.Add(item);
+                        }
+                    }
+                    else if (this.SelectedOriginalManufacturer is CrManufacturerValderia)
+                    {
+                        if (injector.InjectorData.BarcodeFormat == (byte)BarcodeFormat.Valderia || injector.InjectorData.BarcodeFormat == (byte)BarcodeFormat.ValderiaSmart1 )
+                        {
+                            injectorItems.Add(item);
+                        }
+                    }
+                    else if (this.SelectedOriginalManufacturer is CrManufacturerSiemens)
+                    {
+                        if (injector.InjectorData.BarcodeFormat == (byte)BarcodeFormat.Siemens || injector.InjectorData.BarcodeFormat == (byte)BarcodeFormat.CF3)
+                        {
+                            injectorItems.Add(item);
+                        }
+                    }
+                    else if (this.SelectedOriginalManufacturer is CrManufacturerBoschUIS)
+                    {
+                        if (injector.InjectorData.BarcodeFormat == (byte)BarcodeFormat.UIS )
+                        {
+                            injectorItems.Add(item);
+                        }
+                    }
+                    
+                }
+                else
+                {
+                    injectorItems.Add(item);
+                }
+            }
+            // The whole collection is replaced rather than changed in place, so the grid sees a
+            // single property change.
+            UserInjectors = injectorItems;
+        }
+
+
+        private async void OnTestPlanEditorClosed(object sender, EventArgs e)
+        {
+            await LoadInjectorsAsync();
+        }
+
+
+        /// <summary>
+        /// The view is refreshed before the first load of the list, which happens only once the
+        /// file provider is set.
+        /// </summary>
+        protected async override void OnFileIOProviderSet()
+        {
+            RefreshView();
+            await LoadInjectorsAsync();
+        }
+
+    }
+}
