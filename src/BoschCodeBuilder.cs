@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Cascade.Common.Diagnostics.Logging;
 using Cascade.Model.Coding.Bosch;
 
 internal sealed class BoschCodeBuilder

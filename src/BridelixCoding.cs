@@ -2,8 +2,6 @@ using Cascade.Model;
 using Cascade.Model.Coding;
 using Cascade.Model.Coding.Bridelix;
 using Cascade.Model.Testplans;
-using Cascade.Model.Utilities;
-using Cascade.Properties.Languages;
 using System.Collections.Generic;
 using System.Linq;
 

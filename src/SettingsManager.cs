@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Cascade.Model.DeviceCommunication;
 using Cascade.Model.Settings;
-using Cascade.Core;
 
 /// <summary>
 /// Builds the standard setting list and re-raises every setting's change event on each device

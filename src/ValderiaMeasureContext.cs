@@ -1,5 +1,4 @@
 using System;
-using Cascade.Lib.Util;
 using Cascade.Model.Coding.Valderia;
 
 internal sealed class ValderiaMeasureContext : ValderiaCodeEncoder

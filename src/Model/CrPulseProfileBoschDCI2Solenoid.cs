@@ -1,9 +1,3 @@
-using Cascade.Core.Client.View.Interfaces;
-using Cascade.Model.Auxiliary;
-using Cascade.Model.Codebase.DCI2;
-using Cascade.Model.Database;
-using Cascade.Model.Discrepancies;
-using Cascade.Model.DISS;
 using Cascade.Model.Testplans;
 using System;
 using System.Collections.Generic;

@@ -10,12 +10,7 @@ namespace Cascade.Model
     using System.Xml.Serialization;
     using Cascade.Model.Coding;
     using Cascade.Model.Coding.Bosch;
-    using Cascade.Model.Common;
     using Cascade.Model.DeviceCommunication;
-    using Cascade.Model.DeviceCommunication.Kistler;
-    using Cascade.Model.Extensions;
-    using Cascade.Model.Kernel;
-    using Cascade.Model.Storage;
     using Cascade.Model.Testplans;
 
     public class CrPulseProfileBoschDCIPiezo : CrPulseProfileBoschPiezo

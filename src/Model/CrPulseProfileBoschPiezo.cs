@@ -1,4 +1,3 @@
-using Cascade.Model.Csv;
 using System;
 using System.Collections.Generic;
 using System.Data;

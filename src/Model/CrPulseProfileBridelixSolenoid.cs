@@ -1,8 +1,5 @@
-using Cascade.Core;
 using Cascade.Model.Coding;
-using Cascade.Model.Coding.DataExport;
 using Cascade.Model.DeviceCommunication;
-using Cascade.Model.Protocol;
 using Cascade.Model.Testplans;
 using Cascade.ViewModel;
 using System;

@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Threading.Tasks;
 using System.Xml.Serialization;
-using Cascade.Model.DbConnection;
-using Cascade.Model.Login;
 using Cascade.Model.Testplans;
-using Cascade.View.Misc;
 
 namespace Cascade.Model
 {

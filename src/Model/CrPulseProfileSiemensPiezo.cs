@@ -1,4 +1,3 @@
-using Cascade.Model.Coding.SiemensInjector;
 using Cascade.Model.DeviceCommunication;
 using System;
 using System.Data;

@@ -1,10 +1,8 @@
 using System;
 using System.Data;
 using System.Data.Common;
-using Cascade.Model.DeviceCommunication.Devices;
 using System.Xml.Serialization;
 using System.Threading.Tasks;
-using Cascade.Model.Coding.Bosch.Internal;
 
 namespace Cascade.Model
 {

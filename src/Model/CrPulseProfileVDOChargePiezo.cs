@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Threading.Tasks;
-using Cascade.Resources.Localization;
 
 namespace Cascade.Model
 {

@@ -1,8 +1,6 @@
 using Cascade.Model.Coding;
 using Cascade.Model.Coding.Bosch;
 using Cascade.Model.Testplans;
-using Cascade.Model.Testplans.TestActions;
-using Cascade.Model.Testplans.VDO;
 using Cascade.ViewModel;
 using System;
 using System.Data;

@@ -1,7 +1,6 @@
 namespace Cascade.Model
 {
     using Cascade.Model.Coding;
-    using Cascade.Model.Files;
     using Cascade.Model.Testplans;
     using Cascade.Resources;
     using System;

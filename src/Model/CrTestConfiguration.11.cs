@@ -5,12 +5,8 @@ using System.Threading;
 
 namespace Cascade.Model
 {
-    public class CrTestConfiguration : INotifyPropertyChanged
+    public partial class CrTestConfiguration : INotifyPropertyChanged
     {
-        private int gainStep;
-        private int flowMinValue;
-        private int calibrationStep;
-        private PropertyChangedEventHandler propertyChangedHandler;
         public int PulseWidthCorrection
         {
             get

@@ -3,10 +3,7 @@ using System.IO.Ports;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using Cascade.Model.ConfigurationDir;
 using Cascade.Model.DeviceCommunication;
-using Cascade.ViewModels;
-using Cascade.ViewModels.Authorization;
 using Newtonsoft.Json;
 
 namespace Cascade.Model

@@ -1,9 +1,4 @@
-using Cascade.Contracts;
-using Cascade.Core;
-using Cascade.Core.Client;
-using Cascade.Core.Contracts;
 using Cascade.Model.DeviceCommunication;
-using Cascade.Model.InjectorISA;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;

@@ -1,11 +1,5 @@
-using Cascade.Infrastructure.Enumerations;
-using Cascade.Model.Bosch;
 using Cascade.Model.Coding;
-using Cascade.Model.DatabaseAccess;
 using Cascade.Model.DeviceCommunication;
-using Cascade.Model.External;
-using Cascade.Model.Helpers;
-using Cascade.Model.InjectorAndPoller;
 using Cascade.Model.Testplans;
 using System;
 using System.Runtime.CompilerServices;

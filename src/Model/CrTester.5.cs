@@ -1,19 +1,8 @@
 namespace Cascade.Model
 {
     using Cascade.Model.Coding;
-    using Cascade.Model.Common;
-    using Cascade.Model.CrTest;
-    using Cascade.Model.Database;
-    using Cascade.Model.DataModels;
-    using Cascade.Model.Dcl;
     using Cascade.Model.DeviceCommunication;
-    using Cascade.Model.EOL_Reporting;
-    using Cascade.Model.I2C;
-    using Cascade.Model.PlanDefinition;
     using Cascade.Model.Settings;
-    using Cascade.Model.UI;
-    using Cascade.Service.Core;
-    using Cascade.Tools.Dispatcher;
     using Cascade.ViewModel;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Converters;

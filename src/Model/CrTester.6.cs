@@ -1,7 +1,5 @@
 using Cascade.Model.Coding;
 using Cascade.Model.DeviceCommunication;
-using Cascade.Model.DeviceCommunication.CanBus;
-using Cascade.Model.DeviceCommunication.DeviceDiagnostics;
 using Cascade.Model.Settings;
 using System;
 using System.Collections.Generic;

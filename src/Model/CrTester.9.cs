@@ -1,16 +1,10 @@
 using System;
 using System.Threading.Tasks;
 using System.Windows;
-using Cascade.ExtensionMethods;
-using Cascade.Globalization;
 using Cascade.Model.Coding;
 using Cascade.Model.Coding.Bosch;
-using Cascade.Model.Configuration;
 using Cascade.Model.DeviceCommunication;
-using Cascade.Model.Reporting;
 using Cascade.Model.Testplans;
-using Cascade.Model.FunctionVersion;
-using Cascade.Utils;
 using Cascade.ViewModel;
 
 namespace Cascade.Model

@@ -1,17 +1,7 @@
-using AuxToolsLib;
-using Cascade.Common.Diagnostics;
-using Cascade.Model.Calibration;
 using Cascade.Model.Coding;
-using Cascade.Model.Comparators;
 using Cascade.Model.DeviceCommunication;
-using Cascade.Model.Import;
 using Cascade.Model.Testplans;
 using Cascade.Properties;
-using Doodads.Data;
-using Doodads.StaticExceptions;
-using Doodads.Units;
-using Doodads.Units.TiRoJu;
-using Doodads.WpfFramework;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -3,9 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
-using Cascade.Common.Enums;
 using Cascade.Model.DeviceCommunication;
-using Cascade.Model.Logging;
 
 namespace Cascade.Model
 {

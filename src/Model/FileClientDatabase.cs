@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Cascade.Resources.Localization;
 using Cascade.ViewModel;
 
 namespace Cascade.Model

@@ -1,7 +1,4 @@
 using Cascade.Model.Coding.Bosch;
-using Cascade.Model.Coding.InjectorCode;
-using Cascade.Model.Coding.InjectorCode.EMEA;
-using Cascade.Model.DataCollection;
 using Cascade.Model.DeviceCommunication;
 using System;
 using System.Linq;

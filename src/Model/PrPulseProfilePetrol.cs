@@ -1,11 +1,6 @@
-using Cascade.Library;
-using Cascade.ModelParts.Coding;
 using Cascade.Model.Coding;
 using Cascade.Model.DeviceCommunication;
 using Cascade.Model.Testplans;
-using Cascade.ViewModel.DeviceMethods;
-using Cascade.ViewModel.TestPlanParts;
-using Cascade.ViewModel.TestPlanParts.TestStepsList;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Threading.Tasks;
-using Cascade.Model.Coding.Numbers;
 using Cascade.Model.DeviceCommunication;
 
 namespace Cascade.Model

@@ -1,10 +1,5 @@
-using Cascade.Commands;
-using Cascade.Communication.CommOperations;
 using Cascade.Model.Coding;
 using Cascade.Model.DeviceCommunication;
-using Cascade.Model.Port;
-using Cascade.Model.Shared;
-using Cascade.Model.Shared.Filters;
 using Cascade.Model.Testplans;
 using System;
 using System.Collections.Generic;

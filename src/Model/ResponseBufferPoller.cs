@@ -1,7 +1,4 @@
-using Cascade.Model.Coding.Bridelix.Web;
-using Cascade.Model.Coding.Renault;
 using Cascade.Model.DeviceCommunication;
-using Cascade.Model.Search;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -1,6 +1,4 @@
-using Cascade.GlobalEvents;
 using Cascade.Model.DeviceCommunication;
-using Cascade.Utils;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

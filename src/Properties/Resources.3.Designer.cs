@@ -8,26 +8,26 @@ namespace Cascade.Properties {
     // with the /str option, or rebuild your VS project.
     public partial class Resources {
         
-        public static string dialogbutton_code_injector => ResourceManager.GetString("dialogbutton_code_injector", fx);
+        public static string dialogbutton_code_injector => ResourceManager.GetString("dialogbutton_code_injector", resourceCulture);
         
-        public static string dialogbutton_code_user_target => ResourceManager.GetString("dialogbutton_code_user_target", fx);
+        public static string dialogbutton_code_user_target => ResourceManager.GetString("dialogbutton_code_user_target", resourceCulture);
         
-        public static string dialogbutton_create_new => ResourceManager.GetString("dialogbutton_create_new", fx);
+        public static string dialogbutton_create_new => ResourceManager.GetString("dialogbutton_create_new", resourceCulture);
         
-        public static string dialogbutton_display_all => ResourceManager.GetString("dialogbutton_display_all", fx);
+        public static string dialogbutton_display_all => ResourceManager.GetString("dialogbutton_display_all", resourceCulture);
         
-        public static string dialogbutton_edit_file => ResourceManager.GetString("dialogbutton_edit_file", fx);
+        public static string dialogbutton_edit_file => ResourceManager.GetString("dialogbutton_edit_file", resourceCulture);
         
-        public static string dialogbutton_edit_selected => ResourceManager.GetString("dialogbutton_edit_selected", fx);
+        public static string dialogbutton_edit_selected => ResourceManager.GetString("dialogbutton_edit_selected", resourceCulture);
         
-        public static string dialogbutton_make_user_target => ResourceManager.GetString("dialogbutton_make_user_target", fx);
+        public static string dialogbutton_make_user_target => ResourceManager.GetString("dialogbutton_make_user_target", resourceCulture);
         
-        public static string dialogbutton_open_as_user_testplan => ResourceManager.GetString("dialogbutton_open_as_user_testplan", fx);
+        public static string dialogbutton_open_as_user_testplan => ResourceManager.GetString("dialogbutton_open_as_user_testplan", resourceCulture);
         
-        public static string dialogbutton_open_file => ResourceManager.GetString("dialogbutton_open_file", fx);
+        public static string dialogbutton_open_file => ResourceManager.GetString("dialogbutton_open_file", resourceCulture);
         
-        public static string dialogbutton_open_selected => ResourceManager.GetString("dialogbutton_open_selected", fx);
+        public static string dialogbutton_open_selected => ResourceManager.GetString("dialogbutton_open_selected", resourceCulture);
         
-        public static string dialogbutton_user_testplans => ResourceManager.GetString("dialogbutton_user_testplans", fx);
+        public static string dialogbutton_user_testplans => ResourceManager.GetString("dialogbutton_user_testplans", resourceCulture);
     }
 }

@@ -8,7 +8,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 using Cascade.ViewModel;
-using Cascade.Util;
 
 namespace Cascade.View
 {

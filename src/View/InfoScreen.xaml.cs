@@ -3,7 +3,6 @@ namespace Cascade.View
     #region Using Directives
 
     using Cascade.Model;
-    using Cascade.View.Helpers;
     using Cascade.ViewModel;
     using System.Windows;
     using System.Windows.Controls;

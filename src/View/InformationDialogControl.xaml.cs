@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Cascade.Model.AutomatedXportTool;
 
 namespace Cascade.View
 {

@@ -1,4 +1,3 @@
-using Cascade.Model.Data;
 using Cascade.Resources;
 using Cascade.ViewModel;
 using System.Windows;

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Data;
 using System.Globalization;
-using Cascade.Model.Data;
 
 namespace Cascade.View
 {

@@ -1,6 +1,5 @@
 namespace Cascade.View
 {
-    using Cascade.Model.Project;
     using Cascade.ViewModel;
     using System.Windows;
     using System.Windows.Controls;

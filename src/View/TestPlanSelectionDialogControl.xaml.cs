@@ -1,7 +1,6 @@
 namespace Cascade.View
 {
     using System;
-    using Cascade.Helpers;
     using Cascade.Model.Testplans;
     using Cascade.ViewModel;
     using System.Windows;

@@ -1,4 +1,3 @@
-using Cascade.Model.Mass;
 using Cascade.Model.Testplans;
 using System;
 using System.Collections.ObjectModel;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Input;
 using Cascade.Model.Testplans;
-using Cascade.Command;
 using System.Windows;
 
 namespace Cascade.ViewModel

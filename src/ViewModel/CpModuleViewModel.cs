@@ -1,10 +1,6 @@
 using System.Windows;
 using System.Windows.Input;
 using Cascade.Model;
-using Cascade.Model.CustomExceptions;
-using Cascade.Model.DataReadingStrategies;
-using Cascade.Model.DataSource;
-using Cascade.Model.Devices;
 using Cascade.Model.DeviceCommunication;
 using Cascade.Properties;
 using Cascade.View;

@@ -1,10 +1,6 @@
-using Cascade.Connections;
-using Cascade.Model.Correction;
 using Cascade.Model.Coding;
 using Cascade.Model.DeviceCommunication;
-using Cascade.Model.DeviceCommunication.Commands;
 using Cascade.Model.Testplans;
-using COMTester.CommunicationUnits;
 using System;
 using System.Collections.Generic;
 using System.Linq;

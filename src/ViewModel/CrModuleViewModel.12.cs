@@ -1,22 +1,10 @@
 namespace Cascade.ViewModel
 {
-	using Cascade.Core.Data.DataAnalysis.Plot;
-	using Cascade.Core.DeviceInformation;
-	using Cascade.Core.Enum;
-	using Cascade.Core.Extensions;
-	using Cascade.Core.Types;
-	using Cascade.Core.Utility;
-	using Cascade.Model.Core;
-	using Cascade.Model.Core.PropertyMethods;
 	using Cascade.Model.Coding;
-	using Cascade.Model.DataAnalysis;
-	using Cascade.Model.Device;
 	using Cascade.Model.DeviceCommunication;
-	using Cascade.Model.Module;
-	using Cascade.Model.Serialization;
 	using Cascade.Resources;
 	
-	public partial class CrModuleViewModel : Cascade.ViewModel.TestModuleViewModel, Cascade.ViewModel.GraphInterface, Cascade.ViewModel.ApplyAdjustments, Cascade.Model.Device.IDialogCloseNotifier
+	public partial class CrModuleViewModel : Cascade.ViewModel.TestModuleViewModel, Cascade.ViewModel.GraphInterface, Cascade.ViewModel.ApplyAdjustments, Cascade.ViewModel.IDialogCloseNotifier
 	{        
         /// <summary>
         /// Only code inside this class can change the value; outside callers can read it but never

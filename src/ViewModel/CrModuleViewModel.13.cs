@@ -5,9 +5,7 @@ using System;
 using Cascade.Model.Coding;
 using System.Windows;
 using System.Windows.Interop;
-using Cascade.ViewModel.Behaviours;
 using Cascade.View;
-using Cascade.Model.FileImportExport;
 
 namespace Cascade.ViewModel
 {

@@ -1,13 +1,6 @@
 using Cascade.Model;
 using Cascade.Model.Coding;
-using Cascade.Model.Communication;
-using Cascade.Model.Communication.FormZ;
-using Cascade.Model.Computation;
 using Cascade.Model.DeviceCommunication;
-using Cascade.Model.Generic;
-using Cascade.Model.Licensing;
-using Cascade.Model.Reporting;
-using Cascade.Model.Serializables;
 using Cascade.Model.Settings;
 using Cascade.Model.Testplans;
 using Cascade.View;

@@ -1,12 +1,6 @@
 using System.Linq;
-using Cascade.Classes;
-using Cascade.Interface;
 using Cascade.Model;
-using Cascade.Model.Calculation;
 using Cascade.Model.Coding;
-using Cascade.Model.COM;
-using Cascade.ViewModel.Command;
-using LanguageResource;
 
 namespace Cascade.ViewModel
 {

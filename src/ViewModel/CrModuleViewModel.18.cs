@@ -1,11 +1,6 @@
-using Cascade.Common.Communication.IO.Usb.Flowstand;
-using Cascade.Common.Testplans;
 using Cascade.Model;
 using Cascade.Model.Coding;
-using Cascade.Model.Coding.Computherm;
-using Cascade.Model.Communication;
 using Cascade.Model.DeviceCommunication;
-using Cascade.Model.Json;
 using Cascade.Model.Testplans;
 using Newtonsoft.Json;
 using System;
@@ -13,7 +8,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Timers;
 using System.Windows;
-using ViewOxy.ViewModel;
 
 namespace Cascade.ViewModel
 {

@@ -1,12 +1,7 @@
 using Cascade.Model;
 using Cascade.Model.Coding;
 using Cascade.Model.DeviceCommunication;
-using Cascade.Model.DeviceCommunication.LDF.CRI;
-using Cascade.Model.DeviceCommunication.LDF.EOL;
 using Cascade.Model.Testplans;
-using Cascade.Model.Testplans.CrTestPlanTests;
-using Cascade.Model.Util;
-using Cascade.Presentation;
 using Cascade.Resources;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;

@@ -1,6 +1,4 @@
-using Cascade.Core;
 using Cascade.Model;
-using Cascade.Model.TestModulesData;
 
 namespace Cascade.ViewModel
 {

@@ -2,11 +2,8 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Windows;
 
-using Cascade.Com;
-using Cascade.Com.Command;
 using Cascade.Model;
 using Cascade.Model.Testplans;
-using Cascade.Model.CityDrive;
 
 namespace Cascade.ViewModel
 {

@@ -1,7 +1,4 @@
-using Cascade.Model.Coding.Ixdalin;
 using Cascade.Model.DeviceCommunication;
-using Cascade.Model.Torvotro;
-using Cascade.Model.Torvotro.TestSteps;
 using System;
 
 namespace Cascade.ViewModel

@@ -5,27 +5,8 @@ using System.Windows;
 using System.Windows.Threading;
 using Newtonsoft.Json;
 using Cascade.Resources;
-using Cascade.Common;
-using Cascade.Common.Configuration;
-using Cascade.Common.Constants;
-using Cascade.Common.Diagnostics;
-using Cascade.Common.Extensions;
-using Cascade.Common.Modularity;
-using Cascade.Common.Services;
-using Cascade.Controls.Graphs;
 using Cascade.Model;
-using Cascade.Model.Cr;
-using Cascade.Model.Processing;
-using Cascade.Model.Services;
-using Cascade.Model.Themes;
 using Cascade.Model.DeviceCommunication;
-using Cascade.Model.DeviceCommunication.Cr;
-using Cascade.Controls.Dialogs;
-using Cascade.Controls.Dialogs.Cr;
-using Cascade.Dialogs;
-using Cascade.Model.Configurations;
-using Cascade.Common.Collections;
-using Cascade.Model.Diagnostics;
 
 namespace Cascade.ViewModel
 {

@@ -1,37 +1,10 @@
-using Cascade.Dialog.ViewModel;
-using Cascade.Model.Measuring;
-using Cascade.ViewModel.Ids;
-using Cascade.ViewModel.Measuring;
-using Cascade.ViewModel.Reports;
-using Cascade.View.Dialog;
-using Cascade.ViewModel.DeviceCommunication;
 using System;
 using System.Linq;
-using Cascade.Lib;
-using Cascade.Model.Reports;
 using Cascade.Resources;
-using Cascade.Ids;
-using Cascade.Dialog.Model;
-using Cascade.EOL.ViewModel;
-using Cascade.EOL.Model;
-using Cascade.View.Common;
 using System.Windows;
 using System.Windows.Threading;
-using Cascade.EOL;
-using Cascade.Lib.BridelixProtocol;
-using Cascade.Lib.Bridelix;
-using Cascade.Lib.BridelixProtocol.Commands;
-using Cascade.Lib.Logging;
-using Cascade.Model.Coding.BridelixT3;
 using Cascade.Model.Coding.Bosch;
 using Cascade.Model.Coding;
-using Cascade.ViewModel.Coding;
-using Cascade.Model.DeviceCommunication.CrTestDevice;
-using Cascade.ViewModel.Configuration;
-using Cascade.Model.Configuration;
-using Cascade.Ids.Model;
-using Cascade.Lib.BridelixProtocol.Requests;
-using Cascade.ViewModel.Adjustments;
 
 
 namespace Cascade.ViewModel

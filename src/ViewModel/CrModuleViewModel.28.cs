@@ -1,25 +1,14 @@
-using Cascade.Core;
-using Cascade.Core.Components;
-using Cascade.Core.Helpers;
-using Cascade.Core.Testplan;
-using Cascade.FileWatcher;
 using Cascade.Model;
 using Cascade.Model.Coding;
 using Cascade.Model.Coding.Bosch;
 using Cascade.Model.Coding.Siemens;
 using Cascade.Model.Testplans;
 using Cascade.Model.Testplans.Valderia;
-using Cascade.Plugin;
-using Cascade.ViewModel.Plotting;
-using Cascade.ViewModel.Results;
-using Cascade.View.Dialogs;
-using OxyPlot;
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
 using System.Linq;
 using System.Windows.Threading;
-using Cascade.View.Dialogs.IMADialog;
 
 namespace Cascade.ViewModel
 {

@@ -4,17 +4,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
-using Cascade.Common.Diagnostics;
-using Cascade.Common.Extensions;
-using Cascade.Common.Initialization;
-using Cascade.Core.Client;
 using Cascade.Model;
 using Cascade.Model.Coding.Bosch;
-using Cascade.Model.Coding.MoTeC;
-using Cascade.Model.General;
 using Cascade.Model.Testplans;
-using Cascade.Model.TestSettings;
-using Cascade.ViewModel.IoC;
 using Newtonsoft.Json;
 
 namespace Cascade.ViewModel

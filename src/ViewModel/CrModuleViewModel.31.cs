@@ -1,7 +1,5 @@
 using Cascade.Model;
-using Cascade.Model.CrTester;
 using Cascade.Model.Testplans;
-using Cascade.ViewModel.Dialogs;
 using System.Threading;
 using System.Threading.Tasks;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Cascade.Model.Preselector;
 using Cascade.Model.Testplans;
 using Cascade.Model.DeviceCommunication;
 using System.Windows;
@@ -10,8 +9,6 @@ using System.Numerics;
 using Cascade.Model.Settings;
 using Cascade.Model.Coding;
 using System.Windows.Threading;
-using Cascade.Model.Helpers;
-using Cascade.Model.Testplans.Executors;
 using Cascade;
 
 namespace Cascade.ViewModel

@@ -1,17 +1,8 @@
 using Cascade.Model;
-using Cascade.Model.Channel;
 using Cascade.Model.Coding.Bosch;
-using Cascade.Model.Datastructures;
 using Cascade.Model.DeviceCommunication;
-using Cascade.Model.Dispatch;
-using Cascade.Model.Extensions;
-using Cascade.Model.Interfaces;
-using Cascade.Model.MEAS.Channels;
-using Cascade.Model.Modules;
 using Cascade.Model.Settings;
 using Cascade.Model.Testplans;
-using Cascade.Model.Utilities;
-using Cascade.Viewmodel.Model.Interfaces;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

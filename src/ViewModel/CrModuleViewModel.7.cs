@@ -1,4 +1,3 @@
-using Cascade.Core;
 using Cascade.Model;
 using Cascade.Model.Coding;
 using Cascade.Model.DeviceCommunication;

@@ -3,13 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Cascade.Model;
 using Cascade.Model.Coding.Bosch;
-using Cascade.Model.CommonInterface;
 using Cascade.Model.Testplans;
-using Cascade.Model.TUM;
-using Cascade.Model.TUM.SOP005;
 using Cascade.View;
-using Cascade.ViewModel.Enums;
-using Cascade.ViewModel.P45SeriesSP13;
 
 namespace Cascade.ViewModel
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
-using Cascade.ViewModel.Core;
 
 namespace Cascade.ViewModel
 {

@@ -5,11 +5,8 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
-using Cascade.Core;
 using Cascade.Model.Coding;
-using Cascade.Model.Files;
 using Cascade.Model.Testplans;
-using Cascade.View.Converter;
 
 namespace Cascade.ViewModel
 {

@@ -1,4 +1,3 @@
-using Cascade.Core;
 using System;
 
 namespace Cascade.ViewModel

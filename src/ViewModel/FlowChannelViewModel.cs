@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
-using Cascade.Helpers;
 using Cascade.Model;
 using Cascade.Model.Testplans;
 

@@ -1,4 +1,3 @@
-using Cascade.TPSDK;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
-using Cascade.Localization;
 using Cascade.Model;
 
 namespace Cascade.ViewModel

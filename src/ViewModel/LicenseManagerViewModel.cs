@@ -1,13 +1,11 @@
 using Cascade.Model;
 using Cascade.Model.DeviceCommunication;
-using Cascade.Model.Helpers;
 using Cascade.Model.Licenses;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using System.Runtime.Remoting.Messaging;
 using System.Threading.Tasks;
 using System.IO;
 using System.Windows.Input;

@@ -1,13 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Cascade.Model;
-using Cascade.Model.CabinetControl;
 using Cascade.Model.DeviceCommunication;
-using Cascade.Model.Devices;
 using Cascade.Model.Testplans;
 using Cascade.View;
-using Cascade.View.Common;
-using Cascade.ViewModel.Compensation;
 using Cascade.Model.Coding;
 
 namespace Cascade.ViewModel

@@ -6,7 +6,6 @@ namespace Cascade.ViewModel
     using System.Reflection;
     using System.Threading.Tasks;
     using System.Windows.Input;
-    using Cascade.Core;
 
     public partial class MainWindowViewModel : ViewModel
     {

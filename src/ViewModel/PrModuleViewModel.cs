@@ -1,12 +1,10 @@
 using System.Collections.Generic;
 using System.Globalization;
-using Cascade.Messaging;
 using Cascade.Model;
 using Cascade.Model.DeviceCommunication;
 using Cascade.Model.Testplans;
 using Cascade.View;
 using Cascade.Model.Coding;
-using Cascade.Model.Testplans.Config;
 
 namespace Cascade.ViewModel
 {

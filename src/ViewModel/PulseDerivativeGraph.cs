@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 
-using Cascade.Common.Compatibility.Testing.DataTypes;
 
 namespace Cascade.ViewModel
 {

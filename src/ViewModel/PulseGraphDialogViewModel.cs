@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using Cascade.Model;
 using Cascade.Model.Testplans;
-using BHE;
 
 namespace Cascade.ViewModel;
 

@@ -4,7 +4,6 @@ using Cascade.Model;
 using Cascade.Model.DeviceCommunication;
 using System.Linq;
 using Cascade.Model.Coding;
-using Cascade.Model.Plots;
 
 namespace Cascade.ViewModel
 {

@@ -8,7 +8,6 @@ using System.Windows.Input;
 using Cascade.Model;
 using Cascade.Model.Testplans;
 using Cascade.Model.Coding;
-using Cascade.Common;
 
 namespace Cascade.ViewModel
 {

@@ -1,11 +1,5 @@
-using Cascade.Core.Testing;
-using Cascade.Model.CrdiTester;
 using Cascade.Model.Testplans;
-using Cascade.View.Commands;
-using Cascade.View.Services;
-using Cascade.View.Testing;
 using Cascade.ViewModel.Commands;
-using Cascade.ViewModel.Converters;
 using System.Collections;
 using System.Collections.Generic;
 using System.Windows;

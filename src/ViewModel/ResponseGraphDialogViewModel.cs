@@ -1,7 +1,6 @@
 using Cascade.Model;
 using Cascade.Model.Coding;
 using Cascade.Model.DeviceCommunication;
-using Cascade.Model.DeviceCommunication.Response;
 using System;
 using System.Collections.Generic;
 using System.Linq;

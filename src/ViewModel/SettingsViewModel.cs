@@ -1,14 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using Cascade.Lib;
-using Cascade.Localization.Resources;
-using Cascade.Lib.HelperClasses;
 using Cascade.Model;
 using Cascade.Model.Coding.Bosch;
 using Cascade.Model.DeviceCommunication;
-using Cascade.Model.Exceptions;
-using Cascade.Model.Helper;
 using Cascade.Model.Testplans;
 using System.Windows.Input;
 using System.Linq;

@@ -1,5 +1,4 @@
 using Cascade.Model.DeviceCommunication;
-using Cascade.Model.Helper;
 using Cascade.Model.Testplans;
 using System;
 using System.IO;

@@ -2,8 +2,6 @@ using Cascade.Model;
 using Cascade.Model.Testplans;
 using Cascade.Model.Testplans.CatepillarUIS;
 using Cascade.Model.Testplans.BridelixUIS;
-using Cascade.TestSystem.Properties;
-using Cascade.UI.UIElement.AddEditWindow.Commands;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,5 +1,4 @@
 using System;
-using Cascade.Model.Validation;
 using Cascade.Model.Testplans;
 using Cascade.Model;
 

@@ -1,7 +1,6 @@
 namespace Cascade.ViewModel
 {
   using Cascade.Model;
-  using Cascade.Model.Dialogs;
   using Cascade.Model.Testplans;
   using Cascade.ViewModel.Commands;
   using System;

@@ -1,6 +1,5 @@
 using System.Linq;
 using Cascade.Model;
-using Cascade.ViewModel.Helper;
 
 namespace Cascade.ViewModel
 {

@@ -1,4 +1,3 @@
-using Cascade.Core;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 

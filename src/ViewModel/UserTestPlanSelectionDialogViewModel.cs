@@ -5,7 +5,6 @@ using System.Windows.Input;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using Cascade.Model.Testplans;
-using Cascade.Core;
 using Cascade.Model;
 using Cascade.ViewModel.Commands;
 

@@ -1,7 +1,5 @@
 using Cascade.Model.Coding;
-using Cascade.Model.Interactivity;
 using Cascade.Model.Testplans;
-using Cascade.View.TestplanSelection;
 using Cascade.ViewModel.Commands;
 using System;
 using System.Collections.Generic;

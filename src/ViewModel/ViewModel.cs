@@ -3,8 +3,6 @@ namespace Cascade.ViewModel
 	using System;
 	using System.ComponentModel;
 	using System.Runtime.CompilerServices;
-	using Cascade.Common;
-	using Cascade.Licensing.Model;
 	using Cascade.Model;
 
 	public class ViewModel : INotifyPropertyChanged

@@ -1,21 +1,13 @@
 using System;
 using System.Collections.Generic;
-using Cascade.Core.Client;
 using Cascade.ViewModel;
 using System.Linq;
 using Cascade.Model.Coding.Bosch;
-using Cascade.Resources.Localization;
-using Cascade.Model.Coding.C3i;
-using Cascade.Model.Coding.C4x;
-using Cascade.Model.Coding.BridelixC;
 using Cascade.Model.Coding.Valderia;
 using Cascade.Model.Coding.Siemens;
-using Cascade.Model.DiagServer;
 using Cascade.Model.Testplans;
-using Cascade.Model.Testplans.Bosch;
 using Cascade.Model.Testplans.Valderia;
 using System.Threading.Tasks;
-using Cascade.Model.External;
 
 namespace Cascade.Model.Coding
 {

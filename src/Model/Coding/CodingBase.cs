@@ -1,4 +1,3 @@
-using Cascade.Model.EolCodingWorkflows;
 using Cascade.Model.Testplans;
 using System;
 using System.Collections.Generic;

@@ -1,26 +1,17 @@
-using Cascade.Model.DeviceCommunication.Responses;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using Cascade.Model.Ftp.FtpMessages.ETKA;
 using System.IO.Ports;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Windows;
-using Cascade.Helpers;
-using Cascade.Model.Ftp;
-using Cascade.Model.Users;
 using Cascade.View;
 using System.Timers;
 using System.Linq.Expressions;
-using Cascade.Model.Database_Types;
 using Cascade.Model.Testplans;
-using Cascade.Model.HardwareManager;
 using System.Collections.Concurrent;
-using Cascade.Model.Reports;
 using Cascade.Model.Coding;
-using Cascade.Model.Ftp.FtpMessages.UiRSSRemote;
 
 namespace Cascade.Model.DeviceCommunication
 {

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Threading;
 
-using Cascade.Model.DeviceCommunication.SetupAPI;
 using Microsoft.Win32.SafeHandles;
 
 namespace Cascade.Model.DeviceCommunication

@@ -5,7 +5,6 @@ using System.Data;
 using System.Data.SQLite;
 using System.Data.SqlTypes;
 using System.Globalization;
-using Cascade.Core;
 using System.Windows;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;

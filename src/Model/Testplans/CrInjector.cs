@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
-using Cascade.Model.Protocols.Worksheets;
 using System.Threading.Tasks;
-using Cascade.Core;
 
 namespace Cascade.Model.Testplans
 {

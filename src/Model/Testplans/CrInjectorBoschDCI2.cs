@@ -1,7 +1,4 @@
-using Cascade.Core;
 using Cascade.Model.Coding.Bosch;
-using Cascade.Model.Resources;
-using Cascade.View.Testplans;
 using Cascade.ViewModel;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,5 @@
-using Cascade.Core;
 using Cascade.Model.DeviceCommunication;
 using System.Xml.Serialization;
-using Cascade.Model.Logging;
-using Cascade.Model.Messages;
 using Newtonsoft.Json;
 
 namespace Cascade.Model.Testplans

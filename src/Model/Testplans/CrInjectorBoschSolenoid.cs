@@ -1,7 +1,4 @@
-using Cascade.Core;
 using Cascade.Model.DeviceCommunication;
-using Cascade.Model.Logging;
-using Cascade.Model.Messages;
 using System;
 using System.Xml.Serialization;
 

@@ -1,5 +1,3 @@
-using Cascade.Core;
-using Cascade.Connectivity.Database;
 using System;
 using System.Collections.Generic;
 using System.Data;

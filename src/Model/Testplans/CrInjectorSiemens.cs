@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 
 using Cascade;
-using Cascade.Core;
 
 namespace Cascade.Model.Testplans
 {

@@ -1,8 +1,3 @@
-using Cascade.Core;
-using Cascade.Model.Injectors;
-using Cascade.Model.Profiles;
-using Cascade.Model.TestPoints;
-using Cascade.Resources.Localization;
 using System;
 using System.Collections.Generic;
 using System.Data;

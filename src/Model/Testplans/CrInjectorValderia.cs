@@ -4,13 +4,8 @@ using System.Data;
 using System.Threading.Tasks;
 using Cascade.Model.Coding.Valderia;
 using Cascade.Model.Coding.Bridelix;
-using Cascade.Model.DEV;
 using Cascade.Model.DeviceCommunication;
-using Cascade.Model.Dkd;
-using Cascade.Model.Production.Dispenso;
-using Cascade.Resources.Lang;
 using System.Xml.Serialization;
-using Cascade.Logic.Recording;
 using Newtonsoft.Json.Linq;
 
 namespace Cascade.Model.Testplans

@@ -1,4 +1,3 @@
-using Cascade.Model.Messages;
 using Newtonsoft.Json;
 using Cascade.Model.Coding;
 using System;
@@ -7,11 +6,6 @@ using System.IO;
 using System.Xml.Serialization;
 using Cascade.Model.Coding.Bosch;
 using Cascade.Model.DeviceCommunication;
-using Cascade.Model.Exceptions;
-using Cascade.Model.Services;
-using Cascade.Model.UnitConverters;
-using Cascade.Model.Logging;
-using Cascade.Model.Security;
 
 namespace Cascade.Model.Testplans
 {

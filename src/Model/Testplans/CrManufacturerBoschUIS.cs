@@ -6,8 +6,6 @@ using System.Xml.Serialization;
 using Cascade.Model.Coding;
 using Cascade.Model.Coding.Bosch;
 using Cascade.Model.DeviceCommunication;
-using Cascade.Model.DeviceCommunication.Data;
-using Cascade.Model.DeviceCommunication.Measurements;
 
 namespace Cascade.Model.Testplans
 {

@@ -1,11 +1,8 @@
-using Cascade.Core;
-using Cascade.Model.Correction;
 using System.Xml.Serialization;
 using System.Threading.Tasks;
 using Cascade.Model.Coding;
 using Cascade.Model.DeviceCommunication;
 using System.Collections.Generic;
-using Cascade.Model.SQLite;
 
 namespace Cascade.Model.Testplans
 {

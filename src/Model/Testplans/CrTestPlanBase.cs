@@ -1,10 +1,4 @@
-using Cascade.Core;
-using Cascade.Model.Correction;
 using System.Xml.Serialization;
-using Cascade.Model.BUlogic;
-using Cascade.Model.LookupTables;
-using Cascade.Model.Testplans.QualifyingCodes;
-using Cascade.Model.Testplans.TestSteps.CommandLogic;
 using Cascade.Model.DeviceCommunication;
 
 namespace Cascade.Model.Testplans

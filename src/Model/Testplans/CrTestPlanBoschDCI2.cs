@@ -1,6 +1,4 @@
-using Cascade.Model.Admin.TestPlan;
 using Cascade.Model.Coding.Bosch;
-using Cascade.Model.Coding.Vda5;
 using Cascade.Model.DeviceCommunication;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
-using Cascade.Common.Utils;
 using Cascade.Model.Coding;
 using Cascade.ViewModel;
 

@@ -3,8 +3,6 @@ using System.Text;
 using System.Windows;
 using Cascade.Model.Coding.Bosch;
 using Cascade.Model.Coding.Siemens;
-using Cascade.Model.Database;
-using Cascade.Model.Database.CRIS;
 
 namespace Cascade.Model.Testplans
 {

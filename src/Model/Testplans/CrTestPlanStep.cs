@@ -1,5 +1,3 @@
-using Cascade.Common.Collections;
-using Cascade.Common.Interfaces;
 using Cascade.Model.Testplans.Valderia;
 
 using System;

@@ -1,11 +1,4 @@
-using PropertyChanged;
-using Cascade.Common.i18n;
 using System.Diagnostics;
-using Cascade.Common.Common;
-using Cascade.Common.Diagnostics;
-using Cascade.Common.Alarms;
-using Cascade.Common.Utilities;
-using Cascade.Model.Configuration;
 
 
 namespace Cascade.Model.Testplans

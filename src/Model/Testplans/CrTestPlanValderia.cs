@@ -4,10 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using Cascade.Model.Database;
-using Cascade.Model.Database.CRIS;
-using Cascade.Model.ExceptionClasses;
-using Cascade.Resources.Localization;
 
 namespace Cascade.Model.Testplans
 {

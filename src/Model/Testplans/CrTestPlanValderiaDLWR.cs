@@ -3,22 +3,10 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.IO.Ports;
 
-using Cascade.Model.Communication;
 using Cascade.Model.Coding;
-using Cascade.Model.Constants;
 using Cascade.Model.DeviceCommunication;
-using Cascade.Model.DeviceCommunication.Rotometrics;
-using Cascade.Model.Devices;
-using Cascade.Model.Devices.Valderia;
-using Cascade.Model.ExceptionManagement;
-using Cascade.Model.Testplans.Bosch;
-using Cascade.Model.Testplans.Common;
 using Cascade.Model.Testplans.Valderia;
-using Cascade.Model.Util;
 using Cascade.ViewModel;
-using Cascade.ViewModel.Interfaces;
-using Cascade.ViewModel.Util;
-using static Cascade.Business.Globals;
 
 namespace Cascade.Model.Testplans 
 { 

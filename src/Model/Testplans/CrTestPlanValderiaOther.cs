@@ -1,4 +1,3 @@
-using Cascade.Core.Extensions;
 using Cascade.Model.Testplans.Valderia;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Cascade.Core.Extensions;
 using Cascade.Model.Coding;
 using Cascade.Model.Coding.Valderia;
 using Cascade.Model.Testplans.Valderia;

@@ -1,6 +1,5 @@
 namespace Cascade.Model.Testplans
 {
-	using Cascade.Model.Resources.DataAccess.SQLite;
 
 	/// <summary>
 	/// Holds one ISA class per injector channel, one to four.

@@ -2,7 +2,6 @@ namespace Cascade.Model.Testplans
 {
     using System.Collections.Generic;
     using System.Threading.Tasks;
-    using Cascade.Model.Resources.DataAccess.SQLite;
     using Cascade.ViewModel;
 
     /// <summary>

@@ -1,6 +1,5 @@
 namespace Cascade.Model.Testplans
 {
-	using Cascade.Model.Resources.DataAccess.SQLite;
 
 	/// <summary>
 	/// Holds settings for the second pulse of a 4-pin UIS injector.

@@ -1,6 +1,5 @@
 namespace Cascade.Model.Testplans
 {
-	using Cascade.Model.Resources.DataAccess.SQLite;
 
 	public interface ICrPulseProfilePiezo
 	{

@@ -1,4 +1,3 @@
-using Cascade.Model.Database;
 using System.Data;
 using System.Collections.Generic;
 using System;

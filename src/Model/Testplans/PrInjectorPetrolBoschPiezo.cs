@@ -1,4 +1,3 @@
-using Cascade.Model.DatabaseAccess;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Threading.Tasks;
-using Cascade.Model.Application;
-using Cascade.Model.DAQ;
 
 namespace Cascade.Model.Testplans {
     /// <summary>

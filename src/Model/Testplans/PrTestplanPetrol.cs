@@ -1,5 +1,3 @@
-using Cascade.Core;
-using Cascade.Model.Coding.Common;
 using Cascade.Resources;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,3 @@
-using Cascade.Model.Common.EnumExtensions;
-using Cascade.Model.DatabaseAccess;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Threading.Tasks;
-using Cascade.Model.Application;
 
 namespace Cascade.Model.Testplans {
     /// <summary>

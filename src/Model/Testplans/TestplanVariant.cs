@@ -5,10 +5,7 @@ namespace Cascade.Model.Testplans
     using System.Linq;
     using System.Xml;
     using System.Xml.Serialization;
-    using Bosch;
     using DeviceCommunication;
-    using Infrastructure;
-    using Managers;
     using Newtonsoft.Json;
 
     /// <summary>

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Cascade.Model;
 using Cascade.Model.Testplans;
-using Cascade.View.Controls;
 using Cascade.ViewModel;
 using Microsoft.Win32;
 

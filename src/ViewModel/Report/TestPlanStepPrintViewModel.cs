@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Cascade.ViewModel.Testplans;
 
 namespace Cascade.ViewModel.Report
 {

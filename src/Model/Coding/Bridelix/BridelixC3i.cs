@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media;
-using Cascade.Core.Client.Views.Viewers;
-using Cascade.Model.Bosch;
 using Cascade.Model.Testplans;
 
 namespace Cascade.Model.Coding.Bridelix

@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
 using Cascade.Model.Coding.Bosch;
-using Cascade.Model.Coding.Continental;
 using Cascade.Model.Coding.Valderia;
-using Cascade.Model.Coding.ExplanatoryData;
-using Cascade.Model.Coding.MitsubishiFuso;
 using Cascade.ViewModel;
 using Newtonsoft.Json.Linq;
-using static Cascade.ViewModel.BaseVM;
 
 namespace Cascade.Model.Coding.Bridelix
 {

@@ -1,11 +1,8 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.Windows;
-using Cascade.Model.Coding.BMW;
 using Cascade.Model.Coding.Bosch;
 using Cascade.Model.Coding.Bridelix;
-using Cascade.Model.Coding.Bridelix.Coding;
-using Cascade.Model.Coding.ValderiaDataMapping;
 
 namespace Cascade.Model.Coding.Bridelix
 {

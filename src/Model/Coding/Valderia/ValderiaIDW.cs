@@ -1,8 +1,6 @@
 using Cascade.Model.DeviceCommunication;
 using Cascade.Model.Testplans;
-using Cascade.Model.UnitConversion;
 using Cascade.Model.Testplans.Valderia;
-using Cascade.Resources.Localization;
 using System;
 using System.Collections.Generic;
 using System.Linq;

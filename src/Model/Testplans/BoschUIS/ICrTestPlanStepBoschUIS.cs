@@ -1,7 +1,4 @@
 using Cascade.Model;
-using Cascade.Common.i18n;
-using Cascade.Common.Diagnostics;
-using Cascade.Model.SqliteBpFactory;
 
 namespace Cascade.Model.Testplans.BoschUIS
 {

@@ -1,7 +1,4 @@
-using Cascade.Glasgow;
-using Cascade.Glasgrow;
 using Cascade.Model.Coding;
-using Cascade.Model.Hall;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,5 +1,3 @@
-using Cascade.Core;
-using Cascade.Core.Extentions;
 using Cascade.Model.Coding;
 using Cascade.Model.DeviceCommunication;
 using Cascade.ViewModel;

@@ -1,10 +1,4 @@
-using Cascade.Common.Communication;
-using Cascade.Common.Diagnostics;
-using Cascade.Common.Testplans;
 using Cascade.Model.Coding;
-using Cascade.Model.Common.Coding;
-using Cascade.Model.Common.Database;
-using Cascade.Model.Database;
 using Cascade.Resources;
 using System;
 using System.Collections.Generic;

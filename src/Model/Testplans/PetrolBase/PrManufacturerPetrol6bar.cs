@@ -1,7 +1,5 @@
 using System;
-using Cascade.Core;
 using Cascade.Model.DeviceCommunication;
-using Cascade.Model.IO;
 using System.Collections.Generic;
 using System.Data;
 using System.Threading.Tasks;

@@ -1,5 +1,3 @@
-using Cascade.Model.Clients;
-using Cascade.Model.Testplans.PetrolBase.Commands;
 using Cascade.ViewModel;
 using System;
 using System.Collections.Generic;

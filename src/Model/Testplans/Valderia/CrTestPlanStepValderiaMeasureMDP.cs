@@ -1,15 +1,6 @@
-using Cascade.Common.Communication;
-using Cascade.Common.Diagnostics;
-using Cascade.Common.Models;
-using Cascade.Common.Testplans;
-using Cascade.Common.Validations;
-using Cascade.Model.Common.Measurement;
-using Cascade.Model.Common.Testplans;
 using Cascade.Model.Testplans;
-using Cascade.Model.Testplans.Valderia.ProtocolWrapper;
 using Cascade.Resources;
 using Cascade.ViewModel;
-using Cascade.ViewModel.Valderia;
 using System.Reflection;
 
 namespace Cascade.Model.Testplans.Valderia

@@ -1,0 +1,12 @@
+using System.Globalization;
+
+// Stand-in for the obfuscator's hidden string table. The strings behind StringTable are not in the
+// repository and are not recovered: each call returns the index it is given, as its decimal text.
+internal static class StringTable
+{
+    internal static string Get(int index) => index.ToString(CultureInfo.InvariantCulture);
+
+    internal static string GetString(int index) => index.ToString(CultureInfo.InvariantCulture);
+
+    internal static string rnf(int index) => index.ToString(CultureInfo.InvariantCulture);
+}
