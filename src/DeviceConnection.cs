@@ -9,13 +9,12 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Windows.Threading;
 using Cascade.Model;
 using Cascade.Model.DeviceCommunication;
 
 internal sealed partial class DeviceConnection
 {
-    public Dispatcher Dispatcher;
+    public SynchronizationContext Dispatcher;
     private ConnectionStateEnum _connectionState;
 
     private SerialDataReceivedEventHandler _dataReceivedHandler;
@@ -26,7 +25,7 @@ internal sealed partial class DeviceConnection
     private AesManaged _crypto;
     private string _pendingMessage;
     private bool _hasSentCommand;
-    private byte[] _receiveBuffer = new byte[17];
+    private byte[] _receiveBuffer = new byte[16];
     private int _receiveIndex = 0;
 
     public DeviceConnection()
@@ -35,14 +34,14 @@ internal sealed partial class DeviceConnection
 
         _dataReceivedHandler = LocalRead;
 
-        _crypto = new DeviceCrypto().Aes;
+        _crypto = new AesSetup().Cipher;
     }
 
     private string decryptReceivedMesage(byte[] message)
     {
-        // Only the first 17 bytes are decrypted, matching the 17-byte receive buffer; shorter
-        // arrays throw here.
-        using (var ms = new MemoryStream(message, 0, 17))
+        // One AES block of 16 bytes is decrypted, matching the receive buffer; shorter arrays throw
+        // here.
+        using (var ms = new MemoryStream(message, 0, 16))
         using (var ms_2 = _crypto.CreateDecryptor())
         using (var cs = new CryptoStream(ms, ms_2, CryptoStreamMode.Read))
         using (var csw = new StreamReader(cs, Encoding.UTF8))
@@ -51,9 +50,61 @@ internal sealed partial class DeviceConnection
         }
     }
 
+    /// <summary>
+    /// Collects the received bytes into 16-byte blocks; each full block is decrypted and parsed.
+    /// </summary>
     private void LocalRead(object sender, SerialDataReceivedEventArgs e)
     {
+        lock (_receiveBuffer)
+        {
+            try
+            {
+                while (_serialPort.IsOpen && _serialPort.BytesToRead > 0)
+                {
+                    _receiveIndex += _serialPort.Read(_receiveBuffer, _receiveIndex, _receiveBuffer.Length - _receiveIndex);
+                    if (_receiveIndex < _receiveBuffer.Length) continue;
+                    _receiveIndex = 0;
+                    parseResponse(decryptReceivedMesage(_receiveBuffer));
+                }
+            }
+            catch (Exception exception)
+            {
+                DebugLogWriter.Write(Logger, exception.Message);
+            }
+        }
+    }
 
+    /// <summary>
+    /// Starts receiving on the port just opened.
+    /// </summary>
+    private Task ConnectAsync()
+    {
+        _receiveIndex = 0;
+        _pendingMessage = null;
+        _serialPort.DataReceived += _dataReceivedHandler;
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// Writes the command's JSON to the device.
+    /// </summary>
+    public void SendData(DeviceCommand command)
+    {
+        string json = command.GetJson();
+        DebugLogWriter.Write(Logger, json);
+        byte[] data = ByteEncoder.Encode(json);
+        try
+        {
+            _serialPort.Write(data, 0, data.Length);
+            _hasSentCommand = true;
+        }
+        catch (Exception)
+        {
+            // A port that can no longer be written to is gone: closing it ends the port's worker,
+            // which reports the lost connection.
+            ClosePort();
+            throw;
+        }
     }
 
     public event EventHandler<ResponseReceivedEventArgs> ResponseReceived;
@@ -160,7 +211,9 @@ internal sealed partial class DeviceConnection
     {
         get
         {
-            return GetFtdiPorts().ToList();
+            // WMI, which tells the tester's FTDI ports apart, is there on Windows only; elsewhere the
+            // tester is reached over a pseudo-terminal this process holds open.
+            return OperatingSystem.IsWindows() ? GetFtdiPorts().ToList() : GetHeldPseudoTerminals();
         }
     }
 
@@ -186,7 +239,7 @@ internal sealed partial class DeviceConnection
 
         // Listeners run on the dispatcher thread; the arguments are captured first so they reflect
         // the state at call time.
-        Dispatcher.BeginInvoke(new Action(() =>
+        (Dispatcher ?? new SynchronizationContext()).Post(_ =>
         {
             var handler = StateChanged;
             if (handler == null)
@@ -195,7 +248,25 @@ internal sealed partial class DeviceConnection
             }
 
             handler(this, args);
-        }));
+        }, null);
+    }
+
+    private static List<string> GetHeldPseudoTerminals()
+    {
+        var ports = new List<string>();
+        foreach (string info in Directory.GetFiles("/proc/self/fdinfo"))
+        {
+            try
+            {
+                string index = File.ReadLines(info).FirstOrDefault(l => l.StartsWith("tty-index:"));
+                if (index != null) ports.Add("/dev/pts/" + index.Substring(10).Trim());
+            }
+            catch (IOException)
+            {
+            }
+        }
+
+        return ports;
     }
 
     private IList<string> GetFtdiPorts()
@@ -273,7 +344,6 @@ internal sealed partial class DeviceConnection
 
             await ConnectAsync();
 
-            _ = OpenPortAsync();
             // Polls every 20 ms until the port is closed elsewhere, keeping this worker alive for
             // the port's lifetime.
             while (_serialPort.IsOpen)
@@ -281,7 +351,7 @@ internal sealed partial class DeviceConnection
                 Thread.Sleep(20);
             }
 
-            ConnectionState = ConnectionStateEnum.Disconnected;
+            ConnectionState = ConnectionStateEnum.DISCONNECTED;
             NotifyPortState();
         }
         catch (Exception exception)

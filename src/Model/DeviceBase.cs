@@ -27,7 +27,7 @@ namespace Cascade.Model
         /// Communication object for communicating with an instantiated device
         /// </summary>
         private DeviceCommunicator _deviceCommunicator;
-        public DeviceCommunicator deviceCommunicator
+        public DeviceCommunicator Communicator
         {
             get { return _deviceCommunicator; }
             set
@@ -47,6 +47,13 @@ namespace Cascade.Model
         {
             this.FireCommunicationTimeoutEvent(null);
         }
+
+        /// <summary>
+        /// Raised when a command to the device got no reply in time
+        /// </summary>
+        public event System.EventHandler CommunicationError;
+
+        private void FireCommunicationTimeoutEvent(System.EventArgs e) => CommunicationError?.Invoke(this, e);
 
         private async void K_CommunicationTimeOut(object sender, System.EventArgs e)
         {
@@ -71,11 +78,11 @@ namespace Cascade.Model
             // The list is replaced before any read, so when either response is null, Settings ends
             // up empty rather than keeping the earlier contents.
             _settings = new List<EEPROMSettingsModel>();
-            DeviceCommand readCmd = WaitCommandCreator.CreateWaitCommand();
+            DeviceCommand readCmd = new DeviceCommand();
             readCmd.DeviceName = BaseDeviceName;
-            readCmd.CommandName = "Get Settings";
-            readCmd.Name = "Get Settings List";
-            var readResponse = await this.deviceCommunicator.SendCommandWaitForResultAsync<RamSettingsResponse>(readCmd, 50);
+            readCmd.Command = "Get Settings";
+            readCmd.Action = "Get Settings List";
+            var readResponse = await this.Communicator.SendCommandWaitForResultAsync<RamSettingsResponse>(readCmd, 50);
             if (readResponse != null)
             {
                 List<string> innerNames = new List<string>();
@@ -83,11 +90,11 @@ namespace Cascade.Model
                 {
                     innerNames.Add(((IEnumerable<KeyValuePair<string, JToken>>)setting.Data).First().Key);
                 }
-                DeviceCommand cmd = WaitCommandCreator.CreateWaitCommand();
+                DeviceCommand cmd = new DeviceCommand();
                 cmd.DeviceName = BaseDeviceName;
-                cmd.CommandName = "Get Settings";
-                cmd.Name = "Get Settings Value";
-                var cmdResponse = await this.deviceCommunicator.SendCommandWaitForResultAsync<DeviceTypeSettingsResponse>(cmd, 50);
+                cmd.Command = "Get Settings";
+                cmd.Action = "Get Settings Value";
+                var cmdResponse = await this.Communicator.SendCommandWaitForResultAsync<DeviceTypeSettingsResponse>(cmd, 50);
                 if (cmdResponse != null)
                 {
                     // Each setting's data holds a single property whose key is the setting name.
@@ -113,22 +120,22 @@ namespace Cascade.Model
                             case "Cal Zero":
                             case "Cal Full":
                             {
-                                model.Type = EEPROMSettingTypes.Int;
+                                model.Type = EEPROMSettingTypes.INT;
                                 break;
                             }
                             case "Cal Offset Flow":
                             {
-                                model.Type = EEPROMSettingTypes.Float;
+                                model.Type = EEPROMSettingTypes.DOUBLE;
                                 break;
                             }
                             case "Disc Max":
                             {
-                                model.Type = EEPROMSettingTypes.Hex;
+                                model.Type = EEPROMSettingTypes.UINT;
                                 break;
                             }
                             default:
                             {
-                                model.Type = EEPROMSettingTypes.String;
+                                model.Type = EEPROMSettingTypes.STRING;
                                 break;
                             }
                         }
@@ -150,14 +157,14 @@ namespace Cascade.Model
             {
                 return;
             }
-            if (deviceCommunicator == null)
+            if (Communicator == null)
             {
                 return;
             }
-            DebugLogger DeviceDebugLog = LogFactory.Create();
+            DebugLogger DeviceDebugLog = DebugLogger.GetLogger();
             ConfigSettingsCommand cmd = new ConfigSettingsCommand();
             cmd.DeviceName = BaseDeviceName;
-            cmd.CommandName = "Set Settings";
+            cmd.Command = "Set Settings";
             List<EEPROMSetting> WrittenSettings = new List<EEPROMSetting>();
             foreach (var model in Settings)
             {
@@ -188,7 +195,7 @@ namespace Cascade.Model
                 // The same command object is reused, and its Settings list is replaced for each
                 // block.
                 cmd.Settings = block;
-                var cmdResponse = await this.deviceCommunicator.SendCommandWaitForResultAsync<DeviceResponse>(cmd, 50);
+                var cmdResponse = await this.Communicator.SendCommandWaitForResultAsync<DeviceResponse>(cmd, 50);
                 // A null response is logged as a failure, and the next block is still sent.
                 // Earlier blocks stay written.
                 if (cmdResponse == null)
@@ -197,9 +204,9 @@ namespace Cascade.Model
                 }
                 else
                 {
-                    if (cmdResponse.Message != "error")
+                    if (cmdResponse.Response != "error")
                     {
-                        DeviceDebugLog.Log(string.Format("Command reported {0}", cmdResponse.Message));
+                        DeviceDebugLog.Log(string.Format("Command reported {0}", cmdResponse.Response));
                     }
                 }
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 
@@ -81,6 +82,38 @@ namespace Cascade.Model
             get => parameter;
             set => parameter = value;
         }
+
+        private string responseStringExpected;
+
+        /// <summary>
+        /// The "response" key of the reply that answers this command; the command name unless set.
+        /// </summary>
+        [JsonIgnore]
+        public string ResponseStringExpected
+        {
+            get => responseStringExpected ?? command;
+            set => responseStringExpected = value;
+        }
+
+        /// <summary>
+        /// Starts a numbered command: clears what an earlier use of this object wrote.
+        /// </summary>
+        public void Initialize()
+        {
+            command = null;
+            action = null;
+            parameter = null;
+        }
+
+        /// <summary>
+        /// Writes the command number as the command name.
+        /// </summary>
+        public void WriteUnsignedShort(ushort value) => command = value.ToString(CultureInfo.InvariantCulture);
+
+        /// <summary>
+        /// Writes a value as the parameter.
+        /// </summary>
+        public void WriteFloat(double value) => parameter = value.ToString(CultureInfo.InvariantCulture);
 
         /// <summary>
         /// Get the JSON-formated string with this DeviceCommand.

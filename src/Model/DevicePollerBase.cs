@@ -10,7 +10,22 @@ namespace Cascade.Model
     /// </summary>
     public abstract class DevicePollerBase : DeviceBase, IDevicePoller, IDisposable
     {
+        protected DevicePollerBase()
+        {
+        }
+
+        protected DevicePollerBase(DeviceCommunication.DeviceCommunicator communicator)
+        {
+            Communicator = communicator;
+        }
+
         public abstract Task Poll();
+
+        public Task<TDeviceResponse> SendCommandWaitForResultAsync<TDeviceResponse>(DeviceCommand command) where TDeviceResponse : DeviceResponse
+            => Communicator.SendCommandWaitForResultAsync<TDeviceResponse>(command);
+
+        public Task<TDeviceResponse> SendCommandWaitForResultAsync<TDeviceResponse>(DeviceCommand command, int millisecondTimeout) where TDeviceResponse : DeviceResponse
+            => Communicator.SendCommandWaitForResultAsync<TDeviceResponse>(command, millisecondTimeout);
         private bool timeout = false;
         public double PollingFrequency = EmbeddedData.GetDouble(17);
         private System.Timers.Timer PollingTimer;
@@ -68,16 +83,16 @@ namespace Cascade.Model
 
         public bool IsDevicePollingEnabled
         {
-            get => Communicator.IsPolling(this);
+            get => Communicator.PollerRegistered(this);
             set
             {
                 if (value)
                 {
-                    Communicator.StartPolling(this);
+                    Communicator.RegisterPoller(this);
                     return;
                 }
 
-                Communicator.StopPolling(this);
+                Communicator.UnregisterPoller(this);
             }
         }
     }

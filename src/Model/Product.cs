@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using Cascade.Model.Coding;
 using Cascade.Model.DeviceCommunication;
-using Cascade.ViewModel.Common.ViewModelEvents;
 using Microsoft.Win32;
 using Microsoft.Win32.SafeHandles;
 using Newtonsoft.Json;
@@ -44,13 +43,13 @@ namespace Cascade.Model
       switch (error)
       {
         case "DS1 Category: 02 Error Code: 366 FaultA Category: 02 Error Code: 366 FaultB Category: 02 Error Code: 366":
-          qualifiedMessage = ResourceHelper.GetResourceString("Alarm_Not_Detected_Text");
+          qualifiedMessage = Cascade.Resources.Strings.ResourceManager.GetString("Alarm_Not_Detected_Text");
           break;
         case "DS1 Category: 02 Error Code: 365 FaultA Category: 02 Error Code: 365 FaultB Category: 02 Error Code: 365":
-          qualifiedMessage = ResourceHelper.GetResourceString("Low_Pressure_Fault_Text");
+          qualifiedMessage = Cascade.Resources.Strings.ResourceManager.GetString("Low_Pressure_Fault_Text");
           break;
         case "DS1 Category: 08 Error Code: 421 FaultA Category: 01 Error Code: 430 FaultB Category: 02 Error Code: 250":
-          qualifiedMessage = ResourceHelper.GetResourceString("FlowmeterComFailure_Text");
+          qualifiedMessage = Cascade.Resources.Strings.ResourceManager.GetString("FlowmeterComFailure_Text");
           break;
         default:
           return error;
@@ -73,25 +72,25 @@ namespace Cascade.Model
 
     public void ProductInit(DeviceCommunicator comms)
     {
-      this.Comms = comms;
+      this.Communicator = comms;
       ((DevicePollerBase) this).PollingFrequency = this._pollingFrequency;
-      ((DevicePollerBase) this).StartPolling();
-      this.Comms.DeviceConnectedEvent += new EventHandler(this.OnDeviceConnected);
+      ((DevicePollerBase) this).IsDevicePollingEnabled = true;
+      this.Communicator.comms_established += new EventHandler(this.OnDeviceConnected);
       // Removing before adding keeps a single com_lost subscription if ProductInit runs more than
       // once. DeviceConnectedEvent has no such guard, so a repeated call subscribes
       // OnDeviceConnected again.
-      this.Comms.DeviceCommunicationFailureDuringTestEvent -= new EventHandler(this.com_lost);
-      this.Comms.DeviceCommunicationFailureDuringTestEvent += new EventHandler(this.com_lost);
+      this.Communicator.comms_lost -= new EventHandler(this.com_lost);
+      this.Communicator.comms_lost += new EventHandler(this.com_lost);
       this.SystemStatusVariables = new ProductStatusResponse();
       this.ExtendedSystemVariables = new ProductFullStatusResponse();
-      this.SystemStatusVariables.DoorOpen = false;
+      this.SystemStatusVariables.door = true;
     }
 
     public event EventHandler SystemNotReadyAlert;
 
     private void OnDeviceConnected(object sender, EventArgs e)
     {
-      this.Comms.AttachDevice(this);
+      this.Communicator.RegisterPoller(this);
       // The timer is created once and reused, so reconnecting never adds a second Tick handler.
       if (this._ips3MissingPowerMsg == null)
       {
@@ -108,9 +107,9 @@ namespace Cascade.Model
 
     private void PowerCheckTimer_Tick(object sender, EventArgs e)
     {
-      // PowerPresentPIP comes from the extended status, which each successful poll refreshes, so
+      // mainPowerOn comes from the extended status, which each successful poll refreshes, so
       // this check sees the value from the most recent poll before the tick.
-      if (!this.ExtendedSystemVariables.PowerPresentPIP)
+      if (!this.ExtendedSystemVariables.mainPowerOn)
       {
         // The first tick with power missing retries SetPower once; any later tick with power still
         // missing raises PowerNotDetected and stops the timer. With the 3 second interval, the
@@ -145,21 +144,21 @@ namespace Cascade.Model
 
     public virtual void SetPower(bool state)
     {
-      DeviceCommand triumphCommand = ProductLib.GetTriumphCommand();
+      DeviceCommand triumphCommand = new DeviceCommand();
       triumphCommand.DeviceName = this.DeviceName;
-      triumphCommand.CommandName = state ? "1" : "2";
+      triumphCommand.Command = state ? "1" : "2";
       // The task is not awaited, so a failure or a missing response goes unnoticed here.
-      Task<DeviceResponse> task = this.Comms.SendCommandWaitForResultAsync<DeviceResponse>(triumphCommand, EmbeddedData.GetInt(58));
+      Task<DeviceResponse> task = this.Communicator.SendCommandWaitForResultAsync<DeviceResponse>(triumphCommand, EmbeddedData.GetInt(58));
     }
 
-    private string AppendDeviceId(string text) => text + base.DeviceID;
+    private string AppendDeviceId(string text) => text + this.BaseDeviceName;
 
     public async Task<DateTime> GetFirmwareDate()
     {
-      DeviceCommand command = ProductLib.GetTriumphCommand();
+      DeviceCommand command = new DeviceCommand();
       command.DeviceName = StringTable.GetString(50190);
-      command.CommandName = StringTable.GetString(50213);
-      RootFirmwareDateResponse response = await this.Comms.SendCommandWaitForResultAsync<RootFirmwareDateResponse>(command, EmbeddedData.GetInt(58));
+      command.Command = StringTable.GetString(50213);
+      RootFirmwareDateResponse response = await this.Communicator.SendCommandWaitForResultAsync<RootFirmwareDateResponse>(command, EmbeddedData.GetInt(58));
       // Date and time are joined with a separator and parsed with the current culture; a malformed
       // value throws FormatException to the caller.
       if (response != null)
@@ -171,21 +170,21 @@ namespace Cascade.Model
     public async Task<List<string>> GetFailedStrings()
     {
       List<string> failedStrings = new List<string>();
-      DeviceCommand command = ProductLib.GetTriumphCommand();
+      DeviceCommand command = new DeviceCommand();
       command.DeviceName = this.DeviceName;
-      command.CommandName = StringTable.GetString(50498);
+      command.Command = StringTable.GetString(50498);
       try
       {
-        TriumphListStringResponse response = await this.Comms.SendCommandWaitForResultAsync<TriumphListStringResponse>(command, EmbeddedData.GetInt(58));
+        TriumphListStringResponse response = await this.Communicator.SendCommandWaitForResultAsync<TriumphListStringResponse>(command, EmbeddedData.GetInt(58));
         // The override runs before the null check, so with DebugDoorBit set a null response
         // throws; the catch below logs it and an empty list is returned.
         if (this.DebugDoorBit)
-          response.Strings = new List<string>() { StringTable.GetString(50845) };
+          response.strings = new List<string>() { StringTable.GetString(50845) };
         if (response != null)
         {
           // Entries equal to the excluded string are dropped, and every remaining entry gets the
           // device ID appended.
-          List<string> notExcluded = response.Strings.FindAll(s => !string.Equals(s, StringTable.GetString(65533)));
+          List<string> notExcluded = response.strings.FindAll(s => !string.Equals(s, StringTable.GetString(65533)));
           failedStrings = notExcluded.Select(this.AppendDeviceId).ToList();
         }
       }
@@ -198,17 +197,17 @@ namespace Cascade.Model
 
     public async Task GetErrorStrings()
     {
-      DeviceCommand command = ProductLib.GetTriumphCommand();
+      DeviceCommand command = new DeviceCommand();
       command.DeviceName = StringTable.GetString(58718);
-      command.CommandName = StringTable.GetString(58653);
+      command.Command = StringTable.GetString(58653);
       // This call has no try/catch, so a failure propagates to ProductBasePoll and on to its
       // caller.
-      TriumphListStringResponse response = await this.Comms.SendCommandWaitForResultAsync<TriumphListStringResponse>(command, EmbeddedData.GetInt(58));
+      TriumphListStringResponse response = await this.Communicator.SendCommandWaitForResultAsync<TriumphListStringResponse>(command, EmbeddedData.GetInt(58));
       if (response == null)
         return;
       // Only strings other than the two excluded values count as errors; an empty result raises no
       // alert.
-      List<string> errors = response.Strings.FindAll(s => !string.Equals(s, StringTable.GetString(65502)) && !string.Equals(s, StringTable.GetString(58672)));
+      List<string> errors = response.strings.FindAll(s => !string.Equals(s, StringTable.GetString(65502)) && !string.Equals(s, StringTable.GetString(58672)));
       if (errors.Count > 0)
         this.OnSystemNotReadyAlert(errors);
     }
@@ -227,14 +226,14 @@ namespace Cascade.Model
 
     public async Task GetExtendedStatus()
     {
-      DeviceCommand command = ProductLib.GetTriumphCommand();
+      DeviceCommand command = new DeviceCommand();
       command.DeviceName = this.DeviceName;
-      command.CommandName = StringTable.GetString(50368);
+      command.Command = StringTable.GetString(50368);
       try
       {
-        ProductFullStatusResponse response = await this.Comms.SendCommandWaitForResultAsync<ProductFullStatusResponse>(command, EmbeddedData.GetInt(58));
+        ProductFullStatusResponse response = await this.Communicator.SendCommandWaitForResultAsync<ProductFullStatusResponse>(command, EmbeddedData.GetInt(58));
         if (this.DebugDoorBit)
-          response.DoorOpen = false;
+          response.door = true;
         if (response != null)
           this.ExtendedSystemVariables = response;
       }
@@ -248,15 +247,15 @@ namespace Cascade.Model
     {
       // Returns the default (null) when polling is stopped, and also when the request fails or
       // returns nothing; in that case the stored status is left unchanged.
-      if (!this.IsPolling)
+      if (!this.IsDevicePollingEnabled)
         return default(TProductStatusResponse);
-      DeviceCommand command = ProductLib.GetTriumphCommand();
+      DeviceCommand command = new DeviceCommand();
       command.DeviceName = this.DeviceName;
-      command.CommandName = StringTable.GetString(50433);
+      command.Command = StringTable.GetString(50433);
       ProductStatusResponse response = null;
       try
       {
-        response = await this.Comms.SendCommandWaitForResultAsync<ProductStatusResponse>(command, EmbeddedData.GetInt(58));
+        response = await this.Communicator.SendCommandWaitForResultAsync<ProductStatusResponse>(command, EmbeddedData.GetInt(58));
       }
       catch (Exception ex)
       {
@@ -266,18 +265,17 @@ namespace Cascade.Model
         return default(TProductStatusResponse);
       if (this.DebugDoorBit)
       {
-        response.DoorOpen = false;
-        response.DoorClosed = true;
+        response.door = true;
       }
       // An alert is raised only on the ready-to-not-ready transition, because
       // SystemStatusVariables still holds the previous poll here; it is overwritten at the
       // assignment below, so moving that assignment up would suppress every alert.
-      if (!response.SystemReady && this.SystemStatusVariables.SystemReady)
+      if (!response.systemReadyStatus && this.SystemStatusVariables.systemReadyStatus)
       {
         List<string> failedStrings = await this.GetFailedStrings();
         this.OnSystemNotReadyAlert(failedStrings);
       }
-      if (response.ErrorActive)
+      if (response.errorStringAvailable)
         await this.GetErrorStrings();
       this.SystemStatusVariables = response;
       await this.GetExtendedStatus();

@@ -61,14 +61,12 @@ namespace Cascade.Model
 
         public void EnableStatusPolling()
         {
-            // Both methods act on the poller registered for this instance in DevicePollerManager.
-            var task = DevicePollerManager.GetDevicePoller(this);
-            task.EnableForPolling();
+            // Both methods register or unregister this instance with the communicator's polling.
+            IsDevicePollingEnabled = true;
         }
         public void DisableStatusPolling()
         {
-            var task = DevicePollerManager.GetDevicePoller(this);
-            task.DisableForPolling();
+            IsDevicePollingEnabled = false;
         }
 
         public Root()
@@ -83,14 +81,41 @@ namespace Cascade.Model
 
 
         /// <summary>
-        /// Each poll only refreshes calibration status; the task list is never read here.
+        /// Each poll refreshes calibration status, the task list and the free heap and stack.
         /// </summary>
         public override async Task Poll()
         {
             await GetCalibrationStatus();
+            await GetTaskList();
+            await GetMemoryStatus();
         }
 
+        /// <summary>
+        /// Starts the status polling of the root device.
+        /// </summary>
+        public void startIO() => EnableStatusPolling();
+
+        public int DpsGetFreeHeap() => HeapFree;
+
+        public int DpsGetFreeStack() => StackFree;
+
         public List<TaskListTask> TaskList;
+
+        public event EventHandler TaskListChanged;
+
+        private void OnTaskListUpdated() => TaskListChanged?.Invoke(this, null);
+
+        private async Task GetMemoryStatus()
+        {
+            DeviceCommand heapCmd = new DeviceCommand { DeviceName = DeviceName, Command = "HeapFree" };
+            DeviceCommand stackCmd = new DeviceCommand { DeviceName = DeviceName, Command = "StackFree" };
+            HeapFreeResponse heap = await Communicator.SendCommandWaitForResultAsync<HeapFreeResponse>(heapCmd);
+            StackFreeResponse stack = await Communicator.SendCommandWaitForResultAsync<StackFreeResponse>(stackCmd);
+            if (stack != null) _stackFree = stack.StackFree;
+            if (heap == null || heap.HeapFree == HeapFree) return;
+            HeapFree = heap.HeapFree;
+            OnHeapFreeChanged();
+        }
 
         private async Task GetTaskList()
         {
@@ -132,9 +157,9 @@ namespace Cascade.Model
             // the default 1, uses ref_start.
             if (StageNum == 0)
             {
-                Calibration_cmd.WriteFloat(Settings.AppSettings.Instance.ref_start_stage2);
+                Calibration_cmd.WriteFloat(Cascade.Model.Settings.AppSettings.Instance.ref_start_stage2);
             }
-            else Calibration_cmd.WriteFloat(Settings.AppSettings.Instance.ref_start);
+            else Calibration_cmd.WriteFloat(Cascade.Model.Settings.AppSettings.Instance.ref_start);
 
             try
             {

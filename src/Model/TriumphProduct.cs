@@ -10,8 +10,8 @@ namespace Cascade.Model
 
         public TriumphProduct()
         {
-            ExtendedSystemVariables = new ExtendedSystemVariables();
-            SystemStatusVariables = new SystemStatusVariables();
+            ExtendedSystemVariables = new TriumphFullStatusResponse();
+            SystemStatusVariables = new TriumphStatusResponse();
         }
 
         /// <summary>
@@ -20,15 +20,15 @@ namespace Cascade.Model
         /// </summary>
         protected override void com_lost(object sender, EventArgs e)
         {
-            ProductDisconnector.Disconnect(this);
-            ExtendedSystemVariables = new ExtendedSystemVariables();
-            SystemStatusVariables = new SystemStatusVariables();
+            base.com_lost(sender, e);
+            ExtendedSystemVariables = new TriumphFullStatusResponse();
+            SystemStatusVariables = new TriumphStatusResponse();
         }
 
         public override async Task Poll()
         {
             // Polling is skipped until the device has been identified.
-            if (!IsProductReceived)
+            if (Communicator.ConnectionState != ConnectionStateEnum.CONNECTED)
             {
                 return;
             }
@@ -36,7 +36,7 @@ namespace Cascade.Model
             // The result is unused; completion is signalled regardless of what the poll returned.
             var sysVars = await ProductBasePoll<TriumphStatusResponse>();
 
-            PollCompleter.Complete(this);
+            ResetPollingTimeout();
         }
     }
 }

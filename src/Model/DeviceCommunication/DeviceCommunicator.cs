@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Windows.Threading;
+using Newtonsoft.Json;
 
 namespace Cascade.Model.DeviceCommunication
 {
@@ -50,7 +50,11 @@ namespace Cascade.Model.DeviceCommunication
 		/// <summary>
 		/// Runs while no device is connected
 		/// </summary>
-		private DispatcherTimer m_comPollTimer;
+		private System.Timers.Timer m_comPollTimer;
+		/// <summary>
+		/// Context of the thread that made the communicator; reconnect attempts run there
+		/// </summary>
+		private SynchronizationContext m_context;
 		/// <summary>
 		/// Pool of wait events, filled with signaled events on initialisation
 		/// </summary>
@@ -59,7 +63,7 @@ namespace Cascade.Model.DeviceCommunication
 		/// <summary>
 		/// Event is raised when a device reports a communication error
 		/// </summary>
-		public event EventHandler CommunicationErrorCodeReceived;
+		public event EventHandler CommandFailed;
 
 		/// <summary>
 		/// Event is raised when the connection state or the connection port changes
@@ -93,7 +97,7 @@ namespace Cascade.Model.DeviceCommunication
 				if (m_ConnectionState == value) { return; }
 				// The reconnect timer runs only while NotConnected and is stopped in every other
 				// state.
-				if (value == ConnectionStateEnum.NotConnected) { m_comPollTimer.Start(); }
+				if (value == ConnectionStateEnum.DISCONNECTED) { m_comPollTimer.Start(); }
 				else { m_comPollTimer.Stop(); }
 				m_ConnectionState = value;
 				OnConnectionStatusChanged();
@@ -113,8 +117,18 @@ namespace Cascade.Model.DeviceCommunication
 			private set { m_FlagCurClosed = value; }
 		}
 
-		public event EventHandler connection_lost;
-		public event EventHandler connection_established;
+		public event EventHandler comms_lost;
+		public event EventHandler comms_established;
+
+		/// <summary>
+		/// Raised when a flow meter measurement reply arrives
+		/// </summary>
+		public event EventHandler MeasurementChanged;
+
+		/// <summary>
+		/// Raised when a command gets no reply within its time
+		/// </summary>
+		public event EventHandler CommunicationTimeOut;
 
 		private int m_QueueFree;
 		public int QueueFree
@@ -136,10 +150,10 @@ namespace Cascade.Model.DeviceCommunication
 			DetectedDevices = new List<DeviceInfo>();
 			IsClosed = true;
 			m_commandCounter = FirstCommandNumber;
-			m_comPollTimer = new DispatcherTimer();
+			m_context = SynchronizationContext.Current ?? new SynchronizationContext();
 			// The interval is set in whole seconds only.
-			m_comPollTimer.Interval = new TimeSpan(0, 0, PollTimerSeconds);
-			m_comPollTimer.Tick += PollTimer_Tick;
+			m_comPollTimer = new System.Timers.Timer(TimeSpan.FromSeconds(PollTimerSeconds).TotalMilliseconds);
+			m_comPollTimer.Elapsed += PollTimer_Tick;
 			registeredPollers = new List<IDevicePoller>();
 			InitialiseFailedCommands();
 		}
@@ -161,8 +175,13 @@ namespace Cascade.Model.DeviceCommunication
 			}
 		}
 
+		/// <summary>
+		/// Tries to connect again while no device is connected
+		/// </summary>
 		private void PollTimer_Tick(object sender, EventArgs e)
 		{
+			m_comPollTimer.Stop();
+			m_context.Post(async _ => await ConnectAsync(), null);
 		}
 
 		private void OnConnectionStatusChanged()
@@ -181,7 +200,7 @@ namespace Cascade.Model.DeviceCommunication
 		private void OnHWOpenStateChanged(object sender, EventArgs e)
 		{
 			var portEvents = e as PortEvents;
-			if (portEvents.ConnectionState == ConnectionStateEnum.NotConnected)
+			if (portEvents.ConnectionState == ConnectionStateEnum.DISCONNECTED)
 			{
 				// The wait event pool is rebuilt on every disconnect, so the next connection
 				// starts with all events signalled.
@@ -205,21 +224,21 @@ namespace Cascade.Model.DeviceCommunication
 		/// <summary>
 		/// Searches the available ports for a device that is compatible with the product
 		/// </summary>
-		public async Task<bool> OpenAsync()
+		public async Task<bool> ConnectAsync()
 		{
 			if (closing) return false;
 			// Set before the state changes and before any port is touched, so that port closures
 			// during the search are not reported as a lost connection.
 			openingProtection = true;
-			ConnectionState = ConnectionStateEnum.DeviceInaccessible;
+			ConnectionState = ConnectionStateEnum.CONNECTING;
 			Logger.LogRecord(">>>>>>>> Search for new ports <<<<<<<<<");
 			InitialiseFailedCommands();
             if (thePeicommunication == null) thePeicommunication = new DeviceConnection();
-            List<string> ComPortsList = thePeicommunication.GetPortAdresses();
+            List<string> ComPortsList = thePeicommunication.PortNames;
 
 			// The search runs only when SetCorrectComPort succeeds and at least one port address
 			// was found. Otherwise it falls through and ends in NotConnected.
-			if (await thePeicommunication.SetCorrectComPort() && ComPortsList.Count > 0)
+			if (await thePeicommunication.OpenPortAsync() && ComPortsList.Count > 0)
 			{
 				foreach (string item in ComPortsList)
 				{
@@ -227,11 +246,11 @@ namespace Cascade.Model.DeviceCommunication
 					ConnectionPort = item;
 					IsClosed = false;
 					thePeicommunication.Logger = Logger;
-					thePeicommunication.Dispatcher = Dispatcher.CurrentDispatcher;
+					thePeicommunication.Dispatcher = SynchronizationContext.Current;
 					// Removing before adding keeps exactly one subscription, although this runs
 					// once per port on the same connection object.
-					thePeicommunication.HWOpenStateChanged -= OnHWOpenStateChanged;
-					thePeicommunication.HWOpenStateChanged += OnHWOpenStateChanged;
+					thePeicommunication.StateChanged -= OnHWOpenStateChanged;
+					thePeicommunication.StateChanged += OnHWOpenStateChanged;
 					var portInputReady = new ManualResetEvent(false);
 					var threadPool = new myThreadPool();
 					threadPool.myevent = portInputReady;
@@ -242,15 +261,15 @@ namespace Cascade.Model.DeviceCommunication
 					// a port that is not ready simply gives no matching answer.
 					portInputReady.WaitOne(PortOpenTimeout);
 					var command = new DeviceCommand();
-					command.CommandString = "LI";
+					command.Command = "LI";
 					command.ResponseStringExpected = "LI";
 					// The "LI" probe asks the device for its product list. Only a response whose
 					// ResponseString is exactly "LI" completes it, and a null result means a
 					// timeout, a failed send or a response of another type.
 					var commandResult = await SendCommandWaitForResultAsync<DeviceListResponse>(command, DefaultTimeout);
-					if (commandResult != null && commandResult.ProductList != null)
+					if (commandResult != null && commandResult.DeviceInfos != null)
 					{
-						DetectedDevices = commandResult.ProductList;
+						DetectedDevices = commandResult.DeviceInfos;
 						// A port is accepted only if at least one listed device has the same
 						// product ID as Product. Otherwise the next port is tried.
 						if (DetectedDevices.Any(CheckDevice))
@@ -261,10 +280,10 @@ namespace Cascade.Model.DeviceCommunication
 						}
 					}
 					Logger.LogRecord(item + " ist kein Messgerät, das mit dem Produkt kompatibel ist!");
-					await thePeicommunication.SetCorrectComPort();
+					await thePeicommunication.OpenPortAsync();
 				}
 			}
-			ConnectionState = ConnectionStateEnum.NotConnected;
+			ConnectionState = ConnectionStateEnum.DISCONNECTED;
             openingProtection = false;
 			return false;
 		}
@@ -282,7 +301,7 @@ namespace Cascade.Model.DeviceCommunication
 		{
 			// The condition is checked only after a full pass, so a pass that has started always
 			// finishes.
-			while (!closing && ConnectionState == ConnectionStateEnum.Connected)
+			while (!closing && ConnectionState == ConnectionStateEnum.CONNECTED)
 			{
                 // The pollers are iterated over a copy, so registering or unregistering during a
                 // pass does not break the enumeration.
@@ -295,7 +314,7 @@ namespace Cascade.Model.DeviceCommunication
                 foreach (var nextPoller in copyPollers)
                 {
 					if (nextPoller != null)
-						nextPoller.PollDevice();
+						await nextPoller.Poll();
                     else
                         Logger.LogRecord(">>>>>>>> Kopieren der Pollers: NEXTPOLLER ist NULL !!! ");
                     // The pause follows every poller, so one pass takes at least the poller count
@@ -319,7 +338,7 @@ namespace Cascade.Model.DeviceCommunication
 			if (poller == null) return;
 			if (PollerRegistered(poller) == true)
 			{
-				Logger.LogRecord("Poller was already registered: " + (poller as DeviceBase).Label);
+				Logger.LogRecord("Poller was already registered: " + (poller as DeviceBase).BaseDeviceName);
 				return;
 			}
 
@@ -344,7 +363,7 @@ namespace Cascade.Model.DeviceCommunication
         public async Task CloseAsync()
 		{
 			closing = true;
-            var opening = await OpenAsync();
+            var opening = await ConnectAsync();
         }
 
 		#endregion
@@ -355,11 +374,11 @@ namespace Cascade.Model.DeviceCommunication
 		/// </summary>
 		public void On_connection_lost()
 		{
-			ConnectionState = ConnectionStateEnum.NotConnected;
+			ConnectionState = ConnectionStateEnum.DISCONNECTED;
 			Logger.LogRecord("Device lost");
 			// All pollers are dropped on loss and must be registered again after reconnecting.
 			registeredPollers.Clear();
-			EventHandler handler = connection_lost;
+			EventHandler handler = comms_lost;
 			if (handler == null)
 			{
 				return;
@@ -372,10 +391,11 @@ namespace Cascade.Model.DeviceCommunication
 		/// </summary>
 		public void On_connection_established()
 		{
-			ConnectionState = ConnectionStateEnum.Connected;
+			ConnectionState = ConnectionStateEnum.CONNECTED;
 			m_comPollTimer.Stop();
+			RunPollingLoop();
 
-			EventHandler handler = connection_established;
+			EventHandler handler = comms_established;
 			if (handler == null)
 			{
 				return;
@@ -389,7 +409,7 @@ namespace Cascade.Model.DeviceCommunication
 		{
 			// A status of zero or below is not reported.
 			if (status <= 0) return;
-			EventHandler handler = CommunicationErrorCodeReceived;
+			EventHandler handler = CommandFailed;
 			if (handler == null)
 			{
 				return;
@@ -430,8 +450,11 @@ namespace Cascade.Model.DeviceCommunication
 			{
 				// Responses to other commands that arrive during the wait are ignored. If none
 				// matches, the wait runs to millisecondTimeout and the method returns null.
-				if (e.Response.ResponseString != command.ResponseStringExpected) return;
-				response = e.Response;
+				if (e.Response.Response != command.ResponseStringExpected) return;
+				// The reply is read again as the response type the request asks for.
+				try { response = (DeviceResponse)JsonConvert.DeserializeObject(e.Response.Json, typeof(TDeviceResponse)); }
+				catch (JsonException) { response = e.Response; }
+				response.Json = e.Response.Json;
 				paWaiter.Set();
 			};
 
@@ -441,15 +464,23 @@ namespace Cascade.Model.DeviceCommunication
 				thePeicommunication.SendData(command);
 				// The blocking wait runs on a pool thread, so the calling thread, usually the
 				// dispatcher, is not blocked while waiting.
-				await Task.Run(() => paWaiter.WaitOne(millisecondTimeout));
+				if (!await Task.Run(() => paWaiter.WaitOne(millisecondTimeout)))
+					CommunicationTimeOut?.Invoke(this, EventArgs.Empty);
 			}
 			catch (Exception ex)
 			{
-				Logger.LogRecord("Sending {" + command.CommandString + "} to device with response {" + command.ResponseStringExpected + "} and exception with : " + ex.Message);
+				Logger.LogRecord("Sending {" + command.Command + "} to device with response {" + command.ResponseStringExpected + "} and exception with : " + ex.Message);
 			}
 			// Runs after both success and a caught exception, so the handler never outlives this
 			// call.
 			thePeicommunication.ResponseReceived -= prResponseReceived;
+			// A reply with an error code is a failed command: it is reported and the caller gets null.
+			if (response != null && response.Code > 0)
+			{
+				OnCommunicationError(response.Code, response.Device, command.Command);
+				return null;
+			}
+			if (response is FlowMeterMeasurementResponse) MeasurementChanged?.Invoke(this, EventArgs.Empty);
 			// The result is null if the response is not of type TDeviceResponse.
 			return response as TDeviceResponse;
 		}
@@ -473,7 +504,7 @@ namespace Cascade.Model.DeviceCommunication
 		/// Product IDs are compared by their string form.
 		/// </summary>
 		private bool CheckDevice(DeviceInfo product) => 
-			string.Equals(product.ProductID.ToString(), Product.ProductID.ToString());
+			string.Equals(product.Name, Product.DeviceName);
 
 	}
 }

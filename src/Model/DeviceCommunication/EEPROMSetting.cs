@@ -5,13 +5,13 @@ using Newtonsoft.Json.Linq;
 namespace Cascade.Model.DeviceCommunication
 {
    /// <summary>
-   /// Every JSON member of a setting object lands in KeyValuePair under its own name, so one entry
+   /// Every JSON member of a setting object lands in Data under its own name, so one entry
    /// can carry any number of named values of any JSON type.
    /// </summary>
    public class EEPROMSetting
    {
       [JsonExtensionData]
-      public Dictionary<string, JToken> KeyValuePair { get; set; }
+      public IDictionary<string, JToken> Data { get; set; }
    }
 
    /// <summary>

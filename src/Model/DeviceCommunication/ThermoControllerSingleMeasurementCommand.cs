@@ -13,9 +13,9 @@ namespace Cascade.Model.DeviceCommunication
 
         public ThermoControllerSingleMeasurementCommand()
         {
-            // Every construction reports a warning and an error against this command instance.
-            CommandWarningReporter.Report(this, StringTable.GetString(12254));
-            CommandErrorReporter.Report(this, StringTable.GetString(12257));
+            // Every construction addresses the thermo controller's measurement.
+            DeviceName = StringTable.GetString(12254);
+            Command = StringTable.GetString(12257);
         }
     }
 }
