@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
+using Cascade.ViewModel.Commands;
 
 namespace Cascade.ViewModel
 {
@@ -26,7 +27,7 @@ namespace Cascade.ViewModel
         public ICommand CloseDialogCommand
         {
             get => _closeDialogCommand;
-            private set => _closeDialogCommand = value;
+            protected set => _closeDialogCommand = value;
         }
 
         public string Title
@@ -66,14 +67,20 @@ namespace Cascade.ViewModel
         }
 
         /// <summary>
-        /// Only raises CloseDialog; with no subscriber nothing happens, so the view must listen for
+        /// True once the user accepted the dialog (OK, Yes, a chosen file); false when it was
+        /// cancelled or closed.
+        /// </summary>
+        public bool DialogResult { get; set; }
+
+        /// <summary>
+        /// Only raises CloseRequested; with no subscriber nothing happens, so the view must listen for
         /// the dialog to actually close.
         /// </summary>
         public virtual void Close()
         {
             // Copies the delegate before the null check so a handler unsubscribing on another
             // thread between check and call cannot cause a null invocation.
-            var closeDialog = CloseDialog;
+            var closeDialog = CloseRequested;
             if (closeDialog == null)
                 return;
             closeDialog(this, EventArgs.Empty);
@@ -89,7 +96,7 @@ namespace Cascade.ViewModel
 
         public event EventHandler? DialogIsClosed;
 
-        public event EventHandler? CloseDialog;
+        public event EventHandler? CloseRequested;
 
         /// <summary>
         /// Veto hook for closing; the base never objects, so overrides decide whether a close
@@ -108,6 +115,11 @@ namespace Cascade.ViewModel
         }
 
         protected void OnNewDialog(DialogViewModel dialogViewModel) => OnNewDialog(new NewDialogEventArgs(dialogViewModel));
+
+        /// <summary>
+        /// Asks the window that hosts this dialog to open another one through NewDialog.
+        /// </summary>
+        public void ShowDialog(DialogViewModel dialog) => OnNewDialog(dialog);
 
         private void ExecuteCloseDialog(object parameter) => Close();
 

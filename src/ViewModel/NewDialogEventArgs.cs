@@ -19,5 +19,7 @@ namespace Cascade.ViewModel
       // Private setter keeps the dialog fixed once the event is raised.
       private set => _dialog = value;
     }
+
+    public DialogViewModel RequestedDialog => Dialog;
   }
 }

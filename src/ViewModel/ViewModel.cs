@@ -2,6 +2,7 @@ namespace Cascade.ViewModel
 {
 	using System;
 	using System.ComponentModel;
+	using System.Linq.Expressions;
 	using System.Runtime.CompilerServices;
 	using Cascade.Model;
 
@@ -48,6 +49,22 @@ namespace Cascade.ViewModel
 			// the null check and the call.
 			PropertyChangedEventHandler handler = this.PropertyChanged;
 			handler?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+		}
+
+		// The other names the view models use for OnPropertyChanged.
+		protected void NotifyPropertyChanged(string propertyName) => this.OnPropertyChanged(propertyName);
+
+		protected void RaisePropertyChanged(string propertyName) => this.OnPropertyChanged(propertyName);
+
+		protected void NotifyOfPropertyChange(string propertyName) => this.OnPropertyChanged(propertyName);
+
+		protected void NotifyOfPropertyChange<T>(Expression<Func<T>> property) => this.OnPropertyChanged(((MemberExpression)property.Body).Member.Name);
+
+		protected static class PropertyNotifier
+		{
+			internal static void uaa(ViewModel viewModel, string propertyName) => viewModel.OnPropertyChanged(propertyName);
+
+			internal static void RaisePropertyChanged(ViewModel viewModel, string propertyName) => viewModel.OnPropertyChanged(propertyName);
 		}
 
 		public virtual void OnDebugOptionsVisibleChanged()

@@ -1,3 +1,5 @@
+// Half the view models name RelayCommand without a using of its namespace.
+global using Cascade.ViewModel.Commands;
 using System;
 using System.ComponentModel;
 using System.Windows.Input;
@@ -9,6 +11,8 @@ namespace Cascade.ViewModel.Commands
         private bool executeState;
 
         private Action<object> executeCall;
+
+        private Predicate<object> canExecuteCall;
 
         private bool canExecuteValue;
 
@@ -32,14 +36,21 @@ namespace Cascade.ViewModel.Commands
 
         }
       
-        public RelayCommand(Action<object> executeCall)
+        public RelayCommand(Action<object> execute, Predicate<object> canExecute = null)
         {
             // Assigning through the properties raises both events, but no handler can be attached
             // yet inside the constructor, so these only set the initial state: not executing,
             // enabled.
             this.ExecuteState = false;
             this.CanExecuteValue = true;
-            this.executeCall = executeCall;
+            this.executeCall = execute;
+            this.canExecuteCall = canExecute;
+        }
+
+        public bool IsEnabled
+        {
+            get { return this.CanExecuteValue; }
+            set { this.CanExecuteValue = value; }
         }
 
         //
@@ -128,8 +139,8 @@ namespace Cascade.ViewModel.Commands
         //     true, wenn dieser Befehl ausgelöst werden kann, andernfalls false.
         public bool CanExecute(object parameter)
         {
-            // The parameter is ignored; enablement depends only on CanExecuteValue.
-            return this.CanExecuteValue;
+            // Without a canExecute predicate enablement depends only on CanExecuteValue.
+            return this.CanExecuteValue && (this.canExecuteCall == null || this.canExecuteCall(parameter));
         }
 
         //
@@ -145,7 +156,7 @@ namespace Cascade.ViewModel.Commands
             // Execute checks the flag again because callers may invoke it directly without asking
             // CanExecute first; a disabled command then does nothing instead of running the
             // action.
-            if (!this.CanExecuteValue)
+            if (!this.CanExecute(parameter))
             {
                 return;
             }
