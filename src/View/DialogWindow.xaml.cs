@@ -85,10 +85,10 @@ namespace Cascade.View
             var modelVariable = this.DataContext as DialogViewModel;
 
             if (modelVariable != null)
-                if (!modelVariable.CanClose)
+                if (!modelVariable.CanClose())
                     e.Cancel = true;
                 else
-                    modelVariable.OnDialogOk();
+                    modelVariable.DialogClosed();
         }
 
         private void OnCloseRequested(object sender, EventArgs e)

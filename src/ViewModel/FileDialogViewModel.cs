@@ -30,5 +30,8 @@ namespace Cascade.ViewModel
         public bool IsFileSelected { get => _IsFileSelected; set => _IsFileSelected = value; }
         public string InitialFolder { get => _InitialFolder; set => _InitialFolder = value; }
         public string InitialFileName { get => _InitialFileName; set => _InitialFileName = value; }
+        // The names the callers use for SelectedFile and InitialFolder.
+        public string FileName { get => _SelectedFile; set => _SelectedFile = value; }
+        public string InitialDirectory { get => _InitialFolder; set => _InitialFolder = value; }
     }
 }

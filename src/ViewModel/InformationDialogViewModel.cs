@@ -31,10 +31,10 @@ namespace Cascade.ViewModel
 				{
 					if (null != _notifier)
 					{
-						_notifier.DialogClose -= _notifier_DialogClose;
+						_notifier.CloseDialogRequest -= _notifier_DialogClose;
 					}
 					_notifier = value;
-					_notifier.DialogClose += _notifier_DialogClose;
+					_notifier.CloseDialogRequest += _notifier_DialogClose;
 				}
 			}
 		}
@@ -95,9 +95,9 @@ namespace Cascade.ViewModel
 			// Unsubscribes so a later notifier signal cannot close the dialog again.
 			if (null != Notifier)
 			{
-				Notifier.DialogClose -= _notifier_DialogClose;
+				Notifier.CloseDialogRequest -= _notifier_DialogClose;
 			}
-			CloseEvent(this);
+			base.Close();
 		}
 
 
@@ -107,6 +107,19 @@ namespace Cascade.ViewModel
 			set { _text = value; RaisePropertyChanged("Text"); }
 		}
 
+		/// <summary>
+		/// The name the callers give the text.
+		/// </summary>
+		public string Message
+		{
+			get { return Text; }
+			set { Text = value; }
+		}
+
+		public LocalizedTextType TextType { get; set; }
+
+		public bool AutoClose { get; set; }
+
 		public ICommand OkCommand
 		{
 			get => _okCommand;
@@ -115,5 +128,13 @@ namespace Cascade.ViewModel
 
 		private void OnOkCommand(object pram)
 			=> Close();
+	}
+
+	/// <summary>
+	/// The kind of text a dialog shows.
+	/// </summary>
+	public enum LocalizedTextType
+	{
+		DIALOG_INFORMATION
 	}
 }

@@ -22,7 +22,7 @@ namespace Cascade.ViewModel
         public InformationDialogWithTestInfoViewModel(string title, List<TestPlanInfo> info)
         {
                         
-            ManualCommand = new RelayCommand(ShowManual, OnClose);
+            ManualCommand = new RelayCommand(ShowManual);
             Title = title;
             // Overrides the Next button that the base constructor turned on.
             NextButton = false;
@@ -84,7 +84,7 @@ namespace Cascade.ViewModel
 
         private void OnClose(object a)
         {
-            CloseDialog();
+            Close();
         }
 
         

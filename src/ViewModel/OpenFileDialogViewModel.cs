@@ -7,5 +7,10 @@ namespace Cascade.ViewModel
 	{
 		public OpenFileDialogViewModel()
 		{ }
+
+		/// <summary>
+		/// True when a file was chosen and it exists.
+		/// </summary>
+		public bool FileExists => DialogResult && System.IO.File.Exists(FileName);
     }
 }

@@ -231,8 +231,7 @@ namespace Cascade.ViewModel
             ADCFrequency = config.ADCFrequency;
             PolleCurveAveragingWindow = 10;
             Averaged = true;
-            Accepted += OnDialogClosed;
-            Cancelled += OnDialogClosed;
+            DialogIsClosed += OnDialogClosed;
         }
 
         private void VoltagePollerDataRdy(object sender, EventArgs args)

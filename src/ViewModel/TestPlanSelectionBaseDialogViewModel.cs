@@ -136,7 +136,7 @@ namespace Cascade.ViewModel
       if (sender.GetType() == typeof(ResultsSelectionDialogViewModel))
         this.UserData = this.ResultsSelectionViewModel.UserData;
 
-      this.CloseDialog();
+      this.Close();
     }
 
     private Object resulttestplan;
@@ -154,7 +154,7 @@ namespace Cascade.ViewModel
 
     private void CloseDialog(object obj)
     {
-      this.CloseDialog();
+      this.Close();
     }
   }
 

@@ -43,7 +43,7 @@ namespace Cascade.ViewModel
 
 		public event PropertyChangedEventHandler PropertyChanged;
 
-		protected virtual void OnPropertyChanged(string propertyName)
+		protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = "")
 		{
 			// Copying the delegate first avoids a race if the last handler unsubscribes between
 			// the null check and the call.
@@ -52,9 +52,9 @@ namespace Cascade.ViewModel
 		}
 
 		// The other names the view models use for OnPropertyChanged.
-		protected void NotifyPropertyChanged(string propertyName) => this.OnPropertyChanged(propertyName);
+		protected void NotifyPropertyChanged([CallerMemberName] string propertyName = "") => this.OnPropertyChanged(propertyName);
 
-		protected void RaisePropertyChanged(string propertyName) => this.OnPropertyChanged(propertyName);
+		protected void RaisePropertyChanged([CallerMemberName] string propertyName = "") => this.OnPropertyChanged(propertyName);
 
 		protected void NotifyOfPropertyChange(string propertyName) => this.OnPropertyChanged(propertyName);
 
