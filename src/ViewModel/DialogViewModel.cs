@@ -7,7 +7,12 @@ namespace Cascade.ViewModel
 {
     public class DialogViewModel : ViewModel
     {
-        public List<KeyBinding>? InputBindings;
+        private List<KeyBinding>? _inputBindings;
+
+        /// <summary>
+        /// Made on first use, so a dialog that binds no keys never loads the WPF input types.
+        /// </summary>
+        public List<KeyBinding> InputBindings => _inputBindings ??= new List<KeyBinding>();
         private ICommand? _closeDialogCommand;
         public bool ShowModal;
         private string _title = "";
@@ -20,7 +25,6 @@ namespace Cascade.ViewModel
         public DialogViewModel()
         {
             ShowModal = true;
-            InputBindings = new List<KeyBinding>();
             CloseDialogCommand = new RelayCommand(ExecuteCloseDialog);
         }
 
