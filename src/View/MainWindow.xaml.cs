@@ -21,8 +21,9 @@ namespace Cascade.View
             ViewModel.LoadComponents(fileIoProvider);
             // Subscribed after LoadComponents, so new components reported during that load never
             // open a dialog.
-            ViewModel.NewComponents += Data_NewDataEvent;
+            ViewModel.NewDialog += Data_NewDataEvent;
             ViewModel.SizeChanged += OnSizeChanged;
+            ViewModel.ShutDownMainWindow += (sender, e) => Close();
             fileIoProvider.Close();
         }
 
@@ -37,15 +38,21 @@ namespace Cascade.View
         }
 
         /// <summary>
-        /// Async void returns at the first await, so closing proceeds before the database update
-        /// finishes.
+        /// A module that refuses keeps the window open. Async void returns at the first await, so
+        /// closing proceeds before the database update and the disconnects finish.
         /// </summary>
         private async void OnClosing(object sender, System.ComponentModel.CancelEventArgs e)
         {
+            if (!ViewModel.CanShutdown)
+            {
+                e.Cancel = true;
+                return;
+            }
             if (!ViewModel.IsDatabaseUpToDate)
             {
                 await ViewModel.UpdateDatabaseAsync();
             }
+            await ViewModel.ShutdownAsync();
         }
 
         private void MenuItemEditConnectionSettings_Click(object sender, RoutedEventArgs e)

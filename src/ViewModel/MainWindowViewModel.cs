@@ -6,6 +6,8 @@ namespace Cascade.ViewModel
     using System.Reflection;
     using System.Threading.Tasks;
     using System.Windows.Input;
+    using Cascade.Model;
+    using Cascade.ViewModel.Commands;
 
     public partial class MainWindowViewModel : ViewModel
     {
@@ -49,13 +51,13 @@ namespace Cascade.ViewModel
         {
             CodingOptionsVisible = false;
             BoschCodingOptionsVisible = true;
-            // The list is built with one CR module, so First() below always finds an entry when
-            // called from here.
-            TestModules = new ObservableCollection<TestModuleViewModel> { new CrModuleViewModel() };
+            // The list starts with the CR module, so First() below always finds an entry when
+            // called from here; the others are the kinds TestModuleDataTemplateSelector maps.
+            TestModules = new ObservableCollection<TestModuleViewModel> { new CrModuleViewModel(), new CrUISModuleViewModel(), new PrModuleViewModel(), new CpModuleViewModel() };
             foreach (TestModuleViewModel mod in TestModules)
             {
                 mod.NewDialog += this.DialogWasCreated;
-                mod.ShutdownRequested += this.HandleClosingRequest;
+                mod.RequestShutdown += this.HandleClosingRequest;
                 // These are copied once while the constructor runs; changes made to these values
                 // later are not passed on to the modules.
                 mod.DebugLoggingEnabled = DebugLoggingEnabled;
@@ -79,7 +81,7 @@ namespace Cascade.ViewModel
 
         private void DialogWasCreated(object sender, NewDialogEventArgs e)
         {
-            DialogViewModel requestedDialog = e.RequestedDialog;
+            DialogViewModel requestedDialog = e.Dialog;
             // Removing before adding keeps exactly one subscription, so a dialog passed up more
             // than once does not raise this handler twice for each nested dialog it opens.
             requestedDialog.NewDialog -= this.DialogWasCreated;
@@ -91,7 +93,7 @@ namespace Cascade.ViewModel
             {
                 requestedDialog.FileIOProvider = FileIOProvider;
             }
-            this.OnNewDialog(e.RequestedDialog);
+            this.OnNewDialog(e.Dialog);
         }
 
         public ICommand MainFKeyProcess
@@ -111,8 +113,49 @@ namespace Cascade.ViewModel
             // Every module receives each key, not just SelectedTestModule.
             foreach (TestModuleViewModel current in TestModules)
             {
-                current.ProcessFKey(obj);
+                current.ProcessKeys(obj);
             }
+        }
+
+        /// <summary>
+        /// Menu entries go to the module on screen only, unlike the F-keys.
+        /// </summary>
+        private void HandleMenuCommand(object obj)
+        {
+            SelectedTestModule?.ProcessMenuCommand(obj);
+        }
+
+        public DebugLogger Logger;
+
+        public object ReportContext;
+
+        public event EventHandler SizeChanged;
+
+        /// <summary>
+        /// Hands the window's file provider to this view model and, through OnFileIOProviderSet,
+        /// to every module, then asks the view to lay itself out again.
+        /// </summary>
+        public void LoadComponents(IFileIOProvider fileIOProvider)
+        {
+            FileIOProvider = fileIOProvider;
+            SizeChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// The CR modules keep their column layout among the stored settings; it is written once,
+        /// when the window closes.
+        /// </summary>
+        public bool IsDatabaseUpToDate { get; private set; }
+
+        public Task UpdateDatabaseAsync()
+        {
+            foreach (CrModuleViewModel module in TestModules.OfType<CrModuleViewModel>())
+            {
+                module.SaveLayout();
+            }
+
+            IsDatabaseUpToDate = true;
+            return Task.CompletedTask;
         }
 
         public event EventHandler ShutDownMainWindow;
@@ -135,7 +178,7 @@ namespace Cascade.ViewModel
                 // Returns false as soon as one module refuses; an empty list returns true.
                 foreach (TestModuleViewModel current in TestModules)
                 {
-                    bool cannotTerminate = !current.CanTerminate;
+                    bool cannotTerminate = !current.CanShutdown;
                     if (cannotTerminate)
                     {
                         return false;
@@ -152,7 +195,7 @@ namespace Cascade.ViewModel
             // from disconnecting.
             foreach (TestModuleViewModel current in TestModules)
             {
-                await current.DisconnectInterfaceAsync();
+                await current.ShutdownAsync();
             }
         }
 
