@@ -38,12 +38,15 @@ namespace Cascade
             // Runs in the constructor, before the StartupUri window is created, so that window's
             // resources resolve in the chosen UI culture.
             Registry config = Registry.Instance;
-            object savedCulture = config.GetValue("Mode");
+            object savedCulture = config.get_value("Mode");
             // With no stored "Mode" value, the culture name comes from the Settings_Name resource;
             // an unrecognised name makes CultureInfo throw here.
             string cultureName = savedCulture == null ? Cascade.Resources.Strings.Settings_Name : savedCulture.ToString();
             System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(cultureName);
             Dispatcher.UnhandledException += AppDispatcherUnhandledException;
+            // The folders the program works in are created on first start.
+            SoftwareConfiguration.FileIOProvider = new FileIOProvider();
+            SoftwareConfiguration.Initialize();
         }
 
         /// <summary>
@@ -54,7 +57,7 @@ namespace Cascade
         {
             string handledMessage = Cascade.Resources.Strings.App_UnableToFind + e.Exception.Message;
             e.Handled = true;
-            Cascade.Logging.MainPageLog.LogError(Cascade.Resources.Strings.App_FileNotFoundException + handledMessage);
+            ErrorLogger.LogError(Cascade.Resources.Strings.App_FileNotFoundException + handledMessage);
         }
     }
 }

@@ -12,10 +12,34 @@ namespace Cascade.Model {
             _vm = attached;
         }
 
-        public DebugLogger() : this(ViewModel.ViewModel.Instance) { }
+        /// <summary>
+        /// Attaches to the view model of the program's logger, so it follows the same debug switch.
+        /// </summary>
+        public DebugLogger() : this(Logger?._vm) { }
+
+        /// <summary>
+        /// A logger whose entries are written under its own log type, e.g. "log_Valve_637...".
+        /// </summary>
+        public DebugLogger(string logType) : this() {
+            _logType = logType;
+        }
+
+        private readonly string _logType = "debug";
+
+        /// <summary>
+        /// The program's logger, set when the module view model creates it.
+        /// </summary>
+        public static DebugLogger Logger { get; set; }
+
+        /// <summary>
+        /// The program's logger, or a detached one (that writes nothing) before it exists.
+        /// </summary>
+        public static DebugLogger GetLogger() => Logger ?? new DebugLogger((ViewModel.ViewModel)null);
+        public static DebugLogger GetInstance() => GetLogger();
+        public static DebugLogger InitializeLogger() => GetLogger();
 
         public void init() {
-            var version = VersionHandling.Version.GetVersion();
+            var version = typeof(DebugLogger).Assembly.GetName().Version;
             var pid = System.Diagnostics.Process.GetCurrentProcess().Id;
             DebugLog("Starting" + Environment.NewLine + version + Environment.NewLine + $"pid: {pid}");
         }
@@ -49,15 +73,26 @@ namespace Cascade.Model {
         public void DebugLog(string info) {
             // Nothing is queued or printed unless debug logging is enabled on the attached view
             // model.
-            if (!_vm.DebugLoggingEnabled) return;
-            _DebugLog("debug", info);
+            if (_vm == null || !_vm.DebugLoggingEnabled) return;
+            _DebugLog(_logType, info);
             Console.WriteLine("debug " + DateTime.Now.ToString("O") + " " + info);
         }
 
         public void CommandLog(string info) {
-            if (!_vm.DebugLoggingEnabled) return;
+            if (_vm == null || !_vm.DebugLoggingEnabled) return;
             _DebugLog("command", info);
         }
+
+        public void Log(string info) => DebugLog(info);
+        public void log(string info) => DebugLog(info);
+        public void LogRecord(string info) => DebugLog(info);
+        public void LogMessage(string info) => DebugLog(info);
+        public void Info(string info) => DebugLog(info);
+        public void Write(string info) => DebugLog(info);
+        public void WriteLine(string info) => DebugLog(info);
+        public void WriteCoding(object codingData) => DebugLog(Convert.ToString(codingData));
+        public void Error(string info) => ErrorLogger.LogError(info);
+        public void Fatal(string info) => ErrorLogger.LogError(info);
 
         public void Dispose()
         {

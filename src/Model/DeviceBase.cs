@@ -154,7 +154,7 @@ namespace Cascade.Model
             {
                 return;
             }
-            DebugLogger DeviceDebugLog = LogFactory.Create();
+            DebugLogger DeviceDebugLog = DebugLogger.GetLogger();
             ConfigSettingsCommand cmd = new ConfigSettingsCommand();
             cmd.DeviceName = BaseDeviceName;
             cmd.CommandName = "Set Settings";

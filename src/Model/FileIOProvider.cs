@@ -9,6 +9,13 @@ namespace Cascade.Model
     /// </summary>
     public class FileIOProvider : IFileIOProvider
     {
+        public static FileIOProvider GetInstance() => new FileIOProvider();
+
+        /// <summary>
+        /// The provider holds nothing open, so closing it has nothing to release.
+        /// </summary>
+        public void Close() { }
+
         public void CreateFolder(string path)
         {
             Directory.CreateDirectory(path);
@@ -31,7 +38,7 @@ namespace Cascade.Model
 
         public Stream OpenFileForRead(string path)
         {
-            return StaticFileIO.OpenFileForRead(path);
+            return File.OpenRead(path);
         }
 
         /// <summary>

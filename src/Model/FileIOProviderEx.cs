@@ -1,11 +1,24 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 
 namespace Cascade.Model
 {
     public static class FileIOProviderEx
     {
+        // Other names callers use for the provider's members.
+        public static Stream GetFileStream(this IFileIOProvider fileIOProvider, string path) => fileIOProvider.OpenFileForRead(path);
+        public static Stream OpenFIleStreamRead(this IFileIOProvider fileIOProvider, string path) => fileIOProvider.OpenFileForRead(path);
+        public static Stream LoadFile(this IFileIOProvider fileIOProvider, string path) => fileIOProvider.OpenFileForRead(path);
+        public static IEnumerable<string> GetFileList(this IFileIOProvider fileIOProvider, string folderPath, string searchPattern) => fileIOProvider.EnumerateFilesInFolder(folderPath, searchPattern);
+        public static IEnumerable<string> EnumerateFiles(this IFileIOProvider fileIOProvider, string folderPath, string searchPattern) => fileIOProvider.EnumerateFilesInFolder(folderPath, searchPattern);
+
+        /// <summary>
+        /// The folder the program runs from.
+        /// </summary>
+        public static string GetExePath(this IFileIOProvider fileIOProvider) => AppContext.BaseDirectory;
+
         /// <summary>
         /// Replaces each invalid character one for one, so the result has the same length as the
         /// input, e.g. "a:b" with '_' becomes "a_b" on Windows.

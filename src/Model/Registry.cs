@@ -12,6 +12,11 @@ namespace Cascade.Model
         // Private fields
         private RegistryKey RootKey = null;
 
+        /// <summary>
+        /// The one registry access the program shares.
+        /// </summary>
+        public static Registry Instance { get; } = new Registry();
+
         // Constructor
         public Registry()
         {

@@ -45,9 +45,9 @@ namespace Cascade.Model
 			// Existence is checked before creating each user folder, so repeated calls leave
 			// existing folders and their contents untouched.
 			ClientDatabaseFolderDefaultPath = System.IO.Path.Combine(UserFolder, @"Database\Client");
-			if (!FileIOProvider.DirectoryExists(ClientDatabaseFolderDefaultPath))
+			if (!FileIOProvider.FolderExists(ClientDatabaseFolderDefaultPath))
 			{
-				FileIOProvider.CreateDirectory(ClientDatabaseFolderDefaultPath);
+				FileIOProvider.CreateFolder(ClientDatabaseFolderDefaultPath);
 			}
 
 			// Read-only factory plans are shipped, not created at runtime; callers must cope with
@@ -55,23 +55,23 @@ namespace Cascade.Model
 			FactoryTestPlanFolderDefaultPath = System.IO.Path.Combine(SystemFolder, @"Testplans (read only)");
 
 			UserTestPlanFolderDefaultPath = System.IO.Path.Combine(UserFolder, @"Testplans");
-			if (!FileIOProvider.DirectoryExists(UserTestPlanFolderDefaultPath))
+			if (!FileIOProvider.FolderExists(UserTestPlanFolderDefaultPath))
 			{
-				FileIOProvider.CreateDirectory(UserTestPlanFolderDefaultPath);
+				FileIOProvider.CreateFolder(UserTestPlanFolderDefaultPath);
 			}
 
 			UserResultsFolderDefaultPath = System.IO.Path.Combine(UserFolder, @"Results");
-			if (!FileIOProvider.DirectoryExists(UserResultsFolderDefaultPath))
+			if (!FileIOProvider.FolderExists(UserResultsFolderDefaultPath))
 			{
-				FileIOProvider.CreateDirectory(UserResultsFolderDefaultPath);
+				FileIOProvider.CreateFolder(UserResultsFolderDefaultPath);
 			}
 
 			FactoryBridelixTargetsFolderDefaultPath = System.IO.Path.Combine(SystemFolder, @"Targets (read only)");
 
 			UserBridelixTargetsFolderDefaultPath = System.IO.Path.Combine(UserFolder, @"Targets");
-			if (!FileIOProvider.DirectoryExists(UserBridelixTargetsFolderDefaultPath))
+			if (!FileIOProvider.FolderExists(UserBridelixTargetsFolderDefaultPath))
 			{
-				FileIOProvider.CreateDirectory(UserBridelixTargetsFolderDefaultPath);
+				FileIOProvider.CreateFolder(UserBridelixTargetsFolderDefaultPath);
 			}
 
 			InfDriversFolderDefaultPath = System.IO.Path.Combine(ApplicationFolder, "UNREADABLE_2");

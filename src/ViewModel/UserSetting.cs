@@ -50,8 +50,8 @@ namespace Cascade.ViewModel
             Registry reg = null;
             try
             {
-                reg = Registry.GetRegAsync();
-                _Value = RegQuery.QueryLocalKey(reg, RegKey, RegLocation);
+                reg = Registry.Instance;
+                _Value = reg.get_value(RegKey, RegLocation);
             }
             finally
             {
@@ -64,9 +64,9 @@ namespace Cascade.ViewModel
             Registry reg = null;
             try
             {
-                reg = Registry.GetRegAsync();
+                reg = Registry.Instance;
                 // Stores the flag as the text of bool.ToString(), i.e. "True" or "False".
-                reg.SetValueAsync2(RegKey, Enabled.ToString(), RegLocation);
+                reg.set_value(RegKey, Enabled.ToString(), RegLocation);
             }
             finally
             {

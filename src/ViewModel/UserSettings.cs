@@ -11,7 +11,7 @@ namespace Cascade.ViewModel
         /// Changing the value held in AutomaticTest does not raise PropertyChanged here; only
         /// OnPropertyChanged does.
         /// </summary>
-        public UserSetting AutomaticTest { get; set; } = new UserSetting("51", SettingType.UserName);
+        public UserSetting AutomaticTest { get; set; } = new UserSetting("51", SettingType.BooleanSetting);
 
         protected void OnPropertyChanged([CallerMemberName] string propertyName = "")
         {

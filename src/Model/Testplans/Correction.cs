@@ -1,6 +1,6 @@
 using System;
 
-using DebugLogger = Cascade.Model.Logging.DebugLogger;
+using DebugLogger = Cascade.Model.DebugLogger;
 
 namespace Cascade.Model.Testplans
 {

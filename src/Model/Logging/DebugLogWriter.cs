@@ -1,0 +1,18 @@
+using Cascade.Model;
+
+/// <summary>
+/// Writes a message to the given debug logger; a logger not yet handed on writes nothing.
+/// </summary>
+public static class DebugLogWriter
+{
+    public static void Write(DebugLogger logger, string message) => logger?.DebugLog(message);
+    public static void ubu(DebugLogger logger, string message) => Write(logger, message);
+}
+
+/// <summary>
+/// Hands out the program's debug logger.
+/// </summary>
+public static class LoggerFactory
+{
+    public static DebugLogger ubm() => DebugLogger.GetLogger();
+}
