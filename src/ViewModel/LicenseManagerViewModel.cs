@@ -1,9 +1,9 @@
 using Cascade.Model;
 using Cascade.Model.DeviceCommunication;
 using Cascade.Model.Licenses;
+using Cascade.Resources;
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
@@ -275,6 +275,41 @@ namespace Cascade.ViewModel
             // in the same way as an add, using the fixed 1 January 2000 date.
             License license = await licenseManager.GenerateLicense(LicenseCommands.DeleteLicense, licenseName, new DateTime(2000, 1, 1));
             await licenseManager.AddLicenseToDevice(license);
+        }
+
+        /// <summary>
+        /// The coding gate: a feature is licensed only when the licences last read from the device
+        /// hold the licence for it, so before any read nothing is licensed.
+        /// </summary>
+        public bool IsLicensed(LicensedFeature feature)
+        {
+            switch (feature)
+            {
+                case LicensedFeature.CodingNew:
+                case LicensedFeature.CodingBosch: return BoschCodingLicence;
+                case LicensedFeature.CodingBridelix: return BridelixCodingLicence;
+                case LicensedFeature.CodingValderia:
+                case LicensedFeature.CodingValderiaWDLLR: return ValderiaCodingLicence;
+                default: return false;
+            }
+        }
+
+        /// <summary>
+        /// Keeps the licences read from the device and sets each feature flag from the licence
+        /// names (the name ends the licence text, as GenerateLicense packs it).
+        /// </summary>
+        private void UpdateLicenses(List<License> l)
+        {
+            licenses = l;
+            Predicate<string> held = name => l.Exists(x => x.LicenseString != null && x.LicenseString.EndsWith(name));
+            BoschCodingLicence = held("Bosch");
+            BridelixCodingLicence = held("Bridelix");
+            BridelixC4iCodingLicence = held("BridelixC4i");
+            ValderiaCodingLicence = held("Valderia");
+            SiemensCodingLicence = held("Siemens");
+            SoftwareUpdateLicence = held("SoftwareUpdate");
+            NotifyPropertyChanged(nameof(Licenses));
+            LicensesUpdated?.Invoke(this, EventArgs.Empty);
         }
 
         private void CloseDialog(object sender) => Close();
