@@ -18,7 +18,7 @@ namespace Cascade.ViewModel {
             ofdvm.Title = "Open Test Plan";
             ofdvm.InitialDirectory = defaultpath;
             dialogHandler.ShowDialog(ofdvm);
-            bool dialogResult = ofdvm.DialogResult;
+            bool dialogResult = ofdvm.DialogResult == true;
             // Cancelling the dialog returns null without touching the file system.
             if (dialogResult) {
                 return OpenTestPlanFromFile(dialogHandler, fileIOProvider, ofdvm.FileName);

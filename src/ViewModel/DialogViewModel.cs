@@ -72,9 +72,9 @@ namespace Cascade.ViewModel
 
         /// <summary>
         /// True once the user accepted the dialog (OK, Yes, a chosen file); false when it was
-        /// cancelled or closed.
+        /// refused; null while nothing was decided.
         /// </summary>
-        public bool DialogResult { get; set; }
+        public bool? DialogResult { get; set; }
 
         /// <summary>
         /// Only raises CloseRequested; with no subscriber nothing happens, so the view must listen for

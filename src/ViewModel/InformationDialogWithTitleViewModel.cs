@@ -1,3 +1,5 @@
+using System.Windows.Input;
+
 namespace Cascade.ViewModel
 {
     /// <summary>
@@ -8,6 +10,23 @@ namespace Cascade.ViewModel
         private bool _OKButton = true;
         private bool _NextButton;
         private bool _AbortButton;
+
+        public InformationDialogWithTitleViewModel()
+        {
+            // Next answers yes to the step shown, Abort no; OK only closes.
+            NextCommand = new RelayCommand(o => Answer(true));
+            AbortCommand = new RelayCommand(o => Answer(false));
+        }
+
+        public ICommand NextCommand { get; private set; }
+
+        public ICommand AbortCommand { get; private set; }
+
+        private void Answer(bool next)
+        {
+            DialogResult = next;
+            Close();
+        }
 
         public bool OKButton
         {

@@ -11,6 +11,6 @@ namespace Cascade.ViewModel
 		/// <summary>
 		/// True when a file was chosen and it exists.
 		/// </summary>
-		public bool FileExists => DialogResult && System.IO.File.Exists(FileName);
+		public bool FileExists => DialogResult == true && System.IO.File.Exists(FileName);
     }
 }

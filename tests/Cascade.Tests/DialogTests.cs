@@ -17,12 +17,12 @@ namespace Cascade.Tests
             dialog.NoCommand.Execute(null);
 
             Assert.Equal(ConfirmationDialogResult.No, dialog.Result);
-            Assert.False(dialog.DialogResult);
+            Assert.Equal(false, dialog.DialogResult);
             Assert.True(closed);
 
             dialog.YesCommand.Execute(null);
             Assert.Equal(ConfirmationDialogResult.Yes, dialog.Result);
-            Assert.True(dialog.DialogResult);
+            Assert.Equal(true, dialog.DialogResult);
         }
 
         [Fact]
@@ -49,16 +49,16 @@ namespace Cascade.Tests
             var dialog = new PWInputDialogViewModel("secret");
             dialog.InputString = "Secret";
             dialog.OkCommand.Execute(null);
-            Assert.False(dialog.DialogResult);
+            Assert.Equal(false, dialog.DialogResult);
 
             dialog.InputString = "secret";
             dialog.OkCommand.Execute(null);
-            Assert.True(dialog.DialogResult);
+            Assert.Equal(true, dialog.DialogResult);
 
             var unset = new PWInputDialogViewModel(null);
             unset.InputString = null;
             unset.OkCommand.Execute(null);
-            Assert.False(unset.DialogResult);
+            Assert.Equal(false, unset.DialogResult);
         }
 
         [Fact]

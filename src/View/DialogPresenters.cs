@@ -1,0 +1,39 @@
+namespace Cascade.View
+{
+    /// <summary>
+    /// The keys of the dialog templates in DialogTemplates.xaml that DialogDataTemplateSelector
+    /// picks from.
+    /// </summary>
+    public enum DialogPresenters
+    {
+        Selection,
+        InformationDialogVDOInfo,
+        Calibration,
+        TaskList,
+        TargetParametersDialog,
+        SoftwareOptions,
+        LicenseManagerDialog,
+        CorrectionDialog,
+        PulseSimpleGraphDialog,
+        ResponseGraphDialog,
+        InformationDialogWithTestInfo,
+        InformationDialogWithPicture,
+        InformationDialogWithTitle,
+        CodeDialog,
+        TestPlanSelection,
+        DebugOptions,
+        PlainDialog,
+        C3iView,
+        SettingsView,
+        TestPlanSelectionBase,
+        TestPlanEdit,
+        Confirmation,
+        Information,
+        PWInputView,
+        InformationDialogWithClipboard,
+        InputDialog,
+        TestResultAdding,
+        ReportPrinting,
+        ReportConfiguration
+    }
+}
