@@ -30,15 +30,21 @@ internal sealed class SettingsManager
         // Entries are later looked up by label with Find, so each label should appear only once.
         StoredSettings = new List<SoftwareSetting>
         {
-            new RegistrySettingString(SettingsCol.DefaultTestPlanDirectoryLocation, SoftwareSettingType.Bool, true),
-            new RegistrySettingString(SettingsCol.DefaultSerialNumberPrefix, SoftwareSettingType.Text, "1073"),
+            new RegistrySetting(SettingsCol.DefaultTestPlanDirectoryLocation, SoftwareSettingType.BOOLEAN, true),
+            new RegistrySettingString(SettingsCol.DefaultSerialNumberPrefix, "1073"),
             new RegistrySettingBoolean(SettingsCol.ScanbarcodeNUt, true),
             new RegistrySettingNumeric(SettingsCol.MaximalOutputPressure, 0),
-            new RegistrySettingDateTime(SettingsCol.CurrentDateTime, new DateTime(2000,1,1)),
+            new RegistrySettingDate(SettingsCol.CurrentDateTime, new DateTime(2000,1,1)),
             new RegistrySettingNumeric(SettingsCol.MaximalPressureIlluPopup, EmbeddedData.GetInt(64)),
             new RegistrySettingNumeric(SettingsCol.MaximalPressureIlluTitle, EmbeddedData.GetInt(64)),
             new RegistrySettingNumeric(SettingsCol.MinimalPressureIlluPopup, EmbeddedData.GetInt(64)),
             new RegistrySettingNumeric(SettingsCol.MinimalPressureIlluTitle, EmbeddedData.GetInt(64)),
+            new RegistrySettingNumeric(SettingsCol.MinimumEventCycleTime, 0),
+            new RegistrySettingNumeric(SettingsCol.AdjustmentsLoopFrameRate, 0),
+            new RegistrySettingNumeric(SettingsCol.PumpVol, 0),
+            new RegistrySettingString(SettingsCol.PdcaServer, ""),
+            new RegistrySettingString(SettingsCol.CcEsbServer, ""),
+            new RegistrySettingString(SettingsCol.CrEsbServer, ""),
         };
 
         // Find returns null when no label matches, and the "as" cast yields null for a non-numeric
@@ -47,6 +53,11 @@ internal sealed class SettingsManager
         ((StoredSettings.Find(x => x.Label.Equals(SettingsCol.MaximalOutputPressure))) as RegistrySettingNumeric).DefaultValue = 48.998;
         ((StoredSettings.Find(x => x.Label.Equals(SettingsCol.MaximalPressureIlluPopup))) as RegistrySettingNumeric).Description = "";
     }
+
+    /// <summary>
+    /// The registry settings, read afresh.
+    /// </summary>
+    public static List<SoftwareSetting> GetAllRegistrySettings() => new SettingsManager().StoredSettings;
 
     void DeviceCommunicator_StableMeasurementChanged(object sender, EventArgs e)
     {

@@ -29,7 +29,7 @@ namespace Cascade.Model.Settings
                 if (SettingExists)
                 {
                     object setting = reg.GetValue(Key);
-                    switch (type)
+                    switch (Type)
                     {
                         case SoftwareSettingType.NUMERIC:
                             value = setting;
@@ -54,7 +54,7 @@ namespace Cascade.Model.Settings
                 // The cached value is set before the registry write, so it changes even if
                 // SetValue throws.
                 internalValue = value;
-                switch (type)
+                switch (Type)
                 {
                     case SoftwareSettingType.NUMERIC:
                         reg.SetValue(Key, value, Microsoft.Win32.RegistryValueKind.DWord);
@@ -68,7 +68,7 @@ namespace Cascade.Model.Settings
                         break;
                 }
                 // Listeners are notified only after the write, so they read the new stored value.
-                OnValueChanged();
+                OnSettingChanged();
             }
         }
         /// <summary>

@@ -8,7 +8,7 @@ namespace Cascade.Model.Settings
     public class RegistrySettingBoolean : RegistrySetting
     {
         public RegistrySettingBoolean(string label, bool defaultValue)
-            : base(label, label, SoftwareSettingType.Bool, defaultValue)
+            : base(label, label, SoftwareSettingType.BOOLEAN, defaultValue)
         {
         }
 

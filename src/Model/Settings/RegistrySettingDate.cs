@@ -27,7 +27,7 @@ namespace Cascade.Model.Settings
             {
                 internalValue = value;
                 reg.SetValue(Key, value.ToString("o"), Microsoft.Win32.RegistryValueKind.String);
-                OnValueChanged();
+                OnSettingChanged();
             }
         }
     }

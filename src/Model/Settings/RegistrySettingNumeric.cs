@@ -23,7 +23,7 @@ namespace Cascade.Model.Settings
                 internalValue = value;
                 // Written as text, not a DWORD, so fractions such as 2.5 survive.
                 reg.SetValue(Key, value.ToString(), Microsoft.Win32.RegistryValueKind.String);
-                OnValueChanged();
+                OnSettingChanged();
             }
         }
     }

@@ -24,7 +24,7 @@ namespace Cascade.Model.Settings
                 // Casting a non-string value throws InvalidCastException before anything is
                 // written.
                 reg.SetValue(Key, (string)value, Microsoft.Win32.RegistryValueKind.String);
-                OnValueChanged();
+                OnSettingChanged();
             }
         }
     }

@@ -11,10 +11,21 @@ namespace Cascade.Model.Settings
         public SoftwareSettingType Type { get; set; }
         public string Description { get; set; }
         public string Label { get; set; }
+        public string Name => Label;
+
+        /// <summary>
+        /// The value as a number; no value reads as 0.
+        /// </summary>
+        public double ProposedNumber
+        {
+            get => Convert.ToDouble(Value);
+            set => Value = value;
+        }
 
         #region Event Handlers
 
         public event EventHandler SettingChanged;
+        public event EventHandler ValueChanged { add => SettingChanged += value; remove => SettingChanged -= value; }
         public void OnSettingChanged()
         {
             // Copying the delegate first means a handler removed on another thread between the

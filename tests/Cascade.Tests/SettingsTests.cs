@@ -1,0 +1,97 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Cascade.Model;
+using Cascade.Model.Settings;
+using Xunit;
+
+namespace Cascade.Tests
+{
+    public class SettingsTests
+    {
+        [Fact]
+        public void SoftwareConfigurationCreatesTheUserFoldersOnFirstStart()
+        {
+            string temp = Path.Combine(Path.GetTempPath(), "cascade-cfg-" + Guid.NewGuid().ToString("N"));
+            string saved = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+            Directory.CreateDirectory(temp);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", temp);
+            try
+            {
+                SoftwareConfiguration.FileIOProvider = null;
+                Assert.Throws<InvalidOperationException>(() => SoftwareConfiguration.Initialize());
+
+                SoftwareConfiguration.FileIOProvider = new FileIOProvider();
+                SoftwareConfiguration.Initialize();
+
+                foreach (string folder in new[] { SoftwareConfiguration.ClientDatabaseFolderDefaultPath, SoftwareConfiguration.UserTestPlanFolderDefaultPath,
+                    SoftwareConfiguration.UserResultsFolderDefaultPath, SoftwareConfiguration.UserBridelixTargetsFolderDefaultPath })
+                {
+                    Assert.StartsWith(temp, folder);
+                    Assert.True(Directory.Exists(folder), folder);
+                }
+                // The factory folders are shipped, never made by the program.
+                Assert.False(Directory.Exists(SoftwareConfiguration.FactoryTestPlanFolderDefaultPath));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", saved);
+                if (Directory.Exists(temp)) Directory.Delete(temp, true);
+            }
+        }
+
+        [Fact]
+        public void ProposedNumberReadsTheValueAsANumberAndWritesIt()
+        {
+            var setting = new SoftwareSetting("Graph-1-Width", SoftwareSettingType.NUMERIC, 0);
+            Assert.Equal(0, setting.ProposedNumber);
+
+            setting.Value = "12";
+            Assert.Equal(12, setting.ProposedNumber);
+
+            setting.ProposedNumber = 250;
+            Assert.Equal(250.0, setting.Value);
+        }
+
+        [Fact]
+        public void DebugLoggerWritesOnlyWhileDebugLoggingIsOn()
+        {
+            var vm = new Cascade.ViewModel.ViewModel();
+            var logger = new DebugLogger(vm);
+            string off = "off-" + Guid.NewGuid().ToString("N");
+            string on = "on-" + Guid.NewGuid().ToString("N");
+
+            logger.Log(off);
+            vm.DebugLoggingEnabled = true;
+            logger.Log(on);
+
+            string written = WaitForLogFile("log_debug_*", on);
+            Assert.NotNull(written);
+            File.Delete(written);
+            Assert.Null(WaitForLogFile("log_debug_*", off, 0));
+        }
+
+        [Fact]
+        public void LogErrorWritesTheErrorEvenWithDebugLoggingOff()
+        {
+            string message = "error-" + Guid.NewGuid().ToString("N");
+            ErrorLogger.LogError(message);
+
+            string written = WaitForLogFile("log_error_*", message, 0);
+            Assert.NotNull(written);
+            File.Delete(written);
+        }
+
+        private static string WaitForLogFile(string pattern, string text, int waitMs = 5000)
+        {
+            for (int waited = 0; ; waited += 50)
+            {
+                string found = Directory.GetFiles(Environment.CurrentDirectory, pattern)
+                    .FirstOrDefault(f => { try { return File.ReadAllText(f).Contains(text); } catch (IOException) { return false; } });
+                if (found != null || waited >= waitMs) return found;
+                Thread.Sleep(50);
+            }
+        }
+    }
+}
