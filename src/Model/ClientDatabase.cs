@@ -27,6 +27,14 @@ namespace Cascade.Model
         }
 
         /// <summary>
+        /// The test plans that use a client; FixColumns reads only their clientId.
+        /// </summary>
+        protected string GetTestplansInitSql()
+        {
+            return "CREATE TABLE IF NOT EXISTS testplans ( clientId INTEGER )";
+        }
+
+        /// <summary>
         /// Opens and closes its own connection per call; the connection is closed even when the
         /// command throws.
         /// </summary>
@@ -81,7 +89,7 @@ namespace Cascade.Model
             {
                 var client = new Client
                         {
-                            ClientID       = (long)dr["ClientID"],
+                            Id             = (long)dr["ClientID"],
                             Name           = dr["Name"].ToString(),
                             Phone          = dr["Phone"].ToString(),
                             Email          = dr["Email"].ToString(),
@@ -94,10 +102,10 @@ namespace Cascade.Model
 
         void FixColumns()
         {
+           Initialize();
            // Deletes clients whose name is empty or only spaces, but only when no testplans row
            // refers to them. NULL names are excluded explicitly; the schema forbids them anyway.
-           // Needs the testplans table to exist, or every caller fails here.
-           ExecuteNonQuery("DELETE From Clients Where Clients.Name is not null and trim(Clients.Name)='' and (select count(*) from testplans t where t.clientId = Clients.ClientID) = 0;");
+                      ExecuteNonQuery("DELETE From Clients Where Clients.Name is not null and trim(Clients.Name)='' and (select count(*) from testplans t where t.clientId = Clients.ClientID) = 0;");
         }
 
         public async Task<IList<Client>> GetClientsAsync(string searchString)
@@ -146,7 +154,7 @@ namespace Cascade.Model
             foreach (DataRow dr in dt.Rows)
             {
                 var client = new Client();
-                client.ClientID = (long)dr["ClientID"];
+                client.Id = (long)dr["ClientID"];
                 client.Name = dr["Name"].ToString();
                 client.Phone = dr["Phone"].ToString();
                 client.Email = dr["Email"].ToString();
@@ -168,9 +176,9 @@ namespace Cascade.Model
             {
                 var cmd = new SQLiteCommand(conn);
                 cmd.CommandType = CommandType.Text;
-                // A null ClientID means a new record and is inserted; otherwise the row with that
+                // A null Id means a new record and is inserted; otherwise the row with that
                 // ID is updated, and an unknown ID changes nothing.
-                if (client.ClientID is null)
+                if (client.Id is null)
                 {
                     cmd.CommandText = "INSERT INTO Clients "
                                     + "(Name, Phone, Email, CarNumber) "
@@ -185,7 +193,7 @@ namespace Cascade.Model
                                     + ",CarNumber = @CarNumber "
                                     + "WHERE ClientID = @ClientID";
 
-                    cmd.Parameters.AddWithValue("@ClientID", client.ClientID);
+                    cmd.Parameters.AddWithValue("@ClientID", client.Id);
                 }
                 cmd.Parameters.AddWithValue("@Name", client.Name);
                 cmd.Parameters.AddWithValue("@Phone", client.Phone);
@@ -202,9 +210,9 @@ namespace Cascade.Model
                 throw new ArgumentNullException(nameof(client));
 
             FixColumns();
-            // With a null ClientID the condition compares against nothing and the statement is not
+            // With a null Id the condition compares against nothing and the statement is not
             // a valid delete.
-            string sql = $"delete from Clients where ClientID = {client.ClientID}";
+            string sql = $"delete from Clients where ClientID = {client.Id}";
             ExecuteNonQuery(sql);
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Cascade.Resources;
 using Cascade.ViewModel;
 
 namespace Cascade.Model
@@ -102,6 +103,9 @@ namespace Cascade.Model
             {
                 throw new InvalidDataException(string.Format(Strings.FileClientDatabase_DatabaseFormat, _fileName));
             }
+
+            ExecuteNonQuery(GetDatabaseInitSql());
+            ExecuteNonQuery(GetTestplansInitSql());
         }
     }
 }

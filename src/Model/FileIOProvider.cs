@@ -57,5 +57,10 @@ namespace Cascade.Model
             var files = Directory.EnumerateFiles(folderPath, searchPattern, SearchOption.TopDirectoryOnly);
             return files;
         }
+
+        public string GetExePath()
+        {
+            return System.AppContext.BaseDirectory;
+        }
     }
 }

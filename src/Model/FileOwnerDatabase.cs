@@ -17,6 +17,11 @@ namespace Cascade.Model
         private bool _initialized;
 
         /// <summary>
+        ///     Name of the owner database file in the program's folder.
+        /// </summary>
+        protected const string DatabaseFileName = "Owner.db";
+
+        /// <summary>
         ///     Get owner database file IO provider
         /// </summary>
         public IFileIOProvider FileIOProvider { get; private set; }

@@ -54,5 +54,10 @@ namespace Cascade.Model
         /// <param name="searchPattern"></param>
         /// <returns></returns>
         IEnumerable<string> EnumerateFilesInFolder(string folderPath, string searchPattern);
+        /// <summary>
+        /// slozka, ze ktere program bezi
+        /// </summary>
+        /// <returns></returns>
+        string GetExePath();
     }
 }

@@ -39,6 +39,31 @@ namespace Cascade.Model
         }
 
 
+        /// <summary>
+        /// Lays the owner schema and the DatabaseInfo version row into a database that has no
+        /// DatabaseInfo yet, such as a newly created file of the given name.
+        /// </summary>
+        protected void ImportTestplanFile(string fileName)
+        {
+            this.ExecuteNonQuery(this.GetDatabaseInitSql());
+            this.ExecuteNonQuery("CREATE TABLE IF NOT EXISTS DatabaseInfo (DBVersion INTEGER)");
+
+            SQLiteConnection connection = this.GetConnection();
+            connection.Open();
+            try
+            {
+                SQLiteCommand insertCommand = connection.CreateCommand();
+                insertCommand.CommandText = "INSERT INTO DatabaseInfo (DBVersion) VALUES (@DBVersion)";
+                insertCommand.Parameters.AddWithValue("@DBVersion", 1);
+                insertCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                connection.Close();
+            }
+        }
+
+
         protected void ExecuteNonQuery(string sql)
         {
             SQLiteConnection connection = this.GetConnection();
@@ -104,10 +129,10 @@ namespace Cascade.Model
                 owner.Department = rowFound["Department"].ToString();
             }
 
-            reg = Registrations.GetInstance();
+            reg = Registry.Instance;
             // The sync marker is read from the settings store, not the table, so the Ixdalin
             // columns in the row are never used here.
-            owner.IxdalinMysqlDatabaseCurrentDataNow = reg.Get(RegistryKey.IxdalinMysqlDatabaseCurrentDataInitialized) as string;
+            owner.IxdalinMysqlDatabaseCurrentDataNow = reg.get_value("IxdalinMysqlDatabaseCurrentDataInitialized") as string;
 
             return owner;
         }
@@ -160,11 +185,11 @@ namespace Cascade.Model
                 connection.Close();
             }
 
-            Registry reg = Registrations.GetInstance();
+            Registry reg = Registry.Instance;
 
             // This runs even when the database write failed above, so the marker can be stored
             // while the row is not.
-            reg.Set(RegistryKey.IxdalinMysqlDatabaseCurrentDataInitialized, ow.IxdalinMysqlDatabaseCurrentDataNow);
+            reg.set_value("IxdalinMysqlDatabaseCurrentDataInitialized", ow.IxdalinMysqlDatabaseCurrentDataNow);
         }
 
 
