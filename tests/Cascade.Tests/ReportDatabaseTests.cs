@@ -1,0 +1,145 @@
+using System;
+using System.Data;
+using System.Data.SQLite;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Cascade.Model;
+using Cascade.ViewModel;
+using Xunit;
+
+namespace Cascade.Tests
+{
+    public class ReportDatabaseTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "cascade-report-" + Guid.NewGuid().ToString("N"));
+
+        public ReportDatabaseTests()
+        {
+            Directory.CreateDirectory(folder);
+            WorkspaceSelectionViewModel.WorkspaceFilePath = Path.Combine(folder, "Clients.db");
+        }
+
+        public void Dispose()
+        {
+            SQLiteConnection.ClearAllPools();
+            try { Directory.Delete(folder, true); } catch (IOException) { }
+        }
+
+        /// <summary>
+        /// The real file provider, with the program folder (where the owner file lives) moved to
+        /// the test's folder.
+        /// </summary>
+        private class TestFolderFileIO : FileIOProvider, IFileIOProvider
+        {
+            private readonly string exePath;
+            public TestFolderFileIO(string exePath) { this.exePath = exePath; }
+            string IFileIOProvider.GetExePath() => exePath;
+        }
+
+        /// <summary>
+        /// The owner database, with its own connection open to the test so the stored row can be
+        /// read where the registry step of GetOwner (a Windows host) does not run.
+        /// </summary>
+        private class OwnerFile : FileOwnerDatabase
+        {
+            public DataTable ReadOwnerTable()
+            {
+                Initialize();
+                var table = new DataTable();
+                using (var connection = GetConnection())
+                {
+                    connection.Open();
+                    table.Load(new SQLiteCommand("SELECT * FROM Owner", connection).ExecuteReader());
+                }
+                return table;
+            }
+        }
+
+        private FileClientDatabase NewClientDatabase()
+        {
+            var database = new FileClientDatabase();
+            database.SetFileIOProvider(new TestFolderFileIO(folder));
+            return database;
+        }
+
+        [Fact]
+        public void ClientAddedIsFoundByNameEditedAndDeleted()
+        {
+            var database = NewClientDatabase();
+            database.SaveClient(new Client { Name = "Diesel Service Brno", Phone = "123", Email = "a@b.cz", CarNumber = "1B2 3456" });
+
+            long? id = database.GetClientIdByName("Diesel Service Brno");
+            Assert.NotNull(id);
+
+            var client = database.GetClientsAsync("Service").Result.Single();
+            Assert.Equal(id, client.Id);
+            client.Phone = "456";
+            database.SaveClient(client);
+
+            var edited = database.GetClients(null).Single();
+            Assert.Equal(id, edited.Id);
+            Assert.Equal("456", edited.Phone);
+            Assert.Equal("1B2 3456", edited.CarNumber);
+
+            database.DeleteClient(edited);
+            Assert.Null(database.GetClientIdByName("Diesel Service Brno"));
+            Assert.Empty(database.GetClients(null));
+        }
+
+        [Fact]
+        public void CleanUpRemovesBlankClientsExceptThoseATestPlanUses()
+        {
+            var database = NewClientDatabase();
+            database.SaveClient(new Client { Name = "  ", Phone = "kept" });
+            using (var connection = new SQLiteConnection("Data Source=" + WorkspaceSelectionViewModel.WorkspaceFilePath))
+            {
+                connection.Open();
+                var insert = new SQLiteCommand("INSERT INTO testplans (clientId) SELECT ClientID FROM Clients WHERE Phone = @phone", connection);
+                insert.Parameters.AddWithValue("@phone", "kept");
+                insert.ExecuteNonQuery();
+            }
+            database.SaveClient(new Client { Name = "", Phone = "dropped" });
+            database.SaveClient(new Client { Name = "Named" });
+
+            var clients = database.GetClients(null);
+            Assert.Equal(new[] { "kept", "" }, clients.Select(c => c.Phone));
+        }
+
+        [Fact]
+        public void ClientNameWithQuotesIsStoredAsGiven()
+        {
+            var database = NewClientDatabase();
+            const string name = "O'Neill \"Injectors\"; --";
+            database.SaveClient(new Client { Name = name });
+
+            Assert.NotNull(database.GetClientIdByName(name));
+            Assert.Equal(name, database.GetClients("O'Neill").Single().Name);
+        }
+
+        [Fact]
+        public void OwnerSavedIsStoredInANewPasswordedFile()
+        {
+            var database = new OwnerFile();
+            database.SetFileIOProvider(new TestFolderFileIO(folder));
+            var owner = new Owner { Name = "Jan Novak", Editor = "JN", Company = "Diesel s.r.o.", Department = "Test bench" };
+
+            try
+            {
+                database.SaveOwner(owner);
+                var readBack = database.GetOwner().Result;
+                Assert.Equal(new[] { "Jan Novak", "JN", "Diesel s.r.o.", "Test bench" },
+                    new[] { readBack.Name, readBack.Editor, readBack.Company, readBack.Department });
+            }
+            catch (TypeInitializationException) when (!OperatingSystem.IsWindows())
+            {
+                // The registry step after the row is written: a Windows host.
+            }
+
+            var row = database.ReadOwnerTable().Rows.Cast<DataRow>().Single();
+            Assert.Equal(new object[] { "Jan Novak", "JN", "Diesel s.r.o.", "Test bench" },
+                new[] { row["Name"], row["Editor"], row["Company"], row["Department"] });
+            Assert.NotEqual("SQLite format 3", Encoding.ASCII.GetString(File.ReadAllBytes(Path.Combine(folder, "Owner.db")), 0, 15));
+        }
+    }
+}
