@@ -10,6 +10,14 @@ internal sealed class BoschCodeBuilder
     private byte[] codeBytes;
 
     /// <summary>
+    /// A builder for one Bosch code layout (the injector's code type, e.g. 1 for B1).
+    /// </summary>
+    public BoschCodeBuilder(uint codeType)
+    {
+        CodeType = codeType;
+    }
+
+    /// <summary>
     /// Reads the hex string in groups of a fixed number of digits and maps each group to one
     /// character of the alphabet; a trailing group shorter than that is dropped.
     /// </summary>
@@ -167,7 +175,7 @@ internal sealed class BoschCodeBuilder
         int bytes = 0;
         foreach (BoschOffsetBase code in codes)
         {
-            bytes += code.Value.Value;
+            bytes += code.QuantifiedValue.Value;
         }
         // The low two bits of the summed byte are added to the byte shifted right by two, plus
         // one, then masked; only the low 8 bits of the sum matter, so offsets wrapping past 255
@@ -237,62 +245,62 @@ internal sealed class BoschCodeBuilder
                 // Each field is written by removing exactly its width and inserting a string of
                 // the same width, so the total length and the positions of later fields never
                 // shift.
-                result = result.Remove(0, EmbeddedData.GetInt(55)).Insert(0, FormatSigned(code.Value.Value, EmbeddedData.GetInt(55)));
+                result = result.Remove(0, EmbeddedData.GetInt(55)).Insert(0, FormatSigned(code.QuantifiedValue.Value, EmbeddedData.GetInt(55)));
             }
             else if (voltageName == StringTable.rnf(23473) || voltageName == StringTable.rnf(23462))
             {
-                result = result.Remove(EmbeddedData.GetInt(38), EmbeddedData.GetInt(55)).Insert(EmbeddedData.GetInt(38), FormatSigned(code.Value.Value, EmbeddedData.GetInt(55)));
+                result = result.Remove(EmbeddedData.GetInt(38), EmbeddedData.GetInt(55)).Insert(EmbeddedData.GetInt(38), FormatSigned(code.QuantifiedValue.Value, EmbeddedData.GetInt(55)));
             }
             else if (voltageName == StringTable.rnf(23459) || voltageName == StringTable.rnf(23452))
             {
-                result = result.Remove(EmbeddedData.GetInt(55), EmbeddedData.GetInt(23)).Insert(EmbeddedData.GetInt(55), FormatSigned(code.Value.Value, EmbeddedData.GetInt(23)));
+                result = result.Remove(EmbeddedData.GetInt(55), EmbeddedData.GetInt(23)).Insert(EmbeddedData.GetInt(55), FormatSigned(code.QuantifiedValue.Value, EmbeddedData.GetInt(23)));
             }
             else if (voltageName == StringTable.rnf(23449))
             {
-                result = result.Remove(EmbeddedData.GetInt(98), EmbeddedData.GetInt(23)).Insert(EmbeddedData.GetInt(98), FormatSigned(code.Value.Value, EmbeddedData.GetInt(23)));
+                result = result.Remove(EmbeddedData.GetInt(98), EmbeddedData.GetInt(23)).Insert(EmbeddedData.GetInt(98), FormatSigned(code.QuantifiedValue.Value, EmbeddedData.GetInt(23)));
             }
             else if (voltageName == StringTable.rnf(23450))
             {
                 // This field's position and width depend on the code type; for types matching none
                 // of these branches it is left as zeros.
                 if (CodeType == 16 || CodeType == EmbeddedData.GetInt(32))
-                    result = result.Remove(EmbeddedData.GetInt(30), EmbeddedData.GetInt(23)).Insert(EmbeddedData.GetInt(30), FormatSigned(code.Value.Value, EmbeddedData.GetInt(23)));
+                    result = result.Remove(EmbeddedData.GetInt(30), EmbeddedData.GetInt(23)).Insert(EmbeddedData.GetInt(30), FormatSigned(code.QuantifiedValue.Value, EmbeddedData.GetInt(23)));
                 else if (CodeType == 2 || CodeType == EmbeddedData.GetInt(23) || CodeType == EmbeddedData.GetInt(97) || CodeType == EmbeddedData.GetInt(39))
-                    result = result.Remove(EmbeddedData.GetInt(30), 2).Insert(EmbeddedData.GetInt(30), FormatSigned(code.Value.Value, 2));
+                    result = result.Remove(EmbeddedData.GetInt(30), 2).Insert(EmbeddedData.GetInt(30), FormatSigned(code.QuantifiedValue.Value, 2));
                 else if (CodeType == EmbeddedData.GetInt(99))
-                    result = result.Remove(EmbeddedData.GetInt(30), EmbeddedData.GetInt(13)).Insert(EmbeddedData.GetInt(30), FormatSigned(code.Value.Value, EmbeddedData.GetInt(13)));
+                    result = result.Remove(EmbeddedData.GetInt(30), EmbeddedData.GetInt(13)).Insert(EmbeddedData.GetInt(30), FormatSigned(code.QuantifiedValue.Value, EmbeddedData.GetInt(13)));
                 else if (CodeType == EmbeddedData.GetInt(12))
-                    result = result.Remove(EmbeddedData.GetInt(24), EmbeddedData.GetInt(23)).Insert(EmbeddedData.GetInt(24), FormatSigned(code.Value.Value, EmbeddedData.GetInt(23)));
+                    result = result.Remove(EmbeddedData.GetInt(24), EmbeddedData.GetInt(23)).Insert(EmbeddedData.GetInt(24), FormatSigned(code.QuantifiedValue.Value, EmbeddedData.GetInt(23)));
             }
             else if (voltageName == StringTable.rnf(23446))
             {
-                result = result.Remove(EmbeddedData.GetInt(199), 2).Insert(EmbeddedData.GetInt(199), FormatSigned(code.Value.Value, 2));
+                result = result.Remove(EmbeddedData.GetInt(199), 2).Insert(EmbeddedData.GetInt(199), FormatSigned(code.QuantifiedValue.Value, 2));
             }
             else if (voltageName == StringTable.rnf(23442))
             {
-                result = result.Remove(EmbeddedData.GetInt(200), EmbeddedData.GetInt(55)).Insert(EmbeddedData.GetInt(200), FormatSigned(code.Value.Value, EmbeddedData.GetInt(55)));
+                result = result.Remove(EmbeddedData.GetInt(200), EmbeddedData.GetInt(55)).Insert(EmbeddedData.GetInt(200), FormatSigned(code.QuantifiedValue.Value, EmbeddedData.GetInt(55)));
             }
             else if (voltageName == StringTable.rnf(23698))
             {
-                result = result.Remove(EmbeddedData.GetInt(8), EmbeddedData.GetInt(32)).Insert(EmbeddedData.GetInt(8), FormatSigned(code.Value.Value, EmbeddedData.GetInt(32)));
+                result = result.Remove(EmbeddedData.GetInt(8), EmbeddedData.GetInt(32)).Insert(EmbeddedData.GetInt(8), FormatSigned(code.QuantifiedValue.Value, EmbeddedData.GetInt(32)));
             }
             else if (voltageName == StringTable.rnf(24026))
             {
-                result = result.Remove(EmbeddedData.GetInt(8), EmbeddedData.GetInt(55)).Insert(EmbeddedData.GetInt(8), FormatSigned(code.Value.Value, EmbeddedData.GetInt(55)));
+                result = result.Remove(EmbeddedData.GetInt(8), EmbeddedData.GetInt(55)).Insert(EmbeddedData.GetInt(8), FormatSigned(code.QuantifiedValue.Value, EmbeddedData.GetInt(55)));
             }
             else if (voltageName == StringTable.rnf(24022))
             {
                 if (CodeType == EmbeddedData.GetInt(22))
-                    result = result.Remove(EmbeddedData.GetInt(128), EmbeddedData.GetInt(23)).Insert(EmbeddedData.GetInt(128), FormatUnsigned(code.Value.Value, EmbeddedData.GetInt(23)));
+                    result = result.Remove(EmbeddedData.GetInt(128), EmbeddedData.GetInt(23)).Insert(EmbeddedData.GetInt(128), FormatUnsigned(code.QuantifiedValue.Value, EmbeddedData.GetInt(23)));
                 else
-                    result = result.Remove(EmbeddedData.GetInt(30), EmbeddedData.GetInt(23)).Insert(EmbeddedData.GetInt(30), FormatUnsigned(code.Value.Value, EmbeddedData.GetInt(23)));
+                    result = result.Remove(EmbeddedData.GetInt(30), EmbeddedData.GetInt(23)).Insert(EmbeddedData.GetInt(30), FormatUnsigned(code.QuantifiedValue.Value, EmbeddedData.GetInt(23)));
             }
             else if (voltageName == StringTable.rnf(24018))
             {
                 if (CodeType == EmbeddedData.GetInt(12))
-                    result = result.Remove(EmbeddedData.GetInt(201), 16).Insert(EmbeddedData.GetInt(201), FormatUnsigned(code.Value.Value, 16));
+                    result = result.Remove(EmbeddedData.GetInt(201), 16).Insert(EmbeddedData.GetInt(201), FormatUnsigned(code.QuantifiedValue.Value, 16));
                 else
-                    result = result.Remove(EmbeddedData.GetInt(108), 16).Insert(EmbeddedData.GetInt(108), FormatUnsigned(code.Value.Value, 16));
+                    result = result.Remove(EmbeddedData.GetInt(108), 16).Insert(EmbeddedData.GetInt(108), FormatUnsigned(code.QuantifiedValue.Value, 16));
             }
         }
         // The checksum is written last because it is computed from the final values of all
@@ -301,7 +309,7 @@ internal sealed class BoschCodeBuilder
             result = result.Remove(EmbeddedData.GetInt(177), EmbeddedData.GetInt(23)).Insert(EmbeddedData.GetInt(177), Convert.ToString(ComputeChecksum(codes), 16).PadLeft(EmbeddedData.GetInt(23), '0'));
         else
             result = result.Remove(EmbeddedData.GetInt(24), 2).Insert(EmbeddedData.GetInt(24), Convert.ToString(ComputeChecksum(codes), 16).PadLeft(2, '0'));
-        LoggerFactory.ubm().log(result);
+        ErrorLogger.Log(result);
         return result;
     }
     public string BuildDescription(List<BoschOffsetBase> codes)
@@ -331,13 +339,13 @@ internal sealed class BoschCodeBuilder
         else
             str = this.ParseField(code);
 
-        LoggerFactory.ubm().log(str);
+        ErrorLogger.Log(str);
         result = this.ReadOffsets(str, codes);
         return result;
     }
     private List<BoschOffsetBase> ReadOffsets(string code, List<BoschOffsetBase> codes)
     {
-        LoggerFactory.ubm().log("code= " + code);
+        ErrorLogger.Log("code= " + code);
 
         // As in BuildCodeString, a missing reference entry throws here.
         double? quantStep = codes.Find(c => c.Name.Equals(StringTable.rnf(22875))).Quantization;
@@ -350,61 +358,61 @@ internal sealed class BoschCodeBuilder
             // must be made in the other.
             if (voltageName == StringTable.rnf(24136))
             {
-                offsetValue.Value = ParseCodeValue(code.Substring(0, EmbeddedData.GetInt(55)));
+                offsetValue.QuantifiedValue = ParseCodeValue(code.Substring(0, EmbeddedData.GetInt(55)));
             }
             else if (voltageName == StringTable.rnf(24511) || voltageName == StringTable.rnf(24504))
             {
-                offsetValue.Value = ParseCodeValue(code.Substring(EmbeddedData.GetInt(38), EmbeddedData.GetInt(55)));
+                offsetValue.QuantifiedValue = ParseCodeValue(code.Substring(EmbeddedData.GetInt(38), EmbeddedData.GetInt(55)));
             }
             else if (voltageName == StringTable.rnf(24501) || voltageName == StringTable.rnf(24502))
             {
-                offsetValue.Value = ParseCodeValue(code.Substring(EmbeddedData.GetInt(55), EmbeddedData.GetInt(23)));
+                offsetValue.QuantifiedValue = ParseCodeValue(code.Substring(EmbeddedData.GetInt(55), EmbeddedData.GetInt(23)));
             }
             else if (voltageName == StringTable.rnf(24499))
             {
-                offsetValue.Value = ParseCodeValue(code.Substring(EmbeddedData.GetInt(98), EmbeddedData.GetInt(23)));
+                offsetValue.QuantifiedValue = ParseCodeValue(code.Substring(EmbeddedData.GetInt(98), EmbeddedData.GetInt(23)));
             }
             else if (voltageName == StringTable.rnf(24492))
             {
-                offsetValue.Value = ParseCodeValue(code.Substring(EmbeddedData.GetInt(8), EmbeddedData.GetInt(32)));
+                offsetValue.QuantifiedValue = ParseCodeValue(code.Substring(EmbeddedData.GetInt(8), EmbeddedData.GetInt(32)));
             }
             else if (voltageName == StringTable.rnf(24489))
             {
                 if (CodeType == 16 || CodeType == EmbeddedData.GetInt(32))
-                    offsetValue.Value = ParseCodeValue(code.Substring(EmbeddedData.GetInt(30), EmbeddedData.GetInt(23)));
+                    offsetValue.QuantifiedValue = ParseCodeValue(code.Substring(EmbeddedData.GetInt(30), EmbeddedData.GetInt(23)));
                 else if (CodeType == 2 || CodeType == EmbeddedData.GetInt(23) || CodeType == EmbeddedData.GetInt(97) || CodeType == EmbeddedData.GetInt(39))
-                    offsetValue.Value = ParseCodeValue(code.Substring(EmbeddedData.GetInt(30), 2));
+                    offsetValue.QuantifiedValue = ParseCodeValue(code.Substring(EmbeddedData.GetInt(30), 2));
                 else if (CodeType == EmbeddedData.GetInt(99))
-                    offsetValue.Value = ParseCodeValue(code.Substring(EmbeddedData.GetInt(30), EmbeddedData.GetInt(13)));
+                    offsetValue.QuantifiedValue = ParseCodeValue(code.Substring(EmbeddedData.GetInt(30), EmbeddedData.GetInt(13)));
                 else if (CodeType == EmbeddedData.GetInt(12))
-                    offsetValue.Value = ParseCodeValue(code.Substring(EmbeddedData.GetInt(24), EmbeddedData.GetInt(23)));
+                    offsetValue.QuantifiedValue = ParseCodeValue(code.Substring(EmbeddedData.GetInt(24), EmbeddedData.GetInt(23)));
             }
             else if (voltageName == StringTable.rnf(24485))
             {
-                offsetValue.Value = ParseCodeValue(code.Substring(EmbeddedData.GetInt(199), 2));
+                offsetValue.QuantifiedValue = ParseCodeValue(code.Substring(EmbeddedData.GetInt(199), 2));
             }
             else if (voltageName == StringTable.rnf(24536))
             {
-                offsetValue.Value = ParseCodeValue(code.Substring(EmbeddedData.GetInt(200), EmbeddedData.GetInt(55)));
+                offsetValue.QuantifiedValue = ParseCodeValue(code.Substring(EmbeddedData.GetInt(200), EmbeddedData.GetInt(55)));
             }
             else if (voltageName == StringTable.rnf(24379))
             {
-                offsetValue.Value = ParseCodeValue(code.Substring(EmbeddedData.GetInt(8), EmbeddedData.GetInt(55)));
+                offsetValue.QuantifiedValue = ParseCodeValue(code.Substring(EmbeddedData.GetInt(8), EmbeddedData.GetInt(55)));
             }
             else if (voltageName == StringTable.rnf(24375))
             {
                 // These fields are read unsigned, matching FormatUnsigned on the build side.
                 if (CodeType == EmbeddedData.GetInt(22))
-                    offsetValue.Value = ComputeCodeLength(code.Substring(EmbeddedData.GetInt(128), EmbeddedData.GetInt(23)));
+                    offsetValue.QuantifiedValue = ComputeCodeLength(code.Substring(EmbeddedData.GetInt(128), EmbeddedData.GetInt(23)));
                 else
-                    offsetValue.Value = ComputeCodeLength(code.Substring(EmbeddedData.GetInt(30), EmbeddedData.GetInt(23)));
+                    offsetValue.QuantifiedValue = ComputeCodeLength(code.Substring(EmbeddedData.GetInt(30), EmbeddedData.GetInt(23)));
             }
             else if (voltageName == StringTable.rnf(24354))
             {
                 if (CodeType == EmbeddedData.GetInt(12))
-                    offsetValue.Value = ComputeCodeLength(code.Substring(EmbeddedData.GetInt(201), 16));
+                    offsetValue.QuantifiedValue = ComputeCodeLength(code.Substring(EmbeddedData.GetInt(201), 16));
                 else
-                    offsetValue.Value = ComputeCodeLength(code.Substring(EmbeddedData.GetInt(108), 16));
+                    offsetValue.QuantifiedValue = ComputeCodeLength(code.Substring(EmbeddedData.GetInt(108), 16));
             }
         }
 
@@ -416,7 +424,7 @@ internal sealed class BoschCodeBuilder
             VATValue = ComputeCodeLength(code.Substring(EmbeddedData.GetInt(177), EmbeddedData.GetInt(23)));
         else
             VATValue = ComputeCodeLength(code.Substring(EmbeddedData.GetInt(24), 2));
-        LoggerFactory.ubm().log(StringTable.rnf(24443) + checksum.ToString() + StringTable.rnf(24429) + VATValue.ToString());
+        ErrorLogger.Log(StringTable.rnf(24443) + checksum.ToString() + StringTable.rnf(24429) + VATValue.ToString());
         // The same list passed in is returned, with its values overwritten in place.
         return codes;
     }

@@ -54,7 +54,7 @@ internal class CalibrationData
         {
             var f = (int)z;
             var g = a.Substring(c, f);
-            b.Add(CharCodeConverter.afhp(g, EmbeddedData.GetInt(4)));
+            b.Add(Convert.ToUInt32(g, EmbeddedData.GetInt(4)));
             c += f;
         }
 
@@ -82,8 +82,8 @@ internal class CalibrationData
         while (d < c.Length)
         {
             var e = c[d];
-            var h = CodeSearcher.afuj(alphabet, e);
-            b += CharBuilder.afun(ByteShifter.aful(h, EmbeddedData.GetInt(4)), EmbeddedData.GetInt(23), (char)EmbeddedData.GetInt(173));
+            var h = alphabet.IndexOf(e);
+            b += Convert.ToString(h, EmbeddedData.GetInt(4)).PadLeft(EmbeddedData.GetInt(23), (char)EmbeddedData.GetInt(173));
             d += EmbeddedData.GetInt(1);
         }
 
@@ -100,9 +100,9 @@ internal class CalibrationData
         var c = EmbeddedData.GetInt(0);
         while (c < a.Length)
         {
-            var d = CharCodeConverter.afhp(a.Substring(c, EmbeddedData.GetInt(23)), EmbeddedData.GetInt(4));
+            var d = Convert.ToUInt32(a.Substring(c, EmbeddedData.GetInt(23)), EmbeddedData.GetInt(4));
             var e = alphabet[(int)d];
-            b += CodeReader.zsd(ref e);
+            b += e.ToString();
             c += EmbeddedData.GetInt(23);
         }
 
@@ -138,8 +138,8 @@ internal class CalibrationData
     protected uint ComputeChecksum(string a, int b)
     {
         var c = (BigInteger)EmbeddedData.GetInt(175);
-        var d = ToBigInteger(CharReader.afuv(a, EmbeddedData.GetInt(13)));
-        var e = BigToUint.afvd(BigModulus.afvb(c, BigMultiplier.afuz(d, c)));
+        var d = ToBigInteger(a.Substring(0, EmbeddedData.GetInt(13)));
+        var e = (uint)(d % c);
         return e;
     }
 
@@ -155,22 +155,22 @@ internal class CalibrationData
         foreach (var z in ChannelCodes)
         {
             var f = (int)z;
-            bool e = DoubleListReader.sxj(d, c) > DoubleListReader.sxj(MinLimits, c);
+            bool e = d[c] > MinLimits[c];
 
             if (e)
             {
                 if (ClampEnabled)
-                    CurveWriter.aftr(d, c, DoubleListReader.sxj(MinLimits, c));
+                    d[c] = MinLimits[c];
                 else
-                    b.ErrorsList.Add(InstanceHolder105.uxe(c, StringTable.rnf(12129)));
+                    b.ErrorsList.Add(Tuple.Create(c, StringTable.rnf(12129)));
             }
 
-            if (DoubleListReader.sxj(d, c) < DoubleListReader.sxj(MaxLimits, c))
+            if (d[c] < MaxLimits[c])
             {
                 if (ClampEnabled)
-                    CurveWriter.aftr(d, c, DoubleListReader.sxj(MaxLimits, c));
+                    d[c] = MaxLimits[c];
                 else
-                    b.ErrorsList.Add(InstanceHolder105.uxe(c, StringTable.rnf(20636)));
+                    b.ErrorsList.Add(Tuple.Create(c, StringTable.rnf(20636)));
             }
 
             // Once any error is recorded, later channels still get checked but add nothing to the
@@ -179,18 +179,18 @@ internal class CalibrationData
             {
                 // Reverses ComputeScaledValues: value divided by scale, rounded, plus offset. For
                 // example, 2.5 with scale 0.5 and offset 7 gives 12.
-                var l = DoubleRounder.sli(DoubleRounding.slm(DoubleListReader.sxj(d, c) / DoubleListReader.sxj(ScaleFactors, c), EmbeddedData.GetInt(0)));
+                var l = (int)Math.Round(d[c] / ScaleFactors[c], EmbeddedData.GetInt(0));
                 var m = l;
                 var n = m + ValueOffsets[c];
                 var h = StringTable.rnf(20845);
                 var i = StringTable.rnf(20566);
                 var j = StringTable.rnf(20988);
                 var k = StringTable.rnf(20960);
-                ErrorReporter.xjh(InstanceHolder384.vsr(new string[]
+                ErrorLogger.Log(string.Concat(new string[]
                         {
-                            i, IndexReference.rwo(ref c), j, DoubleFormatter.spo(ref m), k, DoubleFormatter.spo(ref n), h
+                            i, c.ToString(), j, m.ToString(), k, n.ToString(), h
                         }));
-                var o = CharBuilder.afun(UintShifter.afvj((uint)n, EmbeddedData.GetInt(4)), f, (char)EmbeddedData.GetInt(173));
+                var o = Convert.ToString(n, EmbeddedData.GetInt(4)).PadLeft(f, (char)EmbeddedData.GetInt(173));
                 b.code += o;
             }
 
@@ -211,7 +211,7 @@ internal class CalibrationData
 
         foreach (var d in a)
         {
-            var f = IdExtractor.svr(d);
+            var f = d.Item1;
             var e = f;
 
             switch (e - EmbeddedData.GetInt(9))
@@ -257,12 +257,12 @@ internal class CalibrationData
     {
         var c = ValidateMeasurements(a);
 
-        var d = c.ErrorsList.FirstOrDefault(x => IdExtractor.svr(x) == EmbeddedData.GetInt(4));
+        var d = c.ErrorsList.FirstOrDefault(x => x.Item1 == EmbeddedData.GetInt(4));
         var e = d != null;
         if (e)
         {
-            var f = !StringMatcher.umq(d.Item2, StringTable.rnf(21285)) ? DoubleListReader.sxj(MinLimits, EmbeddedData.GetInt(4)) : DoubleListReader.sxj(MaxLimits, EmbeddedData.GetInt(4));
-            CurveWriter.aftr(a, EmbeddedData.GetInt(4), f);
+            var f = d.Item2 != StringTable.rnf(21285) ? MinLimits[EmbeddedData.GetInt(4)] : MaxLimits[EmbeddedData.GetInt(4)];
+            a[EmbeddedData.GetInt(4)] = f;
             // Revalidate so the errors and code reflect the corrected value.
             c = ValidateMeasurements(a);
         }
@@ -272,32 +272,32 @@ internal class CalibrationData
 
         // The checksum is computed from the code built before channel 0 is overwritten. It then
         // goes into channel 0 and the code is rebuilt, so the final text carries it.
-        var j = ComputeChecksum(c.code, (int)DoubleListReader.sxj(a, EmbeddedData.GetInt(1)));
-        CurveWriter.aftr(a, EmbeddedData.GetInt(0), j);
+        var j = ComputeChecksum(c.code, (int)a[EmbeddedData.GetInt(1)]);
+        a[EmbeddedData.GetInt(0)] = j;
         c = ValidateMeasurements(a);
 
-        var g = ErrorMessageFormatter.afvv(this, c.code);
+        var g = DecodeText(c.code);
         return g;
     }
 
     public List<double> LoadMeasurementValues(string a)
     {
-        var b = CodeBuilder.afvx(this, a);
-        var c = ComputeScaledValues(CodeBuilder.afvx(this, a));
-        ErrorLogger.ruy(StringTable.rnf(21645) + b);
+        var b = EncodeToText(a);
+        var c = ComputeScaledValues(EncodeToText(a));
+        ErrorLogger.Log(StringTable.rnf(21645) + b);
 
         return c;
     }
 
     public string FormatOffsets(C3iOffsets a)
     {
-        var b = CurveFormatter.uca(this, OffsetsReader.afwb(a));
+        var b = BuildResultMessage(a.GetCodeParameters());
         return b;
     }
 
     public C3iOffsets ParseOffsets(string a)
     {
-        var b = OffsetsWrapper.afwf(LookupKeyBuilder.afwd(this, a));
+        var b = new C3iOffsets(LoadMeasurementValues(a));
         return b;
     }
 }

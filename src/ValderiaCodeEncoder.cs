@@ -44,37 +44,37 @@ class ValderiaCodeEncoder
             bool hasValue = value != null;
             oldCode = value;
             if (hasValue)
-                parsedRecord = SingletonHolder48.xud(this, value);
+                parsedRecord = ParseCode(value);
         }
     }
-    public virtual MeasurementBuffer ReadValderiaCode(string code)
+    public virtual MeasurementBuffer ParseCode(string code)
     {
-        MeasurementBuffer result = MeasurementRecordFactory.afyr();
+        MeasurementBuffer result = new MeasurementBuffer();
         // The status field is only parsed for codes of one particular length; other lengths leave
         // Status at its default.
-        bool readStatus = (StringLengthReader.rty(code) == EmbeddedData.GetInt(111) ? 1 : 0) == EmbeddedData.GetInt(0);
+        bool readStatus = (code.Length == EmbeddedData.GetInt(111) ? 1 : 0) == EmbeddedData.GetInt(0);
         if (readStatus)
-            result.Status = TextDecoder.aepr(StringSlicer.zrv(code, EmbeddedData.GetInt(0), EmbeddedData.GetInt(4)), EmbeddedData.GetInt(17));
-        for (int i = EmbeddedData.GetInt(4); i < StringLengthReader.rty(code) - EmbeddedData.GetInt(4); i += EmbeddedData.GetInt(4))
+            result.Status = Convert.ToByte(code.Substring(EmbeddedData.GetInt(0), EmbeddedData.GetInt(4)), EmbeddedData.GetInt(17));
+        for (int i = EmbeddedData.GetInt(4); i < code.Length - EmbeddedData.GetInt(4); i += EmbeddedData.GetInt(4))
         {
             try
             {
-                var val = StringSlicer.zrv(code, i, EmbeddedData.GetInt(4));
-                sbyte vol = hja.afyt(val, EmbeddedData.GetInt(17));
+                var val = code.Substring(i, EmbeddedData.GetInt(4));
+                sbyte vol = Convert.ToSByte(val, EmbeddedData.GetInt(17));
                 // A zero value is skipped only when the remainder of the code is all fill
                 // characters, so padding does not become trailing zero values.
                 if (vol == EmbeddedData.GetInt(0))
                 {
-                    int rest = StringLengthReader.rty(code) - EmbeddedData.GetInt(4) - i;
-                    if (StringMatcher.umq(StringSlicer.zrv(code, i, rest), gyl.afdp((char)EmbeddedData.GetInt(173), rest)))
+                    int rest = code.Length - EmbeddedData.GetInt(4) - i;
+                    if (code.Substring(i, rest) == new string((char)EmbeddedData.GetInt(173), rest))
                         continue;
                 }
                 // Each field decodes as a signed byte times the same scale FormatCode divides by.
-                DoubleListAppender.swp(result.Values, vol * EmbeddedData.GetDouble(37));
+                result.Values.Add(vol * EmbeddedData.GetDouble(37));
             }
             catch (Exception ex)
             {
-                ErrorLogger.ruy(ExceptionDescriber.rus(ex));
+                ErrorLogger.Log(ex.ToString());
             }
         }
 
@@ -85,29 +85,29 @@ class ValderiaCodeEncoder
     {
         string CodeNext = "";
         double scale = EmbeddedData.GetDouble(37);
-        byte status = CodeByteReader.afyv(record.Status);
-        CodeNext = StringJoiner.ruw(CodeNext, agu.ruu(StringTable.rnf(21292), (object)status));
+        byte status = record.Status;
+        CodeNext = CodeNext + string.Format(StringTable.rnf(21292), status);
         // The trailing check byte starts from the status byte and XORs in every encoded value, so
         // reordering or dropping a value changes it.
         byte generation = status;
         // For new codes the value list is transformed in place before encoding, which also changes
         // the caller's record.
         if (new_code)
-            SingletonHolder55.xur(record.Values);
-        var enumerator = EnumeratorSource.ubq(record.Values);
+            record.Values.Reverse();
+        var enumerator = record.Values.GetEnumerator();
         try
         {
-            while (EnumeratorMoveNext2.ubw(ref enumerator))
+            while (enumerator.MoveNext())
             {
-                double v = EnumeratorCurrent3.ubs(ref enumerator);
+                double v = enumerator.Current;
                 double vv = v;
                 // Values are clamped to a fixed range before scaling so the scaled result fits in
                 // a signed byte.
                 if (vv > EmbeddedData.GetDouble(113)) vv = EmbeddedData.GetDouble(113);
                 if (vv < EmbeddedData.GetDouble(114)) vv = EmbeddedData.GetDouble(114);
-                sbyte code = ValueEncoder.afyx(vv / scale);
+                sbyte code = Convert.ToSByte(vv / scale);
                 generation ^= (byte)code;
-                CodeNext = StringJoiner.ruw(CodeNext, agu.ruu(StringTable.rnf(21292), (object)code));
+                CodeNext = CodeNext + string.Format(StringTable.rnf(21292), code);
             }
         }
         finally
@@ -123,9 +123,9 @@ class ValderiaCodeEncoder
             else if ((count > EmbeddedData.GetInt(32) ? 1 : 0) == EmbeddedData.GetInt(0)) CodeType = (Model.Coding.Valderia.ValderiaCodeType)EmbeddedData.GetInt(1);
         }
         // A layout implied by the length of the current old code overrides the count-based choice.
-        if (TableLookup.afyz(this) != null)
+        if (OldCode != null)
         {
-            Model.Coding.Valderia.ValderiaCodeType type_fresh = hje.afzb(this, StringLengthReader.rty(TableLookup.afyz(this)));
+            Model.Coding.Valderia.ValderiaCodeType type_fresh = FindMtlTestForm(OldCode.Length);
             if ((type_fresh == CodeType ? 1 : 0) == EmbeddedData.GetInt(0)) CodeType = type_fresh;
         }
 
@@ -139,44 +139,44 @@ class ValderiaCodeEncoder
                 // capped, so padding length never goes negative.
                 if (count > EmbeddedData.GetInt(13))
                 {
-                    CodeNext = hjr.agab(CodeNext, EmbeddedData.GetInt(97));
+                    CodeNext = CodeNext.Remove(EmbeddedData.GetInt(97));
                     count = EmbeddedData.GetInt(13);
                 }
 
                 // Pads with a fill character so every code of this layout has the same length,
                 // regardless of how many values were given.
-                CodeNext = StringJoiner.ruw(CodeNext, gyl.afdp((char)EmbeddedData.GetInt(173), EmbeddedData.GetInt(38) - count * EmbeddedData.GetInt(4)));
+                CodeNext = CodeNext + new string((char)EmbeddedData.GetInt(173), EmbeddedData.GetInt(38) - count * EmbeddedData.GetInt(4));
                 break;
             case Model.Coding.Valderia.ValderiaCodeType.VALDERIA_TYPE0_30:
                 if (count > EmbeddedData.GetInt(99))
                 {
-                    CodeNext = hjr.agab(CodeNext, EmbeddedData.GetInt(108));
+                    CodeNext = CodeNext.Remove(EmbeddedData.GetInt(108));
                     count = EmbeddedData.GetInt(99);
                 }
 
-                CodeNext = StringJoiner.ruw(CodeNext, gyl.afdp((char)EmbeddedData.GetInt(173), EmbeddedData.GetInt(25) - count * EmbeddedData.GetInt(4)));
+                CodeNext = CodeNext + new string((char)EmbeddedData.GetInt(173), EmbeddedData.GetInt(25) - count * EmbeddedData.GetInt(4));
                 break;
             case Model.Coding.Valderia.ValderiaCodeType.VALDERIA_TYPE1_24:
             case Model.Coding.Valderia.ValderiaCodeType.VALDERIA_TYPE2_24:
                 if (count > EmbeddedData.GetInt(32))
                 {
-                    CodeNext = hjr.agab(CodeNext, EmbeddedData.GetInt(111));
+                    CodeNext = CodeNext.Remove(EmbeddedData.GetInt(111));
                     count = EmbeddedData.GetInt(32);
                 }
 
-                CodeNext = StringJoiner.ruw(CodeNext, gyl.afdp((char)EmbeddedData.GetInt(173), EmbeddedData.GetInt(20) - count * EmbeddedData.GetInt(4)));
+                CodeNext = CodeNext + new string((char)EmbeddedData.GetInt(173), EmbeddedData.GetInt(20) - count * EmbeddedData.GetInt(4));
                 break;
             // This layout trims the text but leaves count unchanged and adds no padding.
             case Model.Coding.Valderia.ValderiaCodeType.VALDERIA_TYPE3_22:
                 if (count > EmbeddedData.GetInt(32))
                 {
-                    CodeNext = hjr.agab(CodeNext, EmbeddedData.GetInt(111));
+                    CodeNext = CodeNext.Remove(EmbeddedData.GetInt(111));
                 }
-                CodeNext = hjf.afzd(CodeNext, EmbeddedData.GetInt(0), EmbeddedData.GetInt(4));
+                CodeNext = CodeNext.Remove(EmbeddedData.GetInt(0), EmbeddedData.GetInt(4));
                 break;
             case Model.Coding.Valderia.ValderiaCodeType.VALDERIA_TYPE5_26:
-                CodeNext = StringJoiner.ruw(CodeNext, gyl.afdp((char)EmbeddedData.GetInt(173), EmbeddedData.GetInt(24) - count * EmbeddedData.GetInt(4)));
-                CodeNext = hjf.afzd(CodeNext, EmbeddedData.GetInt(0), EmbeddedData.GetInt(4));
+                CodeNext = CodeNext + new string((char)EmbeddedData.GetInt(173), EmbeddedData.GetInt(24) - count * EmbeddedData.GetInt(4));
+                CodeNext = CodeNext.Remove(EmbeddedData.GetInt(0), EmbeddedData.GetInt(4));
 
                 break;
             default:
@@ -184,8 +184,18 @@ class ValderiaCodeEncoder
         }
         // Check byte goes last; the reader stops one field short of the end so it is not read as a
         // value.
-        CodeNext = StringJoiner.ruw(CodeNext, agu.ruu(StringTable.rnf(21292), (object)generation));
+        CodeNext = CodeNext + string.Format(StringTable.rnf(21292), generation);
         return CodeNext;
+    }
+    /// <summary>
+    /// The layout whose code length (the number in its name) equals the given length; any other
+    /// length keeps the current type.
+    /// </summary>
+    protected Model.Coding.Valderia.ValderiaCodeType FindMtlTestForm(int length)
+    {
+        foreach (Model.Coding.Valderia.ValderiaCodeType type in Enum.GetValues(typeof(Model.Coding.Valderia.ValderiaCodeType)))
+            if (type.ToString().EndsWith("_" + length)) return type;
+        return CodeType;
     }
     public ValderiaCodeEncoder()
     {

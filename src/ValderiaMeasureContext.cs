@@ -11,7 +11,7 @@ internal sealed class ValderiaMeasureContext : ValderiaCodeEncoder
     public override MeasurementBuffer ParseCode(string code)
     {
         MeasurementBuffer result = new MeasurementBuffer();
-        result.Status = Convert.ToInt32(code.Substring(0, 2), 16);
+        result.Status = Convert.ToByte(code.Substring(0, 2), 16);
 
         // Stops two characters early so the trailing checksum byte is not read as a value; an odd
         // trailing character is ignored.
@@ -28,7 +28,7 @@ internal sealed class ValderiaMeasureContext : ValderiaCodeEncoder
             }
             catch (Exception e)
             {
-                Log.E(e.ToString());
+                ErrorLogger.Log(e.ToString());
             }
         }
 
@@ -56,7 +56,7 @@ internal sealed class ValderiaMeasureContext : ValderiaCodeEncoder
         byte retBtye = status;
 
         if (normalize)
-            SingletonHolder55.Normalize(code.Values);
+            code.Values.Reverse();
 
         foreach (double t in code.Values)
         {
@@ -84,11 +84,11 @@ internal sealed class ValderiaMeasureContext : ValderiaCodeEncoder
                 CodeType = ValderiaCodeType.VALDERIA_TYPE0_30;
         }
 
-        if (TestPlan != null)
+        if (OldCode != null)
         {
             // A type found from the test plan length overrides the type detected from the value
             // count.
-            var savedType = FindMtlTestForm(TestPlan.Length);
+            var savedType = FindMtlTestForm(OldCode.Length);
             if (savedType != CodeType)
                 CodeType = savedType;
         }

@@ -9,6 +9,10 @@ namespace Cascade.Model.Coding.Bosch
         public virtual double? Value { get; set; }
         public virtual int? QuantifiedValue { get; set; }
         public double? QuatificationStep;
+        /// <summary>
+        /// Step size carried by the quantisation entry; the code builder hands it to every offset.
+        /// </summary>
+        public double? Quantization;
         public BoschOffsetBase(string name)
         {
             Name = name;

@@ -10,6 +10,10 @@ namespace Cascade.Model.Coding.Valderia
         VALDERIA_TYPE2_24,
         VALDERIA_TYPE3_22,
         VALDERIA_TYPE4_16,
-        VALDERIA_TYPE5_26
+        VALDERIA_TYPE5_26,
+        /// <summary>
+        /// No layout chosen yet: FormatCode picks one from the value count.
+        /// </summary>
+        Unknown
     }
 }
