@@ -1,8 +1,16 @@
 // Stand-in for the obfuscator's hidden constant table. The table behind EmbeddedData is not in the
-// repository and is not recovered: each call returns the index it is given.
+// repository and is not recovered: each call returns the index it is given, except for the few
+// entries below, chosen (not recovered) where an API restricts the value.
 internal static class EmbeddedData
 {
     internal static int GetInt(int index) => index;
 
-    internal static double GetDouble(int index) => index;
+    internal static double GetDouble(int index) => index switch
+    {
+        // ValderiaMeasureContext.FormatCode clamps each value into what Convert.ToSByte accepts
+        // (upper, then lower limit); the indices alone would give a lower limit above the upper one.
+        111 => sbyte.MaxValue,
+        112 => sbyte.MinValue,
+        _ => index,
+    };
 }
