@@ -103,70 +103,70 @@ public class CpModuleViewModel : TestModuleViewModel
 	/// </summary>
 	private void SetFCommandWindows()
 	{
-		foreach (var button in fbuttons.Buttons)
+		foreach (var button in fbuttons.FCommandButtonsCollection)
 		{
-			switch (button.Hotkey)
+			switch (button.FKeyName)
 			{
 				case "F1":
-					button.Title = Strings.F1Charging;
+					button.CommandText = Strings.F1Charging;
 					button.Command = RunTestCommand;
-					button.FCommand = fcommand.F1;
+					button.fcommand_id = fcommand.F1;
 					// F1 starts disabled and F2 starts enabled. F3, F4 and the later keys keep
 					// whatever IsEnabled value their command already has.
 					button.Command.IsEnabled = false;
 					break;
 				case "F2":
-					button.Title = Strings.F2Continue;
+					button.CommandText = Strings.F2Continue;
 					button.Command = PauseTestCommand;
-					button.FCommand = fcommand.F2;
+					button.fcommand_id = fcommand.F2;
 					button.Command.IsEnabled = true;
 					break;
 				case "F3":
-					button.Title = Strings.F3Discharging;
+					button.CommandText = Strings.F3Discharging;
 					button.Command = StopTestCommand;
-					button.FCommand = fcommand.F3;
+					button.fcommand_id = fcommand.F3;
 					break;
 				case "F4":
-					button.Title = Strings.F4ViewMeasurementData;
+					button.CommandText = Strings.F4ViewMeasurementData;
 					button.Command = PreviousTestCommand;
-					button.FCommand = fcommand.F4;
+					button.fcommand_id = fcommand.F4;
 					break;
 				case "F5":
-					button.Title = Strings.F5ReportPrinting;
+					button.CommandText = Strings.F5ReportPrinting;
 					button.Command = NextTestCommand;
-					button.FCommand = fcommand.F5;
+					button.fcommand_id = fcommand.F5;
 					// This sets the flag on the command object, so every other button or binding
 					// that shares this command sees the same state.
 					NextTestCommand.IsEnabled = false;
 					break;
 				case "F9":
-					button.Title = Strings.F1PowerComm;
+					button.CommandText = Strings.F1PowerComm;
 					button.Command = PowerCommand;
-					button.FCommand = fcommand.F9;
+					button.fcommand_id = fcommand.F9;
 					PowerCommand.IsEnabled = false;
 					break;
 				case "F7":
-					button.Title = Strings.F2PumpComm;
+					button.CommandText = Strings.F2PumpComm;
 					button.Command = PumpCommand;
-					button.FCommand = fcommand.F7;
+					button.fcommand_id = fcommand.F7;
 					break;
 				case "F8":
-					button.Title = Strings.F7HelpComm;
+					button.CommandText = Strings.F7HelpComm;
 					button.Command = HelpCommand;
-					button.FCommand = fcommand.F8;
+					button.fcommand_id = fcommand.F8;
 					break;
 				case "F10":
-					button.Title = Strings.F10Close;
+					button.CommandText = Strings.F10Close;
 					button.Command = ExitCommand;
-					button.FCommand = fcommand.F10;
+					button.fcommand_id = fcommand.F10;
 					break;
 				case "F6":
-					button.Title = Strings.F6AddNew;
+					button.CommandText = Strings.F6AddNew;
 					// AddResultCommand is exposed as ICommand, so it is cast back to RelayCommand
 					// here; it is created as a RelayCommand in InitializeCommands, so the cast
 					// holds.
 					button.Command = (RelayCommand)AddResultCommand;
-					button.FCommand = fcommand.F6;
+					button.fcommand_id = fcommand.F6;
 					break;
 
 				default:
@@ -183,4 +183,11 @@ public class CpModuleViewModel : TestModuleViewModel
 	/// Forwards the command parameter unchanged to WriteCm29Data.
 	/// </summary>
 	private void WriteCm29(object arg) => WriteCm29Data(arg);
+
+	/// <summary>
+	/// Like OpenCm29Port, the pump module has no device link yet to write to.
+	/// </summary>
+	private void WriteCm29Data(object arg)
+	{
+	}
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Windows.Input;
 using Cascade.ViewModel.Commands;
 
 namespace Cascade.ViewModel
@@ -16,6 +17,12 @@ namespace Cascade.ViewModel
         {
             get { return _FCommandButtonsCollection; }
             set { _FCommandButtonsCollection = value; }
+        }
+        /// <summary>
+        /// The module passed in is not kept: the buttons get its commands afterwards.
+        /// </summary>
+        public FCommandButtonsViewModel(ViewModel module) : this()
+        {
         }
         public FCommandButtonsViewModel()
         {
@@ -79,6 +86,25 @@ namespace Cascade.ViewModel
         public fcommand fcommand_id { get => _fcommand_id; set => _fcommand_id = value; }
         private String _CommandText;
         public String CommandText { get => _CommandText; set => _CommandText = value; }
+
+        /// <summary>
+        /// Hands the button a module command; the modules create every command as a RelayCommand.
+        /// </summary>
+        public void SetCommand(ICommand command)
+        {
+            Command = (RelayCommand)command;
+        }
+
+        private bool _isChecked;
+        public bool IsChecked
+        {
+            get => _isChecked;
+            set
+            {
+                _isChecked = value;
+                OnPropertyChanged(nameof(IsChecked));
+            }
+        }
 
         private bool _isEnabled;
         public bool isEnabled { get => _isEnabled; set => _isEnabled = value; }

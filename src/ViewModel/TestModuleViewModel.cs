@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Cascade.Model;
 using Cascade.Model.Coding;
 
 namespace Cascade.ViewModel
@@ -9,6 +10,10 @@ namespace Cascade.ViewModel
         #region Public Fields
 
         public Coding Coder;
+
+        // Handed down by MainWindowViewModel when the module is created.
+        public DebugLogger Logger;
+        public object ReportContext;
 
         #endregion Public Fields
 

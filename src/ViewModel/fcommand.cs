@@ -21,5 +21,17 @@ namespace Cascade.ViewModel
         HP_PUMP_ONOFF,
         TEST_INFO,
         RESET_FLOW,
+
+        // The key a button sits on, for modules that name their buttons by key (CpModuleViewModel).
+        F1,
+        F2,
+        F3,
+        F4,
+        F5,
+        F6,
+        F7,
+        F8,
+        F9,
+        F10,
     };
 }
