@@ -19,25 +19,10 @@ namespace Cascade.Model
     /// that is missing from this list fails to serialize.
     /// </summary>
     [Serializable()]
-    [XmlInclude(typeof(CrPulseProfileBoschSolenoid))]
-    [XmlInclude(typeof(CrPulseProfileBoschNewSolenoid))]
-    [XmlInclude(typeof(CrPulseProfileBoschSolenoidTwoCoil))]
     [XmlInclude(typeof(CrPulseProfileBoschPiezo))]
-    [XmlInclude(typeof(CrPulseProfileBoschUIS))]
-    [XmlInclude(typeof(CrPulseProfileBridelixSolenoid))]
-    [XmlInclude(typeof(CrPulseProfileValderiaSolenoid))]
     [XmlInclude(typeof(CrPulseProfileSiemensPiezo))]
-    [XmlInclude(typeof(CrPulseProfileValderiaPiezo))]
-    [XmlInclude(typeof(CrPulseProfileHEUISolenoid))]
     [XmlInclude(typeof(CrPulseProfileVDOChargePiezo))]
     [XmlInclude(typeof(CrPulseProfileUser))]
-    [XmlInclude(typeof(CrPulseProfileUserUIS))]
-    [XmlInclude(typeof(PrPulseProfileUser))]
-    [XmlInclude(typeof(CrPulseProfileFenberenSolenoid))]
-    [XmlInclude(typeof(PrPulseProfilePetrol))]
-    [XmlInclude(typeof(PrPulseProfilePetrol6bar))]
-    [XmlInclude(typeof(PrPulseProfilePetrolVDO))]
-    [XmlInclude(typeof(PrPulseProfilePetrolBoschPiezo))]
     public abstract class CrPulseProfile : FactoryDatabaseMember, ICorrectionsTargetInterface
     {
         private List<Correction> _corrections;
@@ -67,6 +52,16 @@ namespace Cascade.Model
         [XmlIgnore()]
         public int Id { get => _id; set => _id = value; }
         public string Name { get => _name; set => _name = value; }
+
+        /// <summary>
+        /// A short text of the profile's main values, shown with its name.
+        /// </summary>
+        public string Description { get; set; }
+
+        /// <summary>
+        /// The key column the profile tables are read by.
+        /// </summary>
+        public const string PrimaryKeyColumnName = "profile_id";
 
         /// <summary>
         /// Each subtype fills its own pulse data asynchronously; the base class itself loads
@@ -131,5 +126,28 @@ namespace Cascade.Model
         /// </summary>
         [XmlIgnore()]
         public CorrectionsObject CorrectionsObject { get => _correctionsObject; set => _correctionsObject = value; }
+
+        public void CorrectionsObjectChangedHandler(object sender, EventArgs e)
+        {
+            CorrectionsObjectChangedEvent?.Invoke(this, null);
+        }
+
+        public void CreateCorrectionObject(uint? correction_object_id)
+        {
+            CorrectionsObject = new CorrectionsObject(correction_object_id);
+            CorrectionsObject.CorrectionsObjectChanged += CorrectionsObjectChangedHandler;
+        }
+
+        public async Task LoadCorrectionObject(uint correction_object_id)
+        {
+            CorrectionsObject = new CorrectionsObject(correction_object_id);
+            await CorrectionsObject.LoadCorrectionsFromDB();
+            CorrectionsObject.CorrectionsObjectChanged += CorrectionsObjectChangedHandler;
+        }
+
+        public void UpdateCorrectionsID(uint id)
+        {
+            if (CorrectionsObject != null) CorrectionsObject.CorrectionsObjectID = id;
+        }
     }
 }

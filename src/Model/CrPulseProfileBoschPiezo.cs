@@ -24,7 +24,7 @@ namespace Cascade.Model
 			// Doubling single quotes keeps the name inside the quoted SQL string literal.
 			string name = (Name ?? string.Empty).Replace("'", "''");
 			string sql = "SELECT * FROM CRProfil JOIN Injektortestdaten ON CRProfil.Injektortestdaten_ID = Injektortestdaten.Injektortestdaten_ID WHERE CRProfil.Nummer = '" + name + "' AND Injektortestdaten.ID = " + Id + " LIMIT 1";
-			DataTable dtIsaData = await ExecuteQueryAsync(sql);
+			DataTable dtIsaData = await GetSQLSelectResult(sql);
 			// The list is rebuilt on every load. If no row matches, it stays empty and Description
 			// and TChargePiezo keep their previous values.
 			ISADefinitions = new List<BoschISAClass>();
@@ -36,28 +36,34 @@ namespace Cascade.Model
 				for (int i = 0; i < 16; i++)
 				{
 					BoschISAClass isa = new BoschISAClass();
-					isa.IsaNumber = CrPulseProfile.StringToNumber(dr["Parameter_Wert" + i]);
-					isa.UChar = Tools.StringToDouble(dr["Parameter_a_Wert" + i]);
-					isa.ULowPressure = Tools.StringToDouble(dr["Parameter_b_Wert" + i]);
-					isa.UMiddlePressure = Tools.StringToDouble(dr["Parameter_c_Wert" + i]);
-					isa.UHighPressure = Tools.StringToDouble(dr["Parameter_d_Wert" + i]);
+					isa.IsaNumber = GetIntFromNull(dr["Parameter_Wert" + i]);
+					isa.UChar = GetDoubleFromNull(dr["Parameter_a_Wert" + i]);
+					isa.ULowPressure = GetDoubleFromNull(dr["Parameter_b_Wert" + i]);
+					isa.UMiddlePressure = GetDoubleFromNull(dr["Parameter_c_Wert" + i]);
+					isa.UHighPressure = GetDoubleFromNull(dr["Parameter_d_Wert" + i]);
 					// Stored pressures are scaled by 5, so a stored 320 becomes 1600.
-					isa.PLowPressure = Tools.StringToDouble(dr["Parameter_e_Wert" + i]) * 5.0;
-					isa.PMiddlePressure = Tools.StringToDouble(dr["Parameter_f_Wert"]) * 5.0;
-					isa.PHighPressure = Tools.StringToDouble(dr["Parameter_g_Wert"]) * 5.0;
-					isa.IsaCodeChar = Tools.StringToString(dr["Parameter_h_Wert" + i]);
+					isa.PLowPressure = GetDoubleFromNull(dr["Parameter_e_Wert" + i]) * 5.0;
+					isa.PMiddlePressure = GetDoubleFromNull(dr["Parameter_f_Wert"]) * 5.0;
+					isa.PHighPressure = GetDoubleFromNull(dr["Parameter_g_Wert"]) * 5.0;
+					isa.IsaCodeChar = Convert.ToString(dr["Parameter_h_Wert" + i]);
 					ISADefinitions.Add(isa);
 				}
 				// Min throws InvalidOperationException when no classification has UChar above
 				// zero. Zero entries are left out of Umin but not out of Umax.
 				Description = "Umin: " + ISADefinitions.FindAll((BoschISAClass x) => x.UChar > 0.0).Min((BoschISAClass x) => x.UChar).ToString() + ", Umax: " + ISADefinitions.Max((BoschISAClass x) => x.UHighPressure).ToString() + " V";
-				TChargePiezo = CrPulseProfile.StringToNumber(dr["Parameter17_Wert"]);
+				TChargePiezo = GetIntFromNull(dr["Parameter17_Wert"]);
 			}
+		}
+
+		public override async Task<CrPulseProfileUser> CloneAsUserProfile()
+		{
+			await LoadPulseProfileData();
+			return new CrPulseProfileUser { Name = Name, PulseProfileType = PulseProfileType, UPiezo = UPiezo, TChargePiezo = TChargePiezo };
 		}
 
 		public CrPulseProfileBoschPiezo()
 		{
-			Type = CrPulseProfileType.BoschPiezo;
+			PulseProfileType = CrPulseProfileType.PULSE_TYPE_BOSCH_PIEZO;
 			Name = "Bosch Piezo";
 		}
 	}

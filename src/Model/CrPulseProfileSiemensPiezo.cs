@@ -29,13 +29,13 @@ namespace Cascade.Model
 
         public override async Task LoadPulseProfileData()
         {
-            DataTable profilesTable = await this.ExecuteSelectStatement(String.Format("SELECT * FROM {0} WHERE {1} = '{2}'", PulseProfilesTableName, SelectPulseProfilesStatement.TABLE_COLUMNS[3], this.PulseProfileId));
+            DataTable profilesTable = await this.GetSQLSelectResult(String.Format("SELECT * FROM {0} WHERE {1} = '{2}'", PulseProfilesTableName, SelectPulseProfilesStatement.TABLE_COLUMNS[3], this.Id));
 
             // Every matching row overwrites the same fields, so with duplicate ids the last row
             // wins; with no rows nothing changes.
             foreach (DataRow pulseProfile in profilesTable.Rows)
             {
-                this.PulseProfileName = Convert.ToString(pulseProfile[SelectPulseProfilesStatement.TABLE_COLUMNS[1]]);
+                this.Name = Convert.ToString(pulseProfile[SelectPulseProfilesStatement.TABLE_COLUMNS[1]]);
                 this.PulseProfileType = (CrPulseProfileType)Convert.ToInt32(pulseProfile[SelectPulseProfilesStatement.TABLE_COLUMNS[2]]);
                 int pLowPressure = Convert.ToInt32(pulseProfile[SelectPulseProfilesStatement.TABLE_COLUMNS[5]]);
 
@@ -78,7 +78,7 @@ namespace Cascade.Model
                 // ratio are not carried over.
                 crPulseProfileUser.UPiezo = this.UPiezo;
                 crPulseProfileUser.IPiezo = this.IPiezo;
-                crPulseProfileUser.PulseProfileName = this.PulseProfileName;
+                crPulseProfileUser.Name = this.Name;
                 crPulseProfileUser.PulseProfileType = this.PulseProfileType;
             }
             catch (Exception e)

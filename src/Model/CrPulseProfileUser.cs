@@ -17,13 +17,14 @@ namespace Cascade.Model
         public CrPulseProfileUser()
             : base()
         {
-            this.ProfileType = CrPulseProfileType.NotDefined;
+            this.PulseProfileType = CrPulseProfileType.PULSE_TYPE_UNDEFINED;
         }
 
         public double UNorm { get; set; }
         public double UBoost { get; set; }
 
         public double UPiezo { get; set; }
+        public double IPiezo { get; set; }
         public int TChargePiezo { get; set; }
 
         public double IBeginning { get; set; }
@@ -31,6 +32,13 @@ namespace Cascade.Model
         public double IHold { get; set; }
 
         public int TBeginningMax { get; set; }
+        public int TClose { get; set; }
+        public int TOffset { get; set; }
+        public int TOffset2 { get; set; }
+        public int TArrivalMax { get; set; }
+        public double Delay { get; set; }
+        public double DeltaQ { get; set; }
+        public bool Active { get; set; }
         public int TMinHold { get; set; }
 
         [XmlIgnore]
@@ -38,7 +46,7 @@ namespace Cascade.Model
 
         public override async Task LoadPulseProfileData()
         {
-            var result = await this.Database.ExecuteReaderAsync($"SELECT * FROM {PulseProfilesTableName} WHERE profile_id = {this.Id}");
+            var result = await GetSQLSelectResult($"SELECT * FROM {PulseProfilesTableName} WHERE profile_id = {this.Id}");
             DataTable table = result;
             // With no matching row the loop never runs, and ProfileType and every other field keep
             // their earlier values.
@@ -46,9 +54,9 @@ namespace Cascade.Model
             {
                 // Converts through double and then casts to the enum, so a stored value with a
                 // fraction is truncated toward zero.
-                this.ProfileType = (CrPulseProfileType)Convert.ToDouble(row["profile_type"]);
+                this.PulseProfileType = (CrPulseProfileType)Convert.ToDouble(row["profile_type"]);
 
-                if (this.ProfileType == CrPulseProfileType.WithChargeDefinition)
+                if (this.PulseProfileType == CrPulseProfileType.PULSE_TYPE_UIS_PIEZO_CHARGE)
                 {
                     // A fresh definition for each row, so when several rows match, only the last
                     // row's points remain.

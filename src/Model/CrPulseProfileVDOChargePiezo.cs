@@ -18,8 +18,8 @@ namespace Cascade.Model
         {
             // Loads by this profile's ID. With no matching row, nothing below runs and every field
             // keeps its current value; with several rows, the last one wins.
-            string q = $@"SELECT * FROM {PulseProfilesTableName} WHERE {CrPulseProfile.PrimaryKeyColumnName} = {ID};";
-            DataTable dt = await DatabaseDriver.ExecuteQueryAsync(q);
+            string q = $@"SELECT * FROM {PulseProfilesTableName} WHERE {CrPulseProfile.PrimaryKeyColumnName} = {Id};";
+            DataTable dt = await GetSQLSelectResult(q);
             foreach (DataRow row in dt.Rows)
             {
                 // Convert.ToInt32 throws on a DBNull column, so these columns must be non-null for
@@ -27,7 +27,7 @@ namespace Cascade.Model
                 Name = Convert.ToString(row[nameof(Name)]);
                 // Overwrites the ChargePiezo type set by the constructor with whatever the row
                 // stores.
-                ProfileType = (CrPulseProfileType)Convert.ToInt32(row[nameof(ProfileType)]);
+                PulseProfileType = (CrPulseProfileType)Convert.ToInt32(row[nameof(PulseProfileType)]);
                 int energyPressure = Convert.ToInt32(row["PENERGY_1"]);
                 // A PENERGY_1 of zero or less leaves ChargeDefinition and UPiezo untouched.
                 if (energyPressure > 0)
@@ -90,7 +90,7 @@ namespace Cascade.Model
 
         public CrPulseProfileVDOChargePiezo()
         {
-            ProfileType = CrPulseProfileType.ChargePiezo;
+            PulseProfileType = CrPulseProfileType.PULSE_TYPE_VDO_PIEZO;
             return;
         }
 
@@ -100,11 +100,11 @@ namespace Cascade.Model
             // Only UPiezo is refreshed by the load; IPiezo and TChargePiezo are copied as
             // currently held.
             await LoadPulseProfileData();
-            CrPulseProfileUser result = CrPulseProfileUser.CreateNew();
+            CrPulseProfileUser result = new CrPulseProfileUser();
             result.UPiezo = UPiezo;
             result.IPiezo = IPiezo;
             result.TChargePiezo = TChargePiezo;
-            result.ProfileType = ProfileType;
+            result.PulseProfileType = PulseProfileType;
             return result;
         }
 

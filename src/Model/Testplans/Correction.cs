@@ -1,7 +1,5 @@
 using System;
 
-using DebugLogger = Cascade.Model.Logging.DebugLogger;
-
 namespace Cascade.Model.Testplans
 {
     //-----------------------------------------------------
@@ -89,5 +87,19 @@ namespace Cascade.Model.Testplans
             return this.MemberwiseClone();
         }
         #endregion
+    }
+
+    /// <summary>
+    /// A factor on the measured quantity.
+    /// </summary>
+    public class CorrectionQuantityFactor : Correction
+    {
+    }
+
+    /// <summary>
+    /// A factor on the measured flow.
+    /// </summary>
+    public class CorrectionQflowFactor : Correction
+    {
     }
 }

@@ -16,6 +16,8 @@ namespace Cascade.Model.Testplans
         BoostVoltageCorrection,
         PiezoChargeCurrentCorrection,
         PiezoVoltageCorrection,
-        PiezoChargeTimeCorrection
+        PiezoChargeTimeCorrection,
+        QuantityFactor,
+        QFlowFactor
     }
 }

@@ -52,20 +52,20 @@ namespace Cascade.Model.Testplans
 
 		public async Task LoadCorrectionsFromDB()
 		{
-			DataTable result = await ReadDataAsync(@"SELECT * FROM cor_correction WHERE CorrectionsObjectID = " + CorrectionsObjectID);
+			DataTable result = await GetSQLSelectResult(@"SELECT * FROM cor_correction WHERE CorrectionsObjectID = " + CorrectionsObjectID);
 			foreach (DataRow row in result.Rows)
 			{
 				CorrectionType cor = (CorrectionType)Convert.ToInt32(row["CorrectionType"]);
 				if (cor == CorrectionType.QuantityFactor)
-					this.AddCorrection(new CorrectionQuantityFactor { CorrectionType = CorrectionType.QuantityFactor, CorrectionID = Convert.ToUInt32(row["CorrectionID"]) });
+					this.AddCorrection(new CorrectionQuantityFactor { CorrectionType = CorrectionType.QuantityFactor, CorrectionID = Convert.ToUInt32(row["CorrectionID"]), Value = Convert.ToDouble(row["CorrelationValue"], CultureInfo.InvariantCulture) });
 				else if (cor == CorrectionType.QFlowFactor)
-					this.AddCorrection(new CorrectionQflowFactor { CorrectionType = CorrectionType.QFlowFactor, CorrectionID = Convert.ToUInt32(row["CorrectionID"]) });
+					this.AddCorrection(new CorrectionQflowFactor { CorrectionType = CorrectionType.QFlowFactor, CorrectionID = Convert.ToUInt32(row["CorrectionID"]), Value = Convert.ToDouble(row["CorrelationValue"], CultureInfo.InvariantCulture) });
 			}
 		}
 
 		public async Task<uint> GetNextFreeCorrectionID()
 		{
-			DataTable resultSet = await ReadDataAsync(@"SELECT MAX(CorrectionsObjectID) AS CorrectionsObjectID FROM cor_correction;");
+			DataTable resultSet = await GetSQLSelectResult(@"SELECT MAX(CorrectionsObjectID) AS CorrectionsObjectID FROM cor_correction;");
 			object maxID = resultSet.Rows[0]["CorrectionsObjectID"];
 			// An empty table gives DBNull from MAX, so numbering starts at 1; otherwise the
 			// highest stored set number plus one, e.g. 7 gives 8.
@@ -81,18 +81,18 @@ namespace Cascade.Model.Testplans
 			// A save replaces the whole set: old rows are deleted first so that removed
 			// corrections do not remain.
 			string query = @"DELETE FROM cor_correction WHERE CorrectionsObjectID = " + this.CorrectionsObjectID;
-			await WriteDataAsync(query);
+			await ExecuteNonQuery(query);
 			foreach (Correction cor in this.Corrections)
 			{
 				query = @"INSERT INTO cor_correction (CorrectionsObjectID, CorrectionType, CorrelationValue)";
 				// Invariant culture keeps the decimal point as "." whatever the machine's locale,
 				// e.g. 1.25 rather than 1,25.
-				query = query + " VALUES ('" + this.CorrectionsObjectID + "','" + (int)cor.CorrectionType + "','" + cor.CorrelationValue.ToString(CultureInfo.InvariantCulture) + "');";
-				await WriteDataAsync(query);
+				query = query + " VALUES ('" + this.CorrectionsObjectID + "','" + (int)cor.CorrectionType + "','" + cor.Value.ToString(CultureInfo.InvariantCulture) + "');";
+				await ExecuteNonQuery(query);
 			}
 
 			// The plan is told the set number only after all rows are written.
-			target.SetLinkedCorrectionsObjectID(CorrectionsObjectID);
+			target.UpdateCorrectionsID(CorrectionsObjectID);
 		}
 
 

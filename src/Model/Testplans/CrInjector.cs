@@ -12,26 +12,26 @@ namespace Cascade.Model.Testplans
     /// entry, Serialize and Deserialize fail for that type.
     /// </summary>
     [Serializable]
-    [XmlInclude(typeof(CrInjectorBosch))]
-    [XmlInclude(typeof(CrInjectorBoschNew))]
-    [XmlInclude(typeof(CrInjectorBoschSolenoid))]
-    [XmlInclude(typeof(CrInjectorBoschPiezo))]
-    [XmlInclude(typeof(CrInjectorBridelix))]
-    [XmlInclude(typeof(CrInjectorBridelixC3i))]
-    [XmlInclude(typeof(CrInjectorBridelixC4i))]
-    [XmlInclude(typeof(CrInjectorValderia))]
-    [XmlInclude(typeof(CrInjectorSiemens))]
-    [XmlInclude(typeof(CrInjectorUser))]
-    [XmlInclude(typeof(CrInjectorUserUIS))]
-    [XmlInclude(typeof(PrInjectorUser))]
-    [XmlInclude(typeof(CrInjectorFenberen))]
-    [XmlInclude(typeof(CrInjectorBoschUIS))]
-    [XmlInclude(typeof(CrInjectorBridelixUIS))]
-    [XmlInclude(typeof(CrInjectorCatepillarUIS))]
-    [XmlInclude(typeof(PrInjectorPetrol6bar))]
-    [XmlInclude(typeof(PrInjectorPetrolVDO))]
-    [XmlInclude(typeof(PrInjectorPetrolBoschPiezo))]
-    [XmlInclude(typeof(PrInjectorPetrol))]
+    // [XmlInclude(typeof(CrInjectorBosch))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorBoschNew))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorBoschSolenoid))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorBoschPiezo))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorBridelix))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorBridelixC3i))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorBridelixC4i))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorValderia))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorSiemens))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorUser))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorUserUIS))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PrInjectorUser))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorFenberen))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorBoschUIS))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorBridelixUIS))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorCatepillarUIS))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PrInjectorPetrol6bar))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PrInjectorPetrolVDO))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PrInjectorPetrolBoschPiezo))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PrInjectorPetrol))] (its class is not in the build yet)
     public abstract class CrInjector : FactoryDatabaseMember, ICrInjector, ICorrectionsTargetInterface
     {
         #region Testplans

@@ -12,22 +12,22 @@ namespace Cascade.Model.Testplans
     /// <summary>
     /// Контейнер тестплана
     /// </summary>
-    [XmlInclude(typeof(CrManufacturerBosch))]
-    [XmlInclude(typeof(CrManufacturerBoschNew))]
-    [XmlInclude(typeof(CrManufacturerBoschUIS))]
-    [XmlInclude(typeof(CrManufacturerBridelix))]
-    [XmlInclude(typeof(Testplans.BridelixUIS.CrManufacturerBridelixUIS))]
-    [XmlInclude(typeof(Testplans.CatepillarUIS.CrManufacturerCatepillarUIS))]
-    [XmlInclude(typeof(CrManufacturerUser))]
-    [XmlInclude(typeof(CrManufacturerUserUIS))]
-    [XmlInclude(typeof(PrManufacturerUser))]
-    [XmlInclude(typeof(CrManufacturerValderia))]
-    [XmlInclude(typeof(CrManufacturerSiemens))]
-    [XmlInclude(typeof(CrManufacturerFenberen))]
-    [XmlInclude(typeof(PetrolBase.PrManufacturerPetrol))]
-    [XmlInclude(typeof(PetrolBase.PrManufacturerPetrol6bar))]
-    [XmlInclude(typeof(PetrolBase.PrManufacturerPetrolBoschPiezo))]
-    [XmlInclude(typeof(PetrolBase.PrManufacturerPetrolVDO))]
+    // [XmlInclude(typeof(CrManufacturerBosch))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrManufacturerBoschNew))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrManufacturerBoschUIS))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrManufacturerBridelix))] (its class is not in the build yet)
+    // [XmlInclude(typeof(Testplans.BridelixUIS.CrManufacturerBridelixUIS))] (its class is not in the build yet)
+    // [XmlInclude(typeof(Testplans.CatepillarUIS.CrManufacturerCatepillarUIS))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrManufacturerUser))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrManufacturerUserUIS))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PrManufacturerUser))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrManufacturerValderia))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrManufacturerSiemens))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrManufacturerFenberen))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PetrolBase.PrManufacturerPetrol))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PetrolBase.PrManufacturerPetrol6bar))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PetrolBase.PrManufacturerPetrolBoschPiezo))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PetrolBase.PrManufacturerPetrolVDO))] (its class is not in the build yet)
     [XmlRoot("CrManufacturer")]
     public abstract class CrManufacturer : FactoryDatabaseMember, ICrManufacturer
     {

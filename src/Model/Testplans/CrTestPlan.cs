@@ -14,33 +14,33 @@ namespace Cascade.Model.Testplans
     /// or serializing or loading it fails.
     /// </summary>
     [Serializable]
-    [XmlInclude(typeof(CrTestPlanBosch))]
-    [XmlInclude(typeof(CrTestPlanBoschNew))]
-    [XmlInclude(typeof(CrTestPlanBridelix))]
-    [XmlInclude(typeof(CrTestPlanBridelixC2I))]
-    [XmlInclude(typeof(CrTestPlanBridelixC3I))]
-    [XmlInclude(typeof(CrTestPlanBridelixC3IShort))]
-    [XmlInclude(typeof(CrTestPlanBridelixC4I))]
-    [XmlInclude(typeof(CrTestPlanBridelixRS))]
-    [XmlInclude(typeof(CrTestPlanValderia))]
-    [XmlInclude(typeof(CrTestPlanValderiaRS))]
-    [XmlInclude(typeof(CrTestPlanValderiaOther))]
-    [XmlInclude(typeof(CrTestPlanValderiaOtherDLW))]
-    [XmlInclude(typeof(CrTestPlanValderiaDLW))]
-    [XmlInclude(typeof(CrTestPlanSiemens))]
-    [XmlInclude(typeof(CrTestPlanHEUI))]
-    [XmlInclude(typeof(CrTestPlanUser))]
-    [XmlInclude(typeof(CrTestPlanUserUIS))]
-    [XmlInclude(typeof(PrTestPlanUser))]
-    [XmlInclude(typeof(CrTestPlanFenberen))]
-    [XmlInclude(typeof(CrTestPlanValderiaDLC))]
-    [XmlInclude(typeof(CrTestPlanBoschUIS))]
-    [XmlInclude(typeof(CrTestPlanBridelixUIS))]
-    [XmlInclude(typeof(CrTestPlanCatepillarUIS))]
-    [XmlInclude(typeof(PrTestplanPetrol6bar))]
-    [XmlInclude(typeof(PrTestplanPetrol))]
-    [XmlInclude(typeof(PrTestplanPetrolVDO))]
-    [XmlInclude(typeof(PrTestplanPetrolBoschPiezo))]
+    // [XmlInclude(typeof(CrTestPlanBosch))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrTestPlanBoschNew))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrTestPlanBridelix))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrTestPlanBridelixC2I))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrTestPlanBridelixC3I))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrTestPlanBridelixC3IShort))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrTestPlanBridelixC4I))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrTestPlanBridelixRS))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrTestPlanValderia))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrTestPlanValderiaRS))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrTestPlanValderiaOther))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrTestPlanValderiaOtherDLW))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrTestPlanValderiaDLW))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrTestPlanSiemens))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrTestPlanHEUI))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrTestPlanUser))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrTestPlanUserUIS))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PrTestPlanUser))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrTestPlanFenberen))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrTestPlanValderiaDLC))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrTestPlanBoschUIS))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrTestPlanBridelixUIS))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrTestPlanCatepillarUIS))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PrTestplanPetrol6bar))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PrTestplanPetrol))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PrTestplanPetrolVDO))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PrTestplanPetrolBoschPiezo))] (its class is not in the build yet)
     public abstract class CrTestPlan : FactoryDatabaseMember, ICrTestPlan
     {
         public virtual bool StepSkippingEnabled { get; set; }

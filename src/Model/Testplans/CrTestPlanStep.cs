@@ -82,6 +82,56 @@ namespace Cascade.Model.Testplans
 
         #endregion // ICrTestStep Interface
 
+        #region Step settings read by the plans, the step editor and the tester
+
+        public string DescriptionOfStep { get; set; }
+        public int Step_index { get; set; }
+        public int TestPlanStepNo { get; set; }
+        public int Duration { get; set; }
+        public int PulseCount { get; set; }
+        public int CycleCount { get; set; }
+        public double NominalFlow { get; set; }
+        public double NominalOverflow { get; set; }
+        public double OverflowTolerance { get; set; }
+        public double ToleranceMeasure1 { get; set; }
+        public int NumberOfAttempts { get; set; }
+        public int StepTimeout { get; set; }
+        public bool AutomaticallyCanFail { get; set; }
+        public bool NotContactedDevice { get; set; }
+        public bool ControllableNotContactedDevice { get; set; }
+        public bool ControllableOutlierRejectionError { get; set; }
+        public double MaximumAllowablePressure { get; set; }
+        public double MinimiumAllowablePressure { get; set; }
+        public int PumpId { get; set; }
+        public bool IsSwitchOn { get; set; }
+        public bool IsValveOpen { get; set; }
+        public double MeasureDuration { get; set; }
+        public double StabilizeDuration { get; set; }
+        public double WaitDuration { get; set; }
+
+        // Which quantities a step checks, and their limits.
+        public bool Pressure_Used { get; set; }
+        public bool Density_Used { get; set; }
+        public bool Temperature_Used { get; set; }
+        public bool Volume_Used { get; set; }
+        public bool Inject_Used { get; set; }
+        public bool Stabilization_Used { get; set; }
+        public bool Device_Initialization_Used { get; set; }
+        public bool Gpio_Mediennummer_Used { get; set; }
+        public bool Gpio_Code_Used { get; set; }
+        public float Pressure_Min { get; set; }
+        public float Pressure_Max { get; set; }
+        public float Density_Min { get; set; }
+        public float Density_Max { get; set; }
+        public float Temperature_Min { get; set; }
+        public float Temperature_Max { get; set; }
+        public float Volume_Min { get; set; }
+        public float Volume_Max { get; set; }
+        public uint Inject_Min { get; set; }
+        public uint Inject_Max { get; set; }
+
+        #endregion
+
         #region Constructor
 
         protected CrTestPlanStep()
@@ -209,7 +259,7 @@ namespace Cascade.Model.Testplans
             CorrectionsObject = new CorrectionsObject(correction_object_id);
 
             // update correction
-            CorrectionsObject.CorrectionsObjectChangedEvent += CorrectionsObjectChangedHandler;
+            CorrectionsObject.CorrectionsObjectChanged += CorrectionsObjectChangedHandler;
         }
 
 
@@ -219,18 +269,18 @@ namespace Cascade.Model.Testplans
             // The object is assigned before it loads, so while the await runs, CorrectionsObject
             // already points at an object that is not yet filled.
             CorrectionsObject = new CorrectionsObject(correction_object_id);
-            await CorrectionsObject.LoadAsync();
+            await CorrectionsObject.LoadCorrectionsFromDB();
 
             // An id that loads no corrections leaves the step with no corrections object (null).
             // The change handler is attached only when the object is kept.
-            if (CorrectionsObject.LoadedCorrections.Count() < 1)
+            if (CorrectionsObject.Corrections.Count() < 1)
             {
                 CorrectionsObject = null;
             }
             else
             {
                 // update correction
-                CorrectionsObject.CorrectionsObjectChangedEvent += CorrectionsObjectChangedHandler;
+                CorrectionsObject.CorrectionsObjectChanged += CorrectionsObjectChangedHandler;
             }
         }
 

@@ -11,13 +11,13 @@ namespace Cascade.Model.Testplans
         public CrTestPlanStepInjectorConditioning()
             : base()
         {
-            ControlStarter.Set(this, StringTable.GetString(22207));
-            ValveBinder.Set(this, EmbeddedData.GetInt(0) != 0);
-            SwitchBinder.Set(this, EmbeddedData.GetInt(0) != 0);
-            TimerBinder.Set(this, EmbeddedData.GetInt(32));
-            DelayBinder.Set(this, EmbeddedData.GetInt(141));
-            PumpBinder2.Set(this, EmbeddedData.GetInt(58));
-            WaitBinder.Set(this, EmbeddedData.GetInt(20));
+            Name = StringTable.GetString(22207);
+            IsValveOpen = EmbeddedData.GetInt(0) != 0;
+            IsSwitchOn = EmbeddedData.GetInt(0) != 0;
+            MeasureDuration = EmbeddedData.GetInt(32);
+            StabilizeDuration = EmbeddedData.GetInt(141);
+            PumpId = EmbeddedData.GetInt(58);
+            WaitDuration = EmbeddedData.GetInt(20);
         }
     }
 }

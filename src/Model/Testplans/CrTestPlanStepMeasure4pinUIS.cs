@@ -22,6 +22,10 @@ namespace Cascade.Model.Testplans
 
         private BIPType pulseBipType;
 
+        public double SmallFlowMaxPressure { get; set; }
+
+        public double SmallFlowMaxPressureTolerance { get; set; }
+
         public int BIPTimeCenter
         {
             get

@@ -16,6 +16,10 @@ namespace Cascade.Model.Testplans
 
         private double pulseWidthAngle;
 
+        public double SmallFlowMaxPressure { get; set; }
+
+        public double SmallFlowMaxPressureTolerance { get; set; }
+
         public int BIPTimeCenter
         {
             get

@@ -22,6 +22,10 @@ namespace Cascade.Model.Testplans
 
         private BIPType pulseBipType;
 
+        public double PreLiftPressure { get; set; }
+
+        public double SupplyStartTime { get; set; }
+
         public int BIPTimeCenter
         {
             get

@@ -10,17 +10,17 @@ namespace Cascade.Model.Testplans
         /// </summary>
         public CrTestPlanStepValveTest()
         {
-            WaitBinder.Set(this, EmbeddedData.GetInt(9));
+            WaitDuration = EmbeddedData.GetInt(9);
             // The control is started after the wait setting and before the timer, delay, switch,
             // pump and valve settings.
-            ControlStarter.Start(this, StringTable.Get(12985));
-            TimerBinder.Set(this, EmbeddedData.GetInt(0));
-            DelayBinder.Set(this, EmbeddedData.GetInt(16));
+            Name = StringTable.Get(12985);
+            MeasureDuration = EmbeddedData.GetInt(0);
+            StabilizeDuration = EmbeddedData.GetInt(16);
             // Switch and valve share index 0, so both flags start equal; the pump reads index 58
             // as the other steps do.
-            SwitchBinder.Set(this, EmbeddedData.GetInt(0) != 0);
-            PumpBinder2.Set(this, EmbeddedData.GetInt(58));
-            ValveBinder.Set(this, EmbeddedData.GetInt(0) != 0);
+            IsSwitchOn = EmbeddedData.GetInt(0) != 0;
+            PumpId = EmbeddedData.GetInt(58);
+            IsValveOpen = EmbeddedData.GetInt(0) != 0;
         }
     }
 }

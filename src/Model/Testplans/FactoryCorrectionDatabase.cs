@@ -1,10 +1,8 @@
 using System;
 using System.Threading.Tasks;
 using Cascade.Model.Coding.Bosch;
-using DebugLogger = Cascade.Model.Logging.DebugLogger;
 using Cascade.Model;
 using System.Data.SQLite;
-using Database = Cascade.Model.Coding.Bosch.Database;
 
 namespace Cascade.Model.Testplans
 {
@@ -22,7 +20,7 @@ namespace Cascade.Model.Testplans
         #region constructor
         public FactoryCorrectionDatabase() 
         {
-            logger = Cascade.Model.Logging.DebugLogger.GetInstance();
+            logger = DebugLogger.GetInstance();
         }
         #endregion
         #region Asynchronous Operations

@@ -110,7 +110,7 @@ namespace Cascade.Model.Testplans
                 MessageBox.Show("Keine SQLite Datenbankverbindung aufgebaut");
                 return null;
             }
-            _connection = gXDatabaseConnection.GetInstance().sqlitePath.GetConnection(false).Connection;
+            _connection = gXDatabaseConnection.GetInstance().GetConnection(false).Connection;
             return _connection;
         }
         public async Task<DataTable> GetSQLSelectResult(string command)

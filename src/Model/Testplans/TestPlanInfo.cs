@@ -15,9 +15,9 @@ namespace Cascade.Model.Testplans
         /// </summary>
         public TestPlanInfo()
         {
-            TestPlanCompleter.aeax(this, ExecutionContext.accx());
-            TestPlanAborter.aeaz(this, ExecutionContext.accx());
-            TestPlanFinisher.aeav(this, ExecutionContext.accx());
+            Texts = new List<string>();
+            Pictures = new List<string>();
+            Files = new List<string>();
         }
     }
 }
