@@ -1,5 +1,10 @@
 using System;
 
+<<<<<<< HEAD
+=======
+using DebugLogger = Cascade.Model.DebugLogger;
+
+>>>>>>> main
 namespace Cascade.Model.Testplans
 {
     //-----------------------------------------------------

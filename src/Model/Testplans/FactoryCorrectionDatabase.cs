@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Cascade.Model.Coding.Bosch;
+using DebugLogger = Cascade.Model.DebugLogger;
 using Cascade.Model;
 using System.Data.SQLite;
 
