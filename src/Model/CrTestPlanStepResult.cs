@@ -41,9 +41,9 @@ namespace Cascade.Model
         /// </summary>
         public FlowChannelMeasurementResult GetChannel(int index)
         {
-            bool any = Channels.Any(a => a.ChannelIndex == index);
+            bool any = Channels.Any(a => a.ChannelNumber == index);
             if (any)
-                return Channels.First(a => a.ChannelIndex == index);
+                return Channels.First(a => a.ChannelNumber == index);
             return null;
         }
 
@@ -53,7 +53,7 @@ namespace Cascade.Model
         /// </summary>
         public bool DoesChannelHaveResult(int index)
         {
-            return Channels.Any(a => a.ChannelIndex == index);
+            return Channels.Any(a => a.ChannelNumber == index);
         }
     }
 }

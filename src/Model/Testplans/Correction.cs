@@ -1,10 +1,6 @@
 using System;
 
-<<<<<<< HEAD
-=======
-using DebugLogger = Cascade.Model.DebugLogger;
 
->>>>>>> main
 namespace Cascade.Model.Testplans
 {
     //-----------------------------------------------------

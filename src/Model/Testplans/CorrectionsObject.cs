@@ -52,7 +52,7 @@ namespace Cascade.Model.Testplans
 
 		public async Task LoadCorrectionsFromDB()
 		{
-			DataTable result = await GetSQLSelectResult(@"SELECT * FROM cor_correction WHERE CorrectionsObjectID = " + CorrectionsObjectID);
+			DataTable result = await ReadDataAsync(@"SELECT * FROM cor_correction WHERE CorrectionsObjectID = " + CorrectionsObjectID);
 			foreach (DataRow row in result.Rows)
 			{
 				CorrectionType cor = (CorrectionType)Convert.ToInt32(row["CorrectionType"]);
@@ -65,7 +65,7 @@ namespace Cascade.Model.Testplans
 
 		public async Task<uint> GetNextFreeCorrectionID()
 		{
-			DataTable resultSet = await GetSQLSelectResult(@"SELECT MAX(CorrectionsObjectID) AS CorrectionsObjectID FROM cor_correction;");
+			DataTable resultSet = await ReadDataAsync(@"SELECT MAX(CorrectionsObjectID) AS CorrectionsObjectID FROM cor_correction;");
 			object maxID = resultSet.Rows[0]["CorrectionsObjectID"];
 			// An empty table gives DBNull from MAX, so numbering starts at 1; otherwise the
 			// highest stored set number plus one, e.g. 7 gives 8.
@@ -81,14 +81,14 @@ namespace Cascade.Model.Testplans
 			// A save replaces the whole set: old rows are deleted first so that removed
 			// corrections do not remain.
 			string query = @"DELETE FROM cor_correction WHERE CorrectionsObjectID = " + this.CorrectionsObjectID;
-			await ExecuteNonQuery(query);
+			await WriteDataAsync(query);
 			foreach (Correction cor in this.Corrections)
 			{
 				query = @"INSERT INTO cor_correction (CorrectionsObjectID, CorrectionType, CorrelationValue)";
 				// Invariant culture keeps the decimal point as "." whatever the machine's locale,
 				// e.g. 1.25 rather than 1,25.
 				query = query + " VALUES ('" + this.CorrectionsObjectID + "','" + (int)cor.CorrectionType + "','" + cor.Value.ToString(CultureInfo.InvariantCulture) + "');";
-				await ExecuteNonQuery(query);
+				await WriteDataAsync(query);
 			}
 
 			// The plan is told the set number only after all rows are written.

@@ -183,11 +183,11 @@ namespace Cascade.Model.Testplans
                     if (TestplansList == null) return null;
                     else
                     {
-                        CrTestPlan tp = TestplansList.Find(a => a.TestPlanType == TestPlanType.CodingAndTesting);
+                        CrTestPlan tp = TestplansList.Find(a => a.TestPlanType == TestPlanType.TESTPLAN_TYPE_CODING);
 
                         if (tp == null)
                         {
-                            tp = TestplansList.Find(a => a.TestPlanType == TestPlanType.Other);
+                            tp = TestplansList.Find(a => a.TestPlanType == TestPlanType.TESTPLAN_TYPE_CHECK);
                         }
 
                         return tp;
@@ -216,7 +216,7 @@ namespace Cascade.Model.Testplans
                     // Other plans count as coding plans here. The setter discards the value, and
                     // it is presumably there only so that two-way bindings or serializers accept
                     // the property.
-                    return TestplansList.Where(a => a.TestPlanType == TestPlanType.Other).Count() > 0;
+                    return TestplansList.Where(a => a.TestPlanType == TestPlanType.TESTPLAN_TYPE_CHECK).Count() > 0;
                 }
             }
             set
@@ -234,7 +234,7 @@ namespace Cascade.Model.Testplans
                 {
                     // CodingAndTesting plans count as testing plans. The empty setter means
                     // assignments have no effect.
-                    return TestplansList.Where(a => a.TestPlanType == TestPlanType.CodingAndTesting).Count() > 0;
+                    return TestplansList.Where(a => a.TestPlanType == TestPlanType.TESTPLAN_TYPE_CODING).Count() > 0;
                 }
             }
             set
@@ -251,7 +251,7 @@ namespace Cascade.Model.Testplans
                 {
                     // A null list is reported as invalid. An empty list is valid, because the
                     // check only fails when at least one Corrupted plan is present.
-                    return TestplansList.Where(a => a.TestPlanType == TestPlanType.Corrupted).Count() < 1;
+                    return TestplansList.Where(a => a.TestPlanType == TestPlanType.TESTPLAN_INVALID).Count() < 1;
                 }
             }
             set

@@ -95,7 +95,7 @@ namespace Cascade.Model.Testplans
             }
             catch (Exception ex)
             {
-                ExceptionViewer.ShowException(ex);
+                System.Windows.MessageBox.Show(ex.Message);
             }
         }
 
@@ -112,7 +112,7 @@ namespace Cascade.Model.Testplans
             }
             catch (Exception ex)
             {
-                AnalysisErrorResponseSalvoListener.Log.Info("CrManufacturer Deserialize","Ошибка "+ ex.Message);
+                ErrorLogger.Log("CrManufacturer Deserialize: Ошибка " + ex.Message);
                 return null;
             }
         }

@@ -64,6 +64,25 @@ namespace Cascade.Model.Testplans
             // opening or building the command, skips this and leaves the connection open.
             conn.Close();
         }
+
+        public Task WriteDataAsync(string sql) => ExecuteNonQuery(sql);
+
+        public async Task<System.Data.DataTable> ReadDataAsync(string sql)
+        {
+            var table = new System.Data.DataTable();
+            using (SQLiteConnection conn = this.GetConnection())
+            {
+                try
+                {
+                    await Task.Run(() => new SQLiteDataAdapter(sql, conn).Fill(table));
+                }
+                catch (Exception ex)
+                {
+                    logger.Fatal(ex.Message);
+                }
+            }
+            return table;
+        }
         #endregion
         
         #region Get a Database and Connection

@@ -98,6 +98,9 @@ namespace Cascade.Model.Testplans
             }
             return returnValue;
         }
+        // Kept apart so the model's own methods run where no WPF is loaded.
+        private static void ShowError(string text) => MessageBox.Show(text);
+
         public virtual SQLiteConnection GetConnection()
         {
             // The first connection obtained is cached and reused for every later query.
@@ -107,7 +110,7 @@ namespace Cascade.Model.Testplans
                 string connectionFile = gXDatabaseConnection.GetInstance().sqlitePath;
             if (connectionFile.Length == 0)
             {
-                MessageBox.Show("Keine SQLite Datenbankverbindung aufgebaut");
+                ShowError("Keine SQLite Datenbankverbindung aufgebaut");
                 return null;
             }
             _connection = gXDatabaseConnection.GetInstance().GetConnection(false).Connection;
@@ -135,7 +138,7 @@ namespace Cascade.Model.Testplans
             {
                 // A failed query shows the message and still returns the table, possibly empty or
                 // partly filled.
-                MessageBox.Show("Fehler bei der SQL-Abfrage: " + ex.ToString());
+                ShowError("Fehler bei der SQL-Abfrage: " + ex.ToString());
             }
             return dtSQLResult;
         }

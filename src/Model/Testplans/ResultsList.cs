@@ -11,13 +11,13 @@ namespace Cascade.Model.Testplans
         public void AddNext(CrTestPlanStepResult item)
         {
             bool hasResults = base.Count > 0;
-            uint number = item.Number;
+            uint number = item.ResultNumber;
             if (hasResults)
             {
-                number = this.Max(result => result.Number);
+                number = this.Max(result => result.ResultNumber);
             }
             // An unchecked uint wraps, so a highest number of uint.MaxValue gives 0.
-            item.Number = number + 1u;
+            item.ResultNumber = number + 1u;
             base.Add(item);
         }
     }
