@@ -79,6 +79,8 @@ internal sealed partial class DeviceConnection
     /// </summary>
     private Task ConnectAsync()
     {
+        // Bytes left from an earlier connection would shift the 16-byte blocks.
+        _serialPort.DiscardInBuffer();
         _receiveIndex = 0;
         _pendingMessage = null;
         _serialPort.DataReceived += _dataReceivedHandler;

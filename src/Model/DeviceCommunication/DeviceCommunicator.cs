@@ -321,6 +321,8 @@ namespace Cascade.Model.DeviceCommunication
                     // times PollDelayMilliseconds.
                     await Task.Delay(TimeSpan.FromMilliseconds(PollDelayMilliseconds));
                 }
+                // With no poller registered the pass still waits, so the loop never holds the thread.
+                if (copyPollers.Count == 0) await Task.Delay(TimeSpan.FromMilliseconds(PollDelayMilliseconds));
             }
         }
 

@@ -1,0 +1,176 @@
+// Stand-in for the tester device: the bench controller the program talks to over its serial line.
+// The device is not rebuilt. This plain stand-in opens a Linux pseudo-terminal, reads each JSON
+// command the program writes (ended by a carriage return) and answers it AES-framed as the program
+// parses replies: the reply's JSON and a carriage return, NUL-padded to 16-byte blocks, each block
+// enciphered on its own with the program's cipher set-up (AesSetup). Replies are computed from its
+// own small state: power, pump, flow totals that grow while the pump runs, EEPROM settings.
+// A command it does not know gets an error code. The tests compile it in and start it with
+// `new TesterDevice()`; the program finds it in its port list (the pseudo-terminals this process
+// holds open). Dispose closes it, as a device that goes away.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+
+internal sealed class TesterDevice : IDisposable
+{
+    [DllImport("libc", SetLastError = true)] private static extern int posix_openpt(int flags);
+    [DllImport("libc", SetLastError = true)] private static extern int grantpt(int fd);
+    [DllImport("libc", SetLastError = true)] private static extern int unlockpt(int fd);
+    [DllImport("libc", SetLastError = true)] private static extern IntPtr ptsname(int fd);
+    [DllImport("libc", SetLastError = true)] private static extern int close(int fd);
+    [DllImport("libc", SetLastError = true)] private static extern nint read(int fd, byte[] buffer, nint count);
+    [DllImport("libc", SetLastError = true)] private static extern nint write(int fd, byte[] buffer, nint count);
+    [DllImport("libc", SetLastError = true)] private static extern int poll([In, Out] PollFd[] fds, nuint count, int timeout);
+
+    [StructLayout(LayoutKind.Sequential)]
+    private struct PollFd { public int Fd; public short Events; public short Revents; }
+
+    private const int O_RDWR = 2, O_NOCTTY = 0x100;
+    private const short POLLIN = 1;
+
+    public const int UnknownCommandCode = 2;
+
+    private readonly int master;
+    private readonly Thread worker;
+    private readonly AesManaged cipher = new AesSetup().Cipher;
+    private readonly StringBuilder received = new StringBuilder();
+    private volatile bool closed;
+
+    // The device's own state.
+    public string ProductName = "Triumph";
+    public bool PowerOn;
+    public bool PumpOn;
+    public double FlowTotal;
+    public readonly Dictionary<string, JToken> Eeprom = new Dictionary<string, JToken> { ["Cal Offset"] = 12, ["Disc Max"] = "0x3F" };
+    public readonly List<string> Commands = new List<string>();
+
+    public string PortName { get; }
+
+    public TesterDevice()
+    {
+        master = posix_openpt(O_RDWR | O_NOCTTY);
+        if (master < 0 || grantpt(master) != 0 || unlockpt(master) != 0)
+            throw new InvalidOperationException("no pseudo-terminal: errno " + Marshal.GetLastWin32Error());
+        PortName = Marshal.PtrToStringAnsi(ptsname(master));
+        Answer(JObject.Parse("{\"command\":\"LI\",\"id\":0}"));
+        Commands.Clear();
+        worker = new Thread(Run) { IsBackground = true, Name = "TesterDevice" };
+        worker.Start();
+    }
+
+    public void Dispose()
+    {
+        if (closed) return;
+        closed = true;
+        worker.Join();
+        close(master);
+    }
+
+    private void Run()
+    {
+        var buffer = new byte[4096];
+        var fds = new[] { new PollFd { Fd = master, Events = POLLIN } };
+        while (!closed)
+        {
+            if (poll(fds, 1, 20) <= 0 || (fds[0].Revents & POLLIN) == 0)
+            {
+                // Until the program opens its end, the pseudo-terminal reports a hang-up at once.
+                Thread.Sleep(5);
+                continue;
+            }
+            nint n = read(master, buffer, buffer.Length);
+            if (n <= 0) { Thread.Sleep(5); continue; }
+            received.Append(Encoding.UTF8.GetString(buffer, 0, (int)n));
+            int end;
+            while ((end = received.ToString().IndexOf('\r')) >= 0)
+            {
+                string line = received.ToString(0, end);
+                received.Remove(0, end + 1);
+                if (line.Trim().Length > 0) Send(Answer(JObject.Parse(line)));
+            }
+        }
+    }
+
+    private void Send(JObject reply)
+    {
+        byte[] text = Encoding.UTF8.GetBytes(reply.ToString(Newtonsoft.Json.Formatting.None) + "\r");
+        var padded = new byte[(text.Length + 15) / 16 * 16];
+        text.CopyTo(padded, 0);
+        var framed = new byte[padded.Length];
+        for (int i = 0; i < padded.Length; i += 16)
+        {
+            using (var encryptor = cipher.CreateEncryptor())
+                Array.Copy(encryptor.TransformFinalBlock(padded, i, 16), 0, framed, i, 16);
+        }
+        write(master, framed, framed.Length);
+    }
+
+    private JObject Answer(JObject request)
+    {
+        string command = (string)request["command"];
+        string action = (string)request["action"];
+        lock (Commands) Commands.Add(command);
+        var reply = new JObject { ["id"] = request["id"], ["device"] = request["device"], ["response"] = command, ["code"] = 0 };
+        if (PumpOn) FlowTotal += 1.5;
+
+        if (command == "LI")
+            reply["list"] = new JArray(new[] { ProductName, "flowMeter", "termoController", "root" }.Select(d => new JObject { ["device"] = d }));
+        else if (command == "2" && request["device"] == null)
+            reply["state"] = reply["state2"] = 0;
+        else if (command == "1" || command == "2")
+            PowerOn = command == "1";
+        else if (command == "pump")
+            PumpOn = (string)request["parameter"] == "on";
+        else if (command == StringTable.GetString(50433))
+        {
+            reply["door"] = true;
+            reply["hpPumpStatus"] = PumpOn;
+            reply["oilSensor"] = true;
+            reply["systemReadyStatus"] = PowerOn;
+        }
+        else if (command == StringTable.GetString(50368))
+        {
+            reply["oilLevelOk"] = true;
+            reply["mainPowerOn"] = PowerOn;
+            reply["doorClosed"] = true;
+            reply["TemperatureOk"] = true;
+        }
+        else if (command == "single" || command == "stable")
+        {
+            reply["unit"] = 0;
+            reply["transducers"] = new JArray(((JArray)request["transducers"] ?? new JArray()).Select(t =>
+                new JObject { ["sensor"] = t, ["measurement"] = FlowTotal, ["stable"] = command == "stable", ["valid"] = PowerOn }));
+        }
+        else if (command == "FMDrain" || command == "FMReset")
+            FlowTotal = 0;
+        else if (command == StringTable.GetString(12257))
+        {
+            reply["unit"] = 0;
+            reply["transducers"] = new JArray(new[] { "injector 1", "injector 2", "qFlow", "qoverflow", "qTank" }.Select((s, i) =>
+                new JObject { ["sensor"] = s, ["measurement"] = (PowerOn ? 40.0 : 20.0) + i, ["valid"] = true, ["status"] = 0 }));
+        }
+        else if (command == "Get Settings" && action == "Get Settings List")
+            reply["ram"] = new JArray(Eeprom.Select(kv => new JObject { [kv.Key] = kv.Value }));
+        else if (command == "Get Settings" && action == "Get Settings Value")
+            reply["type"] = new JArray(Eeprom.Select(kv => new JObject { [kv.Key] = kv.Key }));
+        else if (command == "Set Settings")
+        {
+            foreach (JObject setting in (JArray)request["config"])
+                foreach (var property in setting.Properties()) Eeprom[property.Name] = property.Value;
+        }
+        else if (command == "10")
+            reply["tasks"] = new JArray(new JObject { ["task"] = "main", ["stack"] = 512 }, new JObject { ["task"] = "comms", ["stack"] = PowerOn ? 256 : 384 });
+        else if (command == "HeapFree")
+            reply["size"] = 30000 - Commands.Count;
+        else if (command == "StackFree")
+            reply["size"] = 2048;
+        else
+            reply["code"] = UnknownCommandCode;
+        return reply;
+    }
+}

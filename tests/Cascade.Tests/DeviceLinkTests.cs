@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Cascade.Model;
+using Cascade.Model.DeviceCommunication;
+using Xunit;
+
+namespace Cascade.Tests
+{
+    /// <summary>
+    /// The device link against the tester stand-in (stubs/TesterDevice) over a pseudo-terminal.
+    /// </summary>
+    public class DeviceLinkTests
+    {
+        static DeviceLinkTests()
+        {
+            // The link blocks pool threads while it waits (each open port's worker, each reply
+            // wait); a small pool would make the short reply times miss.
+            System.Threading.ThreadPool.SetMinThreads(32, 32);
+        }
+
+        private static async Task<DeviceCommunicator> ConnectAsync(Product product)
+        {
+            var communicator = new DeviceCommunicator(product) { Logger = new DebugLogger() };
+            Assert.True(await TryConnectAsync(communicator));
+            product.Communicator = communicator;
+            return communicator;
+        }
+
+        /// <summary>
+        /// The stand-in's short reply times (EmbeddedData's indices) can miss the first, cold
+        /// attempt in a process; the program's reconnect timer then tries again, as this does.
+        /// </summary>
+        private static async Task<bool> TryConnectAsync(DeviceCommunicator communicator)
+        {
+            for (int attempt = 0; attempt < 3; attempt++)
+                if (await communicator.ConnectAsync()) return true;
+            return false;
+        }
+
+        [Fact]
+        public async Task ConnectFindsTheTesterAndReadsTheProductStatus()
+        {
+            using var device = new TesterDevice();
+            var product = new TriumphProduct();
+            var communicator = await ConnectAsync(product);
+
+            Assert.Equal(ConnectionStateEnum.CONNECTED, communicator.ConnectionState);
+            Assert.Equal(device.PortName, communicator.ConnectionPort);
+            Assert.Contains(communicator.DetectedDevices, d => d.Name == "flowMeter");
+
+            product.SetPower(true);
+            product.IsDevicePollingEnabled = true;
+            await product.ProductBasePoll<ProductStatusResponse>();
+
+            Assert.True(device.PowerOn);
+            Assert.True(product.SystemStatusVariables.systemReadyStatus);
+            Assert.True(product.ExtendedSystemVariables.mainPowerOn);
+        }
+
+        [Fact]
+        public async Task ConnectRefusesATesterThatDoesNotListTheProduct()
+        {
+            using var device = new TesterDevice { ProductName = "Dorpat" };
+            var communicator = new DeviceCommunicator(new TriumphProduct()) { Logger = new DebugLogger() };
+
+            Assert.False(await communicator.ConnectAsync());
+            Assert.Equal(ConnectionStateEnum.DISCONNECTED, communicator.ConnectionState);
+        }
+
+        [Fact]
+        public async Task EachKindOfReplyComesBackAsTheTypeItsRequestAsksFor()
+        {
+            using var device = new TesterDevice { PumpOn = true };
+            var product = new TriumphProduct();
+            var communicator = await ConnectAsync(product);
+
+            // EEPROM settings: read with their types, then written back.
+            await product.ReadAvailableSettings();
+            var offset = product.Settings.Single(s => s.Name == "Cal Offset");
+            Assert.Equal(EEPROMSettingTypes.INT, offset.Type);
+            Assert.Equal(EEPROMSettingTypes.UINT, product.Settings.Single(s => s.Name == "Disc Max").Type);
+            Assert.Equal(12, (int)offset.Value);
+            offset.Value = 15;
+            await product.SaveSettings();
+            Assert.Equal(15, (int)device.Eeprom["Cal Offset"]);
+
+            // Root: task list and free heap.
+            var root = new Root { Communicator = communicator };
+            bool taskListChanged = false, heapChanged = false;
+            root.TaskListChanged += (s, e) => taskListChanged = true;
+            root.HeapFreeChanged += (s, e) => heapChanged = true;
+            await root.Poll();
+            Assert.Equal(new[] { "main", "comms" }, root.TaskList.Select(t => t.Name));
+            Assert.True(taskListChanged);
+            Assert.True(heapChanged);
+            Assert.True(root.DpsGetFreeHeap() > 0);
+
+            // Flow meter: a measurement, then drain to zero.
+            bool measured = false;
+            communicator.MeasurementChanged += (s, e) => measured = true;
+            var single = new FlowMeterSingleMeasurementCommand { Command = "single", Transducers = new List<string> { "FLOW1" } };
+            var flow = await communicator.SendCommandWaitForResultAsync<FlowMeterMeasurementResponse>(single);
+            Assert.True(flow.GetTransducerByName("FLOW1").MeasurementValue > 0);
+            Assert.True(measured);
+            Assert.NotNull(await communicator.SendCommandWaitForResultAsync(new FlowMeterDrainCommand()));
+            Assert.Equal(0, device.FlowTotal);
+        }
+
+        [Fact]
+        public async Task AReplyWithAnErrorCodeIsAFailedCommand()
+        {
+            using var device = new TesterDevice();
+            var communicator = await ConnectAsync(new TriumphProduct());
+            CommunicationErrorCodeEventArgs failure = null;
+            communicator.CommandFailed += (s, e) => failure = (CommunicationErrorCodeEventArgs)e;
+
+            var response = await communicator.SendCommandWaitForResultAsync(new DeviceCommand { DeviceName = "Triumph", Command = "no such command" });
+
+            Assert.Null(response);
+            Assert.Equal(TesterDevice.UnknownCommandCode, failure.Code);
+            Assert.Equal("no such command", failure.Command);
+        }
+
+        [Fact]
+        public async Task TheTesterGoingAwayRaisesConnectionLostAndItCanBeFoundAgain()
+        {
+            var communicator = new DeviceCommunicator(new TriumphProduct()) { Logger = new DebugLogger() };
+            var lost = new TaskCompletionSource<bool>();
+            communicator.comms_lost += (s, e) => lost.TrySetResult(true);
+            using (var device = new TesterDevice())
+            {
+                Assert.True(await TryConnectAsync(communicator));
+            }
+
+            await communicator.SendCommandWaitForResultAsync(new DeviceCommand { Command = "HeapFree" });
+
+            Assert.Same(lost.Task, await Task.WhenAny(lost.Task, Task.Delay(3000)));
+            Assert.Equal(ConnectionStateEnum.DISCONNECTED, communicator.ConnectionState);
+            using (new TesterDevice())
+            {
+                Assert.True(await TryConnectAsync(communicator));
+            }
+        }
+    }
+}
