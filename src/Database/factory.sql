@@ -1,7 +1,57 @@
--- Factory database: the tables and columns the program reads. Made empty when missing.
+-- Factory database: the tables and columns the program reads, made empty when the file is
+-- missing. The same schema serves the corrections database under the user's profile.
+
+-- Corrections (F9) of steps and pulse profiles.
 CREATE TABLE IF NOT EXISTS cor_correction (
     CorrectionID INTEGER PRIMARY KEY AUTOINCREMENT,
     CorrectionsObjectID INTEGER NOT NULL,
     CorrectionType INTEGER NOT NULL,
     CorrelationValue REAL NOT NULL
+);
+
+-- Siemens injectors and their plans.
+CREATE TABLE IF NOT EXISTS Injectors (
+    ID INTEGER PRIMARY KEY, Branch TEXT, Deleted TEXT DEFAULT '0', Date TEXT, Name TEXT, TBody REAL,
+    PartNumber TEXT, Code TEXT DEFAULT '', Type INTEGER DEFAULT 0, BindingValue INTEGER DEFAULT 0
+);
+CREATE TABLE IF NOT EXISTS TestPlanSettings (PlanReference TEXT);
+CREATE TABLE IF NOT EXISTS CodingData (PlanReference TEXT);
+
+-- Fenberen injectors, their plans and the sweep steps of each plan.
+CREATE TABLE IF NOT EXISTS t_universal_serie_170ky (
+    id INTEGER PRIMARY KEY, db_creation_date TEXT, dl_voiture TEXT, dl_mec_name TEXT, dl_db_code INTEGER, appversion INTEGER
+);
+CREATE TABLE IF NOT EXISTS t_universal_testplan (injector_id INTEGER, testplan_name TEXT);
+CREATE TABLE IF NOT EXISTS rTestSection (id INTEGER PRIMARY KEY, TestplanName TEXT, TestplanId TEXT);
+CREATE TABLE IF NOT EXISTS rSweepStep (
+    SectionId INTEGER, SweepStepIndex INTEGER, NozzleId INTEGER, RepetitionCount INTEGER, InjectorCount INTEGER,
+    SignalType TEXT, C1InMicroSeconds REAL DEFAULT 0, C3InMicroSeconds REAL DEFAULT 0, C4InMicroSeconds REAL DEFAULT 0,
+    C5InMicroSeconds REAL DEFAULT 0, C7InMicroSeconds REAL DEFAULT 0
+);
+
+-- Pulse profiles.
+CREATE TABLE IF NOT EXISTS siemens_injectors_piezo_profiles (
+    row_id INTEGER PRIMARY KEY, name TEXT, PulseProfileType INTEGER, profile_id INTEGER, p_start INTEGER,
+    p_low_pressure INTEGER DEFAULT 0, u_low_pressure INTEGER DEFAULT 0, p_high_pressure INTEGER DEFAULT 0,
+    u_high_pressure INTEGER DEFAULT 0, u_start REAL, u_piezo REAL DEFAULT 0, i_piezo REAL, t_charge_piezo INTEGER DEFAULT 0,
+    pulse_width_voltage_ratio REAL DEFAULT 0,
+    PENERGY_1 INTEGER DEFAULT 0, TENERGY_1 INTEGER, PENERGY_2 INTEGER, TENERGY_2 INTEGER, PCHARGE_1 INTEGER, TCHARGE_1 INTEGER,
+    PCHARGE_2 INTEGER, TCHARGE_2 INTEGER, TDISCHARGE_1 INTEGER, TCHARGE_3 INTEGER, UPIEZO REAL
+);
+CREATE TABLE IF NOT EXISTS user_injectors_profiles (
+    profile_id INTEGER PRIMARY KEY, profile_type INTEGER, l_pressure_1 REAL, l_quantity_1 REAL, l_pressure_2 REAL,
+    l_quantity_2 REAL, c_pressure_1 REAL, c_quantity_1 REAL, c_pressure_2 REAL, c_quantity_2 REAL, d_quantity_1 REAL,
+    c_quantity_3 REAL, t_close INTEGER, delay REAL, delta_q_min REAL, t_offset INTEGER, t_offset_2 INTEGER,
+    t_arrival_max INTEGER, i_hold REAL, u_norm REAL, active_type INTEGER, u_boost REAL
+);
+CREATE TABLE IF NOT EXISTS PulseProfile (PulseProfileID INTEGER PRIMARY KEY, PulseProfileType INTEGER, Description TEXT);
+CREATE TABLE IF NOT EXISTS PulseProfileSolenoid (
+    PulseProfileID INTEGER PRIMARY KEY, NormVoltageCriticalSingleDischarge REAL, BoostVoltageCriticalSingleDischarge REAL,
+    Boost2VoltageCriticalSingleDischarge REAL, BeginningCurrentCriticalSingleDischarge REAL,
+    HoldCurrentCriticalSingleDischarge REAL, MaxTimeCriticalSingleDischarge INTEGER, MinHoldTimeCriticalSingleDischarge INTEGER
+);
+CREATE TABLE IF NOT EXISTS Injektortestdaten (Injektortestdaten_ID INTEGER PRIMARY KEY, ID INTEGER);
+CREATE TABLE IF NOT EXISTS CRProfil (
+    Injektortestdaten_ID INTEGER, Nummer TEXT,
+    Parameter_Wert0 TEXT, Parameter_a_Wert0 TEXT, Parameter_b_Wert0 TEXT, Parameter_c_Wert0 TEXT, Parameter_d_Wert0 TEXT, Parameter_e_Wert0 TEXT, Parameter_h_Wert0 TEXT, Parameter_Wert1 TEXT, Parameter_a_Wert1 TEXT, Parameter_b_Wert1 TEXT, Parameter_c_Wert1 TEXT, Parameter_d_Wert1 TEXT, Parameter_e_Wert1 TEXT, Parameter_h_Wert1 TEXT, Parameter_Wert2 TEXT, Parameter_a_Wert2 TEXT, Parameter_b_Wert2 TEXT, Parameter_c_Wert2 TEXT, Parameter_d_Wert2 TEXT, Parameter_e_Wert2 TEXT, Parameter_h_Wert2 TEXT, Parameter_Wert3 TEXT, Parameter_a_Wert3 TEXT, Parameter_b_Wert3 TEXT, Parameter_c_Wert3 TEXT, Parameter_d_Wert3 TEXT, Parameter_e_Wert3 TEXT, Parameter_h_Wert3 TEXT, Parameter_Wert4 TEXT, Parameter_a_Wert4 TEXT, Parameter_b_Wert4 TEXT, Parameter_c_Wert4 TEXT, Parameter_d_Wert4 TEXT, Parameter_e_Wert4 TEXT, Parameter_h_Wert4 TEXT, Parameter_Wert5 TEXT, Parameter_a_Wert5 TEXT, Parameter_b_Wert5 TEXT, Parameter_c_Wert5 TEXT, Parameter_d_Wert5 TEXT, Parameter_e_Wert5 TEXT, Parameter_h_Wert5 TEXT, Parameter_Wert6 TEXT, Parameter_a_Wert6 TEXT, Parameter_b_Wert6 TEXT, Parameter_c_Wert6 TEXT, Parameter_d_Wert6 TEXT, Parameter_e_Wert6 TEXT, Parameter_h_Wert6 TEXT, Parameter_Wert7 TEXT, Parameter_a_Wert7 TEXT, Parameter_b_Wert7 TEXT, Parameter_c_Wert7 TEXT, Parameter_d_Wert7 TEXT, Parameter_e_Wert7 TEXT, Parameter_h_Wert7 TEXT, Parameter_Wert8 TEXT, Parameter_a_Wert8 TEXT, Parameter_b_Wert8 TEXT, Parameter_c_Wert8 TEXT, Parameter_d_Wert8 TEXT, Parameter_e_Wert8 TEXT, Parameter_h_Wert8 TEXT, Parameter_Wert9 TEXT, Parameter_a_Wert9 TEXT, Parameter_b_Wert9 TEXT, Parameter_c_Wert9 TEXT, Parameter_d_Wert9 TEXT, Parameter_e_Wert9 TEXT, Parameter_h_Wert9 TEXT, Parameter_Wert10 TEXT, Parameter_a_Wert10 TEXT, Parameter_b_Wert10 TEXT, Parameter_c_Wert10 TEXT, Parameter_d_Wert10 TEXT, Parameter_e_Wert10 TEXT, Parameter_h_Wert10 TEXT, Parameter_Wert11 TEXT, Parameter_a_Wert11 TEXT, Parameter_b_Wert11 TEXT, Parameter_c_Wert11 TEXT, Parameter_d_Wert11 TEXT, Parameter_e_Wert11 TEXT, Parameter_h_Wert11 TEXT, Parameter_Wert12 TEXT, Parameter_a_Wert12 TEXT, Parameter_b_Wert12 TEXT, Parameter_c_Wert12 TEXT, Parameter_d_Wert12 TEXT, Parameter_e_Wert12 TEXT, Parameter_h_Wert12 TEXT, Parameter_Wert13 TEXT, Parameter_a_Wert13 TEXT, Parameter_b_Wert13 TEXT, Parameter_c_Wert13 TEXT, Parameter_d_Wert13 TEXT, Parameter_e_Wert13 TEXT, Parameter_h_Wert13 TEXT, Parameter_Wert14 TEXT, Parameter_a_Wert14 TEXT, Parameter_b_Wert14 TEXT, Parameter_c_Wert14 TEXT, Parameter_d_Wert14 TEXT, Parameter_e_Wert14 TEXT, Parameter_h_Wert14 TEXT, Parameter_Wert15 TEXT, Parameter_a_Wert15 TEXT, Parameter_b_Wert15 TEXT, Parameter_c_Wert15 TEXT, Parameter_d_Wert15 TEXT, Parameter_e_Wert15 TEXT, Parameter_h_Wert15 TEXT, Parameter_f_Wert TEXT, Parameter_g_Wert TEXT, Parameter17_Wert TEXT
 );

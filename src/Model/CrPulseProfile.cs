@@ -19,10 +19,25 @@ namespace Cascade.Model
     /// that is missing from this list fails to serialize.
     /// </summary>
     [Serializable()]
+    // [XmlInclude(typeof(CrPulseProfileBoschSolenoid))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrPulseProfileBoschNewSolenoid))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrPulseProfileBoschSolenoidTwoCoil))] (its class is not in the build yet)
     [XmlInclude(typeof(CrPulseProfileBoschPiezo))]
+    // [XmlInclude(typeof(CrPulseProfileBoschUIS))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrPulseProfileBridelixSolenoid))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrPulseProfileValderiaSolenoid))] (its class is not in the build yet)
     [XmlInclude(typeof(CrPulseProfileSiemensPiezo))]
+    // [XmlInclude(typeof(CrPulseProfileValderiaPiezo))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrPulseProfileHEUISolenoid))] (its class is not in the build yet)
     [XmlInclude(typeof(CrPulseProfileVDOChargePiezo))]
     [XmlInclude(typeof(CrPulseProfileUser))]
+    // [XmlInclude(typeof(CrPulseProfileUserUIS))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PrPulseProfileUser))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrPulseProfileFenberenSolenoid))]
+    // [XmlInclude(typeof(PrPulseProfilePetrol))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PrPulseProfilePetrol6bar))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PrPulseProfilePetrolVDO))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PrPulseProfilePetrolBoschPiezo))] (its class is not in the build yet)
     public abstract class CrPulseProfile : FactoryDatabaseMember, ICorrectionsTargetInterface
     {
         private List<Correction> _corrections;
@@ -68,6 +83,18 @@ namespace Cascade.Model
         /// nothing.
         /// </summary>
         public abstract Task LoadPulseProfileData();
+
+        /// <summary>
+        /// Loads the profile's values; a profile whose row is not in the database is an error.
+        /// </summary>
+        public async Task LoadAsync()
+        {
+            await LoadPulseProfileData();
+            if (LastRowCount == 0)
+            {
+                throw new System.IO.InvalidDataException("Pulse profile " + Id + " (" + Name + ") is not in the database.");
+            }
+        }
 
         /// <summary>
         /// Returns a user-profile copy of this profile. The source profile is left as its own type.

@@ -41,21 +41,21 @@ namespace Cascade.Model
 		{
 			// The joined table name is taken from base.Name, which the constructor sets, so it
 			// must be set before loading.
-			DataTable profiles = await ExecuteSelectStatement("select p.PulseProfileType as ProfileType, p.Description as Description, q.NormVoltageCriticalSingleDischarge as UNorm, "
+			DataTable profiles = await GetSQLSelectResult("select p.PulseProfileType as ProfileType, p.Description as Description, q.NormVoltageCriticalSingleDischarge as UNorm, "
 			                                                  + "q.BoostVoltageCriticalSingleDischarge as UBoost, q.Boost2VoltageCriticalSingleDischarge as IBoost, "
 			                                                  + "q.BeginningCurrentCriticalSingleDischarge as IBeginning, q.HoldCurrentCriticalSingleDischarge as IHold, "
 			                                                  + "q.MaxTimeCriticalSingleDischarge as TBeginningMax, q.MinHoldTimeCriticalSingleDischarge as TMinHold "
 			                                                  + "from PulseProfile p inner join "
 			                                                  + base.Name
 			                                                  + " q on p.PulseProfileID = q.PulseProfileID where p.PulseProfileID = "
-			                                                  + this.ID
+			                                                  + this.Id
 			                                                  + ";");
 			// The query filters by one ID, so at most one row is expected. With no row, every
 			// property keeps its previous value; with several, the last row wins.
 			foreach (DataRow profile in profiles.Rows)
 			{
 				base.Description = Convert.ToString(profile["Description"]);
-				base.ProfileType = (CrPulseProfileType)Convert.ToInt32(profile["ProfileType"]);
+				base.PulseProfileType = (CrPulseProfileType)Convert.ToInt32(profile["ProfileType"]);
 				UNorm = Convert.ToDouble(profile["UNorm"]);
 				UBoost = Convert.ToDouble(profile["UBoost"]);
 				IBoost = Convert.ToDouble(profile["IBoost"]);
@@ -69,7 +69,7 @@ namespace Cascade.Model
 		public CrPulseProfileFenberenSolenoid()
 		{
 			base.Name = "PulseProfileSolenoid";
-			base.ProfileType = CrPulseProfileType.Solenoid;
+			base.PulseProfileType = CrPulseProfileType.PULSE_TYPE_FENBEREN;
 		}
 
 		public override async Task<CrPulseProfileUser> CloneAsUserProfile()
@@ -77,8 +77,8 @@ namespace Cascade.Model
 			// Reloads from the database first, so the clone copies the stored profile rather than
 			// whatever values this instance held before.
 			await LoadPulseProfileData();
-			CrPulseProfileUser clone = CrPulseProfileUser.Create();
-			clone.ProfileType = base.ProfileType;
+			CrPulseProfileUser clone = new CrPulseProfileUser();
+			clone.PulseProfileType = base.PulseProfileType;
 			clone.Description = base.Description;
 			clone.UNorm = UNorm;
 			clone.UBoost = UBoost;

@@ -24,6 +24,11 @@ namespace Cascade.Model
         public int TChargePiezo { get => tChargePiezo; set => tChargePiezo = value; }
 
         public double PulseWithToVoltageRatio;
+
+        /// <summary>
+        /// The piezo activation time in microseconds a step drives the profile with.
+        /// </summary>
+        public double ActivationTime { get; set; }
         public SiemensISAClass ISAClass;
         public VDOChargeDefinition ChargeDefinition;
 

@@ -8,7 +8,7 @@ namespace Cascade.Model
     {
         public static readonly string[] TABLE_COLUMNS =
         {
-            "row_id", "name", "profile_type", "profile_id", "p_start", "p_low_pressure", "u_low_pressure",
+            "row_id", "name", "PulseProfileType", "profile_id", "p_start", "p_low_pressure", "u_low_pressure",
             "p_high_pressure", "u_high_pressure", "u_start", "u_piezo", "i_piezo", "t_charge_piezo", "pulse_width_voltage_ratio"
         };
     }

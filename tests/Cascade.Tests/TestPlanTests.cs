@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Data.SQLite;
 using System.Threading.Tasks;
+using Cascade.Model;
 using Cascade.Model.Testplans;
 using Xunit;
 
@@ -20,6 +22,84 @@ namespace Cascade.Tests
         public void Dispose()
         {
             Environment.SetEnvironmentVariable("USERPROFILE", oldProfile);
+        }
+
+        /// <summary>
+        /// A factory database made from the shipped schema, holding two Siemens and two Fenberen
+        /// injectors, a Fenberen plan of three sweep steps and one Siemens piezo profile.
+        /// </summary>
+        private string MakeFactoryDatabase()
+        {
+            string path = Path.Combine(folder, "factory.db");
+            gXDatabaseConnection.CreateDatabase(path);
+            using (var connection = new SQLiteConnection("Data Source=" + path + ";Version=3;").OpenAndReturn())
+            using (var command = connection.CreateCommand())
+            {
+                command.CommandText = @"
+INSERT INTO Injectors (ID, Branch, Deleted, Date, Name, TBody, PartNumber, Code) VALUES
+ (1, 'Siemens', '0', '2020-01-02', 'A2C59511606', 1.5, '5WS40000', 'X1'),
+ (2, 'Siemens', '1', '2020-01-02', 'old', 1.5, '5WS40001', 'X2'),
+ (3, 'Siemens', '0', '2021-03-04', 'A2C59513484', 1.5, '5WS40156', '');
+INSERT INTO t_universal_serie_170ky VALUES (10, '2019-05-06', 'V1', '0445110101', 4711, 3), (11, '2019-05-07', 'V2', '0445110102', 4712, 3);
+INSERT INTO t_universal_testplan VALUES (10, 'SWEEP-A');
+INSERT INTO rTestSection VALUES (1, 'SWEEP-A', '10'), (2, 'OTHER', '10');
+INSERT INTO rSweepStep (SectionId, SweepStepIndex, NozzleId, RepetitionCount, InjectorCount, SignalType, C1InMicroSeconds, C4InMicroSeconds) VALUES
+ (1, 1, 1, 0, 2, 'BMEU', 0, 0), (1, 2, 1, 3, 0, 'PLS', 250, 0), (1, 3, 2, 1, 1, 'PLS', 0, 180), (2, 9, 9, 1, 1, 'PLS', 0, 0);
+INSERT INTO siemens_injectors_piezo_profiles (name, PulseProfileType, profile_id, u_piezo, t_charge_piezo) VALUES ('VDO piezo', 7, 3, 148.5, 120);";
+                command.ExecuteNonQuery();
+            }
+            gXDatabaseConnection.GetInstance().sqlitePath = path;
+            return path;
+        }
+
+        [Fact]
+        public async Task MakersListTheirFactoryInjectors()
+        {
+            MakeFactoryDatabase();
+            var siemens = await new CrManufacturerSiemens().GetInjectorsList();
+            var fenberen = await new CrManufacturerFenberen().GetInjectorsList();
+
+            // Deleted Siemens rows are left out; an empty code is shown as "-".
+            Assert.Equal(new[] { "5WS40000", "5WS40156" }, siemens.Select(i => i.PartNumber));
+            Assert.Equal("-", ((CrInjectorSiemens)siemens[1]).Code);
+            Assert.Equal(new[] { 4711u, 4712u }, fenberen.Cast<CrInjectorFenberen>().Select(i => i.ProgrammingCheckSum));
+        }
+
+        [Fact]
+        public async Task OpeningAPlanLoadsItsStepsAndPulseProfiles()
+        {
+            MakeFactoryDatabase();
+            var maker = new CrManufacturerFenberen();
+            var injector = (CrInjectorFenberen)(await maker.GetInjectorsList()).First();
+            injector.PulseProfile = new CrPulseProfileSiemensPiezo { Id = 3 };
+
+            await maker.OpenTestPlan(injector);
+
+            Assert.Same(injector, maker.SelectedInjector);
+            Assert.Equal(148.5, ((CrPulseProfileSiemensPiezo)injector.PulseProfile).UPiezo);
+            var sweep = injector.Testplan.Steps.Skip(TestplanRepository.GeneralSteps().Count).ToList();
+            // Only the steps of the plan's own section; counts below 1 are raised to 1.
+            Assert.Equal(new[] { 1, 2, 3 }, sweep.Select(s => s.Id));
+            Assert.Equal(new[] { 1, 3, 1 }, sweep.Select(s => s.RepetitionCount));
+            Assert.Equal(new[] { 2, 1, 1 }, sweep.Select(s => s.InjectorCount));
+            Assert.IsType<CrTestPlanStepFenberen>(sweep[1]);
+            Assert.IsNotType<CrTestPlanStepFenberen>(sweep[0]);
+            // The step with a C4 time drives its own piezo profile with that activation time.
+            Assert.Equal(180, Assert.IsType<CrPulseProfileSiemensPiezo>(sweep[2].PulseProfile).ActivationTime);
+        }
+
+        [Fact]
+        public async Task APlanWithAMissingProfileIsReportedNotLoaded()
+        {
+            MakeFactoryDatabase();
+            var maker = new CrManufacturerFenberen();
+            var injector = (CrInjectorFenberen)(await maker.GetInjectorsList()).First();
+            injector.PulseProfile = new CrPulseProfileSiemensPiezo { Id = 8 };
+
+            var error = await Assert.ThrowsAsync<InvalidDataException>(() => maker.OpenTestPlan(injector));
+            Assert.Contains("8", error.Message);
+            Assert.Null(maker.SelectedInjector);
+            Assert.Null(injector.Testplan);
         }
 
         [Fact]

@@ -20,11 +20,11 @@ namespace Cascade.Model.Testplans
     // [XmlInclude(typeof(CrInjectorBridelixC3i))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrInjectorBridelixC4i))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrInjectorValderia))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrInjectorSiemens))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrInjectorSiemens))]
     // [XmlInclude(typeof(CrInjectorUser))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrInjectorUserUIS))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrInjectorUser))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrInjectorFenberen))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrInjectorFenberen))]
     // [XmlInclude(typeof(CrInjectorBoschUIS))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrInjectorBridelixUIS))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrInjectorCatepillarUIS))] (its class is not in the build yet)
@@ -45,6 +45,21 @@ namespace Cascade.Model.Testplans
         #endregion
         
         #region Properties
+
+        public uint Id { get; set; }
+
+        public string Name { get; set; }
+
+        public string PartNumber { get; set; }
+
+        public string Code { get; set; }
+
+        public int Correction { get; set; }
+
+        public CrInjector Clone()
+        {
+            return (CrInjector)MemberwiseClone();
+        }
 
         [XmlIgnore]
         public TestPlanInfo TestPlanInfo

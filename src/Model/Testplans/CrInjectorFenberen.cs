@@ -11,9 +11,15 @@ namespace Cascade.Model.Testplans
     /// </summary>
     public class CrInjectorFenberen : CrInjector
     {
+        public CrInjectorFenberenConfiguration Configuration { get; set; }
+        public string ManufacturerAssemblyCode { get; set; }
+        public string ManufacturerPartNumber { get; set; }
+        public uint ProgrammingCheckSum { get; set; }
+        public string InjectorDataBundle { get; set; }
+
         public CrInjectorFenberen()
         {
-            this.TableName = "INJECTOR_TABLE_NAME";
+            this.TestplansTableName = "t_universal_testplan";
         }
 
         // ------------------------------------------------------------------
@@ -23,24 +29,33 @@ namespace Cascade.Model.Testplans
         {
             // The list is cached after the first load, so later calls return the same instance and
             // never query again.
-            if (this.Testplans != null)
-                return this.Testplans;
+            if (this.TestplansList != null)
+                return this.TestplansList;
 
-            DataTable dtFenberen = await this.GetDataTableAsync(
-                "INJECTOR_QUERY_PART_1" + this.TableName + "INJECTOR_QUERY_PART_2" + this.ID + "INJECTOR_QUERY_PART_3");
+            DataTable dtFenberen = await this.GetSQLSelectResult(
+                "SELECT * FROM " + this.TestplansTableName + " WHERE injector_id = " + this.Id);
 
             List<CrTestPlan> result = new List<CrTestPlan>();
             // No rows yields an empty list, which is cached too, so the query is not repeated.
             if (dtFenberen.Rows.Count > 0)
             {
                 CrTestPlanFenberen nextTp = new CrTestPlanFenberen();
-                nextTp.TestPlanType       = TestPlanType.AFZ;
-                nextTp.ID                 = this.ID;
+                nextTp.TestPlanType       = TestPlanType.TESTPLAN_TYPE_CHECK;
+                nextTp.Id                 = this.Id;
+                nextTp.Name               = Convert.ToString(dtFenberen.Rows[0]["testplan_name"]);
                 nextTp.InjectorDataBundle = this.InjectorDataBundle;
                 result.Add(nextTp);
             }
-            this.Testplans = result;
+            this.TestplansList = result;
             return result;
         }
+    }
+
+    /// <summary>
+    /// The programming tool version a Fenberen injector's data was made with.
+    /// </summary>
+    public class CrInjectorFenberenConfiguration
+    {
+        public int ManufacturerMajorVersion { get; set; }
     }
 }

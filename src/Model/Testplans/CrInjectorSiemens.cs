@@ -15,12 +15,17 @@ namespace Cascade.Model.Testplans
     {
         public CrInjectorSiemens() : base()
         {
-            CommandsClass = Properties.CommandsClassExpressBooster;
+            CommandsClass = "ExpressBooster";
         }
         /// <summary>
         /// Признак наличия плана кодировки
         /// </summary>
         public bool CodingPlanPresent { get; set; }
+        public string CommandsClass { get; set; }
+        public string ReportTestPlan { get; set; }
+        public string InjectorName { get; set; }
+        public double TBody { get; set; }
+        public CrInjectorBinding Binding { get; set; }
         /// <summary>
         /// Возвращает ссылку на план кодировки
         /// </summary>
@@ -41,21 +46,21 @@ namespace Cascade.Model.Testplans
             CrInjectorSiemens injector = this;
             // A non-null list is the cache and is returned without querying again; an empty list
             // also counts as built.
-            if (injector.TestPlans != null)
-                return injector.TestPlans;
+            if (injector.TestplansList != null)
+                return injector.TestplansList;
 
             List<CrTestPlan> resultList = new List<CrTestPlan>();
 
             // Single quotes in the value are doubled so that it stays inside the SQL string
             // literal.
-            DataTable dt = await DbConnector.GetDataTable(this, "select * from TestPlanSettings where PlanReference='" +
+            DataTable dt = await GetSQLSelectResult("select * from TestPlanSettings where PlanReference='" +
                     QuoteSql(injector.ReportTestPlan) + "'");
             resultList = new List<CrTestPlan>();
             // With no matching settings rows, this query adds no plans.
             if (dt.Rows.Count > 0)
             {
                 CrTestPlanSiemens plan = new CrTestPlanSiemens();
-                plan.SetTestPlanType(TestPlanType.siemens);
+                plan.SetTestPlanType(TestPlanType.TESTPLAN_TYPE_CHECK);
                 plan.SetInjector(injector.Name);
                 plan.SetInjectorName(injector.InjectorName);
                 plan.SetReportTestPlan(injector.ReportTestPlan);
@@ -66,7 +71,7 @@ namespace Cascade.Model.Testplans
                 if (injector.CodingPlanPresent)
                 {
                     plan = new CrTestPlanSiemens();
-                    plan.SetTestPlanType(TestPlanType.siemensClasses);
+                    plan.SetTestPlanType(TestPlanType.TESTPLAN_TYPE_CODING);
                     plan.SetInjector(injector.Name);
                     plan.SetInjectorName(injector.InjectorName);
                     plan.SetReportTestPlan(injector.ReportTestPlan);
@@ -75,9 +80,9 @@ namespace Cascade.Model.Testplans
             }
             // The cache is assigned before the second query, and plans from CodingData are
             // appended to this same list object.
-            injector.TestPlans = resultList;
+            injector.TestplansList = resultList;
 
-            DataTable dt1 = await DbConnector.GetDataTable(this, "select * from CodingData where PlanReference='" +
+            DataTable dt1 = await GetSQLSelectResult("select * from CodingData where PlanReference='" +
                     QuoteSql(injector.ReportTestPlan) + "'");
             resultList = new List<CrTestPlan>();
             // Up to four plans can result: two from each table when both have rows and
@@ -85,7 +90,7 @@ namespace Cascade.Model.Testplans
             if (dt1.Rows.Count > 0)
             {
                 CrTestPlanSiemens plan1 = new CrTestPlanSiemens();
-                plan1.SetTestPlanType(TestPlanType.siemens);
+                plan1.SetTestPlanType(TestPlanType.TESTPLAN_TYPE_CHECK);
                 plan1.SetInjector(injector.Name);
                 plan1.SetInjectorName(injector.InjectorName);
                 plan1.SetReportTestPlan(injector.ReportTestPlan);
@@ -94,15 +99,15 @@ namespace Cascade.Model.Testplans
                 if (injector.CodingPlanPresent)
                 {
                     plan1 = new CrTestPlanSiemens();
-                    plan1.SetTestPlanType(TestPlanType.siemensClasses);
+                    plan1.SetTestPlanType(TestPlanType.TESTPLAN_TYPE_CODING);
                     plan1.SetInjector(injector.Name);
                     plan1.SetInjectorName(injector.InjectorName);
                     plan1.SetReportTestPlan(injector.ReportTestPlan);
                     resultList.Add(plan1);
                 }
             }
-            injector.TestPlans.AddRange(resultList);
-            return injector.TestPlans;
+            injector.TestplansList.AddRange(resultList);
+            return injector.TestplansList;
         }
 
         private static string QuoteSql(string value)
@@ -110,5 +115,13 @@ namespace Cascade.Model.Testplans
             // A null value is returned as null; for example, O'Brien becomes O''Brien.
             return value == null ? null : value.Replace("'", "''");
         }
+    }
+
+    /// <summary>
+    /// The binding value of a Siemens injector of types 1 and 2.
+    /// </summary>
+    public class CrInjectorBinding
+    {
+        public int Value { get; set; }
     }
 }

@@ -3,6 +3,7 @@ using Cascade.Model.Coding;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading.Tasks;
 using System.Xml.Serialization;
 using Cascade.Model.Coding.Bosch;
 using Cascade.Model.DeviceCommunication;
@@ -22,8 +23,8 @@ namespace Cascade.Model.Testplans
     // [XmlInclude(typeof(CrManufacturerUserUIS))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrManufacturerUser))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrManufacturerValderia))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrManufacturerSiemens))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrManufacturerFenberen))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrManufacturerSiemens))]
+    [XmlInclude(typeof(CrManufacturerFenberen))]
     // [XmlInclude(typeof(PetrolBase.PrManufacturerPetrol))] (its class is not in the build yet)
     // [XmlInclude(typeof(PetrolBase.PrManufacturerPetrol6bar))] (its class is not in the build yet)
     // [XmlInclude(typeof(PetrolBase.PrManufacturerPetrolBoschPiezo))] (its class is not in the build yet)
@@ -63,6 +64,32 @@ namespace Cascade.Model.Testplans
         {
             get { return _injectorsList; }
             set { _injectorsList = value; }
+        }
+
+        /// <summary>
+        /// The name shown for the maker in the selection dialog.
+        /// </summary>
+        public string Label { get; set; }
+
+        public uint Id { get; set; }
+
+        /// <summary>
+        /// Opens a factory plan of this maker: the injector's pulse profile and its plan's steps
+        /// are loaded, then the injector becomes the selected one. A profile missing from the
+        /// database stops the open with an error and the selection stays as it was.
+        /// </summary>
+        public async Task OpenTestPlan(CrInjector injector)
+        {
+            if (injector.PulseProfile != null && injector.PulseProfile.Id != 0)
+            {
+                await injector.PulseProfile.LoadAsync();
+            }
+            await injector.GetTestplansList();
+            if (injector.Testplan != null)
+            {
+                await injector.Testplan.LoadStepsAsync();
+            }
+            SelectedInjector = injector;
         }
 
         private CrInjector _selectedInjector;

@@ -13,7 +13,7 @@ namespace Cascade.Model.Testplans
     {
         public CrManufacturerFenberen()
         {
-            Type = ManufacturerType.Fenberen;
+            ManufacturerType = ManufacturerType.MANUFACTURER_FENBEREN;
             Name = "Bridelix";
             Label = "Fenberen";
         }
@@ -24,17 +24,18 @@ namespace Cascade.Model.Testplans
         /// </summary>
         public override async Task<List<ICrInjector>> GetInjectorsList()
         {
-            if (Injectors != null)
+            if (InjectorsList != null)
             {
-                return Injectors;
+                return InjectorsList;
             }
-            DataTable dataTable = await this.GetDataTable("SELECT * FROM t_universal_serie_170ky");
+            DataTable dataTable = await this.GetSQLSelectResult("SELECT * FROM t_universal_serie_170ky");
             List<ICrInjector> injectorsList = new List<ICrInjector>();
             foreach (DataRow row in dataTable.Rows)
             {
                 CrInjectorFenberen crInjector = new CrInjectorFenberen
                 {
                     Configuration = new CrInjectorFenberenConfiguration(),
+                    Id = Convert.ToUInt32(row["id"]),
                     CreationDate = Convert.ToDateTime(row["db_creation_date"]),
                     ManufacturerAssemblyCode = (row["dl_voiture"].ToString()),
                     ManufacturerPartNumber = (row["dl_mec_name"].ToString()),
@@ -43,9 +44,9 @@ namespace Cascade.Model.Testplans
                 crInjector.Configuration.ManufacturerMajorVersion = Convert.ToInt32(row["appversion"]);
                 injectorsList.Add(crInjector);
             }
-            // Cached only after every row converts; a failing row leaves Injectors null so the
+            // Cached only after every row converts; a failing row leaves InjectorsList null so the
             // next call queries again.
-            Injectors = injectorsList;
+            InjectorsList = injectorsList;
             return injectorsList;
         }
     }

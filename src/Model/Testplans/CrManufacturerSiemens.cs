@@ -12,7 +12,7 @@ namespace Cascade.Model.Testplans
         {
             Name = "Siemens";
             Label = "Siemens";
-            Type = ManufacturerType.Siemens;
+            ManufacturerType = ManufacturerType.MANUFACTURER_SIEMENS;
         }
 
         public async override Task<List<ICrInjector>> GetInjectorsList()
@@ -22,20 +22,20 @@ namespace Cascade.Model.Testplans
             List<ICrInjector> _variantInjectors;
             // Once set, the cached list is returned on every later call and the database is not
             // read again.
-            if (MissingInjectorsList != null)
-                return MissingInjectorsList;
+            if (InjectorsList != null)
+                return InjectorsList;
 
             _injectors = new List<ICrInjector>();
             // The list is cached before it is filled. A second call made during the await gets
             // this same list while it is still filling. If the query or a conversion throws, the
             // cache keeps a partial list.
-            MissingInjectorsList = _injectors;
-            var dt = await GetInjectorsDataFromDb($"SELECT * FROM Injectors WHERE Branch = 'Siemens' AND Deleted = '0' ORDER BY ID");
+            InjectorsList = _injectors;
+            var dt = await GetSQLSelectResult($"SELECT * FROM Injectors WHERE Branch = 'Siemens' AND Deleted = '0' ORDER BY ID");
             foreach (DataRow dr in dt.Rows)
             {
                 CrInjectorSiemens _injector = new CrInjectorSiemens
                 {
-                    Date = Convert.ToDateTime(dr["Date"]),
+                    CreationDate = Convert.ToDateTime(dr["Date"]),
                     Id = (uint)Convert.ToInt32(dr["ID"]),
                     Name = dr["Name"].ToString(),
                     TBody = Convert.ToDouble(dr["TBody"]),
@@ -71,7 +71,7 @@ namespace Cascade.Model.Testplans
                         CrInjectorSiemens _missingBlock = _injector.Clone() as CrInjectorSiemens;
                         // Generated copies get a fixed date and code "-" to set them apart from
                         // database rows.
-                        _missingBlock.Date = Convert.ToDateTime("2000-01-01");
+                        _missingBlock.CreationDate = Convert.ToDateTime("2000-01-01");
                         _missingBlock.PartNumber = _missingBlock.PartNumber + "R";
                         _missingBlock.Code = "-";
                         _missingInjectors.Add(_missingBlock);

@@ -27,12 +27,12 @@ namespace Cascade.Model.Testplans
     // [XmlInclude(typeof(CrTestPlanValderiaOther))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanValderiaOtherDLW))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanValderiaDLW))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrTestPlanSiemens))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrTestPlanSiemens))]
     // [XmlInclude(typeof(CrTestPlanHEUI))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanUser))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanUserUIS))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrTestPlanUser))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrTestPlanFenberen))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrTestPlanFenberen))]
     // [XmlInclude(typeof(CrTestPlanValderiaDLC))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanBoschUIS))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanBridelixUIS))] (its class is not in the build yet)
@@ -49,6 +49,27 @@ namespace Cascade.Model.Testplans
 
         public TestPlanType TestPlanType { get; set; }
         public List<CrTestPlanStep> Steps { get; set; }
+        public string Name { get; set; }
+        public uint Id { get; set; }
+        public string TestplanFilename { get; set; }
+
+        /// <summary>
+        /// Reads the plan's steps and the pulse profile of each step that names a database row
+        /// (an Id other than 0). A profile that is not in the database stops the load with an
+        /// error naming it, and the plan keeps the steps it had, so a plan is never half loaded.
+        /// </summary>
+        public async Task LoadStepsAsync()
+        {
+            List<CrTestPlanStep> steps = await GetTestPlanSteps();
+            foreach (CrTestPlanStep step in steps)
+            {
+                if (step.PulseProfile != null && step.PulseProfile.Id != 0)
+                {
+                    await step.PulseProfile.LoadAsync();
+                }
+            }
+            Steps = steps;
+        }
 
         /// <summary>
         /// Order is general steps, then offset initialisation, mux offset and active offset

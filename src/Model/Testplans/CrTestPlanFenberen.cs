@@ -26,6 +26,8 @@ namespace Cascade.Model.Testplans
 
         private List<string> _injectorsList;
 
+        public string InjectorDataBundle { get; set; }
+
         public List<string> InjectorsList
         {
             get { return _injectorsList; }
@@ -38,13 +40,13 @@ namespace Cascade.Model.Testplans
             {
                 // A cached list is returned as is, so steps load from the database once per plan
                 // instance.
-                if (TestPlanSteps != null)
-                    return TestPlanSteps;
+                if (Steps != null)
+                    return Steps;
                 var result = new List<CrTestPlanStep>();
                 result = await base.GetTestPlanSteps();
                 // Single quotes are doubled because the name is placed straight into the SQL text.
                 var planName = Name?.Replace("'", "''");
-                var dt = await OpenFileDialogViewModel.GetTestPlanStepsDataSourcesAsync(this,
+                var dt = await GetSQLSelectResult(
                     $@"select * from rSweepStep where SectionId IN (select id from rTestSection where TestplanName = '{planName}' and TestplanId = '{Id}')");
 
                 foreach (DataRow dr in dt.Rows)
@@ -93,7 +95,7 @@ namespace Cascade.Model.Testplans
 
                     result.Add(step);
                 }
-                TestPlanSteps = result;
+                Steps = result;
 
                 return result;
             }

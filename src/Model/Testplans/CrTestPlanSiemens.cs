@@ -47,8 +47,16 @@ namespace Cascade.Model.Testplans
 
 		public CrTestPlanSiemens()
 		{
-			ActionDispatcher.Set(this, StringTable.GetString(3774));
+			Name = StringTable.GetString(3774);
 		}
+
+		public void SetTestPlanType(TestPlanType type) => TestPlanType = type;
+
+		public void SetInjector(string name) => Name = name;
+
+		public void SetInjectorName(string injectorName) => InjectorsList = new List<string> { injectorName };
+
+		public void SetReportTestPlan(string reportTestPlan) => PlanReference = reportTestPlan;
 
 		public List<string> InjectorsList
 		{

@@ -25,7 +25,8 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrTestPlanStepValveTest))]
     [XmlInclude(typeof(CrTestPlanStepCleanRun))]
     [XmlInclude(typeof(CrTestPlanStepInjectorConditioning))]
-    public abstract class CrTestPlanStep : ICrTestPlanStep, ICorrectionsTargetInterface
+    [XmlInclude(typeof(CrTestPlanStepFenberen))]
+    public class CrTestPlanStep : ICrTestPlanStep, ICorrectionsTargetInterface
     {
         #region ICrTestStep Interface
 
@@ -109,6 +110,29 @@ namespace Cascade.Model.Testplans
         public double StabilizeDuration { get; set; }
         public double WaitDuration { get; set; }
 
+        // Sweep step timings and counts of the Fenberen plans.
+        public int Id { get; set; }
+        public int NozzleId { get; set; }
+        public int RepetitionCount { get; set; }
+        public int InjectorCount { get; set; }
+        public string SprayCode { get; set; }
+        public string BaseSprayCode { get; set; }
+        public double C1InMicroSeconds { get; set; }
+        public double C3InMicroSeconds { get; set; }
+        public double C5InMicroSeconds { get; set; }
+        public double DeltaC2InMicroSeconds { get; set; }
+        public bool IgnoreC2 { get; set; }
+        public bool IgnoreC4 { get; set; }
+
+        /// <summary>
+        /// Gives the step its own pulse profile.
+        /// </summary>
+        public void AddContainerItem(CrPulseProfile pulseProfile)
+        {
+            PulseProfile = pulseProfile;
+            PulseProfileId = pulseProfile.Id;
+        }
+
         // Which quantities a step checks, and their limits.
         public bool Pressure_Used { get; set; }
         public bool Density_Used { get; set; }
@@ -134,7 +158,7 @@ namespace Cascade.Model.Testplans
 
         #region Constructor
 
-        protected CrTestPlanStep()
+        public CrTestPlanStep()
         {
         }
         #endregion // Constructor

@@ -14,6 +14,12 @@ namespace Cascade.Model.Testplans
             
         }
 
+        /// <summary>
+        /// The number of rows the last GetSQLSelectResult read.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        public int LastRowCount { get; private set; }
+
         public static double GetDoubleFromNull(object sin)
         {
             // Values already typed as double skip parsing; anything else goes through its string
@@ -125,6 +131,7 @@ namespace Cascade.Model.Testplans
             // The invariant locale keeps later filtering and sorting on the table independent of
             // the user's culture.
             dtSQLResult.Locale = System.Globalization.CultureInfo.InvariantCulture;
+            LastRowCount = 0;
             SQLiteCommand sqliteCommand = sqliteConnection.CreateCommand();
             sqliteCommand.CommandText = command;
             try
@@ -132,6 +139,7 @@ namespace Cascade.Model.Testplans
                 SQLiteDataAdapter sqliteRd = new SQLiteDataAdapter();
                 sqliteRd.SelectCommand = sqliteCommand;
                 sqliteRd.Fill(dtSQLResult);
+                LastRowCount = dtSQLResult.Rows.Count;
                 sqliteRd = null;
             }
             catch (Exception ex)

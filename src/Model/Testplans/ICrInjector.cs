@@ -59,5 +59,9 @@ namespace Cascade.Model.Testplans
         /// odpoved soupravy(zdroj,motor,front) na pozadavky impulsu
         /// </summary>
         double ResponseTime { get; set; }
+
+        string PartNumber { get; set; }
+
+        int Correction { get; set; }
     }
 }
