@@ -5,62 +5,62 @@ namespace Cascade.ViewModel
     public class ReportPrintingVisibilities
     {
         /// <summary>
-        /// Every section starts as Visible, so a new instance prints the full report until a
-        /// section is switched off.
+        /// Each section keeps its on/off setting in the registry under its property's name; one
+        /// with no stored setting starts from the default of ReportPrintingVisibility.
         /// </summary>
         private ReportPrintingVisibility _IsVisible_Owner
-            = ReportPrintingVisibility.Visible;
+            = new ReportPrintingVisibility(nameof(IsVisible_Owner));
 
         private ReportPrintingVisibility _IsVisible_Client
-            = ReportPrintingVisibility.Visible;
+            = new ReportPrintingVisibility(nameof(IsVisible_Client));
 
         private ReportPrintingVisibility _IsVisible_TestplanPressure
-            = ReportPrintingVisibility.Visible;
+            = new ReportPrintingVisibility(nameof(IsVisible_TestplanPressure));
 
         private ReportPrintingVisibility _IsVisible_TestplanPulseWidth
-            = ReportPrintingVisibility.Visible;
+            = new ReportPrintingVisibility(nameof(IsVisible_TestplanPulseWidth));
 
         private ReportPrintingVisibility _IsVisible_TestplanPulsesPerMinute
-            = ReportPrintingVisibility.Visible;
+            = new ReportPrintingVisibility(nameof(IsVisible_TestplanPulsesPerMinute));
 
         private ReportPrintingVisibility _IsVisible_TestplanFlow
-            = ReportPrintingVisibility.Visible;
+            = new ReportPrintingVisibility(nameof(IsVisible_TestplanFlow));
 
         private ReportPrintingVisibility _IsVisible_TestplanOverflow
-            = ReportPrintingVisibility.Visible;
+            = new ReportPrintingVisibility(nameof(IsVisible_TestplanOverflow));
 
         /// <summary>
         /// Injector1 to Injector4 and Code1 to Code4 each cover one numbered position, four in all.
         /// </summary>
         private ReportPrintingVisibility _IsVisible_Injector1
-            = ReportPrintingVisibility.Visible;
+            = new ReportPrintingVisibility(nameof(IsVisible_Injector1));
 
         private ReportPrintingVisibility _IsVisible_Injector2
-            = ReportPrintingVisibility.Visible;
+            = new ReportPrintingVisibility(nameof(IsVisible_Injector2));
 
         private ReportPrintingVisibility _IsVisible_Injector3
-            = ReportPrintingVisibility.Visible;
+            = new ReportPrintingVisibility(nameof(IsVisible_Injector3));
 
         private ReportPrintingVisibility _IsVisible_Injector4
-            = ReportPrintingVisibility.Visible;
+            = new ReportPrintingVisibility(nameof(IsVisible_Injector4));
 
         private ReportPrintingVisibility _IsVisible_Code1
-            = ReportPrintingVisibility.Visible;
+            = new ReportPrintingVisibility(nameof(IsVisible_Code1));
 
         private ReportPrintingVisibility _IsVisible_Code2
-            = ReportPrintingVisibility.Visible;
+            = new ReportPrintingVisibility(nameof(IsVisible_Code2));
 
         private ReportPrintingVisibility _IsVisible_Code3
-            = ReportPrintingVisibility.Visible;
+            = new ReportPrintingVisibility(nameof(IsVisible_Code3));
 
         private ReportPrintingVisibility _IsVisible_Code4
-            = ReportPrintingVisibility.Visible;
+            = new ReportPrintingVisibility(nameof(IsVisible_Code4));
 
         private ReportPrintingVisibility _IsVisible_ResultsGraph
-            = ReportPrintingVisibility.Visible;
+            = new ReportPrintingVisibility(nameof(IsVisible_ResultsGraph));
 
         private ReportPrintingVisibility _IsVisible_OverFlows
-            = ReportPrintingVisibility.Visible;
+            = new ReportPrintingVisibility(nameof(IsVisible_OverFlows));
 
         /// <summary>
         /// The setters here only store the value and raise no PropertyChanged, so a binding reading

@@ -67,9 +67,9 @@ namespace Cascade.ViewModel {
 
         public async System.Threading.Tasks.Task LoadSettingValueFromRegistry() {
 
-            Registry reg = RegistryProvider.GetRegistry();
+            Registry reg = Registry.Instance;
 
-            object value = reg.Load(this.RegKey, this._registrySubKey);
+            object value = reg.get_value(this.RegKey, this._registrySubKey);
 
             // A missing registry value falls back to a fixed string; bool.Parse throws on anything
             // other than true or false, ignoring case and surrounding spaces.
@@ -78,9 +78,9 @@ namespace Cascade.ViewModel {
 
         private async System.Threading.Tasks.Task SaveSettingValueToRegistry() {
 
-            Registry reg = RegistryProvider.GetRegistry();
+            Registry reg = Registry.Instance;
 
-            reg.Store(this.RegKey, this.Enabled.ToString(), this._registrySubKey);
+            reg.set_value(this.RegKey, this.Enabled.ToString(), this._registrySubKey);
         }
         
         #endregion
