@@ -33,37 +33,33 @@ namespace Cascade.View
             if (viewModel == null)
                 return;
 
-            var reportControl = new ReportControlNew();
+            var reportControl = new ReportControl();
             var allTestPlanItems = GetTestPlanItemsNew(viewModel);
             var fixedDoc = new FixedDocument();
             var fixedPage = CreateFixedPage(fixedDoc);
 
             var templateReport = new ReportViewModel();
-            templateReport.DateTime = viewModel.DateTime;
-            templateReport.JobNumber = viewModel.JobNumber;
-            templateReport.PartNumber = viewModel.PartNumber;
-            templateReport.SerialNumber = viewModel.SerialNumber;
-            templateReport.TestArea = viewModel.TestArea;
-            templateReport.Nozzle = viewModel.Nozzle;
-            templateReport.TestPlan = viewModel.TestPlan;
-            templateReport.Technician = viewModel.Technician;
-            templateReport.Manager = viewModel.Manager;
-            templateReport.TestResult = viewModel.TestResult;
-            templateReport.ReportNumber = viewModel.ReportNumber;
-            templateReport.Conditions = viewModel.Conditions;
-            templateReport.ReportContent = viewModel.ReportContent;
-            templateReport.CalibrationSealLength = viewModel.CalibrationSealLength;
+            templateReport.Client = viewModel.Client;
+            templateReport.Owner = viewModel.Owner;
+            templateReport.Manufacturer = viewModel.Manufacturer;
+            templateReport.ResultsGraphContent = viewModel.ResultsGraphContent;
+            templateReport.InjectorManufacturer = viewModel.InjectorManufacturer;
+            templateReport.InjectorTypeNo = viewModel.InjectorTypeNo;
+            templateReport.Injector1Code = viewModel.Injector1Code;
+            templateReport.Injector2Code = viewModel.Injector2Code;
+            templateReport.Injector3Code = viewModel.Injector3Code;
+            templateReport.Injector4Code = viewModel.Injector4Code;
+            templateReport.InjectorCodeIdentifier = viewModel.InjectorCodeIdentifier;
+            templateReport.Injector1Serial = viewModel.Injector1Serial;
+            templateReport.Injector2Serial = viewModel.Injector2Serial;
+            templateReport.Injector3Serial = viewModel.Injector3Serial;
+            templateReport.Injector4Serial = viewModel.Injector4Serial;
 
-            templateReport.Visibilities = viewModel.Visibilities;
-            templateReport.InjectorSealLength = viewModel.InjectorSealLength;
-            // Visibilities is the same object the view model holds, so hiding the seal row here
-            // also changes it for the view model.
-            if (templateReport.InjectorSealLength == null)
-                templateReport.Visibilities.InjectorSealVisibility = false;
+            templateReport.PrintingVisibilities = viewModel.Visibilities;
 
             int pageNumber = 1;
             templateReport.PageNumber = pageNumber;
-            templateReport.IsFirstPage = true;
+            templateReport.HasHeader = true;
             reportControl.DataContext = templateReport;
             fixedPage.Children.Add(reportControl);
 
@@ -73,28 +69,28 @@ namespace Cascade.View
                 // cast holds.
                 foreach (TestPlanStepResultViewModel result in ((TestPlanStepPrintViewModel)item).Results)
                 {
-                    foreach (FlowChannelMeasurementResult measurement in result.Measurements)
+                    foreach (FlowChannelMeasurementResult measurement in result.Channels)
                     {
-                        switch (measurement.Channel)
+                        switch (measurement.ChannelNumber)
                         {
                             case 1:
-                                measurement.IsVisible = templateReport.Visibilities.Channel1Visibility == true;
+                                measurement.IsVisible = templateReport.PrintingVisibilities.IsVisible_Injector1.Enabled;
                                 break;
                             case 2:
-                                measurement.IsVisible = templateReport.Visibilities.Channel2Visibility == true;
+                                measurement.IsVisible = templateReport.PrintingVisibilities.IsVisible_Injector2.Enabled;
                                 break;
                             case 3:
-                                measurement.IsVisible = templateReport.Visibilities.Channel3Visibility == true;
+                                measurement.IsVisible = templateReport.PrintingVisibilities.IsVisible_Injector3.Enabled;
                                 break;
                             case 4:
-                                measurement.IsVisible = templateReport.Visibilities.Channel1Visibility == true;
+                                measurement.IsVisible = templateReport.PrintingVisibilities.IsVisible_Injector4.Enabled;
                                 break;
                         }
                     }
                 }
                 // Every item goes onto the first page at first, so all of them can be measured.
                 // FitTestPlanItemsToPageNew later clears this list and keeps only what fits.
-                templateReport.Items.Add(item);
+                templateReport.TestPlanItems.Add(item);
             }
 
             // The page must be measured and arranged before the item containers exist. Without
@@ -124,11 +120,11 @@ namespace Cascade.View
             findToolbar.Visibility = Visibility.Collapsed;
         }
 
-        static List<double> GetControlHeights(ReportControlNew rc, ReportViewModel drc)
+        static List<double> GetControlHeights(ReportControl rc, ReportViewModel drc)
         {
             List<double> output = new List<double>();
 
-            foreach (TestPlanItemViewModel tp in drc.Items)
+            foreach (TestPlanItemViewModel tp in drc.TestPlanItems)
             {
                 FrameworkElement fe = (FrameworkElement)rc.testPlanItemsControl.ItemContainerGenerator.ContainerFromItem(tp);
                 // Each item is measured against about one A4 page at 96 DIPs per inch (8.27 × 96 ≈
@@ -144,11 +140,11 @@ namespace Cascade.View
             var pageReport = new ReportViewModel();
             // Later pages only share the channel visibility settings and get a page number. None
             // of the header fields are copied to them.
-            pageReport.Visibilities = currentReportViewModel.Visibilities;
+            pageReport.PrintingVisibilities = currentReportViewModel.PrintingVisibilities;
             pageReport.PageNumber = pageNumber;
 
             // Render the test area
-            var reportControl = new ReportControlNew();
+            var reportControl = new ReportControl();
             FixedPage fixedPage = CreateFixedPage(fixedDoc);
             // The report control inherits this DataContext from the page.
             fixedPage.DataContext = pageReport;
@@ -178,7 +174,7 @@ namespace Cascade.View
             double templateHeight = 0;
             int firstItem = startPos;
             // The template's item list is rebuilt from scratch for the page being filled.
-            printTemplate.Items.Clear();
+            printTemplate.TestPlanItems.Clear();
 
             while (startPos < items.Count)
             {
@@ -191,7 +187,7 @@ namespace Cascade.View
                 {
                     templateHeight += itemHeight;
 
-                    printTemplate.Items.Add(item);
+                    printTemplate.TestPlanItems.Add(item);
                 }
                 else
                 {
@@ -222,7 +218,8 @@ namespace Cascade.View
             List<TestPlanItemViewModel> items = new List<TestPlanItemViewModel>();
             TestPlanStepPrintViewModel currentStep = null;
             List<TestPlanStepResultViewModel> rep = null;
-            foreach (TestPlanItemViewModel testPlanItem in reportViewModel.TestPlan)
+            int stepNumber = 0;
+            foreach (TestPlanItemViewModel testPlanItem in reportViewModel.ReportItems)
             {
                 if (testPlanItem is TestPlanStepViewModel)
                 {
@@ -232,7 +229,7 @@ namespace Cascade.View
                         items.Add(currentStep);
                     }
                     rep = new List<TestPlanStepResultViewModel>();
-                    currentStep = new TestPlanStepPrintViewModel(testPlanItem as TestPlanStepViewModel);
+                    currentStep = new TestPlanStepPrintViewModel(testPlanItem as TestPlanStepViewModel) { Number = ++stepNumber };
                 }
 
                 if (!(testPlanItem is TestPlanStepResultViewModel)) continue;

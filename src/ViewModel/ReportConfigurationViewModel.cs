@@ -64,7 +64,7 @@ namespace Cascade.ViewModel
             {
                 // Only Bridelix plans other than the RS variant are filtered. Manufacturer is read
                 // here, so it must be assigned before this setter is first used.
-                if ((Manufacturer.Injector.TestPlan is CrTestPlanBridelix) && !(Manufacturer.Injector.TestPlan is CrTestPlanBridelixRS))
+                if ((Manufacturer.SelectedInjector.Testplan is CrTestPlanBridelix) && !(Manufacturer.SelectedInjector.Testplan is CrTestPlanBridelixRS))
                 {
                     planWithResults = new ObservableCollection<TestPlanItemViewModel>();
 
@@ -152,13 +152,13 @@ namespace Cascade.ViewModel
             // assigned above, and the codes need it.
             SelectedResult = ResultSelectionList.Last();
 
-            Title = Properties.Resources.ReportConfigurationTitle;
+            Title = Properties.Resources.dialoglabel_report_configuration;
             Clients = new ObservableCollection<Client>();
 
             InitializeCommands();
 
-            NewOrSaveButtonText = Properties.Resources.New;
-            EditOrCancelClientButtonText = Properties.Resources.Edit;
+            NewOrSaveButtonText = Properties.Resources.dialogbutton_create_new;
+            EditOrCancelClientButtonText = Properties.Resources.dialogbutton_edit_selected;
 
             if (hasGraph)
             {
@@ -178,7 +178,7 @@ namespace Cascade.ViewModel
         private void OnOwnerPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // Every property change writes the whole owner, so editing one field saves it all.
-            ownerDatabase.SaveData(Owner);
+            ownerDatabase.SaveOwner(Owner);
         }
 
         void InitializeCommands()
@@ -196,7 +196,7 @@ namespace Cascade.ViewModel
         /// </summary>
         public async void FetchOwnerAsync()
         {
-            Owner = await ownerDatabase.LoadDataAsync();
+            Owner = await ownerDatabase.GetOwner();
 
             // Subscribed only after the load, so filling in the loaded owner does not trigger a
             // save.
@@ -224,7 +224,7 @@ namespace Cascade.ViewModel
 
                 try
                 {
-                    var toSelect = await clientDatabase.LoadDataAsync(ClientSearchString);
+                    var toSelect = await clientDatabase.GetClientsAsync(ClientSearchString);
 
                     // Read before Clear(), because clearing the bound list can change the
                     // selection, and through it CurrentClient.
@@ -239,16 +239,16 @@ namespace Cascade.ViewModel
                     if (targetClient != null)
                     {
                         Client toCheck = null;
-                        // A saved client is found again by its ItemNumber. An unsaved one is
-                        // matched by its exact CompanyName. If there is no match, the selection is
+                        // A saved client is found again by its Id. An unsaved one is
+                        // matched by its exact Name. If there is no match, the selection is
                         // left as it is.
-                        if (targetClient.ItemNumber.HasValue)
+                        if (targetClient.Id.HasValue)
                         {
-                            toCheck = toSelect.FirstOrDefault(c => c.ItemNumber == targetClient.ItemNumber);
+                            toCheck = toSelect.FirstOrDefault(c => c.Id == targetClient.Id);
                         }
-                        else if (!string.IsNullOrEmpty(targetClient.CompanyName))
+                        else if (!string.IsNullOrEmpty(targetClient.Name))
                         {
-                            toCheck = toSelect.FirstOrDefault(c => string.Equals(c.CompanyName, targetClient.CompanyName));
+                            toCheck = toSelect.FirstOrDefault(c => string.Equals(c.Name, targetClient.Name));
                         }
 
                         if (toCheck != null) SelectedClient = toCheck;
@@ -276,12 +276,12 @@ namespace Cascade.ViewModel
 
             // Codes are read one at a time for injectors 1 to 4. The identifier is read only after
             // all four are done.
-            Injector1Code = await Coder.GetCode(1, resultNo);
-            Injector2Code = await Coder.GetCode(2, resultNo);
-            Injector3Code = await Coder.GetCode(3, resultNo);
-            Injector4Code = await Coder.GetCode(4, resultNo);
+            Injector1Code = await Coder.GetCodeAsync(1, resultNo);
+            Injector2Code = await Coder.GetCodeAsync(2, resultNo);
+            Injector3Code = await Coder.GetCodeAsync(3, resultNo);
+            Injector4Code = await Coder.GetCodeAsync(4, resultNo);
 
-            InjectorCodeIdentifier = Coder.Codeindexinfo();
+            InjectorCodeIdentifier = Coder.CodeIdentifierString;
         }
 
         public string Injector1Code
@@ -426,13 +426,13 @@ namespace Cascade.ViewModel
                 // flag.
                 if (value)
                 {
-                    NewOrSaveButtonText = Properties.Resources.Save;
-                    EditOrCancelClientButtonText = Properties.Resources.Cancel;
+                    NewOrSaveButtonText = Properties.Resources.button_save;
+                    EditOrCancelClientButtonText = Properties.Resources.button_no;
                 }
                 else
                 {
-                    NewOrSaveButtonText = Properties.Resources.New;
-                    EditOrCancelClientButtonText = Properties.Resources.Edit;
+                    NewOrSaveButtonText = Properties.Resources.dialogbutton_create_new;
+                    EditOrCancelClientButtonText = Properties.Resources.dialogbutton_edit_selected;
                 }
             }
         }
@@ -488,8 +488,8 @@ namespace Cascade.ViewModel
         {
             // Both databases need the provider before anything is loaded, so it is set before the
             // owner fetch.
-            ownerDatabase.FileIOProvider = FileIOProvider;
-            clientDatabase.FileIOProvider = FileIOProvider;
+            ownerDatabase.SetFileIOProvider(FileIOProvider);
+            clientDatabase.SetFileIOProvider(FileIOProvider);
 
             FetchOwnerAsync();
         }
@@ -502,7 +502,7 @@ namespace Cascade.ViewModel
         {
             var dialog = new OpenFileDialogViewModel();
             dialog.Filter = "Image files|*.png;*.jpg;*.jpeg;*.bmp";
-            DialogService.ShowOpenFileDialog(dialog);
+            ShowDialog(dialog);
             if (dialog.DialogResult != true)
             {
                 return;
@@ -552,13 +552,13 @@ namespace Cascade.ViewModel
             report.Injector2Serial = Injector2Serial;
             report.Injector3Serial = Injector3Serial;
             report.Injector4Serial = Injector4Serial;
-            report.Corrections = Manufacturer.Injector.Corrections;
-            report.ManufacturerName = Manufacturer.Name;
+            report.Corrections = Manufacturer.SelectedInjector.Corrections;
+            report.InjectorManufacturer = Manufacturer.Name;
 
             //Generic report parts
 
             ObservableCollection<TestPlanItemViewModel> plan = new ObservableCollection<TestPlanItemViewModel>();
-            // Copies are made and marked active, so the dialog's own plan items keep their state.
+            // Copies are made, so the dialog's own plan items keep their state.
             // Otherwise the report shares this same collection.
             if (settings.PrintAllTests)
             {
@@ -566,16 +566,12 @@ namespace Cascade.ViewModel
                 {
                     if (stepItem is TestPlanStepViewModel)
                     {
-                        var step = new TestPlanStepViewModel(stepItem as TestPlanStepViewModel);
-                        step.IsActive = true;
-                        plan.Add(step);
+                        plan.Add((stepItem as TestPlanStepViewModel).Clone());
                     }
 
                     if (stepItem is TestPlanStepResultViewModel)
                     {
-                        var result = new TestPlanStepResultViewModel(stepItem as TestPlanStepResultViewModel);
-                        result.IsActive = true;
-                        plan.Add(result);
+                        plan.Add((stepItem as TestPlanStepResultViewModel).Clone());
                     }
                 }
             }
@@ -585,15 +581,13 @@ namespace Cascade.ViewModel
             }
 
 
-            report.PlanWithResults = plan;
+            report.ReportItems = plan;
 
             report.Manufacturer = Manufacturer;
 
             report.ResultsGraphContent = ResultsGraphContent;
 
             report.Visibilities = settings;
-
-            report.MessagingProvider = MessagingProvider;
 
             ShowDialog(report);
         }
@@ -619,7 +613,7 @@ namespace Cascade.ViewModel
                 return;
             }
 
-            if (string.IsNullOrEmpty(CurrentClient.CompanyName))
+            if (string.IsNullOrEmpty(CurrentClient.Name))
             {
                 var information = new InformationDialogViewModel();
                 information.Message = "Please enter a name for the client.";
@@ -629,15 +623,15 @@ namespace Cascade.ViewModel
 
             // The duplicate-name question is asked only for clients that have never been saved.
             // Edits to existing clients skip it.
-            if (!CurrentClient.ItemNumber.HasValue)
+            if (!CurrentClient.Id.HasValue)
             {
-                long? existingId = clientDatabase.FindClientId(CurrentClient.CompanyName);
+                long? existingId = clientDatabase.GetClientIdByName(CurrentClient.Name);
                 if (existingId.HasValue)
                 {
                     var confirmation = new ConfirmationDialogViewModel();
-                    confirmation.Message = "A client named " + CurrentClient.CompanyName + " already exists. Do you want to save it anyway?";
+                    confirmation.Message = "A client named " + CurrentClient.Name + " already exists. Do you want to save it anyway?";
                     ShowDialog(confirmation);
-                    if ((ConfirmationResult)confirmation.DialogResult != ConfirmationResult.Yes)
+                    if (confirmation.Result != ConfirmationDialogResult.Yes)
                     {
                         return;
                     }
@@ -669,7 +663,7 @@ namespace Cascade.ViewModel
             {
                 // On cancel, an existing client goes back to the selected entry. A new, unsaved
                 // one is discarded.
-                if (CurrentClient.ItemNumber.HasValue)
+                if (CurrentClient.Id.HasValue)
                 {
                     CurrentClient = SelectedClient;
                 }

@@ -42,5 +42,6 @@ namespace Cascade.ViewModel
         public string Injector4Serial { get; set; }
         public string InjectorTypeNo { get; set; }
         public string InjectorManufacturer { get; set; }
+        public List<Correction> Corrections { get; set; }
     }
 }

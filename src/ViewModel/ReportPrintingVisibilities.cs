@@ -169,6 +169,11 @@ namespace Cascade.ViewModel
         }
 
         /// <summary>
+        /// Prints a copy of every step and result of the plan instead of the plan itself.
+        /// </summary>
+        public bool PrintAllTests { get; set; }
+
+        /// <summary>
         /// Declared here, but no interface is listed on the class, so binding picks it up only
         /// through code that subscribes to it directly.
         /// </summary>

@@ -34,9 +34,9 @@ namespace Cascade.ViewModel.Report
         }
 
         /// <summary>
-        /// Read-only and never notified; it is read from application defaults when bound.
+        /// Read-only and never notified; it is the program's assembly version, read when bound.
         /// </summary>
-        public string SoftwareVersionString { get { return AppState.Defaults.SoftwareVersionString; } }
+        public string SoftwareVersionString { get { return typeof(ReportViewModel).Assembly.GetName().Version.ToString(); } }
 
         int pageNumber;
         public int PageNumber { get { return pageNumber; } set { pageNumber = value; NotifyOfPropertyChange("PageNumber"); } }

@@ -8,32 +8,29 @@ namespace Cascade.ViewModel.Report
     {
         public List<TestPlanStepResultViewModel> Results { get; set; } = new List<TestPlanStepResultViewModel>();
         /// <summary>
+        /// The step's place in the plan, counted from 1.
+        /// </summary>
+        public int Number { get; set; }
+        /// <summary>
         /// Collapses the results section when the list is empty, so only steps with results show
         /// it.
         /// </summary>
         public Visibility ResultsVisibility => Results.Any() ? Visibility.Visible : Visibility.Collapsed;
 
         /// <summary>
-        /// Copies the finished step's values by reference, so Settings, Plugin and the token stay
-        /// shared with the source step.
+        /// Copies the finished step's values the report prints: its name, pressure, pulse width,
+        /// pulses per minute and flow and overflow bounds (lower before upper, as Clone does).
         /// </summary>
         public TestPlanStepPrintViewModel(TestPlanStepViewModel old) : this()
         {
             Name = old.Name;
-            TestPid = old.TestPid;
-            Step = old.Step;
-            Duration = old.Duration;
-            PluginName = old.PluginName;
-            Plugin = old.Plugin;
-
-            Settings = old.Settings;
-
-            Status = old.Status;
-            Started = old.Started;
-            WasStarted = old.WasStarted;
-            Stopped = old.Stopped;
-            CancellationToken = old.CancellationToken;
-            TaskToWaitFor = old.TaskToWaitFor;
+            Pressure = old.Pressure;
+            PulseDuration = old.PulseDuration;
+            PulsesPerMinute = old.PulsesPerMinute;
+            FlowLowerBound = old.FlowLowerBound;
+            FlowUpperBound = old.FlowUpperBound;
+            OverflowLowerBound = old.OverflowLowerBound;
+            OverflowUpperBound = old.OverflowUpperBound;
         }
 
         public TestPlanStepPrintViewModel()
