@@ -88,12 +88,12 @@ namespace Cascade.ViewModel
         private async void Save(object a)
         {
             await CorrectionsObject.SaveAsync(CorrectionsTarget);
-            DialogHelper.CloseDialog(this);
+            Close();
         }
 
         private void Cancel(object a)
         {
-            DialogHelper.CloseDialog(this);
+            Close();
         }
 
         private void ValueChanged(object sender, EventArgs e)

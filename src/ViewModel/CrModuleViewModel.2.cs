@@ -83,7 +83,7 @@ namespace Cascade.ViewModel
         {
             TaskListViewModel taskListViewModel = new TaskListViewModel(this.modelRoot);
             taskListViewModel.ShowModal = true;
-            ApplicationViewModel.Current.OpenDialog(this, taskListViewModel);
+            ShowDialog(taskListViewModel);
         }
         private void ShowResponse()
         {
@@ -91,7 +91,7 @@ namespace Cascade.ViewModel
             EEPROMDeviceViewModel injector = Settings.EEPROMDeviceVMs.First(a => a.StoredSettings.Information.PartNumber.Contains(TestPlanDefaults.DEVICE_TYPE_VALUE_0_INJ));
             ResponseGraphDialogViewModel responseGraphDialogViewModel = new ResponseGraphDialogViewModel(communicator, crTester.TestPlan, injector);
             responseGraphDialogViewModel.ShowModal = true;
-            ApplicationViewModel.Current.OpenDialog(this, responseGraphDialogViewModel);
+            ShowDialog(responseGraphDialogViewModel);
         }
         private void OpenOptionsWindow()
         {
@@ -101,7 +101,7 @@ namespace Cascade.ViewModel
                 return;
             }
             SoftwareOptionsViewModel shiftViewModel = new SoftwareOptionsViewModel(settingsStore.StoredSettings);
-            ApplicationViewModel.Current.OpenDialog(this, shiftViewModel);
+            ShowDialog(shiftViewModel);
         }
 
         private async void Generatec3iresults()

@@ -156,8 +156,7 @@ private async void ShowInformationDialog2(object sender, System.EventArgs e)
     // throw here.
     dlg.MessageText = string.Format(Cascade.Properties.Localization.InfoText_CyclesUpdate, (e as AdjustmentsChangedEventArgs).Location);
     dlg.DialogTitle = Cascade.Properties.Localization.InfoCaption;
-    // async void: exceptions from the dialog are not returned to the event raiser.
-    await (System.Windows.Application.Current as ICascade).DialogService.ShowDialog<InformationDialog>((System.Windows.Window)null, dlg);
+    ShowDialog(dlg);
 }
 
 public event EventHandler CloseDialogRequest

@@ -187,7 +187,7 @@ namespace Cascade.ViewModel
         {
             var vm = new OpenFileDialogViewModel();
             vm.Filter = Strings.TextFileDialogFilter;
-            ShowDialogHandler(vm);
+            ShowDialog(vm);
             if (vm.FileExists)
             {
                 // One license string is expected per line of the chosen text file.
@@ -215,7 +215,7 @@ namespace Cascade.ViewModel
             ConfirmationDialogViewModel vm = new ConfirmationDialogViewModel();
             vm.ShowModal = true;
             vm.Message = Strings.WriteSerialPopupText;
-            ShowDesignDialog(vm);
+            ShowDialog(vm);
             // Only a Yes answer writes anything. The stored licenses are reset first, then a
             // WriteSerial license for the typed serial is generated and written.
             if (vm.Result == DialogResult.Yes)

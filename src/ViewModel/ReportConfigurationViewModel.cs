@@ -502,7 +502,7 @@ namespace Cascade.ViewModel
         {
             var dialog = new OpenFileDialogViewModel();
             dialog.Filter = "Image files|*.png;*.jpg;*.jpeg;*.bmp";
-            DialogService.ShowOpenFileDialog(dialog);
+            ShowDialog(dialog);
             if (dialog.DialogResult != true)
             {
                 return;

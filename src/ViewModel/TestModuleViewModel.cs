@@ -121,6 +121,11 @@ namespace Cascade.ViewModel
             OnNewDialog(dialog);
         }
 
+        // Other names the modules use for ShowDialog.
+        protected void OpenDialog(DialogViewModel dialog) => ShowDialog(dialog);
+
+        protected void LoadDialog(DialogViewModel dialog) => ShowDialog(dialog);
+
         #endregion Public Properties
     }
 }

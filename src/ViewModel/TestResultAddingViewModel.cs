@@ -70,7 +70,7 @@ namespace Cascade.ViewModel
 
         private void CancelCommand_Executed(object parameter)
         {
-            DialogHelper.Close(this);
+            Close();
         }
 
         private void AddCommand_Executed(object parameter)
@@ -91,7 +91,7 @@ namespace Cascade.ViewModel
             // Result is replaced only on Add, so after confirming it holds just the kept channels;
             // with none kept it is empty and IsResultAdded stays false.
             Result = addedResult;
-            DialogHelper.Close(this);
+            Close();
         }
     }
 }
