@@ -42,7 +42,7 @@ namespace Cascade.View
             vm.col1w = (int)this.Maingrid.ColumnDefinitions[0].Width.Value;
             vm.col2w = (int)this.Maingrid.ColumnDefinitions[2].Width.Value;
             vm.col4w = (int)this.Maingrid.ColumnDefinitions[6].Width.Value;
-            vm.Save();
+            vm.SaveLayout();
             ErrorLogger.Log("Column widths stored");
         }
 

@@ -105,7 +105,7 @@ namespace Cascade.ViewModel
         {
             // The sender must be a string key name; any other type makes this cast throw
             // InvalidCastException.
-            TestButtons.ProcessKey((string)sender);
+            fbuttons.ExecuteFCommand((string)sender);
         }
     }
 }

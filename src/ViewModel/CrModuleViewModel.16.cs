@@ -10,6 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.IO.Ports;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Input;
@@ -175,52 +176,62 @@ namespace Cascade.ViewModel
         /// </summary>
         private void RefreshCommandButtons()
         {
-            CommandButtonsViewModel = new FCommandButtonsViewModel();
+            fbuttons = new FCommandButtonsViewModel();
 
-            foreach (var button in CommandButtons)
+            foreach (var button in fbuttons.FCommandButtonsCollection)
             {
-                string header = button.Header;
-                // Buttons are matched by their exact header text, including the F-key prefix, the
-                // colon and the space. A header that differs in any character falls through the
-                // switch and its button gets no command.
-                switch (header)
+                // Each button is found by its key; it takes the caption and the command of that
+                // key. Keys past F12 keep their disabled placeholder command.
+                switch (button.FKeyName)
                 {
-                    case "F1: 帮助":
+                    case "F1":
+                        button.CommandText = "帮助";
                         button.SetCommand(HelpCommand);
                         break;
-                    case "F2: 品名":
+                    case "F2":
+                        button.CommandText = "品名";
                         button.SetCommand(TestInfoCommand);
                         break;
-                    case "F3: 新建":
+                    case "F3":
+                        button.CommandText = "新建";
                         button.SetCommand(AddResultCommand);
                         break;
-                    case "F4: 保存":
+                    case "F4":
+                        button.CommandText = "保存";
                         button.SetCommand(SaveResultCommand);
                         break;
-                    case "F5: 打印":
+                    case "F5":
+                        button.CommandText = "打印";
                         button.SetCommand(OpenReportPrintingWindow);
                         break;
-                    case "F6: 删除":
+                    case "F6":
+                        button.CommandText = "删除";
                         button.SetCommand(DeleteResultCommand);
                         break;
-                    case "F7: 电源":
+                    case "F7":
+                        button.CommandText = "电源";
                         button.SetCommand(PowerCommand);
                         // The power button is the only one that starts out checked.
                         button.IsChecked = true;
                         break;
-                    case "F8: 引导":
+                    case "F8":
+                        button.CommandText = "引导";
                         button.SetCommand(OpenOrCloseTestPlanCommand);
                         break;
-                    case "F9: 校正":
+                    case "F9":
+                        button.CommandText = "校正";
                         button.SetCommand(EditCorrectionsCommand);
                         break;
-                    case "F10: 泵":
+                    case "F10":
+                        button.CommandText = "泵";
                         button.SetCommand(PumpCommand);
                         break;
-                    case "F11: 排液":
+                    case "F11":
+                        button.CommandText = "排液";
                         button.SetCommand(FlowMeterDrainCommand);
                         break;
-                    case "F12: 复位":
+                    case "F12":
+                        button.CommandText = "复位";
                         button.SetCommand(FlowMeterResetCommand);
                         break;
                 }
@@ -233,39 +244,29 @@ namespace Cascade.ViewModel
         /// </summary>
         private void SubscribeViewActions()
         {
-            FKeyProcess = new B33ActionCommand(delegate
+            FKeyProcess = new RelayCommand(delegate (object key)
             {
                 // Key presses are ignored while a dialog is open, so an F-key cannot start a
                 // command behind a modal dialog.
                 if (DialogViewModel != null) return;
-                UserInput += Keyboard.KeyState.GetKeyName(Keyboard.VirtualKeyStates.VK_F1);
-                foreach (var button in CommandButtons)
-                {
-                    // Only the first button whose scan code matches is executed. The loop stops
-                    // there even if more buttons share that code.
-                    if (button.ScanCode == Keyboard.VirtualKeyStates.VK_F1)
-                    {
-                        ExecuteCommand(button);
-                        break;
-                    }
-                }
+                ProcessKeys(key);
             });
             // The F-key buttons look these properties up when the headers are matched. If the
             // buttons are bound before this method has run, they receive null commands.
             OpenOrCloseTestPlanCommand = new RelayCommand(new Action<object>(OpenOrCloseTestPlan));
             EditCorrectionsCommand = new RelayCommand(new Action<object>(OpenCorrectionDialog));
-            AddResultCommand = new RelayCommand(new Action<object>(AddResult));
-            SaveResultCommand = new RelayCommand(new Action<object>(SaveResult));
-            DeleteResultCommand = new RelayCommand(new Action<object>(DeleteResult));
+            AddResultCommand = new RelayCommand(new Action<object>(UpdateInjectorState));
+            SaveResultCommand = new RelayCommand(new Action<object>(ExportResults));
+            DeleteResultCommand = new RelayCommand(new Action<object>(SelectStepMeasure));
             OpenReportPrintingWindow = new RelayCommand(new Action<object>(PrintTestReport));
-            RunTestCommand = new RelayCommand(new Action<object>(RunTest));
+            RunTestCommand = new RelayCommand(parameter => CheckInjectorsAndStart());
             StopTestCommand = new RelayCommand(new Action<object>(StopTest));
             PauseTestCommand = new RelayCommand(new Action<object>(PauseTest));
             PreviousTestCommand = new RelayCommand(new Action<object>(SelectPreviousTest));
             NextTestCommand = new RelayCommand(new Action<object>(SelectNextTest));
             ExitCommand = new RelayCommand(new Action<object>(Close));
-            PowerCommand = new RelayCommand(new Action<object>(Power));
-            PumpCommand = new RelayCommand(new Action<object>(Pump));
+            PowerCommand = new RelayCommand(new Action<object>(TogglePower));
+            PumpCommand = new RelayCommand(new Action<object>(ToggleRelay));
             HelpCommand = new RelayCommand(new Action<object>(Help));
             TestInfoCommand = new RelayCommand(new Action<object>(ShowTestInfoDialog));
             FlowMeterDrainCommand = new RelayCommand(new Action<object>(FlowMeterDrain));
@@ -275,6 +276,136 @@ namespace Cascade.ViewModel
         #endregion
 
         #region Methods
+
+        /// <summary>
+        /// Sets which test commands the module's state allows: a run needs a connected bench and
+        /// an open test plan, and while it runs only stop and pause are offered.
+        /// </summary>
+        private void UpdateCommands()
+        {
+            bool ready = isConnected && IsTestPlanOpen && !isRunning;
+            RunTestCommand.IsEnabled = ready;
+            PreviousTestCommand.IsEnabled = ready;
+            NextTestCommand.IsEnabled = ready;
+            NextInjectorCommand.IsEnabled = ready;
+            StopTestCommand.IsEnabled = isRunning;
+            PauseTestCommand.IsEnabled = isRunning;
+            OpenOrCloseTestPlanCommand.IsEnabled = !isRunning;
+            PowerCommand.IsEnabled = isConnected;
+            PumpCommand.IsEnabled = isConnected;
+        }
+
+        private async Task RunTestAsync()
+        {
+            isRunning = true;
+            UpdateCommands();
+            await crTester.RunTestAsync(testConfig, false);
+        }
+
+        private async void StopTest(object parameter)
+        {
+            await crTester.StopTestAsync();
+            isRunning = false;
+            IsTestPaused = false;
+            UpdateCommands();
+        }
+
+        /// <summary>
+        /// The same command pauses a running test and continues a paused one.
+        /// </summary>
+        private async void PauseTest(object parameter)
+        {
+            if (IsTestPaused)
+                await crTester.RunTestAsync(testConfig, false);
+            else
+                await crTester.PauseTestAsync();
+            IsTestPaused = !IsTestPaused;
+        }
+
+        private async void SelectPreviousTest(object parameter)
+        {
+            int current = CurrentTestPlanStepsNumber - 1;
+            if (current > 0)
+                await SelectTestPlanStepAsync((uint)(current - 1));
+        }
+
+        private async void SelectNextTest(object parameter)
+        {
+            int current = CurrentTestPlanStepsNumber - 1;
+            if (current + 1 < CurrentTestPlanStepsCount)
+                await SelectTestPlanStepAsync((uint)(current + 1));
+        }
+
+        /// <summary>
+        /// The step at the index among the plan's steps; an index past the end keeps the current
+        /// step.
+        /// </summary>
+        private TestPlanStepViewModel GetTestPlanStep(TestPlanStepViewModel current, uint stepIndex)
+        {
+            return TestPlanItems.OfType<TestPlanStepViewModel>().ElementAtOrDefault((int)stepIndex) ?? current;
+        }
+
+        private async void HandleInjectorChange(object parameter)
+        {
+            await crTester.SelectNextInjectorAsync();
+        }
+
+        /// <summary>
+        /// Opens the plan selection when no plan is open, else closes the open plan. Pr and CrUIS
+        /// offer their own selection.
+        /// </summary>
+        public virtual async void OpenOrCloseTestPlan(object parameter)
+        {
+            if (IsTestPlanOpen)
+            {
+                ResetTestPlan();
+                IsTestPlanOpen = false;
+                UpdateCommands();
+                return;
+            }
+            OpenTestPlanSelection(parameter);
+        }
+
+        private void Close(object parameter)
+        {
+            OnRequestShutdow();
+        }
+
+        private void Help(object parameter)
+        {
+            InformationDialogViewModel about = new InformationDialogViewModel();
+            about.Message = MainWindowViewModel.VersionString;
+            ShowDialog(about);
+        }
+
+        /// <summary>
+        /// A running test keeps the program open.
+        /// </summary>
+        public override bool CanShutdown => !isRunning;
+
+        public override async Task ShutdownAsync()
+        {
+            if (communicator != null)
+                await communicator.CloseAsync();
+        }
+
+        /// <summary>
+        /// Called once by the module's view when it first has a size: the bench is connected then.
+        /// </summary>
+        public async void Initialize(object sender, EventArgs e)
+        {
+            if (isInitialized) return;
+            isInitialized = true;
+            await ConnectCommunicatorAsync();
+        }
+
+        /// <summary>
+        /// A newly attached view shows the commands as the module's state allows them.
+        /// </summary>
+        public void onInit()
+        {
+            UpdateCommands();
+        }
 
         private void PrintTestReport(object sender)
         {

@@ -70,9 +70,9 @@ namespace Cascade.ViewModel
             // Unknown enum values fall to default and do nothing.
             switch ((CrModuleMenuItems)sender)
             {
-                case CrModuleMenuItems.Tasks: base.Dispatcher.DebugInvoke(new Action(this.ShowTaskList), DispatcherPriority.Default); break;
-                case CrModuleMenuItems.Response: base.Dispatcher.DebugInvoke(new Action(this.ShowResponse), DispatcherPriority.Default); break;
-                case CrModuleMenuItems.Options: base.Dispatcher.DebugInvoke(new Action(this.OpenOptionsWindow), DispatcherPriority.Default); break;
+                case CrModuleMenuItems.Tasks: uiDispatcher.BeginInvoke(new Action(this.ShowTaskList), DispatcherPriority.Default); break;
+                case CrModuleMenuItems.Response: uiDispatcher.BeginInvoke(new Action(this.ShowResponse), DispatcherPriority.Default); break;
+                case CrModuleMenuItems.Options: uiDispatcher.BeginInvoke(new Action(this.OpenOptionsWindow), DispatcherPriority.Default); break;
                 // This runs directly, not through the dispatcher, and the awaited result is not
                 // used.
                 case CrModuleMenuItems.Generatec3iresults: this.Generatec3iresults(); break;
@@ -83,7 +83,7 @@ namespace Cascade.ViewModel
         {
             TaskListViewModel taskListViewModel = new TaskListViewModel(this.modelRoot);
             taskListViewModel.ShowModal = true;
-            ApplicationViewModel.Current.OpenDialog(this, taskListViewModel);
+            ShowDialog(taskListViewModel);
         }
         private void ShowResponse()
         {
@@ -91,7 +91,7 @@ namespace Cascade.ViewModel
             EEPROMDeviceViewModel injector = Settings.EEPROMDeviceVMs.First(a => a.StoredSettings.Information.PartNumber.Contains(TestPlanDefaults.DEVICE_TYPE_VALUE_0_INJ));
             ResponseGraphDialogViewModel responseGraphDialogViewModel = new ResponseGraphDialogViewModel(communicator, crTester.TestPlan, injector);
             responseGraphDialogViewModel.ShowModal = true;
-            ApplicationViewModel.Current.OpenDialog(this, responseGraphDialogViewModel);
+            ShowDialog(responseGraphDialogViewModel);
         }
         private void OpenOptionsWindow()
         {
@@ -101,7 +101,7 @@ namespace Cascade.ViewModel
                 return;
             }
             SoftwareOptionsViewModel shiftViewModel = new SoftwareOptionsViewModel(settingsStore.StoredSettings);
-            ApplicationViewModel.Current.OpenDialog(this, shiftViewModel);
+            ShowDialog(shiftViewModel);
         }
 
         private async void Generatec3iresults()

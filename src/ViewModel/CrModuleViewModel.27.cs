@@ -32,8 +32,8 @@ namespace Cascade.ViewModel
 
             FlowMeter.CrTester = crTester;
             RefreshCrTester();
-            CanStartTest = true;
             isConnected = true;
+            UpdateCommands();
 
             await LoadTestPlanAsync();
 

@@ -84,7 +84,7 @@ namespace Cascade.ViewModel
         {
             // The plan is marked unloaded before any early return, so a null manufacturer, a
             // missing test plan or an empty step list all leave it false.
-            this.IsTestPlanLoaded = false;
+            this.IsTestPlanOpen = false;
 
             if (this.IsRunning)
             {
@@ -251,7 +251,7 @@ namespace Cascade.ViewModel
                 }
             }
 
-            this.IsTestPlanLoaded = true;
+            this.IsTestPlanOpen = true;
             // The first plan item is always a step view model, because result rows are only added
             // after their parent step; the cast holds while that order is kept.
             this.SelectedTestPlanStep = (TestPlanStepViewModel)this.PlanItems.First();

@@ -47,7 +47,7 @@ namespace Cascade.ViewModel
         {
             get 
             { 
-                return new Product(); 
+                return new TriumphProduct(); 
             }
         }
 
@@ -176,6 +176,11 @@ namespace Cascade.ViewModel
 
             CurrentInjectorUser = new CrInjectorUser(communicator, modelRoot);
             CurrentBlocks = new CurrentBlocksViewModel(this, communicator);
+
+            // The commands exist before the F-key buttons take them.
+            SubscribeViewActions();
+            RefreshCommandButtons();
+            LoadLayout();
         }
 
         /// <summary>
