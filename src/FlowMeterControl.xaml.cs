@@ -29,7 +29,7 @@ namespace Cascade
 
 				// The bar recomputes its flow display on every size change so the filled part
 				// keeps scaling to the new size.
-				fb.UpdateFlowDisplay();
+				fb.SetFlowRectangleHeight();
 			}
 
 			private void graduationOverlay_SizeChanged(object sender, SizeChangedEventArgs e)
@@ -45,16 +45,15 @@ namespace Cascade
 			{
 				FlowBoundsLabelBar fblb = (FlowBoundsLabelBar)sender;
 
-				// Each click toggles the aid display on or off.
-				fblb.Hjelpemiddel = !fblb.Hjelpemiddel;
+				// Each click toggles the aid display, the midpoint label, on or off.
+				fblb.ShowMiddle = !fblb.ShowMiddle;
 				
 			}
 
 			private void FlowBar_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
 			{
-				FlowBar fb = (FlowBar)sender;
-
-				fb.Hjelpemiddel = !fb.Hjelpemiddel;
+				// A click on the bar toggles the same aid on the number bar above it.
+				flowNumberBar.ShowMiddle = !flowNumberBar.ShowMiddle;
 			}
 
 		}
