@@ -4,7 +4,6 @@ using Cascade.Model.Coding.Bosch;
 using DebugLogger = Cascade.Model.DebugLogger;
 using Cascade.Model;
 using System.Data.SQLite;
-using Database = Cascade.Model.Coding.Bosch.Database;
 
 namespace Cascade.Model.Testplans
 {
@@ -64,6 +63,25 @@ namespace Cascade.Model.Testplans
             // Close runs only after the task finishes; an exception thrown before the try, from
             // opening or building the command, skips this and leaves the connection open.
             conn.Close();
+        }
+
+        public Task WriteDataAsync(string sql) => ExecuteNonQuery(sql);
+
+        public async Task<System.Data.DataTable> ReadDataAsync(string sql)
+        {
+            var table = new System.Data.DataTable();
+            using (SQLiteConnection conn = this.GetConnection())
+            {
+                try
+                {
+                    await Task.Run(() => new SQLiteDataAdapter(sql, conn).Fill(table));
+                }
+                catch (Exception ex)
+                {
+                    logger.Fatal(ex.Message);
+                }
+            }
+            return table;
         }
         #endregion
         
