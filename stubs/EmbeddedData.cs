@@ -3,7 +3,12 @@
 // entries below, chosen (not recovered) where an API restricts the value.
 internal static class EmbeddedData
 {
-    internal static int GetInt(int index) => index;
+    internal static int GetInt(int index) => index switch
+    {
+        9 => 3,     // AesSetup.CreateCipher: PaddingMode.Zeros (device replies are NUL-padded)
+        144 => 128, // AesSetup.CreateCipher: AES key size in bits, and the IV's
+        _ => index,
+    };
 
     internal static double GetDouble(int index) => index switch
     {

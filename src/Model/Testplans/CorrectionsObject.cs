@@ -57,9 +57,9 @@ namespace Cascade.Model.Testplans
 			{
 				CorrectionType cor = (CorrectionType)Convert.ToInt32(row["CorrectionType"]);
 				if (cor == CorrectionType.QuantityFactor)
-					this.AddCorrection(new CorrectionQuantityFactor { CorrectionType = CorrectionType.QuantityFactor, CorrectionID = Convert.ToUInt32(row["CorrectionID"]) });
+					this.AddCorrection(new CorrectionQuantityFactor { CorrectionType = CorrectionType.QuantityFactor, CorrectionID = Convert.ToUInt32(row["CorrectionID"]), Value = Convert.ToDouble(row["CorrelationValue"], CultureInfo.InvariantCulture) });
 				else if (cor == CorrectionType.QFlowFactor)
-					this.AddCorrection(new CorrectionQflowFactor { CorrectionType = CorrectionType.QFlowFactor, CorrectionID = Convert.ToUInt32(row["CorrectionID"]) });
+					this.AddCorrection(new CorrectionQflowFactor { CorrectionType = CorrectionType.QFlowFactor, CorrectionID = Convert.ToUInt32(row["CorrectionID"]), Value = Convert.ToDouble(row["CorrelationValue"], CultureInfo.InvariantCulture) });
 			}
 		}
 
@@ -87,12 +87,12 @@ namespace Cascade.Model.Testplans
 				query = @"INSERT INTO cor_correction (CorrectionsObjectID, CorrectionType, CorrelationValue)";
 				// Invariant culture keeps the decimal point as "." whatever the machine's locale,
 				// e.g. 1.25 rather than 1,25.
-				query = query + " VALUES ('" + this.CorrectionsObjectID + "','" + (int)cor.CorrectionType + "','" + cor.CorrelationValue.ToString(CultureInfo.InvariantCulture) + "');";
+				query = query + " VALUES ('" + this.CorrectionsObjectID + "','" + (int)cor.CorrectionType + "','" + cor.Value.ToString(CultureInfo.InvariantCulture) + "');";
 				await WriteDataAsync(query);
 			}
 
 			// The plan is told the set number only after all rows are written.
-			target.SetLinkedCorrectionsObjectID(CorrectionsObjectID);
+			target.UpdateCorrectionsID(CorrectionsObjectID);
 		}
 
 
