@@ -409,9 +409,8 @@ namespace Cascade.ViewModel
 
         private void PrintTestReport(object sender)
         {
-            // Printing is passed on to crTester with no null check here, unlike the correction
-            // dialog.
-            crTester.PrintReport();
+            // F5 opens the report set-up for the results of the test.
+            GenerateReport(sender);
         }
 
         private void OpenCorrectionDialog(object sender)

@@ -45,25 +45,19 @@ namespace Cascade.ViewModel
 
         private void GenerateReport(object obj)
         {
-            // Only plan steps for the current Device count. If there are none, the cancel
-            // checklist is shown and no report window is built.
-            var crTestList = TestPlanList.Where(e => e.Device == Device);
-            if (crTestList.Any() == false)
+            // The report needs at least one result. If there is none, the user is told so and no
+            // report window is built.
+            if (!TestPlanItems.Any(i => i is TestPlanStepResultViewModel))
             {
-                var informationDialog = new InformationDialogViewModel
-                {
-                    CheckList = CancelMessageInitializer.CheckList()
-                };
-
-                InformationDialogHandler.Show(this, informationDialog);
+                ShowDialog(new InformationDialogViewModel("There are no test results to report."));
                 return;
             }
 
-            var window = new ReportConfigurationViewModel(TestPlanHandler.GetAllCrTypeDevices(this), Coder, Name, BlueVersion);
-            ReportConfigurationWindowHandler.Refresh(window, TestPlanHandler.GraphTestPlanList(this));
-            // The Reporter receives the whole TestPlanList, not just the filtered steps.
-            Reporter.Configurate(window, TestPlanList);
-            InformationDialogHandler.Show(this, window);
+            var window = new ReportConfigurationViewModel(Manufacturer, Coder, primaryGraph, ResultSelectionList);
+            // The report gets the whole plan with its results; the window keeps the steps and
+            // results it prints.
+            window.PlanWithResults = TestPlanItems;
+            ShowDialog(window);
         }
     }
 }
