@@ -4,7 +4,6 @@ using Cascade.Model.Licenses;
 using Cascade.Resources;
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.IO;
@@ -48,7 +47,9 @@ namespace Cascade.ViewModel
         {
             License license = new License();
             license.LicenseString = licenseString;
-            await licenseManager.AddLicenseToDevice(license);
+            // A licence the device refuses is reported on screen.
+            if (!await licenseManager.AddLicenseToDevice(license))
+                OnNewDialog(new InformationDialogViewModel("License refused: " + licenseString));
         }
 
         private bool licenseDebugOptionsVisible;
@@ -187,7 +188,7 @@ namespace Cascade.ViewModel
         {
             var vm = new OpenFileDialogViewModel();
             vm.Filter = Strings.TextFileDialogFilter;
-            ShowDialogHandler(vm);
+            OnNewDialog(vm);
             if (vm.FileExists)
             {
                 // One license string is expected per line of the chosen text file.
@@ -215,7 +216,7 @@ namespace Cascade.ViewModel
             ConfirmationDialogViewModel vm = new ConfirmationDialogViewModel();
             vm.ShowModal = true;
             vm.Message = Strings.WriteSerialPopupText;
-            ShowDesignDialog(vm);
+            OnNewDialog(vm);
             // Only a Yes answer writes anything. The stored licenses are reset first, then a
             // WriteSerial license for the typed serial is generated and written.
             if (vm.Result == DialogResult.Yes)
@@ -313,12 +314,12 @@ namespace Cascade.ViewModel
         }
 
         private void CloseDialog(object sender) => Close();
-        private void SetPassWordPopup(object sender) => SetPassWord(this, sender);
-        private void HelpPopup(object sender) => OpenHelpLink(this, sender);
+        private void SetPassWordPopup(object sender) => AddNamedLicense(sender);
+        private void HelpPopup(object sender) => DeleteNamedLicense(sender);
         /// <summary>
-        /// Passes the executing assembly's name to ReceiveUserName.
+        /// Opens the restricted area: the debug options (serial, temporary licences, add/delete by name).
         /// </summary>
-        private void RestrictedAreaPopup(object sender) => ReceiveUserName(this, Assembly.GetExecutingAssembly().GetName().Name);
+        private void RestrictedAreaPopup(object sender) => LicenseDebugOptionsVisible = true;
 
         private ICommand keyProcessCommand;
 
