@@ -219,7 +219,7 @@ namespace Cascade.ViewModel
             OnNewDialog(vm);
             // Only a Yes answer writes anything. The stored licenses are reset first, then a
             // WriteSerial license for the typed serial is generated and written.
-            if (vm.Result == DialogResult.Yes)
+            if (vm.Result == ConfirmationDialogResult.Yes)
             {
                 await licenseManager.resetLicense();
                 // The serial license is generated with a fixed date of 1 January 2000 rather than

@@ -38,14 +38,14 @@ namespace Cascade.Model.Licenses
         }
 
         /// <summary>
-        /// Writes one licence to the device. Returns whether the device took it; a refusal (or no
-        /// answer) is logged with the device's reply.
+        /// Writes one licence to the device. Returns whether the device took it: a refusal is an
+        /// error code, which the communicator reports and answers with null; it is logged here too.
         /// </summary>
         public async Task<bool> AddLicenseToDevice(License license)
         {
             LicenseResponse response = await Send("ADD", license.LicenseString);
-            if (response != null && response.Code == 0) return true;
-            LogService.Log(LogLevel.Warning, "License refused by the device: " + (response == null ? "no answer" : response.Response), null);
+            if (response != null) return true;
+            LogService.Log(LogLevel.Warning, "License refused by the device: " + license.LicenseString, null);
             return false;
         }
 

@@ -12,26 +12,26 @@ namespace Cascade.Model.Testplans
     /// entry, Serialize and Deserialize fail for that type.
     /// </summary>
     [Serializable]
-    [XmlInclude(typeof(CrInjectorBosch))]
-    [XmlInclude(typeof(CrInjectorBoschNew))]
-    [XmlInclude(typeof(CrInjectorBoschSolenoid))]
-    [XmlInclude(typeof(CrInjectorBoschPiezo))]
-    [XmlInclude(typeof(CrInjectorBridelix))]
-    [XmlInclude(typeof(CrInjectorBridelixC3i))]
-    [XmlInclude(typeof(CrInjectorBridelixC4i))]
-    [XmlInclude(typeof(CrInjectorValderia))]
-    [XmlInclude(typeof(CrInjectorSiemens))]
-    [XmlInclude(typeof(CrInjectorUser))]
-    [XmlInclude(typeof(CrInjectorUserUIS))]
-    [XmlInclude(typeof(PrInjectorUser))]
-    [XmlInclude(typeof(CrInjectorFenberen))]
-    [XmlInclude(typeof(CrInjectorBoschUIS))]
-    [XmlInclude(typeof(CrInjectorBridelixUIS))]
-    [XmlInclude(typeof(CrInjectorCatepillarUIS))]
-    [XmlInclude(typeof(PrInjectorPetrol6bar))]
-    [XmlInclude(typeof(PrInjectorPetrolVDO))]
-    [XmlInclude(typeof(PrInjectorPetrolBoschPiezo))]
-    [XmlInclude(typeof(PrInjectorPetrol))]
+    // [XmlInclude(typeof(CrInjectorBosch))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorBoschNew))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorBoschSolenoid))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorBoschPiezo))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorBridelix))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorBridelixC3i))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorBridelixC4i))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorValderia))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorSiemens))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorUser))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorUserUIS))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PrInjectorUser))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorFenberen))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorBoschUIS))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorBridelixUIS))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorCatepillarUIS))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PrInjectorPetrol6bar))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PrInjectorPetrolVDO))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PrInjectorPetrolBoschPiezo))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PrInjectorPetrol))] (its class is not in the build yet)
     public abstract class CrInjector : FactoryDatabaseMember, ICrInjector, ICorrectionsTargetInterface
     {
         #region Testplans
@@ -183,11 +183,11 @@ namespace Cascade.Model.Testplans
                     if (TestplansList == null) return null;
                     else
                     {
-                        CrTestPlan tp = TestplansList.Find(a => a.TestPlanType == TestPlanType.CodingAndTesting);
+                        CrTestPlan tp = TestplansList.Find(a => a.TestPlanType == TestPlanType.TESTPLAN_TYPE_CODING);
 
                         if (tp == null)
                         {
-                            tp = TestplansList.Find(a => a.TestPlanType == TestPlanType.Other);
+                            tp = TestplansList.Find(a => a.TestPlanType == TestPlanType.TESTPLAN_TYPE_CHECK);
                         }
 
                         return tp;
@@ -216,7 +216,7 @@ namespace Cascade.Model.Testplans
                     // Other plans count as coding plans here. The setter discards the value, and
                     // it is presumably there only so that two-way bindings or serializers accept
                     // the property.
-                    return TestplansList.Where(a => a.TestPlanType == TestPlanType.Other).Count() > 0;
+                    return TestplansList.Where(a => a.TestPlanType == TestPlanType.TESTPLAN_TYPE_CHECK).Count() > 0;
                 }
             }
             set
@@ -234,7 +234,7 @@ namespace Cascade.Model.Testplans
                 {
                     // CodingAndTesting plans count as testing plans. The empty setter means
                     // assignments have no effect.
-                    return TestplansList.Where(a => a.TestPlanType == TestPlanType.CodingAndTesting).Count() > 0;
+                    return TestplansList.Where(a => a.TestPlanType == TestPlanType.TESTPLAN_TYPE_CODING).Count() > 0;
                 }
             }
             set
@@ -251,7 +251,7 @@ namespace Cascade.Model.Testplans
                 {
                     // A null list is reported as invalid. An empty list is valid, because the
                     // check only fails when at least one Corrupted plan is present.
-                    return TestplansList.Where(a => a.TestPlanType == TestPlanType.Corrupted).Count() < 1;
+                    return TestplansList.Where(a => a.TestPlanType == TestPlanType.TESTPLAN_INVALID).Count() < 1;
                 }
             }
             set
