@@ -53,12 +53,18 @@ namespace Cascade.Resources
         public static string BipMeasurementNumberOfBits => ResourceManager.GetString("BipMeasurementNumberOfBits", Culture);
         public static string BipMeasurementRbfadBasedConditioning => ResourceManager.GetString("BipMeasurementRbfadBasedConditioning", Culture);
         public static string BipMeasurementValueBytes => ResourceManager.GetString("BipMeasurementValueBytes", Culture);
+        public static string Calculation_Failed => ResourceManager.GetString("Calculation_Failed", Culture);
         public static string Checked => ResourceManager.GetString("Checked", Culture);
+        public static string CodeNotConfigured => ResourceManager.GetString("CodeNotConfigured", Culture);
         public static string CodeType => ResourceManager.GetString("CodeType", Culture);
         public static string CompatibilityTables => ResourceManager.GetString("CompatibilityTables", Culture);
         public static string CrTestPlanBoschGetTestPlanStepsFailed => ResourceManager.GetString("CrTestPlanBoschGetTestPlanStepsFailed", Culture);
         public static string DefaultFuelGalleryPressure => ResourceManager.GetString("DefaultFuelGalleryPressure", Culture);
         public static string EndNofCycle => ResourceManager.GetString("EndNofCycle", Culture);
+        public static string Error_HandlingInvalidPlan => ResourceManager.GetString("Error_HandlingInvalidPlan", Culture);
+        public static string Error_NoLicenseToCode => ResourceManager.GetString("Error_NoLicenseToCode", Culture);
+        public static string Error_NoValidTestrunPresent => ResourceManager.GetString("Error_NoValidTestrunPresent", Culture);
+        public static string Error_Resultset10 => ResourceManager.GetString("Error_Resultset10", Culture);
         public static string EventID => ResourceManager.GetString("EventID", Culture);
         public static string EventIndex => ResourceManager.GetString("EventIndex", Culture);
         public static string EventMessage => ResourceManager.GetString("EventMessage", Culture);
@@ -79,6 +85,7 @@ namespace Cascade.Resources
         public static string IMAInjectorCalibFile => ResourceManager.GetString("IMAInjectorCalibFile", Culture);
         public static string IMAInjectorCalibFlow => ResourceManager.GetString("IMAInjectorCalibFlow", Culture);
         public static string Index => ResourceManager.GetString("Index", Culture);
+        public static string InvalidInjector => ResourceManager.GetString("InvalidInjector", Culture);
         public static string IuvaDataBitMaskBytes => ResourceManager.GetString("IuvaDataBitMaskBytes", Culture);
         public static string IuvaDataValueBytes => ResourceManager.GetString("IuvaDataValueBytes", Culture);
         public static string Leakrate => ResourceManager.GetString("Leakrate", Culture);
@@ -102,7 +109,10 @@ namespace Cascade.Resources
         public static string Model2 => ResourceManager.GetString("Model2", Culture);
         public static string NetOil => ResourceManager.GetString("NetOil", Culture);
         public static string NetOilCorrelation => ResourceManager.GetString("NetOilCorrelation", Culture);
+        public static string NoResultAvailable => ResourceManager.GetString("NoResultAvailable", Culture);
+        public static string NoTestRunAvailable => ResourceManager.GetString("NoTestRunAvailable", Culture);
         public static string NumberOfDrops => ResourceManager.GetString("NumberOfDrops", Culture);
+        public static string OutOfRange => ResourceManager.GetString("OutOfRange", Culture);
         public static string ProposedTemp1 => ResourceManager.GetString("ProposedTemp1", Culture);
         public static string ProposedTemp2 => ResourceManager.GetString("ProposedTemp2", Culture);
         public static string ReadEtgData => ResourceManager.GetString("ReadEtgData", Culture);

@@ -5,6 +5,8 @@ using System.Linq;
 using Cascade.Model.Coding.Bosch;
 using Cascade.Model.Coding.Valderia;
 using Cascade.Model.Coding.Siemens;
+using Cascade.Model.Coding.Bridelix;
+using Cascade.Resources;
 using Cascade.Model.Testplans;
 using Cascade.Model.Testplans.Valderia;
 using System.Threading.Tasks;
@@ -75,44 +77,44 @@ namespace Cascade.Model.Coding
                     case CrInjectorBoschSolenoid _:
                     case CrInjectorBoschPiezo _:
                     case CrInjectorBoschNew _:
-                        this.code = new BoschOffset();
+                        this.code = new BoschIMA();
                         break;
                     case CrInjectorBridelixC4i _:
-                        this.code = new C4xCode();
+                        this.code = new BridelixC3i();
                         break;
                     case CrInjectorBridelixC3i _:
-                        this.code = new C3iCode();
+                        this.code = new BridelixC3i();
                         break;
                     case CrInjectorBridelix _:
-                        this.code = new BridelixCCode();
+                        this.code = new BridelixCoding();
                         break;
                     case CrInjectorValderia _:
                         if (((value as CrInjectorValderia).Testplan is CrTestPlanValderiaDLW)
                             || ((value as CrInjectorValderia).Testplan is CrTestPlanValderiaOtherDLW)
 
                             )
-                            this.code = new ValderiaWDLLR();
+                            this.code = new ValderiaIDW();
                              else
                         {
                             // A Valderia plan that is not DLW still gets the WDLLR code when it has
                             // at least one width-measuring step; otherwise the code falls back to
                             // DLLRS.
                             if ((value as CrInjectorValderia).Testplan.Steps.OfType<CrTestPlanStepValderiaMeasureWidth>().Count() > 0)
-                                this.code = new ValderiaWDLLR();
+                                this.code = new ValderiaIDW();
                             else
-                                this.code = new ValderiaDLLRS();
+                                this.code = new ValderiaID();
                         }
                         break;
                     case CrInjectorSiemens _:
-                        this.code = new SiemensCode();
+                        this.code = new SiemensID();
                         break;
                     default:
-                        this.code = new ZeroCode();
+                        this.code = new InjectorCoding();
                         break;
                 }
                 // The new code object must read the injector before it is stored, so CodeType and
                 // OldCode describe this injector from the start.
-                this.code.Update(value as CrInjector);
+                this.code.InjectorForCoding = value;
                 injector = value as CrInjector;
             }
             get => injector;
@@ -148,21 +150,21 @@ namespace Cascade.Model.Coding
             // InitAsync set. areDebugOptionsEnabled is only set by InitAsync, so it is false
             // unless that ran first.
             enabledCodeTypes = new List<CodeType>();
-            if (manager.IsLicensed(LicensedFeature.CodingNew)) enabledCodeTypes.Add(CodeType.BoschNewCoding);
+            if (manager.IsLicensed(LicensedFeature.CodingNew)) enabledCodeTypes.Add(CodeType.BOSCH_IMA);
             if (manager.IsLicensed(LicensedFeature.CodingBosch))
             {
-                enabledCodeTypes.AddRange(new List<CodeType> { CodeType.BoschIVA, CodeType.BoschV18Rounded });
+                enabledCodeTypes.AddRange(new List<CodeType> { CodeType.BOSCH_IMA });
             }
-            if (manager.IsLicensed(LicensedFeature.CodingValderia)) enabledCodeTypes.AddRange(new List<CodeType> { CodeType.ValderiaReal10Bit });
+            if (manager.IsLicensed(LicensedFeature.CodingValderia)) enabledCodeTypes.AddRange(new List<CodeType> { CodeType.VALDERIA_ID });
             if (manager.IsLicensed(LicensedFeature.CodingBridelix))
             {
-                enabledCodeTypes.Add(CodeType.BridelixC3i);
-                enabledCodeTypes.Add(CodeType.BridelixC4i);
+                enabledCodeTypes.Add(CodeType.BRIDELIX_C3I);
+                enabledCodeTypes.Add(CodeType.BRIDELIX_C4I);
             }
-            if (manager.IsLicensed(LicensedFeature.CodingValderiaWDLLR)) enabledCodeTypes.Add(CodeType.ValderiaWDLLR);
+            if (manager.IsLicensed(LicensedFeature.CodingValderiaWDLLR)) enabledCodeTypes.Add(CodeType.VALDERIA_IDW);
             // With debug options on, ValderiaReal10Bit is enabled even without a licence; it may then
             // appear twice, which Any tolerates.
-            if (areDebugOptionsEnabled) enabledCodeTypes.Add(CodeType.ValderiaReal10Bit);
+            if (areDebugOptionsEnabled) enabledCodeTypes.Add(CodeType.VALDERIA_ID);
         }
 
         /// <summary>
@@ -178,13 +180,11 @@ namespace Cascade.Model.Coding
             {
                 enabledCodeTypes.AddRange(new List<CodeType>
                 {
-                    CodeType.BoschIVA,
-                    CodeType.BoschV18Rounded,
-                    CodeType.BoschNewCoding,
-                    CodeType.BridelixC3i,
-                    CodeType.ValderiaWDLLR
+                    CodeType.BOSCH_IMA,
+                    CodeType.BRIDELIX_C3I,
+                    CodeType.VALDERIA_IDW
                 });
-                if (areDebugOptionsEnabled) enabledCodeTypes.Add(CodeType.ValderiaReal10Bit);
+                if (areDebugOptionsEnabled) enabledCodeTypes.Add(CodeType.VALDERIA_ID);
             }
         }
 
@@ -221,7 +221,7 @@ namespace Cascade.Model.Coding
             // The scheme passes only if the type picked when InjectorForCoding was set is in the
             // enabled list. The name SetCodeType notwithstanding, the predicate only compares and
             // changes nothing.
-            if (!enabledCodeTypes.Any(SetCodeType)) return SR.GetString(SR.Error_NoLicenseToCode);
+            if (!enabledCodeTypes.Any(SetCodeType)) return Strings.Error_NoLicenseToCode;
 
             // These are copied on every call, because the code object is replaced whenever
             // InjectorForCoding is set and would otherwise lose the caller's settings.
@@ -230,21 +230,20 @@ namespace Cascade.Model.Coding
 
             try
             {
-                // A raw serial number of zero counts as no valid result set, so no code is
-                // produced for it.
-                if (InjectorForCoding.SerialNumberRaw == 0) return SR.GetString(SR.Error_Resultset10);
-                // Count + 1 and CountSHV + 1 are passed as the expected numbers; e.g. Count 2 asks
-                // whether a third result set is present.
-                if (!(code as ICoding).ResultsetPresent(channel, InjectorForCoding.Count + 1)) return SR.GetString(SR.NoResultAvailable);
-                if (!(code as ICoding).TestRunPresent(channel, InjectorForCoding.CountSHV + 1)) return SR.GetString(SR.NoTestRunAvailable);
+                // An injector without a record number counts as no valid result set, so no code
+                // is produced for it.
+                if (InjectorForCoding.DataRecordID == 0) return Strings.Error_Resultset10;
+                // The requested result set must be measured on this channel and within bounds.
+                if (!code.AreAllResultsMeasured(resultno, channel)) return Strings.NoResultAvailable;
+                if (!code.AreResultsValid(channel, InjectorForCoding.Testplan)) return Strings.NoTestRunAvailable;
                 if (InjectorForCoding is CrInjectorBoschPiezo)
-                    if ((InjectorForCoding as CrInjectorBoschPiezo).GetLastStep(channel) == null) return SR.GetString(SR.Error_NoValidTestrunPresent);
+                    if (InjectorForCoding.Testplan.Steps.OfType<CrTestPlanStepMeasure>().LastOrDefault()?.Results?.LastOrDefault()?.GetChannel(channel) == null) return Strings.Error_NoValidTestrunPresent;
             }
             catch (Exception)
             {
                 // Any exception from the checks above, such as a plan without the expected steps,
                 // is reported as a message rather than thrown to the caller.
-                return SR.String("Error_HandlingInvalidPlan");
+                return Strings.Error_HandlingInvalidPlan;
             }
 
             string strCodeString = (code as ICoding).GetCode(channel, resultno);

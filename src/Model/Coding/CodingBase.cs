@@ -36,6 +36,11 @@ namespace Cascade.Model.Coding
         ICrInjector _injectorForCoding;
         public virtual ICrInjector InjectorForCoding { get => _injectorForCoding; set => _injectorForCoding = value; }
 
+        /// <summary>
+        /// How many result sets (numbered from 1) a code can be taken from.
+        /// </summary>
+        public virtual int NumberOfResults => 1;
+
         readonly CodeType _codeType;
         public virtual CodeType CodeType => _codeType;
 
@@ -56,7 +61,7 @@ namespace Cascade.Model.Coding
             // True when any one result number from 1 to NumberOfResults is fully measured, not all
             // of them; with zero results this stays false.
             bool wellifgetthis = false;
-            for (int i = 1; i <= this.CodeType.NumberOfResults; i++)
+            for (int i = 1; i <= NumberOfResults; i++)
                 wellifgetthis = wellifgetthis || this.AreAllResultsMeasured(i, channel);
 
             return wellifgetthis;
@@ -65,13 +70,13 @@ namespace Cascade.Model.Coding
         public virtual bool AreAllResultsMeasured(int resultno, int channel)
         {
             // Needs InjectorForCoding and its TestPlan to be set before calling.
-            return this.AreAllResultsMeasured(resultno, channel, this.InjectorForCoding.TestPlan);
+            return this.AreAllResultsMeasured(resultno, channel, this.InjectorForCoding.Testplan);
         }
 
         public virtual bool AreAllResultsMeasured(int channel, CrTestPlan plan)
         {
             bool wellifgetthis = false;
-            for (int i = 1; i <= CodeType.NumberOfResults; i++)
+            for (int i = 1; i <= NumberOfResults; i++)
                 wellifgetthis = wellifgetthis || AreAllResultsMeasured(i, channel, plan);
 
             return wellifgetthis;
@@ -88,7 +93,7 @@ namespace Cascade.Model.Coding
                 // resultno is 1-based, so result set n sits at index n - 1.
                 if (step.Results.Count < resultno) return false;
 
-                List<FlowChannelMeasurementResult> res = step.Results[resultno - 1].Where(r => r.ChannelNo == channel).ToList();
+                List<FlowChannelMeasurementResult> res = step.Results[resultno - 1].Channels.Where(r => r.ChannelNumber == channel).ToList();
 
                 if (res.Count == 0) return false;
             }
@@ -100,7 +105,7 @@ namespace Cascade.Model.Coding
         {
             // As with measurement, one valid result number is enough; zero results gives false.
             bool wellifgetthis = false;
-            for (int i = 1; i <= this.CodeType.NumberOfResults; i++)
+            for (int i = 1; i <= NumberOfResults; i++)
                 wellifgetthis = wellifgetthis || this.AreResultsValid(i, channel, plan);
 
             return wellifgetthis;
@@ -112,14 +117,14 @@ namespace Cascade.Model.Coding
             {
                 if (step.Results.Count < resultno) return false;
 
-                List<FlowChannelMeasurementResult> res = step.Results[resultno - 1].Where(r => r.ChannelNo == channel).ToList();
+                List<FlowChannelMeasurementResult> res = step.Results[resultno - 1].Channels.Where(r => r.ChannelNumber == channel).ToList();
 
                 FlowChannelMeasurementResult r2 = res.FirstOrDefault();
 
 
-                // A result counts as valid only when the step's first entry for the channel has
-                // Value exactly zero; a missing entry also fails.
-                if (r2 == null || (r2.Value != 0)) return false;
+                // A result counts as valid only when the step's first entry for the channel has its
+                // flow in bounds; a missing entry also fails.
+                if (r2 == null || !r2.FlowRateInBounds) return false;
 
             }
 

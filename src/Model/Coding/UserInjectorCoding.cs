@@ -6,7 +6,7 @@ namespace Cascade.Model.Coding
     {
         public Testplans.CrInjectorUser injector;
         public override string CodeIdentifierString => "User";
-        public override CodeType CodeType { get => CodeType.SERIAL; }
+        public override CodeType CodeType { get => CodeType.USER; }
 
         public override string GetCode(int Channel, int resultNo) => "User";
 
@@ -44,9 +44,7 @@ namespace Cascade.Model.Coding
                 if (!bosch)
                     plan2.Steps.Add(stepra);
             }
-            // The results are checked in the Bosch form built from this coding for the given
-            // channel.
-            return (ConvertersHelper.ConvertSerialToBosch(this, channel).AreAllResultsMeasured(plan2));
+            return base.AreAllResultsMeasured(channel, plan2);
         }
         /// <summary>
         /// Same ISA filtering as AreAllResultsMeasured, so both checks see the same steps.
@@ -64,7 +62,7 @@ namespace Cascade.Model.Coding
                     plan2.Steps.Add(stepra);
             }
 
-            return (ConvertersHelper.ConvertSerialToBosch(this, channel).AreResultsValid(plan2));
+            return base.AreResultsValid(channel, plan2);
                 
             }
     }

@@ -40,10 +40,10 @@ namespace Cascade.Model.Coding.Siemens
             {
                 // A single offset with this value makes the whole code empty, and no letters are
                 // produced.
-                if (offset.Value == EmbeddedData.GetInt(69))
+                if (offset.OffsetLetter == EmbeddedData.GetInt(69))
                     return string.Empty;
 
-                code += offset.Value.ToString();
+                code += offset.OffsetLetter.ToString();
                 // Each sign is weighted by its 1-based position, so the sum records the sign
                 // pattern of all offsets together.
                 offsetSum += offset.Sign * multiplier;
@@ -89,7 +89,7 @@ namespace Cascade.Model.Coding.Siemens
             int multiplier = 0;
 
             // Get all the coding steps
-            IEnumerable<CrTestPlanStepSiemensCoding> codingSteps = _injector.GetRuleSteps().OfType<CrTestPlanStepSiemensCoding>().Where(s => s.UsedForCoding);
+            IEnumerable<CrTestPlanStepSiemensCoding> codingSteps = _injector.Testplan.Steps.OfType<CrTestPlanStepSiemensCoding>().Where(s => s.IsCodingStep);
 
             foreach (var step in codingSteps)
             {
@@ -98,8 +98,8 @@ namespace Cascade.Model.Coding.Siemens
                 // the number of steps plus 2 throws.
                 offsets.Add(new SiemensOffset()
                 {
-                    ClassWidth = step.SelectedCodingUnit.CodingWidth,
-                    Value = code[multiplier+2]
+                    ClassWidth = step.CodingClassWidth,
+                    OffsetLetter = code[multiplier+2]
                 });
                 multiplier++;
             }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Cascade.Model.Testplans;
+using Cascade.Resources;
 
 namespace Cascade.Model.Coding.Siemens
 {
@@ -20,8 +21,7 @@ namespace Cascade.Model.Coding.Siemens
         /// </summary>
         public SiemensID()
         {
-            // Get injector
-            this.injector = InjectorProvider.Current;
+            this.injector = new CrInjectorSiemens();
         }
         public SiemensID(CrInjectorSiemens injector)
         {
@@ -46,25 +46,25 @@ namespace Cascade.Model.Coding.Siemens
             try
             {
                 // Get all the coding steps
-                IEnumerable<CrTestPlanStepSiemensCoding> codingSteps = injector.GetRuleSteps().OfType<CrTestPlanStepSiemensCoding>().Where(s => s.UsedForCoding);
+                IEnumerable<CrTestPlanStepSiemensCoding> codingSteps = injector.Testplan.Steps.OfType<CrTestPlanStepSiemensCoding>().Where(s => s.IsCodingStep);
 
                 // Process all the Coding steps to get the offsets
                 foreach (var step in codingSteps)
                 {
                     // Get the flow step
-                    CrTestPlanStepResult flowStep = step.ResultsList.First(s => s.ResultNo == resultNo);
+                    CrTestPlanStepResult flowStep = step.Results.First(s => s.ResultNumber == resultNo);
 
                     if (flowStep == null)
                         throw new System.Exception();
 
                     // Get the flow result based on the channel
-                    FlowChannelMeasurementResult flowResult = flowStep.MeasuredFlows.Find(f => f.ChannelNo == ChannelNo);
+                    FlowChannelMeasurementResult flowResult = flowStep.Channels.Find(f => f.ChannelNumber == ChannelNo);
 
                     if (flowResult == null)
                         throw new System.Exception();
 
                     // Calculate offset, subtract by registered flow
-                    double offset = flowResult.Result - step.RegisteredFlow;
+                    double offset = flowResult.FlowRate - step.NominalFlow;
 
                     // The offsets are collected in the order of the coding steps, and
                     // GetCodeFromOffsets relies on that order for the position weights of the
@@ -72,18 +72,18 @@ namespace Cascade.Model.Coding.Siemens
                     offsets.Add(new SiemensOffset
                     {
                         // Record the input value
-                        InputValue = offset,
+                        OffsetValue = offset,
                         // Fetch the corresponding class width
-                        ClassWidth = step.SelectedCodingUnit.CodingWidth,
+                        ClassWidth = step.CodingClassWidth,
                         // record the actual registered flow time. This will be used for rounding logic
-                        RegisteredFlow = flowResult.Result
+                        RegisteredFlow = flowResult.FlowRate
                     });
                 }
                 return code.GetCodeFromOffsets(offsets);
             }
             catch (System.Exception)
             {
-                return AppMessages.CodeNotConfigured;
+                return Strings.CodeNotConfigured;
             }
         }
         #endregion
@@ -101,7 +101,7 @@ namespace Cascade.Model.Coding.Siemens
         {
             get
             {
-                return CodeType.SiemensOffsetCode;
+                return CodeType.SIEMENS;
             }
         }
 

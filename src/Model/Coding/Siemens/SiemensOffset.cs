@@ -80,6 +80,11 @@ namespace Cascade.Model.Coding.Siemens
         }
 
         /// <summary>
+        /// 1 for a negative offset, 0 otherwise; the code's two leading letters carry these signs.
+        /// </summary>
+        public int Sign => OffsetValue < 0 ? 1 : 0;
+
+        /// <summary>
         /// The Offset index of this offset letter
         /// </summary>
         public int OffsetIndex

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Cascade.Model.Testplans;
-using Cascade.Properties;
+using Cascade.Resources;
 
 namespace Cascade.Model.Coding.Valderia
 {
@@ -16,7 +16,7 @@ namespace Cascade.Model.Coding.Valderia
         {
             get
             {
-                return CodeType.ValderiaID;
+                return CodeType.VALDERIA_ID;
             }
         }
 
@@ -47,34 +47,34 @@ namespace Cascade.Model.Coding.Valderia
         public string GetValderiaIDCode(int channel, int result)
         {
             ValderiaCodeEncoder encoder = new ValderiaCodeEncoder();
-            encoder.PreviousCode = this.PreviousCode;
-            bool hasPreviousCode = this.PreviousCode != null;
+            encoder.OldCode = this.OldCode;
+            bool hasPreviousCode = this.OldCode != null;
             if (hasPreviousCode)
             {
                 // The first two characters of a previous code are read as a hex status byte; a
                 // shorter or non-hex code throws here.
-                byte previousStatus = byte.Parse(this.PreviousCode.Substring(0, 2), NumberStyles.HexNumber);
-                if (previousStatus != injector.CodeStatus)
+                byte previousStatus = byte.Parse(this.OldCode.Substring(0, 2), NumberStyles.HexNumber);
+                if (previousStatus != injector.CalibrationID)
                 {
                     // A status taken from the previous code overrides the injector's own, so the
                     // encoder and the validity check below see it.
-                    injector.CodeStatus = previousStatus;
+                    injector.CalibrationID = previousStatus;
                 }
             }
             encoder.CodeType = injector.CodeType;
             MeasurementBuffer buffer = new MeasurementBuffer();
             buffer.Values = new List<double>();
-            // Status zero is rejected unless the type is ValderiaID256 or ValderiaID128.
-            if (injector.CodeStatus == 0 && injector.CodeType != CodeType.ValderiaID256 && injector.CodeType != CodeType.ValderiaID128)
+            // Status zero is rejected unless the type's code leaves the status out (22 and 26).
+            if (injector.CalibrationID == 0 && injector.CodeType != ValderiaCodeType.VALDERIA_TYPE3_22 && injector.CodeType != ValderiaCodeType.VALDERIA_TYPE5_26)
             {
-                return Resources.ResourceManager.GetString("InvalidInjector");
+                return Strings.InvalidInjector;
             }
-            buffer.Status = injector.CodeStatus;
+            buffer.Status = injector.CalibrationID;
             bool flag = true;
-            CrTestPlan plan = injector.ParentPlan;
+            CrTestPlan plan = injector.Testplan;
             foreach (CrTestPlanStepMeasure step in plan.Steps.OfType<CrTestPlanStepMeasure>())
             {
-                if (!step.IsActive)
+                if (!step.IsFlowMeasurementActive)
                 {
                     continue;
                 }
@@ -83,12 +83,12 @@ namespace Cascade.Model.Coding.Valderia
                 {
                     // First throws if no result carries the requested number; only a missing
                     // channel is handled below.
-                    FlowChannelMeasurementResult measurement = step.Results.First(r => r.ResultNumber == result).ChannelResult.Find(m => m.Channel == channel);
+                    FlowChannelMeasurementResult measurement = step.Results.First(r => r.ResultNumber == result).Channels.Find(m => m.ChannelNumber == channel);
                     if (measurement != null)
                     {
                         // Deviation is nominal minus measured, e.g. nominal 40.0 and measured 38.5
                         // give 1.5.
-                        deviation = step.NominalFlow - measurement.FlowValue;
+                        deviation = step.NominalFlow - measurement.FlowRate;
                     }
                     else
                     {
@@ -104,13 +104,13 @@ namespace Cascade.Model.Coding.Valderia
                 buffer.Values.Add(deviation);
             }
             // One missing measurement on any active step makes the whole code out of range.
-            return flag ? encoder.CalculateResultToString(buffer, this.CalculationOptions) : Resources.ResourceManager.GetObject("OutOfRange").ToString();
+            return flag ? encoder.FormatCode(buffer, this.ValderiaReverseCode) : Strings.OutOfRange;
         }
 
         public override bool AreResultsValid(int resultno, int channel, CrTestPlan plan)
         {
-            // With no calculation options, results are accepted without the base checks.
-            if (this.CalculationOptions == CodeCalulationOptions.None)
+            // With coding errors ignored, results are accepted without the base checks.
+            if (this.CalculationOptions.Contains(CodeCalulationOptions.IGNORE_ALL_ERRORS))
             {
                 return true;
             }
