@@ -122,7 +122,7 @@ namespace Cascade.ViewModel
                                 {
                                     BoschIMA boschIma = new BoschIMA();
                                     boschIma.injector = (Cascade.Model.Testplans.CrInjectorBosch)this.CurrentInjector;
-                                    List<BoschOffsetBase> boschOffsets = boschIma.Decode(code);
+                                    List<BoschOffsetBase> boschOffsets = boschIma.GetBoschOffsetsFromCode(code);
                                     // The query is lazy, so it is re-run for every offset in the
                                     // loop below. Only steps flagged IncludeInCsv can be matched
                                     // to an offset by name.
@@ -148,8 +148,8 @@ namespace Cascade.ViewModel
                                     // Re-encodes the decoded offsets with the layout for this
                                     // injector's code type. This lets the logged code be compared
                                     // with the entered one.
-                                    this.debuglogger.Log(BoschIMA.EncodeOffsets(BoschIMA.GetCodeLayout(boschIma.injector.CodeType), boschOffsets));
-                                    result = result + "\nCode: " + BoschIMA.EncodeOffsets(BoschIMA.GetCodeLayout(boschIma.injector.CodeType), boschOffsets);
+                                    this.debuglogger.Log(new BoschCodeBuilder(boschIma.injector.CodeType).BuildDescription(boschOffsets));
+                                    result = result + "\nCode: " + new BoschCodeBuilder(boschIma.injector.CodeType).BuildDescription(boschOffsets);
                                 }
                             }
                             else if (this.CurrentInjector is Cascade.Model.Testplans.CrInjectorValderia)
@@ -168,7 +168,7 @@ namespace Cascade.ViewModel
                                     {
                                         code = "0" + code;
                                     }
-                                    List<double> valderiaFactors = valderiaContext.Decode(code).Values;
+                                    List<double> valderiaFactors = valderiaContext.ParseCode(code).Values;
                                     List<CrTestPlanStepValderiaMeasureWidth> widthSteps = this.CurrentInjector.CurrentTestPlan.Steps.OfType<CrTestPlanStepValderiaMeasureWidth>().ToList<CrTestPlanStepValderiaMeasureWidth>();
                                     int valderiaIndex = 0;
                                     // Width steps are reversed so that the first decoded factor
@@ -202,7 +202,7 @@ namespace Cascade.ViewModel
                                     {
                                         code = "0" + code;
                                     }
-                                    List<double> calcFactors = valderiaEncoder.Decode(code).Values;
+                                    List<double> calcFactors = valderiaEncoder.ParseCode(code).Values;
                                     List<CrTestPlanStep> calcSteps = this.CurrentInjector.CurrentTestPlan.Steps.OfType<CrTestPlanStep>().Where(f => f.IncludeInCsv).ToList<CrTestPlanStep>();
                                     int calcIndex = 0;
                                     // Here the factors are reversed, not the steps, which is the
@@ -273,10 +273,10 @@ namespace Cascade.ViewModel
                             else if (this.CurrentInjector is Cascade.Model.Testplans.CrInjectorBridelixC3i)
                             {
                                 CalibrationData calibrationData = new CalibrationData();
-                                C3iOffsets c3iOffsets = calibrationData.Decode(code);
+                                C3iOffsets c3iOffsets = calibrationData.ParseOffsets(code);
                                 // Encodes and decodes the offsets again. The resulting reference
                                 // offsets are not used further in this method.
-                                C3iOffsets c3iRefOffsets = calibrationData.Decode(calibrationData.Encode(c3iOffsets));
+                                C3iOffsets c3iRefOffsets = calibrationData.ParseOffsets(calibrationData.FormatOffsets(c3iOffsets));
                                 // Only the base offset reaches the dialog. All other C3i offsets
                                 // go to the debug log only.
                                 result = result + "A0 = " + c3iOffsets.BaseOffset.ToString() + "\n";

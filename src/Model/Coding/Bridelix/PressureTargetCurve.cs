@@ -69,7 +69,7 @@ namespace Cascade.Model.Coding.Bridelix
         /// </summary>
         public double PulseOffsetNegativeLimit(BridelixTargetPulseType ptype)
         {
-            CalibrationData cargs = CalibrationData.Load();
+            CalibrationData cargs = new CalibrationData();
             int pressure = this.Pressure;
 
             if (pressure == EmbeddedData.GetInt(29))
@@ -104,7 +104,7 @@ namespace Cascade.Model.Coding.Bridelix
         /// </summary>
         public double PulseOffsetPositiveLimit(BridelixTargetPulseType ptype)
         {
-            CalibrationData cargs = CalibrationData.Load();
+            CalibrationData cargs = new CalibrationData();
             int pressure = this.Pressure;
 
             if (pressure == EmbeddedData.GetInt(29))
