@@ -49,7 +49,7 @@ namespace Cascade.ViewModel
             license.LicenseString = licenseString;
             // A licence the device refuses is reported on screen.
             if (!await licenseManager.AddLicenseToDevice(license))
-                OnNewDialog(new InformationDialogViewModel("License refused: " + licenseString));
+                ShowDialog(new InformationDialogViewModel("License refused: " + licenseString));
         }
 
         private bool licenseDebugOptionsVisible;
@@ -188,7 +188,7 @@ namespace Cascade.ViewModel
         {
             var vm = new OpenFileDialogViewModel();
             vm.Filter = Strings.TextFileDialogFilter;
-            OnNewDialog(vm);
+            ShowDialog(vm);
             if (vm.FileExists)
             {
                 // One license string is expected per line of the chosen text file.
@@ -216,7 +216,7 @@ namespace Cascade.ViewModel
             ConfirmationDialogViewModel vm = new ConfirmationDialogViewModel();
             vm.ShowModal = true;
             vm.Message = Strings.WriteSerialPopupText;
-            OnNewDialog(vm);
+            ShowDialog(vm);
             // Only a Yes answer writes anything. The stored licenses are reset first, then a
             // WriteSerial license for the typed serial is generated and written.
             if (vm.Result == ConfirmationDialogResult.Yes)
