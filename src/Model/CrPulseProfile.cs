@@ -28,7 +28,7 @@ namespace Cascade.Model
     // [XmlInclude(typeof(CrPulseProfileValderiaSolenoid))] (its class is not in the build yet)
     [XmlInclude(typeof(CrPulseProfileSiemensPiezo))]
     // [XmlInclude(typeof(CrPulseProfileValderiaPiezo))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrPulseProfileHEUISolenoid))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrPulseProfileHEUISolenoid))]
     [XmlInclude(typeof(CrPulseProfileVDOChargePiezo))]
     [XmlInclude(typeof(CrPulseProfileUser))]
     // [XmlInclude(typeof(CrPulseProfileUserUIS))] (its class is not in the build yet)
@@ -176,5 +176,11 @@ namespace Cascade.Model
         {
             if (CorrectionsObject != null) CorrectionsObject.CorrectionsObjectID = id;
         }
+
+        public bool IsSolenoidPulse { get; set; }
+        public int MinorVersion { get; set; }
+        public string PulseId { get; set; }
+        public int Version { get; set; }
+        public bool IsDeactivated { get; set; }
     }
 }

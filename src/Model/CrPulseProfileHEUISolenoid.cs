@@ -134,7 +134,7 @@ namespace Cascade.Model
         {
             // Single quotes in PulseId are doubled so the id stays inside the SQL string literal.
             // string.Concat treats a null PulseId as an empty string.
-            DataTable dataTable = await this.GetDataTableAsync(string.Concat(new string[] { "select * from UserPlus.CrPulseProfileHEUISolenoid where PulseId = '", base.PulseId?.Replace("'", "''"), "' and Version = ", base.Version.ToString(), " and MinorVersion = ", base.MinorVersion.ToString() }));
+            DataTable dataTable = await this.GetSQLSelectResult(string.Concat(new string[] { "select * from UserPlus.CrPulseProfileHEUISolenoid where PulseId = '", base.PulseId?.Replace("'", "''"), "' and Version = ", base.Version.ToString(), " and MinorVersion = ", base.MinorVersion.ToString() }));
             // If no row matches, every field keeps its current value. If several rows match, the
             // last row wins.
             foreach (object rowObject in dataTable.Rows)
@@ -142,7 +142,7 @@ namespace Cascade.Model
                 DataRow row = (DataRow)rowObject;
                 // This overwrites the HEUISolenoid type set in the constructor with the type
                 // stored in the row.
-                this.Type = (CrPulseProfileType)Convert.ToInt32(row["Type"]);
+                this.PulseProfileType = (CrPulseProfileType)Convert.ToInt32(row["Type"]);
                 this.IsDeactivated = Convert.ToBoolean(row["IsDeactivated"]);
                 this.UNorm = Convert.ToDouble(row["UNorm"]);
                 this.UBoost = Convert.ToDouble(row["UBoost"]);
@@ -161,7 +161,7 @@ namespace Cascade.Model
         public CrPulseProfileHEUISolenoid()
         {
             base.IsSolenoidPulse = true;
-            base.Type = CrPulseProfileType.HEUISolenoid;
+            base.PulseProfileType = CrPulseProfileType.PULSE_TYPE_HEUI;
         }
 
         public override async Task<CrPulseProfileUser> CloneAsUserProfile()
@@ -171,7 +171,7 @@ namespace Cascade.Model
             // to these settings are replaced by the stored values.
             await this.LoadPulseProfileData();
             profile.IsDeactivated = this.IsDeactivated;
-            profile.Type = this.Type;
+            profile.PulseProfileType = this.PulseProfileType;
             profile.UBoost = this.UBoost;
             profile.Corrections = this.Corrections;
             profile.IBoost = this.IBoost;

@@ -56,6 +56,13 @@ namespace Cascade.Model.Testplans
 
         public int Correction { get; set; }
 
+        // The maker's numbers of the injector as the factory database gives them.
+        public string ManufacturerPartNumber { get; set; }
+
+        public string ManufacturerAssemblyCode { get; set; }
+
+        public uint ProgrammingCheckSum { get; set; }
+
         public CrInjector Clone()
         {
             return (CrInjector)MemberwiseClone();

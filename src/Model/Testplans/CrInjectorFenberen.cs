@@ -12,9 +12,6 @@ namespace Cascade.Model.Testplans
     public class CrInjectorFenberen : CrInjector
     {
         public CrInjectorFenberenConfiguration Configuration { get; set; }
-        public string ManufacturerAssemblyCode { get; set; }
-        public string ManufacturerPartNumber { get; set; }
-        public uint ProgrammingCheckSum { get; set; }
         public string InjectorDataBundle { get; set; }
 
         public CrInjectorFenberen()

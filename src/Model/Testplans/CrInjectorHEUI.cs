@@ -13,48 +13,58 @@ namespace Cascade.Model.Testplans
 
     public class CrInjectorHEUI : CrInjector
     {
+        public CrInjectorHEUIConfiguration Configuration { get; set; }
+
         public CrInjectorHEUI()
         {
-            ErrorReporter2.adnl(this, StringTable.rnf(3547));
+            TestplansTableName = StringTable.rnf(3547);
         }
 
         /// <summary>
         /// Get the injector testplans list
         /// </summary>
-        /// <returns>An awaitable task with generic list of TestPlans as a result </returns>
+        /// <returns>An awaitable task with generic list of Testplans as a result </returns>
         public override async Task<List<CrTestPlan>> GetTestplansList()
         {
             // If a plan list is already cached, it is returned without querying the database
             // again.
-            if (InjectorTableReader.adnp(this) != null)
+            if (TestplansList != null)
             {
-                return InjectorTableReader.adnp(this);
+                return TestplansList;
             }
-            uint testplanId = IdentifierProvider.adpl(this);
+            uint testplanId = Id;
             string query = string.Concat(new string[]
             {
                 "Database=",
-                ConnectionTextProvider.adnr(this),
+                TestplansTableName,
                 ";WhereStepId=",
-                IdFormatter.xhb(ref testplanId),
+                testplanId.ToString(),
                 ";WhereBoth="
             });
-            DataTable dataTable = await QueryBuilder.abib(this, query);
+            DataTable dataTable = await GetSQLSelectResult(query);
             // At most one HEUI plan is built, and only when the query returns any rows.
             List<CrTestPlan> ListOfTestPlans = new List<CrTestPlan>();
             bool hasRows = dataTable.Rows.Count > 0;
             if (hasRows)
             {
                 CrTestPlanHEUI testPlanHEUI = new CrTestPlanHEUI();
-                TestplanIdSetter.adnz(testPlanHEUI, IdentifierProvider.adpl(this));
-                gle.aedb(testPlanHEUI, InjectorInfo.adpp(this));
-                TestPlanTypeSetter.adnx(testPlanHEUI, (TestPlanType)EmbeddedData.GetInt(1));
+                testPlanHEUI.Id = Id;
+                testPlanHEUI.Name = Info;
+                testPlanHEUI.TestPlanType = (TestPlanType)EmbeddedData.GetInt(1);
                 ListOfTestPlans.Add(testPlanHEUI);
             }
             // The list is stored on the injector even when empty, so the next call returns it from
             // the cache instead of querying again.
-            InjectorTestplanAssigner.adod(this, ListOfTestPlans);
+            TestplansList = ListOfTestPlans;
             return ListOfTestPlans;
         }
+    }
+
+    /// <summary>
+    /// The programming tool version a HEUI injector's data was made with.
+    /// </summary>
+    public class CrInjectorHEUIConfiguration
+    {
+        public int ManufacturerMajorVersion { get; set; }
     }
 }

@@ -12,7 +12,7 @@ namespace Cascade.Model.Testplans
     {
         public CrManufacturerHEUI()
         {
-            Type = ManufacturerType.Hitachi;
+            ManufacturerType = ManufacturerType.MANUFACTURER_HEUI;
             Name = "Hitachi";
             Label = "HEUI";
         }
@@ -22,11 +22,11 @@ namespace Cascade.Model.Testplans
         /// </summary>
         public override async Task<List<ICrInjector>> GetInjectorsList()
         {
-            if (Injectors != null)
+            if (InjectorsList != null)
             {
-                return Injectors;
+                return InjectorsList;
             }
-            DataTable dataTable = await this.GetDataTable("SELECT * FROM t_1_0_injector_master");
+            DataTable dataTable = await this.GetSQLSelectResult("SELECT * FROM t_1_0_injector_master");
             List<ICrInjector> injectorsList = new List<ICrInjector>();
             foreach (DataRow row in dataTable.Rows)
             {
@@ -41,7 +41,7 @@ namespace Cascade.Model.Testplans
                 crInjector.Configuration.ManufacturerMajorVersion = Convert.ToInt32(row["MAJOR_VERSION"]);
                 injectorsList.Add(crInjector);
             }
-            Injectors = injectorsList;
+            InjectorsList = injectorsList;
             return injectorsList;
         }
     }

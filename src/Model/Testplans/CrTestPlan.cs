@@ -28,7 +28,7 @@ namespace Cascade.Model.Testplans
     // [XmlInclude(typeof(CrTestPlanValderiaOtherDLW))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanValderiaDLW))] (its class is not in the build yet)
     [XmlInclude(typeof(CrTestPlanSiemens))]
-    // [XmlInclude(typeof(CrTestPlanHEUI))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrTestPlanHEUI))]
     // [XmlInclude(typeof(CrTestPlanUser))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanUserUIS))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrTestPlanUser))] (its class is not in the build yet)

@@ -12,7 +12,7 @@ namespace Cascade.Model.Testplans
 
         public CrTestPlanHEUI()
         {
-            this.TableName = "TESTPLAN_TABLE_NAME";
+            this.TestPlansTableName = "TESTPLAN_TABLE_NAME";
         }
 
         // ------------------------------------------------------------------
@@ -21,20 +21,20 @@ namespace Cascade.Model.Testplans
         public override async Task<List<CrTestPlanStep>> GetTestPlanSteps()
         {
             // Steps are cached after the first load; an empty table caches an empty list.
-            if (this.TestPlanSteps != null)
-                return this.TestPlanSteps;
+            if (this.Steps != null)
+                return this.Steps;
 
             List<CrTestPlanStep> steps = new List<CrTestPlanStep>();
-            DataTable dtHEUI = await this.GetDataTableAsync(
-                "STEPS_QUERY_PART_1" + this.TableName + "STEPS_QUERY_PART_2" + this.ID + "STEPS_QUERY_PART_3");
+            DataTable dtHEUI = await this.GetSQLSelectResult(
+                "STEPS_QUERY_PART_1" + this.TestPlansTableName + "STEPS_QUERY_PART_2" + this.Id + "STEPS_QUERY_PART_3");
 
             foreach (DataRow dr in dtHEUI.Rows)
             {
-                double ipBar      = SafeDbl(dr["IP_BAR"]);
-                double fcBarUmin  = SafeDbl(dr["FC_BAR_UMIN"]);
-                double espBar     = SafeDbl(dr["ESP_BAR"]);
-                double txBar      = SafeDbl(dr["TX_BAR"]);
-                string rpmStr     = Helper.Strings.SafeString(dr["TEMP_Value"]);
+                double ipBar      = GetDoubleFromNull(dr["IP_BAR"]);
+                double fcBarUmin  = GetDoubleFromNull(dr["FC_BAR_UMIN"]);
+                double espBar     = GetDoubleFromNull(dr["ESP_BAR"]);
+                double txBar      = GetDoubleFromNull(dr["TX_BAR"]);
+                string rpmStr     = Convert.ToString(dr["TEMP_Value"]);
 
                 // A step counts as main injection only when some pressure is positive and the
                 // temperature text is not "1061".
@@ -52,9 +52,9 @@ namespace Cascade.Model.Testplans
                 tpStep.IsControlled = (espBar > 0 || txBar > 0);
 
                 // Values pass through SafeUInt16 before widening, so they stay within 0 to 65535.
-                tpStep.DelayBefore          = (int)SafeUInt16(dr["Delay_Before"]);
-                tpStep.MeasuringProzess     = (int)SafeUInt16(dr["MeasuringProzess"]);
-                tpStep.TestTyp              = (int)SafeUInt16(dr["TEST_Typ"]);
+                tpStep.DelayBefore          = GetIntFromNull(dr["Delay_Before"]);
+                tpStep.MeasuringProzess     = GetIntFromNull(dr["MeasuringProzess"]);
+                tpStep.TestTyp              = GetIntFromNull(dr["TEST_Typ"]);
                 // Every step runs once; the table supplies no repetition count.
                 tpStep.Repetitions          = 1;
                 // The same temperature text fills both Temp_Value and Description.
@@ -63,7 +63,7 @@ namespace Cascade.Model.Testplans
 
                 steps.Add(tpStep);
             }
-            this.TestPlanSteps = steps;
+            this.Steps = steps;
             return steps;
         }
     }

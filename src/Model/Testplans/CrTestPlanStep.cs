@@ -26,6 +26,7 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrTestPlanStepCleanRun))]
     [XmlInclude(typeof(CrTestPlanStepInjectorConditioning))]
     [XmlInclude(typeof(CrTestPlanStepFenberen))]
+    [XmlInclude(typeof(CrTestPlanStepMainInjection))]
     public class CrTestPlanStep : ICrTestPlanStep, ICorrectionsTargetInterface
     {
         #region ICrTestStep Interface
@@ -332,5 +333,17 @@ namespace Cascade.Model.Testplans
         #endregion
 
         #endregion // Events
+
+        public double ControlPressure { get; set; }
+        public int DelayBefore { get; set; }
+        public double EnginespeedPressure { get; set; }
+        public double FuelPressureAdvance { get; set; }
+        public bool IsControlled { get; set; }
+        public bool IsMeasured { get; set; }
+        public double MainPressure { get; set; }
+        public int MeasuringProzess { get; set; }
+        public int Repetitions { get; set; }
+        public string Temp_Value { get; set; }
+        public int TestTyp { get; set; }
     }
 }
