@@ -31,7 +31,7 @@ namespace Cascade.Model
     [XmlInclude(typeof(CrPulseProfileHEUISolenoid))]
     [XmlInclude(typeof(CrPulseProfileVDOChargePiezo))]
     [XmlInclude(typeof(CrPulseProfileUser))]
-    // [XmlInclude(typeof(CrPulseProfileUserUIS))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrPulseProfileUserUIS))]
     // [XmlInclude(typeof(PrPulseProfileUser))] (its class is not in the build yet)
     [XmlInclude(typeof(CrPulseProfileFenberenSolenoid))]
     // [XmlInclude(typeof(PrPulseProfilePetrol))] (its class is not in the build yet)

@@ -12,6 +12,11 @@ namespace Cascade.Model
     {
         #region Properties
 
+        /// <summary>
+        /// The plan whose calculated pump delivery rows the profile reads.
+        /// </summary>
+        public int IdTestPlan { get; set; }
+
 
         private double _uClose;
         private double _uNorm;
@@ -89,28 +94,28 @@ namespace Cascade.Model
             // The query selects t_beginning_max and t_hold_max, but neither is read into
             // TBeginningMax or TMinHold, so both keep whatever value they already held and are
             // copied as-is by CloneAsUserProfile.
-            string anfrage = " SELECT " + _id + " as id, t_beginning_y, t_beginning_x, t_drop_y, t_drop_x, t_beginning_max, t_hold_max " +
+            string anfrage = " SELECT " + Id + " as id, t_beginning_y, t_beginning_x, t_drop_y, t_drop_x, t_beginning_max, t_hold_max " +
                 "  FROM pulse_profile_gen1_catepillar_uis_calc where id_test_plan = " + IdTestPlan.ToString();
-            DataTable result = await GetDataTableAsync(anfrage);
+            DataTable result = await GetSQLSelectResult(anfrage);
 
             // With several rows for the test plan, the last row's values win; with no rows, every
             // property keeps its previous value instead of being reset.
             foreach (DataRow row in result.Rows)
             {
-                UClose = GenericHelpers.ConvertToDouble(row["t_beginning_y"]);
-                UNorm = GenericHelpers.ConvertToDouble(row["t_beginning_x"]);
-                UBoost = GenericHelpers.ConvertToDouble(row["t_drop_y"]);
-                IBoost = GenericHelpers.ConvertToDouble(row["t_drop_x"]);
-                IBeginning = GenericHelpers.ConvertToDouble(row["t_beginning_max"]);
+                UClose = GetDoubleFromNull(row["t_beginning_y"]);
+                UNorm = GetDoubleFromNull(row["t_beginning_x"]);
+                UBoost = GetDoubleFromNull(row["t_drop_y"]);
+                IBoost = GetDoubleFromNull(row["t_drop_x"]);
+                IBeginning = GetDoubleFromNull(row["t_beginning_max"]);
                 // t_hold_max is converted as an int, so any fractional part is dropped before it
                 // is stored in the double IHold.
-                IHold = GenericHelpers.ConvertToInt(row["t_hold_max"]);
+                IHold = GetIntFromNull(row["t_hold_max"]);
             }
         }
 
         public CrPulseProfileCatepillarUIS()
         {
-            PulseProfileType = CrPulseProfileType.Gen1_Catepillar_UIS;
+            PulseProfileType = CrPulseProfileType.PULSE_TYPE_SIMPLE_UIS;
         }
 
         public override async Task<CrPulseProfileUser> CloneAsUserProfile()
@@ -119,7 +124,7 @@ namespace Cascade.Model
             // are overwritten for the six columns that the load maps.
             await LoadPulseProfileData();
 
-            CrPulseProfileUserUIS pp = CrPulseProfileUserUIS.CreateNew();
+            CrPulseProfileUserUIS pp = new CrPulseProfileUserUIS();
             pp.UClose = this.UClose;
             pp.UNorm = this.UNorm;
             pp.UBoost = this.UBoost;

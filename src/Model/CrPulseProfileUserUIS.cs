@@ -1,5 +1,4 @@
 using Cascade.Model.Coding;
-using Cascade.Model.Coding.deltavalve.generated.@base;
 using Cascade.Model.DeviceCommunication;
 using Cascade.Model.Testplans;
 using Cascade.Resources;
@@ -146,16 +145,16 @@ namespace Cascade.Model
         {
             // XmlId is formatted straight into the query text, so the query template decides how
             // it is quoted.
-            string sql = string.Format(Querys.LoadUserUISProfile, XmlId);
+            string sql = string.Format("SELECT * FROM user_uis_profiles WHERE xml_id = {0}", XmlId);
             // The query runs on a pool thread so the UI thread is not blocked; the row is then
             // read back on the caller's context.
-            DataTable resultTable = await Task.Run(() => CommonDBHandler.Instance.GetData(sql));
+            DataTable resultTable = await GetSQLSelectResult(sql);
             // Each row overwrites the same properties, so with several matches the last row wins;
             // with no rows the profile keeps its prior values.
             foreach (DataRow PulseProfileRow in resultTable.Rows)
             {
                 //Global Attributes
-                ProfileType = (CrPulseProfileType)Convert.ToInt16(PulseProfileRow["Type_id"]);
+                PulseProfileType = (CrPulseProfileType)Convert.ToInt16(PulseProfileRow["Type_id"]);
 
                 //Calibration Factors
                 CurrentCalibrationFactor = Convert.ToInt16(PulseProfileRow["Ical_index"]);
@@ -176,7 +175,7 @@ namespace Cascade.Model
         public CrPulseProfileUserUIS()
         {
             // Starts as ClassicAll until a loaded row sets the type from Type_id.
-            ProfileType = CrPulseProfileType.ClassicAll;
+            PulseProfileType = CrPulseProfileType.PULSE_TYPE_SIMPLE_UIS;
         }
 
         /// <summary>
@@ -189,5 +188,14 @@ namespace Cascade.Model
             return cr;
         }
 
+
+        public short BankNumber { get; set; }
+        public short CurrentCalibrationFactor { get; set; }
+        public short PCA_isc { get; set; }
+        public short PCA_v { get; set; }
+        public int Phase1Current { get; set; }
+        public int Phase2Current { get; set; }
+        public int Phase3Current { get; set; }
+        public int XmlId { get; set; }
     }
 }

@@ -253,7 +253,7 @@ namespace Cascade.Model
             // The ID is concatenated into the SQL text, so it is assumed to be a plain integer;
             // the table name comes from base.FileType and must name an existing table that has an
             // IID column.
-            DataTable dataTable = await DatabaseConnection.ExecuteQuery(string.Concat(new string[] { "SELECT * FROM ", base.FileType, " WHERE IID = ", this.ID.ToString(), " LIMIT 1;" }));
+            DataTable dataTable = await DatabaseConnection.ExecuteQuery(string.Concat(new string[] { "SELECT * FROM ", base.FileType, " WHERE IID = ", this.Id.ToString(), " LIMIT 1;" }));
             table = dataTable;
             dataTable = null;
             // If the type-specific table has no row for this ID, the generic PulseProfiles table
@@ -262,7 +262,7 @@ namespace Cascade.Model
             {
                 // This result replaces the first one even when it is empty too. In that case the
                 // loop below never runs and every property keeps its previous value.
-                DataTable data = await DatabaseConnection.ExecuteQuery("SELECT * FROM PulseProfiles WHERE IID = " + this.ID.ToString() + " LIMIT 1;");
+                DataTable data = await DatabaseConnection.ExecuteQuery("SELECT * FROM PulseProfiles WHERE IID = " + this.Id.ToString() + " LIMIT 1;");
                 table = data;
                 data = null;
             }
@@ -303,7 +303,7 @@ namespace Cascade.Model
             profileUser.FileType = this.FileType;
             // The user profile keeps the same ID and FileType, so a later load through it reads
             // the same database row this profile came from.
-            profileUser.ID = this.ID;
+            profileUser.ID = this.Id;
             return profileUser;
         }
     }

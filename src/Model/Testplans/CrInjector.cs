@@ -27,7 +27,7 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrInjectorFenberen))]
     // [XmlInclude(typeof(CrInjectorBoschUIS))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrInjectorBridelixUIS))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrInjectorCatepillarUIS))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrInjectorCatepillarUIS))]
     // [XmlInclude(typeof(PrInjectorPetrol6bar))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrInjectorPetrolVDO))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrInjectorPetrolBoschPiezo))] (its class is not in the build yet)
@@ -362,5 +362,9 @@ namespace Cascade.Model.Testplans
             
         }
         #endregion
+
+        public DateTime ImportDate { get; set; }
+        public string SerialNumber { get; set; }
+        public DateTime TestDate { get; set; }
     }
 }

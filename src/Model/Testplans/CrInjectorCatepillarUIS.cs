@@ -25,31 +25,31 @@ namespace Cascade.Model.Testplans
         /// </summary>
         public override async Task<List<CrTestPlan>> GetTestplansList()
         {
-            if (this.TestPlans != null)
+            if (this.TestplansList != null)
             {
-                return this.TestPlans;
+                return this.TestplansList;
             }
 
             string queryStatement = "SELECT TESTPLAN_ID AS TestPlanId, TESTPLAN_ERROR AS Error, TOOL_NAME AS ToolName,"
                 + " TOOL_NAME_LINE AS Line, TOOL_NAME_STATION AS Station, FAM_LEVEL1 AS level1, FAM_LEVEL2 AS level2, FAM_LEVEL3 AS level3,"
-                + " TESTPLAN_STATUS AS Status, TESTP_TYPE AS TestPlanType, DESC_TESTPLAN AS TestPlanName FROM " + this.TableName
+                + " TESTPLAN_STATUS AS Status, TESTP_TYPE AS TestPlanType, DESC_TESTPLAN AS TestPlanName FROM " + this.TestplansTableName
                 + " WHERE TESTPLAN_ID = " + TestplanID + ";";
 
-            DataTable queryResultTable = await this.ExecuteQuery(queryStatement);
+            DataTable queryResultTable = await GetSQLSelectResult(queryStatement);
             List<CrTestPlan> testplanContainers = new List<CrTestPlan>();
             // Any matching row yields exactly one plan carrying TestplanID; the selected columns
             // are not read, and no row gives an empty list.
             if (queryResultTable.Rows.Count > 0)
             {
                 CrTestPlanCatepillarUIS testplanContainer = new CrTestPlanCatepillarUIS();
-                testplanContainer.TestPlanType = TestPlanType.Injector;
-                testplanContainer.TestPlanId = TestplanID;
+                testplanContainer.TestPlanType = TestPlanType.TESTPLAN_TYPE_CHECK;
+                testplanContainer.Id = TestplanID;
 
                 testplanContainers.Add(testplanContainer);
             }
 
-            this.TestPlans = testplanContainers;
-            return this.TestPlans;
+            this.TestplansList = testplanContainers;
+            return this.TestplansList;
         }
 
         private string identificatorExtender;
@@ -59,5 +59,7 @@ namespace Cascade.Model.Testplans
             get { return this.identificatorExtender; }
             set { this.identificatorExtender = value; }
         }
+
+        public string Manufacturer { get; set; }
     }
 }

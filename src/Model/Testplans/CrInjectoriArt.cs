@@ -24,7 +24,7 @@ namespace Cascade.Model.Testplans
             {
                 // The series id is put into the query as a quoted string, so it is compared with
                 // KMID_Serie as text.
-                DataTable testplansTable = await DB_Interaction.GetTableFromDB(this, "SELECT Filename, Filepath, KMID from " + TestplanTable + " WHERE KMID_Serie=\"" + this.KMID.ToString() + "\"");
+                DataTable testplansTable = await GetSQLSelectResult("SELECT Filename, Filepath, KMID from " + TestplanTable + " WHERE KMID_Serie=\"" + this.KMID.ToString() + "\"");
 
                 testplans = new();
                 foreach (DataRow row in testplansTable.Rows)

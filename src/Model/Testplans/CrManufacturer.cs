@@ -18,7 +18,7 @@ namespace Cascade.Model.Testplans
     // [XmlInclude(typeof(CrManufacturerBoschUIS))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrManufacturerBridelix))] (its class is not in the build yet)
     // [XmlInclude(typeof(Testplans.BridelixUIS.CrManufacturerBridelixUIS))] (its class is not in the build yet)
-    // [XmlInclude(typeof(Testplans.CatepillarUIS.CrManufacturerCatepillarUIS))] (its class is not in the build yet)
+    [XmlInclude(typeof(Testplans.CatepillarUIS.CrManufacturerCatepillarUIS))]
     // [XmlInclude(typeof(CrManufacturerUser))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrManufacturerUserUIS))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrManufacturerUser))] (its class is not in the build yet)

@@ -13,7 +13,7 @@ namespace Cascade.Model.Testplans
         {
             Name = "iArt";
             Label = "iArt";
-            Type = ManufacturerType.iArt;
+            ManufacturerType = ManufacturerType.MANUFACTURER_IART;
         }
 
         public async override Task<List<ICrInjector>> GetInjectorsList()
@@ -23,8 +23,7 @@ namespace Cascade.Model.Testplans
             // database.
             if (InjectorsListMember is null)
             {
-                DataTable injectorsTable = await DB_Interaction.GetTableFromDB(this,
-                    "SELECT * from Serie WHERE KMID_Manufacturer=" + CompleteKMID);
+                DataTable injectorsTable = await GetSQLSelectResult("SELECT * from Serie WHERE KMID_Manufacturer=" + CompleteKMID);
                 injectors = new()
                 {
                 };

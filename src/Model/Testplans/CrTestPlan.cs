@@ -36,7 +36,7 @@ namespace Cascade.Model.Testplans
     // [XmlInclude(typeof(CrTestPlanValderiaDLC))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanBoschUIS))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanBridelixUIS))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrTestPlanCatepillarUIS))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrTestPlanCatepillarUIS))]
     // [XmlInclude(typeof(PrTestplanPetrol6bar))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrTestplanPetrol))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrTestplanPetrolVDO))] (its class is not in the build yet)
@@ -129,5 +129,7 @@ namespace Cascade.Model.Testplans
         {
         }
         #endregion
+
+        public int Version { get; set; }
     }
 }

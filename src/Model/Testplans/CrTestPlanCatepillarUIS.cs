@@ -13,7 +13,7 @@ namespace Cascade.Model.Testplans
 
         public CrTestPlanCatepillarUIS()
         {
-            this.TestPlanName = "Catepillar UIS";
+            this.Name = "Catepillar UIS";
         }
 
         public override async Task<List<CrTestPlanStep>> GetTestPlanSteps()
@@ -22,8 +22,8 @@ namespace Cascade.Model.Testplans
             string query = "SELECT TESTPLAN_STEP_ID AS StepID, DATA_TYPE AS StepType, DESCRIPTION AS StepDescription,"
             + " MIN_ANALOG AS AnalogMin, MAX_ANALOG AS AnalogMax, MIN_ANALOG_2 AS AnalogMat2Min, MAX_ANALOG_2 AS AnalogMat2Max,"
             + " MIN_COMPENSATION AS CompensationMin, MAX_COMPENSATION AS CompensationMax,"
-            + " STEP_SUBTYPE AS SubType FROM " + this.TableName + " WHERE TESTPLAN_ID = " + this.TestPlanId + ";";
-    		DataTable stepTable = await this.ExecuteQuery(query);
+            + " STEP_SUBTYPE AS SubType FROM " + this.TestPlansTableName + " WHERE TESTPLAN_ID = " + this.Id + ";";
+    		DataTable stepTable = await GetSQLSelectResult(query);
     		// Each row becomes a measurement step when its AnalogMin or CompensationMin is
     		// positive, otherwise a preparation step; the default flags record which of the two
     		// was positive.
@@ -56,7 +56,7 @@ namespace Cascade.Model.Testplans
     			step.Position = 5;
     			step.Type = Convert.ToInt32(row_step["StepType"]);
     			step.Description = Convert.ToString(row_step["StepDescription"]);
-    			step.ID = (uint)Convert.ToInt32(row_step["StepID"]);
+    			step.Id = Convert.ToInt32(row_step["StepID"]);
     			stepReturnList.Add(step);
     			step = null;
     		}
@@ -76,15 +76,16 @@ namespace Cascade.Model.Testplans
     			}
     			i += 1;
     		}
-            this.TestPlanSteps = stepReturnList;
+            this.Steps = stepReturnList;
             return stepReturnList;
         }
 
         protected override void UpdateCorrectionReference(object sender, EventArgs e)
         {
-            this.Log("Update correction reference");
+            ErrorLogger.Log("Update correction reference");
             base.UpdateCorrectionReference(sender, e);
         }
+
 
     }
 }

@@ -345,5 +345,16 @@ namespace Cascade.Model.Testplans
         public int Repetitions { get; set; }
         public string Temp_Value { get; set; }
         public int TestTyp { get; set; }
+
+        public double CompensationMax { get; set; }
+        public double CompensationMin { get; set; }
+        public double MeasurementMax { get; set; }
+        public double MeasurementMin { get; set; }
+        public int Position { get; set; }
+        public int Type { get; set; }
+        public bool UseDefaultCompensation { get; set; }
+        public bool UseDefaultMeasurement { get; set; }
+        public double MeasurementMat2Max { get; set; }
+        public double MeasurementMat2Min { get; set; }
     }
 }

@@ -35,9 +35,9 @@ namespace Cascade.Model.Testplans
         /// </summary>
         public override async Task<List<CrTestPlanStep>> GetTestPlanSteps()
         {
-            if (TestPlanSteps != null)
+            if (Steps != null)
             {
-                return TestPlanSteps;
+                return Steps;
             }
             
             List<CrTestPlanStep> steps = new List<CrTestPlanStep>();
@@ -103,7 +103,7 @@ namespace Cascade.Model.Testplans
 
             // The list is cached only after every row has been read, so a failure partway leaves
             // the cache unset.
-            TestPlanSteps = steps;
+            Steps = steps;
             
             return steps;
         }

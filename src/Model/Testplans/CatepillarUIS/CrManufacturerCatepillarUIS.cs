@@ -11,29 +11,29 @@ namespace Cascade.Model.Testplans.CatepillarUIS
     {
         public CrManufacturerCatepillarUIS()
         {
-            Type = ManufacturerType.Catepillar;
-            Name = nameof(ManufacturerType.Catepillar);
-            TableName = "Testplan_Header";
+            ManufacturerType = ManufacturerType.MANUFACTURER_CATEPILLAR_UIS;
+            Name = "Catepillar";
+            InjectorsTableName = "Testplan_Header";
         }
 
         public override async Task<List<ICrInjector>> GetInjectorsList()
         {
             // Any cached list is returned before the database is read, so the count check below
             // never finds a cached list.
-            if (Injectors != null)
+            if (InjectorsList != null)
             {
-                return Injectors;
+                return InjectorsList;
             }
 
-            DataTable l_dt = await DBConnection.GetTable(this, "SELECT COUNT(*) AS Count FROM " + TableName);
+            DataTable l_dt = await GetSQLSelectResult("SELECT COUNT(*) AS Count FROM " + InjectorsTableName);
 
             // Reuses the cache only when its size equals the stored row count.
-            if (Injectors != null && l_dt.Rows.Count > 0 && Injectors.Count == Convert.ToInt32(l_dt.Rows[0]["Count"]))
+            if (InjectorsList != null && l_dt.Rows.Count > 0 && InjectorsList.Count == Convert.ToInt32(l_dt.Rows[0]["Count"]))
             {
-                return Injectors;
+                return InjectorsList;
             }
 
-            l_dt = await DBConnection.GetTable(this, "SELECT * FROM " + TableName);
+            l_dt = await GetSQLSelectResult("SELECT * FROM " + InjectorsTableName);
 
             List<ICrInjector> l_listInjector = new List<ICrInjector>();
 
@@ -48,16 +48,17 @@ namespace Cascade.Model.Testplans.CatepillarUIS
                 l_injector.Testplan.Version = Convert.ToInt32(dr["Version"]);
                 // Core_ID is converted to int before the uint cast, so a negative stored value
                 // wraps to a large unsigned ID.
-                l_injector.ID = (uint)Convert.ToInt32(dr["Core_ID"]);
+                l_injector.Id = (uint)Convert.ToInt32(dr["Core_ID"]);
                 l_injector.Name = dr["Draft_Name"].ToString();
                 l_injector.TestDate = Convert.ToDateTime(dr["Date"]);
                 (l_injector as CrInjectorCatepillarUIS).TestplanID = (uint)Convert.ToInt32(dr["ID"]);
                 l_listInjector.Add(l_injector);
             }
 
-            Injectors = l_listInjector;
+            InjectorsList = l_listInjector;
 
-            return Injectors;
+            return InjectorsList;
         }
+
     }
 }
