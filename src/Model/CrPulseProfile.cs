@@ -19,11 +19,11 @@ namespace Cascade.Model
     /// that is missing from this list fails to serialize.
     /// </summary>
     [Serializable()]
-    // [XmlInclude(typeof(CrPulseProfileBoschSolenoid))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrPulseProfileBoschSolenoid))]
     // [XmlInclude(typeof(CrPulseProfileBoschNewSolenoid))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrPulseProfileBoschSolenoidTwoCoil))] (its class is not in the build yet)
     [XmlInclude(typeof(CrPulseProfileBoschPiezo))]
-    // [XmlInclude(typeof(CrPulseProfileBoschUIS))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrPulseProfileBoschUIS))]
     // [XmlInclude(typeof(CrPulseProfileBridelixSolenoid))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrPulseProfileValderiaSolenoid))] (its class is not in the build yet)
     [XmlInclude(typeof(CrPulseProfileSiemensPiezo))]
@@ -182,5 +182,8 @@ namespace Cascade.Model
         public string PulseId { get; set; }
         public int Version { get; set; }
         public bool IsDeactivated { get; set; }
+
+        public string ProfileName { get; set; }
+        public uint TestplanID { get; set; }
     }
 }

@@ -1,6 +1,7 @@
 using Cascade.Model.Coding.Bosch;
 using Cascade.Model.DeviceCommunication;
 using Cascade.Model.Testplans;
+using Cascade.Resources;
 using System;
 using System.Data;
 using System.Threading.Tasks;
@@ -16,8 +17,8 @@ namespace Cascade.Model
         public CrPulseProfileBoschSolenoid()
             :base()
         {
-            this.PulseProfileType = CrPulseProfileType.Solenoid;
-            this.Name = StringLocalizer.Instance.GetLocalizedString("CrTestPlanImportBosch_Cr_4");
+            this.PulseProfileType = CrPulseProfileType.PULSE_TYPE_BOSCH;
+            this.Name = EngStrings.CrTestPlanImportBosch_Cr_4;
         }
 
         /// <summary>
@@ -27,7 +28,7 @@ namespace Cascade.Model
         {
             // Doubling single quotes keeps a name containing an apostrophe from ending the SQL
             // string literal.
-            DataTable pulseData = await this.SelectDataTableAsync("SELECT * FROM pulse_profile_data WHERE profile_name='" + (this.Name ?? string.Empty).Replace("'", "''") + "' AND profile_id=" + this.Id + ";");
+            DataTable pulseData = await this.GetSQLSelectResult("SELECT * FROM pulse_profile_data WHERE profile_name='" + (this.Name ?? string.Empty).Replace("'", "''") + "' AND profile_id=" + this.Id + ";");
             // Each row overwrites every property, so with several rows only the last one counts,
             // and with no rows the previous values remain.
             foreach (DataRow row in pulseData.Rows)
@@ -66,6 +67,16 @@ namespace Cascade.Model
             }
         }
 
+        public override async Task<CrPulseProfileUser> CloneAsUserProfile()
+        {
+            await LoadPulseProfileData();
+            return new CrPulseProfileUser
+            {
+                Name = Name, PulseProfileType = PulseProfileType, UNorm = UNorm, UBoost = UBoost, IBoost = IBoost,
+                IBeginning = IBeginning, IHold = IHold, TBeginningMax = TBeginningMax, TMinHold = TMinHold
+            };
+        }
+
         [XmlIgnore]
         public double UClose { get; set; }
         [XmlIgnore]
@@ -82,5 +93,9 @@ namespace Cascade.Model
         public int TBeginningMax { get; set; }
         [XmlIgnore]
         public int TMinHold { get; set; }
+
+        public double CloseTime { get; set; }
+        public double PulseEnd { get; set; }
+        public double PulseStart { get; set; }
     }
 }

@@ -103,15 +103,15 @@ public class CrPulseProfileBoschUIS : CrPulseProfile, IBipSettings, IBridelixPul
 
 	public override async Task LoadPulseProfileData()
 	{
-		DataTable testPlanPulseProfileTable = await this.GetTestplanPulseProfileTable(base.TestplanID);
+		DataTable testPlanPulseProfileTable = await this.GetSQLSelectResult("SELECT * FROM testplan_pulse_profiles WHERE testplan_id = " + base.TestplanID);
 		// Each row overwrites every field, so the last row wins. With an empty table, all fields
 		// keep their previous values.
 		foreach (DataRow dataRow in testPlanPulseProfileTable.Rows)
 		{
-			this.UNorm = ReadDatabaseDouble(dataRow[DatabaseNaming.CR_U_NORM]);
-			this.UClose = ReadDatabaseDouble(dataRow[DatabaseNaming.CR_U_CLOSE]);
-			this.UBoost = ReadDatabaseDouble(dataRow[DatabaseNaming.CR_U_BOOST]);
-			this.IBoost = ReadDatabaseDouble(dataRow[DatabaseNaming.CR_I_BOOST]);
+			this.UNorm = GetDoubleFromNull(dataRow[DatabaseNaming.CR_U_NORM]);
+			this.UClose = GetDoubleFromNull(dataRow[DatabaseNaming.CR_U_CLOSE]);
+			this.UBoost = GetDoubleFromNull(dataRow[DatabaseNaming.CR_U_BOOST]);
+			this.IBoost = GetDoubleFromNull(dataRow[DatabaseNaming.CR_I_BOOST]);
 			// Taken from the raw database boost current before any later adjustment.
 			this.IBeginning = this.IBoost;
 			// Convert.ToInt32 throws on DBNull, so a missing column value aborts the whole load.
@@ -143,7 +143,7 @@ public class CrPulseProfileBoschUIS : CrPulseProfile, IBipSettings, IBridelixPul
 
 	public CrPulseProfileBoschUIS()
 	{
-		base.ProfileType = CrPulseProfileType.BoschUIS;
+		base.PulseProfileType = CrPulseProfileType.PULSE_TYPE_BOSCH_UIS;
 		base.ProfileName = "CrPulseProfileBoschUIS";
 	}
 

@@ -12,10 +12,10 @@ namespace Cascade.Model.Testplans
     /// entry, Serialize and Deserialize fail for that type.
     /// </summary>
     [Serializable]
-    // [XmlInclude(typeof(CrInjectorBosch))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrInjectorBosch))]
     // [XmlInclude(typeof(CrInjectorBoschNew))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrInjectorBoschSolenoid))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrInjectorBoschPiezo))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrInjectorBoschSolenoid))]
+    [XmlInclude(typeof(CrInjectorBoschPiezo))]
     // [XmlInclude(typeof(CrInjectorBridelix))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrInjectorBridelixC3i))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrInjectorBridelixC4i))] (its class is not in the build yet)
@@ -55,6 +55,8 @@ namespace Cascade.Model.Testplans
         public string Code { get; set; }
 
         public int Correction { get; set; }
+
+        public uint SortId { get; set; }
 
         // The maker's numbers of the injector as the factory database gives them.
         public string ManufacturerPartNumber { get; set; }
@@ -366,5 +368,9 @@ namespace Cascade.Model.Testplans
         public DateTime ImportDate { get; set; }
         public string SerialNumber { get; set; }
         public DateTime TestDate { get; set; }
+
+        public string CrInjCode2 { get; set; }
+        public InjectorType InjectorType { get; set; }
+        public CrInjectorParameters Parameters { get; set; } = new CrInjectorParameters();
     }
 }

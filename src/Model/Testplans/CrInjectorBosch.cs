@@ -6,7 +6,7 @@ using Cascade.Model.Coding.Bosch;
 
 namespace Cascade.Model.Testplans
 {
-    public abstract class CrInjectorBosch : CrInjector
+    public class CrInjectorBosch : CrInjector
     {
         private string ojj;
         public uint CodeType;
@@ -59,11 +59,11 @@ namespace Cascade.Model.Testplans
 
         public override async Task<List<CrTestPlan>> GetTestplansList()
         {
-            if (CrInjectorHelpers.GetTestPlans(this) != null)
+            if (TestplansList != null)
             {
-                return CrInjectorHelpers.GetTestPlans(this);
+                return TestplansList;
             }
-            DataTable table = await Fill(string.Concat(new string[]
+            DataTable table = await GetSQLSelectResult(string.Concat(new string[]
             {
                 "SELECT * FROM InjectorTests WHERE inj_id=",
                 IdentCodeTrim,
@@ -77,18 +77,25 @@ namespace Cascade.Model.Testplans
                 CrTestPlanBosch testPlan = new CrTestPlanBosch();
                 if (CodingPointsPerInjector > 0)
                 {
-                    CrTestplanHelpers.SetTestPlanType(testPlan, TestPlanType.Coding);
+                    testPlan.TestPlanType = TestPlanType.TESTPLAN_TYPE_CODING;
                     CodingEnabled = true;
                 }
                 else
                 {
-                    CrTestplanHelpers.SetTestPlanType(testPlan, TestPlanType.Standard);
+                    testPlan.TestPlanType = TestPlanType.TESTPLAN_TYPE_CHECK;
                 }
-                CrTestplanHelpers.SetID(testPlan, Id);
+                testPlan.Id = Id;
                 testPlans.Add(testPlan);
             }
-            CrInjectorHelpers.SetTestPlans(this, testPlans);
+            TestplansList = testPlans;
             return testPlans;
         }
+
+        public bool CodingEnabled { get; set; }
+        public int CodingPointsPerInjector { get; set; }
+        public string IdentCodeTrim { get; set; }
+        public string BarCode { get; set; }
+        public double ISAMinLeakageCurrent { get; set; }
+        public string ISARankVariationMinFlow { get; set; }
     }
 }

@@ -13,7 +13,7 @@ namespace Cascade.Model.Testplans
     /// <summary>
     /// Контейнер тестплана
     /// </summary>
-    // [XmlInclude(typeof(CrManufacturerBosch))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrManufacturerBosch))]
     // [XmlInclude(typeof(CrManufacturerBoschNew))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrManufacturerBoschUIS))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrManufacturerBridelix))] (its class is not in the build yet)

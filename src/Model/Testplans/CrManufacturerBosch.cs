@@ -21,20 +21,20 @@ namespace Cascade.Model.Testplans
         {
             // The plan table's first row holds the injector count the cached list is checked
             // against.
-            DataTable testPlanDataTable = await ReadDataTableAsync(string.Concat("TestPlanInjector", Id));
+            DataTable testPlanDataTable = await GetSQLSelectResult(string.Concat("TestPlanInjector", Id));
             // Reuse the cached list only when its size matches that count; an empty plan table
             // always forces a reload.
-            if(Model != null && testPlanDataTable.Rows.Count > 0 && Model.Count == Convert.ToInt32(testPlanDataTable.Rows[0]["TestPlanInjName_S"]))
+            if(InjectorsList != null && testPlanDataTable.Rows.Count > 0 && InjectorsList.Count == Convert.ToInt32(testPlanDataTable.Rows[0]["TestPlanInjName_S"]))
             {
-                return Model;
+                return InjectorsList;
             }
 
-            DataTable uisInjectorTable = await ReadDataTableAsync(string.Concat("ISAInjector", Id));
+            DataTable uisInjectorTable = await GetSQLSelectResult(string.Concat("ISAInjector", Id));
             var injectors = new List<ICrInjector>();
 
             foreach(DataRow injectRow in uisInjectorTable.Rows)
             {
-                ICrInjector newInjector;
+                CrInjector newInjector;
                 // The status value picks between the piezo and solenoid injector types, each with
                 // its own pulse profile and correction column.
                 if(Convert.ToInt32(injectRow["ISA_IStatus"]) == EmbeddedData.GetInt(68))
@@ -75,8 +75,8 @@ namespace Cascade.Model.Testplans
             }
 
             // Cache the result so the next call can skip the database if the count still matches.
-            Model = injectors;
-            return Model;
+            InjectorsList = injectors;
+            return InjectorsList;
         }
     }
 }

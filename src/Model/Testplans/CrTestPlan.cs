@@ -14,7 +14,7 @@ namespace Cascade.Model.Testplans
     /// or serializing or loading it fails.
     /// </summary>
     [Serializable]
-    // [XmlInclude(typeof(CrTestPlanBosch))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrTestPlanBosch))]
     // [XmlInclude(typeof(CrTestPlanBoschNew))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanBridelix))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanBridelixC2I))] (its class is not in the build yet)

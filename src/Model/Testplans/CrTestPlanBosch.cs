@@ -18,9 +18,9 @@ namespace Cascade.Model.Testplans
         /// <inheritdoc/>
         public async override Task<List<CrTestPlanStep> > GetTestPlanSteps()
         {
-            // Each row becomes one step, and steps are appended to the existing TestPlanSteps list
+            // Each row becomes one step, and steps are appended to the existing Steps list
             // in table order.
-            DataTable testPlanDataTable = await DBEngine.ReadDataTableAsync("TestPlan1", "Kunststoffhouder");
+            DataTable testPlanDataTable = await GetSQLSelectResult("SELECT * FROM TestPlan1 ORDER BY Kunststoffhouder");
             foreach (DataRow testPlanRow in testPlanDataTable.Rows)
             {
                 CrTestPlanStep newStep;
@@ -51,7 +51,7 @@ namespace Cascade.Model.Testplans
                         newStep = new CrTestPlanStepDelay();
                         break;
                     case "PSAU":
-                        newStep = new CrTestPlanStepBoschUIS();
+                        newStep = new BoschUIS.CrTestPlanStepBoschUIS();
                         break;
                     case "Retrieve":
                         newStep = new CrTestPlanStepRetrieve();
@@ -68,11 +68,11 @@ namespace Cascade.Model.Testplans
                 newStep.Description = testPlanRow.Field<string>("IMA_Name");
                 newStep.IsEnabled = testPlanRow.Field<bool>("IMA_IsEnabled");                
                 // Correction changes from any step go through this plan's handler.
-                newStep.UpdateCorrection += UpdateCorrectionReference;
-                TestPlanSteps.Add(newStep);
+                newStep.UpdateCorrectionReference += UpdateCorrectionReference;
+                Steps.Add(newStep);
             }   
             
-            return TestPlanSteps;
+            return Steps;
         }
 
         /// <summary>
@@ -83,13 +83,13 @@ namespace Cascade.Model.Testplans
         protected override void UpdateCorrectionReference(object sender, EventArgs e)
         {
             // Log first, then let the base class pass the change on to the test plan.
-            WriteLog("UpdateCorrectionReference");
+            ErrorLogger.Log("UpdateCorrectionReference");
             base.UpdateCorrectionReference(sender, e);
         }
 
         private async Task<List<CrTestPlanStep> > GetTestPlanStepsUis()
         {
-            return await CrPulseProfileBoschPiezo.GetTestPlanSteps(this);
+            return await base.GetTestPlanSteps();
         }
     }
 }

@@ -27,6 +27,13 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrTestPlanStepInjectorConditioning))]
     [XmlInclude(typeof(CrTestPlanStepFenberen))]
     [XmlInclude(typeof(CrTestPlanStepMainInjection))]
+    [XmlInclude(typeof(CrTestPlanStepReset))]
+    [XmlInclude(typeof(CrTestPlanStepBoschHV))]
+    [XmlInclude(typeof(CrTestPlanStepReload))]
+    [XmlInclude(typeof(CrTestPlanStepDelay))]
+    [XmlInclude(typeof(CrTestPlanStepRetrieve))]
+    [XmlInclude(typeof(CrTestPlanStepException))]
+    [XmlInclude(typeof(BoschUIS.CrTestPlanStepBoschUIS))]
     public class CrTestPlanStep : ICrTestPlanStep, ICorrectionsTargetInterface
     {
         #region ICrTestStep Interface
@@ -113,6 +120,7 @@ namespace Cascade.Model.Testplans
 
         // Sweep step timings and counts of the Fenberen plans.
         public int Id { get; set; }
+        public uint SortId { get; set; }
         public int NozzleId { get; set; }
         public int RepetitionCount { get; set; }
         public int InjectorCount { get; set; }
@@ -356,5 +364,7 @@ namespace Cascade.Model.Testplans
         public bool UseDefaultMeasurement { get; set; }
         public double MeasurementMat2Max { get; set; }
         public double MeasurementMat2Min { get; set; }
+
+        public bool IsEnabled { get; set; }
     }
 }
