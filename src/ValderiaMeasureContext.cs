@@ -4,6 +4,11 @@ using Cascade.Model.Coding.Valderia;
 internal sealed class ValderiaMeasureContext : ValderiaCodeEncoder
 {
     /// <summary>
+    /// Identification of the injector the code is built for.
+    /// </summary>
+    public string ProductionInjectorID;
+
+    /// <summary>
     /// Split a code into its status and measured step values.
     /// </summary>
     /// <param name="code"></param>

@@ -53,6 +53,9 @@ namespace Cascade.Resources
         public static string BipMeasurementNumberOfBits => ResourceManager.GetString("BipMeasurementNumberOfBits", Culture);
         public static string BipMeasurementRbfadBasedConditioning => ResourceManager.GetString("BipMeasurementRbfadBasedConditioning", Culture);
         public static string BipMeasurementValueBytes => ResourceManager.GetString("BipMeasurementValueBytes", Culture);
+        public static string BoschOffsetTemperature => ResourceManager.GetString("BoschOffsetTemperature", Culture);
+        public static string BoschQuantisation => ResourceManager.GetString("BoschQuantisation", Culture);
+        public static string BoschRemarkOffset => ResourceManager.GetString("BoschRemarkOffset", Culture);
         public static string Calculation_Failed => ResourceManager.GetString("Calculation_Failed", Culture);
         public static string Checked => ResourceManager.GetString("Checked", Culture);
         public static string CodeNotConfigured => ResourceManager.GetString("CodeNotConfigured", Culture);
@@ -134,6 +137,7 @@ namespace Cascade.Resources
         public static string Temperature => ResourceManager.GetString("Temperature", Culture);
         public static string TextFileDialogFilter => ResourceManager.GetString("TextFileDialogFilter", Culture);
         public static string TriggerTimeout => ResourceManager.GetString("TriggerTimeout", Culture);
+        public static string Valderia_IDWIdString => ResourceManager.GetString("Valderia_IDWIdString", Culture);
         public static string WriteIuvaData => ResourceManager.GetString("WriteIuvaData", Culture);
         public static string WriteSerialPopupText => ResourceManager.GetString("WriteSerialPopupText", Culture);
     }

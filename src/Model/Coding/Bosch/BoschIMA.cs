@@ -12,7 +12,6 @@ namespace Cascade.Model.Coding.Bosch
 
         public BoschIMA()
         {
-            injector = new CrInjectorBosch(string.Empty) { CrTestOverview = new CrTestOverview() };
         }
 
         public BoschIMA(CrInjectorBosch injector)
@@ -24,7 +23,7 @@ namespace Cascade.Model.Coding.Bosch
         {
             get
             {
-                return CodeType.B1_B2_B12;
+                return CodeType.BOSCH_IMA;
             }
         }
 
@@ -40,15 +39,15 @@ namespace Cascade.Model.Coding.Bosch
         {
             string result = string.Empty;
 
-            foreach (CrTestPlanStep item in injector.CrTestOverview.TestPlan.Steps)
+            foreach (CrTestPlanStep item in injector.Testplan.Steps)
             {
                 // This loop only finds the ISA step and then stops. It has no effect on the code
                 // that is returned.
-                if (item is CrTestPlanStepBoschISA && item.StepResults.Count(r => r.ResultNo == resultNo) > 0)
+                if (item is CrTestPlanStepBoschISA isa && isa.Results != null && isa.Results.Count(r => r.ResultNumber == resultNo) > 0)
                     break;
             }
 
-            result = GetBoschCodeFromOffsets(resultNo);
+            result = GetBoschCodeFromOffsets(Channel, resultNo);
 
             return result;
         }
@@ -93,22 +92,19 @@ namespace Cascade.Model.Coding.Bosch
             //for all results
             foreach (CrTestPlanStepMeasureBosch measureStep in testplanBosch.Steps.OfType<CrTestPlanStepMeasureBosch>())
             {
-                // Measurement numbers are 1-based, so every result from 1 up to NoOfMeasurements
-                // is checked for this channel.
-                for (int resultNo = 1; resultNo <= measureStep.NoOfMeasurements; resultNo++)
+                // Every result set of the step is checked for this channel.
+                foreach (CrTestPlanStepResult stepResult in measureStep.Results ?? new ResultsList())
                 {
-                    // A step without a target value has no tolerance band, so its results are not
+                    // A step without a coding flow has no tolerance band, so its results are not
                     // checked at all.
-                    if (measureStep.TargetValue != null)
+                    if (measureStep.FlowCoding > 0)
                     {
-                        List<FlowChannelMeasurementResult> results = injector.GetMeasurementsByResultNo(resultNo);
-
-                        FlowChannelMeasurementResult firstResult = results.Find(r => r.Channel == channel);
+                        FlowChannelMeasurementResult firstResult = stepResult.Channels.Find(r => r.ChannelNumber == channel);
                         // A missing result for this channel counts as out of tolerance, so
                         // incomplete data makes the whole check fail.
                         bool valid = firstResult != null;
                         if (valid)
-                            valid = firstResult.Result >= measureStep.TargetValue - measureStep.MinusTolerance && firstResult.Result <= measureStep.TargetValue + measureStep.PlusTolerance;
+                            valid = firstResult.FlowRate >= measureStep.FlowCoding - measureStep.FlowCodingToleranceMin && firstResult.FlowRate <= measureStep.FlowCoding + measureStep.FlowCodingToleranceMax;
 
                         if (!valid)
                             return false;
@@ -121,43 +117,61 @@ namespace Cascade.Model.Coding.Bosch
 
         public List<BoschOffsetBase> GetBoschOffsetsFromCode(string code)
         {
-            List<BoschOffsetBase> boschOffsets = new List<BoschOffsetBase>();
-            double codingMultiplier = 0;
-
             // Without a Bosch test plan there are no offsets to decode, so an empty list is
             // returned.
-            if (injector.CrTestPlanBosch == null)
+            if (injector.Testplan == null)
                 return new List<BoschOffsetBase>();
-            BoschCodeBuilder codIdString = injector.CodeType.GetIdentifier();
+            BoschCodeBuilder codIdString = new BoschCodeBuilder(injector.CodeType);
+            return codIdString.FilterOffsets(code, GetCodeEntries(null, 0));
+        }
 
-            codingMultiplier = injector.CodingMultiplier;
+        /// <summary>
+        /// Builds the code from the measured results: each coding step's offset is its measured
+        /// flow minus its coding flow.
+        /// </summary>
+        public string GetBoschCodeFromOffsets(int channel, int resultNo)
+        {
+            return new BoschCodeBuilder(injector.CodeType).BuildDescription(GetCodeEntries(channel, resultNo));
+        }
+
+        /// <summary>
+        /// The code's entries: one offset per coding step, then the quantisation and the entries of
+        /// the injector's code type. With a channel, each step offset takes the measured value.
+        /// </summary>
+        private List<BoschOffsetBase> GetCodeEntries(int? channel, int resultNo)
+        {
+            List<BoschOffsetBase> boschOffsets = new List<BoschOffsetBase>();
+            double codingMultiplier = injector.IMAQuantifier;
             // Offsets are added in the order of the measurement steps, and that order sets the
             // order of the entries in the decoded list.
-            foreach (CrTestPlanStepMeasureBosch measurementStep in injector.CrTestPlanBosch.Steps.OfType<CrTestPlanStepMeasureBosch>().Where(s => s.BoschOffset != null))
+            foreach (CrTestPlanStepMeasureBosch measurementStep in injector.Testplan.Steps.OfType<CrTestPlanStepMeasureBosch>().Where(s => s.IMACodePoint != null))
             {
-                boschOffsets.Add(new BoschOffset(measurementStep.BoschOffset) { Quantisation = null });
+                BoschOffset offset = new BoschOffset(measurementStep.IMACodePoint);
+                if (channel.HasValue)
+                    offset.Value = measurementStep.Results.First(r => r.ResultNumber == resultNo).Channels.Find(c => c.ChannelNumber == channel.Value).FlowRate - measurementStep.FlowCoding;
+                boschOffsets.Add(offset);
             }
 
             // B1, B2, B12, B14 and B16 use the BoschQS2 quantisation entry and every other code
             // type uses BoschQS. In both cases the entry follows the step offsets and carries the
             // injector's coding multiplier.
-            if (injector.CodeType == CodeType.B1 || injector.CodeType == CodeType.B2 || injector.CodeType == CodeType.B12 || injector.CodeType == CodeType.B14 || injector.CodeType == CodeType.B16)
-                boschOffsets.Add(new BoschQS2(Cascade.Resources.Properties.Resources.BoschQuantisation) { Quantisation = codingMultiplier });
+            if (injector.CodeType == 1 || injector.CodeType == 2 || injector.CodeType == 12 || injector.CodeType == 14 || injector.CodeType == 16)
+                boschOffsets.Add(new BoschQS2(Strings.BoschQuantisation) { Quantization = codingMultiplier });
             else
-                boschOffsets.Add(new BoschQS(Cascade.Resources.Properties.Resources.BoschQuantisation) { Quantisation = codingMultiplier });
+                boschOffsets.Add(new BoschQS(Strings.BoschQuantisation) { Quantization = codingMultiplier });
 
             // Only B12 adds a remark entry, placed after the quantisation entry.
-            if (injector.CodeType == CodeType.B12)
+            if (injector.CodeType == 12)
             {
-                boschOffsets.Add(new BoschOffset(Cascade.Resources.Properties.Resources.BoschRemarkOffset) { Quantisation = null });
+                boschOffsets.Add(new BoschOffset(Strings.BoschRemarkOffset));
             }
             // Piezo injectors get a temperature offset as the last entry, with a fixed best-fit
             // run id.
             if (injector is CrInjectorBoschPiezo)
             {
-                boschOffsets.Add(new BoschOffset(Cascade.Resources.Properties.Resources.BoschOffsetTemperature) { BestFitRunId = 185 });
+                boschOffsets.Add(new BoschOffset(Strings.BoschOffsetTemperature) { BestFitRunId = 185 });
             }
-            return BoschOffsetBase.GetBoschCodeFromOffsets(codIdString, code, boschOffsets);
+            return boschOffsets;
 
         }
     }

@@ -13,6 +13,10 @@ namespace Cascade.Model.Coding.Bosch
         /// Step size carried by the quantisation entry; the code builder hands it to every offset.
         /// </summary>
         public double? Quantization;
+        /// <summary>
+        /// The run whose best fit gives this offset (set for the piezo temperature offset).
+        /// </summary>
+        public int BestFitRunId;
         public BoschOffsetBase(string name)
         {
             Name = name;

@@ -11,7 +11,7 @@ namespace Cascade.Model.Coding.Bridelix
     public class BridelixC2iTarget : BridelixTarget
     {
         [System.Xml.Serialization.XmlElement("PressureTargets")]
-        public List<Target> Targets { get => targets; set => targets = value; }
+        public List<Target> Targets { get => targets; set { targets = value; OnGraphItemChanged(); } }
         private List<Target> targets;
 
         private readonly string[] colors =
@@ -30,16 +30,8 @@ namespace Cascade.Model.Coding.Bridelix
 
         public BridelixC2iTarget() : base()
         {
-            // GraphTraces depends on Targets, so replacing the list must refresh the plot.
-            PropertyChanged += (s, e) =>
-            {
-                switch (e.PropertyName)
-                {
-                    case nameof(Targets):
-                        RaisePropertyChanged(nameof(GraphTraces));
-                        break;
-                }
-            };
+            // The graph traces depend on Targets, so replacing the list refreshes the plot (see
+            // the Targets setter).
         }      
 
         public override List<TraceWithBounds> GetGraphTraces()
@@ -53,8 +45,8 @@ namespace Cascade.Model.Coding.Bridelix
                 {
                     GlobalTraceColor = colors[color_index],
                     ResultTraces = [],
-                    LowerBound = [],
-                    UpperBound = [],
+                    LowerBoundTrace = [],
+                    UpperBoundTrace = [],
                 };
 
                 var result_trace  = new ResultTrace()
@@ -65,12 +57,12 @@ namespace Cascade.Model.Coding.Bridelix
 
                 // A target without curves still gets an empty plot, so color and plot order stay
                 // aligned with Targets.
-                var skip = pressure_target.TargetCurves == null;
+                var skip = pressure_target.TargetCurve?.TargetCurvePoints == null;
 
                 if(!skip)
                 {
-                    var lower_width_1 = pressure_target.OpeningPulseWidth1 + pressure_target.GetLowerFlowOffset(BridelixTargetPulseType.Low);
-                    var lower_width_2 = pressure_target.OpeningPulseWidth2 + pressure_target.GetLowerFlowOffset(BridelixTargetPulseType.High);
+                    var lower_width_1 = pressure_target.PilotPulseWidth + pressure_target.PulseOffsetNegativeLimit(BridelixTargetPulseType.PilotPulse);
+                    var lower_width_2 = pressure_target.MainPulseWidth + pressure_target.PulseOffsetNegativeLimit(BridelixTargetPulseType.MainPulse);
 
                     // The bound line runs through (lower_width_1, 0) and (lower_width_2, 20), so
                     // flow = lower_gradient * width + lower_offset. Example: widths 200 and 600
@@ -79,26 +71,26 @@ namespace Cascade.Model.Coding.Bridelix
                     var lower_gradient = 20.0 / (lower_width_2 - lower_width_1);
                     var lower_offset = -lower_gradient * lower_width_1;
 
-                    var upper_width_1 = pressure_target.OpeningPulseWidth1 + pressure_target.GetUpperFlowOffset(BridelixTargetPulseType.Low);
-                    var upper_width_2 = pressure_target.OpeningPulseWidth2 + pressure_target.GetUpperFlowOffset(BridelixTargetPulseType.High);
+                    var upper_width_1 = pressure_target.PilotPulseWidth + pressure_target.PulseOffsetPositiveLimit(BridelixTargetPulseType.PilotPulse);
+                    var upper_width_2 = pressure_target.MainPulseWidth + pressure_target.PulseOffsetPositiveLimit(BridelixTargetPulseType.MainPulse);
 
                     var upper_gradient = 20.0 / (upper_width_2 - upper_width_1);
                     var upper_offset = -upper_gradient * upper_width_1;
 
-                    var only_target_points  = pressure_target.TargetCurves.ToList();
+                    var only_target_points  = pressure_target.TargetCurve.TargetCurvePoints.ToList();
 
                     foreach (var target_point in only_target_points) 
                     {
                         // The shift is the gap between the nominal line's width and the bound
                         // line's width at this flow. Subtracting it moves the measured point
                         // sideways by the same amount the bound line sits from the nominal line.
-                        var lower_shift = GetWidth(pressure_target.Pressure, target_point.FlowRate) - (target_point.FlowRate - lower_offset) / lower_gradient;
-                        plot.LowerBound.Add(new System.Windows.Point(target_point.PulseWidth - lower_shift, target_point.FlowRate));
+                        var lower_shift = GetWidth(pressure_target.Pressure, target_point.Delivery) - (target_point.Delivery - lower_offset) / lower_gradient;
+                        plot.LowerBoundTrace.Add(new System.Windows.Point(target_point.PulseWidth - lower_shift, target_point.Delivery));
 
-                        var upper_shift = GetWidth(pressure_target.Pressure, target_point.FlowRate) - (target_point.FlowRate - upper_offset) / upper_gradient;
-                        plot.UpperBound.Add(new System.Windows.Point(target_point.PulseWidth - upper_shift, target_point.FlowRate));
+                        var upper_shift = GetWidth(pressure_target.Pressure, target_point.Delivery) - (target_point.Delivery - upper_offset) / upper_gradient;
+                        plot.UpperBoundTrace.Add(new System.Windows.Point(target_point.PulseWidth - upper_shift, target_point.Delivery));
 
-                        result_trace.Trace.Add(target_point.ToPoint());
+                        result_trace.Trace.Add(target_point.CurvePoint);
                     }
 
                     plot.ResultTraces.Add(result_trace);
@@ -113,10 +105,10 @@ namespace Cascade.Model.Coding.Bridelix
 
         private Tuple<double, double> GetLine(Target t)
         {
-            // The nominal line passes through (OpeningPulseWidth1, 0) and (OpeningPulseWidth2,
+            // The nominal line passes through (PilotPulseWidth, 0) and (MainPulseWidth,
             // 20). It returns (gradient, offset) with flow = m * width + c.
-            var m = (20.0 - 0.0) / (t.OpeningPulseWidth2 - t.OpeningPulseWidth1);
-            var c = 0.0 - t.OpeningPulseWidth1 * m;
+            var m = (20.0 - 0.0) / (t.MainPulseWidth - t.PilotPulseWidth);
+            var c = 0.0 - t.PilotPulseWidth * m;
 
             return Tuple.Create(m, c);
         }

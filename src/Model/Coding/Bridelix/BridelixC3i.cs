@@ -24,14 +24,13 @@ namespace Cascade.Model.Coding.Bridelix
             }
         }
 
-        public override CodeType CodeType => CodeType.BridelixC3i;
+        public override CodeType CodeType => CodeType.BRIDELIX_C3I;
 
         public override string GetCode(int Channel, int resultNo)
         {
             var options = new CalibrationData();
-            // Clamping is enabled when either the standard calculation option or the C3i
-            // retrimming option is set on the test plan.
-            options.ClampEnabled = TestPlan.TestplanProperties.CodeCalulationOption(CodeCalulationOptions.Standard) | TestPlan.TestplanProperties.CodeCalulationOption(CodeCalulationOptions.C3iAllowRetrimming);
+            // Clamping is enabled when wider tolerances are allowed for the calculation.
+            options.ClampEnabled = CalculationOptions.Contains(CodeCalulationOptions.ALLOW_WIDER_TOLERANCES);
 
             // Early flow is checked before the target, so an injector with early flow reports
             // UNDEFINED even when no coding target exists.
@@ -46,8 +45,8 @@ namespace Cascade.Model.Coding.Bridelix
             string s = "";
             try
             {
-                var results = CalculateC3iParameters(Channel);
-                s = claDC3.C3ICalculator.GetC3iCoding(options, results);
+                var results = CalculateC3iParameters(resultNo, Channel);
+                s = options.BuildResultMessage(results);
             }
             catch (Exception)
             {
@@ -68,18 +67,18 @@ namespace Cascade.Model.Coding.Bridelix
             {
                 // Steps are matched only by rail pressure, so every measure step at that pressure
                 // is a candidate.
-                var steps = injector.TestPlan.GetSteps.OfType<CrTestPlanStepMeasure>().ToList().FindAll(y => y.StepPressure == pressure);
+                var steps = injector.Testplan.Steps.OfType<CrTestPlanStepMeasure>().ToList().FindAll(y => y.Pressure == pressure);
                 if (steps.Count > 0)
                 {
-                    if (steps.First(y => y.IsActive).Results == null)
+                    if (steps.First(y => y.IsFlowMeasurementActive).Results == null)
                         continue;
 
-                    if (steps.First(y => y.IsActive).Results.Count > 0)
+                    if (steps.First(y => y.IsFlowMeasurementActive).Results.Count > 0)
                     {
                         var result = steps.First().Results.First();
-                        if (result.IsChannelMeasured(channel_no))
+                        if (result.DoesChannelHaveResult(channel_no))
                         {
-                            if (result.GetChannelResult(channel_no).MeasuredFlow > 180)
+                            if (result.GetChannel(channel_no).FlowRate > 180)
                                 return true;
                         }
                     }
@@ -105,10 +104,10 @@ namespace Cascade.Model.Coding.Bridelix
                     {
                         // Steps with no results, or whose result list does not contain this
                         // channel, add to neither count.
-                        if (step.Results[resultno - 1].FlowChannelMeasurementResults.Find(x => x.ChannelNo == channel) != null)
+                        if (step.Results[resultno - 1].Channels.Find(x => x.ChannelNumber == channel) != null)
                         {
                             C35L_count++;
-                            if (step.Results[resultno - 1].FlowChannelMeasurementResults.Find(x => x.ChannelNo == channel).MeasuredFlow < 58)
+                            if (step.Results[resultno - 1].Channels.Find(x => x.ChannelNumber == channel).FlowRate < 58)
                                 C35R_count++;
                         }
                     }
@@ -123,10 +122,10 @@ namespace Cascade.Model.Coding.Bridelix
         /// </summary>
         public override bool AreAllResultsMeasured(int resultno, int channel, CrTestPlan plan)
         {
-            var MainSteps = plan.GetSteps.OfType<CrTestPlanStepMeasure>().Where(x => x.StepName == "BOSCH_C3i_Main_Stabil");
-            var PreSteps = MainSteps.Where(x => x.StepPressure == 400);
-            var PostSteps = MainSteps.Where(x => x.StepPressure == 800);
-            var CMaxSteps = MainSteps.Where(x => x.StepPressure == 1600);
+            var MainSteps = plan.Steps.OfType<CrTestPlanStepMeasure>().Where(x => x.Name == "BOSCH_C3i_Main_Stabil");
+            var PreSteps = MainSteps.Where(x => x.Pressure == 400);
+            var PostSteps = MainSteps.Where(x => x.Pressure == 800);
+            var CMaxSteps = MainSteps.Where(x => x.Pressure == 1600);
 
             var PostC35 = GetMeasuredResultsNo(PostSteps, channel, resultno);
             var PreC35 = GetMeasuredResultsNo(PreSteps, channel, resultno);
@@ -145,10 +144,10 @@ namespace Cascade.Model.Coding.Bridelix
         /// </summary>
         public override bool AreResultsValid(int resultno, int channel, CrTestPlan plan)
         {
-            var MainSteps = plan.GetSteps.OfType<CrTestPlanStepMeasure>().Where(x => x.StepName == "BOSCH_C3i_Main_Stabil");
-            var PreSteps = MainSteps.Where(x => x.StepPressure == 400);
-            var PostSteps = MainSteps.Where(x => x.StepPressure == 800);
-            var CMaxSteps = MainSteps.Where(x => x.StepPressure == 1600);
+            var MainSteps = plan.Steps.OfType<CrTestPlanStepMeasure>().Where(x => x.Name == "BOSCH_C3i_Main_Stabil");
+            var PreSteps = MainSteps.Where(x => x.Pressure == 400);
+            var PostSteps = MainSteps.Where(x => x.Pressure == 800);
+            var CMaxSteps = MainSteps.Where(x => x.Pressure == 1600);
 
             var PostC35 = GetMeasuredResultsNo(PostSteps, channel, resultno);
             var CMaxC35 = GetMeasuredResultsNo(CMaxSteps, channel, resultno);
@@ -173,7 +172,7 @@ namespace Cascade.Model.Coding.Bridelix
                 c3i_injector = value;
                 if (coding_target != null)
                     return;
-                coding_target = injector.CalculatedTarget as BridelixC3iTarget;
+                coding_target = injector.CodingTarget as BridelixC3iTarget;
                 if (coding_target != null)
                     coding_target.C3i = this;
             }
@@ -228,7 +227,7 @@ namespace Cascade.Model.Coding.Bridelix
             foreach (var q2_ in points_2)
             {
                 // This fit does not depend on the candidate, so every pass fits the same line.
-                var q2_q1 = LeastSquare.CalculateLeastSqare(curve.FindAll(p => p.X > q1 && p.X <= q2));
+                var q2_q1 = new LeastSquare(curve.FindAll(p => p.X > q1 && p.X <= q2));
                 var response = estimate_q3q4_response(curve.FindAll(p => p.X >= q1 && p.X < q2_.X), q2_q1);
 
                 if (response < response_with_q3_fixed)
@@ -244,7 +243,7 @@ namespace Cascade.Model.Coding.Bridelix
 
             foreach (var q3_ in points_2)
             {
-                var q4_q3 = LeastSquare.CalculateLeastSqare(curve.FindAll(p => p.X >= q3 && p.X < q4));
+                var q4_q3 = new LeastSquare(curve.FindAll(p => p.X >= q3 && p.X < q4));
                 var response = estimate_q3q4_response(curve.FindAll(p => p.X < q4 && p.X >= q3_.X), q4_q3);
 
                 if (response < response_with_q3_fixed)
@@ -275,19 +274,19 @@ namespace Cascade.Model.Coding.Bridelix
             public PressureCurves(CrInjectorBridelixC3i injector, int channel, int resultno)
             {
                 this.Injector = injector;
-                var planc3i = injector.TestPlan as CrTestPlanBridelixC3I;
+                var planc3i = injector.Testplan;
                 this.curve_400bar = new PressureCurveDetails();
                 this.curve_800bar = new PressureCurveDetails();
                 this.curve_pmax = new PressureCurveDetails();
-                this.curve_400bar.curvePoints = planc3i.GetValveCurve(resultno, channel, 400);
-                this.curve_800bar.curvePoints = planc3i.GetValveCurve(resultno, channel, 800);
-                this.curve_pmax.curvePoints = planc3i.GetValveCurve(resultno, channel, 1600);
+                this.curve_400bar.curvePoints = GetValveCurve(planc3i, resultno, channel, 400);
+                this.curve_800bar.curvePoints = GetValveCurve(planc3i, resultno, channel, 800);
+                this.curve_pmax.curvePoints = GetValveCurve(planc3i, resultno, channel, 1600);
                 this.curve_pmax.curveParams =
-                    TestStep.CalculateLinearParametersForCurve(curve_pmax.curvePoints, 1600, injector);
+                    CalculateLinearParametersForCurve(curve_pmax.curvePoints, 1600, injector);
                 this.curve_800bar.curveParams =
-                    TestStep.CalculateLinearParametersForCurve(curve_pmax.curvePoints, 800, injector);
+                    CalculateLinearParametersForCurve(curve_pmax.curvePoints, 800, injector);
                 this.curve_400bar.curveParams =
-                    TestStep.CalculateLinearParametersForCurve(curve_pmax.curvePoints, 400, injector);
+                    CalculateLinearParametersForCurve(curve_pmax.curvePoints, 400, injector);
             }
         }
 
@@ -305,25 +304,25 @@ namespace Cascade.Model.Coding.Bridelix
                 new System.Windows.Point(offsets.BaseOffset, 0), new System.Windows.Point(0, curves.Injector.Q0_P4)
             };
             // With two points, the least-squares fit is the line through both of them.
-            var low_P4_pmax_lsq = LeastSquare.CalculateLeastSqare(low_P4_pmax);
+            var low_P4_pmax_lsq = new LeastSquare(low_P4_pmax);
 
             var pmax_C2_pmax = new List<System.Windows.Point>
             {
                 new System.Windows.Point(offsets.O1_pmax, 0), new System.Windows.Point(offsets.O2_pmax, offsets.Qmin_pmax)
             };
-            var pmax_C2_pmax_lsq = LeastSquare.CalculateLeastSqare(pmax_C2_pmax);
+            var pmax_C2_pmax_lsq = new LeastSquare(pmax_C2_pmax);
 
             var pmax_C3_pmax = new List<System.Windows.Point>
             {
                 new System.Windows.Point(offsets.O2_pmax, offsets.Qmin_pmax), new System.Windows.Point(offsets.O3_pmax, offsets.Qmax_pmax)
             };
-            var pmax_C3_pmax_lsq = LeastSquare.CalculateLeastSqare(pmax_C3_pmax);
+            var pmax_C3_pmax_lsq = new LeastSquare(pmax_C3_pmax);
 
             var pmax_C4_pmax = new List<System.Windows.Point>
             {
                 new System.Windows.Point(offsets.O3_pmax, offsets.Qmax_pmax), new System.Windows.Point(offsets.O4_pmax, curves.Injector.Q4_P4)
             };
-            var pmax_C4_pmax_lsq = LeastSquare.CalculateLeastSqare(pmax_C4_pmax);
+            var pmax_C4_pmax_lsq = new LeastSquare(pmax_C4_pmax);
 
             foreach (var p in curves.curve_pmax.curvePoints)
             {
@@ -348,19 +347,19 @@ namespace Cascade.Model.Coding.Bridelix
             {
                 new System.Windows.Point(offsets.Offset1At800, 0), new System.Windows.Point(offsets.Offset2At800, offsets.MinFlowAt800)
             };
-            var low_C2_800_bar_lsq = LeastSquare.CalculateLeastSqare(low_C2_800);
+            var low_C2_800_bar_lsq = new LeastSquare(low_C2_800);
 
             var C2_C3_800 = new List<System.Windows.Point>
             {
                 new System.Windows.Point(offsets.Offset2At800, offsets.MinFlowAt800), new System.Windows.Point(offsets.Offset3At800, offsets.MaxFlowAt800)
             };
-            var C2_C3_800_bar_lsq = LeastSquare.CalculateLeastSqare(C2_C3_800);
+            var C2_C3_800_bar_lsq = new LeastSquare(C2_C3_800);
 
             var C3_C4_800 = new List<System.Windows.Point>
             {
                 new System.Windows.Point(offsets.Offset3At800, offsets.MaxFlowAt800), new System.Windows.Point(offsets.Offset4At800, curves.Injector.Q4_P3)
             };
-            var C3_C4_800_bar_lsq = LeastSquare.CalculateLeastSqare(C3_C4_800);
+            var C3_C4_800_bar_lsq = new LeastSquare(C3_C4_800);
 
             foreach (var q in curves.curve_800bar.curvePoints)
             {
@@ -383,7 +382,7 @@ namespace Cascade.Model.Coding.Bridelix
             {
                 new System.Windows.Point(offsets.Offset1At400, 0), new System.Windows.Point(offsets.Offset2At400, 19)
             };
-            var low_C2_400_bar_lsq = LeastSquare.CalculateLeastSqare(low_C2_400);
+            var low_C2_400_bar_lsq = new LeastSquare(low_C2_400);
 
             foreach (var q in curves.curve_400bar.curvePoints)
             {
@@ -406,23 +405,23 @@ namespace Cascade.Model.Coding.Bridelix
         public BridelixC3iTarget CalculateCorrectedTarget(int resultno, int channel, string code)
         {
             var options = new CalibrationData();
-            var offsets = claDC3.C3ICalculator.GetC3iOffsets(options, code);
+            var offsets = options.ParseOffsets(code);
             var stored_curves = new PressureCurves(injector, channel, resultno);
             var calculated_curves = estimateGapP4toPmax(stored_curves, offsets);
 
             var corrected_target = new BridelixC3iTarget();
-            corrected_target.SetCurvePoints(calculated_curves.curve_400bar.curvePoints, 400);
-            corrected_target.SetCurvePoints(calculated_curves.curve_800bar.curvePoints, 800);
-            corrected_target.SetCurvePoints(calculated_curves.curve_pmax.curvePoints, 1600);
+            corrected_target.SetTargetFromCurve(calculated_curves.curve_400bar.curvePoints, 400);
+            corrected_target.SetTargetFromCurve(calculated_curves.curve_800bar.curvePoints, 800);
+            corrected_target.SetTargetFromCurve(calculated_curves.curve_pmax.curvePoints, 1600);
 
             var c3i = InjectorForCoding as CrInjectorBridelixC3i;
             // Response times below 19 give a response of 0 instead of applying the decoded offset.
             if (c3i.ResponseTime < 19)
-                corrected_target.response = 0;
+                corrected_target.ResponseTime = 0;
             else
-                corrected_target.response = Math.Round(c3i.ResponseTime + offsets.response);
+                corrected_target.ResponseTime = Math.Round(c3i.ResponseTime + offsets.response);
 
-            if (!corrected_target.IsValid)
+            if (!corrected_target.CheckTargetValidity())
                 corrected_target = null;
 
             return corrected_target;
@@ -442,7 +441,7 @@ namespace Cascade.Model.Coding.Bridelix
 
         public List<double> CalculateC3iParameters(int resultno, int channel)
         {
-            return CalculateC3iOffsets(resultno, channel, injector).GetParameters();
+            return CalculateC3iOffsets(resultno, channel, injector).GetCodeParameters();
         }
 
         /// <summary>
@@ -451,7 +450,7 @@ namespace Cascade.Model.Coding.Bridelix
         /// </summary>
         public virtual int GetHighPressureValue()
         {
-            return InjectorForCoding.TestPlan.TestSteps.Find(x => x.StepProperties.Any(y => y.PropertyName == "BoschProperty" && y.Value == "1")).StepPressure;
+            return InjectorForCoding.Testplan.Steps.OfType<CrTestPlanStepMeasure>().Max(x => x.Pressure);
         }
 
         /// <summary>
@@ -465,22 +464,22 @@ namespace Cascade.Model.Coding.Bridelix
             if (injector == null)
                 injector = inj as CrInjectorBridelixC3i;
 
-            var points_400bar_C2C3 = (injector.TestPlan as CrTestPlanBridelix).GetValveCurve(resultno, channel, 400);
-            var points_800bar_C2C3 = (injector.TestPlan as CrTestPlanBridelix).GetValveCurve(resultno, channel, 800);
+            var points_400bar_C2C3 = GetValveCurve(injector.Testplan, resultno, channel, 400);
+            var points_800bar_C2C3 = GetValveCurve(injector.Testplan, resultno, channel, 800);
             var hpToUse = GetHighPressureValue();
-            var points_pmax_C2C3 = (injector.TestPlan as CrTestPlanBridelix).GetValveCurve(resultno, channel, hpToUse);
+            var points_pmax_C2C3 = GetValveCurve(injector.Testplan, resultno, channel, hpToUse);
 
-            var points_400bar_Q1Q4 = coding_target.GetCurvePoints(400);
-            var points_800bar_Q1Q4 = coding_target.GetCurvePoints(800);
-            var points_pmax_Q1Q4 = coding_target.GetCurvePoints(hpToUse);
+            var points_400bar_Q1Q4 = coding_target.GetTargetCurve(400);
+            var points_800bar_Q1Q4 = coding_target.GetTargetCurve(800);
+            var points_pmax_Q1Q4 = coding_target.GetTargetCurve(hpToUse);
 
-            var C2C3_Curve_400bar = TestStep.CalculateLinearParametersForCurve(points_400bar_C2C3, 400, injector);
-            var C2C3_Curve_800bar = TestStep.CalculateLinearParametersForCurve(points_800bar_C2C3, 800, injector);
-            var C2C3_Curve_Pmax = TestStep.CalculateLinearParametersForCurve(points_pmax_C2C3, hpToUse, injector);
+            var C2C3_Curve_400bar = CalculateLinearParametersForCurve(points_400bar_C2C3, 400, injector);
+            var C2C3_Curve_800bar = CalculateLinearParametersForCurve(points_800bar_C2C3, 800, injector);
+            var C2C3_Curve_Pmax = CalculateLinearParametersForCurve(points_pmax_C2C3, hpToUse, injector);
 
-            var Q1_Q4_Curve_400bar = TestStep.CalculateLinearParametersForCurve(points_400bar_Q1Q4, 400, injector);
-            var Q1_Q4_Curve_800bar = TestStep.CalculateLinearParametersForCurve(points_800bar_Q1Q4, 800, injector);
-            var Q1_Q4_Curve_Pmax = TestStep.CalculateLinearParametersForCurve(points_pmax_Q1Q4, hpToUse, injector);
+            var Q1_Q4_Curve_400bar = CalculateLinearParametersForCurve(points_400bar_Q1Q4, 400, injector);
+            var Q1_Q4_Curve_800bar = CalculateLinearParametersForCurve(points_800bar_Q1Q4, 800, injector);
+            var Q1_Q4_Curve_Pmax = CalculateLinearParametersForCurve(points_pmax_Q1Q4, hpToUse, injector);
 
             var q_pmax = FindQ2Q3(GetErrorGraphForPressure(hpToUse, channel).ToList(), injector.Q1_P4, injector.Q2_P4, injector.Q3_P4, injector.Q4_P4);
             var Q1_local = q_pmax.Item1;
@@ -491,31 +490,31 @@ namespace Cascade.Model.Coding.Bridelix
             var Q3 = q_800.Item2;
 
             var response = new C3iOffsets();
-            response.method_chk = injector.C3iLinearisationMethod();
+            response.method_chk = injector.FamMethodCheck;
 
             // The response offset is 0 when either the measured or the target response time is
             // below 19.
-            response.response = (injector.ResponseTime < 19 || injector.CodingTarget.response < 19) ? 0 :
-                injector.ResponseTime - injector.CodingTarget.response;
+            response.response = (injector.ResponseTime < 19 || coding_target.ResponseTime < 19) ? 0 :
+                injector.ResponseTime - coding_target.ResponseTime;
 
             // At 400 bar the single c2i section is evaluated at flow 0 and at flow 19. These match
             // the 0 and 19 used when rebuilding the 400 bar curve.
-            response.Offset1At400 = TestStep.CalculateSectionDifference(C2C3_Curve_400bar.c2i_q_linear_part, Q1_Q4_Curve_400bar.c2i_q_linear_part, 0);
-            response.Offset2At400 = TestStep.CalculateSectionDifference(C2C3_Curve_400bar.c2i_q_linear_part, Q1_Q4_Curve_400bar.c2i_q_linear_part, 19);
+            response.Offset1At400 = CalculateSectionDifference(C2C3_Curve_400bar.c2i_q_linear_part, Q1_Q4_Curve_400bar.c2i_q_linear_part, 0);
+            response.Offset2At400 = CalculateSectionDifference(C2C3_Curve_400bar.c2i_q_linear_part, Q1_Q4_Curve_400bar.c2i_q_linear_part, 19);
 
-            response.Offset1At800 = TestStep.CalculateSectionDifference(C2C3_Curve_800bar.low_q_linear_part, Q1_Q4_Curve_800bar.low_q_linear_part, injector.Q1_P3);
-            response.Offset2At800 = TestStep.CalculateSectionDifference(C2C3_Curve_800bar.low_q_linear_part, Q1_Q4_Curve_800bar.low_q_linear_part, Q1);
-            response.Offset3At800 = TestStep.CalculateSectionDifference(C2C3_Curve_800bar.high_q_linear_part, Q1_Q4_Curve_800bar.high_q_linear_part, Q3);
-            response.Offset4At800 = TestStep.CalculateSectionDifference(C2C3_Curve_800bar.high_q_linear_part, Q1_Q4_Curve_800bar.high_q_linear_part, injector.Q4_P3);
+            response.Offset1At800 = CalculateSectionDifference(C2C3_Curve_800bar.low_q_linear_part, Q1_Q4_Curve_800bar.low_q_linear_part, injector.Q1_P3);
+            response.Offset2At800 = CalculateSectionDifference(C2C3_Curve_800bar.low_q_linear_part, Q1_Q4_Curve_800bar.low_q_linear_part, Q1);
+            response.Offset3At800 = CalculateSectionDifference(C2C3_Curve_800bar.high_q_linear_part, Q1_Q4_Curve_800bar.high_q_linear_part, Q3);
+            response.Offset4At800 = CalculateSectionDifference(C2C3_Curve_800bar.high_q_linear_part, Q1_Q4_Curve_800bar.high_q_linear_part, injector.Q4_P3);
 
-            response.O1_pmax = TestStep.CalculateSectionDifference(C2C3_Curve_Pmax.low_q_linear_part, Q1_Q4_Curve_Pmax.low_q_linear_part, injector.Q1_P4);
-            response.O2_pmax = TestStep.CalculateSectionDifference(C2C3_Curve_Pmax.low_q_linear_part, Q1_Q4_Curve_Pmax.low_q_linear_part, Q1_local);
-            response.O3_pmax = TestStep.CalculateSectionDifference(C2C3_Curve_Pmax.high_q_linear_part, Q1_Q4_Curve_Pmax.high_q_linear_part, Q3_local);
-            response.O4_pmax = TestStep.CalculateSectionDifference(C2C3_Curve_Pmax.high_q_linear_part, Q1_Q4_Curve_Pmax.high_q_linear_part, injector.Q4_P4);
+            response.O1_pmax = CalculateSectionDifference(C2C3_Curve_Pmax.low_q_linear_part, Q1_Q4_Curve_Pmax.low_q_linear_part, injector.Q1_P4);
+            response.O2_pmax = CalculateSectionDifference(C2C3_Curve_Pmax.low_q_linear_part, Q1_Q4_Curve_Pmax.low_q_linear_part, Q1_local);
+            response.O3_pmax = CalculateSectionDifference(C2C3_Curve_Pmax.high_q_linear_part, Q1_Q4_Curve_Pmax.high_q_linear_part, Q3_local);
+            response.O4_pmax = CalculateSectionDifference(C2C3_Curve_Pmax.high_q_linear_part, Q1_Q4_Curve_Pmax.high_q_linear_part, injector.Q4_P4);
 
             // The argument order is target first, then measured, which is the reverse of the other
             // offsets.
-            response.BaseOffset = TestStep.CalculateSectionDifference(Q1_Q4_Curve_Pmax.pilot_q_linear_part, C2C3_Curve_Pmax.pilot_q_linear_part, 0);
+            response.BaseOffset = CalculateSectionDifference(Q1_Q4_Curve_Pmax.pilot_q_linear_part, C2C3_Curve_Pmax.pilot_q_linear_part, 0);
 
             response.Qmin_pmax = Q1_local;
             response.Qmax_pmax = Q3_local;
@@ -536,28 +535,28 @@ namespace Cascade.Model.Coding.Bridelix
             var collection = new CurveParams();
             if (pressure > 800 && pressure <= 2000)
             {
-                collection.high_q_linear_part = LeastSquare.CalculateLeastSqare(points.FindAll(p =>
+                collection.high_q_linear_part = new LeastSquare(points.FindAll(p =>
                     p.Y >= c3i_injector.Q3_P4 && p.Y <= c3i_injector.Q4_P4));
-                collection.low_q_linear_part = LeastSquare.CalculateLeastSqare(points.FindAll(p =>
+                collection.low_q_linear_part = new LeastSquare(points.FindAll(p =>
                     p.Y >= c3i_injector.Q1_P4 && p.Y <= c3i_injector.Q2_P4));
-                collection.pilot_q_linear_part = TestStep.CalculateC2q_Linear(points, 0, c3i_injector.Q_Origine);
+                collection.pilot_q_linear_part = CalculateC2q_Linear(points, 0, c3i_injector.Q_Origine);
             }
             else if (pressure > 400)
             {
-                collection.high_q_linear_part = LeastSquare.CalculateLeastSqare(points.FindAll(p =>
+                collection.high_q_linear_part = new LeastSquare(points.FindAll(p =>
                     p.Y >= c3i_injector.Q3_P3 && p.Y <= c3i_injector.Q4_P3));
-                collection.low_q_linear_part = LeastSquare.CalculateLeastSqare(points.FindAll(p =>
+                collection.low_q_linear_part = new LeastSquare(points.FindAll(p =>
                     p.Y >= c3i_injector.Q1_P3 && p.Y <= c3i_injector.Q2_P3));
             }
             else
             {
-                var c2_line = TestStep.CalculateC2q_Linear(points, c3i_injector.Q_P2_CMin, c3i_injector.Q_P2_CMax);
+                var c2_line = CalculateC2q_Linear(points, c3i_injector.Q_P2_CMin, c3i_injector.Q_P2_CMax);
                 // mydist is the X at which the C2 line reaches flow 115. A C2 line with slope 0
                 // makes this infinite.
                 var mydist = (115 - c2_line.Offset) / c2_line.Slope;
                 var points_2 = points.FindAll(p => p.Y >= c3i_injector.Q_P2_CMax);
 
-                collection.c2i_q_linear_part = LeastSquare.CalculateLeastSqare(null);
+                collection.c2i_q_linear_part = new LeastSquare(null);
                 // This is a least-squares slope forced through the fixed point (mydist, 115). For
                 // mydist 100 and the points (110, 135) and (120, 155): (10·20 + 20·40) / (100 +
                 // 400) = 2, so Offset = 115 - 2·100 = -85.
@@ -566,6 +565,39 @@ namespace Cascade.Model.Coding.Bridelix
             }
 
             return collection;
+        }
+
+        /// <summary>
+        /// The measured valve curve at one pressure: for every measure step at that pressure with
+        /// a result set resultno on the channel, the point (pulse width, measured flow).
+        /// </summary>
+        public static List<System.Windows.Point> GetValveCurve(CrTestPlan plan, int resultno, int channel, int pressure)
+        {
+            var curve = new List<System.Windows.Point>();
+            foreach (var step in plan.Steps.OfType<CrTestPlanStepMeasure>().Where(x => x.Pressure == pressure && x.Results != null))
+            {
+                var measured = step.Results.Find(r => r.ResultNumber == resultno)?.Channels.Find(c => c.ChannelNumber == channel);
+                if (measured != null)
+                    curve.Add(new System.Windows.Point(step.PulseWidth, measured.FlowRate));
+            }
+            return curve;
+        }
+
+        /// <summary>
+        /// Line through the points whose flow lies between the two limits.
+        /// </summary>
+        public static LeastSquare CalculateC2q_Linear(List<System.Windows.Point> points, double min_flow, double max_flow)
+        {
+            return new LeastSquare(points.FindAll(p => p.Y >= min_flow && p.Y <= max_flow));
+        }
+
+        /// <summary>
+        /// The pulse width gap between two lines at one flow: the first line's width minus the
+        /// second's.
+        /// </summary>
+        public static double CalculateSectionDifference(LeastSquare first, LeastSquare second, double flow)
+        {
+            return first.GetWidth(flow) - second.GetWidth(flow);
         }
 
         /// <summary>
@@ -597,28 +629,28 @@ namespace Cascade.Model.Coding.Bridelix
 
             // The target has to contain a curve for this pressure; otherwise Find returns null and
             // this line throws.
-            var targetCurve = coding_target.PressureTargetCurves.Find(c => c.Pressure == pressure).PressureTargetPoint;
+            var targetCurve = coding_target.Targets.Find(c => c.Pressure == pressure).TargetCurve;
 
             PointCollection g = new PointCollection();
-            var errorValues = (injector.TestPlan as CrTestPlanBridelix).GetValveCurve(resultno, channel, pressure);
+            var errorValues = GetValveCurve(injector.Testplan, resultno, channel, pressure);
 
             foreach (var x in errorValues)
             {
                 // Finds the last target point whose flow is above the measured flow. Index 0 has
                 // no point before it and -1 means there is no match, so those measurements are
                 // left out of the graph.
-                int index = targetCurve.FindLastIndex(p => p.QFlow > x.Y);
+                int index = targetCurve.FindLastIndex(p => p.Delivery > x.Y);
                 if (index > 0)
                 {
                     var previousPoint = targetCurve[index - 1];
                     var section = new List<System.Windows.Point>();
-                    section.Add(new System.Windows.Point(previousPoint.QFlow, previousPoint.EnergizingTime));
-                    section.Add(new System.Windows.Point(targetCurve[index].QFlow, targetCurve[index].EnergizingTime));
+                    section.Add(new System.Windows.Point(previousPoint.Delivery, previousPoint.PulseWidth));
+                    section.Add(new System.Windows.Point(targetCurve[index].Delivery, targetCurve[index].PulseWidth));
                     // The expected energizing time is interpolated linearly in flow between the
                     // two neighbouring target points. For (flow 10, time 200) and (flow 20, time
                     // 300), a measurement at flow 15 with time 260 expects 250 and gives an error
                     // of 10.
-                    var line = LeastSquare.CalculateLeastSqare(section);
+                    var line = new LeastSquare(section);
                     double expected = line.Slope * x.Y + line.Offset;
 
                     System.Windows.Point error = new System.Windows.Point();

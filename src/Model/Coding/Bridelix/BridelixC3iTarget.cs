@@ -39,9 +39,9 @@ namespace Cascade.Model.Coding.Bridelix
             PressureTargetCurve curve = Targets.Find(a => a.Pressure == pressure);
             List<Point> returnCurve = new List<Point>();
 
-            foreach (var p in curve.TargetCurvePoints)
+            foreach (var p in curve.TargetCurve)
             {
-                returnCurve.Add(new Point(p.Timepoint, p.Amount));
+                returnCurve.Add(new Point(p.PulseWidth, p.Delivery));
             }
 
             return returnCurve;
@@ -58,7 +58,7 @@ namespace Cascade.Model.Coding.Bridelix
             {
                 foreach (var t in Targets)
                 {
-                    if (t.TargetCurvePoints.First().Amount == 0)
+                    if (t.TargetCurve.First().Delivery == 0)
                     {
                         atLeastThreeZeroCurves = true;
                         break;
@@ -79,15 +79,15 @@ namespace Cascade.Model.Coding.Bridelix
             TargetCurvePoint tcp;
 
             targetCurve.Pressure = pressure;
-            targetCurve.TargetCurvePoints = new List<TargetCurvePoint>();
+            targetCurve.TargetCurve = new List<TargetCurvePoint>();
 
             foreach (Point p in curve)
             {
                 tcp = new TargetCurvePoint();
-                tcp.Timepoint = p.X;
-                tcp.Amount = p.Y;
+                tcp.PulseWidth = p.X;
+                tcp.Delivery = p.Y;
 
-                targetCurve.TargetCurvePoints.Add(tcp);
+                targetCurve.TargetCurve.Add(tcp);
             }
 
             Targets.Add(targetCurve);
@@ -105,13 +105,13 @@ namespace Cascade.Model.Coding.Bridelix
                 
                 graphTwb = new Cascade.ViewModel.TraceWithBounds();
                 graphTwb.ResultTraces = new List<Cascade.ViewModel.ResultTrace>();
-                graphTwb.Trace = new List<Point>();
-                graphTwb.GlobalTraceColor = Colors.Black;
-                graphTwb.BoundTrace = new List<Point>();
+                graphTwb.LowerBoundTrace = new PointCollection();
+                graphTwb.GlobalTraceColor = nameof(Colors.Black);
+                graphTwb.UpperBoundTrace = new PointCollection();
 
                 resultTrace = new Cascade.ViewModel.ResultTrace();
-                resultTrace.TraceColor = TraceColor;
-                resultTrace.Trace = new List<Point>();
+                resultTrace.TraceColor = GraphColor;
+                resultTrace.Trace = new PointCollection();
 
                 #region calculate bound curves
                 double minStartX = 0;
@@ -132,36 +132,36 @@ namespace Cascade.Model.Coding.Bridelix
                 if (C3i != null)
                 {
                     CurveParams cp;
-                    // The DQ request value and the calibration are looked up for this curve's
-                    // pressure, so each pressure gets its own bounds.
-                    cp = BridelixSvdcApi.CalculateCurves(GetDQRequestValueForPressure(p.Pressure), p.Pressure, BridelixSvdcApi.GetSvdcData(C3i));
+                    // The line fits are taken from this curve's own points at its pressure, so each
+                    // pressure gets its own bounds.
+                    cp = BridelixC3i.CalculateLinearParametersForCurve(GetTargetCurve(p.Pressure), p.Pressure, C3i.injector);
 
                     // Above 29, the start comes from the low-quantity linear part and the end from
                     // the high-quantity part. At 29 or below, both come from the c2i linear part.
                     if (p.Pressure > 29)
                     {
-                        minLinearX = cp.low_q_linear_part.ApplyInverse(0f);
-                        maxLinearX = cp.high_q_linear_part.ApplyInverse(16f);
+                        minLinearX = cp.low_q_linear_part.GetWidth(0f);
+                        maxLinearX = cp.high_q_linear_part.GetWidth(16f);
 
                         // The start of the bound window is the time for zero delivery, widened by
                         // the PT pulse offsets. The end is the time for 16, widened by the MT
                         // offsets.
-                        minStartX = cp.low_q_linear_part.ApplyInverse(0f) + GetLowerPulseBoundOffset(p, BridelixTargetPulseType.PT);
-                        maxStartX = cp.low_q_linear_part.ApplyInverse(0f) + GetUpperPulseBoundOffset(p, BridelixTargetPulseType.PT);
+                        minStartX = cp.low_q_linear_part.GetWidth(0f) + p.PulseOffsetNegativeLimit(BridelixTargetPulseType.PilotPulse);
+                        maxStartX = cp.low_q_linear_part.GetWidth(0f) + p.PulseOffsetPositiveLimit(BridelixTargetPulseType.PilotPulse);
 
-                        minEndX = cp.high_q_linear_part.ApplyInverse(16f) + GetLowerPulseBoundOffset(p, BridelixTargetPulseType.MT);
-                        maxEndX = cp.high_q_linear_part.ApplyInverse(16f) + GetUpperPulseBoundOffset(p, BridelixTargetPulseType.MT);
+                        minEndX = cp.high_q_linear_part.GetWidth(16f) + p.PulseOffsetNegativeLimit(BridelixTargetPulseType.MainPulse);
+                        maxEndX = cp.high_q_linear_part.GetWidth(16f) + p.PulseOffsetPositiveLimit(BridelixTargetPulseType.MainPulse);
                     }
                     else
                     {
-                        minLinearX = cp.c2i_q_linear_part.ApplyInverse(0f);
-                        maxLinearX = cp.c2i_q_linear_part.ApplyInverse(16f);
+                        minLinearX = cp.c2i_q_linear_part.GetWidth(0f);
+                        maxLinearX = cp.c2i_q_linear_part.GetWidth(16f);
 
-                        minStartX = cp.c2i_q_linear_part.ApplyInverse(0f) + GetLowerPulseBoundOffset(p, BridelixTargetPulseType.PT);
-                        maxStartX = cp.c2i_q_linear_part.ApplyInverse(0f) + GetUpperPulseBoundOffset(p, BridelixTargetPulseType.PT);
+                        minStartX = cp.c2i_q_linear_part.GetWidth(0f) + p.PulseOffsetNegativeLimit(BridelixTargetPulseType.PilotPulse);
+                        maxStartX = cp.c2i_q_linear_part.GetWidth(0f) + p.PulseOffsetPositiveLimit(BridelixTargetPulseType.PilotPulse);
 
-                        minEndX = cp.c2i_q_linear_part.ApplyInverse(16f) + GetLowerPulseBoundOffset(p, BridelixTargetPulseType.MT);
-                        maxEndX = cp.c2i_q_linear_part.ApplyInverse(16f) + GetUpperPulseBoundOffset(p, BridelixTargetPulseType.MT);
+                        minEndX = cp.c2i_q_linear_part.GetWidth(16f) + p.PulseOffsetNegativeLimit(BridelixTargetPulseType.MainPulse);
+                        maxEndX = cp.c2i_q_linear_part.GetWidth(16f) + p.PulseOffsetPositiveLimit(BridelixTargetPulseType.MainPulse);
                     }
 
                     // Each bound is a straight line from zero delivery at its start time to 16 at
@@ -179,22 +179,22 @@ namespace Cascade.Model.Coding.Bridelix
                 #endregion
 
                 uint i = 0;
-                foreach (var pp in p.TargetCurvePoints)
+                foreach (var pp in p.TargetCurve)
                 {
-                    Point pt = new Point(pp.Timepoint, pp.Amount);
+                    Point pt = new Point(pp.PulseWidth, pp.Delivery);
                     resultTrace.Trace.Add(pt);
 
                     // every #X point
-                    if (((i % 1 == 0) || (p.TargetCurvePoints.Last() == pp)) && C3i != null)
+                    if (((i % 1 == 0) || (p.TargetCurve.Last() == pp)) && C3i != null)
                     {
                         // For the same amount, invert the nominal line and both bound lines to get
                         // three times. The gaps to the nominal time then shift the target point
                         // left for the lower trace and right for the upper trace.
-                        double linX = (pp.Amount - minLinearY) / linSlope;
-                        double minXX = (pp.Amount - minOffset) / minSlope;
-                        double maxXX = (pp.Amount - maxOffset) / maxSlope;
-                        graphTwb.Trace.Add(new Point(pp.Timepoint - (linX - minXX), pp.Amount));
-                        graphTwb.BoundTrace.Add(new Point(pp.Timepoint + (maxXX - linX), pp.Amount));
+                        double linX = (pp.Delivery - minLinearY) / linSlope;
+                        double minXX = (pp.Delivery - minOffset) / minSlope;
+                        double maxXX = (pp.Delivery - maxOffset) / maxSlope;
+                        graphTwb.LowerBoundTrace.Add(new Point(pp.PulseWidth - (linX - minXX), pp.Delivery));
+                        graphTwb.UpperBoundTrace.Add(new Point(pp.PulseWidth + (maxXX - linX), pp.Delivery));
                     }
                     i++;
                 }

@@ -10,20 +10,20 @@ namespace Cascade.Model.Coding.Bridelix
         public override bool CheckTargetValidity()
         {
             // A target with no curve list is invalid, not an error.
-            if (CurveValues == null)
+            if (Targets == null)
                 return false;
 
             // Zählvariable für die Anzahl der Kurven mit Punkten
             int filled_curve_count = 0;
 
             // Auf allen Kurvenelementen prüfen, ob Punkte vorhanden sind
-            foreach (PressureTargetCurve target_curve in CurveValues)
+            foreach (PressureTargetCurve target_curve in Targets)
             {
                 // A curve with a null point list counts the same as an empty one.
-                if (target_curve.Points == null)
+                if (target_curve.TargetCurve == null)
                     continue;
 
-                if (target_curve.Points.Count > 0)
+                if (target_curve.TargetCurve.Count > 0)
                 {
                     filled_curve_count++;
                 }

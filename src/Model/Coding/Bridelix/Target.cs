@@ -26,14 +26,14 @@ namespace Cascade.Model.Coding.Bridelix
     {
       // The getter returns the rounded value while the field keeps the raw one, so a save writes
       // the rounded width and a reload loses the extra precision.
-      get { return DoubleRounder.Round(_pilotPulseWidth); }
+      get { return System.Math.Round(_pilotPulseWidth); }
       set { _pilotPulseWidth = value; }
     }
 
     [XmlElement("MainPulseWidth")]
     public double MainPulseWidth
     {
-      get { return DoubleRounder.Round(_mainPulseWidth); }
+      get { return System.Math.Round(_mainPulseWidth); }
       set { _mainPulseWidth = value; }
     }
 
@@ -61,16 +61,16 @@ namespace Cascade.Model.Coding.Bridelix
     /// </summary>
     public double PulseOffsetNegativeLimit(BridelixTargetPulseType ptype)
     {
-      BridelixContext context = InstanceHolder411.GetInstance();
-      int mdp = TargetLookup.GetMdp(this);
+      CalibrationData context = new CalibrationData();
+      int mdp = Pressure;
       if ((mdp == EmbeddedData.GetInt(29)) || (mdp == EmbeddedData.GetInt(126)))
-        return DoubleListReader.Read(context.NegativeLimits, EmbeddedData.GetInt(9) + (int)ptype);
+        return context.MaxLimits[EmbeddedData.GetInt(9) + (int)ptype];
       if (mdp == EmbeddedData.GetInt(34))
-        return DoubleListReader.Read(context.NegativeLimits, EmbeddedData.GetInt(23) + (int)ptype);
+        return context.MaxLimits[EmbeddedData.GetInt(23) + (int)ptype];
       if (mdp == EmbeddedData.GetInt(21))
-        return DoubleListReader.Read(context.NegativeLimits, EmbeddedData.GetInt(55) + (int)ptype);
+        return context.MaxLimits[EmbeddedData.GetInt(55) + (int)ptype];
       if ((mdp == EmbeddedData.GetInt(100)) || (mdp == EmbeddedData.GetInt(35)) || (mdp == EmbeddedData.GetInt(56)))
-        return DoubleListReader.Read(context.NegativeLimits, EmbeddedData.GetInt(22) + (int)ptype);
+        return context.MaxLimits[EmbeddedData.GetInt(22) + (int)ptype];
       else return EmbeddedData.GetDouble(0);
     }
 
@@ -80,16 +80,16 @@ namespace Cascade.Model.Coding.Bridelix
     /// </summary>
     public double PulseOffsetPositiveLimit(BridelixTargetPulseType ptype)
     {
-      BridelixContext context = InstanceHolder411.GetInstance();
-      int mdp = TargetLookup.GetMdp(this);
+      CalibrationData context = new CalibrationData();
+      int mdp = Pressure;
       if ((mdp == EmbeddedData.GetInt(29)) || (mdp == EmbeddedData.GetInt(126)))
-        return DoubleListReader.Read(context.PositiveLimits, EmbeddedData.GetInt(9) + (int)ptype);
+        return context.MinLimits[EmbeddedData.GetInt(9) + (int)ptype];
       if (mdp == EmbeddedData.GetInt(34))
-        return DoubleListReader.Read(context.PositiveLimits, EmbeddedData.GetInt(23) + (int)ptype);
+        return context.MinLimits[EmbeddedData.GetInt(23) + (int)ptype];
       if (mdp == EmbeddedData.GetInt(21))
-        return DoubleListReader.Read(context.PositiveLimits, EmbeddedData.GetInt(55) + (int)ptype);
+        return context.MinLimits[EmbeddedData.GetInt(55) + (int)ptype];
       if ((mdp == EmbeddedData.GetInt(100)) || (mdp == EmbeddedData.GetInt(35)) || (mdp == EmbeddedData.GetInt(56)))
-        return DoubleListReader.Read(context.PositiveLimits, EmbeddedData.GetInt(22) + (int)ptype);
+        return context.MinLimits[EmbeddedData.GetInt(22) + (int)ptype];
       else return EmbeddedData.GetDouble(0);
     }
   }

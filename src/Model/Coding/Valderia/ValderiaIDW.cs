@@ -4,6 +4,7 @@ using Cascade.Model.Testplans.Valderia;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Cascade.Resources;
 
 namespace Cascade.Model.Coding.Valderia
 {
@@ -20,7 +21,7 @@ namespace Cascade.Model.Coding.Valderia
         {
             get
             {
-                return CodingResources.Valderia_IDWIdString;
+                return Strings.Valderia_IDWIdString;
             }
         }
 
@@ -31,7 +32,7 @@ namespace Cascade.Model.Coding.Valderia
         {
             get
             {
-                return CodeType.IDW;
+                return CodeType.VALDERIA_IDW;
             }
         }
 
@@ -100,39 +101,39 @@ namespace Cascade.Model.Coding.Valderia
             MeasurementBuffer valderiaForceMode = new MeasurementBuffer();
             CrTestPlan crTestPlan;
             byte valderiaForceInjectorCode;
-            codingData.ProductionInjectorID = injector.ID;
-            if (!string.IsNullOrEmpty(injector.ID))
+            codingData.ProductionInjectorID = injector.Identificator;
+            if (!string.IsNullOrEmpty(injector.Identificator))
             {
                 // Takes the tenth character of the ID (index 9) as one hex digit, so a non-empty
                 // ID shorter than ten characters or with a non-hex character there throws.
-                valderiaForceInjectorCode = System.Convert.ToByte(injector.ID.Substring(9, 1), 16);
+                valderiaForceInjectorCode = System.Convert.ToByte(injector.Identificator.Substring(9, 1), 16);
                 // The digit read from the ID wins over any stored IDDigit, which is only written
                 // when the two differ.
-                if (valderiaForceInjectorCode != injector.IDDigit)
+                if (valderiaForceInjectorCode != injector.CalibrationID)
                 {
-                    injector.IDDigit = valderiaForceInjectorCode;
+                    injector.CalibrationID = valderiaForceInjectorCode;
                 }
             }
 
             codingData.CodeType = injector.CodeType;
             valderiaForceMode.Values = new List<double>();
-            // A zero digit fails the calculation only for code types other than IDW and
-            // IDW_10Digit_Hex; those two types go on with a zero digit.
-            if (injector.IDDigit == 0 && injector.CodeType != CodeType.IDW_10Digit_Hex && injector.CodeType != CodeType.IDW)
+            // A zero digit fails the calculation only for code types whose code carries it; the 22
+            // and 26 layouts leave it out and go on with a zero digit.
+            if (injector.CalibrationID == 0 && injector.CodeType != ValderiaCodeType.VALDERIA_TYPE3_22 && injector.CodeType != ValderiaCodeType.VALDERIA_TYPE5_26)
             {
-                return Messages.Calculation_Failed;
+                return Strings.Calculation_Failed;
             }
 
             // The identifier digit travels to the block builder in the buffer's Status field, next
             // to the flow values.
-            valderiaForceMode.Status = injector.IDDigit;
-            crTestPlan = injector.TestPlan;
+            valderiaForceMode.Status = injector.CalibrationID;
+            crTestPlan = injector.Testplan;
             isIDWInRange = true;
-            // Values are added in the order the width steps appear in the plan, one per step with
-            // a pressure bypass, so their position in the list matches the step order.
+            // Values are added in the order the width steps appear in the plan, one per active
+            // step, so their position in the list matches the step order.
             foreach (var item in (crTestPlan.Steps.OfType<CrTestPlanStepValderiaMeasureWidth>()))
             {
-                if (item.HasPressureBypass)
+                if (item.IsFlowMeasurementActive)
                 {
                     pressureValue = 0;
                     if (item.Results != null && item.Results.Count > 0)
@@ -140,12 +141,12 @@ namespace Cascade.Model.Coding.Valderia
                         // First throws when no result set has the requested number; a missing
                         // channel inside an existing set only gives null.
                         FlowChannelMeasurementResult result1 =
-                          item.Results.First(d => d.Number == result).Results.Where(g => g.ChannelNumber == channel).FirstOrDefault();
+                          item.Results.First(d => d.ResultNumber == result).Channels.Where(g => g.ChannelNumber == channel).FirstOrDefault();
                         if (result1 != null)
                         {
-                            // Reading minus bypass, e.g. a reading of 12.5 with a bypass of 2.0
+                            // Reading minus nominal, e.g. a reading of 12.5 with a nominal of 2.0
                             // stores 10.5.
-                            flowSum = (result1.Value) - (item.Pressure_Bypass);
+                            flowSum = (result1.FlowRate) - (item.NominalFlow);
                             pressureValue = flowSum;
                         }
                         else
@@ -166,7 +167,7 @@ namespace Cascade.Model.Coding.Valderia
 
             if (isIDWInRange)
             {
-                return CodingCalculator.GetVALDERIA_IDW_Block(codingData, valderiaForceMode, CodeIdentifierString);
+                return CodeIdentifierString + codingData.FormatCode(valderiaForceMode, this.ValderiaReverseCode);
             }
             // Missing readings give this fixed text, which differs from the localized failure
             // message returned for a zero identifier digit.
@@ -182,9 +183,8 @@ namespace Cascade.Model.Coding.Valderia
         /// <returns></returns>
         public override bool AreResultsValid(int resultno, int channel, CrTestPlan plan)
         {
-            // A code taken from the full plan analysis counts as valid without the base result
-            // checks.
-            if (plan.GetCodeFromFullPlanAnalysis(CodeType, CodeCalulationOptions.OverrideAnalysisBasics))
+            // With coding errors ignored, results count as valid without the base result checks.
+            if (this.CalculationOptions.Contains(CodeCalulationOptions.IGNORE_ALL_ERRORS))
             {
                 return true;
             }
