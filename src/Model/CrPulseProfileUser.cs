@@ -40,6 +40,7 @@ namespace Cascade.Model
         public double DeltaQ { get; set; }
         public bool Active { get; set; }
         public int TMinHold { get; set; }
+        public string CodingFilePath { get; set; }
 
         [XmlIgnore]
         public VDOChargeDefinition ChargeDefinition { get; set; }

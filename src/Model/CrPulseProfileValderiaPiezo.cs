@@ -16,6 +16,7 @@ namespace Cascade.Model
         public double UPiezo { get => m_UPiezo; set => m_UPiezo = value; }
         public int TChargePiezo { get => m_TChargePiezo; set => m_TChargePiezo = value; }
         public int TDischargePiezo { get => m_TDischargePiezo; set => m_TDischargePiezo = value; }
+        public string CodingFilePath { get; set; }
 
         public override async Task LoadPulseProfileData()
         {
@@ -23,7 +24,7 @@ namespace Cascade.Model
 
             // The query string is built by joining ProfileID into it, so a quote inside ProfileID
             // changes the SQL.
-            DataTable pulseProfileTable = await SQliteReadAsync("SELECT * FROM " + PulseProfilesTableName + " WHERE Id = '" + ProfileID + "'");
+            DataTable pulseProfileTable = await GetSQLSelectResult("SELECT * FROM " + PulseProfilesTableName + " WHERE Id = '" + Id + "'");
             mainDataTable = pulseProfileTable;
 
             // With no matching row the fields keep their current values; with several rows the
@@ -34,13 +35,13 @@ namespace Cascade.Model
                 UPiezo = Convert.ToDouble(profileData["UPiezo"]);
                 TChargePiezo = Convert.ToInt32(profileData["TChargePiezo"]);
                 TDischargePiezo = Convert.ToInt32(profileData["TDischargePiezo"]);
-                // ProfileType is overwritten from the row, replacing the VALDERIA_PIEZO value set in
+                // ProfileType is overwritten from the row, replacing the PULSE_TYPE_VALDERIA_PIEZO value set in
                 // the constructor.
-                ProfileType = (CrPulseProfileType)Convert.ToInt32(profileData["ProfileType"]);
+                PulseProfileType = (CrPulseProfileType)Convert.ToInt32(profileData["ProfileType"]);
             }
         }
 
-        public CrPulseProfileValderiaPiezo() : base() { ProfileType = CrPulseProfileType.VALDERIA_PIEZO; }
+        public CrPulseProfileValderiaPiezo() : base() { PulseProfileType = CrPulseProfileType.PULSE_TYPE_VALDERIA_PIEZO; }
 
         public override async Task<CrPulseProfileUser> CloneAsUserProfile()
         {
@@ -48,13 +49,13 @@ namespace Cascade.Model
             // unsaved edits on this instance.
             await LoadPulseProfileData();
 
-            CrPulseProfileUser profileUser = CrPulseProfileUser.NewInstance();
+            CrPulseProfileUser profileUser = new CrPulseProfileUser();
 
             // TDischargePiezo is not copied to the user profile.
             profileUser.UPiezo = UPiezo;
             profileUser.TChargePiezo = TChargePiezo;
             profileUser.CodingFilePath = CodingFilePath;
-            profileUser.ProfileType = ProfileType;
+            profileUser.PulseProfileType = PulseProfileType;
 
             return profileUser;
         }

@@ -162,6 +162,11 @@ namespace Cascade.ViewModel
             }
         }
 
+        protected void UpdateProperty(string propertyName)
+        {
+            OnPropertyChanged(propertyName);
+        }
+
         /// <summary>
         /// EventHandler für die Korrektur -> Testschritt kann markiert oder unmarkiert werden -> Dabei wird je nach 
         /// Auswahl die Korrektur angeboten (bzw. möglicherweise auch nicht)
@@ -171,7 +176,7 @@ namespace Cascade.ViewModel
             // The sender must be a ViewModel: a sender of any other type makes the cast yield null
             // and this line throws. The options stay visible while either the sender or this step
             // is selected, so deselecting one of two selected steps keeps them shown.
-            this.CorrectionOptionsVisible = (sender as ViewModel).IsSelected | this.IsSelected;
+            this.CorrectionOptionsVisible = (sender as TestPlanItemViewModel).IsSelected | this.IsSelected;
         }
 
         /// <summary>
@@ -180,10 +185,10 @@ namespace Cascade.ViewModel
         /// </summary>
         public void CheckCorrectionsAvailability()
         {
-            // Corrections count as available only when Crv exists and its Crc list has at least
-            // one entry. A null Crv gives false instead of an exception, but a null OriginalStep
-            // or a null Crc list still throws here.
-            if (OriginalStep.Crv == null || OriginalStep.Crv.Crc.Count <= 0)
+            // Corrections count as available only when the corrections object exists and its list
+            // has at least one entry. A null object gives false instead of an exception, but a
+            // null OriginalStep or a null list still throws here.
+            if (OriginalStep.CorrectionsObject == null || OriginalStep.CorrectionsObject.Corrections.Count <= 0)
             {
                 this.IsCorrectionAvailable = false;
             }

@@ -151,7 +151,7 @@ namespace Cascade.ViewModel
                 // Returns the first channel, in channel order, whose value equals the maximum, so
                 // a tie goes to the lowest channel number. With no channel results, Max throws
                 // InvalidOperationException.
-                return channels.First(x => x.MeasuredValue >= channels.Max(z => z.MeasuredValue));
+                return channels.First(x => x.FlowRate >= channels.Max(z => z.FlowRate));
             }
         }
 
@@ -163,7 +163,7 @@ namespace Cascade.ViewModel
                 // Returns the first channel, in channel order, whose value equals the minimum, so
                 // a tie goes to the lowest channel number. With no channel results, Min throws
                 // InvalidOperationException.
-                return channels.First(x => x.MeasuredValue <= channels.Min(z => z.MeasuredValue));
+                return channels.First(x => x.FlowRate <= channels.Min(z => z.FlowRate));
             }
         }
 
@@ -171,17 +171,44 @@ namespace Cascade.ViewModel
         {
             // Returns null for a channel without a result, so the ChannelNResult properties can be
             // null.
-            if (!this.Channels.Any(x => x.FlowChannel == flowChannel))
+            if (!this.Channels.Any(x => x.ChannelNumber == flowChannel))
                 return null;
 
             // If several entries share a channel number, only the first is used.
-            return this.Channels.First(x => x.FlowChannel == flowChannel);
+            return this.Channels.First(x => x.ChannelNumber == flowChannel);
         }
 
         private bool HasFlowChannelResult(int flowChannel)
         {
-            return this.Channels.Any(x => x.FlowChannel == flowChannel);
+            return this.Channels.Any(x => x.ChannelNumber == flowChannel);
         }
+
+        /// <summary>
+        /// The step's flow limits exclude the lower bound and include the upper one; equal bounds
+        /// mean no limit (as FlowBar shows them). A channel without a result is not in bounds.
+        /// </summary>
+        private bool IsFlowChannelFlowInBounds(int flowChannel)
+        {
+            var result = this.GetMeasurementResultForChannel(flowChannel);
+            return result != null && IsInBounds(result.FlowRate, this.TestPlanStep.FlowLowerBound, this.TestPlanStep.FlowUpperBound);
+        }
+
+        private bool IsFlowChannelOverFlowInBounds(int flowChannel)
+        {
+            var result = this.GetMeasurementResultForChannel(flowChannel);
+            return result != null && IsInBounds(result.OverflowRate, this.TestPlanStep.OverflowLowerBound, this.TestPlanStep.OverflowUpperBound);
+        }
+
+        private static bool IsInBounds(double value, double lower, double upper)
+        {
+            return (value > lower && value <= upper) || lower == upper;
+        }
+
+        public System.TimeSpan ElapsedTime { get; set; }
+
+        public System.DateTime ResultDateandTimeStamp { get; set; }
+
+        public int DeviceNumber { get; set; }
 
         public System.Windows.Input.ICommand DeleteCommand
         {
@@ -196,8 +223,8 @@ namespace Cascade.ViewModel
             {
                 // The in-bounds flags are written onto the same result objects held in Channels,
                 // so this view model sees the change too.
-                item.FlowInBounds = this.IsFlowChannelFlowInBounds(item.FlowChannel);
-                item.OverFlowInBounds = this.IsFlowChannelOverFlowInBounds(item.FlowChannel);
+                item.FlowRateInBounds = this.IsFlowChannelFlowInBounds(item.ChannelNumber);
+                item.OverflowRateInBounds = this.IsFlowChannelOverFlowInBounds(item.ChannelNumber);
                 // The record gets this list itself, not a copy. With no channels the loop body
                 // never runs, so record.Channels keeps whatever the CrTestPlanStepResult
                 // constructor set.
@@ -209,10 +236,10 @@ namespace Cascade.ViewModel
 
         public TestPlanStepResultViewModel Clone()
         {
-            // ElapsedTime and each channel are cloned, but TestPlanStep is shared with the source.
+            // ElapsedTime and each channel are copied, but TestPlanStep is shared with the source.
             var clone = new TestPlanStepResultViewModel
             {
-                ElapsedTime = this.ElapsedTime.Clone(),
+                ElapsedTime = this.ElapsedTime,
                 ResultNumber = this.ResultNumber,
                 TestPlanStep = this.TestPlanStep
             };

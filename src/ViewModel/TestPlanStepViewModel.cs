@@ -67,6 +67,24 @@ namespace Cascade.ViewModel
 		public bool StepSkippingEnabled;
 
 		/// <summary>
+		/// The step this view model was loaded from; GetTestPlanStep builds a new step of its kind.
+		/// </summary>
+		public CrTestPlanStep TestPlanStep { get; set; }
+
+		// The step's own settings, edited here and written back by GetTestPlanStep.
+		public string DescriptionOfStep { get; set; }
+		public bool ControllableNotContactedDevice { get; set; }
+		public bool ControllableOutlierRejectionError { get; set; }
+		public bool ControllablePoll { get; set; }
+		public bool NotContactedDevice { get; set; }
+		public bool AutomaticallyCanFail { get; set; }
+		public int StepTimeout { get; set; }
+		public int NumberOfAttempts { get; set; }
+		public double MinimiumAllowablePressure { get; set; }
+		public double MaximumAllowablePressure { get; set; }
+		public double Temperature { get; set; }
+
+		/// <summary>
 		/// Loads in the current test plan step into the UI such that it can be edited.
 		/// </summary>
 		/// <param name="crTestPlanStep">The test plan step to load in.</param>
@@ -81,8 +99,8 @@ namespace Cascade.ViewModel
 			this.TestPlanStep = crTestPlanStep;
 			// Unsubscribing before subscribing keeps one handler when the same step is loaded more
 			// than once; removing a handler that was never added does nothing.
-			this.TestPlanStep.CorrectionsChanged -= this.OnApplyCorrections;
-			this.TestPlanStep.CorrectionsChanged += this.OnApplyCorrections;
+			this.TestPlanStep.CorrectionsObjectChangedEvent -= this.OnApplyCorrections;
+			this.TestPlanStep.CorrectionsObjectChangedEvent += this.OnApplyCorrections;
 
 			// Integer division: PulsesPerMinute / 60 is computed first, so any rate below 60 gives
 			// 0 pulses and 58 (the fallback) also gives 0. For example Duration 30 with 120 per
@@ -107,45 +125,45 @@ namespace Cascade.ViewModel
 			this.PumpSpeed = crTestPlanStep.PumpSpeed;
 			this.PulsesPerMinute = crTestPlanStep.PulsesPerMinute;
 
-			// Each known profile type is copied through its copy constructor so edits here do not
+			// Each known profile type is copied through CopyProfile so edits here do not
 			// touch the step's own profile. A profile of any other type leaves the current
 			// PulseProfile as it was.
 			if (crTestPlanStep.PulseProfile != null)
 			{
 				if (crTestPlanStep.PulseProfile is CrPulseProfileBoschPiezo)
 				{
-					this.PulseProfile = new CrPulseProfileBoschPiezo(
+					this.PulseProfile = CopyProfile(
 						crTestPlanStep.PulseProfile as CrPulseProfileBoschPiezo);
 				}
 
 				if (crTestPlanStep.PulseProfile is CrPulseProfileUser)
 				{
-					this.PulseProfile = new CrPulseProfileUser(
+					this.PulseProfile = CopyProfile(
 						crTestPlanStep.PulseProfile as CrPulseProfileUser);
 				}
 
 				if (crTestPlanStep.PulseProfile is CrPulseProfileValderiaPiezo)
 				{
-					this.PulseProfile = new CrPulseProfileValderiaPiezo(
+					this.PulseProfile = CopyProfile(
 						crTestPlanStep.PulseProfile as CrPulseProfileValderiaPiezo);
 				}
 
 				if (crTestPlanStep.PulseProfile is CrPulseProfileSiemensPiezo)
 				{
-					this.PulseProfile = new CrPulseProfileSiemensPiezo(
+					this.PulseProfile = CopyProfile(
 						crTestPlanStep.PulseProfile as CrPulseProfileSiemensPiezo);
 				}
 			}
 
 			if (crTestPlanStep is CrTestPlanStepMeasure)
 			{
-				this.CurrentStepType = step_type.MEASURE;
+				this.StepType = step_type.MEASUREMENT_STEP;
 				// Only measure steps keep step skipping; every other type forces it off.
 				this.StepSkippingEnabled = crTestPlanStep.StepSkippingEnabled;
 			}
 			else
 			{
-				this.CurrentStepType = step_type.NON_MEASURE;
+				this.StepType = step_type.PREPARE_STEP;
 				this.StepSkippingEnabled = false;
 			}
 
@@ -187,14 +205,14 @@ namespace Cascade.ViewModel
 			// A Bosch measure step with a coding nominal value of zero or less is treated as
 			// having no coding, which leaves CodingBounds empty.
 			if (testPlanStep is CrTestPlanStepMeasureBosch
-			    && (testPlanStep as CrTestPlanStepMeasureBosch).CodingNominalValue > 0)
+			    && (testPlanStep as CrTestPlanStepMeasureBosch).FlowCoding > 0)
 			{
 				CrTestPlanStepMeasureBosch boschStep =
 					testPlanStep as CrTestPlanStepMeasureBosch;
-				this.CodingBaseValue = boschStep.CodingNominalValue;
+				this.CodingBaseValue = boschStep.FlowCoding;
 				this.CodingTolerance =
-					new System.Tuple<double, double>(boschStep.CodingLowerTolerance,
-					                                 boschStep.CodingUpperTolerance);
+					new System.Tuple<double, double>(boschStep.FlowCodingToleranceMin,
+					                                 boschStep.FlowCodingToleranceMax);
 			}
 			else
 			{
@@ -207,20 +225,40 @@ namespace Cascade.ViewModel
 				ICrTestPlanStepUIS uisTestPlanStep =
 					crTestPlanStep as ICrTestPlanStepUIS;
 
-				this.UISStartAngle = uisTestPlanStep.StartAngle;
-				this.UISWidthAngle = uisTestPlanStep.WidthAngle;
-				this.BIPCentre = uisTestPlanStep.BipCentre;
-				this.BIPTolerance = uisTestPlanStep.BipTolerance;
+				this.UISStartAngle = uisTestPlanStep.PulseStartAngle;
+				this.UISWidthAngle = uisTestPlanStep.PulseWidthAngle;
+				this.BIPCentre = uisTestPlanStep.BIPTimeCenter;
+				this.BIPTolerance = uisTestPlanStep.BIPTimeTolerance;
 				// The 4-pin check sits inside the UIS check, so second-coil angles are read only
 				// for steps that also have the single-coil UIS values.
 				if (crTestPlanStep is ICrTestPlanStep4pinUIS)
 				{
 					ICrTestPlanStep4pinUIS uis4PinTestPlanStep =
 						crTestPlanStep as ICrTestPlanStep4pinUIS;
-					this.UIS2StartAngle = uis4PinTestPlanStep.Start2ndCoilAngle;
-					this.UIS2WidthAngle = uis4PinTestPlanStep.Width2ndCoilAngle;
+					this.UIS2StartAngle = uis4PinTestPlanStep.SecondPulseStartAngle;
+					this.UIS2WidthAngle = uis4PinTestPlanStep.SecondPulseWidthAngle;
 				}
 			}
+		}
+
+		/// <summary>
+		/// A copy of the profile holding the same public values, so edits here leave the step's own
+		/// profile as it is.
+		/// </summary>
+		private static T CopyProfile<T>(T source) where T : CrPulseProfile, new()
+		{
+			T copy = new T();
+			foreach (var property in typeof(T).GetProperties())
+			{
+				if (property.CanRead && property.CanWrite && property.GetIndexParameters().Length == 0)
+					property.SetValue(copy, property.GetValue(source));
+			}
+			foreach (var field in typeof(T).GetFields())
+			{
+				if (!field.IsInitOnly && !field.IsLiteral)
+					field.SetValue(copy, field.GetValue(source));
+			}
+			return copy;
 		}
 
 		/// <summary>
@@ -253,7 +291,7 @@ namespace Cascade.ViewModel
 			if (this.TestPlanStep is CrTestPlanStepTemperatureCheck)
 			{
 				CrTestPlanStepTemperatureCheck tempCheck =
-					CrTestPlanStepFactory.CreateTemperatureCheckStep();
+					new CrTestPlanStepTemperatureCheck();
 				tempCheck.DescriptionOfStep =
 					this.DescriptionOfStep;
 				tempCheck.MinimiumAllowablePressure =
@@ -276,7 +314,7 @@ namespace Cascade.ViewModel
 			if (this.TestPlanStep is CrTestPlanStepMeasure)
 			{
 				CrTestPlanStepMeasure basestep =
-					CrTestPlanStepFactory.CreateMeasureStep();
+					new CrTestPlanStepMeasure();
 				basestep.DescriptionOfStep = this.DescriptionOfStep;
 				// Midpoint and half-width invert the split done on load: bounds 8 and 12 give
 				// nominal 10 and tolerance 2.
@@ -307,17 +345,17 @@ namespace Cascade.ViewModel
 				{
 					CrTestPlanStepMeasureUIS uis =
 						new CrTestPlanStepMeasureUIS(basestep);
-					uis.StartAngle = this.UISStartAngle;
-					uis.WidthAngle = this.UISWidthAngle;
-					uis.BipCentre = this.BIPCentre;
-					uis.BipTolerance = this.BIPTolerance;
+					uis.PulseStartAngle = this.UISStartAngle;
+					uis.PulseWidthAngle = this.UISWidthAngle;
+					uis.BIPTimeCenter = this.BIPCentre;
+					uis.BIPTimeTolerance = this.BIPTolerance;
 
 					if (this.TestPlanStep is ICrTestPlanStep4pinUIS)
 					{
 						CrTestPlanStepMeasure4pinUIS uis4Pin =
 							new CrTestPlanStepMeasure4pinUIS(uis);
-						uis4Pin.Start2ndCoilAngle = this.UIS2StartAngle;
-						uis4Pin.Width2ndCoilAngle = this.UIS2WidthAngle;
+						uis4Pin.SecondPulseStartAngle = this.UIS2StartAngle;
+						uis4Pin.SecondPulseWidthAngle = this.UIS2WidthAngle;
 						return uis4Pin;
 					}
 
@@ -350,7 +388,7 @@ namespace Cascade.ViewModel
 			    this.TestPlanStep is CrTestPlanStepCleanRun)
 			{
 				CrTestPlanStepPrepare prepare =
-					CrTestPlanStepFactory.CreatePrepareStep();
+					new CrTestPlanStepPrepare();
 				prepare.DescriptionOfStep =
 					this.DescriptionOfStep;
 				prepare.MinimiumAllowablePressure =
@@ -370,15 +408,15 @@ namespace Cascade.ViewModel
 				{
 					CrTestPlanStepPrepareUIS prepUis =
 						new CrTestPlanStepPrepareUIS(prepare);
-					prepUis.StartAngle = this.UISStartAngle;
-					prepUis.WidthAngle = this.UISWidthAngle;
+					prepUis.PulseStartAngle = this.UISStartAngle;
+					prepUis.PulseWidthAngle = this.UISWidthAngle;
 
 					if (this.TestPlanStep is ICrTestPlanStep4pinUIS)
 					{
 						CrTestPlanStepPrepare4pinUIS prep4Uis =
 							new CrTestPlanStepPrepare4pinUIS(prepUis);
-						prep4Uis.Start2ndCoilAngle = this.UIS2StartAngle;
-						prep4Uis.Width2ndCoilAngle = this.UIS2WidthAngle;
+						prep4Uis.SecondPulseStartAngle = this.UIS2StartAngle;
+						prep4Uis.SecondPulseWidthAngle = this.UIS2WidthAngle;
 
 						return prep4Uis;
 					}
@@ -1043,8 +1081,7 @@ namespace Cascade.ViewModel
 			// Only the listed fields are copied; pulse, angle, coding and count values keep the
 			// factory defaults. Lower bounds are set before upper bounds, so the clone's bound
 			// setters leave the copied pairs as they are.
-			var testPlanStep = TestPlanStepViewModelFactory
-				.CreateTestPlanStepViewModel();
+			var testPlanStep = new TestPlanStepViewModel();
 			testPlanStep.DescriptionOfStep = this.DescriptionOfStep;
 			testPlanStep.FlowLowerBound = this.FlowLowerBound;
 			testPlanStep.FlowUpperBound = this.FlowUpperBound;

@@ -48,7 +48,7 @@ namespace Cascade.ViewModel
             {
                 // Each channel is cloned so edits in the dialog never touch the previous result's
                 // channel objects; cancelling after edits leaves that result unchanged.
-                Result.FlowChannelMeasurementResults.AddRange(previousResult.FlowChannelMeasurementResults.Select(
+                Result.Channels.AddRange(previousResult.Channels.Select(
                         x => (FlowChannelMeasurementResult)x.Clone()));
             }
             else
@@ -59,8 +59,8 @@ namespace Cascade.ViewModel
                 {
                     FlowChannelMeasurementResult measurementResult = new FlowChannelMeasurementResult();
                     measurementResult.ChannelNumber = i + 1;
-                    measurementResult.Name = StringTable.Get(48778) + (i + 1).ToString();
-                    Result.FlowChannelMeasurementResults.Add(measurementResult);
+                    measurementResult.InjectorName = StringTable.Get(48778) + (i + 1).ToString();
+                    Result.Channels.Add(measurementResult);
                 }
             }
 
@@ -70,20 +70,20 @@ namespace Cascade.ViewModel
 
         private void CancelCommand_Executed(object parameter)
         {
-            DialogHelper.Close(this);
+            Close();
         }
 
         private void AddCommand_Executed(object parameter)
         {
             TestPlanStepResultViewModel addedResult = new TestPlanStepResultViewModel();
 
-            foreach (var flowChannelMeasurementResult in Result.FlowChannelMeasurementResults)
+            foreach (var flowChannelMeasurementResult in Result.Channels)
             {
-                // A channel is kept if either reading is non-zero; exact comparison with 0.0 means
+                // A channel is kept if its flow or overflow reading is non-zero; exact comparison with 0.0 means
                 // any untouched default channel is dropped.
-                if (flowChannelMeasurementResult.FlowValue != 0.0 || flowChannelMeasurementResult.ReferenceValue != 0.0)
+                if (flowChannelMeasurementResult.FlowRate != 0.0 || flowChannelMeasurementResult.OverflowRate != 0.0)
                 {
-                    addedResult.FlowChannelMeasurementResults.Add(flowChannelMeasurementResult);
+                    addedResult.Channels.Add(flowChannelMeasurementResult);
                     IsResultAdded = true;
                 }
             }
@@ -91,7 +91,7 @@ namespace Cascade.ViewModel
             // Result is replaced only on Add, so after confirming it holds just the kept channels;
             // with none kept it is empty and IsResultAdded stays false.
             Result = addedResult;
-            DialogHelper.Close(this);
+            Close();
         }
     }
 }

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using Cascade.Model;
+using Cascade.Model.Testplans;
 using Cascade.ViewModel;
 using Cascade.ViewModel.Commands;
 using Xunit;
@@ -40,6 +42,57 @@ namespace Cascade.Tests
             bar.ExecuteFCommand("F3");
 
             Assert.False(ran);
+        }
+
+        // Editing a plan step: the step's nominal and tolerance become the bounds the screen edits,
+        // and GetTestPlanStep turns the edited bounds back into a step of the same kind.
+        [Fact]
+        public void AnEditedUisMeasureStepComesBackWithItsBoundsAndAngles()
+        {
+            var step = new CrTestPlanStepMeasureUIS
+            {
+                DescriptionOfStep = "Full load",
+                NominalFlow = 10,
+                FlowTolerance = 2,
+                PulseStartAngle = 12,
+                PulseWidthAngle = 30,
+                BIPTimeCenter = 300,
+                BIPTimeTolerance = 40
+            };
+            var viewModel = new TestPlanStepViewModel();
+
+            viewModel.LoadInformationFromTestPlanStep(step);
+            Assert.Equal(8, viewModel.FlowLowerBound);
+            Assert.Equal(12, viewModel.FlowUpperBound);
+            viewModel.FlowUpperBound = 14;
+
+            var edited = Assert.IsType<CrTestPlanStepMeasureUIS>(viewModel.GetTestPlanStep());
+            Assert.Equal("Full load", edited.DescriptionOfStep);
+            Assert.Equal(11, edited.NominalFlow);
+            Assert.Equal(3, edited.FlowTolerance);
+            Assert.Equal(12, edited.PulseStartAngle);
+            Assert.Equal(30, edited.PulseWidthAngle);
+            Assert.Equal(300, edited.BIPTimeCenter);
+            Assert.Equal(40, edited.BIPTimeTolerance);
+        }
+
+        // A result is stored with each channel marked against the step's limits: the lower bound
+        // is outside, the upper bound inside.
+        [Fact]
+        public void AStoredResultMarksEachChannelAgainstTheStepLimits()
+        {
+            var step = new TestPlanStepViewModel { FlowLowerBound = 8, FlowUpperBound = 12, OverflowLowerBound = 1, OverflowUpperBound = 2 };
+            var result = new TestPlanStepResultViewModel { TestPlanStep = step };
+            result.Channels.Add(new FlowChannelMeasurementResult { ChannelNumber = 1, FlowRate = 12, OverflowRate = 1.5 });
+            result.Channels.Add(new FlowChannelMeasurementResult { ChannelNumber = 2, FlowRate = 8, OverflowRate = 2.5 });
+
+            CrTestPlanStepResult stored = result.GetResultForOriginalStep();
+
+            Assert.True(stored.Channels[0].FlowRateInBounds);
+            Assert.True(stored.Channels[0].OverflowRateInBounds);
+            Assert.False(stored.Channels[1].FlowRateInBounds);
+            Assert.False(stored.Channels[1].OverflowRateInBounds);
+            Assert.Equal(1, result.MaxChannelResult.ChannelNumber);
         }
     }
 }

@@ -22,5 +22,10 @@ namespace Cascade.Model.Testplans
             Name = StringTable.Get(22227);
             WaitDuration = EmbeddedData.GetInt(103);
         }
+
+        /// <summary>
+        /// The temperature the check waits for.
+        /// </summary>
+        public double Temperature { get; set; }
     }
 }
