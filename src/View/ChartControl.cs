@@ -90,10 +90,10 @@ namespace Cascade.View
 
         public ChartControl()
         {
-            this.PlusXCommand = new ActionCommand(ZoomInX);
-            this.MinusXCommand = new ActionCommand(ZoomOutX);
-            this.PlusYCommand = new ActionCommand(ZoomInY);
-            this.MinusYCommand = new ActionCommand(ZoomOutY);
+            this.PlusXCommand = new RelayCommand(ZoomInX);
+            this.MinusXCommand = new RelayCommand(ZoomOutX);
+            this.PlusYCommand = new RelayCommand(ZoomInY);
+            this.MinusYCommand = new RelayCommand(ZoomOutY);
             
             InitializeComponent();
             // The data context is set on the inner grid, so bindings set on the control from
@@ -495,21 +495,21 @@ namespace Cascade.View
                     // First draw the global trace borders.
                     if (IsGlobalMaxMin(tr))
                     {
-                        PointCollection forward = ConvertToDrawingCoordinates(tr.LowerBound);
+                        PointCollection forward = ConvertToDrawingCoordinates(tr.LowerBoundTrace);
                         // The upper bound is reversed so that lower then upper runs around the
                         // band as one closed outline for the polygon.
-                        PointCollection back = ConvertToDrawingCoordinates(new PointCollection(tr.UpperBound.Reverse()));
+                        PointCollection back = ConvertToDrawingCoordinates(new PointCollection(tr.UpperBoundTrace.Reverse()));
 
                         BoundsLinesCollection forwardLines = new BoundsLinesCollection();
-                        forwardLines.AxisPoints = forward;
+                        forwardLines.Collection = forward;
                         lines.Add(forwardLines);
                         BoundsLinesCollection backLines = new BoundsLinesCollection();
-                        backLines.AxisPoints = back;
+                        backLines.Collection = back;
                         lines.Add(backLines);
 
                         BoundsPolygonsCollection internalPolygons = new BoundsPolygonsCollection();
-                        internalPolygons.Color = tr.GlobalTraceColor;
-                        internalPolygons.Polygon = new PointCollection(forward.Concat(back));
+                        internalPolygons.TraceColor = tr.GlobalTraceColor;
+                        internalPolygons.Collection = new PointCollection(forward.Concat(back));
 
                         lines.Add(internalPolygons);
                     }
@@ -518,9 +518,9 @@ namespace Cascade.View
                     foreach (ResultTrace rt in tr.ResultTraces)
                     {
                         ResultLinesCollection newResultLinesCollection = new ResultLinesCollection();
-                        newResultLinesCollection.AxisPoints = ConvertToDrawingCoordinates(rt.Trace);
-                        newResultLinesCollection.Color = rt.TraceColor;
-                        newResultLinesCollection.RenderingLineType = GetRenderingLineType(rt.TraceType);
+                        newResultLinesCollection.Collection = ConvertToDrawingCoordinates(rt.Trace);
+                        newResultLinesCollection.TraceColor = rt.TraceColor;
+                        newResultLinesCollection.TracePattern = GetRenderingLineType(rt.TraceType);
                         lines.Add(newResultLinesCollection);
                     }
 
@@ -537,12 +537,12 @@ namespace Cascade.View
 
             // Now draw the drawing area lines
             AxisLinesCollection areaBounds = new AxisLinesCollection();
-            areaBounds.AxisPoints = new PointCollection();
-            areaBounds.AxisPoints.Add(new System.Windows.Point(0, sizeY));
-            areaBounds.AxisPoints.Add(new System.Windows.Point(0, 0));
-            areaBounds.AxisPoints.Add(new System.Windows.Point(sizeX, 0));
-            areaBounds.AxisPoints.Add(new System.Windows.Point(sizeX, sizeY));
-            areaBounds.AxisPoints.Add(new System.Windows.Point(0, sizeY));
+            areaBounds.Collection = new PointCollection();
+            areaBounds.Collection.Add(new System.Windows.Point(0, sizeY));
+            areaBounds.Collection.Add(new System.Windows.Point(0, 0));
+            areaBounds.Collection.Add(new System.Windows.Point(sizeX, 0));
+            areaBounds.Collection.Add(new System.Windows.Point(sizeX, sizeY));
+            areaBounds.Collection.Add(new System.Windows.Point(0, sizeY));
             lines.Add(areaBounds);
 
             // Next, calculate the offsets in order to draw the grid
@@ -571,7 +571,7 @@ namespace Cascade.View
                 // Spacing is rounded to one significant digit. For example, 0.237 becomes 0.2 and
                 // 237 becomes 200.
                 double spacingX = RoundToSignificantDigits(axisX, 1);
-                double fixedGridGraphX = Graph.FlooringMethod(graphXmin, spacingX);
+                double fixedGridGraphX = FlooringMethod(graphXmin, spacingX);
                 // At most GridDivisions lines are produced. Lines left of the drawing area are
                 // skipped but still count towards that limit.
                 while (point2xindex(fixedGridGraphX + iterateX * spacingX) < sizeX && iterateX < GridDivisions)
@@ -583,9 +583,9 @@ namespace Cascade.View
                     }
 
                     GridLineCollection gridLine = new GridLineCollection();
-                    gridLine.GraphPoints = new PointCollection();
-                    gridLine.GraphPoints.Add(new System.Windows.Point(point2xindex(fixedGridGraphX + iterateX * spacingX), sizeY));
-                    gridLine.GraphPoints.Add(new System.Windows.Point(point2xindex(fixedGridGraphX + iterateX * spacingX), 0));
+                    gridLine.Collection = new PointCollection();
+                    gridLine.Collection.Add(new System.Windows.Point(point2xindex(fixedGridGraphX + iterateX * spacingX), sizeY));
+                    gridLine.Collection.Add(new System.Windows.Point(point2xindex(fixedGridGraphX + iterateX * spacingX), 0));
                     gridLabels.Add(new LabelWithCoordinates((fixedGridGraphX + iterateX * spacingX).ToString(), point2xindex(fixedGridGraphX + iterateX * spacingX) - GridLabelOffsetX, sizeY));
 
                     lines.Add(gridLine);
@@ -599,7 +599,7 @@ namespace Cascade.View
             {
                 int iterateY = 0;
                 double spacingY = RoundToSignificantDigits(axisY, 1);
-                double fixedGridGraphY = Graph.FlooringMethod(graphYmax, spacingY);
+                double fixedGridGraphY = FlooringMethod(graphYmax, spacingY);
                 // The first Y line is moved up one step when needed, so it lies at or above the
                 // top of the range. The loop then walks downward.
                 if (fixedGridGraphY < graphYmax) fixedGridGraphY += spacingY;
@@ -612,9 +612,9 @@ namespace Cascade.View
                         continue;
                     }
                     GridLineCollection gridLine = new GridLineCollection();
-                    gridLine.GraphPoints = new PointCollection();
-                    gridLine.GraphPoints.Add(new System.Windows.Point(point2xindex(graphXmin), valueYReaded));
-                    gridLine.GraphPoints.Add(new System.Windows.Point(sizeX, valueYReaded));
+                    gridLine.Collection = new PointCollection();
+                    gridLine.Collection.Add(new System.Windows.Point(point2xindex(graphXmin), valueYReaded));
+                    gridLine.Collection.Add(new System.Windows.Point(sizeX, valueYReaded));
                     // "F" prints fixed-point with the current culture's default number of
                     // decimals.
                     gridLabels.Add(new LabelWithCoordinates((fixedGridGraphY - iterateY * spacingY).ToString("F"), GridLabelLeft, valueYReaded - GridLabelOffsetY));
@@ -790,10 +790,24 @@ namespace Cascade.View
             return plotCoordinates;
         }
 
+        /// <summary>
+        /// A labelled trace is labelled at the last point of its upper bound, or of its first
+        /// result when it has no band; null when nothing is to be labelled or the point is off the
+        /// drawing.
+        /// </summary>
+        private System.Windows.Point? NeededCursorPositionForTrace(TraceWithBounds traceWithBounds)
+        {
+            if (string.IsNullOrEmpty(traceWithBounds.TraceLabel)) return null;
+            PointCollection points = IsGlobalMaxMin(traceWithBounds) ? traceWithBounds.UpperBoundTrace : traceWithBounds.ResultTraces?.FirstOrDefault()?.Trace;
+            if (points == null || points.Count == 0) return null;
+            PointCollection drawn = ConvertToDrawingCoordinates(new PointCollection { points[points.Count - 1] });
+            return drawn.Count > 0 ? drawn[0] : (System.Windows.Point?)null;
+        }
+
         private bool IsGlobalMaxMin(TraceWithBounds traceWithBounds)
         {
             // A null bound counts as empty, so the trace has no band.
-            return traceWithBounds.LowerBound?.Count > 0 && traceWithBounds.UpperBound?.Count > 0;
+            return traceWithBounds.LowerBoundTrace?.Count > 0 && traceWithBounds.UpperBoundTrace?.Count > 0;
         }
 
         // Generates the bounding box for a trace in traceWithBounds
@@ -804,15 +818,15 @@ namespace Cascade.View
 
             if (hasGlobalBounds)
             {
-                maxMin = new PointCollection(maxMin.Concat(traceWithBounds.LowerBound));
-                maxMin = new PointCollection(maxMin.Concat(traceWithBounds.UpperBound));
+                maxMin = new PointCollection(maxMin.Concat(traceWithBounds.LowerBoundTrace));
+                maxMin = new PointCollection(maxMin.Concat(traceWithBounds.UpperBoundTrace));
             }
 
             foreach (var rt in traceWithBounds.ResultTraces)
             {
-                // Only traces with the Global scaling mode contribute to the range. Other traces
+                // Only traces with the normal scaling mode contribute to the range. Other traces
                 // are drawn but can fall outside the view.
-                if (rt.TraceScalingMode == TraceScalingMode.Global)
+                if (rt.TraceScalingMode == TraceScaling.TRACE_SCALING_NORMAL)
                 {
                     maxMin = new PointCollection(maxMin.Concat(rt.Trace));
                 }
@@ -843,6 +857,14 @@ namespace Cascade.View
             // [0.1, 1).
             double scale = Math.Pow(10, Math.Floor(Math.Log10(Math.Abs(value))) + 1);
             return scale * Math.Round(value / scale, digits < 0 ? 0 : digits);
+        }
+
+        /// <summary>
+        /// The largest multiple of the spacing at or below the value: the first grid line.
+        /// </summary>
+        private static double FlooringMethod(double value, double spacing)
+        {
+            return Math.Floor(value / spacing) * spacing;
         }
 
         private static double RoundToResolution(double value, double resolution)
@@ -893,9 +915,9 @@ namespace Cascade.View
             // back to "Normal".
             switch (type)
             {
-                case TraceType.Plot:
+                case TraceType.TRACE_TYPE_LINE:
                     return "Normal";
-                case TraceType.Interpolation:
+                case TraceType.TRACE_TYPE_DASHED:
                     return "Dotted";
                 default:
                     return "Normal";

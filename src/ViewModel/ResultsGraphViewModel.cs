@@ -78,9 +78,9 @@ namespace Cascade.ViewModel
 
                 foreach (var graph_trace in temp_graph_traces)
                 {
-                    // Every trace takes its source's GraphColor as its name, overwriting any name
+                    // Every trace takes its source's GraphColor as its colour, overwriting any colour
                     // it had.
-                    graph_trace.name = item.GraphColor;
+                    graph_trace.GlobalTraceColor = item.GraphColor;
                     Lines.Add(graph_trace);
                 }
             }
