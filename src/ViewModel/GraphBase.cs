@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace Cascade.ViewModel
 {
@@ -13,6 +14,16 @@ namespace Cascade.ViewModel
         {
             GraphItemChanged?.Invoke(this, null);
         }
+
+        /// <summary>
+        /// A graph with no curve of its own draws nothing.
+        /// </summary>
+        public virtual List<TraceWithBounds> GetGraphTraces() => new List<TraceWithBounds>();
+
+        /// <summary>
+        /// Tells the listeners the graph has to be drawn again.
+        /// </summary>
+        protected void Dirty() => OnGraphItemChanged();
 
         public void SetXLimits(double start, double stop)
         {

@@ -42,13 +42,27 @@ namespace Cascade.ViewModel
             timer.Tick += TimerOnTick;
         }
 
+        /// <summary>
+        /// A graph with the name of its x axis and its title.
+        /// </summary>
+        public GraphViewModel(string xAxisName, string title)
+            : this()
+        {
+            XAxisName = xAxisName;
+            Title = title;
+        }
+
+        public string XAxisName { get; private set; }
+
+        public string Title { get; private set; }
+
         // register a class that contains all the assests needed to display graph
         public void RegisterGraph(GraphInterface item)
         {
             if (item == null)
                 return;
 
-            item.Draw += KeepUpToDate;
+            item.GraphItemChanged += KeepUpToDate;
             RegisteredGraphs.Add(item);
         }
 
@@ -57,7 +71,7 @@ namespace Cascade.ViewModel
         {
             if (item == null)
                 return;
-            item.Draw -= KeepUpToDate;
+            item.GraphItemChanged -= KeepUpToDate;
             RegisteredGraphs.Remove(item);
         }
 
@@ -93,8 +107,8 @@ namespace Cascade.ViewModel
             List<TraceWithBounds> validLinesToSend = new List<TraceWithBounds>();
             foreach(var item in RegisteredGraphs)
             {
-                // Order follows registration order, one entry per source.
-                validLinesToSend.Add(item.GraphContent());
+                // Order follows registration order.
+                validLinesToSend.AddRange(item.GetGraphTraces());
             }
             // A new list is assigned instead of filling the old one, so the setter raises the
             // change notification that binds the display.

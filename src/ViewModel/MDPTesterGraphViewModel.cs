@@ -13,7 +13,7 @@ namespace Cascade.ViewModel
     {
         #region Public/internal Properties
 
-        public string GraphColor => "Transparent";
+        public string GraphColor { get; set; } = "Transparent";
         public List<MDPResult> MDPInjectors = new List<MDPResult>();
 
         #endregion
@@ -63,6 +63,13 @@ namespace Cascade.ViewModel
             return result;
         }
         #endregion
+
+        /// <summary>
+        /// The MDP graph shows every pulse width measured, so it keeps no x range of its own.
+        /// </summary>
+        public void SetXLimits(double start, double stop)
+        {
+        }
 
         #region Events
 

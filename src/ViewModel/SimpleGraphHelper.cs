@@ -2,7 +2,7 @@ namespace Cascade.ViewModel
 {
     /// <summary>
     /// Settings for a dialog showing one pulse graph. Only GraphViewModel and DisplayVoltage call
-    /// DataChanged, so set Header and Color before those to have them picked up.
+    /// DataChanged, so set Name and Color before those to have them picked up.
     /// </summary>
     public class SimpleGraphHelper : DialogViewModel
     {
@@ -11,7 +11,7 @@ namespace Cascade.ViewModel
         bool displayVoltage;
         string color;
 
-        public string Header 
+        public string Name 
         { 
             get => header;
             set => header = value;
@@ -43,5 +43,19 @@ namespace Cascade.ViewModel
             get => color;
             set => color = value;
         }
+
+        // The name some dialogs use for GraphViewModel.
+        public PulseGraphViewModel PulseGraphViewModel
+        {
+            get => GraphViewModel;
+            set => GraphViewModel = value;
+        }
+
+        public System.Windows.Threading.Dispatcher Dispatcher { get; set; }
+
+        /// <summary>
+        /// Tells the view every property may have changed.
+        /// </summary>
+        private void DataChanged() => this.OnPropertyChanged("");
     }
 }
