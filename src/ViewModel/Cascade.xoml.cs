@@ -56,7 +56,7 @@ namespace Cascade.ViewModel
             Settings = new ObservableCollection<EEPROMSettingViewModel>();
             OldSettings = new ObservableCollection<EEPROMSettingViewModel>();
             DeviceInstance = dev;
-            DeviceName = dev.Name;
+            DeviceName = dev.BaseDeviceName;
         }
 
         public async Task<bool> SetSettingsToDevice()
@@ -93,7 +93,7 @@ namespace Cascade.ViewModel
                             break;
                     }
                     EEPROMSettingsModel eepromSettingsModel = new EEPROMSettingsModel();
-                    eepromSettingsModel.Name = s.Name;
+                    eepromSettingsModel.Name = s.Label;
                     // Value is the parsed value turned back into text, so "007" as INT is stored
                     // as "7". A type outside the switch leaves obj null and stores an empty
                     // string.
@@ -109,8 +109,8 @@ namespace Cascade.ViewModel
                 }
             }
 
-            DeviceInstance.SetEEPROMSettings(setting);
-            await DeviceInstance.WriteEEPROMSettingsAsync();
+            DeviceInstance.Settings = setting;
+            await DeviceInstance.SaveSettings();
 
             return true;
         }

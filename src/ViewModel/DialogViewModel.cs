@@ -102,6 +102,11 @@ namespace Cascade.ViewModel
 
         public event EventHandler? CloseRequested;
 
+        // The names some callers use for CloseRequested and DialogIsClosed.
+        public event EventHandler? Closing { add => CloseRequested += value; remove => CloseRequested -= value; }
+
+        public event EventHandler? Closed { add => DialogIsClosed += value; remove => DialogIsClosed -= value; }
+
         /// <summary>
         /// Veto hook for closing; the base never objects, so overrides decide whether a close
         /// request may proceed.

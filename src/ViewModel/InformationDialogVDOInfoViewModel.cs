@@ -53,7 +53,7 @@ namespace Cascade.ViewModel
             understood = false;
             Hide = false;
 
-            OkCommand = new ButtonCommand(Ok_Click);
+            OkCommand = new RelayCommand(Ok_Click);
         }
 
         #endregion Constructors
@@ -77,18 +77,18 @@ namespace Cascade.ViewModel
             if (Hide)
             {
                 // Save the time the user chose to stop showing the dialog to software settings
-                OptionsHost settings = (OptionsHost)OptionsHost.Instance;
+                SettingsManager settings = new SettingsManager();
                 // The setting is found by its ID string and the first match is used; a null entry
                 // in StoredSettings is skipped by the ?. check, and if no setting matches nothing
                 // is saved.
-                SoftwareSetting vinEmailRequestSetting = settings.StoredSettings.FirstOrDefault(x => x?.ID == "VinEmailRequestENABLED");
+                SoftwareSetting vinEmailRequestSetting = settings.StoredSettings.FirstOrDefault(x => x?.Label == "VinEmailRequestENABLED");
 
-                (vinEmailRequestSetting as RegistrySettingDate)?.Save(DateTime.Now);
+                if (vinEmailRequestSetting is RegistrySettingDate date) date.Value = DateTime.Now;
             }
 
             // Reached only after the optional save, so any closing listener sees the stored time
             // already written.
-            NotifyClosing();
+            base.Close();
         }
 
         #endregion Methods
@@ -157,7 +157,7 @@ namespace Cascade.ViewModel
         {
             // OkCommand goes through CloseCommand, so the understood check in Close still applies
             // to the positive button.
-            CloseCommand.Execute(null);
+            CloseDialogCommand.Execute(null);
         }
 
         #endregion Commands
