@@ -46,13 +46,13 @@ namespace Cascade.ViewModel
             crTester.flowMeter10k.overflow_offset = EmbeddedData.GetDouble(0);
             crTester.flowMeter10k.flow_multiplier = EmbeddedData.GetDouble(18) / Configuration.FlowScale;
             crTester.flowMeter10k.overflow_multiplier = EmbeddedData.GetDouble(18) / Configuration.FlowScale;
-            if (ReportSource == null)
+            if (Manufacturer == null)
             {
                 return;
             }
-            // This check uses the injector from ReportSource rather than the injector argument. It
+            // This check uses the injector from Manufacturer rather than the injector argument. It
             // applies only when the current plan item's injector index matches as well.
-            if (ReportSource.Injector.ModelName == StringTable.GetString(23893) && CurrentTestPlanItem.InjectorIndex == EmbeddedData.GetInt(29))
+            if (Manufacturer.Injector.ModelName == StringTable.GetString(23893) && CurrentTestPlanItem.InjectorIndex == EmbeddedData.GetInt(29))
             {
                 crTester.flowMeter10k.overflow_offset = EmbeddedData.GetDouble(0);
                 crTester.flowMeter10k.overflow_multiplier = EmbeddedData.GetDouble(17);
@@ -60,7 +60,7 @@ namespace Cascade.ViewModel
             // This branch runs after the model-specific one, so for this pulse profile type its
             // values win. It also replaces the flow multiplier, which the model branch leaves
             // alone.
-            if (!(ReportSource.Injector.PulseProfile is CrPulseProfileBoschUIS))
+            if (!(Manufacturer.Injector.PulseProfile is CrPulseProfileBoschUIS))
             {
                 return;
             }

@@ -17,9 +17,9 @@ namespace Cascade.ViewModel
 
         private void UpdateInjectorState(object a)
         {
-            // Like the other command handlers here, this does nothing unless the edit guard
-            // reports that this module is in edit mode.
-            if (!EditGuard.IsEditing(this)) return;
+            // Like the other command handlers here, this does nothing unless the module's
+            // parameters are open for editing.
+            if (!IsEditParametersEnabled) return;
 
             if (crTester.Injectors.Count() < 1) return;
 
@@ -102,7 +102,7 @@ namespace Cascade.ViewModel
 
         private void SelectStepMeasure(object a)
         {
-            if (!EditGuard.IsEditing(this)) return;
+            if (!IsEditParametersEnabled) return;
 
             var simpleResult = a as TestPlanStepResultViewModel;
             if (simpleResult == null) return;
@@ -129,7 +129,7 @@ namespace Cascade.ViewModel
 
         private void ExportResults(object a)
         {
-            if (!EditGuard.IsEditing(this)) return;
+            if (!IsEditParametersEnabled) return;
 
             SaveFileDialogViewModel saveFileDialog = new SaveFileDialogViewModel();
             saveFileDialog.Filter = "Table Files (.xls)|*.xls";
@@ -151,7 +151,7 @@ namespace Cascade.ViewModel
 
             if (isTableFile && !TestPlanViewModel.TestPlanItems.Any(i => i is TestPlanStepResultViewModel))
             {
-                str = Localization.Resources.SaveDiaLogCanNotExcute;
+                str = Properties.Resources.SaveDiaLogCanNotExcute;
                 var informationDialog = new InformationDialogViewModel();
                 informationDialog.Message = str;
                 OpenDialog(informationDialog);
@@ -164,7 +164,7 @@ namespace Cascade.ViewModel
             try
             {
                 stream = this.crTester.ExportTable(filePath);
-                ReportSource.Save(stream);
+                Manufacturer.Serialize(stream);
             }
             catch (Exception ex)
             {
