@@ -198,7 +198,7 @@ namespace Cascade.ViewModel
                 this.Status.HasInjectorData = false;
             }
 
-            this.Coder.SetInjector(this.Manufacturer.Injector);
+            this.Coder.InjectorForCoding = this.Manufacturer.Injector;
 
             // Old rows are cleared before the empty-plan return, so a plan with no steps shows an
             // empty list.

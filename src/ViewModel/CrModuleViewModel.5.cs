@@ -160,7 +160,7 @@ namespace Cascade.ViewModel
             modelRoot.PollingFrequency = EmbeddedData.GetDouble(16);
             modelRoot.CommunicationError += HandleCommunicatorError;
             
-            Coder = new BridelixCoder(this);
+            Coder = new Coding();
             
             testConfig = new CrTestConfiguration(this);
 

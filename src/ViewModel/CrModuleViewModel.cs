@@ -92,6 +92,9 @@ namespace Cascade.ViewModel
         CrTestConfiguration testConfigStore;
 
         #region ViewModels
+        public CrProgressViewModel ProgressViewModel;
+        public CurrentBlocksViewModel CurrentBlocks;
+        PhysicalCurve cur;
         FCommandButtonsViewModel commandButtons;
         GraphViewModel primaryGraph;
         GraphViewModel mdpGraph;
