@@ -43,6 +43,11 @@ namespace Cascade.ViewModel
         public List<RegistrySetting> EditableOptions { get { return editableOptions; } set { editableOptions = value; } }
         public ICommand OkCommand { get; private set; }
 
+        /// <summary>
+        /// Whether the options can be edited.
+        /// </summary>
+        public bool Enable { get; set; }
+
         public ICommand CancelCommand { get; private set; }
 
         private void Cancel(object parameter)
