@@ -132,7 +132,6 @@ namespace Cascade.ViewModel
             TestCommandLibrary = testCommandLibrary;
             
             Settings = new SettingsViewModel(this);
-            LicenseManagerViewModel = new LicenseManagerViewModel(this);
 
 
             List<SoftwareSetting> SoftwareSettings = settingsStore.StoredSettings;
@@ -159,6 +158,8 @@ namespace Cascade.ViewModel
             modelRoot.Communicator = communicator;
             modelRoot.PollingFrequency = EmbeddedData.GetDouble(16);
             modelRoot.CommunicationError += HandleCommunicatorError;
+            // The licence manager talks to the device's root, so it is built once the root exists.
+            LicenseManagerViewModel = new LicenseManagerViewModel(communicator, modelRoot);
             
             Coder = new BridelixCoder(this);
             
