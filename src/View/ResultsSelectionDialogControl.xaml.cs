@@ -24,7 +24,7 @@ namespace Cascade.View
             var dataGridItem = (TestPlanDataGridItemViewModel)row.Item;
             var resultsSelectionDialogViewModel = (ResultsSelectionDialogViewModel)this.DataContext;
             // The command receives this control as its parameter, not the clicked row or its item.
-            resultsSelectionDialogViewModel.ChooseResultCommand.Execute(this);
+            resultsSelectionDialogViewModel.OpenSelectedTestPlanCommand.Execute(this);
         }
 
     }
