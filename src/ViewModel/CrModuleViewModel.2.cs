@@ -28,16 +28,16 @@ namespace Cascade.ViewModel
                 {
                     // The Contains check keeps CodingTolerances in Coder at most once, so repeated
                     // true assignments add no duplicates.
-                    if (!Coder.Contains(CodeCalulationOptions.CodingTolerances))
+                    if (!Coder.CalculationOptions.Contains(CodeCalulationOptions.ALLOW_WIDER_TOLERANCES))
                     {
-                        Coder.Add(CodeCalulationOptions.CodingTolerances);
+                        Coder.CalculationOptions.Add(CodeCalulationOptions.ALLOW_WIDER_TOLERANCES);
                     }
                 }
                 else
                 {
                     // RemoveAll clears every copy of the option, so turning the switch off leaves
                     // none behind even if one was added elsewhere.
-                    Coder.RemoveAll(a => a.Equals(CodeCalulationOptions.CodingTolerances));
+                    Coder.CalculationOptions.RemoveAll(a => a.Equals(CodeCalulationOptions.ALLOW_WIDER_TOLERANCES));
                 }
                 OnPropertyChanged(nameof(AllowRelaxedTolerances));
             }

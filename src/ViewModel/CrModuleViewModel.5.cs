@@ -162,6 +162,9 @@ namespace Cascade.ViewModel
             LicenseManagerViewModel = new LicenseManagerViewModel(communicator, modelRoot);
             
             Coder = new Coding();
+            // The coding types follow the licences last read from the device: none before a read.
+            Coder.SetEnabledCodingTypes(LicenseManagerViewModel);
+            LicenseManagerViewModel.LicensesUpdated += (s, e) => Coder.SetEnabledCodingTypes(LicenseManagerViewModel);
             
             testConfig = new CrTestConfiguration(this);
 

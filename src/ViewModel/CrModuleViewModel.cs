@@ -45,16 +45,16 @@ namespace Cascade.ViewModel
                 {
                     // The Contains check keeps the option list free of duplicates when the
                     // property is set to true more than once.
-                    if (!Coder.CalculationOptions.Contains(CodeCalulationOptions.IgnoreCodingErrors))
+                    if (!Coder.CalculationOptions.Contains(CodeCalulationOptions.IGNORE_ALL_ERRORS))
                     {
-                        Coder.CalculationOptions.Add(CodeCalulationOptions.IgnoreCodingErrors);
+                        Coder.CalculationOptions.Add(CodeCalulationOptions.IGNORE_ALL_ERRORS);
                     }
                 }
                 else
                 {
                     // RemoveAll rather than Remove clears every copy of the option, so the list
                     // ends without it even if it was added twice elsewhere.
-                    Coder.CalculationOptions.RemoveAll(i => i == CodeCalulationOptions.IgnoreCodingErrors);
+                    Coder.CalculationOptions.RemoveAll(i => i == CodeCalulationOptions.IGNORE_ALL_ERRORS);
                 }
                 // Raised after the option list is updated, so anything reacting to the change
                 // already sees the new coder options.

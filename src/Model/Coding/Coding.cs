@@ -136,6 +136,11 @@ namespace Cascade.Model.Coding
         /// </summary>
         public List<CodeCalulationOptions> CalculationOptions { get => codeCalculationOptions; set => codeCalculationOptions = value; }
 
+        /// <summary>
+        /// The last code computed, with its scheme, channel and result set, for the debug log.
+        /// </summary>
+        public string CodingData { get; private set; }
+
         #endregion
 
         #region Methods
@@ -247,6 +252,7 @@ namespace Cascade.Model.Coding
             }
 
             string strCodeString = (code as ICoding).GetCode(channel, resultno);
+            CodingData = CodeIdentifierString + " " + channel + "/" + resultno + ": " + strCodeString;
 
             // An empty code from the scheme is returned as "Unknown code", so callers always get a
             // non-empty string.
