@@ -338,6 +338,11 @@ public partial class Injector : IDisposable
 		this.OnFlowRatesChanged();
 	}
 
+	private void AddFlowRateSample(double sample)
+	{
+		this._flowRatesList.Enqueue(sample);
+	}
+
 	public void ClearFlows()
 	{
 		// The queue is emptied before the zero reading is pushed, so that zero becomes the first
