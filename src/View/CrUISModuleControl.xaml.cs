@@ -21,12 +21,12 @@ namespace Cascade.View
         private void OpenTestPlan_Executed(object sender, EventArgs e)
         {
             CrModuleViewModel thisViewModel = (CrModuleViewModel)this.DataContext;
-            // LayoutUpdated fires after every layout pass, so this flag makes the test plan open
+            // LayoutUpdated fires after every layout pass, so this flag makes the module start
             // only once, on the first pass where the control has a nonzero width or height.
             bool ready = !layoutInitialized && (this.ActualWidth > 0 || this.ActualHeight > 0);
             if (!ready) return;
             layoutInitialized = true;
-            thisViewModel.OpenTestPlan_Executed(this, null);
+            thisViewModel.Initialize(this, null);
         }
 
         private void TestPlanStepsList_Loaded(object sender, RoutedEventArgs e)
@@ -44,7 +44,7 @@ namespace Cascade.View
             thisViewModel.col2w = (int)Maingrid.ColumnDefinitions[2].Width.Value;
             thisViewModel.col3w = (int)Maingrid.ColumnDefinitions[4].Width.Value;
             thisViewModel.col4w = (int)Maingrid.ColumnDefinitions[6].Width.Value;
-            thisViewModel.SaveColumnWidths();
+            thisViewModel.SaveLayout();
         }
 
         private void NotImperial_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
@@ -56,7 +56,7 @@ namespace Cascade.View
             Maingrid.ColumnDefinitions[2].Width = new GridLength(thisViewModel.col2w);
             Maingrid.ColumnDefinitions[4].Width = new GridLength(thisViewModel.col3w);
             Maingrid.ColumnDefinitions[6].Width = new GridLength(thisViewModel.col4w);
-            thisViewModel.RefreshFromModel();
+            thisViewModel.onInit();
         }
     }
 }

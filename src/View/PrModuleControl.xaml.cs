@@ -30,7 +30,7 @@ namespace Cascade.View
             // deferred to a later pass.
             if (this.ActualHeight > 0.0 && this.ActualWidth > 0.0)
             {
-                vm.VisualizationPRModule.InitialiseVDORealisation(this);
+                vm.Initialize(this, null);
                 _VDOinitialized = true;
             }
         }
