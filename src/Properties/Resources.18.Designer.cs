@@ -1,5 +1,13 @@
 namespace Cascade.Properties {
     public partial class Resources {
+        // Messages of the settings screen (SettingsViewModel).
+        public static string SaveDataInDevice => ResourceManager.GetString("SaveDataInDevice", resourceCulture);
+        public static string SaveSettingsFailed => ResourceManager.GetString("SaveSettingsFailed", resourceCulture);
+        public static string TheDataCheckFailed => ResourceManager.GetString("TheDataCheckFailed", resourceCulture);
+        public static string SaveSuccessConfirmation => ResourceManager.GetString("SaveSuccessConfirmation", resourceCulture);
+        public static string SaveSuccessNeedRestart => ResourceManager.GetString("SaveSuccessNeedRestart", resourceCulture);
+        public static string ReadingSettings => ResourceManager.GetString("ReadingSettings", resourceCulture);
+
         
         public static string text_success {
             get {

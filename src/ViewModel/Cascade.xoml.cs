@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
+using System.Linq;
 using System.Threading.Tasks;
 using Cascade.Model;
 
@@ -57,6 +58,37 @@ namespace Cascade.ViewModel
             OldSettings = new ObservableCollection<EEPROMSettingViewModel>();
             DeviceInstance = dev;
             DeviceName = dev.BaseDeviceName;
+        }
+
+        public DebugLogger Logger;
+
+        /// <summary>
+        /// Reads the device's settings. The first read fills the lists; a later read only updates
+        /// the value each setting holds on the device, so what the user entered stays shown.
+        /// </summary>
+        public async Task<bool> ReadEEPROM()
+        {
+            try
+            {
+                await DeviceInstance.ReadAvailableSettings();
+            }
+            catch (Exception ex)
+            {
+                Logger?.Log(DeviceName + ": " + ex.Message);
+                return false;
+            }
+            foreach (EEPROMSettingsModel model in DeviceInstance.Settings)
+            {
+                EEPROMSettingViewModel setting = AllSettings.FirstOrDefault(s => s.Label == model.Name);
+                if (setting == null)
+                {
+                    setting = new EEPROMSettingViewModel { Label = model.Name, Type = model.Type, Value = Convert.ToString(model.Value) };
+                    AllSettings.Add(setting);
+                    Settings.Add(setting);
+                }
+                setting.ReadValue = Convert.ToString(model.Value);
+            }
+            return true;
         }
 
         public async Task<bool> SetSettingsToDevice()

@@ -41,6 +41,16 @@ namespace Cascade.ViewModel {
             get => this._description;
             set => this._description = value;
         }
+
+        /// <summary>
+        /// The value the device holds, as last read.
+        /// </summary>
+        public object ReadValue { get; set; }
+
+        /// <summary>
+        /// The value the user entered where it differs from the device's, else null.
+        /// </summary>
+        public object SettingChangedByUser => System.Convert.ToString(Value) == System.Convert.ToString(ReadValue) ? null : Value;
         
         #endregion
 

@@ -58,9 +58,45 @@ namespace Cascade.ViewModel
             set { _allSettings = value; }
         }
 
+        /// <summary>
+        /// The program's logger, handed on to each device's settings.
+        /// </summary>
+        public DebugLogger Logger = DebugLogger.Logger;
+
+        private string _message;
+
+        /// <summary>
+        /// Progress and error text of the current save, shown by the view.
+        /// </summary>
+        public string Message
+        {
+            get { return _message; }
+            private set { _message = value; OnPropertyChanged(nameof(Message)); }
+        }
+
         #endregion Properties
 
         #region Methods
+        public Task ConfigureDevices(List<DeviceBase> devices) => InitDevices(devices);
+
+        private void DialogClear() => Message = "";
+        private void DialogInfo(string message) => Message = message;
+
+        private void DialogError(string message)
+        {
+            Message = message;
+            ErrorLogger.LogError(message);
+        }
+
+        private Task<bool> DialogConfirmation(string message)
+        {
+            var confirmation = new ConfirmationDialogViewModel { Message = message };
+            ShowDialog(confirmation);
+            return Task.FromResult(confirmation.Result == ConfirmationDialogResult.Yes);
+        }
+
+        private static string GetFriendlyName(DeviceBase device) => device.BaseDeviceName;
+
         /// <summary>
         /// Reads the EEPROM settings of all given devices
         /// </summary>
@@ -96,39 +132,32 @@ namespace Cascade.ViewModel
             var success = false;
 
             // Clears earlier messages so that only the progress of this save is shown.
-            this.dialogProvider.DialogClear();
+            this.DialogClear();
 
             foreach (EEPROMDeviceViewModel configVM in this.AllSettings)
             {
                 // traverse each IConfigurable
                 foreach (var config in configVM.AllSettings.Where(cs => cs.SettingChangedByUser != null))
                 {
-                    // The number of changed bytes filled in for this setting's address, passed to
-                    // the write below.
-                    var fill_cnt = 0;
                     int count = 0;
                     EEPROMSettingViewModel returnData = null;
-                    this.dialogProvider.DialogInfo(String.Format(Properties.Resources.SaveDataInDevice, configVM.EEPPath.SubPath, GetFriendlyName(configVM.Device)));
+                    this.DialogInfo(String.Format(Properties.Resources.SaveDataInDevice, configVM.DeviceName, GetFriendlyName(configVM.DeviceInstance)));
 
-                    //更新界面控件的值到字典中总表
-                    configVM.Device.ChangeGroupShowDataToRecSaveData(config.EepAddress);  //控件保存字典数据的数据保存起来用来保存数据用
-                    //更新的数据填充到填充的数组中用来保存数据用
-                    fill_cnt = configVM.Device.FillChangedEepromSettingsSaveData(config.EepAddress);
                     // The loop writes, reads back and checks; it makes up to eleven attempts
                     // (count 0 to 10) before it reports a check failure.
                     while (true)
                     {
-                        //变化的数据保存到EEPROM中
-                        if (await configVM.Device.WriteEEPROM((int)(config.EepAddress & ~255), fill_cnt) != true)
+                        // The shown values of all the device's settings are parsed and written.
+                        if (await configVM.SetSettingsToDevice() != true)
                         {
-                            this.dialogProvider.DialogError(string.Format(Properties.Resources.SaveSettingsFailed, configVM.EEPPath.SubPath, GetFriendlyName(configVM.Device)));
+                            this.DialogError(string.Format(Properties.Resources.SaveSettingsFailed, configVM.DeviceName, GetFriendlyName(configVM.DeviceInstance)));
                             // A failed write stops the whole save, so settings of later devices
                             // are not written.
                             return;
                         }
 
                         //重新更新EEPROM中的数据，并且读取EEPROM，重新整理EEPROM的信息
-                        await configVM.Device.ReadEEPROM();
+                        await configVM.ReadEEPROM();
 
                         //***检查数据是否和保存的数据一致，多次试验，创建一个新的设置对象，用来将更改的设置，进行更改，然后看看，是否是这个EEPROM设置中的内容
                         if (count == 0)
@@ -146,7 +175,7 @@ namespace Cascade.ViewModel
                         {
                             // returnData can be null when no changed setting is found, so the
                             // message then gets a null path.
-                            this.dialogProvider.DialogError(string.Format(Properties.Resources.TheDataCheckFailed, returnData?.Path.Value));
+                            this.DialogError(string.Format(Properties.Resources.TheDataCheckFailed, returnData?.Label));
                             return;
                         }
                         count++;
@@ -156,23 +185,42 @@ namespace Cascade.ViewModel
 
             success = true;
 
-            this.dialogProvider.DialogClear();
+            this.DialogClear();
 
             // user hat save success
             if (success)
             {
-                this.dialogProvider.DialogInfo(Properties.Resources.SaveSuccessConfirmation);
+                this.DialogInfo(Properties.Resources.SaveSuccessConfirmation);
                 // Devices are read again only when the user confirms; otherwise the list keeps the
                 // values from before the save.
-                if (await this.dialogProvider.DialogConfirmation(Properties.Resources.SaveSuccessNeedRestart))
+                if (await this.DialogConfirmation(Properties.Resources.SaveSuccessNeedRestart))
                 {
-                    this.dialogProvider.DialogInfo(Properties.Resources.ReadingSettings);
+                    this.DialogInfo(Properties.Resources.ReadingSettings);
                     //reinitialize settings for all configurables.
-                    await this.InitDevices(this.deviceProvider.Devices.ToList());
-                    this.dialogProvider.DialogClear();
+                    await this.InitDevices(this.AllSettings.Select(d => d.DeviceInstance).ToList());
+                    this.DialogClear();
                 }
             }
         }
         #endregion Methods
+    }
+
+    public static class EEPROMSettingListEx
+    {
+        /// <summary>
+        /// The first setting matching the condition, or null.
+        /// </summary>
+        public static EEPROMSettingViewModel SettingOption(this IEnumerable<EEPROMSettingViewModel> settings, Func<EEPROMSettingViewModel, bool> condition)
+            => settings.FirstOrDefault(condition);
+
+        /// <summary>
+        /// True when none of the given settings still differs from the value read back from the
+        /// device; the second item counts those that do.
+        /// </summary>
+        public static Tuple<bool, int> Check_2(this List<EEPROMSettingViewModel> settings)
+        {
+            int differing = settings.Count(s => s.SettingChangedByUser != null);
+            return Tuple.Create(differing == 0, differing);
+        }
     }
 }
