@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using Cascade.Model;
 using Cascade.Model.Settings;
+using Cascade.ViewModel;
 using Xunit;
 
 namespace Cascade.Tests
@@ -52,6 +53,21 @@ namespace Cascade.Tests
 
             setting.ProposedNumber = 250;
             Assert.Equal(250.0, setting.Value);
+        }
+
+        [Fact]
+        public void SettingsScreenSeesAnEditAsChangedUntilTheDeviceReadsBackTheSameValue()
+        {
+            var setting = new Cascade.ViewModel.EEPROMSettingViewModel { Label = "Cal Offset", Value = "4", ReadValue = "4" };
+            var settings = new System.Collections.Generic.List<Cascade.ViewModel.EEPROMSettingViewModel> { setting };
+            Assert.Null(setting.SettingChangedByUser);
+
+            setting.Value = "5";
+            Assert.Equal("5", setting.SettingChangedByUser);
+            Assert.False(settings.Check_2().Item1);
+
+            setting.ReadValue = "5";
+            Assert.True(settings.Check_2().Item1);
         }
 
         [Fact]
