@@ -15,11 +15,6 @@ namespace Cascade.Model
         public static IEnumerable<string> EnumerateFiles(this IFileIOProvider fileIOProvider, string folderPath, string searchPattern) => fileIOProvider.EnumerateFilesInFolder(folderPath, searchPattern);
 
         /// <summary>
-        /// The folder the program runs from.
-        /// </summary>
-        public static string GetExePath(this IFileIOProvider fileIOProvider) => AppContext.BaseDirectory;
-
-        /// <summary>
         /// Replaces each invalid character one for one, so the result has the same length as the
         /// input, e.g. "a:b" with '_' becomes "a_b" on Windows.
         /// </summary>
