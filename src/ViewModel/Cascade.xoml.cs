@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
+using System.Linq;
 using System.Threading.Tasks;
 using Cascade.Model;
 
@@ -56,7 +57,38 @@ namespace Cascade.ViewModel
             Settings = new ObservableCollection<EEPROMSettingViewModel>();
             OldSettings = new ObservableCollection<EEPROMSettingViewModel>();
             DeviceInstance = dev;
-            DeviceName = dev.Name;
+            DeviceName = dev.BaseDeviceName;
+        }
+
+        public DebugLogger Logger;
+
+        /// <summary>
+        /// Reads the device's settings. The first read fills the lists; a later read only updates
+        /// the value each setting holds on the device, so what the user entered stays shown.
+        /// </summary>
+        public async Task<bool> ReadEEPROM()
+        {
+            try
+            {
+                await DeviceInstance.ReadAvailableSettings();
+            }
+            catch (Exception ex)
+            {
+                Logger?.Log(DeviceName + ": " + ex.Message);
+                return false;
+            }
+            foreach (EEPROMSettingsModel model in DeviceInstance.Settings)
+            {
+                EEPROMSettingViewModel setting = AllSettings.FirstOrDefault(s => s.Label == model.Name);
+                if (setting == null)
+                {
+                    setting = new EEPROMSettingViewModel { Label = model.Name, Type = model.Type, Value = Convert.ToString(model.Value) };
+                    AllSettings.Add(setting);
+                    Settings.Add(setting);
+                }
+                setting.ReadValue = Convert.ToString(model.Value);
+            }
+            return true;
         }
 
         public async Task<bool> SetSettingsToDevice()
@@ -93,7 +125,7 @@ namespace Cascade.ViewModel
                             break;
                     }
                     EEPROMSettingsModel eepromSettingsModel = new EEPROMSettingsModel();
-                    eepromSettingsModel.Name = s.Name;
+                    eepromSettingsModel.Name = s.Label;
                     // Value is the parsed value turned back into text, so "007" as INT is stored
                     // as "7". A type outside the switch leaves obj null and stores an empty
                     // string.
@@ -109,8 +141,8 @@ namespace Cascade.ViewModel
                 }
             }
 
-            DeviceInstance.SetEEPROMSettings(setting);
-            await DeviceInstance.WriteEEPROMSettingsAsync();
+            DeviceInstance.Settings = setting;
+            await DeviceInstance.SaveSettings();
 
             return true;
         }

@@ -132,7 +132,6 @@ namespace Cascade.ViewModel
             TestCommandLibrary = testCommandLibrary;
             
             Settings = new SettingsViewModel(this);
-            LicenseManagerViewModel = new LicenseManagerViewModel(this);
 
 
             List<SoftwareSetting> SoftwareSettings = settingsStore.StoredSettings;
@@ -159,8 +158,13 @@ namespace Cascade.ViewModel
             modelRoot.Communicator = communicator;
             modelRoot.PollingFrequency = EmbeddedData.GetDouble(16);
             modelRoot.CommunicationError += HandleCommunicatorError;
+            // The licence manager talks to the device's root, so it is built once the root exists.
+            LicenseManagerViewModel = new LicenseManagerViewModel(communicator, modelRoot);
             
-            Coder = new BridelixCoder(this);
+            Coder = new Coding();
+            // The coding types follow the licences last read from the device: none before a read.
+            Coder.SetEnabledCodingTypes(LicenseManagerViewModel);
+            LicenseManagerViewModel.LicensesUpdated += (s, e) => Coder.SetEnabledCodingTypes(LicenseManagerViewModel);
             
             testConfig = new CrTestConfiguration(this);
 
