@@ -82,11 +82,11 @@ namespace Cascade.ViewModel
                 EEPROMSettingViewModel setting = AllSettings.FirstOrDefault(s => s.Label == model.Name);
                 if (setting == null)
                 {
-                    setting = new EEPROMSettingViewModel { Label = model.Name, Type = model.Type, Value = Convert.ToString(model.Value) };
+                    setting = new EEPROMSettingViewModel { Label = model.Name, Type = model.Type, Value = (string)model.Value };
                     AllSettings.Add(setting);
                     Settings.Add(setting);
                 }
-                setting.ReadValue = Convert.ToString(model.Value);
+                setting.ReadValue = (string)model.Value;
             }
             return true;
         }

@@ -90,7 +90,7 @@ namespace Cascade.ViewModel
 
         private Task<bool> DialogConfirmation(string message)
         {
-            var confirmation = new ConfirmationDialogViewModel { Message = message };
+            var confirmation = new ConfirmationDialogViewModel { Message = message, ShowModal = true };
             ShowDialog(confirmation);
             return Task.FromResult(confirmation.Result == ConfirmationDialogResult.Yes);
         }
