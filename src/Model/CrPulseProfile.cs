@@ -20,7 +20,7 @@ namespace Cascade.Model
     /// </summary>
     [Serializable()]
     [XmlInclude(typeof(CrPulseProfileBoschSolenoid))]
-    // [XmlInclude(typeof(CrPulseProfileBoschNewSolenoid))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrPulseProfileBoschNewSolenoid))]
     // [XmlInclude(typeof(CrPulseProfileBoschSolenoidTwoCoil))] (its class is not in the build yet)
     [XmlInclude(typeof(CrPulseProfileBoschPiezo))]
     [XmlInclude(typeof(CrPulseProfileBoschUIS))]
@@ -185,5 +185,11 @@ namespace Cascade.Model
 
         public string ProfileName { get; set; }
         public uint TestplanID { get; set; }
+
+        public string Code { get; set; }
+        public double Curve { get; set; }
+        public bool IsActive { get; set; }
+        public string TestPlanId { get; set; }
+        public double Time { get; set; }
     }
 }

@@ -89,13 +89,13 @@ namespace Cascade.Model {
             // The query text is built by concatenating Name and Id into the string-table
             // fragments, so the row set depends on both; Name is set in the constructor, so a
             // renamed instance reads a different source.
-            DataTable byId = await GetDataTable(StringTable.Get(43401) + Name + StringTable.Get(43491) + Id.ToString() + StringTable.Get(43476));
+            DataTable byId = await GetSQLSelectResult(StringTable.Get(43401) + Name + StringTable.Get(43491) + Id.ToString() + StringTable.Get(43476));
             // If several rows come back, each overwrites the properties and only the last row's
             // values remain; with no rows, every property keeps its previous value.
             foreach (DataRow row in byId.Rows)
             {
                 UBoost = Convert.ToDouble(row[StringTable.Get(43471)]);
-                ProfileType = (CrPulseProfileType)Convert.ToInt32(row[StringTable.Get(43294)]);
+                PulseProfileType = (CrPulseProfileType)Convert.ToInt32(row[StringTable.Get(43294)]);
                 IBoost = Convert.ToDouble(row[StringTable.Get(53393)]);
                 UNorm = Convert.ToDouble(row[StringTable.Get(54816)]);
                 IBeginning = Convert.ToDouble(row[StringTable.Get(55294)]);
@@ -112,7 +112,7 @@ namespace Cascade.Model {
         /// </summary>
         public CrPulseProfileBoschNewSolenoid()
         {
-            ProfileType = CrPulseProfileType.BoschNewSolenoid;
+            PulseProfileType = CrPulseProfileType.PULSE_TYPE_BOSCH;
             Name = StringTable.Get(43127);
         }
 

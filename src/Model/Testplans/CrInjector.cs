@@ -13,7 +13,7 @@ namespace Cascade.Model.Testplans
     /// </summary>
     [Serializable]
     [XmlInclude(typeof(CrInjectorBosch))]
-    // [XmlInclude(typeof(CrInjectorBoschNew))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrInjectorBoschNew))]
     [XmlInclude(typeof(CrInjectorBoschSolenoid))]
     [XmlInclude(typeof(CrInjectorBoschPiezo))]
     // [XmlInclude(typeof(CrInjectorBridelix))] (its class is not in the build yet)
@@ -57,6 +57,8 @@ namespace Cascade.Model.Testplans
         public int Correction { get; set; }
 
         public uint SortId { get; set; }
+
+        public string InjectorInfo { get; set; }
 
         // The maker's numbers of the injector as the factory database gives them.
         public string ManufacturerPartNumber { get; set; }

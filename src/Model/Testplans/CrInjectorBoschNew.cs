@@ -51,18 +51,18 @@ namespace Cascade.Model.Testplans
         {
             // Returns the cached list once it exists, so the database is queried only on the first
             // call; an empty list is cached too and is not reloaded.
-            if (this.TestingPlanList != null)
-                return this.TestingPlanList;
+            if (this.TestplansList != null)
+                return this.TestplansList;
 
             // The key is cast to uint before formatting, so the query filters on its unsigned
             // value.
-            DataTable table = await this.GetDataTableAsync("SELECT * FROM " + this.TestplansTableName + " WHERE Injector_UID = " + ((uint)this.PrimaryKey).ToString() + ";");
+            DataTable table = await this.GetSQLSelectResult("SELECT * FROM " + this.TestplansTableName + " WHERE Injector_UID = " + this.Id.ToString() + ";");
 
             List<CrTestPlan> testplans = new List<CrTestPlan>();
             foreach (DataRow row in table.Rows)
             {
                 CrTestPlanBoschNew testPlan = new CrTestPlanBoschNew();
-                testPlan.TestplanType = TestPlanType.zeroborts_correction;
+                testPlan.TestPlanType = TestPlanType.TESTPLAN_TYPE_CHECK;
                 testPlan.TestplansUid = (uint)Convert.ToInt64(row["TEST_SUB_TYPE_UID"]);
                 testPlan.InjectorCodeType = this.CodeType;
                 testplans.Add(testPlan);
@@ -70,14 +70,35 @@ namespace Cascade.Model.Testplans
                 // copy, so the list holds either one or two entries per row, in row order.
                 if (this.CodeType > 0)
                 {
-                    CrTestPlanBoschNew codingPlan = (CrTestPlanBoschNew)ConvertControlPlanToBoschNew(testPlan);
-                    codingPlan.TestplanType = TestPlanType.hydraulic_correction;
+                    CrTestPlanBoschNew codingPlan = (CrTestPlanBoschNew)testPlan.Clone();
+                    codingPlan.TestPlanType = TestPlanType.TESTPLAN_TYPE_CODING;
                     testplans.Add(codingPlan);
                 }
             }
 
-            this.TestingPlanList = testplans;
+            this.TestplansList = testplans;
             return testplans;
         }
+
+        public string IMAInjectorCalibFile { get; set; }
+        public int IMAInjectorCalibrationFlowValue { get; set; }
+        public string ModelName { get; set; }
+        public double TempCompensationIntercept { get; set; }
+        public double TempCompensationSlope { get; set; }
+        public InjectorType TypeC { get; set; }
+    }
+
+    /// <summary>
+    /// A new-series Bosch injector with a HEUI serial number (14 characters or more).
+    /// </summary>
+    public class CrInjectorHEUIBoschNew : CrInjectorBoschNew
+    {
+    }
+
+    /// <summary>
+    /// A new-series Bosch injector with a shorter Intbz serial number.
+    /// </summary>
+    public class CrInjectorIntbzBoschNew : CrInjectorBoschNew
+    {
     }
 }

@@ -122,12 +122,12 @@ namespace Cascade.Model.Testplans
         /// </summary>
         public override async Task<List<CrTestPlan>> GetTestplansList()
         {
-            if (TestPlans != null)
+            if (TestplansList != null)
             {
-                return TestPlans;
+                return TestplansList;
             }
 
-            DataTable testBaselines = await LoadTable("<query-start>" + TestplanTable + "<query-filter>" + EAN.ToString() + "<query-end>");
+            DataTable testBaselines = await GetSQLSelectResult("SELECT * FROM " + TestplanTable + " WHERE EAN = " + EAN.ToString());
 
             List<CrTestPlan> testPlans = new List<CrTestPlan>();
             foreach (DataRow row in testBaselines.Rows)
@@ -137,7 +137,7 @@ namespace Cascade.Model.Testplans
                     EAN = (uint)Convert.ToInt64(row["EAN"])
                 };
                 testPlan.InjectorInfo = InjectorInfo;
-                testPlan.TestPlanType = TestPlanType.EP6DiTestPlan;
+                testPlan.TestPlanType = TestPlanType.TESTPLAN_TYPE_CHECK;
                 testPlans.Add(testPlan);
 
                 // Each coding plan is a clone of its test plan, added right after it, so the list
@@ -145,14 +145,17 @@ namespace Cascade.Model.Testplans
                 if (CodeType != 0)
                 {
                     CrTestPlanBoschNew codingPlan = (CrTestPlanBoschNew)testPlan.Clone();
-                    codingPlan.TestPlanType = TestPlanType.CodingPlan;
+                    codingPlan.TestPlanType = TestPlanType.TESTPLAN_TYPE_CODING;
                     testPlans.Add(codingPlan);
                 }
             }
 
-            TestPlans = testPlans;
+            TestplansList = testPlans;
 
             return testPlans;
         }
+
+        public string TestplanTable { get; set; }
+        public uint EAN { get; set; }
     }
 }

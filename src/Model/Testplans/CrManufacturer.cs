@@ -14,7 +14,7 @@ namespace Cascade.Model.Testplans
     /// Контейнер тестплана
     /// </summary>
     [XmlInclude(typeof(CrManufacturerBosch))]
-    // [XmlInclude(typeof(CrManufacturerBoschNew))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrManufacturerBoschNew))]
     // [XmlInclude(typeof(CrManufacturerBoschUIS))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrManufacturerBridelix))] (its class is not in the build yet)
     // [XmlInclude(typeof(Testplans.BridelixUIS.CrManufacturerBridelixUIS))] (its class is not in the build yet)

@@ -16,9 +16,9 @@ namespace Cascade.Model.Testplans
     {
         public CrManufacturerBoschNew()
         {
-            base.ManufacturerName = Strings.ManufacturerTypeBoschNew;
-            base.ManufacturerLabel = Strings.ManufacturerLabelBoschNew;
-            base.InjectorManufacturerType = ManufacturerType.BoschNew;
+            base.Name = Strings.ManufacturerTypeBoschNew;
+            base.Label = Strings.ManufacturerLabelBoschNew;
+            base.ManufacturerType = ManufacturerType.MANUFACTURER_BOSCH_NEW;
         }
 
         /// <summary>
@@ -27,9 +27,9 @@ namespace Cascade.Model.Testplans
         /// </summary>
         public async override Task<List<ICrInjector>> GetInjectorsList()
         {
-            if (this.m_InjectorsList != null)
+            if (this.InjectorsList != null)
             {
-                return this.m_InjectorsList;
+                return this.InjectorsList;
             }
             DataTable dataTable = await SQLiteDataBase.LoadDataTableAsync(Strings.SqlQInjectorBosch + SQLiteDataBase.DataBaseTableNames(base.CrDatabase) + Strings.SqlQOrderBy, null);
             List<ICrInjector> injectorsList = new List<ICrInjector>();
@@ -42,7 +42,7 @@ namespace Cascade.Model.Testplans
                 if (num >= 14)
                 {
                     crInjectorBoschNew = new CrInjectorHEUIBoschNew();
-                    crInjectorBoschNew.TypeC = CrInjectorType.HeuiBosch;
+                    crInjectorBoschNew.TypeC = InjectorType.HeuiBosch;
                 }
                 else
                 {
@@ -53,11 +53,11 @@ namespace Cascade.Model.Testplans
                     {
                         if (Convert.ToInt32(dataRow.Field<object>(Strings.CodeType)) == 39)
                         {
-                            crInjectorBoschNew.TypeC = CrInjectorType.IntVBoschNew;
+                            crInjectorBoschNew.TypeC = InjectorType.IntVBoschNew;
                         }
                         else
                         {
-                            crInjectorBoschNew.TypeC = CrInjectorType.IntDBoschNew;
+                            crInjectorBoschNew.TypeC = InjectorType.IntDBoschNew;
                         }
                     }
                 }
@@ -76,7 +76,7 @@ namespace Cascade.Model.Testplans
             }
             // The cache is set only after every row converts; an exception part way leaves it
             // null, so the next call queries again.
-            this.m_InjectorsList = injectorsList;
+            this.InjectorsList = injectorsList;
             return injectorsList;
         }
     }

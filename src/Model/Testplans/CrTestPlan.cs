@@ -15,7 +15,7 @@ namespace Cascade.Model.Testplans
     /// </summary>
     [Serializable]
     [XmlInclude(typeof(CrTestPlanBosch))]
-    // [XmlInclude(typeof(CrTestPlanBoschNew))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrTestPlanBoschNew))]
     // [XmlInclude(typeof(CrTestPlanBridelix))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanBridelixC2I))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanBridelixC3I))] (its class is not in the build yet)
@@ -52,6 +52,13 @@ namespace Cascade.Model.Testplans
         public string Name { get; set; }
         public uint Id { get; set; }
         public string TestplanFilename { get; set; }
+        public string TestPlanManufacturer { get; set; }
+        public string InjectorInfo { get; set; }
+
+        public CrTestPlan Clone()
+        {
+            return (CrTestPlan)MemberwiseClone();
+        }
 
         /// <summary>
         /// Reads the plan's steps and the pulse profile of each step that names a database row

@@ -91,5 +91,7 @@ namespace Cascade.Model.Testplans
         {
             return await base.GetTestPlanSteps();
         }
+
+        public int AscConnection { get; set; }
     }
 }

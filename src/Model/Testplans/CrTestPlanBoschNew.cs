@@ -63,7 +63,7 @@ namespace Cascade.Model.Testplans
                 DataTable dataTable2 = await SQLiteDataBase.LoadDataTableAsync(Strings.SqlQApplication + SQLiteDataBase.DataBaseTableNames(base.CrDatabase) + Strings.SqlQOrderByFileNameList, null);
                 // The step list is replaced before the rows are read; on failure it keeps the
                 // steps added so far while the method returns null.
-                this.TestPlanSteps = new List<CrTestPlanStep>();
+                this.Steps = new List<CrTestPlanStep>();
                 foreach (DataRow dataRow in dataTable.AsEnumerable())
                 {
                     // A step is kept when its event ID is below 4 or when AscConnection is not -1;
@@ -176,19 +176,23 @@ namespace Cascade.Model.Testplans
                         crTestPlanStep.TargetFile1 = dataRow.Field<object>(Strings.TargetFile1).ToString();
                         crTestPlanStep.TargetFile2 = dataRow.Field<object>(Strings.TargetFile2).ToString();
                         crTestPlanStep.TargetFile3 = dataRow.Field<object>(Strings.TargetFile3).ToString();
-                        this.TestPlanSteps.Add(crTestPlanStep);
+                        this.Steps.Add(crTestPlanStep);
                     }
                 }
-                result = this.TestPlanSteps;
+                result = this.Steps;
             }
             catch (Exception ex)
             {
                 // Reports the failure with the exception message in red; callers must handle the
                 // null result.
-                Global.WriteOutputMessage(Strings.CrTestPlanBoschGetTestPlanStepsFailed + ex.Message, Color.Red, false, false, true, true);
+                ErrorLogger.Log(Strings.CrTestPlanBoschGetTestPlanStepsFailed + ex.Message);
                 result = null;
             }
             return result;
         }
+
+        public uint InjectorCodeType { get; set; }
+        public uint EAN { get; set; }
+        public uint TestplansUid { get; set; }
     }
 }

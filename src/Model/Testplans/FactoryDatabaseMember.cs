@@ -20,6 +20,12 @@ namespace Cascade.Model.Testplans
         [System.Xml.Serialization.XmlIgnore]
         public int LastRowCount { get; private set; }
 
+        /// <summary>
+        /// The maker database whose tables this member reads (see SQLiteDataBase.DataBaseTableNames).
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        public string CrDatabase { get; set; }
+
         public static double GetDoubleFromNull(object sin)
         {
             // Values already typed as double skip parsing; anything else goes through its string
@@ -150,5 +156,6 @@ namespace Cascade.Model.Testplans
             }
             return dtSQLResult;
         }
+
     }
 }

@@ -5,7 +5,10 @@ namespace Cascade.Model.Testplans
     /// </summary>
     public enum InjectorType
     {
-        Undefined
+        Undefined,
+        HeuiBosch,
+        IntVBoschNew,
+        IntDBoschNew
     }
 
     /// <summary>
