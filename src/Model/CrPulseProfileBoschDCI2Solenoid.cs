@@ -110,7 +110,7 @@ namespace Cascade.Model
             // The table name is the profile's display name, and the ID is concatenated into the
             // SQL text rather than passed as a parameter. Renaming PulseProfileName therefore
             // changes which table is queried.
-            DataTable dataTable = await GetDataBaseTableByQueryAsync("SELECT* FROM " + PulseProfileName + @" WHERE " + DataBaseModel.Configuration.CrInjectorBoschDCI2SolenoidID + "=" + PulseProfileID + DataBaseModel.SortCrInjectorBoschDCI2Solenoid);
+            DataTable dataTable = await GetSQLSelectResult("SELECT* FROM " + PulseProfileName + @" WHERE " + DataBaseModel.Configuration.CrInjectorBoschDCI2SolenoidID + "=" + PulseProfileID + DataBaseModel.SortCrInjectorBoschDCI2Solenoid);
             // Each row overwrites the same fields, so if the query returns several rows the last
             // row in the sort order wins. If it returns no rows, the properties keep their
             // previous values without any error.
@@ -166,8 +166,12 @@ namespace Cascade.Model
             // This name is also used as the table name in LoadPulseProfileData, so it must match
             // the table exactly, spaces and dots included.
             PulseProfileName = "Bosch DCI 2.0 solenoid";
-            PulseProfileType = CrPulseProfileType.BoschDCI2Solenoid;
+            PulseProfileType = CrPulseProfileType.PULSE_TYPE_BOSCH;
         }
         #endregion
+
+        public string PulseProfileGUID { get; set; }
+        public string PulseProfileID { get; set; }
+        public string PulseProfileName { get; set; }
     }
 }

@@ -52,7 +52,7 @@ namespace Cascade.Model
 
         public CrPulseProfileBoschDCIPiezo()
         {
-            this.PulseProfileType = CrPulseProfileType.BoschDci;
+            this.PulseProfileType = CrPulseProfileType.PULSE_TYPE_BOSCH_PIEZO;
             this.Name = "Bosch DCI Piezo";
         }
 
@@ -61,7 +61,7 @@ namespace Cascade.Model
             this.ISADefinitions = new List<BoschISAClass>();
             // The query matches on Name and on the numeric value of PulseProfileType, which the
             // constructor sets.
-            DataTable table = await this.ParseBridelixDbfFile(
+            DataTable table = await this.GetSQLSelectResult(
                 "SELECT * FROM ISA WHERE NAME = '" + this.Name + "' AND TYPE = " + ((int)this.PulseProfileType).ToString());
             foreach (DataRow row in table.Rows)
             {
@@ -79,7 +79,7 @@ namespace Cascade.Model
                     isaClass.PLowPressure = Convert.ToDouble(row["PMIN_PL1_0"]);
                     isaClass.PMiddlePressure = Convert.ToDouble(row["PMID_PL2_0"]);
                     isaClass.PHighPressure = Convert.ToDouble(row["PMAX_PL3_0"]);
-                    isaClass.IsaCodeChar = Convert.ToChar(row["UIS_GRUP" + i]);
+                    isaClass.IsaCodeChar = Convert.ToChar(row["UIS_GRUP" + i]).ToString();
                     this.ISADefinitions.Add(isaClass);
                 }
 
@@ -90,11 +90,13 @@ namespace Cascade.Model
                 // The maximum spans every class, zeros included, and both figures cover every row
                 // read so far, since the list is never cleared between rows.
                 double max = this.ISADefinitions.Max(isa => isa.UHighPressure);
-                this.CreateLogMessage(
+                ErrorLogger.Log(
                     "Read Bosch ISA parameter\t Min Pressure: " + min.ToString() + " Max Pressure: " + max.ToString());
                 // When several rows match, the last row's PCV is the one kept.
-                this.Pcv = ConvertEx.ToDouble(row["PCV"]);
+                this.Pcv = GetDoubleFromNull(row["PCV"]);
             }
         }
+
+        public double Pcv { get; set; }
     }
 }

@@ -36,9 +36,9 @@ namespace Cascade.Model.Testplans
         {
             // An empty list is not null, so an injector without plans is still served from the
             // kept list.
-            if (this.TestPlans != null)
+            if (this.TestplansList != null)
             {
-                return this.TestPlans;
+                return this.TestplansList;
             }
 
             // The query is built from both the injector name and its id, so both must be set
@@ -50,7 +50,7 @@ namespace Cascade.Model.Testplans
                 this.Id.ToString(),
                 StringTable.Get(65286)
             });
-            DataTable dt = await this.ExecuteQueryAsync(cmdText);
+            DataTable dt = await this.GetSQLSelectResult(cmdText);
 
             List<CrTestPlan> testPlans = new List<CrTestPlan>();
 
@@ -58,7 +58,7 @@ namespace Cascade.Model.Testplans
             {
                 CrTestPlanBoschDCI2 testPlan = new CrTestPlanBoschDCI2();
                 // Every plan of this family gets the same plan type, whatever the row holds.
-                testPlan.TestPlanType = TestPlanType.Bosch204;  // fixed to 2.04 Bosch Testplan
+                testPlan.TestPlanType = TestPlanType.TESTPLAN_TYPE_CHECK;  // fixed to 2.04 Bosch Testplan
                 // Convert.ToInt16 throws on ids above 32767, so the whole load fails on such a
                 // row.
                 testPlan.Id = (uint)Convert.ToInt16(dr[StringTable.Get(65391)]);
@@ -68,10 +68,23 @@ namespace Cascade.Model.Testplans
                 testPlans.Add(testPlan);
 
             }
-            this.TestPlans = testPlans;
+            this.TestplansList = testPlans;
 
             return testPlans;
         }
 
+
+        public CrInjectorBoschDCI2Coding Coding { get; } = new CrInjectorBoschDCI2Coding();
+        public string Description { get; set; }
+        public TestDetailDesign Design { get; set; }
+        public DateTime LastModified { get; set; }
+    }
+
+    /// <summary>
+    /// The coding offset a DCI2 injector row gives.
+    /// </summary>
+    public class CrInjectorBoschDCI2Coding
+    {
+        public short Offset { get; set; }
     }
 }

@@ -14,9 +14,9 @@ namespace Cascade.Model.Testplans
         public CrManufacturerBoschDCI2():
             base()
         {
-            this.ManufacturerType = ManufacturerType.BoschDCI2;
+            this.ManufacturerType = ManufacturerType.MANUFACTURER_BOSCH_DCI2;
             this.Name = StringTable.Get(57698);
-            this.Description = StringTable.Get(58041);
+            this.Label = StringTable.Get(58041);
         }
         /// <summary>
         /// Reads the manufacturer's injectors once and keeps them. An empty result is also kept and
@@ -30,7 +30,7 @@ namespace Cascade.Model.Testplans
             }
 
             string cmdText = StringTable.Get(62357) + this.Id + StringTable.Get(62437);
-            System.Data.DataTable dt = await this.ExecuteQueryAsync(cmdText);
+            System.Data.DataTable dt = await this.GetSQLSelectResult(cmdText);
 
             List<ICrInjector> testPlanInjectors = new List<ICrInjector>();
 

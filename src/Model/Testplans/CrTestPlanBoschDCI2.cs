@@ -55,14 +55,14 @@ namespace Cascade.Model.Testplans
         {
             // A cached step list is returned as is, so later database changes do not show until
             // the cached entry is replaced.
-            if (GetCrTestPlanFromQueue(this) != null)
-                return GetCrTestPlanFromQueue(this);
+            if (Steps != null)
+                return Steps;
 
             List<CrTestPlanStep> crTestPlanList = await base.GetTestPlanSteps();
 
             // Single quotes in the part type are doubled so that the value stays inside the SQL
             // string literal.
-            DataTable filteredCrTestPlanDt = await getCrTestPlanDataTableByPartType("SELECT * FROM TestPlanSteps WHERE PartType = '" + GetPartType()?.Replace("'", "''") + "' AND TestPlanId = " + Id + ";");
+            DataTable filteredCrTestPlanDt = await GetSQLSelectResult("SELECT * FROM Steps WHERE PartType = '" + PartType?.Replace("'", "''") + "' AND TestPlanId = " + Id + ";");
 
             foreach (DataRow row in filteredCrTestPlanDt.Rows)
             {
@@ -112,9 +112,12 @@ namespace Cascade.Model.Testplans
             }
 
             // The cached list includes the base steps and the rows appended above.
-            AddCrTestPlanToQueue(this, crTestPlanList);
+            Steps = crTestPlanList;
 
             return crTestPlanList;
         }
+
+        public string PartType { get; set; }
+        public TestDetailDesign Design { get; set; }
     }
 }

@@ -33,6 +33,7 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrTestPlanStepDelay))]
     [XmlInclude(typeof(CrTestPlanStepRetrieve))]
     [XmlInclude(typeof(CrTestPlanStepException))]
+    [XmlInclude(typeof(CrTestPlanStepDME))]
     [XmlInclude(typeof(BoschUIS.CrTestPlanStepBoschUIS))]
     public class CrTestPlanStep : ICrTestPlanStep, ICorrectionsTargetInterface
     {
@@ -439,5 +440,18 @@ namespace Cascade.Model.Testplans
         public int Temperature { get; set; }
         public int TriggerTimeout { get; set; }
         public bool WriteIuvaData { get; set; }
+
+        public double LowerLimit { get; set; }
+        public double SpecificCodingMax { get; set; }
+        public double SpecificCodingMin { get; set; }
+        public int StepCount { get; set; }
+        public int StepDecimals { get; set; }
+        public string StepDescription { get; set; }
+        public int StepDuration { get; set; }
+        public string StepInfo { get; set; }
+        public int StepLimit { get; set; }
+        public double UpperLimit { get; set; }
+        public bool ValidCodingToRead { get; set; }
+        public bool ValidCodingToWrite { get; set; }
     }
 }

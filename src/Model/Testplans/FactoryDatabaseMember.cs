@@ -157,5 +157,6 @@ namespace Cascade.Model.Testplans
             return dtSQLResult;
         }
 
+
     }
 }
