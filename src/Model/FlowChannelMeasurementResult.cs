@@ -25,6 +25,13 @@ namespace Cascade.Model
         public int ChannelNumber
         { get; set; }
 
+        /// <summary>
+        /// Whether a printed report shows this channel; the report sets it from its injector
+        /// visibilities.
+        /// </summary>
+        public bool IsVisible
+        { get; set; }
+
         public string InjectorName
         { get; set; }
 
