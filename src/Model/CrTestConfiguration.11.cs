@@ -84,6 +84,14 @@ namespace Cascade.Model
                 propertyChanged((object)this, new PropertyChangedEventArgs(propertyName));
             }
         }
+        // The outlined helper the setters of the other parts call for OnPropertyChanged.
+        private static class PropertyChangeNotifier
+        {
+            internal static void adbh(CrTestConfiguration configuration, string propertyName) => configuration.OnPropertyChanged(propertyName);
+
+            internal static void RaisePropertyChanged(CrTestConfiguration configuration, string propertyName) => configuration.OnPropertyChanged(propertyName);
+        }
+
         public CrTestConfiguration ShallowCopy()
         {
             // MemberwiseClone also copies the handler field, so the copy starts with the
