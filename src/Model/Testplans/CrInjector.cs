@@ -12,10 +12,10 @@ namespace Cascade.Model.Testplans
     /// entry, Serialize and Deserialize fail for that type.
     /// </summary>
     [Serializable]
-    // [XmlInclude(typeof(CrInjectorBosch))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrInjectorBosch))]
     // [XmlInclude(typeof(CrInjectorBoschNew))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrInjectorBoschSolenoid))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrInjectorBoschPiezo))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrInjectorBoschSolenoid))]
+    [XmlInclude(typeof(CrInjectorBoschPiezo))]
     // [XmlInclude(typeof(CrInjectorBridelix))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrInjectorBridelixC3i))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrInjectorBridelixC4i))] (its class is not in the build yet)
@@ -27,7 +27,7 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrInjectorFenberen))]
     // [XmlInclude(typeof(CrInjectorBoschUIS))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrInjectorBridelixUIS))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrInjectorCatepillarUIS))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrInjectorCatepillarUIS))]
     // [XmlInclude(typeof(PrInjectorPetrol6bar))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrInjectorPetrolVDO))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrInjectorPetrolBoschPiezo))] (its class is not in the build yet)
@@ -55,6 +55,15 @@ namespace Cascade.Model.Testplans
         public string Code { get; set; }
 
         public int Correction { get; set; }
+
+        public uint SortId { get; set; }
+
+        // The maker's numbers of the injector as the factory database gives them.
+        public string ManufacturerPartNumber { get; set; }
+
+        public string ManufacturerAssemblyCode { get; set; }
+
+        public uint ProgrammingCheckSum { get; set; }
 
         public CrInjector Clone()
         {
@@ -355,5 +364,13 @@ namespace Cascade.Model.Testplans
             
         }
         #endregion
+
+        public DateTime ImportDate { get; set; }
+        public string SerialNumber { get; set; }
+        public DateTime TestDate { get; set; }
+
+        public string CrInjCode2 { get; set; }
+        public InjectorType InjectorType { get; set; }
+        public CrInjectorParameters Parameters { get; set; } = new CrInjectorParameters();
     }
 }

@@ -14,7 +14,7 @@ namespace Cascade.Model.Testplans
     /// or serializing or loading it fails.
     /// </summary>
     [Serializable]
-    // [XmlInclude(typeof(CrTestPlanBosch))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrTestPlanBosch))]
     // [XmlInclude(typeof(CrTestPlanBoschNew))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanBridelix))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanBridelixC2I))] (its class is not in the build yet)
@@ -28,7 +28,7 @@ namespace Cascade.Model.Testplans
     // [XmlInclude(typeof(CrTestPlanValderiaOtherDLW))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanValderiaDLW))] (its class is not in the build yet)
     [XmlInclude(typeof(CrTestPlanSiemens))]
-    // [XmlInclude(typeof(CrTestPlanHEUI))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrTestPlanHEUI))]
     // [XmlInclude(typeof(CrTestPlanUser))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanUserUIS))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrTestPlanUser))] (its class is not in the build yet)
@@ -36,7 +36,7 @@ namespace Cascade.Model.Testplans
     // [XmlInclude(typeof(CrTestPlanValderiaDLC))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanBoschUIS))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanBridelixUIS))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrTestPlanCatepillarUIS))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrTestPlanCatepillarUIS))]
     // [XmlInclude(typeof(PrTestplanPetrol6bar))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrTestplanPetrol))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrTestplanPetrolVDO))] (its class is not in the build yet)
@@ -129,5 +129,7 @@ namespace Cascade.Model.Testplans
         {
         }
         #endregion
+
+        public int Version { get; set; }
     }
 }
