@@ -19,19 +19,19 @@ namespace Cascade.Model
     /// that is missing from this list fails to serialize.
     /// </summary>
     [Serializable()]
-    // [XmlInclude(typeof(CrPulseProfileBoschSolenoid))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrPulseProfileBoschSolenoid))]
     // [XmlInclude(typeof(CrPulseProfileBoschNewSolenoid))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrPulseProfileBoschSolenoidTwoCoil))] (its class is not in the build yet)
     [XmlInclude(typeof(CrPulseProfileBoschPiezo))]
-    // [XmlInclude(typeof(CrPulseProfileBoschUIS))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrPulseProfileBoschUIS))]
     // [XmlInclude(typeof(CrPulseProfileBridelixSolenoid))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrPulseProfileValderiaSolenoid))] (its class is not in the build yet)
     [XmlInclude(typeof(CrPulseProfileSiemensPiezo))]
     // [XmlInclude(typeof(CrPulseProfileValderiaPiezo))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrPulseProfileHEUISolenoid))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrPulseProfileHEUISolenoid))]
     [XmlInclude(typeof(CrPulseProfileVDOChargePiezo))]
     [XmlInclude(typeof(CrPulseProfileUser))]
-    // [XmlInclude(typeof(CrPulseProfileUserUIS))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrPulseProfileUserUIS))]
     // [XmlInclude(typeof(PrPulseProfileUser))] (its class is not in the build yet)
     [XmlInclude(typeof(CrPulseProfileFenberenSolenoid))]
     // [XmlInclude(typeof(PrPulseProfilePetrol))] (its class is not in the build yet)
@@ -176,5 +176,14 @@ namespace Cascade.Model
         {
             if (CorrectionsObject != null) CorrectionsObject.CorrectionsObjectID = id;
         }
+
+        public bool IsSolenoidPulse { get; set; }
+        public int MinorVersion { get; set; }
+        public string PulseId { get; set; }
+        public int Version { get; set; }
+        public bool IsDeactivated { get; set; }
+
+        public string ProfileName { get; set; }
+        public uint TestplanID { get; set; }
     }
 }

@@ -26,6 +26,14 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrTestPlanStepCleanRun))]
     [XmlInclude(typeof(CrTestPlanStepInjectorConditioning))]
     [XmlInclude(typeof(CrTestPlanStepFenberen))]
+    [XmlInclude(typeof(CrTestPlanStepMainInjection))]
+    [XmlInclude(typeof(CrTestPlanStepReset))]
+    [XmlInclude(typeof(CrTestPlanStepBoschHV))]
+    [XmlInclude(typeof(CrTestPlanStepReload))]
+    [XmlInclude(typeof(CrTestPlanStepDelay))]
+    [XmlInclude(typeof(CrTestPlanStepRetrieve))]
+    [XmlInclude(typeof(CrTestPlanStepException))]
+    [XmlInclude(typeof(BoschUIS.CrTestPlanStepBoschUIS))]
     public class CrTestPlanStep : ICrTestPlanStep, ICorrectionsTargetInterface
     {
         #region ICrTestStep Interface
@@ -112,6 +120,7 @@ namespace Cascade.Model.Testplans
 
         // Sweep step timings and counts of the Fenberen plans.
         public int Id { get; set; }
+        public uint SortId { get; set; }
         public int NozzleId { get; set; }
         public int RepetitionCount { get; set; }
         public int InjectorCount { get; set; }
@@ -332,5 +341,30 @@ namespace Cascade.Model.Testplans
         #endregion
 
         #endregion // Events
+
+        public double ControlPressure { get; set; }
+        public int DelayBefore { get; set; }
+        public double EnginespeedPressure { get; set; }
+        public double FuelPressureAdvance { get; set; }
+        public bool IsControlled { get; set; }
+        public bool IsMeasured { get; set; }
+        public double MainPressure { get; set; }
+        public int MeasuringProzess { get; set; }
+        public int Repetitions { get; set; }
+        public string Temp_Value { get; set; }
+        public int TestTyp { get; set; }
+
+        public double CompensationMax { get; set; }
+        public double CompensationMin { get; set; }
+        public double MeasurementMax { get; set; }
+        public double MeasurementMin { get; set; }
+        public int Position { get; set; }
+        public int Type { get; set; }
+        public bool UseDefaultCompensation { get; set; }
+        public bool UseDefaultMeasurement { get; set; }
+        public double MeasurementMat2Max { get; set; }
+        public double MeasurementMat2Min { get; set; }
+
+        public bool IsEnabled { get; set; }
     }
 }
