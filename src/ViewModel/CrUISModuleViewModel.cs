@@ -400,9 +400,9 @@ namespace Cascade.ViewModel
             DialogViewModel profile = null;
             if (PulseProfile == null) return;
             if ((PulseProfile as CrPulseProfileBoschUIS) != null)
-                profile = new PulseProfileDialogViewModel(communicator, PulseProfile, crTester.Injectors);
+                profile = new PulseSimpleGraphDialogViewModel(communicator, PulseProfile, crTester.Injectors);
             else
-                profile = new PulseProfileDialogViewModel(communicator, PulseProfile, crTester.Injectors);
+                profile = new PulseSimpleGraphDialogViewModel(communicator, PulseProfile, crTester.Injectors);
             profile.ShowModal = false;
             ShowDialog(profile);
         }
