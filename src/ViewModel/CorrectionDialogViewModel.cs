@@ -119,6 +119,8 @@ namespace Cascade.ViewModel
 
         public ConfirmationDialogResult Result { get => _Result; }
 
+        public bool IsEnabled { get; set; }
+
         public string StepName { get; set; }
 
         public string InjectorNumber { get; set; }
