@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Cascade.Model;
+using Cascade.Model.Coding.Bosch;
+using Cascade.Model.Coding.Siemens;
 using Cascade.Model.Coding.Valderia;
 using Cascade.Model.Testplans;
 using Xunit;
@@ -21,6 +23,42 @@ namespace Cascade.Tests
             var result = new CrTestPlanStepResult { ResultNumber = 1, Channels = new List<FlowChannelMeasurementResult>() };
             result.Channels.Add(new FlowChannelMeasurementResult { ChannelNumber = channel, FlowRate = flow, FlowRateInBounds = inBounds });
             return new CrTestPlanStepMeasure { Results = new ResultsList { result } };
+        }
+
+        private static T Measured<T>(T step, int channel, double flow) where T : CrTestPlanStepMeasure
+        {
+            step.Results = MeasuredStep(channel, flow, true).Results;
+            return step;
+        }
+
+        private static CrTestPlanStepSiemensCoding SiemensStep(double nominal, int channel, double flow)
+        {
+            return Measured(new CrTestPlanStepSiemensCoding(0.5) { NominalFlow = nominal }, channel, flow);
+        }
+
+        [Fact]
+        public void SiemensCodeHasTheSignLettersThenOneClassLetterPerCodingStep()
+        {
+            var injector = new CrInjectorSiemens { Testplan = new CrTestPlanSiemens { Steps = new List<CrTestPlanStep> { SiemensStep(10, 1, 10.5), SiemensStep(20, 1, 19) } } };
+
+            // Offsets +0.5 and -1 in classes of 0.5 are classes +1 and -2 (letters S and P); only
+            // the second is negative, so the sign sum is 2 ("0010": A, C).
+            Assert.Equal("ACSP", new SiemensID(injector).GetCode(1, 1));
+
+            injector.Testplan.Steps[0] = SiemensStep(10, 1, 11);
+            Assert.Equal("ACTP", new SiemensID(injector).GetCode(1, 1));
+        }
+
+        [Fact]
+        public void BoschResultOutsideItsCodingBandIsNotValidForCoding()
+        {
+            CrTestPlanStepBoschISA Step(double flow) => Measured(new CrTestPlanStepBoschISA { FlowCoding = 40, FlowCodingToleranceMin = 2, FlowCodingToleranceMax = 3 }, 1, flow);
+            var plan = new CrTestPlanBosch { Steps = new List<CrTestPlanStep> { Step(42.5) } };
+            var ima = new BoschIMA(new CrInjectorBoschSolenoid { Testplan = plan });
+
+            Assert.True(ima.AreResultsValid(1, plan));
+            plan.Steps[0] = Step(43.5);
+            Assert.False(ima.AreResultsValid(1, plan));
         }
 
         [Fact]
