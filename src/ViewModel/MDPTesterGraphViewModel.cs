@@ -41,7 +41,7 @@ namespace Cascade.ViewModel
                 ResultTrace trace = new ResultTrace();
                 // The visible colour comes from the injector through GlobalTraceColor, so each
                 // injector gets its own curve colour.
-                traceResultInjector.GlobalTraceColor = ResultsPlotColor.ResultColor(MDP.AssociatedInjector);
+                traceResultInjector.GlobalTraceColor = MDP.AssociatedInjector.IDColor;
                 trace.Trace = new System.Windows.Media.PointCollection();
                 // The per-trace colour stays transparent so it does not override the injector's
                 // global colour.

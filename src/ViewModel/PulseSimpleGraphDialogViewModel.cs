@@ -214,7 +214,7 @@ namespace Cascade.ViewModel
 
                 var helper = new SimpleGraphHelper();
                 helper.Name = "Injector #" + injector.InjectorNumber;
-                helper.Color = injector.Color;
+                helper.Color = injector.IDColor;
                 helper.Dispatcher = Dispatcher;
                 helper.GraphViewModel = PulseGraphViewModel;
                 PulseGraphViewModels.Add(helper);

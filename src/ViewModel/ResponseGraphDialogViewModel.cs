@@ -205,7 +205,7 @@ namespace Cascade.ViewModel
 
                 SimpleGraphHelper helper = new SimpleGraphHelper();
                 helper.Name = "Injector " + inj.uid.ToString();
-                helper.Color = InjectorColorProvider.GetColor(inj);
+                helper.Color = inj.IDColor;
                 helper.PulseGraphViewModel = PulseGraphViewModel;
                 PulseGraphViewModels.Add(helper);
 
