@@ -180,7 +180,7 @@ namespace Cascade.ViewModel
                     poller.HasData -= PollerOnHasData;
                 // Injector numbers are 1-based while the poller channel index is 0-based, so
                 // injector 3 polls index 2; the last argument selects the curve, 0 for pulse.
-                poller = new PulseCurvePoller(com, injector.InjectorNumber - 1, 0);
+                poller = new PulseCurvePoller(com, injector.ChannelNumber - 1, 0);
                 poller.PollingFrequency = (int)ADCFrequencies.Frequency200;
                 // Pollers start stopped; polling is driven by selection rather than by
                 // construction.
@@ -204,7 +204,7 @@ namespace Cascade.ViewModel
                             voltagePoller.HasData -= VoltagePollerDataRdy;
                         // The last argument 1 selects the voltage curve for the same injector
                         // index.
-                        voltagePoller = new PulseCurvePoller(com, injector.InjectorNumber - 1, 1);
+                        voltagePoller = new PulseCurvePoller(com, injector.ChannelNumber - 1, 1);
                         voltagePoller.PollingFrequency = (int)ADCFrequencies.Frequency200;
                         voltagePoller.StopPolling();
                         voltagePoller.HasData += VoltagePollerDataRdy;
@@ -213,7 +213,7 @@ namespace Cascade.ViewModel
                 }
 
                 var helper = new SimpleGraphHelper();
-                helper.Name = "Injector #" + injector.InjectorNumber;
+                helper.Name = "Injector #" + injector.ChannelNumber;
                 helper.Color = injector.IDColor;
                 helper.Dispatcher = Dispatcher;
                 helper.GraphViewModel = PulseGraphViewModel;

@@ -63,7 +63,7 @@ namespace Cascade.ViewModel
                 _Voltage = value < 0 ? 0 : value > 42 ? 42 : value;
                 // FirstOrDefault gives null if no setting has this label, and the next line would
                 // then throw; the constructor already requires the label to exist.
-                EEPROMSettingViewModel voltageSetting = Settings.Settings.FirstOrDefault(s => s.Setting.Label == "BTERM_CMC_SET1_Voltage1 (uC)");
+                EEPROMSettingViewModel voltageSetting = Settings.Settings.FirstOrDefault(s => s.Label == "BTERM_CMC_SET1_Voltage1 (uC)");
                 voltageSetting.Value = _Voltage.ToString();
                 // The setting is removed and added again rather than only updated, which moves it
                 // to the end of the collection before ParseVData reads the settings.
@@ -188,15 +188,15 @@ namespace Cascade.ViewModel
             Settings = settings;
             // The backing field is set directly because the Voltage setter would write the value
             // back into the settings and reparse them.
-            _Voltage = UnitTranslator.HexStepToMicrovolts(Settings.Settings.Where(s => s.Setting.Label == "BTERM_CMC_SET1_Voltage1 (uC)").First().Value);
+            _Voltage = UnitTranslator.HexStepToMicrovolts(Settings.Settings.Where(s => s.Label == "BTERM_CMC_SET1_Voltage1 (uC)").First().Value);
             PulseGraphViewModels = new List<SimpleGraphHelper>();
             com.Reconnected += Communicator_Reconnected;
             Title = "Response Graph";
-            foreach(Injector inj in injectors.Where((i)=> i.IsConfigured))
+            foreach(Injector inj in injectors.Where((i)=> i.IsEnabled))
             {
 #pragma warning disable CS0618 // Type or member is obsolete
-                // The poller takes a zero-based index, so injector uid 1 maps to index 0.
-                _ResponseBufferPoller = new ResponseBufferPoller(com, inj.uid - 1, 0);
+                // The poller takes a zero-based index, so injector channel 1 maps to index 0.
+                _ResponseBufferPoller = new ResponseBufferPoller(com, inj.ChannelNumber - 1, 0);
 #pragma warning restore CS0618 // Type or member is obsolete
                 _ResponseBufferPoller.PollingFrequency = 30.0;
                 pulseGraph = new ResponseGraph(_ResponseBufferPoller);
@@ -204,7 +204,7 @@ namespace Cascade.ViewModel
                 PulseGraphViewModel.RegisterGraph(pulseGraph);
 
                 SimpleGraphHelper helper = new SimpleGraphHelper();
-                helper.Name = "Injector " + inj.uid.ToString();
+                helper.Name = "Injector " + inj.ChannelNumber.ToString();
                 helper.Color = inj.IDColor;
                 helper.PulseGraphViewModel = PulseGraphViewModel;
                 PulseGraphViewModels.Add(helper);
