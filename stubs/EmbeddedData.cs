@@ -16,6 +16,9 @@ internal static class EmbeddedData
         // (upper, then lower limit); the indices alone would give a lower limit above the upper one.
         111 => sbyte.MaxValue,
         112 => sbyte.MinValue,
+        // ValderiaCodeEncoder.FormatCode clamps the same way before scaling.
+        113 => sbyte.MaxValue,
+        114 => sbyte.MinValue,
         _ => index,
     };
 }

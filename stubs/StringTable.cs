@@ -14,5 +14,10 @@ internal static class StringTable
 
     internal static string GetString(int index) => index.ToString(CultureInfo.InvariantCulture);
 
-    internal static string rnf(int index) => index.ToString(CultureInfo.InvariantCulture);
+    internal static string rnf(int index) => index switch
+    {
+        // ValderiaCodeEncoder.FormatCode: a string.Format composite format for one code byte.
+        21292 => "{0:X2}",
+        _ => index.ToString(CultureInfo.InvariantCulture),
+    };
 }
