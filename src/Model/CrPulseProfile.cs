@@ -24,7 +24,7 @@ namespace Cascade.Model
     // [XmlInclude(typeof(CrPulseProfileBoschSolenoidTwoCoil))] (its class is not in the build yet)
     [XmlInclude(typeof(CrPulseProfileBoschPiezo))]
     [XmlInclude(typeof(CrPulseProfileBoschUIS))]
-    // [XmlInclude(typeof(CrPulseProfileBridelixSolenoid))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrPulseProfileBridelixSolenoid))]
     // [XmlInclude(typeof(CrPulseProfileValderiaSolenoid))] (its class is not in the build yet)
     [XmlInclude(typeof(CrPulseProfileSiemensPiezo))]
     // [XmlInclude(typeof(CrPulseProfileValderiaPiezo))] (its class is not in the build yet)
@@ -191,5 +191,8 @@ namespace Cascade.Model
         public bool IsActive { get; set; }
         public string TestPlanId { get; set; }
         public double Time { get; set; }
+
+        public int PartNumber { get; set; }
+        public int Versionnumber { get; set; }
     }
 }

@@ -17,12 +17,12 @@ namespace Cascade.Model
 
         public CrPulseProfileBridelixSolenoid()
         {
-            Type = CrPulseProfileType.BridelixSolenoid;
+            PulseProfileType = CrPulseProfileType.PULSE_TYPE_BRIDELIX;
         }
 
         public override async Task LoadPulseProfileData()
         {
-            var dt = await SQLiteManager.Instance.GetDataTableAsync($"SELECT * FROM CrPulseProfileSettingsBridelixSolenoid WHERE PartNo = {PartNumber}");
+            var dt = await GetSQLSelectResult($"SELECT * FROM CrPulseProfileSettingsBridelixSolenoid WHERE PartNo = {PartNumber}");
 
             foreach(DataRow dr in dt.Rows)
             {

@@ -108,5 +108,7 @@ namespace Cascade.Model
             // change this profile.
             return this;
         }
+
+        public int TOpen { get; set; }
     }
 }

@@ -69,6 +69,13 @@ namespace Cascade.Model
         /// <summary>
         /// The result is a new instance, so changing it leaves this one unchanged.
         /// </summary>
+        /// <summary>
+        /// A channel result read as a number is its measured flow rate.
+        /// </summary>
+        public static explicit operator double(FlowChannelMeasurementResult result) => result.FlowRate;
+
+        public static explicit operator int(FlowChannelMeasurementResult result) => (int)result.FlowRate;
+
         public FlowChannelMeasurementResult Clone()
         {
             // Only the injector name, flow rate, enabled state and real pressure are carried over.

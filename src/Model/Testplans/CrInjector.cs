@@ -16,9 +16,9 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrInjectorBoschNew))]
     [XmlInclude(typeof(CrInjectorBoschSolenoid))]
     [XmlInclude(typeof(CrInjectorBoschPiezo))]
-    // [XmlInclude(typeof(CrInjectorBridelix))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrInjectorBridelixC3i))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrInjectorBridelixC4i))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrInjectorBridelix))]
+    [XmlInclude(typeof(CrInjectorBridelixC3i))]
+    [XmlInclude(typeof(CrInjectorBridelixC4i))]
     // [XmlInclude(typeof(CrInjectorValderia))] (its class is not in the build yet)
     [XmlInclude(typeof(CrInjectorSiemens))]
     // [XmlInclude(typeof(CrInjectorUser))] (its class is not in the build yet)

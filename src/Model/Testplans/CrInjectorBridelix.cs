@@ -68,16 +68,16 @@ namespace Cascade.Model.Testplans
             {
                 // Without a finished test the response time is 0.0, which is the same as when no
                 // reading passes the filter.
-                if (GetLastDoneStep(this) != null)
+                if (Testplan != null)
                 {
-                    var resultSteps = GetLastDoneStep(this).GetAllMeasurementSteps();
+                    var resultSteps = (Testplan as CrTestPlanBridelix).GetAllMeasurementSteps();
 
                     // This keeps each step number above 29 only once and orders them newest
                     // (highest) first, so the first four usable readings are those from the latest
                     // steps.
-                    var validSteps = resultSteps.FindAll(a => a.TestPlanStepNumber > 29)
-                        .GroupBy(a => a.TestPlanStepNumber)
-                        .Select(a => a.First().TestPlanStepNumber).OrderByDescending(a => a).ToArray();
+                    var validSteps = resultSteps.FindAll(a => a.TestPlanStepNo > 29)
+                        .GroupBy(a => a.TestPlanStepNo)
+                        .Select(a => a.First().TestPlanStepNo).OrderByDescending(a => a).ToArray();
 
                     int count = validSteps.Count();
                     double result = 0.0;
@@ -85,7 +85,7 @@ namespace Cascade.Model.Testplans
                     int k = 0;
                     for (int i = 0; i < count;)
                     {
-                        step = (GetLastDoneStep(this) as CrTestPlanBridelix)
+                        step = (Testplan as CrTestPlanBridelix)
                             .GetMeasurementStepByQuantityType(QuantityType.Flow, validSteps[i])
                             .MeasurementData;
                         // Only readings whose second value is strictly between 0 and 5 count, and
@@ -159,7 +159,7 @@ namespace Cascade.Model.Testplans
             {
                 // This reads the list stored by GetTestplansList, so it is false until that has
                 // run and produced a C3I plan.
-                return GetTestPlansList() != null && GetTestPlansList().Count(a => a is CrTestPlanBridelixC3IShort) > 0;
+                return TestplansList != null && TestplansList.Count(a => a is CrTestPlanBridelixC3IShort) > 0;
             }
         }
 
@@ -167,7 +167,7 @@ namespace Cascade.Model.Testplans
         {
             // First throws when there is no short plan. Check ShortTestplanExists before calling
             // this.
-            SetSelectedTestPlan(GetTestPlansList().First(a => a is CrTestPlanBridelixC3IShort));
+            Testplan = (TestplansList.First(a => a is CrTestPlanBridelixC3IShort));
         }
 
         public BridelixTarget LoadFirstAvailableTarget()
@@ -175,7 +175,7 @@ namespace Cascade.Model.Testplans
             var fileIO = FileIOProvider.GetInstance();
 
             // Any type other than Factory falls back to the user target files.
-            var targetExists = SelectedTargetType == TargetType.Factory
+            var targetExists = SelectedTargetType == TargetType.TARGET_TYPE_FACTORY
                 ? FactoryTargetExists
                 : UserTargetExists;
             if (!targetExists)
@@ -183,14 +183,14 @@ namespace Cascade.Model.Testplans
 
             var listOfTargetDatas = new List<BridelixTarget>();
 
-            var files = SelectedTargetType == TargetType.Factory
+            var files = SelectedTargetType == TargetType.TARGET_TYPE_FACTORY
                 ? FactoryTargetFiles
                 : UserTargetFiles;
 
             foreach (var file in files)
             {
                 var stream = fileIO.LoadFile(file);
-                var target = new BridelixTarget().ParseTarget(stream);
+                var target = new BridelixTarget().Deserialize(stream);
                 listOfTargetDatas.Add(target);
                 // The stream is closed only after parsing. If ParseTarget throws, the loop stops
                 // and the stream stays open.
@@ -198,7 +198,7 @@ namespace Cascade.Model.Testplans
             }
             // Newest calibration date first, so the chosen target is the most recently calibrated
             // file and not the first one enumerated.
-            var l = listOfTargetDatas.OrderByDescending(a=> a.CalibrationDate);
+            var l = listOfTargetDatas.OrderByDescending(a=> a.Time);
             CodingTarget = l.First();
             if (CodingTarget != null)
                 return CodingTarget;
@@ -209,9 +209,39 @@ namespace Cascade.Model.Testplans
         /// <summary>
         /// Creates a new instance of a BridelixInjector
         /// </summary>
+        [XmlIgnore]
+        public CrInjectorSettings Settings { get; set; }
+
+        public string Manufacturer { get; set; }
+
+        public new string InjectorType { get; set; }
+
+        public string InjectorId { get; set; }
+
+        /// <summary>
+        /// The folders of the factory and the user targets, with the files named
+        /// *{extension}_{family}.
+        /// </summary>
+        public string CrInjectorTargetPath { get; set; }
+
+        public string CrInjectorUserTargetPath { get; set; }
+
+        private string GetTargetExtension() => ".target";
+
+        private string GetInjectorFamily() => InjectorFamily;
+
+        /// <summary>
+        /// Prepares a listed injector: its target files are looked up.
+        /// </summary>
+        public Task InitAsync() => LoadTargetFiles();
+
+        public void SetTargetType(TargetType type) => SelectedTargetType = type;
+
+        public void ResetTargetType() => SelectedTargetType = default(TargetType);
+
         public CrInjectorBridelix()
         {
-            Settings = "Test settings";
+            Settings = new CrInjectorSettings();
         }
 
         public override async Task<List<CrTestPlan>> GetTestplansList()
@@ -224,12 +254,12 @@ namespace Cascade.Model.Testplans
             {
                 if (InjectorType == "C2I")
                 {
-                    DataTable iqDataTable = await QueryTableAsync("SELECT * FROM IQResults WHERE InjectorId = " + InjectorId + ";");
+                    DataTable iqDataTable = await GetSQLSelectResult("SELECT * FROM IQResults WHERE InjectorId = " + InjectorId + ";");
                     foreach (DataRow iqDataTableRow in iqDataTable.Rows)
                     {
                         var tp = new CrTestPlanBridelixC2I();
-                        tp.SetTestPlanType(TestPlanType.IQ);
-                        tp.SetParentInjector(InjectorId);
+                        tp.TestPlanType = TestPlanType.TESTPLAN_TYPE_CHECK;
+                        tp.InjectorInfo = InjectorId;
                         testPlans.Add(tp);
                     }
                 }
@@ -238,52 +268,63 @@ namespace Cascade.Model.Testplans
                 {
                     // Each pending C3I row adds a pair of plans, the full one followed by the
                     // short one.
-                    DataTable iqDataTable = await QueryTableAsync("SELECT * FROM PendingC3ITestPlans WHERE InjectorId = " + InjectorId + ";");
+                    DataTable iqDataTable = await GetSQLSelectResult("SELECT * FROM PendingC3ITestPlans WHERE InjectorId = " + InjectorId + ";");
                     foreach (DataRow iqDataTableRow in iqDataTable.Rows)
                     {
                         var tp = new CrTestPlanBridelixC3I();
-                        tp.SetTestPlanType(TestPlanType.IQ);
-                        tp.SetParentInjector(InjectorId);
+                        tp.TestPlanType = TestPlanType.TESTPLAN_TYPE_CHECK;
+                        tp.InjectorInfo = InjectorId;
                         testPlans.Add(tp);
 
                         tp = new CrTestPlanBridelixC3IShort();
-                        tp.SetTestPlanType(TestPlanType.IQ);
-                        tp.SetParentInjector(InjectorId);
+                        tp.TestPlanType = TestPlanType.TESTPLAN_TYPE_CHECK;
+                        tp.InjectorInfo = InjectorId;
                         testPlans.Add(tp);
                     }
                 }
 
                 if (InjectorType == "C4I")
                 {
-                    DataTable iqDataTable = await QueryTableAsync("SELECT * FROM IQResults WHERE InjectorId = " + InjectorId + ";");
+                    DataTable iqDataTable = await GetSQLSelectResult("SELECT * FROM IQResults WHERE InjectorId = " + InjectorId + ";");
 
                     foreach (DataRow iqDataTableRow in iqDataTable.Rows)
                     {
                         var tp = new CrTestPlanBridelixC4I();
-                        tp.SetTestPlanType(TestPlanType.IQ);
-                        tp.SetParentInjector(InjectorId);
+                        tp.TestPlanType = TestPlanType.TESTPLAN_TYPE_CHECK;
+                        tp.InjectorInfo = InjectorId;
                         testPlans.Add(tp);
                     }
                 }
             }
             else if (Manufacturer == "BridelixRS")
             {
-                DataTable smaiDataTable = await QueryTableAsync("SELECT * FROM CR_MeasurementAmbiancePressure WHERE InjectorId = " + InjectorId + ";");
+                DataTable smaiDataTable = await GetSQLSelectResult("SELECT * FROM CR_MeasurementAmbiancePressure WHERE InjectorId = " + InjectorId + ";");
                 // A BridelixRS injector gets at most one Smai plan, however many pressure rows
                 // exist.
                 if (smaiDataTable.Rows.Count > 0)
                 {
                     var tp = new CrTestPlanBridelixRS();
-                    tp.SetTestPlanType(TestPlanType.Smai);
-                    tp.SetParentInjector(InjectorId);
+                    tp.TestPlanType = TestPlanType.TESTPLAN_TYPE_CHECK;
+                    tp.InjectorInfo = InjectorId;
                     testPlans.Add(tp);
                 }
             }
 
             // The list is stored as well as returned, so ShortTestplanExists and
             // SelectShortTestplan work on this result.
-            SetTestPlansList(testPlans);
+            TestplansList = testPlans;
             return testPlans;
         }
+
+        public string Q_Category { get; set; }
+        public string Q_D { get; set; }
+        public int Q_E_Max { get; set; }
+        public int Q_E_Min { get; set; }
+        public int Q_I_Min { get; set; }
+        public uint Q_IQA { get; set; }
+        public string Q_IqCode { get; set; }
+        public int Q_O { get; set; }
+        public string Q_REF { get; set; }
+        public string Q_TestStand { get; set; }
     }
 }

@@ -16,7 +16,7 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrManufacturerBosch))]
     [XmlInclude(typeof(CrManufacturerBoschNew))]
     // [XmlInclude(typeof(CrManufacturerBoschUIS))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrManufacturerBridelix))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrManufacturerBridelix))]
     // [XmlInclude(typeof(Testplans.BridelixUIS.CrManufacturerBridelixUIS))] (its class is not in the build yet)
     [XmlInclude(typeof(Testplans.CatepillarUIS.CrManufacturerCatepillarUIS))]
     // [XmlInclude(typeof(CrManufacturerUser))] (its class is not in the build yet)

@@ -9,7 +9,7 @@ namespace Cascade.Model.Testplans
     {
         public CrManufacturerBridelix()
         {
-            this.Type = ManufacturerType.Bridelix;
+            this.ManufacturerType = ManufacturerType.MANUFACTURER_BRIDELIX;
             this.Name = "Bridelix";
             this.Label = "Bridelix";
         }
@@ -18,11 +18,11 @@ namespace Cascade.Model.Testplans
         {
             // The catalogue is built once and cached in MyInjectorList; later calls return that
             // same list instance, so changes a caller makes to it are seen by every later caller.
-            if (this.MyInjectorList == null)
+            if (this.InjectorsList == null)
             {
                 List<ICrInjector> InjectorList = new List<ICrInjector>();
 
-                System.Data.DataTable Table = await this.GetTableAsync("SELECT * FROM CrInjectorBridelix");
+                System.Data.DataTable Table = await this.GetSQLSelectResult("SELECT * FROM CrInjectorBridelix");
                 foreach (System.Data.DataRow Row in Table.Rows)
                 {
                     CrInjectorBridelix Injector;
@@ -52,7 +52,7 @@ namespace Cascade.Model.Testplans
 
                 // C3i rows read E_Min but no E_Max or I_Min, and add Q0_P4, which the C4i table
                 // does not read.
-                Table = await this.GetTableAsync("SELECT * FROM CrInjectorBridelixC3i");
+                Table = await this.GetSQLSelectResult("SELECT * FROM CrInjectorBridelixC3i");
                 foreach (System.Data.DataRow Row in Table.Rows)
                 {
                     CrInjectorBridelixC3i Injector;
@@ -94,7 +94,7 @@ namespace Cascade.Model.Testplans
                 }
 
                 // C4i rows add a P5 window and Q1_P5 through Q4_P5 to the C3i columns.
-                Table = await this.GetTableAsync("SELECT * FROM CrInjectorBridelixC4i");
+                Table = await this.GetSQLSelectResult("SELECT * FROM CrInjectorBridelixC4i");
                 foreach (System.Data.DataRow Row in Table.Rows)
                 {
                     CrInjectorBridelixC4i Injector;
@@ -139,7 +139,7 @@ namespace Cascade.Model.Testplans
                 }
 
 
-                Table = await this.GetTableAsync("SELECT * FROM CrInjectorBridelixOthers");
+                Table = await this.GetSQLSelectResult("SELECT * FROM CrInjectorBridelixOthers");
                 foreach (System.Data.DataRow Row in Table.Rows)
                 {
                     // Rows from the Others table get only IQA, IQCode and REF, with category
@@ -164,10 +164,10 @@ namespace Cascade.Model.Testplans
 
                 // The list is stored only after all four tables load; if any query or conversion
                 // throws, nothing is cached and the next call starts over from the first table.
-                this.MyInjectorList = InjectorList;
+                this.InjectorsList = InjectorList;
             }
 
-            return this.MyInjectorList;
+            return this.InjectorsList;
         }
     }
 }

@@ -16,12 +16,12 @@ namespace Cascade.Model.Testplans
     [Serializable]
     [XmlInclude(typeof(CrTestPlanBosch))]
     [XmlInclude(typeof(CrTestPlanBoschNew))]
-    // [XmlInclude(typeof(CrTestPlanBridelix))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrTestPlanBridelixC2I))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrTestPlanBridelixC3I))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrTestPlanBridelixC3IShort))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrTestPlanBridelixC4I))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrTestPlanBridelixRS))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrTestPlanBridelix))]
+    [XmlInclude(typeof(CrTestPlanBridelixC2I))]
+    [XmlInclude(typeof(CrTestPlanBridelixC3I))]
+    [XmlInclude(typeof(CrTestPlanBridelixC3IShort))]
+    [XmlInclude(typeof(CrTestPlanBridelixC4I))]
+    [XmlInclude(typeof(CrTestPlanBridelixRS))]
     // [XmlInclude(typeof(CrTestPlanValderia))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanValderiaRS))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanValderiaOther))] (its class is not in the build yet)
@@ -54,6 +54,7 @@ namespace Cascade.Model.Testplans
         public string TestplanFilename { get; set; }
         public string TestPlanManufacturer { get; set; }
         public string InjectorInfo { get; set; }
+        public string InjectorType { get; set; }
 
         public CrTestPlan Clone()
         {

@@ -37,7 +37,7 @@ public class CrTestPlanBridelix : CrTestPlan
         foreach (CrTestPlanStepMeasure measurement in steps) {
             // resultno counts from 1 and indexes Results directly. Steps without the channel are
             // left out of the curve.
-            if (measurement.Results[resultno - 1].HasChannel(channel)) {
+            if (measurement.Results[resultno - 1].DoesChannelHaveResult(channel)) {
                 curve.Add(new Point(measurement._Pressure,
                     (double)measurement.Results[resultno - 1].GetChannel(channel)));
             }
@@ -51,8 +51,21 @@ public class CrTestPlanBridelix : CrTestPlan
     /// </summary>
     /// <param name="press"></param>
     /// <returns></returns>
+    public List<CrTestPlanStepMeasure> GetAllMeasurementSteps() {
+        return (Steps ?? new List<CrTestPlanStep>()).OfType<CrTestPlanStepMeasure>().ToList();
+    }
+
+    /// <summary>
+    /// The measurement step of the given plan step number that measures the quantity: flow steps
+    /// measure the injection quantity, pressure steps the pressure.
+    /// </summary>
+    public CrTestPlanStepMeasure GetMeasurementStepByQuantityType(QuantityType quantity, int stepNumber) {
+        return GetAllMeasurementSteps().First(a => a.TestPlanStepNo == stepNumber
+            && (quantity == QuantityType.Pressure ? a.IsPressureStep : a.MeasureInjectionQuantity));
+    }
+
     public List<CrTestPlanStepMeasure> GetPressureGroupedMeasurementSteps(int press) {
-        return TestPlanSteps.OfType<CrTestPlanStepMeasure>().Where(a => a.Pressure == press).ToList();
+        return Steps.OfType<CrTestPlanStepMeasure>().Where(a => a.Pressure == press).ToList();
     }
 
     /// <summary>
@@ -73,8 +86,8 @@ public class CrTestPlanBridelix : CrTestPlan
     /// <returns></returns>
     public override async Task<List<CrTestPlanStep>> GetTestPlanSteps() {
         // A list that is already loaded is returned as is, without asking the base class again.
-        if (TestPlanSteps != null)
-            return TestPlanSteps;
+        if (Steps != null)
+            return Steps;
 
         return await base.GetTestPlanSteps();
     }
@@ -165,7 +178,7 @@ public class CrTestPlanBridelix : CrTestPlan
     /// <returns></returns>
     public Tuple<double, double> GetODMeanAtPressure(int channel, int pressure, int result_no) {
         //CrTestPlanStepMeasure group with results
-        var selectedSteps = TestPlanSteps.OfType<CrTestPlanStepMeasure>().ToList()
+        var selectedSteps = Steps.OfType<CrTestPlanStepMeasure>().ToList()
             .FindAll(a => a.Pressure == pressure && a.Results != null);
         // TestPlanStep group
         var selectedSteps2 = selectedSteps.FindAll(a => a._Pressure > 0);
@@ -175,11 +188,11 @@ public class CrTestPlanBridelix : CrTestPlan
 
         foreach (CrTestPlanStepMeasure step in selectedSteps2) {
             if (step.Results != null) {
-                var result = step.Results.Find(a => a.ResultNo == result_no);
+                var result = step.Results.Find(a => a.ResultNumber == result_no);
                 if (result == null) continue;
 
                 //a specific channel
-                var flowChannel = result.FlowChannels.Find(a => a.Channel == channel);
+                var flowChannel = result.Channels.Find(a => a.ChannelNumber == channel);
                 if (flowChannel == null) continue;
 
                 //drop results without flow
@@ -236,7 +249,7 @@ public class CrTestPlanBridelix : CrTestPlan
         double od = 0;
         // Distinct pressure values of all steps, highest first, so the loop below visits the top
         // pressure levels before the lower ones.
-        var sorted = TestPlanSteps.GroupBy(a => a.Pressure).Select(a => a.First().Pressure).OrderByDescending(a => a)
+        var sorted = Steps.GroupBy(a => a.Pressure).Select(a => a.First().Pressure).OrderByDescending(a => a)
             .ToArray();
         int count = sorted.Count();
         int i = 0;

@@ -17,9 +17,9 @@ namespace Cascade.Model.Testplans
 
         public override async Task<List<CrTestPlanStep>> GetTestPlanSteps()
         {
-            if (TestPlanSteps != null)
+            if (Steps != null)
             {
-                return TestPlanSteps;
+                return Steps;
             }
 
             List<CrTestPlanStep> steps = new List<CrTestPlanStep>();
@@ -45,7 +45,7 @@ namespace Cascade.Model.Testplans
                 if (!shouldSkip)
                 {
                     double targetPressure = Convert.ToDouble(row["Sol"]);
-                    CrTestPlanStepMeasure stepMeasure = CrTestPlanStepMeasure.Create();
+                    CrTestPlanStepMeasure stepMeasure = new CrTestPlanStepMeasure();
 
                     stepMeasure.StepMinTargetValue = 0;
                     stepMeasure.StepMaxTargetValue = 0;
@@ -61,7 +61,7 @@ namespace Cascade.Model.Testplans
                 }
                 else
                 {
-                    step = CrTestPlanStep.Create();
+                    step = new CrTestPlanStep();
                 }
 
                 step.GotoStepNr = gotoStepNr;
@@ -72,8 +72,11 @@ namespace Cascade.Model.Testplans
                 steps.Add(step);
             }
 
-            TestPlanSteps = steps;
+            Steps = steps;
             return steps;
         }
+
+        public string TestName { get; set; }
+        public string TestOptions { get; set; }
     }
 }

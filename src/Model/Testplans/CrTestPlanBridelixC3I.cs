@@ -30,7 +30,7 @@ namespace Cascade.Model.Testplans
             testSteps = await base.GetTestPlanSteps();
 
             DataTable dataTable;
-            dataTable = await this.OpenDataTable(StringTable.Get(3231) + InjectorType
+            dataTable = await this.GetSQLSelectResult(StringTable.Get(3231) + InjectorType
                                                  + StringTable.Get(3321) + Id.ToString()
                                                  + StringTable.Get(3705));
 
@@ -89,5 +89,7 @@ namespace Cascade.Model.Testplans
 
             return testSteps;
         }
+
+        public bool StepSkippingSupported { get; set; }
     }
 }

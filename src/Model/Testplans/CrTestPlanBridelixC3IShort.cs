@@ -23,7 +23,7 @@ namespace Cascade.Model.Testplans
 
             int nOr = 3;
             int j = 0;
-            foreach (CrTestPlanStep step in TestPlanSteps)
+            foreach (CrTestPlanStep step in Steps)
             {
                 if (step.StepType == "F_DURCHFL")
                 {
@@ -40,7 +40,7 @@ namespace Cascade.Model.Testplans
                 }
             }
 
-            TestPlanSteps = steps;
+            Steps = steps;
             return steps; 
         }
     }

@@ -24,15 +24,15 @@ namespace Cascade.Model.Testplans
         {
             // The list is built once and cached; later calls return the same instance, so caller
             // changes persist.
-            if (this.TestPlanSteps != null)
-                return this.TestPlanSteps;
+            if (this.Steps != null)
+                return this.Steps;
 
             var testplanSteps = new List<CrTestPlanStep>();
             testplanSteps = await this.GetTestPlanStepsFromBridelixDB();
 
             // Quotes in the plan name are doubled so the name stays inside the SQL string literal;
             // rows come in step number order.
-            var datatable = await this.ReadDataFromSQLite("SELECT * FROM StepCA WHERE plan_name = '" + (this.TestPlanName ?? string.Empty).Replace("'", "''") + "' AND plan_id = " + this.TestPlanId.ToString() + " ORDER BY nr");
+            var datatable = await this.GetSQLSelectResult("SELECT * FROM StepCA WHERE plan_name = '" + (this.Name ?? string.Empty).Replace("'", "''") + "' AND plan_id = " + this.Id.ToString() + " ORDER BY nr");
 
             foreach (System.Data.DataRow row in datatable.Rows)
             {
@@ -79,12 +79,12 @@ namespace Cascade.Model.Testplans
                 testplanSteps.Add(step);
             }
 
-            this.TestPlanSteps = testplanSteps;
+            this.Steps = testplanSteps;
             return testplanSteps;
         }
 
 
-        private Task<List<CrTestPlanStep>> GetTestPlanStepsFromBridelixDB() => this.CreateTestPlanFromDB();
+        private Task<List<CrTestPlanStep>> GetTestPlanStepsFromBridelixDB() => base.GetTestPlanSteps();
         #endregion
     }
 }

@@ -19,6 +19,29 @@ namespace Cascade.Model.Testplans
             InjectorType = StringTable.Get(15263);
         }
 
+        public string FileName { get; set; }
+
+        /// <summary>
+        /// Whether the plan's Excel file is opened by another program; it is then read from its
+        /// backup copy.
+        /// </summary>
+        private bool IsFileLocked(out Exception error)
+        {
+            error = null;
+            try
+            {
+                using (File.Open(FileName, FileMode.Open, FileAccess.Read, FileShare.None)) { }
+                return false;
+            }
+            catch (IOException ex)
+            {
+                error = ex;
+                return true;
+            }
+        }
+
+        private static object val(object cell) => cell is DBNull ? 0 : cell;
+
         public List<string> InjectorsList { 
             get => injectorsList;
             set => injectorsList = value;
@@ -56,7 +79,7 @@ namespace Cascade.Model.Testplans
             // by injector type and file name.
             if (!this.IsFileLocked(out _))
             {
-                dataTable = await this.OpenDataTable();
+                dataTable = await Task.Run(() => JetConnection.GetDataTable(FileName, "Spec$"));
             }
             else
             {
@@ -106,7 +129,7 @@ namespace Cascade.Model.Testplans
                 // differs only in leaving TipStart false.
                 testSteps.Add(new CrTestPlanStep()
                 {
-                    StepType = CrPowerStepType.INI,
+                    StepType = CrPowerStepType.INI.ToString(),
                     Duration = 0,
                     StepStabilization = 1
                 });
@@ -115,8 +138,8 @@ namespace Cascade.Model.Testplans
                 // stabilization: duration 3 plus delay 1.7 gives 4.7 and 1.
                 testSteps.Add(new CrTestPlanStep()
                 {
-                    StepType = (CrPowerStepType)Enum.Parse(typeof(CrPowerStepType), CrPowerStepType.NCV.ToString()),
-                    Duration = step1Duration + step1DelayTime,
+                    StepType = ((CrPowerStepType)Enum.Parse(typeof(CrPowerStepType), CrPowerStepType.NCV.ToString())).ToString(),
+                    Duration = (int)(step1Duration + step1DelayTime),
                     DriveState = 7,
                     GPIOMap = 250,
                     StepStabilization = (int)step1DelayTime
@@ -137,8 +160,8 @@ namespace Cascade.Model.Testplans
 
                 testSteps.Add(new CrTestPlanStep()
                 {
-                    StepType = CrPowerStepType.OP,
-                    Duration = step2Duration + step2DelayTime,
+                    StepType = CrPowerStepType.OP.ToString(),
+                    Duration = (int)(step2Duration + step2DelayTime),
                     DriveState = 7,
                     GPIOMap = 251,
                     StepStabilization = (int)step2DelayTime
@@ -157,8 +180,8 @@ namespace Cascade.Model.Testplans
 
                 testSteps.Add(new CrTestPlanStep()
                 {
-                    StepType = CrPowerStepType.CL,
-                    Duration = step3Duration + step3DelayTime,
+                    StepType = CrPowerStepType.CL.ToString(),
+                    Duration = (int)(step3Duration + step3DelayTime),
                     DriveState = 3,
                     GPIOMap = 252,
                     StepStabilization = (int)step3DelayTime
@@ -169,7 +192,7 @@ namespace Cascade.Model.Testplans
             // step.
             testSteps.Add(new CrTestPlanStep()
             {
-                StepType = CrPowerStepType.FIN,
+                StepType = CrPowerStepType.FIN.ToString(),
                 Duration = 0,
                 StepStabilization = 1
             });

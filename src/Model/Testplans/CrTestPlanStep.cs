@@ -122,6 +122,7 @@ namespace Cascade.Model.Testplans
         // Sweep step timings and counts of the Fenberen plans.
         public int Id { get; set; }
         public uint SortId { get; set; }
+        public string InjectorType { get; set; }
         public int NozzleId { get; set; }
         public int RepetitionCount { get; set; }
         public int InjectorCount { get; set; }
@@ -453,5 +454,28 @@ namespace Cascade.Model.Testplans
         public double UpperLimit { get; set; }
         public bool ValidCodingToRead { get; set; }
         public bool ValidCodingToWrite { get; set; }
+
+        public int Channel { get; set; }
+        public int ControlTimeTenthSeconds { get; set; }
+        public int Decimals { get; set; }
+        public int DriveState { get; set; }
+        public bool EvaluationEnabled { get; set; }
+        public double ff_from { get; set; }
+        public double ff_to { get; set; }
+        public int GotoStepNr { get; set; }
+        public double GPIO_Delay { get; set; }
+        public int GPIOMap { get; set; }
+        public int Limit { get; set; }
+        public bool LimitEnabled { get; set; }
+        public double MeasurementDelay { get; set; }
+        public int Number { get; set; }
+        public double SHB_Opening_Time_Final { get; set; }
+        public double Step2DelayTime { get; set; }
+        public double Step2Duration { get; set; }
+        public double Step3Duration { get; set; }
+        public int StepMaxLimit { get; set; }
+        public int StepStabilization { get; set; }
+        public int StepTargetValue { get; set; }
+        public string StepType { get; set; }
     }
 }

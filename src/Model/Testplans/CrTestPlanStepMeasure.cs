@@ -78,5 +78,30 @@ namespace Cascade.Model.Testplans
                 this._results = value;
             }
         }
+
+        public int _Pressure { get; set; }
+        public bool AutoConfirm { get; set; }
+        [XmlIgnore]
+        public Injector Injector { get; set; }
+        public bool IsPressureStep { get; set; }
+        public bool LogginEnabled { get; set; }
+        public bool MeasureInjectionQuantity { get; set; }
+        public bool MeasureLeakage { get; set; }
+        public System.Tuple<double, double> MeasurementData { get; set; }
+        public double StartTime { get; set; }
+        public double EndTime { get; set; }
+        public double StartFlow { get; set; }
+        public double EndFlow { get; set; }
+        public double SettlingTime { get; set; }
+        public double MeasureSeconds { get; set; }
+        public bool MeasurementEnabled { get; set; }
+        public bool ResultVisible { get; set; }
+        public bool SkipMeasurement { get; set; }
+        public int StepMaxTargetValue { get; set; }
+        public int StepMinTargetValue { get; set; }
+        public double StepUnlimitedMaxValue { get; set; }
+        public double StepUnlimitedMinValue { get; set; }
+        public bool TipStart { get; set; }
+        public bool UseUnlimitedTresholds { get; set; }
     }
 }
