@@ -18,11 +18,11 @@ namespace Cascade.View.CpTester
         }
         
         private void OnItemMouseButton(object sender, MouseButtonEventArgs e) {
-            // The hard cast throws InvalidCastException unless DataContext is a CrModuleViewModel;
-            // a null DataContext passes through as null.
-            CrModuleViewModel viewModel = (CrModuleViewModel)this.DataContext;
-            // Each item click hands this view to the module's view model.
-            DataContextBinder2.Bind(viewModel, this);
+            // The hard cast throws InvalidCastException unless DataContext is a CpModuleViewModel,
+            // the module this view is chosen for; a null DataContext passes through as null.
+            CpModuleViewModel viewModel = (CpModuleViewModel)this.DataContext;
+            // Each item click binds this view to the module's view model again.
+            this.DataContext = viewModel;
         }
     }
 }
