@@ -33,6 +33,7 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrTestPlanStepDelay))]
     [XmlInclude(typeof(CrTestPlanStepRetrieve))]
     [XmlInclude(typeof(CrTestPlanStepException))]
+    [XmlInclude(typeof(CrTestPlanStepDME))]
     [XmlInclude(typeof(BoschUIS.CrTestPlanStepBoschUIS))]
     public class CrTestPlanStep : ICrTestPlanStep, ICorrectionsTargetInterface
     {
@@ -366,5 +367,91 @@ namespace Cascade.Model.Testplans
         public double MeasurementMat2Min { get; set; }
 
         public bool IsEnabled { get; set; }
+
+        public int AciAdjustmentType { get; set; }
+        public int AciAnalysisType { get; set; }
+        public object AciMeasurementBitMaskBytes { get; set; }
+        public int AciMeasurementTimeout { get; set; }
+        public object AciMeasurementValueBytes { get; set; }
+        public double AddBipMeasurementTemperatureOffset { get; set; }
+        public double AddFluidTemperatureOffset { get; set; }
+        public double AddInjectorTemperatureOffset { get; set; }
+        public ApplicationTypeBosch Application { get; set; }
+        public int? AssignResultToNofCycle { get; set; }
+        public object BipCalibrationStep1BitMaskBytes { get; set; }
+        public int BipCalibrationStep1FuelGalleryPressureChange { get; set; }
+        public int BipCalibrationStep1NumberOfMeasurements { get; set; }
+        public object BipCalibrationStep1ValueMinusBytes { get; set; }
+        public object BipCalibrationStep1ValuePlusBytes { get; set; }
+        public object BipCalibrationStep2BitMaskBytes { get; set; }
+        public object BipCalibrationStep2ValueBytes { get; set; }
+        public double BipCalibrationStep3CurrentStep { get; set; }
+        public int BipCalibrationStep3NumberOfSteps { get; set; }
+        public double BipCalibrationStep3StartCurrent { get; set; }
+        public object BipCalibrationStep4BitMaskBytes { get; set; }
+        public double BipCalibrationStep4FlowRate { get; set; }
+        public double BipCalibrationStep4FlowTolerance { get; set; }
+        public int BipCalibrationStep4MeasurementTime { get; set; }
+        public int BipCalibrationStep4NumberOfTestPoints { get; set; }
+        public object BipCalibrationStep4ValueBytes { get; set; }
+        public object BipMeasurementBitMaskBytes { get; set; }
+        public int BipMeasurementBypassState { get; set; }
+        public double BipMeasurementException { get; set; }
+        public double BipMeasurementMaxQbr { get; set; }
+        public double BipMeasurementMinQbr { get; set; }
+        public int BipMeasurementNumberOfBits { get; set; }
+        public bool BipMeasurementRbfadBasedConditioning { get; set; }
+        public object BipMeasurementValueBytes { get; set; }
+        public int DefaultFuelGalleryPressure { get; set; }
+        public int? EndNofCycle { get; set; }
+        public int EventID { get; set; }
+        public int EventIndex { get; set; }
+        public string EventMessage { get; set; }
+        public int FuelGalleryPressure { get; set; }
+        public bool FuelLubricationIndication { get; set; }
+        public object IuvaDataBitMaskBytes { get; set; }
+        public object IuvaDataValueBytes { get; set; }
+        public double? Leakrate { get; set; }
+        public object LtaCodingBitMaskBytes { get; set; }
+        public object LtaCodingValueBytes { get; set; }
+        public double LtaDeviationLimit { get; set; }
+        public double LtaEndCorrection { get; set; }
+        public int LtaEndPulseWidth { get; set; }
+        public int LtaNumberOfOffsetflowMeasurements { get; set; }
+        public int LtaNumberOfPulsewidthMeasurements { get; set; }
+        public int LtaPulseTestType { get; set; }
+        public int LtaPulseWidth { get; set; }
+        public bool LtaRailPressureDependentMeasurement { get; set; }
+        public int LtaRailPressureIncrement { get; set; }
+        public double LtaStartCorrection { get; set; }
+        public int LtaStartPulseWidth { get; set; }
+        public string MaxMinViscosity { get; set; }
+        public double? MeasuredTemp { get; set; }
+        public string NetOil { get; set; }
+        public string NetOilCorrelation { get; set; }
+        public int NumberOfDrops { get; set; }
+        public double ProposedTemp1 { get; set; }
+        public double ProposedTemp2 { get; set; }
+        public bool ReadEtgData { get; set; }
+        public int? StartNofCycle { get; set; }
+        public string TargetFile1 { get; set; }
+        public string TargetFile2 { get; set; }
+        public string TargetFile3 { get; set; }
+        public int Temperature { get; set; }
+        public int TriggerTimeout { get; set; }
+        public bool WriteIuvaData { get; set; }
+
+        public double LowerLimit { get; set; }
+        public double SpecificCodingMax { get; set; }
+        public double SpecificCodingMin { get; set; }
+        public int StepCount { get; set; }
+        public int StepDecimals { get; set; }
+        public string StepDescription { get; set; }
+        public int StepDuration { get; set; }
+        public string StepInfo { get; set; }
+        public int StepLimit { get; set; }
+        public double UpperLimit { get; set; }
+        public bool ValidCodingToRead { get; set; }
+        public bool ValidCodingToWrite { get; set; }
     }
 }
