@@ -18,6 +18,7 @@ namespace Cascade.Resources
 
         public static CultureInfo Culture { get; set; }
 
+        public static string SiemensVdoInfo => ResourceManager.GetString("SiemensVdoInfo", Culture);
         public static string CrTestPlanImportBosch_Cr_4 => ResourceManager.GetString("CrTestPlanImportBosch_Cr_4", Culture);
     }
 }

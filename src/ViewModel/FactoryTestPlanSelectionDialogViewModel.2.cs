@@ -22,21 +22,21 @@ namespace Cascade.ViewModel
 
 		public FactoryTestPlanSelectionDialogViewModel(List<CrManufacturer> manufacturers, LastSearchObject search)
 		{
-			OpenSelectedPlansCommand = new RelayCommand(OpenSelectedFactoryTestPlan);
+			OpenSelectedFactoryTestPlanCommand = new RelayCommand(OpenSelectedFactoryTestPlan);
 
-			ShowBoschCommand = new RelayCommand(setbosch);
-			ShowBoschNewCommand = new RelayCommand(setboschnew);
+			SetBosch = new RelayCommand(setbosch);
+			SetBoschNew = new RelayCommand(setboschnew);
 			FilterBoschNewManufacturersCommand = new RelayCommand(FilterBoschNewManufacturers);
-			ShowBoschUISCommand = new RelayCommand(setboschuis);
-			ShowBridelixCommand = new RelayCommand(setdelphi);
-			ShowBridelixXUISCommand = new RelayCommand(setdelphiuis);
-			ShowCaterpillarXUISCommand = new RelayCommand(setcatepillaruis);
-			ShowValderiaCommand = new RelayCommand(setdenso);
-			ShowFenberenCommand = new RelayCommand(setazpi);
-			ShowHeuCommand = new RelayCommand(setheui);
-			ShowSiemensCommand = new RelayCommand(setsiemens);
-			ShowVdoCommand = new RelayCommand(setvdouis);
-			ShowIartCommand = new RelayCommand(setiart);
+			SetBoschUIS = new RelayCommand(setboschuis);
+			SetBridelix = new RelayCommand(setdelphi);
+			SetBridelixUIS = new RelayCommand(setdelphiuis);
+			SetCatepillarUIS = new RelayCommand(setcatepillaruis);
+			SetValderia = new RelayCommand(setdenso);
+			SetFenberen = new RelayCommand(setazpi);
+			SetHEUI = new RelayCommand(setheui);
+			SetSiemens = new RelayCommand(setsiemens);
+			SetVDOUIS = new RelayCommand(setvdouis);
+			SetiArt = new RelayCommand(setiart);
 			FilterSecondManufacturerGroupCommand = new RelayCommand(FilterSecondManufacturerGroup);
 			FilterThirdManufacturerGroupCommand = new RelayCommand(FilterThirdManufacturerGroup);
 			ClearSearchAndFilterCommand = new RelayCommand(ClearSearchAndFilter);
@@ -48,20 +48,19 @@ namespace Cascade.ViewModel
 			CheckInjectorCommand = new RelayCommand(CheckInjectorAsync);
 			SelectionChangedCommand = new RelayCommand(OnSelectionChanged);
 
-			SwitchToPlansCommand = new RelayCommand(switchtoplans);
+			SwitchToUserTestplans = new RelayCommand(switchtoplans);
 
 			OpenAsUserTestplanCommand = new RelayCommand(OpenAsUserTestplan);
 			MakeUserTargetCommand = new RelayCommand(MakeUserTarget);
 
-			PrevPageCommand = new RelayCommand(prevpage);
-			NextPageCommand = new RelayCommand(nextpage);
+			PrevPage = new RelayCommand(prevpage);
+			NextPage = new RelayCommand(nextpage);
 
 			// Manufacturers without any test plans are dropped here, so the group commands below
 			// can only select manufacturers that have plans.
-			Manufacturers = new ObservableViewModelCollection<CrManufacturerViewModel, CrManufacturer>(
-				manufacturers.Where(x => x.TestPlans.Any()).ToList());
+			Manufacturers = manufacturers.Where(x => x.TestPlans.Any()).ToList();
 
-			CloseDialogCommand = new RelayCommand(OnCloseRequested);
+			CloseDialogCommand = CloseCommand = new RelayCommand(OnCloseRequested);
 
 			// Restores the last session; each field is applied only when present, so a missing
 			// value keeps the default instead of being overwritten with null.
@@ -82,7 +81,7 @@ namespace Cascade.ViewModel
 		{
 			// The cast assumes Manufacturers.Source is the List built in the constructor; Find
 			// returns null when no manufacturer matches, which leaves Manufacturer null.
-			this.Manufacturer = ((List<CrManufacturer>)Manufacturers.Source).Find(FilterCache.Instance.IsManufacturerKind1);
+			this.Manufacturer = Manufacturers.Find(FilterCache.Instance.IsManufacturerKind1);
 			// Picking a manufacturer group always clears the search text, so an earlier query does
 			// not carry over into the new list.
 			this.SearchString = "";
@@ -90,25 +89,25 @@ namespace Cascade.ViewModel
 
 		void FilterSecondManufacturerGroup(object o)
 		{
-			this.Manufacturer = ((List<CrManufacturer>)Manufacturers.Source).Find(FilterCache.Instance.IsManufacturerKind2);
+			this.Manufacturer = Manufacturers.Find(FilterCache.Instance.IsManufacturerKind2);
 			this.SearchString = "";
 		}
 
 		void setiart(object o)
 		{
-			this.Manufacturer = ((List<CrManufacturer>)Manufacturers.Source).Find(x => x.Name == "Iart");
+			this.Manufacturer = Manufacturers.Find(x => x.Name == "Iart");
 			this.SearchString = "";
 		}
 
 		void FilterThirdManufacturerGroup(object o)
 		{
-			this.Manufacturer = ((List<CrManufacturer>)Manufacturers.Source).Find(FilterCache.Instance.IsManufacturerKind4);
+			this.Manufacturer = Manufacturers.Find(FilterCache.Instance.IsManufacturerKind4);
 			this.SearchString = "";
 		}
 
 		void ClearSearchAndFilter(object o)
 		{
-			this.Manufacturer = ((List<CrManufacturer>)Manufacturers.Source).Find(FilterCache.Instance.IsManufacturerKind5);
+			this.Manufacturer = Manufacturers.Find(FilterCache.Instance.IsManufacturerKind5);
 			this.SearchString = "";
 		}
 

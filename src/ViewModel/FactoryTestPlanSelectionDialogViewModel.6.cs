@@ -12,16 +12,18 @@ namespace Cascade.ViewModel
     {
         private async void CheckInjectorAsync(object sender)
         {
-            if (SelectedFactoryTestPlan == null)
+            if (SelectedInjector == null)
                 return;
 
             // The injector must be loaded before the target type and limits are set, so the limits
             // are computed from it.
-            await SelectedFactoryTestPlan.GetCrInjector(TestPlanType.Factory);
+            await SelectedInjector.GetTestplansList();
 
             if (IsBridelixManufacturer)
-                (SelectedFactoryTestPlan as CrInjectorBridelix).ResetTargetType();
-            (SelectedFactoryTestPlan as CrInjectorBridelix).SetTargetType(TargetType.ST);
+            {
+                (SelectedInjector as CrInjectorBridelix).ResetTargetType();
+                (SelectedInjector as CrInjectorBridelix).SetTargetType(TargetType.TARGET_TYPE_FACTORY);
+            }
             InitLimits();
         }
 
@@ -29,14 +31,14 @@ namespace Cascade.ViewModel
         {
             // With no test plan there is nothing to open, so the dialog stays open and the last
             // search is not recorded.
-            if (SelectedFactoryTestPlan.TestPlan == null)
+            if (SelectedInjector.Testplan == null)
                 return;
 
             // The dialog closes before the plan opens, and the search is recorded only after the
             // plan has opened.
-            SelectedFactoryTestPlan.TestPlan.CrInjector = null;
+            SelectedInjector.Testplan.CrInjector = null;
             this.FastClose();
-            Manufacturer.OpenTestPlan(SelectedFactoryTestPlan);
+            Manufacturer.OpenTestPlan(SelectedInjector);
             // This search is kept so it can be restored the next time the dialog opens.
             this.LastSearch = new LastSearchObject
             {
@@ -45,7 +47,7 @@ namespace Cascade.ViewModel
             };
         }
 
-        private void OnSelectionChanged(object sender) => HandleSelectionChanged(sender);
+        private void OnSelectionChanged(object sender) => HandleSelectionChanged(sender, EventArgs.Empty);
 
         private void OnCloseRequested(object sender) => this.FastClose();
     }

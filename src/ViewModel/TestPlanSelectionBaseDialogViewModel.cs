@@ -157,10 +157,4 @@ namespace Cascade.ViewModel
       this.Close();
     }
   }
-
-  public class LastSearchObject
-  {
-    public CrManufacturer Manufacturer;
-    public string SearchString;
-  }
 }

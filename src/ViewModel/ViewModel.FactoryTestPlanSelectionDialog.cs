@@ -213,7 +213,7 @@ namespace Cascade.ViewModel
 				// dialog as sender and null args, after the change notice for Manufacturer, so
 				// handlers read the new value. It fires on every set, even when the same maker is
 				// assigned again.
-				SingletonHolder309.OnManufacturerChanged(this, null);
+				this.injectorChanged?.Invoke(this, null);
 			}
 		}
 

@@ -5,6 +5,7 @@ using System.Data.SQLite;
 using System.Threading.Tasks;
 using Cascade.Model;
 using Cascade.Model.Testplans;
+using Cascade.ViewModel;
 using Xunit;
 
 namespace Cascade.Tests
@@ -63,6 +64,86 @@ INSERT INTO siemens_injectors_piezo_profiles (name, PulseProfileType, profile_id
             Assert.Equal(new[] { "5WS40000", "5WS40156" }, siemens.Select(i => i.PartNumber));
             Assert.Equal("-", ((CrInjectorSiemens)siemens[1]).Code);
             Assert.Equal(new[] { 4711u, 4712u }, fenberen.Cast<CrInjectorFenberen>().Select(i => i.ProgrammingCheckSum));
+        }
+
+        private static async Task<FactoryTestPlanSelectionDialogViewModel> MakeDialog()
+        {
+            var siemens = new CrManufacturerSiemens();
+            var fenberen = new CrManufacturerFenberen();
+            var bosch = new CrManufacturerBosch();
+            await siemens.GetInjectorsList();
+            await fenberen.GetInjectorsList();
+            // A maker whose plans were never listed has none to show and is left out.
+            return new FactoryTestPlanSelectionDialogViewModel(new System.Collections.Generic.List<CrManufacturer> { siemens, fenberen, bosch }, null);
+        }
+
+        [Fact]
+        public async Task SelectionDialogFiltersMakersSearchesAndPagesPlans()
+        {
+            MakeFactoryDatabase();
+            var dialog = await MakeDialog();
+            Assert.Equal(2, dialog.Manufacturers.Count);
+
+            // Maker buttons show only that maker's group.
+            dialog.setazpi(null);
+            Assert.IsType<CrManufacturerFenberen>(Assert.Single(dialog.Codes));
+            dialog.setdelphi(null);
+            Assert.Empty(dialog.Codes);
+
+            // Choosing a maker lists its plans; the search keeps those that match, any case.
+            dialog.Manufacturer = dialog.Manufacturers[0];
+            Assert.Equal(2, dialog.FactoryInjectors.TotalCount);
+            dialog.SearchString = "5ws40156";
+            Assert.Equal("5WS40156", Assert.Single(dialog.FactoryInjectors.VisibleList).PartNumber);
+
+            // With no maker chosen the search runs over every maker.
+            dialog.Manufacturer = null;
+            dialog.SearchString = "";
+            Assert.Equal(4, dialog.FactoryInjectors.TotalCount);
+            dialog.nextpage(null);
+            Assert.Equal(1, dialog.FactoryInjectors.VisiblePage);
+        }
+
+        [Fact]
+        public async Task ReferenceInjectorSearchFiltersByBatchYearWeekAndLot()
+        {
+            MakeFactoryDatabase();
+            var dialog = await MakeDialog();
+            var all = (await new CrManufacturerSiemens().GetInjectorsList()).Concat(await new CrManufacturerFenberen().GetInjectorsList()).ToList();
+            all[0].Year = 2019; all[0].Week = 7; all[0].Lot = "L1"; all[0].ChipType = ChipFamily.B; all[0].Mc = McVersion.Mc2;
+            all[1].Year = 2019; all[1].Week = 8; all[1].Lot = "L1"; all[1].ChipType = ChipFamily.B; all[1].Mc = McVersion.Mc1;
+            all[2].Year = 2024; all[2].Week = 7; all[2].Lot = "L1";
+            dialog.ReferenceInjectors = all;
+
+            dialog.InjectorRelatedYear.Text = "9";
+            dialog.MakeUserTarget(dialog);
+            Assert.Equal(2, dialog.FilteredInjectors.Count);
+            dialog.InjectorRelatedWeek.Text = "07";
+            dialog.MakeUserTarget(dialog);
+            Assert.Same(all[0], Assert.Single(dialog.FilteredInjectors));
+            dialog.InjectorRelatedWeek.Text = "";
+            dialog.InjectorRelatedBatch.Text = "B2";
+            dialog.MakeUserTarget(dialog);
+            Assert.Same(all[0], Assert.Single(dialog.FilteredInjectors));
+            dialog.InjectorRelatedBatch.Text = "";
+            dialog.InjectorRelatedObjectType.Text = "L2";
+            dialog.MakeUserTarget(dialog);
+            Assert.Empty(dialog.FilteredInjectors);
+        }
+
+        [Fact]
+        public async Task CheckingAnInjectorLoadsItsPlansAndEnablesOpening()
+        {
+            MakeFactoryDatabase();
+            var dialog = await MakeDialog();
+            dialog.Manufacturer = dialog.Manufacturers.Single(m => m is CrManufacturerFenberen);
+            dialog.SelectedInjector = (CrInjector)dialog.FactoryInjectors.VisibleList.First();
+            Assert.False(dialog.LoadButtonEnabled);
+
+            dialog.CheckInjectorCommand.Execute(null);
+
+            Assert.True(dialog.LoadButtonEnabled);
+            Assert.Equal("SWEEP-A", dialog.SelectedInjector.Testplan.Name);
         }
 
         [Fact]

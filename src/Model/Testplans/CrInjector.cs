@@ -58,6 +58,16 @@ namespace Cascade.Model.Testplans
 
         public uint SortId { get; set; }
 
+        public int Year { get; set; }
+
+        public int Week { get; set; }
+
+        public ChipFamily ChipType { get; set; }
+
+        public McVersion Mc { get; set; }
+
+        public string Lot { get; set; }
+
         public string InjectorInfo { get; set; }
 
         // The maker's numbers of the injector as the factory database gives them.

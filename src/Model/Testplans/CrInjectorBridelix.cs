@@ -222,9 +222,9 @@ namespace Cascade.Model.Testplans
         /// The folders of the factory and the user targets, with the files named
         /// *{extension}_{family}.
         /// </summary>
-        public string CrInjectorTargetPath { get; set; }
+        public string CrInjectorTargetPath { get; set; } = SoftwareConfiguration.FactoryBridelixTargetsFolderDefaultPath;
 
-        public string CrInjectorUserTargetPath { get; set; }
+        public string CrInjectorUserTargetPath { get; set; } = SoftwareConfiguration.UserBridelixTargetsFolderDefaultPath;
 
         private string GetTargetExtension() => ".target";
 

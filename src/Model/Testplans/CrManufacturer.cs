@@ -74,6 +74,18 @@ namespace Cascade.Model.Testplans
         public uint Id { get; set; }
 
         /// <summary>
+        /// The maker's factory plans: its injectors, once listed by GetInjectorsList.
+        /// </summary>
+        [XmlIgnore]
+        public List<ICrInjector> TestPlans => InjectorsList ?? new List<ICrInjector>();
+
+        /// <summary>
+        /// The file of the maker's factory plan, copied when the plan is taken as a user plan.
+        /// </summary>
+        [XmlIgnore]
+        public string Path { get; set; }
+
+        /// <summary>
         /// Opens a factory plan of this maker: the injector's pulse profile and its plan's steps
         /// are loaded, then the injector becomes the selected one. A profile missing from the
         /// database stops the open with an error and the selection stays as it was.

@@ -56,6 +56,9 @@ namespace Cascade.Model.Testplans
         public string InjectorInfo { get; set; }
         public string InjectorType { get; set; }
 
+        [XmlIgnore]
+        public CrInjector CrInjector { get; set; }
+
         public CrTestPlan Clone()
         {
             return (CrTestPlan)MemberwiseClone();

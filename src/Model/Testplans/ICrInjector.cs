@@ -63,5 +63,17 @@ namespace Cascade.Model.Testplans
         string PartNumber { get; set; }
 
         int Correction { get; set; }
+
+        // The reference data the factory dialog's injector search filters on: production year
+        // and week, Bosch chip family and mc version, and the object type (lot).
+        int Year { get; set; }
+
+        int Week { get; set; }
+
+        ChipFamily ChipType { get; set; }
+
+        McVersion Mc { get; set; }
+
+        string Lot { get; set; }
     }
 }
