@@ -46,6 +46,8 @@ namespace Cascade.ViewModel
 
                     // Adjustments are read even when the version query failed or did not parse.
                     await Get_Adjustment();
+                    // The licences are read once the tester answers; the coding gate follows them.
+                    await LicenseManagerViewModel.ReadLicensesStatus();
                     break;
             }
         }
