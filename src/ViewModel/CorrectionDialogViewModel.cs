@@ -34,8 +34,8 @@ namespace Cascade.ViewModel
             ObservableCollection<Correction> corrections = new ObservableCollection<Correction>();
             ObservableCollection<Correction> ret = new ObservableCollection<Correction>();
 
-            corrections.Add(new BoschDurationCorrection());
-            corrections.Add(new BoschQStaticCorrection());
+            corrections.Add(new CorrectionQuantityFactor());
+            corrections.Add(new CorrectionQflowFactor());
 
             foreach (Correction correction in corrections)
             {
@@ -57,8 +57,8 @@ namespace Cascade.ViewModel
             if (CorrectionsList == null)
                 CorrectionsList = new ObservableCollection<CorrectionViewModel>();
 
-            var newCorrectionViewModel = CorrectionViewModel.CreateFromCorrection(SelectedCorrectionType);
-            newCorrectionViewModel.PropertyChanged += ValueChanged;
+            var newCorrectionViewModel = new CorrectionViewModel(SelectedCorrectionType);
+            newCorrectionViewModel.DeleteCorrectionEvent += ValueChanged;
 
             CorrectionsList.Add(newCorrectionViewModel);
             // The same instance goes into the list row, the target object and the removal from
@@ -71,8 +71,8 @@ namespace Cascade.ViewModel
         {
             foreach (Correction correction in CorrectionsObject.Corrections)
             {
-                var viewModel = CorrectionViewModel.CreateFromCorrection(correction);
-                viewModel.PropertyChanged += ValueChanged;
+                var viewModel = new CorrectionViewModel(correction);
+                viewModel.DeleteCorrectionEvent += ValueChanged;
                 CorrectionsList.Add(viewModel);
             }
 
@@ -87,7 +87,7 @@ namespace Cascade.ViewModel
         /// </summary>
         private async void Save(object a)
         {
-            await CorrectionsObject.SaveAsync(CorrectionsTarget);
+            await CorrectionsObject.SaveCorrectionsToDB(CorrectionsTarget);
             Close();
         }
 
@@ -102,9 +102,8 @@ namespace Cascade.ViewModel
                 return;
 
             CorrectionsList.Remove(correctionViewModel);
-            // Any PropertyChanged raised by a row is handled as a removal request, so a row must
-            // raise it only when the user removes that correction. The row, its correction and its
-            // availability move together so the lists stay consistent.
+            // A row's delete request removes it. The row, its correction and its availability move
+            // together so the lists stay consistent.
             CorrectionsObject.Corrections.Remove(correctionViewModel.SingleCorrection);
             AvailableCorrections.Add(correctionViewModel.SingleCorrection);
         }

@@ -20,7 +20,7 @@ namespace Cascade.ViewModel
                 this.value = value;
                 // Every set writes through to the correction and raises PropertyChanged, even when
                 // the value has not changed.
-                SingleCorrection.CorrectionValue = value;
+                SingleCorrection.Value = value;
                 RaisePropertyChanged("Value");
             }
         }
@@ -51,10 +51,10 @@ namespace Cascade.ViewModel
         public CorrectionViewModel(Correction cor)
         {
             SingleCorrection = cor;
-            DisplayName = cor.DisplayName;
+            DisplayName = cor.FriendlyName;
             // Assigning through the property also writes the same value back into cor, and the
             // correction must already be stored because the setter dereferences SingleCorrection.
-            Value = cor.CorrectionValue;
+            Value = cor.Value;
 
             DeleteCommand = new RelayCommand(Delete);
         }

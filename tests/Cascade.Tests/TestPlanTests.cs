@@ -184,7 +184,7 @@ INSERT INTO siemens_injectors_piezo_profiles (name, PulseProfileType, profile_id
         }
 
         [Fact]
-        public async Task CorrectionSavedIsReadBack()
+        public async Task CorrectionEnteredInTheDialogIsSavedAndReadBack()
         {
             // The corrections database is the factory schema under the user's profile folder.
             Environment.SetEnvironmentVariable("USERPROFILE", folder);
@@ -196,8 +196,16 @@ INSERT INTO siemens_injectors_piezo_profiles (name, PulseProfileType, profile_id
             uint linked = 0;
             step.UpdateCorrectionReference += (s, e) => linked = ((CorrectionArgs)e).Correction_id;
             step.CreateCorrectionObject(null);
-            step.CorrectionsObject.AddCorrection(new CorrectionQuantityFactor { CorrectionType = CorrectionType.QuantityFactor, Value = 1.25 });
-            await step.CorrectionsObject.SaveCorrectionsToDB(step);
+            var dialog = new CorrectionDialogViewModel { CorrectionsTarget = step, CorrectionsObject = step.CorrectionsObject };
+            Assert.Equal(2, dialog.AvailableCorrections.Count);
+            dialog.AddCommand.Execute(null);
+            dialog.CorrectionsList[0].Value = 1.25;
+            // Entering a value keeps the row; only its delete command removes it.
+            Assert.Single(dialog.CorrectionsList);
+            var saved = new TaskCompletionSource<bool>();
+            dialog.CloseRequested += (s, e) => saved.TrySetResult(true);
+            dialog.SaveCommand.Execute(null);
+            await saved.Task;
             Assert.NotEqual(0u, linked);
 
             var loaded = new CrTestPlanStepMeasure();

@@ -95,6 +95,11 @@ namespace Cascade.Model.Testplans
     /// </summary>
     public class CorrectionQuantityFactor : Correction
     {
+        public CorrectionQuantityFactor()
+        {
+            CorrectionType = CorrectionType.QuantityFactor;
+            FriendlyName = "Quantity factor";
+        }
     }
 
     /// <summary>
@@ -102,5 +107,10 @@ namespace Cascade.Model.Testplans
     /// </summary>
     public class CorrectionQflowFactor : Correction
     {
+        public CorrectionQflowFactor()
+        {
+            CorrectionType = CorrectionType.QFlowFactor;
+            FriendlyName = "Q flow factor";
+        }
     }
 }
