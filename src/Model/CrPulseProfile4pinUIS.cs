@@ -55,7 +55,7 @@ namespace Cascade.Model
         {
             // The query selects by Id, so the loop below normally sees one row; with none, all
             // values keep their previous state, and with several, the last row wins.
-            var table = await this.GetDataTableAsync(string.Concat(new string[]
+            var table = await this.GetSQLSelectResult(string.Concat(new string[]
             {
                 "SELECT * FROM ",
                 this.PulseProfileDataSource,
@@ -81,14 +81,14 @@ namespace Cascade.Model
                 this.second_beginning_time = Convert.ToInt32(row["second_beginning_time"]);
                 this.PulseProfileOrigin = "Database";
                 // Id 4 alone maps to UIS; every other Id loaded from the database becomes UIS_ASW.
-                this.Type = (this.Id == 4) ? CrPulseProfileType.UIS : CrPulseProfileType.UIS_ASW;
+                this.PulseProfileType = (this.Id == 4) ? CrPulseProfileType.PULSE_TYPE_UIS_4PIN_SIMPLE : CrPulseProfileType.PULSE_TYPE_UIS_4PIN;
             }
         }
         public CrPulseProfile4pinUIS()
         {
             // Defaults until LoadPulseProfileData runs; loading overwrites Type and sets the
             // origin to "Database".
-            this.Type = CrPulseProfileType.UIS_ASW;
+            this.PulseProfileType = CrPulseProfileType.PULSE_TYPE_UIS_4PIN;
             this.PulseProfileDataSource = "File";
         }
 
@@ -102,9 +102,12 @@ namespace Cascade.Model
             // Only the source code and type are carried over; the voltages, currents and times are
             // not copied into the user profile.
             cloneRes.SourceProfileCode = this.Code;
-            cloneRes.SourceProfileType = this.Type;
+            cloneRes.SourceProfileType = this.PulseProfileType;
 
             return cloneRes;
         }
+
+        public string PulseProfileDataSource { get; set; }
+        public string PulseProfileOrigin { get; set; }
     }
 }

@@ -197,5 +197,8 @@ namespace Cascade.Model
         public int Phase2Current { get; set; }
         public int Phase3Current { get; set; }
         public int XmlId { get; set; }
+
+        public string SourceProfileCode { get; set; }
+        public CrPulseProfileType SourceProfileType { get; set; }
     }
 }

@@ -384,5 +384,11 @@ namespace Cascade.Model.Testplans
         public string CrInjCode2 { get; set; }
         public InjectorType InjectorType { get; set; }
         public CrInjectorParameters Parameters { get; set; } = new CrInjectorParameters();
+
+        public string ArtNr { get; set; }
+        public string BarcodeString { get; set; }
+        public TestPlanInfo InjectorTestplanInfo { get; set; }
+        public DateTime MeasurementDate { get; set; }
+        public uint SequenceNumber { get; set; }
     }
 }

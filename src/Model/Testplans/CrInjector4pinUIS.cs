@@ -8,13 +8,18 @@ namespace Cascade.Model.Testplans
 {
 	public class CrInjector4pinUIS : CrInjector
 	{
+		internal InjectorCoding Coding { get; set; }
+
+		/// <summary>The coding kind (SU type) the factory row gives.</summary>
+		public int CodingType { get; set; }
+
 		public string IdentificatorExtender { get; set; }
 		public uint TestplanID;
 
 		public CrInjector4pinUIS()
 		{
-			TableName = "TestplanFileSettingsCRUIS";
-			Database.AddNewTestplanToDatabase(this, "TestplanFileSettingsCRUIS");
+			TestplansTableName = "TestplanFileSettingsCRUIS";
+			TestplansTableName = "TestplanFileSettingsCRUIS";
 		}
 
 		/// <summary>
@@ -23,11 +28,11 @@ namespace Cascade.Model.Testplans
 		/// </summary>
 		public override async Task<List<CrTestPlan>> GetTestplansList()
 		{
-			if (Testplans != null)
-				return Testplans;
+			if (TestplansList != null)
+				return TestplansList;
 
-			string command = "SELECT * FROM " + TableName + " WHERE TestplanFile='" + TestplanID + "'";
-			DataTable data = await Database.GetDataTable(this, command);
+			string command = "SELECT * FROM " + TestplansTableName + " WHERE TestplanFile='" + TestplanID + "'";
+			DataTable data = await GetSQLSelectResult(command);
 			List<CrTestPlan> list = new List<CrTestPlan>();
 
 			// At most one plan is built, however many rows match; the row contents are not read,
@@ -37,15 +42,15 @@ namespace Cascade.Model.Testplans
 				CrTestPlan4pinUIS singleTestplan;
 
 				singleTestplan = new CrTestPlan4pinUIS();
-				singleTestplan.TestPlanType = TestPlanType.CR4pinUIS;
+				singleTestplan.TestPlanType = TestPlanType.TESTPLAN_TYPE_CHECK;
 				singleTestplan.TestplanID = TestplanID;
 
 				list.Add(singleTestplan);
 			}
 
 			// An empty list is cached too, so a miss is never queried again.
-			Testplans = list;
-			return Testplans;
+			TestplansList = list;
+			return TestplansList;
 		}
 	}
 }

@@ -23,7 +23,7 @@ namespace Cascade.Model.Testplans
             // The ID is an unsigned integer, so its text holds only digits.
             string sQuery = "SELECT * FROM testplan_steps_name WHERE testplan_id = " + TestplanID.ToString();
 
-            DataTable dataTable = await LoadConfigurationAsync(sQuery);
+            DataTable dataTable = await GetSQLSelectResult(sQuery);
             DataTable dt = dataTable; // Direct reference, avoid unnecessary cloning
             foreach (DataRow row in dt.Rows)
             {
@@ -99,7 +99,7 @@ namespace Cascade.Model.Testplans
             }
 
             // The stored list and the returned list are the same instance.
-            CrTestplans = testPlanSteps;
+            Steps = testPlanSteps;
             return testPlanSteps;
         }
 

@@ -121,6 +121,10 @@ namespace Cascade.Model.Testplans
 
         // Sweep step timings and counts of the Fenberen plans.
         public int Id { get; set; }
+        public double PrerampTime { get; set; }
+        public double PostrampTime { get; set; }
+        public double HoldingTime { get; set; }
+        public double DwellTime { get; set; }
         public uint SortId { get; set; }
         public string InjectorType { get; set; }
         public int NozzleId { get; set; }
@@ -477,5 +481,16 @@ namespace Cascade.Model.Testplans
         public int StepStabilization { get; set; }
         public int StepTargetValue { get; set; }
         public string StepType { get; set; }
+
+        public double FlowMeterSetpoint { get; set; }
+        public bool FlowRateMeasure { get; set; }
+        public MeasurementSystemSourceType PressureCtrlType { get; set; }
+        public double PressureSetpoint { get; set; }
+        public double PumpSetpoint { get; set; }
+        public int StepID { get; set; }
+        public string StepName { get; set; }
+        public MeasurementSystemSourceType TemperatureCtrlType { get; set; }
+        public double TemperatureSetpoint { get; set; }
+        public bool TempMeasure { get; set; }
     }
 }

@@ -19,5 +19,7 @@ namespace Cascade.Model.Testplans
             Pictures = new List<string>();
             Files = new List<string>();
         }
+
+        public List<string> Testplan_Lastused { get; set; }
     }
 }

@@ -11,9 +11,9 @@ namespace Cascade.Model.Testplans.BridelixUIS
     {
         public CrManufacturer4pinUIS()
         {
-            this.ManufacturerName = "BridelixUIS";
-            this.ManufacturerLabel = "Bridelix UIS";
-            this.ManufacturerType = ManufacturerType.BridelixUIS;
+            this.Name = "BridelixUIS";
+            this.Label = "Bridelix UIS";
+            this.ManufacturerType = ManufacturerType.MANUFACTURER_4PIN_UIS;
         }
 
         public override async Task<List<ICrInjector>> GetInjectorsList()
@@ -27,20 +27,20 @@ namespace Cascade.Model.Testplans.BridelixUIS
 
             // The same QueryFilter is appended to both queries, so the count and the rows cover
             // the same subset of T_051_BSt.
-            DataTable InjectorsDataTable = await GetData("SELECT COUNT(*) AS InjectorCount FROM T_051_BSt" + QueryFilter);
+            DataTable InjectorsDataTable = await GetSQLSelectResult("SELECT COUNT(*) AS InjectorCount FROM T_051_BSt" + QueryFilter);
             if (InjectorsList != null && InjectorsDataTable.Rows.Count > 0 && InjectorsList.Count == Convert.ToInt32(InjectorsDataTable.Rows[0]["InjectorCount"]))
             {
                 return InjectorsList;
             }
 
-            InjectorsDataTable = await GetData("SELECT * FROM T_051_BSt" + QueryFilter);
+            InjectorsDataTable = await GetSQLSelectResult("SELECT * FROM T_051_BSt" + QueryFilter);
             List<ICrInjector> _InjectorsList = new List<ICrInjector>();
             foreach (DataRow injector in InjectorsDataTable.Rows)
             {
-                CrInjector _injector = new CrInjector4pinUIS();
+                CrInjector4pinUIS _injector = new CrInjector4pinUIS();
                 _injector.BarcodeString = Convert.ToString(injector["XEUniqueIDMeas"]);
                 _injector.Coding = new InjectorCoding();
-                _injector.Coding.CodingType = Convert.ToInt32(injector["YALSUType"]);
+                _injector.CodingType = Convert.ToInt32(injector["YALSUType"]);
                 _injector.SequenceNumber = (uint)Convert.ToInt32(injector["YAJProdSeqNr"]);
                 _injector.ArtNr = Convert.ToString(injector["XHPPartIDMeas"]);
                 _injector.MeasurementDate = Convert.ToDateTime(injector["MeasDate"]);
@@ -51,7 +51,7 @@ namespace Cascade.Model.Testplans.BridelixUIS
                 _testplaninfo.Testplan_Lastused = Convert.ToString(injector["YBVTPLastUsedMeas"]).Split(Convert.ToChar(".")).ToList();
                 _injector.InjectorTestplanInfo = _testplaninfo;
                 _injector.Coding = new InjectorCoding();
-                _injector.Coding.CodingType = Convert.ToInt32(injector["YALSUType"]);
+                _injector.CodingType = Convert.ToInt32(injector["YALSUType"]);
                 _InjectorsList.Add(_injector);
             }
             // The cache is set only after every row has converted. If a conversion throws,
@@ -59,5 +59,7 @@ namespace Cascade.Model.Testplans.BridelixUIS
             InjectorsList = _InjectorsList;
             return InjectorsList;
         }
+
+        public string QueryFilter { get; set; }
     }
 }
