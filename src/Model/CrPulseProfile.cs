@@ -194,5 +194,7 @@ namespace Cascade.Model
 
         public int PartNumber { get; set; }
         public int Versionnumber { get; set; }
+
+        public string FileType { get; set; }
     }
 }

@@ -36,7 +36,7 @@ namespace Cascade.Model
 
         public CrPulseProfileiArtSolenoid()
         {
-            this.PulseProfileType = CrPulseProfileType.ArtSolenoid;
+            this.PulseProfileType = CrPulseProfileType.PULSE_TYPE_IART;
         }
 
         [XmlIgnore]
@@ -253,7 +253,7 @@ namespace Cascade.Model
             // The ID is concatenated into the SQL text, so it is assumed to be a plain integer;
             // the table name comes from base.FileType and must name an existing table that has an
             // IID column.
-            DataTable dataTable = await DatabaseConnection.ExecuteQuery(string.Concat(new string[] { "SELECT * FROM ", base.FileType, " WHERE IID = ", this.Id.ToString(), " LIMIT 1;" }));
+            DataTable dataTable = await GetSQLSelectResult(string.Concat(new string[] { "SELECT * FROM ", base.FileType, " WHERE IID = ", this.Id.ToString(), " LIMIT 1;" }));
             table = dataTable;
             dataTable = null;
             // If the type-specific table has no row for this ID, the generic PulseProfiles table
@@ -262,7 +262,7 @@ namespace Cascade.Model
             {
                 // This result replaces the first one even when it is empty too. In that case the
                 // loop below never runs and every property keeps its previous value.
-                DataTable data = await DatabaseConnection.ExecuteQuery("SELECT * FROM PulseProfiles WHERE IID = " + this.Id.ToString() + " LIMIT 1;");
+                DataTable data = await GetSQLSelectResult("SELECT * FROM PulseProfiles WHERE IID = " + this.Id.ToString() + " LIMIT 1;");
                 table = data;
                 data = null;
             }
@@ -273,14 +273,14 @@ namespace Cascade.Model
                 // Only these shared settings are read here. UNorm, IHold, TMinHold and the other
                 // voltage, current and time fields are not set by this method and keep whatever
                 // values they already had.
-                this.SpecialInjectAddControlVariate = DatabaseConnection.DatabaseConverter_GetDouble(row["SpecialInjectAddControlVariate"]);
-                this.SpecialInjectAddValue = DatabaseConnection.DatabaseConverter_GetDouble(row["SpecialInjectAddValue"]);
-                this.SpecialInjectMaxTBeginning = DatabaseConnection.DatabaseConverter_GetInt(row["SpecialInjectMaxTBeginning"]);
-                this.TestResultProcessingStrategy = DatabaseConnection.DatabaseConverter_GetInt(row["TestResultProcessingStrategy"]);
-                this.TSoeAbs = DatabaseConnection.DatabaseConverter_GetInt(row["TSoeAbs"]);
-                this.SecondPulseProfileID = DatabaseConnection.DatabaseConverter_GetInt(row["SecondPulseProfileID"]);
-                this.IMinValidity = DatabaseConnection.DatabaseConverter_GetInt(row["IMinValidity"]);
-                this.OffsetST = DatabaseConnection.DatabaseConverter_GetInt(row["OffsetST"]);
+                this.SpecialInjectAddControlVariate = GetDoubleFromNull(row["SpecialInjectAddControlVariate"]);
+                this.SpecialInjectAddValue = GetDoubleFromNull(row["SpecialInjectAddValue"]);
+                this.SpecialInjectMaxTBeginning = GetIntFromNull(row["SpecialInjectMaxTBeginning"]);
+                this.TestResultProcessingStrategy = GetIntFromNull(row["TestResultProcessingStrategy"]);
+                this.TSoeAbs = GetIntFromNull(row["TSoeAbs"]);
+                this.SecondPulseProfileID = GetIntFromNull(row["SecondPulseProfileID"]);
+                this.IMinValidity = GetIntFromNull(row["IMinValidity"]);
+                this.OffsetST = GetIntFromNull(row["OffsetST"]);
             }
             table = null;
         }
@@ -297,14 +297,23 @@ namespace Cascade.Model
             // an exception and no user profile is returned.
             await this.LoadPulseProfileData();
             profileUser = new CrPulseProfileUser();
-            profileUser.U = this.UNorm;
-            profileUser.I_Hold = this.IHold;
-            profileUser.T_Hold = this.TMinHold;
+            profileUser.UNorm = this.UNorm;
+            profileUser.IHold = this.IHold;
+            profileUser.TMinHold = this.TMinHold;
             profileUser.FileType = this.FileType;
             // The user profile keeps the same ID and FileType, so a later load through it reads
             // the same database row this profile came from.
-            profileUser.ID = this.Id;
+            profileUser.Id = this.Id;
             return profileUser;
         }
+
+        public int IMinValidity { get; set; }
+        public int OffsetST { get; set; }
+        public int SecondPulseProfileID { get; set; }
+        public double SpecialInjectAddControlVariate { get; set; }
+        public double SpecialInjectAddValue { get; set; }
+        public int SpecialInjectMaxTBeginning { get; set; }
+        public int TestResultProcessingStrategy { get; set; }
+        public int TSoeAbs { get; set; }
     }
 }

@@ -18,10 +18,10 @@ namespace Cascade.Model.Testplans
 
         public async override Task<List<ICrInjector>> GetInjectorsList()
         {
-            List<ICrInjector> injectors = InjectorsListMember;
+            List<ICrInjector> injectors = InjectorsList;
             // The injector list is built on the first call and kept, so later calls skip the
             // database.
-            if (InjectorsListMember is null)
+            if (InjectorsList is null)
             {
                 DataTable injectorsTable = await GetSQLSelectResult("SELECT * from Serie WHERE KMID_Manufacturer=" + CompleteKMID);
                 injectors = new()
@@ -50,10 +50,12 @@ namespace Cascade.Model.Testplans
 
                     injectors.Add(crInjector);
                 }
-                InjectorsListMember = injectors;
+                InjectorsList = injectors;
             }
 
             return injectors;
         }
+
+        public string CompleteKMID { get; set; }
     }
 }

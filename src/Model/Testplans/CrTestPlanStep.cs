@@ -34,6 +34,8 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrTestPlanStepRetrieve))]
     [XmlInclude(typeof(CrTestPlanStepException))]
     [XmlInclude(typeof(CrTestPlanStepDME))]
+    [XmlInclude(typeof(CrTestPlanStepiArtA))]
+    [XmlInclude(typeof(CrTestPlanStepiArtB))]
     [XmlInclude(typeof(BoschUIS.CrTestPlanStepBoschUIS))]
     public class CrTestPlanStep : ICrTestPlanStep, ICorrectionsTargetInterface
     {
@@ -492,5 +494,17 @@ namespace Cascade.Model.Testplans
         public MeasurementSystemSourceType TemperatureCtrlType { get; set; }
         public double TemperatureSetpoint { get; set; }
         public bool TempMeasure { get; set; }
+
+        public bool CurrentMeasurement { get; set; }
+        public double CurrentPWM1_SetPoint { get; set; }
+        public double CurrentPWM2_SetPoint { get; set; }
+        public string InjectorName { get; set; }
+        public double MaxLoadVoltage_SetPoint { get; set; }
+        public bool MaxVoltage { get; set; }
+        public int NumberOfRepeats { get; set; }
+        public int OffsetStep { get; set; }
+        public int TimeDelay { get; set; }
+        public int TimeStart { get; set; }
+        public double VoltagePWM2_SetPoint { get; set; }
     }
 }

@@ -20,6 +20,13 @@ namespace Cascade.Model.Testplans
             set => _origin = value;
         }
 
+        public string Manufacturer { get; set; }
+
+        /// <summary>
+        /// The worksheet row the plan's table starts at.
+        /// </summary>
+        public int SheetOffset { get; set; }
+
         public CrTestPlaniArt()
         { }
 
@@ -49,35 +56,35 @@ namespace Cascade.Model.Testplans
                 "select * from [", Name, "$E", SheetOffset.ToString(), ":AH];"
             };
             
-            DataTable dataTable = await ImportExcelWorksheet(StringFuns.Concat(queryString));
+            DataTable dataTable = await System.Threading.Tasks.Task.Run(() => JetConnection.ExecuteQuery(TestplanFilename, string.Concat(queryString)));
 
             foreach (DataRow dataRow in dataTable.Rows)
             {
-                double tICurrentPWM1_7A = DoubleFuns.ConvertFromStr(dataRow["RC2_7Aa"].ToString());
-                double tCurrentPWM2_7A = DoubleFuns.ConvertFromStr(dataRow["RC3_7Ab"].ToString());
-                double tVoltagePWM2_7A = DoubleFuns.ConvertFromStr(dataRow["RC3_7Bb"].ToString());
-                double tMaxLoadVoltage = DoubleFuns.ConvertFromStr(dataRow["RC3_8Ab"].ToString());
+                double tICurrentPWM1_7A = GetDoubleFromNull(dataRow["RC2_7Aa"].ToString());
+                double tCurrentPWM2_7A = GetDoubleFromNull(dataRow["RC3_7Ab"].ToString());
+                double tVoltagePWM2_7A = GetDoubleFromNull(dataRow["RC3_7Bb"].ToString());
+                double tMaxLoadVoltage = GetDoubleFromNull(dataRow["RC3_8Ab"].ToString());
 
-                string injectorClassifier = StringFuns.RemoveOffset(dataRow["RC3_1Ba"].ToString());
-                string injectorGroup = StringFuns.RemoveOffset(dataRow["RC3_1Da"].ToString());
+                string injectorClassifier = dataRow["RC3_1Ba"].ToString().Trim();
+                string injectorGroup = dataRow["RC3_1Da"].ToString().Trim();
 
                 CrTestPlanStep step;
-                // Only the exact text "GroupA" after RemoveOffset yields an A step; any other
+                // Only the exact text "GroupA" after trimming yields an A step; any other
                 // value, including an empty cell, yields a B step.
                 if (injectorGroup == "GroupA")
                 {
                     step = new CrTestPlanStepiArtA
                     {
-                        InvestigateParameter1 = IntFuns.ConvertFromStr(dataRow["RC3_9A"].ToString()),
-                        InvestigateParameter2 = IntFuns.ConvertFromStr(dataRow["RC3_10A"].ToString())
+                        InvestigateParameter1 = GetIntFromNull(dataRow["RC3_9A"].ToString()),
+                        InvestigateParameter2 = GetIntFromNull(dataRow["RC3_10A"].ToString())
                     };
                 }
                 else
                 {
                     step = new CrTestPlanStepiArtB
                     {
-                        InvestigateParameter1 = IntFuns.ConvertFromStr(dataRow["RC3_9A"].ToString()),
-                        InvestigateParameter2 = IntFuns.ConvertFromStr(dataRow["RC3_10A"].ToString())
+                        InvestigateParameter1 = GetIntFromNull(dataRow["RC3_9A"].ToString()),
+                        InvestigateParameter2 = GetIntFromNull(dataRow["RC3_10A"].ToString())
                     };
                 }
 
@@ -92,10 +99,10 @@ namespace Cascade.Model.Testplans
                 step.MaxVoltage = tVoltagePWM2_7A > 0.0 || tMaxLoadVoltage > 0.0;
 
                 step.Description = injectorClassifier;
-                step.NumberOfRepeats = IntFuns.ConvertFromStr(dataRow["RC3_4"].ToString());
+                step.NumberOfRepeats = GetIntFromNull(dataRow["RC3_4"].ToString());
                 step.OffsetStep = 1;
-                step.TimeDelay = IntFuns.ConvertFromStr(dataRow["RC3_5"].ToString());
-                step.TimeStart = IntFuns.ConvertFromStr(dataRow["RC3_6A"].ToString());
+                step.TimeDelay = GetIntFromNull(dataRow["RC3_5"].ToString());
+                step.TimeStart = GetIntFromNull(dataRow["RC3_6A"].ToString());
                 step.InjectorName = injectorClassifier;
 
                 steps.Add(step);
@@ -107,5 +114,7 @@ namespace Cascade.Model.Testplans
             
             return steps;
         }
+
+        public uint TestplanKMID { get; set; }
     }
 }

@@ -158,5 +158,6 @@ namespace Cascade.Model.Testplans
         }
 
 
+
     }
 }

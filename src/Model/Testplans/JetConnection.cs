@@ -10,9 +10,14 @@ namespace Cascade.Model.Testplans
     {
         public static DataTable GetDataTable(string path, string sheet)
         {
+            return ExecuteQuery(path, "SELECT * FROM [" + sheet + "]");
+        }
+
+        public static DataTable ExecuteQuery(string path, string sql)
+        {
             var table = new DataTable();
             string connection = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + path + ";Extended Properties=\"Excel 12.0;HDR=YES\"";
-            using (var adapter = new OleDbDataAdapter("SELECT * FROM [" + sheet + "]", connection))
+            using (var adapter = new OleDbDataAdapter(sql, connection))
             {
                 adapter.Fill(table);
             }
