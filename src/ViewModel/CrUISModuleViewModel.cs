@@ -214,8 +214,7 @@ namespace Cascade.ViewModel
             {
                 report = new ReportConfigurationViewModel(TestBench, Coder, null, ReportInfo);
             }
-            report.TestPlanItems = TestPlan;
-            report.Context = ReportContext;
+            report.PlanWithResults = TestPlan;
             ShowDialog(report);
         }
 
