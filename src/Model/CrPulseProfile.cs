@@ -21,7 +21,7 @@ namespace Cascade.Model
     [Serializable()]
     [XmlInclude(typeof(CrPulseProfileBoschSolenoid))]
     [XmlInclude(typeof(CrPulseProfileBoschNewSolenoid))]
-    // [XmlInclude(typeof(CrPulseProfileBoschSolenoidTwoCoil))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrPulseProfileBoschSolenoidTwoCoil))]
     [XmlInclude(typeof(CrPulseProfileBoschPiezo))]
     [XmlInclude(typeof(CrPulseProfileBoschUIS))]
     [XmlInclude(typeof(CrPulseProfileBridelixSolenoid))]
@@ -49,6 +49,15 @@ namespace Cascade.Model
         private CorrectionsObject _correctionsObject;
 
         public event System.EventHandler CorrectionsObjectChangedEvent;
+
+        protected CrPulseProfile()
+        {
+        }
+
+        protected CrPulseProfile(CrPulseProfileType type)
+        {
+            _pulseProfileType = type;
+        }
 
         /// <summary>
         /// Corrections and CorrectionsObject are not written to XML and come back null after

@@ -401,7 +401,7 @@ namespace Cascade.Model
 			}
 		}
 
-		public CrPulseProfileBoschSolenoidTwoCoil() : base(CrPulseProfileType.BoschSolenoid)
+		public CrPulseProfileBoschSolenoidTwoCoil() : base(CrPulseProfileType.PULSE_TYPE_BOSCH_TWO_COIL)
 		{
 		}
 

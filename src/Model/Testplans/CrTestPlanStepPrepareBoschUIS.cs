@@ -13,6 +13,7 @@ namespace Cascade.Model.Testplans
         public double PulseWidthAngle { get; set; }
         public int BIPTimeCenter { get; set; }
         public int BIPTimeTolerance { get; set; }
+        public int MotorRPM { get; set; }
 
     }
 }
