@@ -34,6 +34,8 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrTestPlanStepRetrieve))]
     [XmlInclude(typeof(CrTestPlanStepException))]
     [XmlInclude(typeof(CrTestPlanStepDME))]
+    [XmlInclude(typeof(CrTestPlanStepiArtA))]
+    [XmlInclude(typeof(CrTestPlanStepiArtB))]
     [XmlInclude(typeof(BoschUIS.CrTestPlanStepBoschUIS))]
     public class CrTestPlanStep : ICrTestPlanStep, ICorrectionsTargetInterface
     {
@@ -121,6 +123,10 @@ namespace Cascade.Model.Testplans
 
         // Sweep step timings and counts of the Fenberen plans.
         public int Id { get; set; }
+        public double PrerampTime { get; set; }
+        public double PostrampTime { get; set; }
+        public double HoldingTime { get; set; }
+        public double DwellTime { get; set; }
         public uint SortId { get; set; }
         public string InjectorType { get; set; }
         public int NozzleId { get; set; }
@@ -477,5 +483,28 @@ namespace Cascade.Model.Testplans
         public int StepStabilization { get; set; }
         public int StepTargetValue { get; set; }
         public string StepType { get; set; }
+
+        public double FlowMeterSetpoint { get; set; }
+        public bool FlowRateMeasure { get; set; }
+        public MeasurementSystemSourceType PressureCtrlType { get; set; }
+        public double PressureSetpoint { get; set; }
+        public double PumpSetpoint { get; set; }
+        public int StepID { get; set; }
+        public string StepName { get; set; }
+        public MeasurementSystemSourceType TemperatureCtrlType { get; set; }
+        public double TemperatureSetpoint { get; set; }
+        public bool TempMeasure { get; set; }
+
+        public bool CurrentMeasurement { get; set; }
+        public double CurrentPWM1_SetPoint { get; set; }
+        public double CurrentPWM2_SetPoint { get; set; }
+        public string InjectorName { get; set; }
+        public double MaxLoadVoltage_SetPoint { get; set; }
+        public bool MaxVoltage { get; set; }
+        public int NumberOfRepeats { get; set; }
+        public int OffsetStep { get; set; }
+        public int TimeDelay { get; set; }
+        public int TimeStart { get; set; }
+        public double VoltagePWM2_SetPoint { get; set; }
     }
 }
