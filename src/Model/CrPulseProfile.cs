@@ -19,10 +19,25 @@ namespace Cascade.Model
     /// that is missing from this list fails to serialize.
     /// </summary>
     [Serializable()]
+    [XmlInclude(typeof(CrPulseProfileBoschSolenoid))]
+    [XmlInclude(typeof(CrPulseProfileBoschNewSolenoid))]
+    [XmlInclude(typeof(CrPulseProfileBoschSolenoidTwoCoil))]
     [XmlInclude(typeof(CrPulseProfileBoschPiezo))]
+    [XmlInclude(typeof(CrPulseProfileBoschUIS))]
+    [XmlInclude(typeof(CrPulseProfileBridelixSolenoid))]
+    // [XmlInclude(typeof(CrPulseProfileValderiaSolenoid))] (its class is not in the build yet)
     [XmlInclude(typeof(CrPulseProfileSiemensPiezo))]
+    // [XmlInclude(typeof(CrPulseProfileValderiaPiezo))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrPulseProfileHEUISolenoid))]
     [XmlInclude(typeof(CrPulseProfileVDOChargePiezo))]
     [XmlInclude(typeof(CrPulseProfileUser))]
+    [XmlInclude(typeof(CrPulseProfileUserUIS))]
+    // [XmlInclude(typeof(PrPulseProfileUser))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrPulseProfileFenberenSolenoid))]
+    // [XmlInclude(typeof(PrPulseProfilePetrol))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PrPulseProfilePetrol6bar))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PrPulseProfilePetrolVDO))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PrPulseProfilePetrolBoschPiezo))] (its class is not in the build yet)
     public abstract class CrPulseProfile : FactoryDatabaseMember, ICorrectionsTargetInterface
     {
         private List<Correction> _corrections;
@@ -34,6 +49,15 @@ namespace Cascade.Model
         private CorrectionsObject _correctionsObject;
 
         public event System.EventHandler CorrectionsObjectChangedEvent;
+
+        protected CrPulseProfile()
+        {
+        }
+
+        protected CrPulseProfile(CrPulseProfileType type)
+        {
+            _pulseProfileType = type;
+        }
 
         /// <summary>
         /// Corrections and CorrectionsObject are not written to XML and come back null after
@@ -68,6 +92,18 @@ namespace Cascade.Model
         /// nothing.
         /// </summary>
         public abstract Task LoadPulseProfileData();
+
+        /// <summary>
+        /// Loads the profile's values; a profile whose row is not in the database is an error.
+        /// </summary>
+        public async Task LoadAsync()
+        {
+            await LoadPulseProfileData();
+            if (LastRowCount == 0)
+            {
+                throw new System.IO.InvalidDataException("Pulse profile " + Id + " (" + Name + ") is not in the database.");
+            }
+        }
 
         /// <summary>
         /// Returns a user-profile copy of this profile. The source profile is left as its own type.
@@ -149,5 +185,25 @@ namespace Cascade.Model
         {
             if (CorrectionsObject != null) CorrectionsObject.CorrectionsObjectID = id;
         }
+
+        public bool IsSolenoidPulse { get; set; }
+        public int MinorVersion { get; set; }
+        public string PulseId { get; set; }
+        public int Version { get; set; }
+        public bool IsDeactivated { get; set; }
+
+        public string ProfileName { get; set; }
+        public uint TestplanID { get; set; }
+
+        public string Code { get; set; }
+        public double Curve { get; set; }
+        public bool IsActive { get; set; }
+        public string TestPlanId { get; set; }
+        public double Time { get; set; }
+
+        public int PartNumber { get; set; }
+        public int Versionnumber { get; set; }
+
+        public string FileType { get; set; }
     }
 }

@@ -40,6 +40,7 @@ namespace Cascade.Model
         public double DeltaQ { get; set; }
         public bool Active { get; set; }
         public int TMinHold { get; set; }
+        public string CodingFilePath { get; set; }
 
         [XmlIgnore]
         public VDOChargeDefinition ChargeDefinition { get; set; }
@@ -107,5 +108,7 @@ namespace Cascade.Model
             // change this profile.
             return this;
         }
+
+        public int TOpen { get; set; }
     }
 }

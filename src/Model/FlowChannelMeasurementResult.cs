@@ -25,6 +25,13 @@ namespace Cascade.Model
         public int ChannelNumber
         { get; set; }
 
+        /// <summary>
+        /// Whether a printed report shows this channel; the report sets it from its injector
+        /// visibilities.
+        /// </summary>
+        public bool IsVisible
+        { get; set; }
+
         public string InjectorName
         { get; set; }
 
@@ -62,6 +69,13 @@ namespace Cascade.Model
         /// <summary>
         /// The result is a new instance, so changing it leaves this one unchanged.
         /// </summary>
+        /// <summary>
+        /// A channel result read as a number is its measured flow rate.
+        /// </summary>
+        public static explicit operator double(FlowChannelMeasurementResult result) => result.FlowRate;
+
+        public static explicit operator int(FlowChannelMeasurementResult result) => (int)result.FlowRate;
+
         public FlowChannelMeasurementResult Clone()
         {
             // Only the injector name, flow rate, enabled state and real pressure are carried over.

@@ -47,7 +47,7 @@ namespace Cascade.ViewModel
         {
             get 
             { 
-                return new Product(); 
+                return new TriumphProduct(); 
             }
         }
 
@@ -132,7 +132,6 @@ namespace Cascade.ViewModel
             TestCommandLibrary = testCommandLibrary;
             
             Settings = new SettingsViewModel(this);
-            LicenseManagerViewModel = new LicenseManagerViewModel(this);
 
 
             List<SoftwareSetting> SoftwareSettings = settingsStore.StoredSettings;
@@ -159,8 +158,13 @@ namespace Cascade.ViewModel
             modelRoot.Communicator = communicator;
             modelRoot.PollingFrequency = EmbeddedData.GetDouble(16);
             modelRoot.CommunicationError += HandleCommunicatorError;
+            // The licence manager talks to the device's root, so it is built once the root exists.
+            LicenseManagerViewModel = new LicenseManagerViewModel(communicator, modelRoot);
             
-            Coder = new BridelixCoder(this);
+            Coder = new Coding();
+            // The coding types follow the licences last read from the device: none before a read.
+            Coder.SetEnabledCodingTypes(LicenseManagerViewModel);
+            LicenseManagerViewModel.LicensesUpdated += (s, e) => Coder.SetEnabledCodingTypes(LicenseManagerViewModel);
             
             testConfig = new CrTestConfiguration(this);
 
@@ -176,6 +180,11 @@ namespace Cascade.ViewModel
 
             CurrentInjectorUser = new CrInjectorUser(communicator, modelRoot);
             CurrentBlocks = new CurrentBlocksViewModel(this, communicator);
+
+            // The commands exist before the F-key buttons take them.
+            SubscribeViewActions();
+            RefreshCommandButtons();
+            LoadLayout();
         }
 
         /// <summary>

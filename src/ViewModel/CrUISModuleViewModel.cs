@@ -214,8 +214,7 @@ namespace Cascade.ViewModel
             {
                 report = new ReportConfigurationViewModel(TestBench, Coder, null, ReportInfo);
             }
-            report.TestPlanItems = TestPlan;
-            report.Context = ReportContext;
+            report.PlanWithResults = TestPlan;
             ShowDialog(report);
         }
 
@@ -400,9 +399,9 @@ namespace Cascade.ViewModel
             DialogViewModel profile = null;
             if (PulseProfile == null) return;
             if ((PulseProfile as CrPulseProfileBoschUIS) != null)
-                profile = new PulseProfileDialogViewModel(communicator, PulseProfile, crTester.Injectors);
+                profile = new PulseSimpleGraphDialogViewModel(communicator, PulseProfile, crTester.Injectors);
             else
-                profile = new PulseProfileDialogViewModel(communicator, PulseProfile, crTester.Injectors);
+                profile = new PulseSimpleGraphDialogViewModel(communicator, PulseProfile, crTester.Injectors);
             profile.ShowModal = false;
             ShowDialog(profile);
         }

@@ -13,7 +13,7 @@ namespace Cascade.ViewModel
     {
         #region Public/internal Properties
 
-        public string GraphColor => "Transparent";
+        public string GraphColor { get; set; } = "Transparent";
         public List<MDPResult> MDPInjectors = new List<MDPResult>();
 
         #endregion
@@ -41,7 +41,7 @@ namespace Cascade.ViewModel
                 ResultTrace trace = new ResultTrace();
                 // The visible colour comes from the injector through GlobalTraceColor, so each
                 // injector gets its own curve colour.
-                traceResultInjector.GlobalTraceColor = ResultsPlotColor.ResultColor(MDP.AssociatedInjector);
+                traceResultInjector.GlobalTraceColor = MDP.AssociatedInjector.IDColor;
                 trace.Trace = new System.Windows.Media.PointCollection();
                 // The per-trace colour stays transparent so it does not override the injector's
                 // global colour.
@@ -63,6 +63,13 @@ namespace Cascade.ViewModel
             return result;
         }
         #endregion
+
+        /// <summary>
+        /// The MDP graph shows every pulse width measured, so it keeps no x range of its own.
+        /// </summary>
+        public void SetXLimits(double start, double stop)
+        {
+        }
 
         #region Events
 

@@ -1,8 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Data.SQLite;
 using System.Threading.Tasks;
+using Cascade.Model;
 using Cascade.Model.Testplans;
+using Cascade.ViewModel;
 using Xunit;
 
 namespace Cascade.Tests
@@ -22,8 +25,166 @@ namespace Cascade.Tests
             Environment.SetEnvironmentVariable("USERPROFILE", oldProfile);
         }
 
+        /// <summary>
+        /// A factory database made from the shipped schema, holding two Siemens and two Fenberen
+        /// injectors, a Fenberen plan of three sweep steps and one Siemens piezo profile.
+        /// </summary>
+        private string MakeFactoryDatabase()
+        {
+            string path = Path.Combine(folder, "factory.db");
+            gXDatabaseConnection.CreateDatabase(path);
+            using (var connection = new SQLiteConnection("Data Source=" + path + ";Version=3;").OpenAndReturn())
+            using (var command = connection.CreateCommand())
+            {
+                command.CommandText = @"
+INSERT INTO Injectors (ID, Branch, Deleted, Date, Name, TBody, PartNumber, Code) VALUES
+ (1, 'Siemens', '0', '2020-01-02', 'A2C59511606', 1.5, '5WS40000', 'X1'),
+ (2, 'Siemens', '1', '2020-01-02', 'old', 1.5, '5WS40001', 'X2'),
+ (3, 'Siemens', '0', '2021-03-04', 'A2C59513484', 1.5, '5WS40156', '');
+INSERT INTO t_universal_serie_170ky VALUES (10, '2019-05-06', 'V1', '0445110101', 4711, 3), (11, '2019-05-07', 'V2', '0445110102', 4712, 3);
+INSERT INTO t_universal_testplan VALUES (10, 'SWEEP-A');
+INSERT INTO rTestSection VALUES (1, 'SWEEP-A', '10'), (2, 'OTHER', '10');
+INSERT INTO rSweepStep (SectionId, SweepStepIndex, NozzleId, RepetitionCount, InjectorCount, SignalType, C1InMicroSeconds, C4InMicroSeconds) VALUES
+ (1, 1, 1, 0, 2, 'BMEU', 0, 0), (1, 2, 1, 3, 0, 'PLS', 250, 0), (1, 3, 2, 1, 1, 'PLS', 0, 180), (2, 9, 9, 1, 1, 'PLS', 0, 0);
+INSERT INTO siemens_injectors_piezo_profiles (name, PulseProfileType, profile_id, u_piezo, t_charge_piezo) VALUES ('VDO piezo', 7, 3, 148.5, 120);";
+                command.ExecuteNonQuery();
+            }
+            gXDatabaseConnection.GetInstance().sqlitePath = path;
+            return path;
+        }
+
         [Fact]
-        public async Task CorrectionSavedIsReadBack()
+        public async Task MakersListTheirFactoryInjectors()
+        {
+            MakeFactoryDatabase();
+            var siemens = await new CrManufacturerSiemens().GetInjectorsList();
+            var fenberen = await new CrManufacturerFenberen().GetInjectorsList();
+
+            // Deleted Siemens rows are left out; an empty code is shown as "-".
+            Assert.Equal(new[] { "5WS40000", "5WS40156" }, siemens.Select(i => i.PartNumber));
+            Assert.Equal("-", ((CrInjectorSiemens)siemens[1]).Code);
+            Assert.Equal(new[] { 4711u, 4712u }, fenberen.Cast<CrInjectorFenberen>().Select(i => i.ProgrammingCheckSum));
+        }
+
+        private static async Task<FactoryTestPlanSelectionDialogViewModel> MakeDialog()
+        {
+            var siemens = new CrManufacturerSiemens();
+            var fenberen = new CrManufacturerFenberen();
+            var bosch = new CrManufacturerBosch();
+            await siemens.GetInjectorsList();
+            await fenberen.GetInjectorsList();
+            // A maker whose plans were never listed has none to show and is left out.
+            return new FactoryTestPlanSelectionDialogViewModel(new System.Collections.Generic.List<CrManufacturer> { siemens, fenberen, bosch }, null);
+        }
+
+        [Fact]
+        public async Task SelectionDialogFiltersMakersSearchesAndPagesPlans()
+        {
+            MakeFactoryDatabase();
+            var dialog = await MakeDialog();
+            Assert.Equal(2, dialog.Manufacturers.Count);
+
+            // Maker buttons show only that maker's group.
+            dialog.setazpi(null);
+            Assert.IsType<CrManufacturerFenberen>(Assert.Single(dialog.Codes));
+            dialog.setdelphi(null);
+            Assert.Empty(dialog.Codes);
+
+            // Choosing a maker lists its plans; the search keeps those that match, any case.
+            dialog.Manufacturer = dialog.Manufacturers[0];
+            Assert.Equal(2, dialog.FactoryInjectors.TotalCount);
+            dialog.SearchString = "5ws40156";
+            Assert.Equal("5WS40156", Assert.Single(dialog.FactoryInjectors.VisibleList).PartNumber);
+
+            // With no maker chosen the search runs over every maker.
+            dialog.Manufacturer = null;
+            dialog.SearchString = "";
+            Assert.Equal(4, dialog.FactoryInjectors.TotalCount);
+            dialog.nextpage(null);
+            Assert.Equal(1, dialog.FactoryInjectors.VisiblePage);
+        }
+
+        [Fact]
+        public async Task ReferenceInjectorSearchFiltersByBatchYearWeekAndLot()
+        {
+            MakeFactoryDatabase();
+            var dialog = await MakeDialog();
+            var all = (await new CrManufacturerSiemens().GetInjectorsList()).Concat(await new CrManufacturerFenberen().GetInjectorsList()).ToList();
+            all[0].Year = 2019; all[0].Week = 7; all[0].Lot = "L1"; all[0].ChipType = ChipFamily.B; all[0].Mc = McVersion.Mc2;
+            all[1].Year = 2019; all[1].Week = 8; all[1].Lot = "L1"; all[1].ChipType = ChipFamily.B; all[1].Mc = McVersion.Mc1;
+            all[2].Year = 2024; all[2].Week = 7; all[2].Lot = "L1";
+            dialog.ReferenceInjectors = all;
+
+            dialog.InjectorRelatedYear.Text = "9";
+            dialog.MakeUserTarget(dialog);
+            Assert.Equal(2, dialog.FilteredInjectors.Count);
+            dialog.InjectorRelatedWeek.Text = "07";
+            dialog.MakeUserTarget(dialog);
+            Assert.Same(all[0], Assert.Single(dialog.FilteredInjectors));
+            dialog.InjectorRelatedWeek.Text = "";
+            dialog.InjectorRelatedBatch.Text = "B2";
+            dialog.MakeUserTarget(dialog);
+            Assert.Same(all[0], Assert.Single(dialog.FilteredInjectors));
+            dialog.InjectorRelatedBatch.Text = "";
+            dialog.InjectorRelatedObjectType.Text = "L2";
+            dialog.MakeUserTarget(dialog);
+            Assert.Empty(dialog.FilteredInjectors);
+        }
+
+        [Fact]
+        public async Task CheckingAnInjectorLoadsItsPlansAndEnablesOpening()
+        {
+            MakeFactoryDatabase();
+            var dialog = await MakeDialog();
+            dialog.Manufacturer = dialog.Manufacturers.Single(m => m is CrManufacturerFenberen);
+            dialog.SelectedInjector = (CrInjector)dialog.FactoryInjectors.VisibleList.First();
+            Assert.False(dialog.LoadButtonEnabled);
+
+            dialog.CheckInjectorCommand.Execute(null);
+
+            Assert.True(dialog.LoadButtonEnabled);
+            Assert.Equal("SWEEP-A", dialog.SelectedInjector.Testplan.Name);
+        }
+
+        [Fact]
+        public async Task OpeningAPlanLoadsItsStepsAndPulseProfiles()
+        {
+            MakeFactoryDatabase();
+            var maker = new CrManufacturerFenberen();
+            var injector = (CrInjectorFenberen)(await maker.GetInjectorsList()).First();
+            injector.PulseProfile = new CrPulseProfileSiemensPiezo { Id = 3 };
+
+            await maker.OpenTestPlan(injector);
+
+            Assert.Same(injector, maker.SelectedInjector);
+            Assert.Equal(148.5, ((CrPulseProfileSiemensPiezo)injector.PulseProfile).UPiezo);
+            var sweep = injector.Testplan.Steps.Skip(TestplanRepository.GeneralSteps().Count).ToList();
+            // Only the steps of the plan's own section; counts below 1 are raised to 1.
+            Assert.Equal(new[] { 1, 2, 3 }, sweep.Select(s => s.Id));
+            Assert.Equal(new[] { 1, 3, 1 }, sweep.Select(s => s.RepetitionCount));
+            Assert.Equal(new[] { 2, 1, 1 }, sweep.Select(s => s.InjectorCount));
+            Assert.IsType<CrTestPlanStepFenberen>(sweep[1]);
+            Assert.IsNotType<CrTestPlanStepFenberen>(sweep[0]);
+            // The step with a C4 time drives its own piezo profile with that activation time.
+            Assert.Equal(180, Assert.IsType<CrPulseProfileSiemensPiezo>(sweep[2].PulseProfile).ActivationTime);
+        }
+
+        [Fact]
+        public async Task APlanWithAMissingProfileIsReportedNotLoaded()
+        {
+            MakeFactoryDatabase();
+            var maker = new CrManufacturerFenberen();
+            var injector = (CrInjectorFenberen)(await maker.GetInjectorsList()).First();
+            injector.PulseProfile = new CrPulseProfileSiemensPiezo { Id = 8 };
+
+            var error = await Assert.ThrowsAsync<InvalidDataException>(() => maker.OpenTestPlan(injector));
+            Assert.Contains("8", error.Message);
+            Assert.Null(maker.SelectedInjector);
+            Assert.Null(injector.Testplan);
+        }
+
+        [Fact]
+        public async Task CorrectionEnteredInTheDialogIsSavedAndReadBack()
         {
             // The corrections database is the factory schema under the user's profile folder.
             Environment.SetEnvironmentVariable("USERPROFILE", folder);
@@ -35,8 +196,16 @@ namespace Cascade.Tests
             uint linked = 0;
             step.UpdateCorrectionReference += (s, e) => linked = ((CorrectionArgs)e).Correction_id;
             step.CreateCorrectionObject(null);
-            step.CorrectionsObject.AddCorrection(new CorrectionQuantityFactor { CorrectionType = CorrectionType.QuantityFactor, Value = 1.25 });
-            await step.CorrectionsObject.SaveCorrectionsToDB(step);
+            var dialog = new CorrectionDialogViewModel { CorrectionsTarget = step, CorrectionsObject = step.CorrectionsObject };
+            Assert.Equal(2, dialog.AvailableCorrections.Count);
+            dialog.AddCommand.Execute(null);
+            dialog.CorrectionsList[0].Value = 1.25;
+            // Entering a value keeps the row; only its delete command removes it.
+            Assert.Single(dialog.CorrectionsList);
+            var saved = new TaskCompletionSource<bool>();
+            dialog.CloseRequested += (s, e) => saved.TrySetResult(true);
+            dialog.SaveCommand.Execute(null);
+            await saved.Task;
             Assert.NotEqual(0u, linked);
 
             var loaded = new CrTestPlanStepMeasure();

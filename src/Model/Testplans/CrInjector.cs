@@ -12,22 +12,22 @@ namespace Cascade.Model.Testplans
     /// entry, Serialize and Deserialize fail for that type.
     /// </summary>
     [Serializable]
-    // [XmlInclude(typeof(CrInjectorBosch))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrInjectorBoschNew))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrInjectorBoschSolenoid))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrInjectorBoschPiezo))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrInjectorBridelix))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrInjectorBridelixC3i))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrInjectorBridelixC4i))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrInjectorBosch))]
+    [XmlInclude(typeof(CrInjectorBoschNew))]
+    [XmlInclude(typeof(CrInjectorBoschSolenoid))]
+    [XmlInclude(typeof(CrInjectorBoschPiezo))]
+    [XmlInclude(typeof(CrInjectorBridelix))]
+    [XmlInclude(typeof(CrInjectorBridelixC3i))]
+    [XmlInclude(typeof(CrInjectorBridelixC4i))]
     // [XmlInclude(typeof(CrInjectorValderia))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrInjectorSiemens))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrInjectorSiemens))]
     // [XmlInclude(typeof(CrInjectorUser))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrInjectorUserUIS))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrInjectorUser))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrInjectorFenberen))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrInjectorFenberen))]
     // [XmlInclude(typeof(CrInjectorBoschUIS))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrInjectorBridelixUIS))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrInjectorCatepillarUIS))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrInjectorCatepillarUIS))]
     // [XmlInclude(typeof(PrInjectorPetrol6bar))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrInjectorPetrolVDO))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrInjectorPetrolBoschPiezo))] (its class is not in the build yet)
@@ -45,6 +45,42 @@ namespace Cascade.Model.Testplans
         #endregion
         
         #region Properties
+
+        public uint Id { get; set; }
+
+        public string Name { get; set; }
+
+        public string PartNumber { get; set; }
+
+        public string Code { get; set; }
+
+        public int Correction { get; set; }
+
+        public uint SortId { get; set; }
+
+        public int Year { get; set; }
+
+        public int Week { get; set; }
+
+        public ChipFamily ChipType { get; set; }
+
+        public McVersion Mc { get; set; }
+
+        public string Lot { get; set; }
+
+        public string InjectorInfo { get; set; }
+
+        // The maker's numbers of the injector as the factory database gives them.
+        public string ManufacturerPartNumber { get; set; }
+
+        public string ManufacturerAssemblyCode { get; set; }
+
+        public uint ProgrammingCheckSum { get; set; }
+
+        public CrInjector Clone()
+        {
+            return (CrInjector)MemberwiseClone();
+        }
 
         [XmlIgnore]
         public TestPlanInfo TestPlanInfo
@@ -340,5 +376,19 @@ namespace Cascade.Model.Testplans
             
         }
         #endregion
+
+        public DateTime ImportDate { get; set; }
+        public string SerialNumber { get; set; }
+        public DateTime TestDate { get; set; }
+
+        public string CrInjCode2 { get; set; }
+        public InjectorType InjectorType { get; set; }
+        public CrInjectorParameters Parameters { get; set; } = new CrInjectorParameters();
+
+        public string ArtNr { get; set; }
+        public string BarcodeString { get; set; }
+        public TestPlanInfo InjectorTestplanInfo { get; set; }
+        public DateTime MeasurementDate { get; set; }
+        public uint SequenceNumber { get; set; }
     }
 }

@@ -3,6 +3,7 @@ using Cascade.Model.Coding;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading.Tasks;
 using System.Xml.Serialization;
 using Cascade.Model.Coding.Bosch;
 using Cascade.Model.DeviceCommunication;
@@ -12,18 +13,18 @@ namespace Cascade.Model.Testplans
     /// <summary>
     /// Контейнер тестплана
     /// </summary>
-    // [XmlInclude(typeof(CrManufacturerBosch))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrManufacturerBoschNew))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrManufacturerBosch))]
+    [XmlInclude(typeof(CrManufacturerBoschNew))]
     // [XmlInclude(typeof(CrManufacturerBoschUIS))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrManufacturerBridelix))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrManufacturerBridelix))]
     // [XmlInclude(typeof(Testplans.BridelixUIS.CrManufacturerBridelixUIS))] (its class is not in the build yet)
-    // [XmlInclude(typeof(Testplans.CatepillarUIS.CrManufacturerCatepillarUIS))] (its class is not in the build yet)
+    [XmlInclude(typeof(Testplans.CatepillarUIS.CrManufacturerCatepillarUIS))]
     // [XmlInclude(typeof(CrManufacturerUser))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrManufacturerUserUIS))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrManufacturerUser))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrManufacturerValderia))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrManufacturerSiemens))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrManufacturerFenberen))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrManufacturerSiemens))]
+    [XmlInclude(typeof(CrManufacturerFenberen))]
     // [XmlInclude(typeof(PetrolBase.PrManufacturerPetrol))] (its class is not in the build yet)
     // [XmlInclude(typeof(PetrolBase.PrManufacturerPetrol6bar))] (its class is not in the build yet)
     // [XmlInclude(typeof(PetrolBase.PrManufacturerPetrolBoschPiezo))] (its class is not in the build yet)
@@ -63,6 +64,44 @@ namespace Cascade.Model.Testplans
         {
             get { return _injectorsList; }
             set { _injectorsList = value; }
+        }
+
+        /// <summary>
+        /// The name shown for the maker in the selection dialog.
+        /// </summary>
+        public string Label { get; set; }
+
+        public uint Id { get; set; }
+
+        /// <summary>
+        /// The maker's factory plans: its injectors, once listed by GetInjectorsList.
+        /// </summary>
+        [XmlIgnore]
+        public List<ICrInjector> TestPlans => InjectorsList ?? new List<ICrInjector>();
+
+        /// <summary>
+        /// The file of the maker's factory plan, copied when the plan is taken as a user plan.
+        /// </summary>
+        [XmlIgnore]
+        public string Path { get; set; }
+
+        /// <summary>
+        /// Opens a factory plan of this maker: the injector's pulse profile and its plan's steps
+        /// are loaded, then the injector becomes the selected one. A profile missing from the
+        /// database stops the open with an error and the selection stays as it was.
+        /// </summary>
+        public async Task OpenTestPlan(CrInjector injector)
+        {
+            if (injector.PulseProfile != null && injector.PulseProfile.Id != 0)
+            {
+                await injector.PulseProfile.LoadAsync();
+            }
+            await injector.GetTestplansList();
+            if (injector.Testplan != null)
+            {
+                await injector.Testplan.LoadStepsAsync();
+            }
+            SelectedInjector = injector;
         }
 
         private CrInjector _selectedInjector;

@@ -14,29 +14,29 @@ namespace Cascade.Model.Testplans
     /// or serializing or loading it fails.
     /// </summary>
     [Serializable]
-    // [XmlInclude(typeof(CrTestPlanBosch))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrTestPlanBoschNew))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrTestPlanBridelix))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrTestPlanBridelixC2I))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrTestPlanBridelixC3I))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrTestPlanBridelixC3IShort))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrTestPlanBridelixC4I))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrTestPlanBridelixRS))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrTestPlanBosch))]
+    [XmlInclude(typeof(CrTestPlanBoschNew))]
+    [XmlInclude(typeof(CrTestPlanBridelix))]
+    [XmlInclude(typeof(CrTestPlanBridelixC2I))]
+    [XmlInclude(typeof(CrTestPlanBridelixC3I))]
+    [XmlInclude(typeof(CrTestPlanBridelixC3IShort))]
+    [XmlInclude(typeof(CrTestPlanBridelixC4I))]
+    [XmlInclude(typeof(CrTestPlanBridelixRS))]
     // [XmlInclude(typeof(CrTestPlanValderia))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanValderiaRS))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanValderiaOther))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanValderiaOtherDLW))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanValderiaDLW))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrTestPlanSiemens))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrTestPlanHEUI))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrTestPlanSiemens))]
+    [XmlInclude(typeof(CrTestPlanHEUI))]
     // [XmlInclude(typeof(CrTestPlanUser))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanUserUIS))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrTestPlanUser))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrTestPlanFenberen))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrTestPlanFenberen))]
     // [XmlInclude(typeof(CrTestPlanValderiaDLC))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanBoschUIS))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanBridelixUIS))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrTestPlanCatepillarUIS))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrTestPlanCatepillarUIS))]
     // [XmlInclude(typeof(PrTestplanPetrol6bar))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrTestplanPetrol))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrTestplanPetrolVDO))] (its class is not in the build yet)
@@ -49,6 +49,38 @@ namespace Cascade.Model.Testplans
 
         public TestPlanType TestPlanType { get; set; }
         public List<CrTestPlanStep> Steps { get; set; }
+        public string Name { get; set; }
+        public uint Id { get; set; }
+        public string TestplanFilename { get; set; }
+        public string TestPlanManufacturer { get; set; }
+        public string InjectorInfo { get; set; }
+        public string InjectorType { get; set; }
+
+        [XmlIgnore]
+        public CrInjector CrInjector { get; set; }
+
+        public CrTestPlan Clone()
+        {
+            return (CrTestPlan)MemberwiseClone();
+        }
+
+        /// <summary>
+        /// Reads the plan's steps and the pulse profile of each step that names a database row
+        /// (an Id other than 0). A profile that is not in the database stops the load with an
+        /// error naming it, and the plan keeps the steps it had, so a plan is never half loaded.
+        /// </summary>
+        public async Task LoadStepsAsync()
+        {
+            List<CrTestPlanStep> steps = await GetTestPlanSteps();
+            foreach (CrTestPlanStep step in steps)
+            {
+                if (step.PulseProfile != null && step.PulseProfile.Id != 0)
+                {
+                    await step.PulseProfile.LoadAsync();
+                }
+            }
+            Steps = steps;
+        }
 
         /// <summary>
         /// Order is general steps, then offset initialisation, mux offset and active offset
@@ -108,5 +140,7 @@ namespace Cascade.Model.Testplans
         {
         }
         #endregion
+
+        public int Version { get; set; }
     }
 }

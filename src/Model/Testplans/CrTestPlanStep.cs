@@ -25,7 +25,19 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrTestPlanStepValveTest))]
     [XmlInclude(typeof(CrTestPlanStepCleanRun))]
     [XmlInclude(typeof(CrTestPlanStepInjectorConditioning))]
-    public abstract class CrTestPlanStep : ICrTestPlanStep, ICorrectionsTargetInterface
+    [XmlInclude(typeof(CrTestPlanStepFenberen))]
+    [XmlInclude(typeof(CrTestPlanStepMainInjection))]
+    [XmlInclude(typeof(CrTestPlanStepReset))]
+    [XmlInclude(typeof(CrTestPlanStepBoschHV))]
+    [XmlInclude(typeof(CrTestPlanStepReload))]
+    [XmlInclude(typeof(CrTestPlanStepDelay))]
+    [XmlInclude(typeof(CrTestPlanStepRetrieve))]
+    [XmlInclude(typeof(CrTestPlanStepException))]
+    [XmlInclude(typeof(CrTestPlanStepDME))]
+    [XmlInclude(typeof(CrTestPlanStepiArtA))]
+    [XmlInclude(typeof(CrTestPlanStepiArtB))]
+    [XmlInclude(typeof(BoschUIS.CrTestPlanStepBoschUIS))]
+    public class CrTestPlanStep : ICrTestPlanStep, ICorrectionsTargetInterface
     {
         #region ICrTestStep Interface
 
@@ -109,6 +121,35 @@ namespace Cascade.Model.Testplans
         public double StabilizeDuration { get; set; }
         public double WaitDuration { get; set; }
 
+        // Sweep step timings and counts of the Fenberen plans.
+        public int Id { get; set; }
+        public double PrerampTime { get; set; }
+        public double PostrampTime { get; set; }
+        public double HoldingTime { get; set; }
+        public double DwellTime { get; set; }
+        public uint SortId { get; set; }
+        public string InjectorType { get; set; }
+        public int NozzleId { get; set; }
+        public int RepetitionCount { get; set; }
+        public int InjectorCount { get; set; }
+        public string SprayCode { get; set; }
+        public string BaseSprayCode { get; set; }
+        public double C1InMicroSeconds { get; set; }
+        public double C3InMicroSeconds { get; set; }
+        public double C5InMicroSeconds { get; set; }
+        public double DeltaC2InMicroSeconds { get; set; }
+        public bool IgnoreC2 { get; set; }
+        public bool IgnoreC4 { get; set; }
+
+        /// <summary>
+        /// Gives the step its own pulse profile.
+        /// </summary>
+        public void AddContainerItem(CrPulseProfile pulseProfile)
+        {
+            PulseProfile = pulseProfile;
+            PulseProfileId = pulseProfile.Id;
+        }
+
         // Which quantities a step checks, and their limits.
         public bool Pressure_Used { get; set; }
         public bool Density_Used { get; set; }
@@ -134,7 +175,7 @@ namespace Cascade.Model.Testplans
 
         #region Constructor
 
-        protected CrTestPlanStep()
+        public CrTestPlanStep()
         {
         }
         #endregion // Constructor
@@ -308,5 +349,162 @@ namespace Cascade.Model.Testplans
         #endregion
 
         #endregion // Events
+
+        public double ControlPressure { get; set; }
+        public int DelayBefore { get; set; }
+        public double EnginespeedPressure { get; set; }
+        public double FuelPressureAdvance { get; set; }
+        public bool IsControlled { get; set; }
+        public bool IsMeasured { get; set; }
+        public double MainPressure { get; set; }
+        public int MeasuringProzess { get; set; }
+        public int Repetitions { get; set; }
+        public string Temp_Value { get; set; }
+        public int TestTyp { get; set; }
+
+        public double CompensationMax { get; set; }
+        public double CompensationMin { get; set; }
+        public double MeasurementMax { get; set; }
+        public double MeasurementMin { get; set; }
+        public int Position { get; set; }
+        public int Type { get; set; }
+        public bool UseDefaultCompensation { get; set; }
+        public bool UseDefaultMeasurement { get; set; }
+        public double MeasurementMat2Max { get; set; }
+        public double MeasurementMat2Min { get; set; }
+
+        public bool IsEnabled { get; set; }
+
+        public int AciAdjustmentType { get; set; }
+        public int AciAnalysisType { get; set; }
+        public object AciMeasurementBitMaskBytes { get; set; }
+        public int AciMeasurementTimeout { get; set; }
+        public object AciMeasurementValueBytes { get; set; }
+        public double AddBipMeasurementTemperatureOffset { get; set; }
+        public double AddFluidTemperatureOffset { get; set; }
+        public double AddInjectorTemperatureOffset { get; set; }
+        public ApplicationTypeBosch Application { get; set; }
+        public int? AssignResultToNofCycle { get; set; }
+        public object BipCalibrationStep1BitMaskBytes { get; set; }
+        public int BipCalibrationStep1FuelGalleryPressureChange { get; set; }
+        public int BipCalibrationStep1NumberOfMeasurements { get; set; }
+        public object BipCalibrationStep1ValueMinusBytes { get; set; }
+        public object BipCalibrationStep1ValuePlusBytes { get; set; }
+        public object BipCalibrationStep2BitMaskBytes { get; set; }
+        public object BipCalibrationStep2ValueBytes { get; set; }
+        public double BipCalibrationStep3CurrentStep { get; set; }
+        public int BipCalibrationStep3NumberOfSteps { get; set; }
+        public double BipCalibrationStep3StartCurrent { get; set; }
+        public object BipCalibrationStep4BitMaskBytes { get; set; }
+        public double BipCalibrationStep4FlowRate { get; set; }
+        public double BipCalibrationStep4FlowTolerance { get; set; }
+        public int BipCalibrationStep4MeasurementTime { get; set; }
+        public int BipCalibrationStep4NumberOfTestPoints { get; set; }
+        public object BipCalibrationStep4ValueBytes { get; set; }
+        public object BipMeasurementBitMaskBytes { get; set; }
+        public int BipMeasurementBypassState { get; set; }
+        public double BipMeasurementException { get; set; }
+        public double BipMeasurementMaxQbr { get; set; }
+        public double BipMeasurementMinQbr { get; set; }
+        public int BipMeasurementNumberOfBits { get; set; }
+        public bool BipMeasurementRbfadBasedConditioning { get; set; }
+        public object BipMeasurementValueBytes { get; set; }
+        public int DefaultFuelGalleryPressure { get; set; }
+        public int? EndNofCycle { get; set; }
+        public int EventID { get; set; }
+        public int EventIndex { get; set; }
+        public string EventMessage { get; set; }
+        public int FuelGalleryPressure { get; set; }
+        public bool FuelLubricationIndication { get; set; }
+        public object IuvaDataBitMaskBytes { get; set; }
+        public object IuvaDataValueBytes { get; set; }
+        public double? Leakrate { get; set; }
+        public object LtaCodingBitMaskBytes { get; set; }
+        public object LtaCodingValueBytes { get; set; }
+        public double LtaDeviationLimit { get; set; }
+        public double LtaEndCorrection { get; set; }
+        public int LtaEndPulseWidth { get; set; }
+        public int LtaNumberOfOffsetflowMeasurements { get; set; }
+        public int LtaNumberOfPulsewidthMeasurements { get; set; }
+        public int LtaPulseTestType { get; set; }
+        public int LtaPulseWidth { get; set; }
+        public bool LtaRailPressureDependentMeasurement { get; set; }
+        public int LtaRailPressureIncrement { get; set; }
+        public double LtaStartCorrection { get; set; }
+        public int LtaStartPulseWidth { get; set; }
+        public string MaxMinViscosity { get; set; }
+        public double? MeasuredTemp { get; set; }
+        public string NetOil { get; set; }
+        public string NetOilCorrelation { get; set; }
+        public int NumberOfDrops { get; set; }
+        public double ProposedTemp1 { get; set; }
+        public double ProposedTemp2 { get; set; }
+        public bool ReadEtgData { get; set; }
+        public int? StartNofCycle { get; set; }
+        public string TargetFile1 { get; set; }
+        public string TargetFile2 { get; set; }
+        public string TargetFile3 { get; set; }
+        public int Temperature { get; set; }
+        public int TriggerTimeout { get; set; }
+        public bool WriteIuvaData { get; set; }
+
+        public double LowerLimit { get; set; }
+        public double SpecificCodingMax { get; set; }
+        public double SpecificCodingMin { get; set; }
+        public int StepCount { get; set; }
+        public int StepDecimals { get; set; }
+        public string StepDescription { get; set; }
+        public int StepDuration { get; set; }
+        public string StepInfo { get; set; }
+        public int StepLimit { get; set; }
+        public double UpperLimit { get; set; }
+        public bool ValidCodingToRead { get; set; }
+        public bool ValidCodingToWrite { get; set; }
+
+        public int Channel { get; set; }
+        public int ControlTimeTenthSeconds { get; set; }
+        public int Decimals { get; set; }
+        public int DriveState { get; set; }
+        public bool EvaluationEnabled { get; set; }
+        public double ff_from { get; set; }
+        public double ff_to { get; set; }
+        public int GotoStepNr { get; set; }
+        public double GPIO_Delay { get; set; }
+        public int GPIOMap { get; set; }
+        public int Limit { get; set; }
+        public bool LimitEnabled { get; set; }
+        public double MeasurementDelay { get; set; }
+        public int Number { get; set; }
+        public double SHB_Opening_Time_Final { get; set; }
+        public double Step2DelayTime { get; set; }
+        public double Step2Duration { get; set; }
+        public double Step3Duration { get; set; }
+        public int StepMaxLimit { get; set; }
+        public int StepStabilization { get; set; }
+        public int StepTargetValue { get; set; }
+        public string StepType { get; set; }
+
+        public double FlowMeterSetpoint { get; set; }
+        public bool FlowRateMeasure { get; set; }
+        public MeasurementSystemSourceType PressureCtrlType { get; set; }
+        public double PressureSetpoint { get; set; }
+        public double PumpSetpoint { get; set; }
+        public int StepID { get; set; }
+        public string StepName { get; set; }
+        public MeasurementSystemSourceType TemperatureCtrlType { get; set; }
+        public double TemperatureSetpoint { get; set; }
+        public bool TempMeasure { get; set; }
+
+        public bool CurrentMeasurement { get; set; }
+        public double CurrentPWM1_SetPoint { get; set; }
+        public double CurrentPWM2_SetPoint { get; set; }
+        public string InjectorName { get; set; }
+        public double MaxLoadVoltage_SetPoint { get; set; }
+        public bool MaxVoltage { get; set; }
+        public int NumberOfRepeats { get; set; }
+        public int OffsetStep { get; set; }
+        public int TimeDelay { get; set; }
+        public int TimeStart { get; set; }
+        public double VoltagePWM2_SetPoint { get; set; }
     }
 }

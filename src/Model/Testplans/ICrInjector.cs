@@ -59,5 +59,21 @@ namespace Cascade.Model.Testplans
         /// odpoved soupravy(zdroj,motor,front) na pozadavky impulsu
         /// </summary>
         double ResponseTime { get; set; }
+
+        string PartNumber { get; set; }
+
+        int Correction { get; set; }
+
+        // The reference data the factory dialog's injector search filters on: production year
+        // and week, Bosch chip family and mc version, and the object type (lot).
+        int Year { get; set; }
+
+        int Week { get; set; }
+
+        ChipFamily ChipType { get; set; }
+
+        McVersion Mc { get; set; }
+
+        string Lot { get; set; }
     }
 }
