@@ -154,6 +154,10 @@ internal sealed class TesterDevice : IDisposable
             reply["transducers"] = new JArray(new[] { "injector 1", "injector 2", "qFlow", "qoverflow", "qTank" }.Select((s, i) =>
                 new JObject { ["sensor"] = s, ["measurement"] = (PowerOn ? 40.0 : 20.0) + i, ["valid"] = true, ["status"] = 0 }));
         }
+        else if ((string)request["device"] == "termoController")
+        {
+            // The set-up requests are acknowledged.
+        }
         else if (command == "Get Settings" && action == "Get Settings List")
             reply["ram"] = new JArray(Eeprom.Select(kv => new JObject { [kv.Key] = kv.Value }));
         else if (command == "Get Settings" && action == "Get Settings Value")

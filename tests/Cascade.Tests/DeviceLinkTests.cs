@@ -97,6 +97,13 @@ namespace Cascade.Tests
             Assert.True(heapChanged);
             Assert.True(root.DpsGetFreeHeap() > 0);
 
+            // Thermo controller: set up, then a reading.
+            var thermo = new ThermoController(communicator);
+            await thermo.InitializeAsync(new List<Injector>());
+            await thermo.Poll();
+            Assert.Equal(22, thermo.FlowTemperature);
+            Assert.Equal(24, thermo.TankTemperature);
+
             // Flow meter: a measurement, then drain to zero.
             bool measured = false;
             communicator.MeasurementChanged += (s, e) => measured = true;

@@ -25,5 +25,23 @@ namespace Cascade.Model.DeviceCommunication
       /// </summary>
       [JsonProperty("transducers", Order = 100)]
       public List<string> Transducers { get; private set; }
+
+      /// <summary>
+      /// Names the command and whether it activates or deactivates.
+      /// </summary>
+      private void IsActivation(bool trueValue)
+      {
+         Command = CommandNames.Activate;
+         Action = trueValue ? "activate" : "deactivate";
+      }
+
+      /// <summary>
+      /// Closes the set-up with an empty transducer list, which covers all of the device's
+      /// transducers until some are added.
+      /// </summary>
+      private void Stop()
+      {
+         Transducers = new List<string>();
+      }
    }
 }

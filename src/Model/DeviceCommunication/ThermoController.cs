@@ -23,7 +23,7 @@ namespace Cascade.Model.DeviceCommunication
             if (deviceCommunicator == null)
                 throw new ArgumentNullException(nameof(deviceCommunicator));
 
-            DeviceCommunicator = deviceCommunicator;
+            Communicator = deviceCommunicator;
             PollingFrequency = 60; 
 
         }
@@ -67,7 +67,7 @@ namespace Cascade.Model.DeviceCommunication
 
                 var measurement = new ThermoControllerSingleMeasurementCommand();
                 var response = await this.SendCommandWaitForResultAsync<ThermoControllerMeasurementResponse>(measurement);
-                var results = response?.TransducerValuesList;
+                var results = response?.Transducers;
                 // A missing response, value list or injector list leaves every reading at its
                 // previous value.
                 if (response != null && results != null && injectors != null)
@@ -77,26 +77,26 @@ namespace Cascade.Model.DeviceCommunication
                     // temperature.
                     for (var i = 0; i < injectors.Count; ++i)
                     {
-                        var transducer = results.FirstOrDefault(x => x.ProductSignalChannelPhysicalName == $"injector {i + 1}");
+                        var transducer = results.FirstOrDefault(x => x.SensorName == $"injector {i + 1}");
                         if (transducer != null)
-                            injectors[i].Temperature = transducer.TransducerValue;
+                            injectors[i].FlowTemperature = transducer.MeasurementValue;
                     }
 
-                    var qFlow = results.FirstOrDefault(t => t.ProductSignalChannelPhysicalName == "qFlow");
+                    var qFlow = results.FirstOrDefault(t => t.SensorName == "qFlow");
                     if(qFlow != null)
-                    FlowTemperature = qFlow.TransducerValue;
+                    FlowTemperature = qFlow.MeasurementValue;
 
                     // This name is all lower case, unlike "qFlow" and "qTank", and the comparison
                     // is case-sensitive.
-                    var qOverFlow = results.FirstOrDefault(t => t.ProductSignalChannelPhysicalName == "qoverflow");
+                    var qOverFlow = results.FirstOrDefault(t => t.SensorName == "qoverflow");
                     if(qOverFlow != null)
-                    OverFlowTemperature = qOverFlow.TransducerValue;
+                    OverFlowTemperature = qOverFlow.MeasurementValue;
 
-                    var qTank = results.FirstOrDefault(t => t.ProductSignalChannelPhysicalName == "qTank");
+                    var qTank = results.FirstOrDefault(t => t.SensorName == "qTank");
                     if (qTank != null)
                     {
-                        TankTemperature = qTank.TransducerValue;
-                        TankStatus = qTank.TemperatureStatus;
+                        TankTemperature = qTank.MeasurementValue;
+                        TankStatus = qTank.Status;
                     }
 
                 }
@@ -108,6 +108,14 @@ namespace Cascade.Model.DeviceCommunication
                 OnqDevicesTemperaturesChanged();
             }
         }
+        /// <summary>
+        /// Set while the flow meter takes a stable measurement, which the thermo readings must not
+        /// interrupt.
+        /// </summary>
+        public bool StableMeasurementIsRunning;
+
+        private Task<bool> GetStableMeasurementIsRunning() => Task.FromResult(StableMeasurementIsRunning);
+
         #region Events
         public event EventHandler DeviceTemperaturesChanged;
         private void OnqDevicesTemperaturesChanged()
