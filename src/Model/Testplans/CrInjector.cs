@@ -382,6 +382,7 @@ namespace Cascade.Model.Testplans
         public DateTime TestDate { get; set; }
 
         public string CrInjCode2 { get; set; }
+        [XmlIgnore]
         public InjectorType InjectorType { get; set; }
         public CrInjectorParameters Parameters { get; set; } = new CrInjectorParameters();
 

@@ -134,7 +134,7 @@ namespace Cascade.Model.Testplans
             }
             catch (Exception ex)
             {
-                System.Windows.MessageBox.Show(ex.Message);
+                ShowError(ex.Message);
             }
         }
 

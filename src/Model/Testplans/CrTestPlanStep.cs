@@ -444,7 +444,7 @@ namespace Cascade.Model.Testplans
         public string TargetFile1 { get; set; }
         public string TargetFile2 { get; set; }
         public string TargetFile3 { get; set; }
-        public int Temperature { get; set; }
+        public double Temperature { get; set; }
         public int TriggerTimeout { get; set; }
         public bool WriteIuvaData { get; set; }
 

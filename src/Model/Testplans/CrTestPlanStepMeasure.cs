@@ -87,6 +87,7 @@ namespace Cascade.Model.Testplans
         public bool LogginEnabled { get; set; }
         public bool MeasureInjectionQuantity { get; set; }
         public bool MeasureLeakage { get; set; }
+        [XmlIgnore]
         public System.Tuple<double, double> MeasurementData { get; set; }
         public double StartTime { get; set; }
         public double EndTime { get; set; }

@@ -26,6 +26,5 @@ namespace Cascade.Model.Testplans
         /// <summary>
         /// The temperature the check waits for.
         /// </summary>
-        public double Temperature { get; set; }
     }
 }

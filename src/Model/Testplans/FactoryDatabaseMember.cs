@@ -111,7 +111,7 @@ namespace Cascade.Model.Testplans
             return returnValue;
         }
         // Kept apart so the model's own methods run where no WPF is loaded.
-        private static void ShowError(string text) => MessageBox.Show(text);
+        protected static void ShowError(string text) => MessageBox.Show(text);
 
         public virtual SQLiteConnection GetConnection()
         {
