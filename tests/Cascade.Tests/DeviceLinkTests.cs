@@ -9,8 +9,17 @@ using Xunit;
 namespace Cascade.Tests
 {
     /// <summary>
+    /// The link's reply times are the stand-in's short ones, so these tests run on their own.
+    /// </summary>
+    [CollectionDefinition("DeviceLink", DisableParallelization = true)]
+    public class DeviceLinkCollection
+    {
+    }
+
+    /// <summary>
     /// The device link against the tester stand-in (stubs/TesterDevice) over a pseudo-terminal.
     /// </summary>
+    [Collection("DeviceLink")]
     public class DeviceLinkTests
     {
         static DeviceLinkTests()
