@@ -53,6 +53,10 @@ namespace Cascade.ViewModel
 			OpenAsUserTestplanCommand = new RelayCommand(OpenAsUserTestplan);
 			MakeUserTargetCommand = new RelayCommand(MakeUserTarget);
 
+			ReloadList = new RelayCommand(async o => await ReloadFactoryTestplans(SortColumn));
+			CodeWithUserTargetCommand = new RelayCommand(o => CodeWithTarget(TargetType.TARGET_TYPE_USER));
+			CodeWithFactoryTargetCommand = new RelayCommand(o => CodeWithTarget(TargetType.TARGET_TYPE_FACTORY));
+
 			PrevPage = new RelayCommand(prevpage);
 			NextPage = new RelayCommand(nextpage);
 

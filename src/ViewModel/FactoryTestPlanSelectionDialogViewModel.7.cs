@@ -145,6 +145,15 @@ namespace Cascade.ViewModel
         private void OpenSelectedFactoryTestPlan(object o) => ApplySearch();
 
         /// <summary>
+        /// Opens the selected Bridelix injector's coding plan against its user or factory target.
+        /// </summary>
+        private void CodeWithTarget(TargetType target)
+        {
+            (SelectedInjector as CrInjectorBridelix)?.SetTargetType(target);
+            OpenSelectedFactoryCodingTestPlan(this);
+        }
+
+        /// <summary>
         /// Opens the selected injector with its coding plan.
         /// </summary>
         private async void OpenSelectedFactoryCodingTestPlan(object o)
