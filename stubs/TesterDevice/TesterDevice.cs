@@ -4,6 +4,8 @@
 // parses replies: the reply's JSON and a carriage return, NUL-padded to 16-byte blocks, each block
 // enciphered on its own with the program's cipher set-up (AesSetup). Replies are computed from its
 // own small state: power, pump, flow totals that grow while the pump runs, EEPROM settings.
+// It is also the licence store: it reports its unique code, holds no licence and refuses every
+// licence written to it, always.
 // A command it does not know gets an error code. The tests compile it in and start it with
 // `new TesterDevice()`; the program finds it in its port list (the pseudo-terminals this process
 // holds open). Dispose closes it, as a device that goes away.
@@ -34,6 +36,7 @@ internal sealed class TesterDevice : IDisposable
     private const short POLLIN = 1;
 
     public const int UnknownCommandCode = 2;
+    public const int LicenseRefusedCode = 3;
 
     private readonly int master;
     private readonly Thread worker;
@@ -48,6 +51,8 @@ internal sealed class TesterDevice : IDisposable
     public double FlowTotal;
     public readonly Dictionary<string, JToken> Eeprom = new Dictionary<string, JToken> { ["Cal Offset"] = 12, ["Disc Max"] = "0x3F" };
     public readonly List<string> Commands = new List<string>();
+    public readonly string UniqueCode = Guid.NewGuid().ToString("N").Substring(0, 16).ToUpperInvariant();
+    public readonly List<string> LicensesRefused = new List<string>();
 
     public string PortName { get; }
 
@@ -169,6 +174,16 @@ internal sealed class TesterDevice : IDisposable
             reply["size"] = 30000 - Commands.Count;
         else if (command == "StackFree")
             reply["size"] = 2048;
+        else if (command == "LICENSE")
+        {
+            reply["unique code"] = UniqueCode;
+            reply["license"] = new JArray();
+            if (action == "ADD")
+            {
+                lock (LicensesRefused) LicensesRefused.Add((string)request["license"]);
+                reply["code"] = LicenseRefusedCode;
+            }
+        }
         else
             reply["code"] = UnknownCommandCode;
         return reply;

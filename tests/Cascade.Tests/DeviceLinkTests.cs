@@ -11,6 +11,7 @@ namespace Cascade.Tests
     /// <summary>
     /// The device link against the tester stand-in (stubs/TesterDevice) over a pseudo-terminal.
     /// </summary>
+    [Collection("Tester device")]
     public class DeviceLinkTests
     {
         static DeviceLinkTests()
