@@ -11,6 +11,7 @@ namespace Cascade.Tests
     /// <summary>
     /// The device link against the tester stand-in (stubs/TesterDevice) over a pseudo-terminal.
     /// </summary>
+    [Collection("Tester device")]
     public class DeviceLinkTests
     {
         static DeviceLinkTests()
@@ -96,6 +97,13 @@ namespace Cascade.Tests
             Assert.True(taskListChanged);
             Assert.True(heapChanged);
             Assert.True(root.DpsGetFreeHeap() > 0);
+
+            // Thermo controller: set up, then a reading.
+            var thermo = new ThermoController(communicator);
+            await thermo.InitializeAsync(new List<Injector>());
+            await thermo.Poll();
+            Assert.Equal(22, thermo.FlowTemperature);
+            Assert.Equal(24, thermo.TankTemperature);
 
             // Flow meter: a measurement, then drain to zero.
             bool measured = false;
