@@ -9,9 +9,10 @@ using Xunit;
 namespace Cascade.Tests
 {
     /// <summary>
-    /// The link's reply times are the stand-in's short ones, so these tests run on their own.
+    /// The link's reply times are the stand-in's short ones, so the tests that use the tester
+    /// stand-in run on their own.
     /// </summary>
-    [CollectionDefinition("DeviceLink", DisableParallelization = true)]
+    [CollectionDefinition("Tester device", DisableParallelization = true)]
     public class DeviceLinkCollection
     {
     }
@@ -19,7 +20,7 @@ namespace Cascade.Tests
     /// <summary>
     /// The device link against the tester stand-in (stubs/TesterDevice) over a pseudo-terminal.
     /// </summary>
-    [Collection("DeviceLink")]
+    [Collection("Tester device")]
     public class DeviceLinkTests
     {
         static DeviceLinkTests()
