@@ -105,7 +105,7 @@ namespace Cascade.Model
            Initialize();
            // Deletes clients whose name is empty or only spaces, but only when no testplans row
            // refers to them. NULL names are excluded explicitly; the schema forbids them anyway.
-                      ExecuteNonQuery("DELETE From Clients Where Clients.Name is not null and trim(Clients.Name)='' and (select count(*) from testplans t where t.clientId = Clients.ClientID) = 0;");
+           ExecuteNonQuery("DELETE From Clients Where Clients.Name is not null and trim(Clients.Name)='' and (select count(*) from testplans t where t.clientId = Clients.ClientID) = 0;");
         }
 
         public async Task<IList<Client>> GetClientsAsync(string searchString)
