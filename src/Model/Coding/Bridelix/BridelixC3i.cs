@@ -274,13 +274,13 @@ namespace Cascade.Model.Coding.Bridelix
             public PressureCurves(CrInjectorBridelixC3i injector, int channel, int resultno)
             {
                 this.Injector = injector;
-                var planc3i = injector.Testplan;
+                var planc3i = injector.Testplan as CrTestPlanBridelixC3I;
                 this.curve_400bar = new PressureCurveDetails();
                 this.curve_800bar = new PressureCurveDetails();
                 this.curve_pmax = new PressureCurveDetails();
-                this.curve_400bar.curvePoints = GetValveCurve(planc3i, resultno, channel, 400);
-                this.curve_800bar.curvePoints = GetValveCurve(planc3i, resultno, channel, 800);
-                this.curve_pmax.curvePoints = GetValveCurve(planc3i, resultno, channel, 1600);
+                this.curve_400bar.curvePoints = planc3i.GetTestplanResultsCurve(resultno, channel, 400);
+                this.curve_800bar.curvePoints = planc3i.GetTestplanResultsCurve(resultno, channel, 800);
+                this.curve_pmax.curvePoints = planc3i.GetTestplanResultsCurve(resultno, channel, 1600);
                 this.curve_pmax.curveParams =
                     CalculateLinearParametersForCurve(curve_pmax.curvePoints, 1600, injector);
                 this.curve_800bar.curveParams =
@@ -464,10 +464,10 @@ namespace Cascade.Model.Coding.Bridelix
             if (injector == null)
                 injector = inj as CrInjectorBridelixC3i;
 
-            var points_400bar_C2C3 = GetValveCurve(injector.Testplan, resultno, channel, 400);
-            var points_800bar_C2C3 = GetValveCurve(injector.Testplan, resultno, channel, 800);
+            var points_400bar_C2C3 = (injector.Testplan as CrTestPlanBridelix).GetTestplanResultsCurve(resultno, channel, 400);
+            var points_800bar_C2C3 = (injector.Testplan as CrTestPlanBridelix).GetTestplanResultsCurve(resultno, channel, 800);
             var hpToUse = GetHighPressureValue();
-            var points_pmax_C2C3 = GetValveCurve(injector.Testplan, resultno, channel, hpToUse);
+            var points_pmax_C2C3 = (injector.Testplan as CrTestPlanBridelix).GetTestplanResultsCurve(resultno, channel, hpToUse);
 
             var points_400bar_Q1Q4 = coding_target.GetTargetCurve(400);
             var points_800bar_Q1Q4 = coding_target.GetTargetCurve(800);
@@ -568,22 +568,6 @@ namespace Cascade.Model.Coding.Bridelix
         }
 
         /// <summary>
-        /// The measured valve curve at one pressure: for every measure step at that pressure with
-        /// a result set resultno on the channel, the point (pulse width, measured flow).
-        /// </summary>
-        public static List<System.Windows.Point> GetValveCurve(CrTestPlan plan, int resultno, int channel, int pressure)
-        {
-            var curve = new List<System.Windows.Point>();
-            foreach (var step in plan.Steps.OfType<CrTestPlanStepMeasure>().Where(x => x.Pressure == pressure && x.Results != null))
-            {
-                var measured = step.Results.Find(r => r.ResultNumber == resultno)?.Channels.Find(c => c.ChannelNumber == channel);
-                if (measured != null)
-                    curve.Add(new System.Windows.Point(step.PulseWidth, measured.FlowRate));
-            }
-            return curve;
-        }
-
-        /// <summary>
         /// Line through the points whose flow lies between the two limits.
         /// </summary>
         public static LeastSquare CalculateC2q_Linear(List<System.Windows.Point> points, double min_flow, double max_flow)
@@ -632,7 +616,7 @@ namespace Cascade.Model.Coding.Bridelix
             var targetCurve = coding_target.Targets.Find(c => c.Pressure == pressure).TargetCurve;
 
             PointCollection g = new PointCollection();
-            var errorValues = GetValveCurve(injector.Testplan, resultno, channel, pressure);
+            var errorValues = (injector.Testplan as CrTestPlanBridelix).GetTestplanResultsCurve(resultno, channel, pressure);
 
             foreach (var x in errorValues)
             {
