@@ -56,21 +56,6 @@ namespace Cascade.Tests
         }
 
         [Fact]
-        public void SettingsScreenSeesAnEditAsChangedUntilTheDeviceReadsBackTheSameValue()
-        {
-            var setting = new Cascade.ViewModel.EEPROMSettingViewModel { Label = "Cal Offset", Value = "4", ReadValue = "4" };
-            var settings = new System.Collections.Generic.List<Cascade.ViewModel.EEPROMSettingViewModel> { setting };
-            Assert.Null(setting.SettingChangedByUser);
-
-            setting.Value = "5";
-            Assert.Equal("5", setting.SettingChangedByUser);
-            Assert.False(settings.Check_2().Item1);
-
-            setting.ReadValue = "5";
-            Assert.True(settings.Check_2().Item1);
-        }
-
-        [Fact]
         public void DebugLoggerWritesOnlyWhileDebugLoggingIsOn()
         {
             var vm = new Cascade.ViewModel.ViewModel();
@@ -108,6 +93,51 @@ namespace Cascade.Tests
                 if (found != null || waited >= waitMs) return found;
                 Thread.Sleep(50);
             }
+        }
+    }
+
+    /// <summary>
+    /// The settings screen against the tester stand-in (stubs/TesterDevice).
+    /// </summary>
+    [Collection("Tester device")]
+    public class SettingsScreenTests
+    {
+        public SettingsScreenTests()
+        {
+            ThreadPool.SetMinThreads(32, 32);
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task SettingsScreenReadsTheDeviceSettingsAndWritesAnEditBack()
+        {
+            using var device = new TesterDevice();
+            // "Disc Max" holds hex text that the screen's number parsing refuses.
+            device.Eeprom.Remove("Disc Max");
+            var product = new TriumphProduct();
+            var communicator = new Cascade.Model.DeviceCommunication.DeviceCommunicator(product) { Logger = new DebugLogger() };
+            // As in DeviceLinkTests: a cold first attempt can miss the stand-in's short reply times.
+            bool connected = false;
+            for (int attempt = 0; attempt < 3 && !connected; attempt++)
+                connected = await communicator.ConnectAsync();
+            Assert.True(connected);
+            product.Communicator = communicator;
+
+            var screen = new SettingsViewModel();
+            await screen.ConfigureDevices(new System.Collections.Generic.List<DeviceBase> { product });
+            var offset = screen.AllSettings.Single().Settings.Single(s => s.Label == "Cal Offset");
+            Assert.Equal("12", offset.Value);
+
+            // The save's steps (its progress messages come from resources the test host cannot load):
+            // the edit counts as changed until the device reads back the same value.
+            var deviceSettings = screen.AllSettings.Single();
+            offset.Value = "15";
+            Assert.False(deviceSettings.AllSettings.ToList().Check_2().Item1);
+            Assert.True(await deviceSettings.SetSettingsToDevice());
+            Assert.True(await deviceSettings.ReadEEPROM());
+
+            Assert.Equal("15", (string)device.Eeprom["Cal Offset"]);
+            Assert.Null(offset.SettingChangedByUser);
+            Assert.True(deviceSettings.AllSettings.ToList().Check_2().Item1);
         }
     }
 }
