@@ -1,6 +1,3 @@
-// The default styles of the controls (Themes/Generic.xaml) are in this assembly.
-[assembly: System.Windows.ThemeInfo(System.Windows.ResourceDictionaryLocation.None, System.Windows.ResourceDictionaryLocation.SourceAssembly)]
-
 namespace Cascade.View;
 
 using System;

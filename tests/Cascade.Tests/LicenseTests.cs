@@ -49,10 +49,11 @@ namespace Cascade.Tests
         public async Task ReadingGivesTheDevicesUniqueCodeAndNoLicence()
         {
             using var device = new TesterDevice();
-            var (_, manager) = await ConnectAsync();
+            var (communicator, manager) = await ConnectAsync();
 
             Assert.Empty(await manager.ActuateGetLicense());
             Assert.Equal(device.UniqueCode, manager.UniqueCode);
+            await communicator.CloseAsync();
         }
 
         [Fact]
@@ -69,24 +70,34 @@ namespace Cascade.Tests
             Assert.Equal(TesterDevice.LicenseRefusedCode, failure.Code);
             Assert.Equal(license.LicenseString, device.LicensesRefused.Single());
             Assert.Empty(await manager.ActuateGetLicense());
+            await communicator.CloseAsync();
         }
 
         [Fact]
         public async Task ASerialShorterThanEightCharactersSendsNothing()
         {
             using var device = new TesterDevice();
-            var (_, manager) = await ConnectAsync();
+            var (communicator, manager) = await ConnectAsync();
             var vm = ViewModelFor(manager);
+            // The confirmation is answered Yes, so only the length check can stop the write.
             bool asked = false;
-            vm.NewDialog += (s, e) => asked = true;
+            vm.NewDialog += (s, e) => { asked = true; ((ConfirmationDialogViewModel)e.RequestedDialog).YesCommand.Execute(null); };
+            MethodInfo setSerial = typeof(LicenseManagerViewModel).GetMethod("SetSerial", BindingFlags.NonPublic | BindingFlags.Instance);
             int sent = device.Commands.Count;
 
             vm.serial = "1234567";
-            typeof(LicenseManagerViewModel).GetMethod("SetSerial", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(vm, new object[] { null });
+            setSerial.Invoke(vm, new object[] { null });
             await Task.Delay(200);
-
             Assert.False(asked);
             lock (device.Commands) Assert.DoesNotContain("LICENSE", device.Commands.Skip(sent));
+
+            // Eight characters are written as a WriteSerial licence (which the stand-in refuses).
+            vm.serial = "12345678";
+            setSerial.Invoke(vm, new object[] { null });
+            for (int i = 0; i < 100 && device.LicensesRefused.Count == 0; i++) await Task.Delay(20);
+            Assert.True(asked);
+            Assert.Equal("F22000010112345678", device.LicensesRefused.Single());
+            await communicator.CloseAsync();
         }
     }
 }
