@@ -234,8 +234,8 @@ namespace Cascade.ViewModel
                                 // Converts the entered code to measure data, evaluates it into
                                 // offsets, and then re-evaluates those offsets into a text that is
                                 // appended at the end.
-                                List<SiemensOffset> siemensOffset = (this.CurrentInjector as Cascade.Model.Testplans.CrInjectorSiemens).Evaluator.SiemensOffset_Evaluate(Siemensresult2Measuredata(code));
-                                string str2 = (this.CurrentInjector as Cascade.Model.Testplans.CrInjectorSiemens).Evaluator.SiemensOffset_Reevaluate(siemensOffset);
+                                List<SiemensOffset> siemensOffset = new SiemensCode(this.CurrentInjector as Cascade.Model.Testplans.CrInjectorSiemens).GetOffsetsFromCode(code);
+                                string str2 = new SiemensCode(this.CurrentInjector as Cascade.Model.Testplans.CrInjectorSiemens).GetCodeFromOffsets(siemensOffset);
                                 List<CrTestPlanStepSiemensCoding> list5 = this.CurrentInjector.CurrentTestPlan.Steps.OfType<CrTestPlanStepSiemensCoding>().Where(f => f.IncludeInCsv).ToList<CrTestPlanStepSiemensCoding>();
                                 int num15 = 0;
                                 foreach (SiemensOffset current in siemensOffset)
@@ -244,7 +244,7 @@ namespace Cascade.ViewModel
                                     // ToleranceMeasure1. For example, 5 plus 1.5 gives 6.5. This
                                     // list index has no try/catch, so having fewer coding steps
                                     // than offsets throws out of the whole command.
-                                    result = result + "Offset = " + current.Value.ToString() + "  Tolerance = " + (list5[num15].ToleranceMeasure1 + current.Value).ToString() + "\n";
+                                    result = result + "Offset = " + current.OffsetValue.ToString() + "  Tolerance = " + (list5[num15].ToleranceMeasure1 + current.OffsetValue).ToString() + "\n";
                                     ++num15;
                                 }
                                 result = result + "\n" + str2;
