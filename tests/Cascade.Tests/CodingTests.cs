@@ -47,6 +47,8 @@ namespace Cascade.Tests
 
             injector.Testplan.Steps[0] = SiemensStep(10, 1, 11);
             Assert.Equal("ACTP", new SiemensID(injector).GetCode(1, 1));
+            // Channel 2 has no measured flow: the coding error, not a code.
+            Assert.Equal("Coding is not configured for this injector", new SiemensID(injector).GetCode(2, 1));
         }
 
         [Fact]
