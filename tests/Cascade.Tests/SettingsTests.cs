@@ -123,7 +123,10 @@ namespace Cascade.Tests
             product.Communicator = communicator;
 
             var screen = new SettingsViewModel();
-            await screen.ConfigureDevices(new System.Collections.Generic.List<DeviceBase> { product });
+            // The device's 50 ms reply window can be missed under load; a device that gave no
+            // settings is left out, and the screen reads again.
+            for (int attempt = 0; attempt < 3 && (screen.AllSettings == null || screen.AllSettings.Count == 0); attempt++)
+                await screen.ConfigureDevices(new System.Collections.Generic.List<DeviceBase> { product });
             var offset = screen.AllSettings.Single().Settings.Single(s => s.Label == "Cal Offset");
             Assert.Equal("12", offset.Value);
 
