@@ -85,3 +85,49 @@ namespace Cascade.Tests
         }
     }
 }
+
+namespace Cascade.Tests
+{
+    using System.Threading.Tasks;
+    using Cascade.Model;
+    using Cascade.Model.DeviceCommunication;
+    using Cascade.ViewModel;
+    using Xunit;
+
+    /// <summary>
+    /// The EEPROM device settings dialog writing to the tester stand-in (stubs/TesterDevice).
+    /// </summary>
+    [Collection("Tester device")]
+    public class EepromDeviceDialogTests
+    {
+        static EepromDeviceDialogTests()
+        {
+            // The link blocks pool threads while it waits for replies (as in DeviceLinkTests).
+            System.Threading.ThreadPool.SetMinThreads(32, 32);
+        }
+
+        [Fact]
+        public async Task SettingsAreWrittenByTheirTypeAndABadValueSendsNothing()
+        {
+            using var device = new TesterDevice();
+            var product = new TriumphProduct();
+            var communicator = new DeviceCommunicator(product) { Logger = new DebugLogger() };
+            bool connected = false;
+            for (int attempt = 0; attempt < 3 && !connected; attempt++)
+                connected = await communicator.ConnectAsync();
+            Assert.True(connected);
+            product.Communicator = communicator;
+
+            var dialog = new EEPROMDeviceViewModel(product);
+            dialog.Settings.Add(new EEPROMSettingViewModel { Label = "Disc Max", Type = EEPROMSettingTypes.UINT, Value = "40" });
+            dialog.Settings.Add(new EEPROMSettingViewModel { Label = "Cal Offset", Type = EEPROMSettingTypes.INT, Value = "abc" });
+            Assert.False(await dialog.SetSettingsToDevice());
+            Assert.Equal("0x3F", (string)device.Eeprom["Disc Max"]);
+
+            dialog.Settings[1].Value = "007";
+            Assert.True(await dialog.SetSettingsToDevice());
+            Assert.Equal("40", device.Eeprom["Disc Max"].ToString());
+            Assert.Equal("7", device.Eeprom["Cal Offset"].ToString());
+        }
+    }
+}
