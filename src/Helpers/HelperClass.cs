@@ -1,6 +1,7 @@
 using System.IO;
 using System.Threading.Tasks;
 using Cascade.Model;
+using Cascade.Model.Testplans;
 
 namespace Cascade.Helpers
 {
@@ -10,16 +11,31 @@ namespace Cascade.Helpers
     public static class HelperClass
     {
         /// <summary>
-        /// Copies a factory plan file into the user plan folder, where it can be edited as a user
-        /// plan; an existing user copy of the same name is replaced.
+        /// Writes a factory plan into the user plan folder as a user plan: a copy of the injector
+        /// with the plan's steps, named after the injector; an existing user copy of the same name
+        /// is replaced. Returns the file written, or null when there is no plan to copy.
         /// </summary>
-        public static Task FactoryTpCopyAsUserTp(string path)
+        public static async Task<string> FactoryTpCopyAsUserTp(CrManufacturer maker, CrInjector injector)
         {
-            return Task.Run(() =>
+            if (maker == null || injector == null) return null;
+            CrInjector copy = injector.Clone();
+            CrManufacturerUser user = new CrManufacturerUser { Name = maker.Name, Label = maker.Label };
+            await user.OpenTestPlan(copy);
+            CrTestPlan plan = copy.Testplan;
+            if (plan == null) return null;
+            copy.Testplan = new CrTestPlanUser
             {
-                if (string.IsNullOrEmpty(path) || !File.Exists(path)) return;
-                File.Copy(path, Path.Combine(SoftwareConfiguration.UserTestPlanFolderDefaultPath, Path.GetFileName(path)), true);
-            });
+                Name = plan.Name,
+                TestPlanType = plan.TestPlanType,
+                TestPlanManufacturer = maker.Name,
+                InjectorInfo = plan.InjectorInfo,
+                InjectorType = plan.InjectorType,
+                Steps = plan.Steps
+            };
+            string path = Path.Combine(CrInjector.GetCrJsonUserFolder(), new FileIOProvider().RemoveInvalidCharsFromFileName(copy.Name ?? plan.Name, '_') + ".json");
+            using (Stream stream = File.Create(path))
+                user.Save(stream);
+            return path;
         }
     }
 }

@@ -23,7 +23,8 @@ namespace Cascade.View
             // The cast throws InvalidCastException unless the DataContext is a
             // UserTestPlanSelectionDialogViewModel.
             UserTestPlanSelectionDialogViewModel viewModel = (UserTestPlanSelectionDialogViewModel)DataContext;
-            GridHelper.addAllColumnsToGrid(viewModel.DataGridColumnAdapters, this);
+            // A double-clicked row opens its plan, as the Open button does.
+            viewModel.OpenSelectedTestPlanCommand.Execute(itemViewModel);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Cascade.Model;
 using Cascade.Model.Testplans;
 using Cascade.ViewModel;
 

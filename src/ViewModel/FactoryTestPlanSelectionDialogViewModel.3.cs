@@ -45,9 +45,9 @@ namespace Cascade.ViewModel
 
         public async void OpenAsUserTestplan(object o)
         {
-            // Copies the selected manufacturer's factory plan by its path. An exception from this
-            // await in an async void method is not returned to the caller.
-            await Cascade.Helpers.HelperClass.FactoryTpCopyAsUserTp(this.Manufacturer.Path);
+            // Copies the selected injector's factory plan into the user plans. An exception from
+            // this await in an async void method is not returned to the caller.
+            await Cascade.Helpers.HelperClass.FactoryTpCopyAsUserTp(this.Manufacturer, this.SelectedInjector as CrInjector);
         }
 
         #pragma warning restore VSTHRD100 // Avoid async void methods

@@ -47,7 +47,7 @@ namespace Cascade.ViewModel
             {
                 // Prefers the injector set on the row and falls back to the plan's injector, so
                 // TestPlan must be set whenever Injector is null.
-                return (this.Injector != null) ? this.Injector.Type.ToString() : this.TestPlan.Injector.Type.ToString();
+                return (this.Injector != null) ? this.Injector.InjectorType.ToString() : this.TestPlan.CrInjector.InjectorType.ToString();
             }
         }
         public int CountSteps
@@ -55,7 +55,7 @@ namespace Cascade.ViewModel
             get
             {
                 // TestPlan must be set before the grid reads this, or the getter throws.
-                return this.TestPlan.TestPlanSteps.Count();
+                return this.TestPlan.Steps.Count();
             }
         }
 
@@ -63,7 +63,7 @@ namespace Cascade.ViewModel
         {
             get
             {
-                return this.TestPlan.Injector.HasCoding;
+                return this.TestPlan.CrInjector.CodingPlanPresent;
             }
         }
 

@@ -21,8 +21,8 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrInjectorBridelixC4i))]
     // [XmlInclude(typeof(CrInjectorValderia))] (its class is not in the build yet)
     [XmlInclude(typeof(CrInjectorSiemens))]
-    // [XmlInclude(typeof(CrInjectorUser))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrInjectorUserUIS))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrInjectorUser))]
+    [XmlInclude(typeof(CrInjectorUserUIS))]
     // [XmlInclude(typeof(PrInjectorUser))] (its class is not in the build yet)
     [XmlInclude(typeof(CrInjectorFenberen))]
     // [XmlInclude(typeof(CrInjectorBoschUIS))] (its class is not in the build yet)
@@ -391,5 +391,61 @@ namespace Cascade.Model.Testplans
         public TestPlanInfo InjectorTestplanInfo { get; set; }
         public DateTime MeasurementDate { get; set; }
         public uint SequenceNumber { get; set; }
+
+        #region User plan and result files
+
+        /// <summary>
+        /// A user plan or result file holds its maker as JSON, each object with its type, so the
+        /// maker, injector, plan and step kinds come back as they were written.
+        /// </summary>
+        public static readonly Newtonsoft.Json.JsonSerializerSettings JsonSettings = new Newtonsoft.Json.JsonSerializerSettings
+        {
+            TypeNameHandling = Newtonsoft.Json.TypeNameHandling.Auto,
+            ReferenceLoopHandling = Newtonsoft.Json.ReferenceLoopHandling.Ignore,
+            ContractResolver = new PlanFileContractResolver()
+        };
+
+        /// <summary>
+        /// A plan file keeps what the XML form keeps: members marked XmlIgnore (run-time state,
+        /// database links, view objects) are left out.
+        /// </summary>
+        private class PlanFileContractResolver : Newtonsoft.Json.Serialization.DefaultContractResolver
+        {
+            protected override Newtonsoft.Json.Serialization.JsonProperty CreateProperty(System.Reflection.MemberInfo member, Newtonsoft.Json.MemberSerialization memberSerialization)
+            {
+                Newtonsoft.Json.Serialization.JsonProperty property = base.CreateProperty(member, memberSerialization);
+                if (member.IsDefined(typeof(XmlIgnoreAttribute), true)) property.Ignored = true;
+                return property;
+            }
+        }
+
+        public static string GetCrJsonUserFolder() => SoftwareConfiguration.UserTestPlanFolderDefaultPath;
+
+        public static string GetCrJsonResultFolder() => SoftwareConfiguration.UserResultsFolderDefaultPath;
+
+        /// <summary>
+        /// Reads the maker a user plan or result file holds; malformed text throws with the
+        /// reader's message.
+        /// </summary>
+        public static object LoadFromJSON(Stream stream)
+        {
+            using (StreamReader reader = new StreamReader(stream, System.Text.Encoding.UTF8, true, 1024, true))
+                return Newtonsoft.Json.JsonConvert.DeserializeObject<CrManufacturer>(reader.ReadToEnd(), JsonSettings);
+        }
+
+        /// <summary>
+        /// Writes the file at path again in the current form, with this injector in its maker.
+        /// </summary>
+        public static void SaveToJSON(CrInjector injector, string path)
+        {
+            CrManufacturer maker;
+            using (Stream stream = File.OpenRead(path))
+                maker = (CrManufacturer)LoadFromJSON(stream);
+            maker.Injector = injector;
+            using (Stream stream = File.Create(path))
+                maker.Save(stream);
+        }
+
+        #endregion
     }
 }

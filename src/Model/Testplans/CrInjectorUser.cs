@@ -13,9 +13,11 @@ namespace Cascade.Model.Testplans
         public string Comment { get; set; }
         public string Creator { get; set; }
 
+        public string TableName { get; set; }
+
         public CrInjectorUser()
         {
-            TableName = Strings.CompatibilityTables[SelectedSources.User];
+            TableName = CrPulseProfileUser.PulseProfilesTableName;
         }
 
         /// <summary>
@@ -26,22 +28,21 @@ namespace Cascade.Model.Testplans
         {
             List<CrPulseProfile> list = new List<CrPulseProfile>();
             DataTable dataTable = null;
-            dataTable = await ExecuteSelectStatementAsync("Select * from " + TableName);
+            dataTable = await GetSQLSelectResult("Select * from " + TableName);
             DataTable dataTable2 = dataTable;
             foreach (DataRow item in dataTable2.Rows)
             {
-                // NOOFPULSES is cast straight to CrPulseProfileType, so the stored number must
+                // profile_type is cast straight to CrPulseProfileType, so the stored number must
                 // match an enum value; a null column makes Convert throw.
-                int selectedIndex = Convert.ToInt32(item["NOOFPULSES"]);
+                int selectedIndex = Convert.ToInt32(item["profile_type"]);
                 CrPulseProfileUser item2 = new CrPulseProfileUser
                 {
-                    PulsesPollLowFlow = Convert.ToInt32(item["LOWFLOW"]),
-                    IdentificatorExtender = Convert.ToString(item["IDENTNUMEXTENDER"]),
-                    SelectedPulseProfileType = (CrPulseProfileType)selectedIndex
+                    Id = Convert.ToInt32(item["profile_id"]),
+                    PulseProfileType = (CrPulseProfileType)selectedIndex
                 };
                 // Pulses load one profile at a time, in row order, and a failure stops the whole
                 // list.
-                await item2.LoadPulsesAsync();
+                await item2.LoadAsync();
                 list.Add(item2);
             }
             return list;
@@ -50,11 +51,11 @@ namespace Cascade.Model.Testplans
         public override async Task<List<CrTestPlan>> GetTestplansList()
         {
             // Returns a fresh empty list when none are set, so callers never get null.
-            if (base.Testplans == null)
+            if (TestplansList == null)
             {
                 return new List<CrTestPlan>();
             }
-            return base.Testplans;
+            return TestplansList;
         }
     }
 }

@@ -14,25 +14,24 @@ namespace Cascade.Model.Testplans {
         #region Public methods
         public async Task<List<CrPulseProfile>> GetProfilesList() {
             List<CrPulseProfile> profileList = new List<CrPulseProfile>();
-            DataTable tProfiles = await GetDataTable(cProfileSQLAttribute.SelectProfilesOfInjector + Id);
+            DataTable tProfiles = await GetSQLSelectResult("Select * from " + TableName);
             foreach (DataRow rProfile in tProfiles.Rows) {
-                int profileType = Convert.ToInt32(rProfile[cProfileSQLAttribute.tpepType]);
+                int profileType = Convert.ToInt32(rProfile["profile_type"]);
                 CrPulseProfileUserUIS profile = new CrPulseProfileUserUIS();
-                profile.Classification = rProfile[cProfileSQLAttribute.tpepClasificationType].ToString();
-                profile.Type = (CrPulseProfileType)profileType;
-                profile.Id = Convert.ToInt32(rProfile[cProfileSQLAttribute.tpepId]);
+                profile.PulseProfileType = (CrPulseProfileType)profileType;
+                profile.Id = Convert.ToInt32(rProfile["profile_id"]);
 
                 // Each profile loads in turn, so n profiles make n further awaited loads after the
                 // one list query.
-                await profile.LoadPulseProfile();
+                await profile.LoadAsync();
 
                 profileList.Add(profile);
             }
             return profileList;
         }
         public override async Task<List<CrTestPlan>> GetTestplansList() {
-            if (Testplans != null) {
-                return Testplans;
+            if (TestplansList != null) {
+                return TestplansList;
             }
             // An injector with no test plans gets a new empty list, never null.
             return new List<CrTestPlan>();
@@ -55,7 +54,7 @@ namespace Cascade.Model.Testplans {
                 }
             }
             catch (Exception e) {
-                Output.DebugOutput(e);
+                ErrorLogger.Log(e.Message);
             }
         }
         #endregion

@@ -19,8 +19,8 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrManufacturerBridelix))]
     // [XmlInclude(typeof(Testplans.BridelixUIS.CrManufacturerBridelixUIS))] (its class is not in the build yet)
     [XmlInclude(typeof(Testplans.CatepillarUIS.CrManufacturerCatepillarUIS))]
-    // [XmlInclude(typeof(CrManufacturerUser))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrManufacturerUserUIS))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrManufacturerUser))]
+    [XmlInclude(typeof(CrManufacturerUserUIS))]
     // [XmlInclude(typeof(PrManufacturerUser))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrManufacturerValderia))] (its class is not in the build yet)
     [XmlInclude(typeof(CrManufacturerSiemens))]
@@ -80,12 +80,6 @@ namespace Cascade.Model.Testplans
         public List<ICrInjector> TestPlans => InjectorsList ?? new List<ICrInjector>();
 
         /// <summary>
-        /// The file of the maker's factory plan, copied when the plan is taken as a user plan.
-        /// </summary>
-        [XmlIgnore]
-        public string Path { get; set; }
-
-        /// <summary>
         /// Opens a factory plan of this maker: the injector's pulse profile and its plan's steps
         /// are loaded, then the injector becomes the selected one. A profile missing from the
         /// database stops the open with an error and the selection stays as it was.
@@ -109,6 +103,28 @@ namespace Cascade.Model.Testplans
         {
             get { return _selectedInjector; }
             set { _selectedInjector = value; }
+        }
+
+        /// <summary>
+        /// The injector a user plan or result file holds: the selected one.
+        /// </summary>
+        [XmlIgnore, JsonIgnore]
+        public CrInjector Injector
+        {
+            get { return SelectedInjector; }
+            set { SelectedInjector = value; }
+        }
+
+        public void SetInjector(CrInjector injector) => SelectedInjector = injector;
+
+        /// <summary>
+        /// Writes the maker as a user plan file (JSON, see CrInjector.LoadFromJSON); errors are
+        /// thrown to the caller.
+        /// </summary>
+        public void Save(Stream stream)
+        {
+            using (StreamWriter writer = new StreamWriter(stream, new System.Text.UTF8Encoding(false), 1024, true))
+                writer.Write(JsonConvert.SerializeObject(this, typeof(CrManufacturer), CrInjector.JsonSettings));
         }
 
         [XmlIgnore]

@@ -18,14 +18,14 @@ namespace Cascade.Model.Testplans
         /// </summary>
         public override async Task<List<ICrInjector>> GetInjectorsList()
         {
-            FileIOProvider fp;
+            IFileIOProvider fp;
             List<ICrInjector> user_injectors;
             // A cached list is returned without rereading the folder, so files added later are not
-            // picked up until Injectors is cleared.
-            if (Injectors != null)
-                return Injectors;
+            // picked up until InjectorsList is cleared.
+            if (InjectorsList != null)
+                return InjectorsList;
 
-            fp = MainWindowViewModel.Instance().TestplanFP();
+            fp = FileIOProvider.GetInstance();
             IEnumerable<string> user_paths = fp.GetFileList(CrInjector.GetCrJsonUserFolder(), @"*.json");
             user_injectors = new List<ICrInjector>();
 
@@ -56,7 +56,7 @@ namespace Cascade.Model.Testplans
                         {
                             // Any failure for one file is logged and loading continues with the
                             // next file.
-                            LogWriter.Instance().WriteLogMessageToGeneralLog("Cannot read " + p + ". " + ex.Message);
+                            ErrorLogger.Log("Cannot read " + p + ". " + ex.Message);
                         }
                     }
                 }
@@ -70,9 +70,9 @@ namespace Cascade.Model.Testplans
         /// </summary>
         public virtual async Task<IList<ICrManufacturer>> GetResultsList()
         {
-            FileIOProvider fp;
+            IFileIOProvider fp;
             List<ICrManufacturer> result_injectors;
-            fp = MainWindowViewModel.Instance().TestplanFP();
+            fp = FileIOProvider.GetInstance();
             IEnumerable<string> result_paths = fp.GetFileList(CrInjector.GetCrJsonResultFolder(), @"*.json");
             result_injectors = new List<ICrManufacturer>();
 
@@ -92,7 +92,7 @@ namespace Cascade.Model.Testplans
                         }
                         catch (Exception ex)
                         {
-                            LogWriter.Instance().WriteLogMessageToGeneralLog("Cannot read " + p + ". " + ex.Message);
+                            ErrorLogger.Log("Cannot read " + p + ". " + ex.Message);
                         }
                     }
                 }

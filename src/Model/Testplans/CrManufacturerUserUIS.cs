@@ -15,13 +15,12 @@ namespace Cascade.Model.Testplans
     public class CrManufacturerUserUIS : CrManufacturerUser
     {
         /// <summary>
-        /// Every instance is filed under the Bosch make with the name "UIS", so this variant always
-        /// appears beneath that parent rather than as a make of its own.
+        /// Every instance is the user UIS make with the name "UIS".
         /// </summary>
         public CrManufacturerUserUIS()
         { 
-            this.SetParent(ManufacturerType.Bosch);
-            this.SetName("UIS");
+            this.ManufacturerType = ManufacturerType.MANUFACTURER_USER_UIS;
+            this.Name = "UIS";
         }
         public override async Task< List<ICrInjector>> GetInjectorsList()
         {

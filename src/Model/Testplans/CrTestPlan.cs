@@ -29,8 +29,8 @@ namespace Cascade.Model.Testplans
     // [XmlInclude(typeof(CrTestPlanValderiaDLW))] (its class is not in the build yet)
     [XmlInclude(typeof(CrTestPlanSiemens))]
     [XmlInclude(typeof(CrTestPlanHEUI))]
-    // [XmlInclude(typeof(CrTestPlanUser))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrTestPlanUserUIS))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrTestPlanUser))]
+    [XmlInclude(typeof(CrTestPlanUserUIS))]
     // [XmlInclude(typeof(PrTestPlanUser))] (its class is not in the build yet)
     [XmlInclude(typeof(CrTestPlanFenberen))]
     // [XmlInclude(typeof(CrTestPlanValderiaDLC))] (its class is not in the build yet)

@@ -17,9 +17,8 @@ namespace Cascade.Model.Testplans
         /// </returns>
         public async override Task<List<CrTestPlanStep>> GetTestPlanSteps()
         {
-            // The method is async but awaits nothing, so the loader runs synchronously on the
-            // caller's thread and its exceptions surface through the returned task.
-            return PlanStepLoader.LoadSteps(this);
+            // A user plan's steps are the ones stored with it in its file.
+            return Steps ?? new List<CrTestPlanStep>();
         }
         #endregion
     }

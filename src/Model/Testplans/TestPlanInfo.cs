@@ -21,5 +21,12 @@ namespace Cascade.Model.Testplans
         }
 
         public List<string> Testplan_Lastused { get; set; }
+
+        /// <summary>
+        /// Paths and switch states the test info dialog merges from the plans it is given.
+        /// </summary>
+        public List<string> Cf_Paths { get; set; } = new List<string>();
+        public List<string> Mf_Paths { get; set; } = new List<string>();
+        public List<string> SwitchStates { get; set; } = new List<string>();
     }
 }

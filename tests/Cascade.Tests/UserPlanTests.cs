@@ -1,0 +1,208 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Data.SQLite;
+using System.Threading.Tasks;
+using Cascade.Model;
+using Cascade.Model.Testplans;
+using Cascade.ViewModel;
+using Xunit;
+
+namespace Cascade.Tests
+{
+    public class UserPlanTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "cascade-user-" + Guid.NewGuid().ToString("N"));
+
+        private class DialogRecorder : IDialogHandler
+        {
+            public readonly List<DialogViewModel> Shown = new List<DialogViewModel>();
+            public void ShowDialog(DialogViewModel dialog) => Shown.Add(dialog);
+        }
+
+        public UserPlanTests()
+        {
+            Directory.CreateDirectory(folder);
+            // The user folders are made under a data folder of this test.
+            string saved = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
+            try
+            {
+                SoftwareConfiguration.FileIOProvider = new FileIOProvider();
+                SoftwareConfiguration.Initialize();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", saved);
+            }
+        }
+
+        public void Dispose()
+        {
+            if (Directory.Exists(folder)) Directory.Delete(folder, true);
+        }
+
+        private static CrManufacturerUser UserPlan(string name)
+        {
+            var injector = new CrInjectorUser { Name = name, Comment = "own plan" };
+            injector.Testplan = new CrTestPlanUser
+            {
+                Name = name + " plan",
+                TestPlanType = TestPlanType.TESTPLAN_TYPE_CHECK,
+                Steps = new List<CrTestPlanStep>
+                {
+                    new CrTestPlanStepPrepare { Name = "prepare", Pressure = 300, PulseWidth = 1500 },
+                    new CrTestPlanStepMeasure { Name = "full load", Pressure = 1600, FlowRate = 42.5, FlowTolerance = 2, AutoConfirm = true },
+                }
+            };
+            return new CrManufacturerUser { Name = "User", Injector = injector };
+        }
+
+        [Fact]
+        public async Task AUserPlanSavedInTheUserFolderOpensAgainWithItsSteps()
+        {
+            string path = Path.Combine(CrInjector.GetCrJsonUserFolder(), "mine.json");
+            using (Stream stream = File.Create(path))
+                UserPlan("mine").Save(stream);
+
+            var injectors = await new CrManufacturerUser().GetInjectorsList();
+            var injector = (CrInjectorUser)Assert.Single(injectors);
+            Assert.Equal("own plan", injector.Comment);
+            await injector.Testplan.LoadStepsAsync();
+            var steps = injector.Testplan.Steps;
+            Assert.IsType<CrTestPlanUser>(injector.Testplan);
+            Assert.Equal(new[] { typeof(CrTestPlanStepPrepare), typeof(CrTestPlanStepMeasure) }, steps.Select(s => s.GetType()));
+            Assert.Equal(1500, steps[0].PulseWidth);
+            Assert.Equal(42.5, steps[1].FlowRate);
+            Assert.True(((CrTestPlanStepMeasure)steps[1]).AutoConfirm);
+
+            // The listing writes each file back in the current form; it still reads.
+            Assert.Single(await new CrManufacturerUser().GetInjectorsList());
+        }
+
+        [Fact]
+        public async Task AFileThatIsNoPlanIsLeftOutOfTheUserPlans()
+        {
+            File.WriteAllText(Path.Combine(CrInjector.GetCrJsonUserFolder(), "broken.json"), "{ not json");
+            using (Stream stream = File.Create(Path.Combine(CrInjector.GetCrJsonUserFolder(), "good.json")))
+                UserPlan("good").Save(stream);
+
+            var injectors = await new CrManufacturerUser().GetInjectorsList();
+            Assert.Equal("good", ((CrInjector)Assert.Single(injectors)).Name);
+        }
+
+        [Fact]
+        public async Task AFactoryPlanCopiedAsAUserPlanIsListedWithItsSteps()
+        {
+            MakeFactoryDatabase();
+            var maker = new CrManufacturerFenberen();
+            var injector = (CrInjectorFenberen)(await maker.GetInjectorsList()).First();
+            await injector.GetTestplansList();
+            var factorySteps = await injector.Testplan.GetTestPlanSteps();
+
+            string path = await Cascade.Helpers.HelperClass.FactoryTpCopyAsUserTp(maker, injector);
+
+            Assert.True(File.Exists(path));
+            var copy = (CrInjector)Assert.Single(await new CrManufacturerUser().GetInjectorsList());
+            Assert.Equal(injector.Name, copy.Name);
+            Assert.IsType<CrTestPlanUser>(copy.Testplan);
+            await copy.Testplan.LoadStepsAsync();
+            Assert.Equal(factorySteps.Select(s => s.GetType()), copy.Testplan.Steps.Select(s => s.GetType()));
+            Assert.Equal(factorySteps.Select(s => s.PulseWidth), copy.Testplan.Steps.Select(s => s.PulseWidth));
+            // The factory injector keeps its own plan.
+            Assert.IsNotType<CrTestPlanUser>(injector.Testplan);
+        }
+
+        [Fact]
+        public async Task AnImportedPlanFileGivesItsSteps()
+        {
+            string path = Path.Combine(folder, "import.json");
+            File.WriteAllText(path, @"{
+  ""$type"": ""Cascade.Model.Testplans.CrManufacturerUser, Cascade"",
+  ""Name"": ""Imported"",
+  ""SelectedInjector"": {
+    ""$type"": ""Cascade.Model.Testplans.CrInjectorUser, Cascade"",
+    ""Name"": ""0445110101"",
+    ""Testplan"": {
+      ""$type"": ""Cascade.Model.Testplans.CrTestPlanUser, Cascade"",
+      ""Name"": ""idle and full load"",
+      ""Steps"": [
+        { ""$type"": ""Cascade.Model.Testplans.CrTestPlanStepPrepare, Cascade"", ""Name"": ""idle"", ""Pressure"": 250 },
+        { ""$type"": ""Cascade.Model.Testplans.CrTestPlanStepMeasure, Cascade"", ""Name"": ""full load"", ""Pressure"": 1600, ""FlowRate"": 60.0 }
+      ]
+    }
+  }
+}");
+            var dialogs = new DialogRecorder();
+
+            var loaded = Common.OpenTestPlanFromFile(dialogs, new FileIOProvider(), path);
+
+            Assert.Empty(dialogs.Shown);
+            Assert.Equal(path, loaded.Item2);
+            var maker = Assert.IsType<CrManufacturerUser>(loaded.Item1);
+            Assert.Equal("0445110101", maker.Injector.Name);
+            var steps = await maker.Injector.Testplan.GetTestPlanSteps();
+            Assert.Equal(new[] { "idle", "full load" }, steps.Select(s => s.Name));
+            Assert.IsType<CrTestPlanStepMeasure>(steps[1]);
+            Assert.Equal(new[] { 250, 1600 }, steps.Select(s => s.Pressure));
+            Assert.Equal(60.0, steps[1].FlowRate);
+        }
+
+        [Theory]
+        [InlineData("<CrManufacturer>not json</CrManufacturer>")]
+        [InlineData("{ \"Name\": \"no injector\" }")]
+        public void AMalformedPlanFileIsRefusedWithItsMessage(string text)
+        {
+            // The open dialog (Common.OpenTestPlanFromFile) shows the reader's message of this
+            // refusal; its message box is a WPF view model, so the read is checked here.
+            var error = Record.Exception(() => Testplan.FromStream(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(text))));
+
+            Assert.NotNull(error);
+            Assert.False(string.IsNullOrEmpty(error.Message));
+        }
+
+        [Fact]
+        public async Task ASavedResultOpensWithItsInjectorAndSteps()
+        {
+            var result = UserPlan("tested");
+            result.Injector.SerialNumber = "SN-77";
+            result.Injector.Testplan.Steps[1].FlowRate = 41.9;
+            using (Stream stream = File.Create(Path.Combine(CrInjector.GetCrJsonResultFolder(), "tested.json")))
+                result.Save(stream);
+
+            var results = await new CrManufacturerUser().GetResultsList();
+
+            var opened = (CrManufacturer)Assert.Single(results);
+            Assert.Equal("SN-77", opened.Injector.SerialNumber);
+            Assert.Equal(41.9, opened.Injector.Testplan.Steps[1].FlowRate);
+        }
+
+        /// <summary>
+        /// The factory database of TestPlanTests (the same rows, so tests running side by side read
+        /// the same plans).
+        /// </summary>
+        private void MakeFactoryDatabase()
+        {
+            string path = Path.Combine(folder, "factory.db");
+            gXDatabaseConnection.CreateDatabase(path);
+            using (var connection = new SQLiteConnection("Data Source=" + path + ";Version=3;").OpenAndReturn())
+            using (var command = connection.CreateCommand())
+            {
+                command.CommandText = @"
+INSERT INTO Injectors (ID, Branch, Deleted, Date, Name, TBody, PartNumber, Code) VALUES
+ (1, 'Siemens', '0', '2020-01-02', 'A2C59511606', 1.5, '5WS40000', 'X1'),
+ (2, 'Siemens', '1', '2020-01-02', 'old', 1.5, '5WS40001', 'X2'),
+ (3, 'Siemens', '0', '2021-03-04', 'A2C59513484', 1.5, '5WS40156', '');
+INSERT INTO t_universal_serie_170ky VALUES (10, '2019-05-06', 'V1', '0445110101', 4711, 3), (11, '2019-05-07', 'V2', '0445110102', 4712, 3);
+INSERT INTO t_universal_testplan VALUES (10, 'SWEEP-A');
+INSERT INTO rTestSection VALUES (1, 'SWEEP-A', '10'), (2, 'OTHER', '10');
+INSERT INTO rSweepStep (SectionId, SweepStepIndex, NozzleId, RepetitionCount, InjectorCount, SignalType, C1InMicroSeconds, C4InMicroSeconds) VALUES
+ (1, 1, 1, 0, 2, 'BMEU', 0, 0), (1, 2, 1, 3, 0, 'PLS', 250, 0), (1, 3, 2, 1, 1, 'PLS', 0, 180), (2, 9, 9, 1, 1, 'PLS', 0, 0);
+INSERT INTO siemens_injectors_piezo_profiles (name, PulseProfileType, profile_id, u_piezo, t_charge_piezo) VALUES ('VDO piezo', 7, 3, 148.5, 120);";
+                command.ExecuteNonQuery();
+            }
+            gXDatabaseConnection.GetInstance().sqlitePath = path;
+        }
+    }
+}
