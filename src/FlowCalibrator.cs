@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Cascade.Model;
@@ -6,6 +7,13 @@ using Cascade.Model.Testplans;
 
 internal sealed partial class FlowCalibrator
 {
+    public FlowCalibrator(CrTester tester)
+    {
+        this.tester = tester;
+        // Each flow reading of the tester's flow meter is one measurement tick.
+        tester.FlowMeter.FlowRatesChanged += this.OnMeasurementTick;
+    }
+
     private Int32 baselinePulseWidth;
 
     private Double targetFlow;
@@ -106,7 +114,7 @@ internal sealed partial class FlowCalibrator
         {
             // Waiting is capped, so an injector whose flow never stabilizes still starts
             // calibration after the limit.
-            while (!this.tester.ActiveInjector.IsFlowStable && waitCount < EmbeddedData.GetInt(32))
+            while (!this.tester.ActiveInjector.FlowStable && waitCount < EmbeddedData.GetInt(32))
             {
                 await Task.Delay(EmbeddedData.GetInt(58), cancellationToken);
                 waitCount++;
@@ -116,7 +124,7 @@ internal sealed partial class FlowCalibrator
         {
             return;
         }
-        foreach (Injector injector in TestCycleHelper.GetSelectedInjectors(this.tester))
+        foreach (Injector injector in this.tester.Injectors.Where(i => i.IsEnabled))
         {
             injector.AdjustedPulseWidth = 0;
         }
@@ -133,7 +141,7 @@ internal sealed partial class FlowCalibrator
     /// </summary>
     private async void CheckResults()
     {
-        Double? flow = this.tester.ActiveInjector.MeasuredFlow;
+        Double? flow = this.tester.ActiveInjector.FlowRate;
         // MeasuredFlow is nullable and read with Value, so a missing measurement throws here.
         Double deviation = Math.Abs(flow.Value - this.targetFlow);
         this.tickCount = 0u;
@@ -146,7 +154,7 @@ internal sealed partial class FlowCalibrator
         }
         if (this.awaitingBaseline)
         {
-            this.baselineFlow = this.tester.ActiveInjector.MeasuredFlow.Value;
+            this.baselineFlow = this.tester.ActiveInjector.FlowRate.Value;
             this.pulseWidth = this.baselinePulseWidth;
             EventHandler eventHandler = this.TestFinished;
             if (eventHandler != null)
@@ -159,8 +167,8 @@ internal sealed partial class FlowCalibrator
         }
         if (this.estimateStep)
         {
-            Double flowChange = this.baselineFlow - this.tester.ActiveInjector.MeasuredFlow.Value;
-            Double currentDeviation = Math.Abs(this.tester.ActiveInjector.MeasuredFlow.Value - this.targetFlow);
+            Double flowChange = this.baselineFlow - this.tester.ActiveInjector.FlowRate.Value;
+            Double currentDeviation = Math.Abs(this.tester.ActiveInjector.FlowRate.Value - this.targetFlow);
             // The ratio of flow change to remaining deviation scales the correction; a zero
             // deviation or zero change makes the division give infinity or NaN.
             Double correction = EmbeddedData.GetDouble(79) / (flowChange / currentDeviation);
@@ -183,13 +191,13 @@ internal sealed partial class FlowCalibrator
             // below the minimum.
             this.stepSize /= 2u;
         }
-        Double? measuredFlow = this.tester.ActiveInjector.MeasuredFlow;
+        Double? measuredFlow = this.tester.ActiveInjector.FlowRate;
         // When flow equals the target exactly, the previous direction is kept.
         if (measuredFlow > this.targetFlow)
         {
             this.direction = -1;
         }
-        else if (this.tester.ActiveInjector.MeasuredFlow < this.targetFlow)
+        else if (this.tester.ActiveInjector.FlowRate < this.targetFlow)
         {
             this.direction = 1;
         }
@@ -208,6 +216,24 @@ internal sealed partial class FlowCalibrator
             {
                 eventHandler2(this, null);
             }
+        }
+    }
+
+    /// <summary>
+    /// Ends the search: the width found for the active injector goes to every selected injector,
+    /// and the tester runs on with it.
+    /// </summary>
+    private async Task ApplyToInjectorsAsync()
+    {
+        this.TestActive = false;
+        foreach (Injector injector in this.tester.Injectors.Where(i => i.IsEnabled))
+        {
+            injector.AdjustedPulseWidth = this.tester.ActiveInjector.AdjustedPulseWidth;
+        }
+        EventHandler eventHandler = this.TestStarted;
+        if (eventHandler != null)
+        {
+            eventHandler(this, null);
         }
     }
 }

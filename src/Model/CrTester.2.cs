@@ -107,7 +107,7 @@ namespace Cascade.Model
             // clear.
             foreach (var countedStart in CountedStarts)
             {
-                countedStart.ClearMeasurementResult();
+                countedStart.ClearFlows();
             }
         }
 
@@ -128,9 +128,9 @@ namespace Cascade.Model
         /// </summary>
         public async Task InitializeAsync()
         {
-            FlowMeter = new FlowMeter(_ccTestDeviceSerialPort);
+            FlowMeter = new FlowMeter(Communicator, this);
             if (LogFlowMeterCommunication) FlowMeter.EnableQueryLogging();
-            ThermoController = new ThermoController(_ccTestDeviceSerialPort);
+            ThermoController = new ThermoController(Communicator);
             if (LogThermoControllerCommunication) ThermoController.EnableQueryLogging();
         }
     }

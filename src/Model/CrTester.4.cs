@@ -109,7 +109,7 @@ namespace Cascade.Model
         /// </summary>
         public override async Task Poll()
         {
-            await base.Poll();
+            await LocalReadStatusCallback(null);
 
             if (Main.TestPlan is HeatenTestPlan) return;
             if (Main.TestPlan is SpitzenTestPlan) return;

@@ -43,7 +43,7 @@ namespace Cascade.Model
             {
                 this.isCalibrating = value;
                 // Every assignment triggers this call, even when the value is unchanged.
-                DeviceSessionStarter.aclb(this);
+                OnStatusChanged();
             }
         }
 
@@ -57,12 +57,12 @@ namespace Cascade.Model
                     Printf.PrintLine(Property.Name);
                     // Values are compared by their ToString text, so a null value on either side
                     // throws here.
-                    if ((Property.GetValue(configuration).ToString()) == (Property.GetValue(this.Hscfe).ToString()))
+                    if ((Property.GetValue(configuration).ToString()) == (Property.GetValue(this.testConfiguration).ToString()))
                     {
                         // An unchanged property is kept only on a live update, and only when it is
                         // a config option.
                         if (liveUpdate)
-                            if (PlanDefinition.DataModels.CrTestOption.IsInConfig(Property))
+                            if (Property.DeclaringType == typeof(CrTestConfiguration))
                             {
                                 Properties.Add(Property);
                                 Printf.PrintLine("options in list " + Property.Name);
@@ -116,12 +116,12 @@ namespace Cascade.Model
                 // skips only the ready check, never the control or busy checks.
                 if (!(this.Hhnfc.IsInControl))
                     return CommandErrorResult.NoControl;
-                if (this.State == TestState.Busy)
+                if (this.IsTestRunning)
                     return CommandErrorResult.Busy;
-                if (this.State == TestState.Ready || forced)
+                if (this.TestState == CrTesterState.Idle || forced)
                 {
                     var result = await C.OneShot(this.Hhnfc);
-                    ProceedResult(result);
+                    IsTestActive = result == CommandErrorResult.SEND_OK;
                     return result;
                 }
             }

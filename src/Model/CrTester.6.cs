@@ -26,10 +26,10 @@ namespace Cascade.Model
 			try
 			{
 				var activateOrDeactivateInjectors = new ActivationCommand(state);
-				activateOrDeactivateInjectors.Injectors.Add(injector.ToString());
-				activateOrDeactivateInjectors.Description = "Injector activation";
+				activateOrDeactivateInjectors.Transducers.Add(injector.ToString());
+				dbg.Info("Injector activation");
 
-				var response = await Device.SendCommandAsync(activateOrDeactivateInjectors);
+				var response = await Communicator.SendCommandWaitForResultAsync(activateOrDeactivateInjectors);
 				// A null response is not logged.
 				if (response != null)
 					dbg.Info($"{nameof(ChangeInjectorActivationStateAsync)}{injector} {state}");
@@ -48,7 +48,7 @@ namespace Cascade.Model
 				var pauseTestCommand = new PauseTestCommand();
 				// The response is not inspected; the method returns the same way whether or not
 				// the device answers.
-				response = await Device.SendCommandAsync(pauseTestCommand);
+				response = await Communicator.SendCommandWaitForResultAsync(pauseTestCommand);
 				return;
 			}
 			catch (Exception e)

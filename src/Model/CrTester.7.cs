@@ -15,59 +15,57 @@ namespace Cascade.Model
 		/// </summary>
 		private async Task LocalReadStatusCallback(CrTesterReadTestStatusResponse deviceResponse)
 		{
-			DeviceCommand state = SingletonHolder274.yln();
-			SingletonHolder275.ylp(state, "Status");
-			SingletonHolder276.ylr(state, "ReadTestStatus");
-			DeviceResponse response = await CommunicatorAccessor.abad(this).SendCommandWaitForResultAsync<CrTesterReadTestStatusResponse>(state, EmbeddedData.GetInt(105)).ConfigureAwait(false);
+			DeviceCommand state = new DeviceCommand { DeviceName = BaseDeviceName, Command = "Status", Action = "ReadTestStatus" };
+			DeviceResponse response = await Communicator.SendCommandWaitForResultAsync<CrTesterReadTestStatusResponse>(state, EmbeddedData.GetInt(105)).ConfigureAwait(false);
 			CrTesterReadTestStatusResponse testStatusResponse = response as CrTesterReadTestStatusResponse;
 			if (testStatusResponse != null)
 			{
-				for (int num = 0; num < InstanceHolder397.vtr(InjectorCollectionProvider.acld(this)); num++)
+				for (int num = 0; num < Injectors.Count; num++)
 				{
 					// Transducers are numbered from 1, so injector index num pairs with transducer
 					// num + 1; a missing transducer yields null.
-					TransducerStatus transducerStatus = testStatusResponse.TransducerStatuses.FirstOrDefault((TransducerStatus x) => (int)x.Transducer == num + 1);
-					Injector injector = InjectorLookup.ugk(InjectorCollectionProvider.acld(this), num);
+					TransducerStatus transducerStatus = testStatusResponse.TransducerStatuses.FirstOrDefault((TransducerStatus x) => x.InjectorName == Injectors[num].Name);
+					Injector injector = Injectors[num];
 					if (transducerStatus != null)
 					{
-						frf.acpf(injector, fri.acpl(transducerStatus));
-						frk.acpp(injector, frj.acpn(transducerStatus));
-						frm.acpt(injector, new int?(frl.acpr(testStatusResponse)));
-						frh.acpj(injector, new int?(frn.acpv(transducerStatus)));
-						injector.PulsePower = fro.acpx(transducerStatus);
-						frq.acqb(injector, frp.acpz(transducerStatus));
-						frg.acph(injector, (int)frr.acqd(transducerStatus) == 1);
-						frt.acqh(injector, frs.acqf(transducerStatus));
-						frv.acql(injector, fru.acqj(transducerStatus));
+						injector.IsEnabled = transducerStatus.IsDetected;
+						injector.DetectedInjectorType = transducerStatus.DetectedInjectorType;
+						injector.FlowPulseCount = new int?(transducerStatus.PulseCount);
+						injector.ResponseTime = new int?(transducerStatus.ResponseTime);
+						injector.PulsePower = transducerStatus.PulsePower;
+						injector.Resistance = transducerStatus.Resistance;
+						injector.IsTestRunning = (int)transducerStatus.TestState == 1;
+						injector.BIPTime = transducerStatus.BIPTime;
+						injector.realBIPAngle = transducerStatus.realBIPAngle;
 					}
 					else
 					{
 						// With no status for this injector, its flags are cleared and its
 						// hydraulic pressure is set to null rather than left at the last value.
-						frf.acpf(injector, false);
-						frg.acph(injector, false);
+						injector.IsEnabled = false;
+						injector.IsTestRunning = false;
 						Injector obj = injector;
 						int? hydraulicPressure = null;
-						frh.acpj(obj, hydraulicPressure);
+						obj.ResponseTime = hydraulicPressure;
 					}
 				}
 				// The state is logged only when it differs from the stored one, so the log holds
 				// transitions instead of one line per poll.
-				if ((int)frw.acqn(this) != (int)frx.acqp(testStatusResponse))
+				if ((int)TestState != (int)testStatusResponse.CrTesterState)
 				{
-					DebugLogWriter.ubu(this.dbg, "Tester state: " + frx.acqp(testStatusResponse));
+					DebugLogWriter.ubu(this.dbg, "Tester state: " + testStatusResponse.CrTesterState);
 				}
-				foz.ackt(this, frx.acqp(testStatusResponse));
-				CrTesterState currentState = frx.acqp(testStatusResponse);
+				TestState = testStatusResponse.CrTesterState;
+				CrTesterState currentState = testStatusResponse.CrTesterState;
 				// Fault and running states poll pressure at the maximum frequency; idle and
 				// unknown states fall back to the minimum.
 				switch (currentState)
 				{
 				case CrTesterState.Done:
-					boh.ujw(PollingAccessor.acll(this), value: false);
-					if (fqw.acon(this))
+					FlowMeter.IsDevicePollingEnabled = false;
+					if (TestDoneAllowedToTrigger)
 					{
-						fpx.acmp(this);
+						await CompleteTestAsync();
 					}
 					break;
 				case CrTesterState.Error:
@@ -75,21 +73,21 @@ namespace Cascade.Model
 				case CrTesterState.PressureError:
 				case CrTesterState.MotorError:
 					pressurePoller.PollingFrequency = pressurePoller.MaxPollingfrequency;
-					boh.ujw(PollingAccessor.acll(this), value: false);
-					fry.acqr(this, value: false);
+					FlowMeter.IsDevicePollingEnabled = false;
+					IsTestRunning = false;
 					break;
 				case CrTesterState.Idle:
 				default:
-					fry.acqr(this, value: false);
+					IsTestRunning = false;
 					PollingFrequency = flowRateHigh;
 					pressurePoller.PollingFrequency = pressurePoller.MinPollingfrequency;
 					break;
 				case CrTesterState.Running_main_pulses:
-					if (!frz.acqt(PollingAccessor.acll(this)))
+					if (!FlowMeter.IsDevicePollingEnabled)
 					{
-						boh.ujw(PollingAccessor.acll(this), value: true);
+						FlowMeter.IsDevicePollingEnabled = true;
 					}
-					fry.acqr(this, value: true);
+					IsTestRunning = true;
 					break;
 				case CrTesterState.Paused:
 				case CrTesterState.Running:
@@ -98,27 +96,27 @@ namespace Cascade.Model
 				case CrTesterState.Running_wait_pressure:
 				case CrTesterState.Running_prepare_pulses:
 					pressurePoller.PollingFrequency = pressurePoller.MaxPollingfrequency;
-					fry.acqr(this, value: true);
+					IsTestRunning = true;
 					break;
 				// Results_ok leaves polling and flags as they are.
 				case CrTesterState.Results_ok:
 					break;
 				}
-				fsb.acqx(this, fsa.acqv(testStatusResponse));
+				CurrentPressurePwm = testStatusResponse.CurrentPressurePwm;
 				// When no earlier value is stored, the delta is taken against 0, so the first
 				// status adds its whole value to sequenceId; for example a stored 10 and a
 				// reported 14 add 4.
-				int statusDelta = frl.acpr(testStatusResponse) - (fsc.acqz(this).HasValue ? fsc.acqz(this).Value : 0);
-				fsd.acrb(this, new int?(frl.acpr(testStatusResponse)));
+				int statusDelta = testStatusResponse.CurrentPulseCount - (CurrentPulseCount.HasValue ? CurrentPulseCount.Value : 0);
+				CurrentPulseCount = new int?(testStatusResponse.CurrentPulseCount);
 				// A smaller reported value gives a negative delta, and the uint cast then wraps
 				// sequenceId.
 				sequenceId += (uint)statusDelta;
-				fsf.acrf(this, fse.acrd(testStatusResponse));
-				fsh.acrj(this, fsg.acrh(testStatusResponse));
-				fsj.acrn(this, fsi.acrl(testStatusResponse));
-				fsl.acrr(this, fsk.acrp(testStatusResponse));
-				fsm.acrt(this, (int)frx.acqp(testStatusResponse) == EmbeddedData.GetInt(22));
-				DeviceSessionStarter.aclb(this);
+				CurrentHighVoltageLevel = testStatusResponse.CurrentHighVoltage;
+				CurrentLowVoltageLevel = testStatusResponse.CurrentLowVoltage;
+				ActualHighVoltageLevel = testStatusResponse.ActualHighVoltage;
+				ActualLowVoltageLevel = testStatusResponse.ActualLowVoltage;
+				IsTestPaused = (int)testStatusResponse.CrTesterState == EmbeddedData.GetInt(22);
+				OnStatusChanged();
 			}
 		}
 
@@ -126,20 +124,18 @@ namespace Cascade.Model
 		{
 			// sequenceId is reset here so that status deltas count from the start of this test.
 			sequenceId = 0u;
-			currentInjector = fpv.acml(this);
-			DeviceCommand deviceCommand = SingletonHolder274.yln();
-			SingletonHolder275.ylp(deviceCommand, "TestWrite");
-			SingletonHolder276.ylr(deviceCommand, "StartTest");
+			currentInjector = ActiveInjector;
+			DeviceCommand deviceCommand = new DeviceCommand { DeviceName = BaseDeviceName, Command = "TestWrite", Action = "StartTest" };
 			// Polling is stopped while StartTest is sent and resumed only when the condition
 			// checked below holds.
-			boh.ujw(PollingAccessor.acll(this), value: false);
-			DeviceResponse deviceResponse = await SingletonHolder290.ymt(CommunicatorAccessor.abad(this), deviceCommand, EmbeddedData.GetInt(105));
-			if (fqw.acon(this))
+			FlowMeter.IsDevicePollingEnabled = false;
+			DeviceResponse deviceResponse = await Communicator.SendCommandWaitForResultAsync(deviceCommand, EmbeddedData.GetInt(105));
+			if (TestDoneAllowedToTrigger)
 			{
-				boh.ujw(PollingAccessor.acll(this), value: true);
+				FlowMeter.IsDevicePollingEnabled = true;
 			}
 			// A null response or a nonzero code counts as failure.
-			if (deviceResponse == null || (int)fsn.acrv(deviceResponse) != 0)
+			if (deviceResponse == null || (int)deviceResponse.Code != 0)
 			{
 				return false;
 			}
@@ -148,14 +144,12 @@ namespace Cascade.Model
 
 		private async Task<bool> LocalPrepareTestCommandAsync(List<SoftwareSetting> softwareSettings)
 		{
-			DoorClosedDetectionCommand prepareCommand = fso.acrx();
-			SingletonHolder275.ylp(prepareCommand, "PrepareTest");
-			SingletonHolder276.ylr(prepareCommand, "PrepareTest");
+			DoorClosedDetectionCommand prepareCommand = new DoorClosedDetectionCommand { DeviceName = BaseDeviceName, Command = "PrepareTest", Action = "PrepareTest" };
 			// The option is taken from the first software setting whose identifier starts with the
 			// given prefix.
-			fsp.acrz(prepareCommand, (bool)cqu.wor(SettingFinder.umc(softwareSettings, (SoftwareSetting item) => item.Identifier.ToString().StartsWith(fsq.acsb(fsp.prep_test_pulses_all_injectors)))));
-			DeviceResponse deviceResponse = await SingletonHolder290.ymt(CommunicatorAccessor.abad(this), prepareCommand, EmbeddedData.GetInt(105));
-			if (deviceResponse == null || (int)fsn.acrv(deviceResponse) != 0)
+			prepareCommand.DoorClosedDetection = (bool)softwareSettings.First((SoftwareSetting item) => item.Label.StartsWith("prep_test_pulses_all_injectors")).Value;
+			DeviceResponse deviceResponse = await Communicator.SendCommandWaitForResultAsync(prepareCommand, EmbeddedData.GetInt(105));
+			if (deviceResponse == null || (int)deviceResponse.Code != 0)
 			{
 				return false;
 			}

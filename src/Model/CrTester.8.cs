@@ -36,8 +36,8 @@ namespace Cascade.Model
 
             int attempt = EmbeddedData.GetInt(61);
             SpeedCommand command = new SpeedCommand();
-            command.DeviceAddress = Product.DeviceAddress;
-            command.AppendCommandArgument(StringTable.GetString(52890));
+            command.DeviceName = BaseDeviceName;
+            command.Command = StringTable.GetString(52890);
             // Speed is the configured factor times retries divided by the configured divisor,
             // rounded to one decimal; with factor 10, retries 3 and divisor 4 it is 7.5.
             command.Speed = Math.Round((double)(EmbeddedData.GetInt(62) * retries) / attempt, 1);
@@ -80,7 +80,7 @@ namespace Cascade.Model
             await Task.Run(() => { });
 
             DeviceCommand command = new DeviceCommand();
-            command.DeviceAddress = Product.DeviceAddress;
+            command.DeviceName = BaseDeviceName;
 
             // This early return leaves isPaused set to true, so later speed or run commands are
             // refused until something clears it.
@@ -92,7 +92,7 @@ namespace Cascade.Model
             if (currentPulseTime == EmbeddedData.GetDouble(0))
                 currentPulseTime = EmbeddedData.GetDouble(19);
 
-            command.AppendCommandArgument(flag && currentPulseTime >= EmbeddedData.GetDouble(5)
+            command.Command = (flag && currentPulseTime >= EmbeddedData.GetDouble(5)
                 ? StringTable.GetString(62858)
                 : StringTable.GetString(62864));
 
@@ -103,8 +103,8 @@ namespace Cascade.Model
         private async void SendDeviceCommand(bool enable)
         {
             DeviceCommand command = new DeviceCommand();
-            command.DeviceAddress = StringTable.GetString(63286);
-            command.AppendCommandArgument(enable ? StringTable.GetString(63345) : StringTable.GetString(63244));
+            command.DeviceName = StringTable.GetString(63286);
+            command.Command = enable ? StringTable.GetString(63345) : StringTable.GetString(63244);
 
             DeviceResponse response = await SendCommandAndAwaitResponse(command, EmbeddedData.GetInt(58));
         }

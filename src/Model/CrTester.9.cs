@@ -16,7 +16,11 @@ namespace Cascade.Model
             SEND_OK = 0,
             CONFIG_SEND_ERROR = 1,
             START_SEND_ERROR = 2,
-            OTHER_ERROR = 3
+            OTHER_ERROR = 3,
+            NoControl = 4,
+            Busy = 5,
+            TestNotReady = 6,
+            NoError = SEND_OK
         }
 
         /// <summary>
@@ -37,7 +41,7 @@ namespace Cascade.Model
             }
             // Polling is switched off before the configuration is sent and only switched back on
             // after a successful start, so every failure return leaves polling off.
-            DevicePolling.SetActive(false);
+            IsDevicePollingEnabled = false;
             var confok = await SendTestconfigurationAsync(testconfig, false);
             {
                 if (!confok)
@@ -55,8 +59,8 @@ namespace Cascade.Model
                 dbg.Log("Sending Start Test Command");
 
                 // Waits up to 5000 for the reply; a null reply is treated as a failed start.
-                var devicerespons = await Communicator.SendCommandAsync(cmd, 5000);
-                if (devicerespons == null || devicerespons.ErrorCode != 0)
+                var devicerespons = await Communicator.SendCommandWaitForResultAsync(cmd, 5000);
+                if (devicerespons == null || devicerespons.Code != 0)
                 {
                     return CommandErrorResult.START_SEND_ERROR;
                 }
@@ -73,7 +77,7 @@ namespace Cascade.Model
             StartDeviceSession();
             PollingFrequency = flowRateLow;
             TestDoneAllowedToTrigger = true;
-            PollingActive = true;
+            IsDevicePollingEnabled = true;
             return CommandErrorResult.SEND_OK; 
         }
 
@@ -97,15 +101,15 @@ namespace Cascade.Model
                 cmd.Command = "RELEASE_FLOW_MEASUREMENT";
                 cmd.Action = "RELEASE";
 
-                var deviceResponse = await Communicator.SendCommandAsync(cmd, 5000);
-                if (deviceResponse == null || deviceResponse.ErrorCode != 0)
+                var deviceResponse = await Communicator.SendCommandWaitForResultAsync(cmd, 5000);
+                if (deviceResponse == null || deviceResponse.Code != 0)
                 {
                     return false;
                 }
             }
 
             // Polling is switched off only after a successful release.
-            DevicePolling.SetActive(false);
+            IsDevicePollingEnabled = false;
             StartDeviceSession();
             return true;
         }

@@ -87,7 +87,7 @@ namespace Cascade.Model
             ConnectionState = Communicator.ConnectionState;
             // The property setter already sent this notice, so listeners receive it twice per
             // change.
-            Notice.Send(NoticeTagsEnum.NoticeConnectionState, this);
+            OnStatusChanged();
 
             dbg.WriteLine("Device connection state changed to " + ConnectionState.ToString());
         }
@@ -99,7 +99,7 @@ namespace Cascade.Model
             {
                 // Sends the notice on every assignment, including when the value does not change.
                 connectionState = value;
-                Notice.Send(NoticeTagsEnum.NoticeConnectionState, this);
+                OnStatusChanged();
             }
         }
 
@@ -186,7 +186,7 @@ namespace Cascade.Model
         bool isConnected;
         public bool TestDoneAllowedToTrigger = true;
 
-        CrTesterState testState = CrTesterState.STATUS_IDLE;
+        CrTesterState testState = CrTesterState.Idle;
 
         private double currentPressurePwm = 0;
         private int currentPressure = 0;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
+using System.Threading.Tasks;
 using Cascade.Model.DeviceCommunication;
 using Cascade.ViewModel;
 
@@ -8,6 +9,10 @@ namespace Cascade.Model
 {
     public abstract class CrTesterBase : DevicePollerBase
     {
+        protected CrTesterBase(DeviceCommunicator communicator) : base(communicator)
+        {
+        }
+
         private int? _currentPulseCount;
         private EventHandler _statusChanged;
 
@@ -49,6 +54,11 @@ namespace Cascade.Model
                 } while (assumed != original);
             }
         }
+
+        /// <summary>
+        /// Sends the test sequence of the configuration to the tester.
+        /// </summary>
+        protected abstract Task<bool> StartTestInternalAsync(CrTestConfiguration config, bool useOxyBlade);
 
         protected virtual void OnStatusChanged()
         {

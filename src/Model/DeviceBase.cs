@@ -43,6 +43,15 @@ namespace Cascade.Model
             }
         }
 
+        /// <summary>
+        /// Logs this device's queries: the communicator gets the program's debug logger if it has
+        /// none.
+        /// </summary>
+        public void EnableQueryLogging()
+        {
+            if (_deviceCommunicator.Logger == null) _deviceCommunicator.Logger = DebugLogger.GetLogger();
+        }
+
         private void CoriFlowMeter_CommunicationTimeOut(object sender, System.EventArgs e)
         {
             this.FireCommunicationTimeoutEvent(null);

@@ -118,6 +118,14 @@ namespace Cascade.Model
         /// <summary>
         /// Get the JSON-formated string with this DeviceCommand.
         /// </summary>
+        public static class Enums
+        {
+            /// <summary>
+            /// The tester's injector channels, named in channel order.
+            /// </summary>
+            public enum InjectorNumber { One, Two, Three, Four }
+        }
+
         public string GetJson()
         {
             // An id of 0 is still written because only nulls are ignored.

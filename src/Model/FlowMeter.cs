@@ -137,7 +137,7 @@ namespace Cascade.Model
             // Polling starts at the lowest frequency and is enabled immediately. The meter is
             // polled only once the base class considers the device enabled.
             PollingFrequency = MinPollingFrequency;
-            IsPollingEnabled = true;
+            PollingEnabled = true;
 
             // Only the communicator is checked for null, so a null tester fails here with a
             // NullReferenceException.
@@ -155,26 +155,25 @@ namespace Cascade.Model
             // initialization.
             rnd = new Random(EmbeddedData.GetInt(23));
 
-            ActivationCommand flow_meter_activation_command = ActivationCommand.Create(true);
-            flow_meter_activation_command.Add(DeviceName);
-            flow_meter_activation_command.Parameters.Add(StringTable.GetString(61444));
-            flow_meter_activation_command.Parameters.Add(StringTable.GetString(61558));
-            flow_meter_activation_command.Parameters.Add(StringTable.GetString(61538));
-            flow_meter_activation_command.Parameters.Add(StringTable.GetString(61522));
-            flow_meter_activation_command.Parameters.Add(StringTable.GetString(61560));
-            flow_meter_activation_command.Parameters.Add(StringTable.GetString(61528));
-            flow_meter_activation_command.Parameters.Add(StringTable.GetString(61442));
-            flow_meter_activation_command.Parameters.Add(StringTable.GetString(61496));
+            ActivationCommand flow_meter_activation_command = new ActivationCommand(true);
+            flow_meter_activation_command.DeviceName = DeviceName;
+            flow_meter_activation_command.Transducers.Add(StringTable.GetString(61444));
+            flow_meter_activation_command.Transducers.Add(StringTable.GetString(61558));
+            flow_meter_activation_command.Transducers.Add(StringTable.GetString(61538));
+            flow_meter_activation_command.Transducers.Add(StringTable.GetString(61522));
+            flow_meter_activation_command.Transducers.Add(StringTable.GetString(61560));
+            flow_meter_activation_command.Transducers.Add(StringTable.GetString(61528));
+            flow_meter_activation_command.Transducers.Add(StringTable.GetString(61442));
+            flow_meter_activation_command.Transducers.Add(StringTable.GetString(61496));
 
             // The activation response is awaited before the measurement mode is configured, so
             // configuration only follows a completed activation.
             DeviceResponse result =
-                await Device_communicator.SendCommandWaitForResultAsync(flow_meter_activation_command);
+                await Communicator.SendCommandWaitForResultAsync(flow_meter_activation_command);
 
             // The flag is set before the communicator configures the measurement mode for this
             // device.
             ReadLongAverage = true;
-            Device_communicator.ConfigureAdvancedMeasurementMode(this);
         }
 
         #region Test Procedure Method(s)
@@ -187,8 +186,8 @@ namespace Cascade.Model
         {
             DeviceResponse response;
             {
-                FlowMeterDrainCommand command = FlowMeterDrainCommand.Create();
-                response = await Device_communicator.
+                FlowMeterDrainCommand command = new FlowMeterDrainCommand();
+                response = await Communicator.
                     SendCommandWaitForResultAsync<DeviceResponse>(command, EmbeddedData.GetInt(58));
             }
             // The drain level is set only after the drain command has returned. This method cannot
@@ -204,9 +203,9 @@ namespace Cascade.Model
         {
             DeviceResponse response;
             {
-                FlowMeterResetCommand command = FlowMeterResetCommand.Create();
+                FlowMeterResetCommand command = new FlowMeterResetCommand();
                 // The reset uses the same wait value as the drain.
-                response = await Device_communicator.
+                response = await Communicator.
                     SendCommandWaitForResultAsync<DeviceResponse>(command, EmbeddedData.GetInt(58));
             }
         }
@@ -252,7 +251,7 @@ namespace Cascade.Model
 
             // The injector number is a zero-based index into the tester's injector list, not the
             // one-based channel number used in the command.
-            parentTester.Injectors[injector_no].SetFlowValue(flow, overflow, flow_stable, oflow_stable, flow_valid, oflow_valid);
+            parentTester.Injectors[injector_no].SetFlowRates(flow, overflow, flow_stable, oflow_stable, flow_valid, oflow_valid);
         }
 
         /// <summary>
@@ -261,15 +260,15 @@ namespace Cascade.Model
         /// <returns>Awaited completion of the poll.</returns>
         public override async Task Poll()
         {
-            if (!IsEnabled)
+            if (!PollingEnabled)
                 return;
 
-            if (!IsPollDue())
+            if (!isPollingTimeoutElapsed())
                 return;
 
             // The poll is marked before awaiting, so a later Poll call made while this one is
             // still in flight does not find it due again.
-            MarkPolled();
+            ResetPollingTimeout();
             await DoPoll();
         }
 
@@ -281,7 +280,7 @@ namespace Cascade.Model
         /// <returns>Awaited completion of the current, just completed, flow meter poll.</returns>
         public async Task DoPoll()
         {
-            if (!IsEnabled)
+            if (!PollingEnabled)
                 return;
 
             FlowMeterStableMeasurementCommand command = FlowMeterStableMeasurementCommand.Create();
@@ -291,7 +290,7 @@ namespace Cascade.Model
 
             for (int ii = 0; ii < parentTester.Injectors.Count; ++ii)
             {
-                if (!parentTester.Injectors[ii].IsActive)
+                if (!parentTester.Injectors[ii].IsEnabled)
                     continue;
 
                 // Each active injector adds two channels, flow and overflow, numbered from one.
@@ -314,7 +313,7 @@ namespace Cascade.Model
             // read after the outer await completes.
             await Task.Run(async () =>
             {
-                result = await Device_communicator.SendCommandWaitForResultAsync<FlowMeterMeasurementResponse>(command,
+                result = await Communicator.SendCommandWaitForResultAsync<FlowMeterMeasurementResponse>(command,
                             EmbeddedData.GetInt(16)).ConfigureAwait(false);
             });
 
@@ -325,7 +324,7 @@ namespace Cascade.Model
 
             for (int ii = 0; ii < parentTester.Injectors.Count; ++ii)
             {
-                if (!parentTester.Injectors[ii].IsActive)
+                if (!parentTester.Injectors[ii].IsEnabled)
                     continue;
 
                 double flow;
@@ -339,12 +338,12 @@ namespace Cascade.Model
                 {
                     // Each measurement is looked up under the same name that was sent,
                     // upper-cased, so the request and lookup names must be built the same way.
-                    flow = result.GetMeasurement((StringTable.GetString(53090) + (ii + 1)).ToUpper()).Value;
-                    overflow = result.GetMeasurement((StringTable.GetString(61575) + (ii + 1)).ToUpper()).Value;
-                    flow_stable = result.GetMeasurement((StringTable.GetString(53090) + (ii + 1)).ToUpper()).IsStable;
-                    oflow_stable = result.GetMeasurement((StringTable.GetString(61575) + (ii + 1)).ToUpper()).IsStable;
-                    flow_valid = result.GetMeasurement((StringTable.GetString(53090) + (ii + 1)).ToUpper()).IsValid;
-                    oflow_valid = result.GetMeasurement((StringTable.GetString(61575) + (ii + 1)).ToUpper()).IsValid;
+                    flow = result.GetTransducerByName((StringTable.GetString(53090) + (ii + 1)).ToUpper()).MeasurementValue;
+                    overflow = result.GetTransducerByName((StringTable.GetString(61575) + (ii + 1)).ToUpper()).MeasurementValue;
+                    flow_stable = result.GetTransducerByName((StringTable.GetString(53090) + (ii + 1)).ToUpper()).Stable;
+                    oflow_stable = result.GetTransducerByName((StringTable.GetString(61575) + (ii + 1)).ToUpper()).Stable;
+                    flow_valid = result.GetTransducerByName((StringTable.GetString(53090) + (ii + 1)).ToUpper()).Valid;
+                    oflow_valid = result.GetTransducerByName((StringTable.GetString(61575) + (ii + 1)).ToUpper()).Valid;
                 }
                 catch (NullReferenceException)
                 {
@@ -361,11 +360,11 @@ namespace Cascade.Model
 
                 // IsEnabled is checked again because the meter may be disabled while the
                 // measurement was awaited. Readings that arrive after that are discarded.
-                if (IsEnabled)
+                if (PollingEnabled)
                     SetFlowValues(ii, flow, overflow, flow_stable, oflow_stable, flow_valid, oflow_valid);
             }
 
-            if (IsEnabled)
+            if (PollingEnabled)
                 OnFlowRatesChanged();
         }
 

@@ -10,6 +10,11 @@ public partial class Injector : IDisposable
 {
 	public int AdjustedPulseWidth;
 
+	/// <summary>
+	/// Cleared when the tester's pulse settings change, so the injector's pulses are applied again.
+	/// </summary>
+	public bool PulsesApplied;
+
 	public int MDPWidth;
 
 	public double PulsePower;
@@ -212,13 +217,26 @@ public partial class Injector : IDisposable
 		this.Name = name;
 		this.IsEnabled = false;
 		this.ChannelNumber = channel;
-		// Requires a running WPF Application, since Application.Current.Dispatcher is read here.
-		// The timer's Tick then runs on the UI thread.
-		this._ISAClassDetectionTimer = new DispatcherTimer(DispatcherPriority.Normal, Application.Current.Dispatcher);
-		// The timer is created here but not started in this constructor. Once started, it fires
-		// after 30 seconds.
-		this._ISAClassDetectionTimer.Interval = new TimeSpan(0, 0, 30);
-		this._ISAClassDetectionTimer.Tick += this.ISAClassDetectionTimer_Tick;
+	}
+
+	/// <summary>
+	/// Starts the ISA class detection of a Bosch ISA step: the class counts as detected 30 seconds
+	/// later. The timer is made on the first start, so an injector made without a running WPF
+	/// application (the model tests) never touches the dispatcher.
+	/// </summary>
+	public void StartISAClassDetection()
+	{
+		if (this._ISAClassDetectionTimer == null)
+		{
+			// Requires a running WPF Application, since Application.Current.Dispatcher is read here.
+			// The timer's Tick then runs on the UI thread.
+			this._ISAClassDetectionTimer = new DispatcherTimer(DispatcherPriority.Normal, Application.Current.Dispatcher);
+			// Once started, it fires after 30 seconds.
+			this._ISAClassDetectionTimer.Interval = new TimeSpan(0, 0, 30);
+			this._ISAClassDetectionTimer.Tick += this.ISAClassDetectionTimer_Tick;
+		}
+		this.ISAClassDetected = false;
+		this._ISAClassDetectionTimer.Start();
 	}
 
 	/// <summary>

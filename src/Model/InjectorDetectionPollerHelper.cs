@@ -42,7 +42,7 @@ namespace Cascade.Model
             PollingFrequency = 16;
             this.crTester = tester;
 
-            this.ApplyDeviceCommunicator(com);
+            this.Communicator = com;
         }
 
         #endregion
@@ -52,7 +52,7 @@ namespace Cascade.Model
         // Method to initialize 'DevicePoller'
         public async Task InitializeAsync()
         {
-            this.DeviceCommunicator.AddInitialDetectTask(this);
+            this.Communicator.RegisterPoller(this);
         }
 
         #endregion
@@ -64,16 +64,15 @@ namespace Cascade.Model
             // Step 1: Poll the hardware to test if the injectors are detected
             DeviceTransducersDetectedResponse detectedResponse;
             {
-                var command = new DeviceCommandPingTransducers();
-                // The cast throws if the queue returns any other response type.
-                detectedResponse = (DeviceTransducersDetectedResponse)await this.DeviceCommunicator.ExecuteCommandQueued(command);
+                var command = new DeviceCommand { DeviceName = CrTester.DeviceName, Command = "ping_transducers" };
+                detectedResponse = await this.Communicator.SendCommandWaitForResultAsync<DeviceTransducersDetectedResponse>(command);
             }
 
             // Step 2: Check for differences from the existing set of detected injectors
             bool differenceFound;
             {
-                var detectedList = detectedResponse.InjectorList;
-                var existingList = crTester.TestPlan.BridelixTest.OrderedInjectorList;
+                var detectedList = detectedResponse.Transducers;
+                var existingList = crTester.Injectors.Where(i => i.IsEnabled).ToList();
                 // An empty plan counts as a difference, so the first poll always fills the plan,
                 // starts the session and raises Detected, even when the bench reports no
                 // injectors.
@@ -89,7 +88,7 @@ namespace Cascade.Model
                     // plan unchanged, and when the detected list is empty no difference is found.
                     foreach (var detectedInjector in detectedList)
                     {
-                        if (existingList.Exists(i => i.SetupUuid == detectedInjector.SetupUuid)) continue;
+                        if (existingList.Exists(i => i.Name == detectedInjector)) continue;
                         differenceFound = true;
                         break;
                     }
@@ -99,18 +98,11 @@ namespace Cascade.Model
             // Step 3: If the injector detection differs from the currently-detected set, then update the UI
             if (differenceFound)
             {
-                // Both lists are cleared and refilled from the same response so they hold the same
-                // injectors in the same order.
-                crTester.TestPlan.InjectorList.Clear();
-                crTester.TestPlan.BridelixTest.OrderedInjectorList.Clear();
-                foreach (var injector in detectedResponse.InjectorList)
+                // The tester's injectors are enabled as the response lists them.
+                foreach (var injector in crTester.Injectors)
                 {
-                    crTester.TestPlan.InjectorList.Add(injector);
-                    crTester.TestPlan.BridelixTest.OrderedInjectorList.Add(injector);
+                    injector.IsEnabled = detectedResponse.Transducers.Contains(injector.Name);
                 }
-
-                // The session is started on every detected change, not just the first one.
-                crTester.CrSession.Start();
 
                 RaiseDetected();
             }

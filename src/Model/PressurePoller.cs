@@ -23,29 +23,28 @@ namespace Cascade.Model
 
         public PressurePoller(DeviceCommunication.DeviceCommunicator com) : base(com)
         {
-            DoReset = true;
             // Starts at the minimum frequency.
             PollingFrequency = MinPollingfrequency;
         }
 
         public async Task InitializeAsync()
         {
-            Device.CloseConnection(this);
+            Communicator.UnregisterPoller(this);
         }
 
         public override async Task Poll()
         {
             // When polling is off, this returns without sending a request or raising any
             // notification.
-            if (!IsPolling)
+            if (!PollingEnabled)
                 return;
 
             DeviceCommand com = new DeviceCommand();
-            com.ID = DevicePollingIDs.PressurePollingID;
-            com.Name = DevicePollingIDs.PressurePollingName;
+            com.DeviceName = CrTester.DeviceName;
+            com.Command = "pressure";
             // Waits up to 500 for the reply. A null reply leaves the previous current and target
             // pressures unchanged.
-            PressureResponse r = await Device.SendCommandWaitForResultAsync<PressureResponse>(com, 500);
+            PressureResponse r = await Communicator.SendCommandWaitForResultAsync<PressureResponse>(com, 500);
             if (r != null)
             {
                 CurrentPressure = r.CurrentPressure;
@@ -53,8 +52,7 @@ namespace Cascade.Model
             }
             // Both notifications fire even when no reply arrived, so the polling base sees every
             // poll finish.
-            OnPollCompleted();
-            OnPolled();
+            OnPressureChanged();
         }
     }
 }

@@ -13,6 +13,15 @@ namespace Cascade.Model.DeviceCommunication
          this.SetPiezoMode();
       }
 
+      /// <summary>
+      /// Names the command as the piezo pulse data of the test sequence.
+      /// </summary>
+      private void SetPiezoMode()
+      {
+         Command = CrTesterSetTestSequenceDataCommand.CommandName;
+         Action = "piezo";
+      }
+
       [JsonProperty("piezo_measure_delay")]
       public int PiezoMeasureDelay { get; set; }
 

@@ -12,6 +12,15 @@ namespace Cascade.Model.DeviceCommunication
          this.SetSecondCoilMode();
       }
 
+      /// <summary>
+      /// Names the command as the second-coil pulse data of the test sequence.
+      /// </summary>
+      private void SetSecondCoilMode()
+      {
+         Command = CrTesterSetTestSequenceDataCommand.CommandName;
+         Action = "second_coil";
+      }
+
       [JsonProperty("second_coil_boost_current")]
       public double SecondCoilBoostCurrent { get; set; }
 

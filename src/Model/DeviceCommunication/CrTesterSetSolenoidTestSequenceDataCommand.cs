@@ -13,6 +13,15 @@ namespace Cascade.Model.DeviceCommunication
          this.SetSolenoidMode();
       }
 
+      /// <summary>
+      /// Names the command as the solenoid pulse data of the test sequence.
+      /// </summary>
+      private void SetSolenoidMode()
+      {
+         Command = CrTesterSetTestSequenceDataCommand.CommandName;
+         Action = "solenoid";
+      }
+
       [JsonProperty("boost_pulse_voltage")]
       public double BoostPulseVoltage { get; set; }
 

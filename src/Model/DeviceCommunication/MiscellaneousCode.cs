@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 
 namespace Cascade.Model.DeviceCommunication
 {
@@ -9,6 +10,12 @@ namespace Cascade.Model.DeviceCommunication
     /// </summary>
     public class CrTesterSetTestSequenceDataCommand : DeviceCommand
     {
+        /// <summary>
+        /// The command that carries the test sequence, and with an action the pulse data of its
+        /// pulse type.
+        /// </summary>
+        public const string CommandName = "set_test_sequence_data";
+
         private double _motor_frequency;
         private uint _pump_volume_pwm;
         /// <summary>
@@ -181,5 +188,114 @@ namespace Cascade.Model.DeviceCommunication
         /// than a snake_case name like its sibling "device".
         /// </summary>
         public List<string> Transducers { get; set; }
+    }
+}
+
+namespace Cascade.Model.DeviceCommunication
+{
+    /// <summary>
+    /// A test-sequence command of the tester: it is sent once, and succeeds when the tester
+    /// answers it with no error code.
+    /// </summary>
+    public class CrTesterSequenceCommand : DeviceCommand
+    {
+        protected CrTesterSequenceCommand(string command)
+        {
+            DeviceName = CrTester.DeviceName;
+            Command = command;
+        }
+
+        protected static async Task<bool> Send(CrTester tester, DeviceCommand command)
+        {
+            DeviceResponse response = await tester.Communicator.SendCommandWaitForResultAsync(command, EmbeddedData.GetInt(105));
+            return response != null && response.Code == 0;
+        }
+    }
+
+    public class StartTestCommand : CrTesterSequenceCommand
+    {
+        public StartTestCommand(CrTestConfiguration configuration) : base(CrTester.StartSequenceCommandName) { }
+
+        public async Task<CrTester.CommandErrorResult> OneShot(CrTester tester)
+            => await Send(tester, this) ? CrTester.CommandErrorResult.SEND_OK : CrTester.CommandErrorResult.START_SEND_ERROR;
+    }
+
+    public class PauseTestCommand : CrTesterSequenceCommand
+    {
+        public PauseTestCommand() : base(CrTester.PauseSequenceCommandName) { }
+    }
+
+    public class InjectorNextCommand : CrTesterSequenceCommand
+    {
+        private InjectorNextCommand() : base(CrTester.SelectNextInjectorCommandName) { }
+
+        public static Task<bool> OneShot(CrTester tester) => Send(tester, new InjectorNextCommand());
+    }
+
+    /// <summary>
+    /// Ends the running test sequence.
+    /// </summary>
+    public class FinishLoopCommand : CrTesterSequenceCommand
+    {
+        private FinishLoopCommand() : base(CrTester.StopSequenceCommandName) { }
+
+        public static Task<bool> OneShot(CrTester tester) => Send(tester, new FinishLoopCommand());
+    }
+
+    /// <summary>
+    /// Ends the measuring loop of the components (flow meter) after the sequence stopped.
+    /// </summary>
+    public class StopComponentFinishLoopCommand : CrTesterSequenceCommand
+    {
+        private StopComponentFinishLoopCommand() : base(CrTester.StopSequenceCommandName) { Action = "components"; }
+
+        public static Task<bool> OneShot(CrTester tester) => Send(tester, new StopComponentFinishLoopCommand());
+    }
+
+    public class HPPumpRPMSetCommand : CrTesterSequenceCommand
+    {
+        private HPPumpRPMSetCommand() : base("pump_rpm") { }
+
+        public static Task<bool> OneShot(CrTester tester, int rpm) => Send(tester, new HPPumpRPMSetCommand { Parameter = rpm.ToString(System.Globalization.CultureInfo.InvariantCulture) });
+    }
+
+    public class VacuumPumpSetStateCommand : CrTesterSequenceCommand
+    {
+        private VacuumPumpSetStateCommand() : base("vacuum_pump") { }
+
+        public static Task<bool> OneShot(CrTester tester, int state) => Send(tester, new VacuumPumpSetStateCommand { Parameter = state.ToString(System.Globalization.CultureInfo.InvariantCulture) });
+    }
+
+    /// <summary>
+    /// The flow meter's stable (averaged) measurement of the listed transducers.
+    /// </summary>
+    public class FlowMeterStableMeasurementCommand : FlowMeterSingleMeasurementCommand
+    {
+        public static FlowMeterStableMeasurementCommand Create()
+            => new FlowMeterStableMeasurementCommand { DeviceName = FlowMeter.DeviceName, Command = FlowMeter.StableMeasurementCommandName, Transducers = new List<string>() };
+
+        [JsonIgnore]
+        public System.Threading.ExecutionContext Context { get; set; }
+
+        [JsonIgnore]
+        public List<string> Parameters => Transducers;
+
+        [JsonProperty("average")]
+        public int AverageMode { get; set; }
+    }
+}
+
+namespace Cascade.Model.DeviceCommunication
+{
+    /// <summary>
+    /// The tester's rail pressure: the current value and the one it regulates to.
+    /// </summary>
+    public class PressureResponse : DeviceResponse
+    {
+        [JsonProperty("pressure")]
+        public int CurrentPressure { get; set; }
+
+        [JsonProperty("target_pressure")]
+        public int TargetPressure { get; set; }
     }
 }

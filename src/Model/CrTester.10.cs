@@ -1,0 +1,463 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using Cascade.Model.DeviceCommunication;
+using Cascade.Model.Testplans;
+
+namespace Cascade.Model
+{
+    /// <summary>
+    /// The tester's construction, its test-sequence upload and the run of a test plan on the
+    /// injectors present: each step is sent, run until the tester reports it done, and its result
+    /// recorded.
+    /// </summary>
+    public partial class CrTester : CrTesterBase, ICrTestHost, IDevicePoller
+    {
+        /// <summary>
+        /// Colours of the four injector channels, in channel order.
+        /// </summary>
+        private static readonly string[] InjectorColors = { "Red", "Green", "Blue", "Orange" };
+
+        public double MaxPollingFrequency = EmbeddedData.GetDouble(39);
+        public double MinPollingFrequency = EmbeddedData.GetDouble(16);
+        public bool LogFlowMeterCommunication;
+        public bool LogThermoControllerCommunication;
+
+        public CrTester(DeviceCommunicator communicator) : base(communicator)
+        {
+            dbg = DebugLogger.GetLogger();
+            Injectors = nameList.Select((name, i) => new Injector(name, InjectorColors[i], i + 1)).ToList();
+            FlowMeter = new FlowMeter(communicator, this);
+            ThermoController = new ThermoController(communicator);
+            pressurePoller = new PressurePoller(communicator);
+            MeasurementDevice = new CrDeviceBMA(communicator);
+            communicator.ConnectionStatusChanged += OnConnectionStateChanged;
+            flowRateLow = MinPollingFrequency;
+            flowRateHigh = MaxPollingFrequency;
+        }
+
+        /// <summary>
+        /// The device that switches the high-pressure pump.
+        /// </summary>
+        public DeviceBase MeasurementDevice { get; private set; }
+
+        /// <summary>
+        /// Address of the flow rate meter the pump is switched for.
+        /// </summary>
+        public string FRMAddress => FlowMeter.DeviceName;
+
+        /// <summary>
+        /// The host whose test plan runs; the tester hosts its own run.
+        /// </summary>
+        private CrTester Main => this;
+
+        /// <summary>
+        /// The tester as the commands' control handle.
+        /// </summary>
+        public CrTester Hhnfc => this;
+
+        /// <summary>
+        /// True while the link to the tester is up, so commands may be sent.
+        /// </summary>
+        public bool IsInControl => Communicator.ConnectionState == ConnectionStateEnum.CONNECTED;
+
+        public bool IsConnected => IsInControl;
+
+        public bool IsTestActive { get; private set; }
+
+        /// <summary>
+        /// Pulse time the operator asked for; a positive value with the run flag keeps the current
+        /// sequence running.
+        /// </summary>
+        public double RequestedPulseTime { get; set; }
+
+        /// <summary>
+        /// The kind of test the tester runs now; the pulse-width search waits for its own kind.
+        /// </summary>
+        public int TestType { get; set; }
+
+        /// <summary>
+        /// Emits the run's messages to the debug log.
+        /// </summary>
+        public CrTesterMessages Himcg => new CrTesterMessages(dbg);
+
+        /// <summary>
+        /// The injectors counted in a run, and those of them whose pulses are being measured.
+        /// </summary>
+        private IEnumerable<Injector> CountedStarts => Injectors;
+        private IEnumerable<Injector> CountedStartsAreBeingMeasured => Injectors.Where(i => i.IsTestRunning);
+
+        private IEnumerable<Injector> GetAttachedInjectors() => Injectors.Where(i => i.IsEnabled);
+
+        private void RaiseInjectorPiezoChargesChanged(Injector injector)
+        {
+            EventHandler handler = injectorSelectedHandler;
+            if (handler != null)
+                handler(injector, EventArgs.Empty);
+        }
+
+        private Task<DeviceResponse> SendCommandAndAwaitResponse(DeviceCommand command, int timeout)
+            => Communicator.SendCommandWaitForResultAsync(command, timeout);
+
+        private void ResetTestState()
+        {
+            TestState = CrTesterState.Idle;
+            CurrentPulseCount = null;
+            ClearMeasurementResults();
+        }
+
+        private void StartDeviceSession() => OnStatusChanged();
+
+        private void SetCorrectionConfigMode(int mode) => TestType = mode;
+
+        private Task<bool> SendTestconfigurationAsync(CrTestConfiguration config, bool useOxyBlade)
+            => UploadTestSequenceAsync(config, GetTestSettingProperties(), useOxyBlade);
+
+        /// <summary>
+        /// The configuration's writable settings, each sent under the same name in the test
+        /// sequence commands.
+        /// </summary>
+        private List<PropertyInfo> GetTestSettingProperties()
+            => typeof(CrTestConfiguration).GetProperties().Where(p => p.CanWrite).ToList();
+
+        /// <summary>
+        /// Sends the test sequence and the pulse data of the configuration's pulse type: each
+        /// listed setting goes out under the command property of the same name.
+        /// </summary>
+        private async Task<bool> UploadTestSequenceAsync(CrTestConfiguration config, List<PropertyInfo> properties, bool useOxyBlade)
+        {
+            testConfiguration = config;
+            var sequence = new CrTesterSetTestSequenceDataCommand { DeviceName = BaseDeviceName, Command = CrTesterSetTestSequenceDataCommand.CommandName };
+            DeviceCommand pulses;
+            if (config.PulseType.ToString().Contains("PIEZO"))
+                pulses = new CrTesterSetPiezoTestSequenceDataCommand();
+            else if (config.PulseType == CrPulseProfileType.PULSE_TYPE_BOSCH_TWO_COIL)
+                pulses = new CrTesterSetSecondCoilTestSequenceDataCommand();
+            else
+                pulses = new CrTesterSetSolenoidTestSequenceDataCommand();
+            pulses.DeviceName = BaseDeviceName;
+            foreach (DeviceCommand command in new[] { sequence, pulses })
+            {
+                foreach (PropertyInfo property in properties)
+                {
+                    PropertyInfo target = command.GetType().GetProperty(property.Name);
+                    if (target != null && target.CanWrite && target.DeclaringType != typeof(DeviceCommand))
+                        target.SetValue(command, Convert.ChangeType(property.GetValue(config), target.PropertyType));
+                }
+                DeviceResponse response = await Communicator.SendCommandWaitForResultAsync(command, EmbeddedData.GetInt(105));
+                if (response == null || response.Code != 0)
+                    return false;
+            }
+            foreach (Injector injector in Injectors)
+                injector.PulsesApplied = true;
+            return true;
+        }
+
+        #region Test plan run
+
+        private CrTestPlan testPlan;
+        private int currentStepIndex;
+        private TaskCompletionSource<bool> stepDone;
+        private bool stopRequested;
+
+        /// <summary>
+        /// The plan that runs on the injectors; setting it goes back to its first step.
+        /// </summary>
+        public CrTestPlan TestPlan
+        {
+            get { return testPlan; }
+            set { testPlan = value; currentStepIndex = 0; }
+        }
+
+        public int CurrentStepIndex => currentStepIndex;
+
+        public CrTestPlanStep CurrentStep => testPlan?.Steps?.ElementAtOrDefault(currentStepIndex);
+
+        /// <summary>
+        /// True once a run was stopped, until the next one starts.
+        /// </summary>
+        public bool IsStopped { get; private set; }
+
+        /// <summary>
+        /// Goes to the previous step; the first step stays.
+        /// </summary>
+        public void PreviousStep()
+        {
+            if (currentStepIndex > 0) currentStepIndex--;
+        }
+
+        /// <summary>
+        /// Goes to the next step; the last step stays.
+        /// </summary>
+        public void NextStep()
+        {
+            if (testPlan?.Steps != null && currentStepIndex + 1 < testPlan.Steps.Count) currentStepIndex++;
+        }
+
+        /// <summary>
+        /// The test configuration a step runs with: the module's configuration with the step's
+        /// pressure, pulses and pulse profile.
+        /// </summary>
+        public CrTestConfiguration GetStepConfiguration(CrTestPlanStep step, CrTestConfiguration baseConfiguration)
+        {
+            CrTestConfiguration config = baseConfiguration.ShallowCopy();
+            config.SequencePressure = step.Pressure;
+            config.PulseWidth = step.PulseWidth;
+            config.PulseRepetitionRate = step.PulsesPerMinute;
+            config.PulseTotalCount = step.MaxCycleCount;
+            config.PreparePulseCount = step.PreparePulseCount;
+            config.IsMeasuring = step is CrTestPlanStepMeasure;
+            if (step.PulseProfile != null)
+                config.PulseType = step.PulseProfile.PulseProfileType;
+            return config;
+        }
+
+        /// <summary>
+        /// Runs the plan from its current step to its end on the injectors present: each step is
+        /// sent and started, and its result recorded when the tester reports it done. A stop ends
+        /// the run after the running step. Returns false when a step could not be started.
+        /// </summary>
+        public async Task<bool> RunTestPlanAsync(CrTestConfiguration baseConfiguration)
+        {
+            stopRequested = false;
+            IsStopped = false;
+            ActiveInjector = GetAttachedInjectors().FirstOrDefault();
+            IsDevicePollingEnabled = true;
+            while (!stopRequested && CurrentStep != null)
+            {
+                if (!await RunStepAsync(CurrentStep, GetStepConfiguration(CurrentStep, baseConfiguration)))
+                    return false;
+                if (stopRequested || currentStepIndex + 1 >= testPlan.Steps.Count)
+                    break;
+                currentStepIndex++;
+            }
+            return !stopRequested;
+        }
+
+        /// <summary>
+        /// Runs one step and waits until its result is recorded or the run is stopped.
+        /// </summary>
+        public async Task<bool> RunStepAsync(CrTestPlanStep step, CrTestConfiguration config)
+        {
+            stepDone = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            TestDoneAllowedToTrigger = true;
+            if (step is CrTestPlanStepBoschISA)
+                foreach (Injector injector in GetAttachedInjectors())
+                    injector.StartISAClassDetection();
+            if (await SendTestConfigurationCommandAsync(config, false) != CommandErrorResult.SEND_OK)
+                return false;
+            return await stepDone.Task;
+        }
+
+        /// <summary>
+        /// The tester reported the running test done: the step's result is recorded, the test-done
+        /// trigger is spent and the listeners are told.
+        /// </summary>
+        private async Task CompleteTestAsync()
+        {
+            TestDoneAllowedToTrigger = false;
+            IsTestRunning = false;
+            IsTestActive = false;
+            if (CurrentStep != null && !stopRequested)
+                RecordStepResult(CurrentStep);
+            await OnTestDone();
+            stepDone?.TrySetResult(!stopRequested);
+        }
+
+        /// <summary>
+        /// Records the step's measurement on each injector present: a measuring step gets one
+        /// result with a channel per injector, in bounds when the flow and overflow lie within the
+        /// step's tolerances; a temperature check compares the flow temperature with the step's
+        /// limits. Every step kind keeps whether it passed.
+        /// </summary>
+        public void RecordStepResult(CrTestPlanStep step)
+        {
+            var result = new CrTestPlanStepResult { Channels = new List<FlowChannelMeasurementResult>() };
+            foreach (Injector injector in GetAttachedInjectors())
+            {
+                double flow = injector.FlowRate ?? 0, overflow = injector.OverflowRate ?? 0;
+                result.Channels.Add(new FlowChannelMeasurementResult
+                {
+                    ChannelNumber = injector.ChannelNumber,
+                    InjectorName = injector.Name,
+                    IsVisible = true,
+                    FlowRate = flow,
+                    OverflowRate = overflow,
+                    ResponseTime = injector.ResponseTime ?? 0,
+                    RealPressure = injector.RealPressure ?? step.Pressure,
+                    DetectedPulseWidth = injector.AdjustedPulseWidth != 0 ? injector.AdjustedPulseWidth : step.PulseWidth,
+                    HasResult = true,
+                    FlowRateInBounds = !step.IsFlowMeasurementActive || Math.Abs(flow - step.FlowRate) <= step.FlowTolerance,
+                    OverflowRateInBounds = !step.IsOverFlowMeasurementActive || Math.Abs(overflow - step.OverFlowRate) <= step.OverFlowTolerance,
+                });
+            }
+            if (step is CrTestPlanStepTemperatureCheck)
+                step.Passed = ThermoController.FlowTemperature >= step.Temperature_Min && ThermoController.FlowTemperature <= step.Temperature_Max;
+            else
+                step.Passed = result.Channels.All(c => c.FlowRateInBounds && c.OverflowRateInBounds);
+            if (step is CrTestPlanStepMeasure measure)
+            {
+                if (measure.Results == null) measure.Results = new ResultsList();
+                measure.Results.AddNext(result);
+            }
+        }
+
+        /// <summary>
+        /// Stops the running test and the plan run: the tester is told to stop and goes back to
+        /// idle.
+        /// </summary>
+        public async Task<bool> StopTestPlanAsync()
+        {
+            stopRequested = true;
+            IsStopped = true;
+            bool stopped = await StopTestAsync();
+            TestDoneAllowedToTrigger = false;
+            IsTestRunning = false;
+            IsTestActive = false;
+            stepDone?.TrySetResult(false);
+            return stopped;
+        }
+
+        /// <summary>
+        /// Runs the pulse-width search of a step: the flow calibrator moves the pulse width, each
+        /// width is run on the tester, until the active injector's flow meets the step's nominal
+        /// flow. Returns the width found.
+        /// </summary>
+        public async Task<int> RunPulseWidthSearchAsync(CrTestPlanStep step, CrTestConfiguration config, CancellationToken cancellationToken)
+        {
+            var calibrator = new FlowCalibrator(this);
+            calibrator.TestFinished += async (s, e) =>
+            {
+                config.PulseWidth = calibrator.pulseWidth;
+                FlowMeter.IsDevicePollingEnabled = false;
+                ActiveInjector.ClearFlows();
+                await SendTestConfigurationCommandAsync(config, false);
+            };
+            ActiveInjector = GetAttachedInjectors().FirstOrDefault();
+            IsDevicePollingEnabled = true;
+            TestType = EmbeddedData.GetInt(55);
+            await calibrator.RunStepAsync(config.PulseWidth, step, cancellationToken);
+            while (calibrator.TestActive && !cancellationToken.IsCancellationRequested)
+                await Task.Delay(EmbeddedData.GetInt(58));
+            return ActiveInjector.AdjustedPulseWidth;
+        }
+
+        /// <summary>
+        /// Clears the flows the injectors hold, so the next measurement starts from nothing.
+        /// </summary>
+        public void ResetFlowMeasurement()
+        {
+            foreach (Injector injector in Injectors)
+                injector.ClearFlows();
+        }
+
+        #endregion Test plan run
+    }
+
+    /// <summary>
+    /// Writes the tester's run messages to its debug log.
+    /// </summary>
+    public class CrTesterMessages
+    {
+        private readonly DebugLogger log;
+
+        public CrTesterMessages(DebugLogger log) { this.log = log; }
+
+        public void EmitMessageByParameters(Parameter parameter) => log?.Info(parameter.ToString());
+    }
+
+    public enum ParameterType { PSettingsTest }
+
+    public enum StepTestType { Blank }
+
+    /// <summary>
+    /// A run message: its kind, the step's test type, a value, its unit and a text.
+    /// </summary>
+    public class Parameter
+    {
+        private readonly ParameterType type;
+        private readonly StepTestType testType;
+        private readonly double value;
+        private readonly string unit;
+        private readonly string text;
+
+        public Parameter(ParameterType type, StepTestType testType, double value, string unit, string text)
+        {
+            this.type = type;
+            this.testType = testType;
+            this.value = value;
+            this.unit = unit;
+            this.text = text;
+        }
+
+        public override string ToString() => type + " " + testType + " " + value + unit + " " + text;
+    }
+
+    public enum LogOption { Red }
+
+    /// <summary>
+    /// Prints the tester's set-up lines to the debug log.
+    /// </summary>
+    public static class Printf
+    {
+        public const string ParameterNone = "";
+
+        public static void PrintLine(string text) => DebugLogger.GetLogger().Info(text);
+
+        public static void PrintLine(string text, LogOption option) => DebugLogger.GetLogger().Error(text);
+    }
+
+    /// <summary>
+    /// Switches the high-pressure pump of the bench.
+    /// </summary>
+    public class CrDeviceBMA : DeviceBase
+    {
+        public CrDeviceBMA(DeviceCommunicator communicator)
+        {
+            Communicator = communicator;
+        }
+
+        public async Task SetHPPumpState(bool state, string flowMeterAddress, CrTestConfiguration config)
+        {
+            var command = new DeviceCommand { DeviceName = Communicator.Product?.BaseDeviceName, Command = "pump", Parameter = state ? "on" : "off" };
+            await Communicator.SendCommandWaitForResultAsync(command, EmbeddedData.GetInt(58));
+        }
+    }
+}
+
+namespace Cascade.Model
+{
+    /// <summary>
+    /// Warns in the log when the drive the results are written to runs short of space.
+    /// </summary>
+    public static class HardDriveSpaceIndicator
+    {
+        public static Task CheckDriveSpace()
+        {
+            var drive = new System.IO.DriveInfo(System.IO.Path.GetPathRoot(AppDomain.CurrentDomain.BaseDirectory));
+            if (drive.IsReady && drive.AvailableFreeSpace < (long)EmbeddedData.GetInt(96) * 1024 * 1024)
+                DebugLogger.GetLogger().Error("Low disk space on " + drive.Name);
+            return Task.CompletedTask;
+        }
+    }
+}
+
+namespace Cascade.Model.Testplans
+{
+    /// <summary>
+    /// The heating-up plan; it writes no results, so the tester skips its disk space check.
+    /// </summary>
+    public class HeatenTestPlan : CrTestPlan
+    {
+    }
+
+    /// <summary>
+    /// The tip (spray) plan; it writes no results, so the tester skips its disk space check.
+    /// </summary>
+    public class SpitzenTestPlan : CrTestPlan
+    {
+    }
+}
