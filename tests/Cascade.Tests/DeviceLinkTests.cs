@@ -9,6 +9,15 @@ using Xunit;
 namespace Cascade.Tests
 {
     /// <summary>
+    /// The link's reply times are the stand-in's short ones, so the tests that use the tester
+    /// stand-in run on their own.
+    /// </summary>
+    [CollectionDefinition("Tester device", DisableParallelization = true)]
+    public class DeviceLinkCollection
+    {
+    }
+
+    /// <summary>
     /// The device link against the tester stand-in (stubs/TesterDevice) over a pseudo-terminal.
     /// </summary>
     [Collection("Tester device")]
