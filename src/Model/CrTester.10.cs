@@ -224,8 +224,7 @@ namespace Cascade.Model
         {
             stopRequested = false;
             IsStopped = false;
-            ActiveInjector = GetAttachedInjectors().FirstOrDefault();
-            IsDevicePollingEnabled = true;
+            await FindInjectorsPresentAsync();
             while (!stopRequested && CurrentStep != null)
             {
                 if (!await RunStepAsync(CurrentStep, GetStepConfiguration(CurrentStep, baseConfiguration)))
@@ -235,6 +234,17 @@ namespace Cascade.Model
                 currentStepIndex++;
             }
             return !stopRequested;
+        }
+
+        /// <summary>
+        /// Reads the tester's status once, so the injectors it reports present are enabled, makes
+        /// the first of them the active one, and polls the tester from then on.
+        /// </summary>
+        private async Task FindInjectorsPresentAsync()
+        {
+            await LocalReadStatusCallback(null);
+            ActiveInjector = GetAttachedInjectors().FirstOrDefault();
+            IsDevicePollingEnabled = true;
         }
 
         /// <summary>
@@ -336,8 +346,7 @@ namespace Cascade.Model
                 ActiveInjector.ClearFlows();
                 await SendTestConfigurationCommandAsync(config, false);
             };
-            ActiveInjector = GetAttachedInjectors().FirstOrDefault();
-            IsDevicePollingEnabled = true;
+            await FindInjectorsPresentAsync();
             TestType = EmbeddedData.GetInt(55);
             await calibrator.RunStepAsync(config.PulseWidth, step, cancellationToken);
             while (calibrator.TestActive && !cancellationToken.IsCancellationRequested)

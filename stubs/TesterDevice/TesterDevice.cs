@@ -4,6 +4,10 @@
 // parses replies: the reply's JSON and a carriage return, NUL-padded to 16-byte blocks, each block
 // enciphered on its own with the program's cipher set-up (AesSetup). Replies are computed from its
 // own small state: power, pump, flow totals that grow while the pump runs, EEPROM settings.
+// It runs the test sequence the CR tester sends: it keeps the sequence's pulse width, goes through
+// the sequence states on each test status read (running, main pulses, done) with its injectors
+// present, and its flow meter reads each present injector's flow as the pulse width times
+// FlowPerPulseWidth; stop, pause and next injector change that state.
 // It is also the licence store: it reports its unique code, holds no licence and refuses every
 // licence written to it, always.
 // A command it does not know gets an error code. The tests compile it in and start it with
@@ -53,6 +57,20 @@ internal sealed class TesterDevice : IDisposable
     public readonly List<string> Commands = new List<string>();
     public readonly string UniqueCode = Guid.NewGuid().ToString("N").Substring(0, 16).ToUpperInvariant();
     public readonly List<string> LicensesRefused = new List<string>();
+
+    // The CR tester's test sequence: its four injector channels, how many are present, the
+    // sequence's pulse width, the sequence state (CrTesterState's numbers) and the status reads
+    // the main pulses last.
+    public static readonly string[] InjectorNames = { "One", "Two", "Three", "Four" };
+    public int InjectorsPresent = 2;
+    public double FlowPerPulseWidth = 0.05;
+    public int MainPulseReads = 3;
+    public int PulseWidth;
+    public int TesterState;
+    public int ActiveInjector;
+    public int PulseCount;
+    public readonly List<int> PulseWidthsRun = new List<int>();
+    private int mainPulseReadsLeft;
 
     public string PortName { get; }
 
@@ -149,8 +167,26 @@ internal sealed class TesterDevice : IDisposable
         {
             reply["unit"] = 0;
             reply["transducers"] = new JArray(((JArray)request["transducers"] ?? new JArray()).Select(t =>
-                new JObject { ["sensor"] = t, ["measurement"] = FlowTotal, ["stable"] = command == "stable", ["valid"] = PowerOn }));
+                new JObject { ["sensor"] = t, ["measurement"] = Measurement((string)t), ["stable"] = command == "stable", ["valid"] = PowerOn || InjectorFlow((string)t) != null }));
         }
+        else if (command == "set_test_sequence_data")
+        {
+            if (action == null) PulseWidth = (int)request["pulse_width"];
+        }
+        else if (command == "TEST_COMMAND" || command == "start_test_sequence" || command == StringTable.GetString(62858) || command == StringTable.GetString(62864))
+        {
+            TesterState = 1;
+            mainPulseReadsLeft = MainPulseReads;
+            lock (PulseWidthsRun) PulseWidthsRun.Add(PulseWidth);
+        }
+        else if (command == "Status" && action == "ReadTestStatus")
+            TestStatus(reply);
+        else if (command == "stop_test_sequence")
+            TesterState = 0;
+        else if (command == "pause_test_sequence")
+            TesterState = 9;
+        else if (command == "select_next_injector")
+            ActiveInjector = (ActiveInjector + 1) % InjectorsPresent;
         else if (command == "FMDrain" || command == "FMReset")
             FlowTotal = 0;
         else if (command == StringTable.GetString(12257))
@@ -192,4 +228,46 @@ internal sealed class TesterDevice : IDisposable
             reply["code"] = UnknownCommandCode;
         return reply;
     }
+
+    /// <summary>
+    /// A test status read: the sequence goes from running to its main pulses, which last
+    /// MainPulseReads reads, then to done and back to idle; each present injector is listed.
+    /// </summary>
+    private void TestStatus(JObject reply)
+    {
+        if (TesterState == 1) TesterState = 7;
+        else if (TesterState == 7 && --mainPulseReadsLeft <= 0) TesterState = 10;
+        else if (TesterState == 10) TesterState = 0;
+        bool running = TesterState == 7;
+        if (running) PulseCount += 10;
+        reply["cr_tester_state"] = TesterState;
+        reply["current_count"] = PulseCount;
+        reply["current_pwm"] = PumpOn ? 50.0 : 0.0;
+        reply["transducers"] = new JArray(InjectorNames.Take(InjectorsPresent).Select(name => new JObject
+        {
+            ["injector_name"] = name,
+            ["is_detected"] = true,
+            ["is_active"] = running,
+            ["test_state"] = running ? 1 : 0,
+            ["response_time"] = 250,
+            ["pulse_count"] = PulseCount,
+            ["resistance"] = 0.4,
+        }));
+    }
+
+    // The flow meter's reading of a present injector's flow (or overflow) sensor: the names the
+    // program asks for are the flow and overflow prefixes with the channel number.
+    private double? InjectorFlow(string sensor)
+    {
+        foreach (var prefix in new[] { StringTable.GetString(53090), StringTable.GetString(61575) })
+        {
+            if (sensor == null || !sensor.StartsWith(prefix, StringComparison.OrdinalIgnoreCase)) continue;
+            if (!int.TryParse(sensor.Substring(prefix.Length), out int channel) || channel < 1 || channel > InjectorsPresent) return null;
+            double flow = PulseWidth * FlowPerPulseWidth;
+            return prefix == StringTable.GetString(53090) ? flow : flow / 10;
+        }
+        return null;
+    }
+
+    private double Measurement(string sensor) => InjectorFlow(sensor) ?? FlowTotal;
 }
