@@ -23,29 +23,30 @@ namespace Cascade.Model
 
         public PressurePoller(DeviceCommunication.DeviceCommunicator com) : base(com)
         {
-            DoReset = true;
+            ResetPollingTimeout();
             // Starts at the minimum frequency.
             PollingFrequency = MinPollingfrequency;
         }
 
         public async Task InitializeAsync()
         {
-            Device.CloseConnection(this);
+            // Polling starts when the tester turns it on.
+            IsDevicePollingEnabled = false;
         }
 
         public override async Task Poll()
         {
             // When polling is off, this returns without sending a request or raising any
             // notification.
-            if (!IsPolling)
+            if (!IsDevicePollingEnabled)
                 return;
 
             DeviceCommand com = new DeviceCommand();
-            com.ID = DevicePollingIDs.PressurePollingID;
-            com.Name = DevicePollingIDs.PressurePollingName;
+            com.Id = DevicePollingIDs.PressurePollingID;
+            com.Command = DevicePollingIDs.PressurePollingName;
             // Waits up to 500 for the reply. A null reply leaves the previous current and target
             // pressures unchanged.
-            PressureResponse r = await Device.SendCommandWaitForResultAsync<PressureResponse>(com, 500);
+            PressureResponse r = await Communicator.SendCommandWaitForResultAsync<PressureResponse>(com, 500);
             if (r != null)
             {
                 CurrentPressure = r.CurrentPressure;
@@ -53,8 +54,8 @@ namespace Cascade.Model
             }
             // Both notifications fire even when no reply arrived, so the polling base sees every
             // poll finish.
-            OnPollCompleted();
-            OnPolled();
+            ResetPollingTimeout();
+            OnPressureChanged();
         }
     }
 }

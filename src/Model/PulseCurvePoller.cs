@@ -16,9 +16,9 @@ namespace Cascade.Model
             this.InjectorNumber = InjectorNumber;
             coilNumber = CoilNumber;
 
-            RunCommunicationCustom(com);
+            Communicator = com;
 
-            // The poll rate is set after RunCommunicationCustom has been called.
+            // The poll rate is set after the communicator.
             PollingFrequency = MaxPollingfrequency;
         }
 
@@ -69,19 +69,19 @@ namespace Cascade.Model
             PulseCurveCommand dt = null;
             PulseCurveResponse Pump = null;
 
-            // A poll only sends the request when ValveResponsePoller.EnableBIPonly() returns true;
+            // A poll only sends the request while this poller is registered for polling;
             // otherwise nothing is sent and the stored values stay as they are.
-            if (!(ValveResponsePoller.EnableBIPonly() == false))
+            if (IsDevicePollingEnabled)
             {
                 dt = new PulseCurveCommand();
-                dt.ChartType = InjectorNumber;
-                dt.CoilOption = coilNumber;
+                dt.InjectorNumberToPoll = InjectorNumber;
+                dt.CoilNumber = coilNumber;
                 dt.SaveOption = 0x03;
                 dt.DeviceNo = 0x02;
                 dt.StartTime = PollStartTime;
-                dt.EndTime = PollStopTime;
-                dt.Average = averaged;
-                Pump = await AliveComm.SendCommandWaitForResultAsync<PulseCurveResponse>(dt);
+                dt.StopTime = PollStopTime;
+                dt.Averaged = averaged;
+                Pump = await Communicator.SendCommandWaitForResultAsync<PulseCurveResponse>(dt);
 
                 // A null response leaves the previous scaling, offsets and curve in place and
                 // raises no event, so listeners keep the last good data.
@@ -89,9 +89,9 @@ namespace Cascade.Model
                 {
                     TimeConstant = Pump.TimeConstant;
                     ValueConstant = Pump.ValueConstant;
-                    TimeStart = Pump.TimeStart;
-                    StartGap = Pump.StartGap;
-                    Curve = Pump.Curve;
+                    TimeStart = (uint)Pump.TimeStart;
+                    StartGap = (uint)Pump.StartGap;
+                    Curve = Pump.curve;
                     // Raised after every field is updated, so handlers read a consistent set; the
                     // event args are always null.
                     DataChanged?.Invoke(this, null);

@@ -32,22 +32,22 @@ namespace Cascade.Model
 
         /// <summary>
         /// Does nothing while automatic polling is off: no command is sent, DataChanged is not
-        /// raised and OnPollCompleted is not called.
+        /// raised and the polling timeout is not reset.
         /// </summary>
         public override async Task Poll()
         {
-            if (IsPollingAutomatically)
+            if (IsDevicePollingEnabled)
             {
                 var command = new ResponseBufferCommand();
-                command.InjectorNumber = InjectorNumber;
-                command.Name = StringTable.Get(42642);
-                var _message = await Communicator.SendCommandWaitForResultAsync<PulseCurveResponse>(command);
+                command.InjectorNumberToPoll = InjectorNumber;
+                command.Command = StringTable.Get(42642);
+                var _message = await Communicator.SendCommandWaitForResultAsync<ResponseBufferResponse>(command);
 
                 // A null result leaves RBuffer holding the previous curve and raises no
-                // DataChanged, but OnPollCompleted still runs.
+                // DataChanged, but the polling timeout is still reset.
                 if (_message != null)
                 {
-                    RBuffer = _message.PulseCurve;
+                    RBuffer = _message.curve;
                     if (DataChanged != null)
                     {
                         // Listeners receive null event args and must read RBuffer for the new
@@ -56,7 +56,7 @@ namespace Cascade.Model
                     }
                 }
 
-                OnPollCompleted();
+                ResetPollingTimeout();
             }
         }
 

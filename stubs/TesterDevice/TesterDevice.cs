@@ -174,6 +174,21 @@ internal sealed class TesterDevice : IDisposable
         }
         else if (command == "10")
             reply["tasks"] = new JArray(new JObject { ["task"] = "main", ["stack"] = 512 }, new JObject { ["task"] = "comms", ["stack"] = PowerOn ? 256 : 384 });
+        else if (command == "pressure")
+        {
+            reply["pressure"] = PumpOn ? 1800 : 0;
+            reply["target_pressure"] = PowerOn ? 1800 : 0;
+        }
+        else if (command == "PulseCurve" || command == StringTable.Get(42642))
+        {
+            // A pulse sampled at eight points, scaled by the injector's number.
+            int injector = (int)request["injector_number"] + 1;
+            var curve = new JArray(Enumerable.Range(0, 8).Select(i => injector * i * (8 - i)));
+            reply["curve"] = curve;
+            reply["curve_length"] = curve.Count;
+            reply["time_constant"] = 0.5;
+            reply["value_constant"] = 0.1;
+        }
         else if (command == "HeapFree")
             reply["size"] = 30000 - Commands.Count;
         else if (command == "StackFree")

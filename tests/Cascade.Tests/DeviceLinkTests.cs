@@ -114,6 +114,17 @@ namespace Cascade.Tests
             Assert.Equal(22, thermo.FlowTemperature);
             Assert.Equal(24, thermo.TankTemperature);
 
+            // Pressure, pulse curve and response buffer pollers.
+            var pressure = new PressurePoller(communicator) { IsDevicePollingEnabled = true };
+            await pressure.Poll();
+            Assert.Equal(1800, pressure.CurrentPressure);
+            var pulse = new PulseCurvePoller(communicator, 1, 0) { IsDevicePollingEnabled = true };
+            await pulse.Poll();
+            Assert.Equal(new[] { 0, 14, 24, 30, 32, 30, 24, 14 }, pulse.Curve);
+            var buffer = new ResponseBufferPoller(communicator, 0, 0) { IsDevicePollingEnabled = true };
+            await buffer.Poll();
+            Assert.Equal(7, buffer.RBuffer[1]);
+
             // Flow meter: a measurement, then drain to zero.
             bool measured = false;
             communicator.MeasurementChanged += (s, e) => measured = true;

@@ -11,6 +11,11 @@ namespace Cascade.Model.DeviceCommunication
     /// </summary>
     public class PulseCurveCommand : DeviceCommand
     {
+        public PulseCurveCommand()
+        {
+            Command = "PulseCurve";
+        }
+
         /// <summary>
         /// Selects the injector to sample; CoilNumber picks the coil on that injector.
         /// </summary>
@@ -34,5 +39,14 @@ namespace Cascade.Model.DeviceCommunication
 
         [JsonProperty("stop_time")]
         public int StopTime { get; set; }
+
+        /// <summary>
+        /// How the controller keeps the capture, and which of its measuring devices takes it.
+        /// </summary>
+        [JsonProperty("save_option")]
+        public int SaveOption { get; set; }
+
+        [JsonProperty("device_no")]
+        public int DeviceNo { get; set; }
     }
 }
