@@ -23,27 +23,25 @@ namespace Cascade.Model
 
         public PressurePoller(DeviceCommunication.DeviceCommunicator com) : base(com)
         {
-            ResetPollingTimeout();
             // Starts at the minimum frequency.
             PollingFrequency = MinPollingfrequency;
         }
 
         public async Task InitializeAsync()
         {
-            // Polling starts when the tester turns it on.
-            IsDevicePollingEnabled = false;
+            Communicator.UnregisterPoller(this);
         }
 
         public override async Task Poll()
         {
             // When polling is off, this returns without sending a request or raising any
             // notification.
-            if (!IsDevicePollingEnabled)
+            if (!PollingEnabled)
                 return;
 
             DeviceCommand com = new DeviceCommand();
-            com.Id = DevicePollingIDs.PressurePollingID;
-            com.Command = DevicePollingIDs.PressurePollingName;
+            com.DeviceName = CrTester.DeviceName;
+            com.Command = "pressure";
             // Waits up to 500 for the reply. A null reply leaves the previous current and target
             // pressures unchanged.
             PressureResponse r = await Communicator.SendCommandWaitForResultAsync<PressureResponse>(com, 500);
@@ -54,7 +52,6 @@ namespace Cascade.Model
             }
             // Both notifications fire even when no reply arrived, so the polling base sees every
             // poll finish.
-            ResetPollingTimeout();
             OnPressureChanged();
         }
     }

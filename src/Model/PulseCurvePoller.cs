@@ -18,7 +18,7 @@ namespace Cascade.Model
 
             Communicator = com;
 
-            // The poll rate is set after the communicator.
+            // The poll rate is set after RunCommunicationCustom has been called.
             PollingFrequency = MaxPollingfrequency;
         }
 
@@ -69,15 +69,13 @@ namespace Cascade.Model
             PulseCurveCommand dt = null;
             PulseCurveResponse Pump = null;
 
-            // A poll only sends the request while this poller is registered for polling;
+            // A poll only sends the request when PolleBIPOnly is set;
             // otherwise nothing is sent and the stored values stay as they are.
-            if (IsDevicePollingEnabled)
+            if (!(PolleBIPOnly == false))
             {
                 dt = new PulseCurveCommand();
                 dt.InjectorNumberToPoll = InjectorNumber;
                 dt.CoilNumber = coilNumber;
-                dt.SaveOption = 0x03;
-                dt.DeviceNo = 0x02;
                 dt.StartTime = PollStartTime;
                 dt.StopTime = PollStopTime;
                 dt.Averaged = averaged;

@@ -39,14 +39,5 @@ namespace Cascade.Model.DeviceCommunication
 
         [JsonProperty("stop_time")]
         public int StopTime { get; set; }
-
-        /// <summary>
-        /// How the controller keeps the capture, and which of its measuring devices takes it.
-        /// </summary>
-        [JsonProperty("save_option")]
-        public int SaveOption { get; set; }
-
-        [JsonProperty("device_no")]
-        public int DeviceNo { get; set; }
     }
 }
