@@ -11,6 +11,11 @@ namespace Cascade.Model.DeviceCommunication
     /// </summary>
     public class PulseCurveCommand : DeviceCommand
     {
+        public PulseCurveCommand()
+        {
+            Command = "PulseCurve";
+        }
+
         /// <summary>
         /// Selects the injector to sample; CoilNumber picks the coil on that injector.
         /// </summary>
