@@ -254,6 +254,8 @@ namespace Cascade.Model
         {
             stepDone = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
             TestDoneAllowedToTrigger = true;
+            if (step is CrTestPlanStepTemperatureCheck)
+                await ThermoController.InitializeAsync(Injectors);
             if (step is CrTestPlanStepBoschISA)
                 foreach (Injector injector in GetAttachedInjectors())
                     injector.StartISAClassDetection();
@@ -271,6 +273,8 @@ namespace Cascade.Model
             TestDoneAllowedToTrigger = false;
             IsTestRunning = false;
             IsTestActive = false;
+            if (CurrentStep is CrTestPlanStepTemperatureCheck)
+                await ThermoController.Poll();
             if (CurrentStep != null && !stopRequested)
                 RecordStepResult(CurrentStep);
             await OnTestDone();
@@ -300,6 +304,7 @@ namespace Cascade.Model
                     RealPressure = injector.RealPressure ?? step.Pressure,
                     DetectedPulseWidth = injector.AdjustedPulseWidth != 0 ? injector.AdjustedPulseWidth : step.PulseWidth,
                     HasResult = true,
+                    ISAClass = injector.ISAClass,
                     FlowRateInBounds = !step.IsFlowMeasurementActive || Math.Abs(flow - step.FlowRate) <= step.FlowTolerance,
                     OverflowRateInBounds = !step.IsOverFlowMeasurementActive || Math.Abs(overflow - step.OverFlowRate) <= step.OverFlowTolerance,
                 });
@@ -364,6 +369,139 @@ namespace Cascade.Model
         }
 
         #endregion Test plan run
+
+        #region Members the module uses
+
+        private bool powerState;
+
+        /// <summary>
+        /// The bench's main power: setting it switches the product's power.
+        /// </summary>
+        public bool PowerState
+        {
+            get { return powerState; }
+            set { powerState = value; Communicator.Product?.SetPower(value); }
+        }
+
+        /// <summary>
+        /// Whether the high-pressure pump was last switched on.
+        /// </summary>
+        public bool FlowTarget { get; private set; }
+
+        /// <summary>
+        /// The ISA class chosen for the injectors' Bosch ISA step.
+        /// </summary>
+        public BoschISAClass SelectedIsaClass { get; set; }
+
+        public event EventHandler PiezoInjectorSettingsChanged;
+        public event EventHandler PiezoSettingsRequested;
+        public event EventHandler InjectorOperationChanged;
+        public event EventHandler ChangeRequested;
+
+        /// <summary>
+        /// A plan step was chosen: the flows of the step before are cleared, the injectors'
+        /// pulses are to be applied again and the listeners are told.
+        /// </summary>
+        public void NotifyStepChanged()
+        {
+            ClearMeasurementResults();
+            ApplyPulsesToInjectors(this, EventArgs.Empty);
+            ChangeRequested?.Invoke(this, EventArgs.Empty);
+            OnStatusChanged();
+        }
+
+        /// <summary>
+        /// Runs the bench diagnostics: the tester's status, the flow meter and the temperatures are
+        /// read once, and the listeners told.
+        /// </summary>
+        public async Task runDiagnostics()
+        {
+            await LocalReadStatusCallback(null);
+            await FlowMeter.DoPoll();
+            await ThermoController.Poll();
+            PiezoSettingsRequested?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Starts the automatic updates of the injectors (solenoid) and the bench inputs: the
+        /// tester, its flow meter and thermo controller are polled from now on.
+        /// </summary>
+        public async Task enableAutomaticSolenoidAndInputsUpdates()
+        {
+            await ThermoController.InitializeAsync(Injectors);
+            ThermoController.IsDevicePollingEnabled = true;
+            IsDevicePollingEnabled = true;
+            foreach (Injector injector in Injectors)
+            {
+                injector.PiezoVoltageChanged += (s, e) => PiezoInjectorSettingsChanged?.Invoke(s, e);
+                injector.IsEnabledChanged += (s, e) => InjectorOperationChanged?.Invoke(s, e);
+            }
+        }
+
+        /// <summary>
+        /// Sets the pump for the corner flow (XTRIM) of the current step: the pump mode and its
+        /// volume PWM go to the tester. A reset sets the pump back to pressure regulation.
+        /// </summary>
+        public async Task<CommandErrorResult> SetCornerFlowStateAsync(CrPumpSettings pumpSettings, bool reset)
+        {
+            if (!IsInControl)
+                return CommandErrorResult.NoControl;
+            var command = new DeviceCommand
+            {
+                DeviceName = BaseDeviceName,
+                Command = "corner_flow",
+                Action = reset ? CrPumpMode.Pressure.ToString() : pumpSettings.PumpMode.ToString(),
+                Parameter = pumpSettings.PumpVolumePwm.ToString(System.Globalization.CultureInfo.InvariantCulture),
+            };
+            DeviceResponse response = await Communicator.SendCommandWaitForResultAsync(command, EmbeddedData.GetInt(105));
+            return response == null ? CommandErrorResult.CONFIG_SEND_ERROR : CommandErrorResult.NoError;
+        }
+
+        /// <summary>
+        /// Opens the file the results table is exported to; the caller writes the table into it.
+        /// </summary>
+        public System.IO.Stream ExportTable(string filePath)
+        {
+            string folder = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(filePath));
+            System.IO.Directory.CreateDirectory(folder);
+            return new System.IO.FileStream(filePath, System.IO.FileMode.Create, System.IO.FileAccess.Write);
+        }
+
+        /// <summary>
+        /// Writes the Bridelix C3I results of the plan's measuring steps to the tester, one
+        /// command per injector channel with its flows; returns how many channels were written.
+        /// </summary>
+        public async Task<int> WriteC3IResults(DeviceCommunicator communicator)
+        {
+            int written = 0;
+            if (testPlan?.Steps == null)
+                return written;
+            foreach (Injector injector in GetAttachedInjectors())
+            {
+                var flows = testPlan.Steps.OfType<CrTestPlanStepMeasure>()
+                    .Select(step => step.Results?.LastOrDefault()?.GetChannel(injector.ChannelNumber))
+                    .Where(channel => channel != null)
+                    .Select(channel => channel.FlowRate.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                var command = new DeviceCommand { DeviceName = BaseDeviceName, Command = "c3i_results", Action = injector.Name, Parameter = string.Join(";", flows) };
+                if (await communicator.SendCommandWaitForResultAsync(command, EmbeddedData.GetInt(105)) != null)
+                    written++;
+            }
+            return written;
+        }
+
+        #endregion Members the module uses
+    }
+
+    public enum CrPumpMode { Pressure, Pwm }
+
+    /// <summary>
+    /// How the module runs the high-pressure pump: regulated to pressure or at a fixed volume PWM.
+    /// </summary>
+    public class CrPumpSettings
+    {
+        public CrPumpMode PumpMode { get; set; }
+
+        public int PumpVolumePwm { get; set; }
     }
 
     /// <summary>

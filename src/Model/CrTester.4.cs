@@ -126,6 +126,7 @@ namespace Cascade.Model
         {
             var device = this.MeasurementDevice as CrDeviceBMA;
             if (device == null) return;
+            FlowTarget = state;
 
             await device.SetHPPumpState(state, this.FRMAddress, config);
         }

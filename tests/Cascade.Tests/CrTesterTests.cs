@@ -56,14 +56,17 @@ namespace Cascade.Tests
             CrTester tester = await ConnectTesterAsync();
             // The stand-in's flow is the pulse width times 0.05: 10 at 200 µs, 15 at 300 µs.
             var prepare = new CrTestPlanStepPrepare { PulseWidth = 150, Pressure = 400 };
+            // The stand-in's thermo controller reads a flow temperature of 22 °C.
+            var temperature = new CrTestPlanStepTemperatureCheck { PulseWidth = 100, Temperature_Min = 20, Temperature_Max = 30 };
             var inBounds = MeasureStep(200, 10);
             var outOfBounds = MeasureStep(300, 10);
-            tester.TestPlan = new CrTestPlanBosch { Steps = new List<CrTestPlanStep> { prepare, inBounds, outOfBounds } };
+            tester.TestPlan = new CrTestPlanBosch { Steps = new List<CrTestPlanStep> { prepare, temperature, inBounds, outOfBounds } };
 
             Assert.True(await tester.RunTestPlanAsync(new CrTestConfiguration()).WaitAsync(RunTime));
 
-            Assert.Equal(new[] { 150, 200, 300 }, device.PulseWidthsRun);
+            Assert.Equal(new[] { 150, 100, 200, 300 }, device.PulseWidthsRun);
             Assert.True(prepare.Passed);
+            Assert.True(temperature.Passed);
             CrTestPlanStepResult good = Assert.Single(inBounds.Results);
             Assert.Equal(new[] { 1, 2 }, good.Channels.Select(c => c.ChannelNumber));
             Assert.All(good.Channels, c => Assert.Equal(10, c.FlowRate, 3));
