@@ -125,14 +125,16 @@ namespace Cascade.Tests
             await buffer.Poll();
             Assert.Equal(7, buffer.RBuffer[1]);
 
-            // Flow meter: a measurement, then drain to zero.
+            // Flow meter: a measurement, then reset to zero.
             bool measured = false;
             communicator.MeasurementChanged += (s, e) => measured = true;
             var single = new FlowMeterSingleMeasurementCommand { Command = "single", Transducers = new List<string> { "FLOW1" } };
             var flow = await communicator.SendCommandWaitForResultAsync<FlowMeterMeasurementResponse>(single);
             Assert.True(flow.GetTransducerByName("FLOW1").MeasurementValue > 0);
             Assert.True(measured);
-            Assert.NotNull(await communicator.SendCommandWaitForResultAsync(new FlowMeterDrainCommand()));
+            // The tester's injectors need WPF, which the test host lacks; the reset does not use them.
+            var meter = new FlowMeter(communicator, (CrTester)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(CrTester)));
+            await meter.FlowReset();
             Assert.Equal(0, device.FlowTotal);
         }
 
