@@ -5,10 +5,10 @@ using Cascade.Model.DeviceCommunication;
 using Cascade.Model;
 
 /// <summary>
-/// Polls the rotation sensor once per cycle and raises Changed after every completed poll,
+/// Polls the rotation sensor once per cycle and raises AngleChanged after every completed poll,
 /// including one with no reply.
 /// </summary>
-internal sealed class AngleDevicePoller : DevicePollerBase, IDevicePoller
+public sealed class AngleDevicePoller : DevicePollerBase, IDevicePoller
 {
     public double InitialAngleOffset = EmbeddedData.GetDouble(17);
 
@@ -22,10 +22,10 @@ internal sealed class AngleDevicePoller : DevicePollerBase, IDevicePoller
     {
         PollingFrequency = DefaultPollingFrequency;
 
-        IsEnabled = true;
+        PollingEnabled = true;
     }
 
-    public event EventHandler Changed;
+    public event EventHandler AngleChanged;
 
 
 
@@ -33,7 +33,7 @@ internal sealed class AngleDevicePoller : DevicePollerBase, IDevicePoller
     {
         // Copying the delegate first means a listener removed between the check and the call
         // cannot cause a null invocation.
-        EventHandler handler = Changed;
+        EventHandler handler = AngleChanged;
         if (handler != null)
         {
             handler(this, null);
@@ -42,14 +42,14 @@ internal sealed class AngleDevicePoller : DevicePollerBase, IDevicePoller
 
     public async override Task Poll()
     {
-        if (!IsEnabled)
+        if (!PollingEnabled)
             return;
 
-        Resolve();
+        ResetPollingTimeout();
 
         DorpatRotationStatusComman command = new DorpatRotationStatusComman();
 
-        DorpatRotationStatusResponse Response = await deviceCommunicator.SendCommandWaitForResultAsync<DorpatRotationStatusResponse>(command, EmbeddedData.GetInt(58));
+        DorpatRotationStatusResponse Response = await Communicator.SendCommandWaitForResultAsync<DorpatRotationStatusResponse>(command, EmbeddedData.GetInt(58));
 
         if (Response != null)
         {

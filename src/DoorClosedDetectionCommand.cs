@@ -11,12 +11,10 @@ internal sealed class DoorClosedDetectionCommand : DeviceCommand
 {
     private bool doorClosedDetection;
 
-    /// <summary>
-    /// The value is stored only through this setter.
-    /// </summary>
     [JsonProperty("door_closed_detection")]
     public bool DoorClosedDetection
     {
+        get { return doorClosedDetection; }
         set { doorClosedDetection = value; }
     }
 }

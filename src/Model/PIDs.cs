@@ -40,7 +40,7 @@ namespace Cascade.Model
         {
             DeviceCommand cmd = new DeviceCommand();
             cmd.Command = "AESTRACT GET_ACTIVE_PIDS";
-            cmd.Workflow = "WORKFLOW:" + CommandName;
+            cmd.Parameter = "WORKFLOW:" + CommandName;
 
             // get_pid_data writes the backing fields directly, so loading values raises
             // PropertyChanged without calling TriggerChange and never sends them back to the
@@ -48,11 +48,11 @@ namespace Cascade.Model
             var result = await communicator.SendCommandWaitForResultAsync<PIDResponse>(cmd);
             if (result is PIDResponse data)
             {
-                pid1Value = data.PIDA;
+                pid1Value = data.pid1_proportional;
                 OnPropertyChanged(nameof(pid1_proportional));
-                pid2Value = data.PIDB;
+                pid2Value = data.pid2_integral;
                 OnPropertyChanged(nameof(pid2_integral));
-                pid3Value = data.PIDC;
+                pid3Value = data.pid3_differential;
                 OnPropertyChanged(nameof(pid3_differential));
             }
         }
@@ -74,14 +74,14 @@ namespace Cascade.Model
             PidSettingsCommand cmd = new PidSettingsCommand();
             isSending = true;
             cmd.Command = "AESTRACT SET_PNEUMATICS_FORMAT";
-            cmd.Workflow = "WORKFLOW:" + CommandName;
-            cmd.Proportional = pid1_proportional;
-            cmd.Integral = pid2_integral;
-            cmd.Differential = pid3_differential;
+            cmd.Parameter = "WORKFLOW:" + CommandName;
+            cmd.PidProportional = pid1_proportional;
+            cmd.PidIntegral = pid2_integral;
+            cmd.PidDifferential = pid3_differential;
 
-            // The 5000 is passed to SendCommandAsync; isSending stays true until that call
+            // The 5000 is passed to SendCommandWaitForResultAsync; isSending stays true until that call
             // completes and is never cleared if it throws.
-            await communicator.SendCommandAsync(cmd, 5000);
+            await communicator.SendCommandWaitForResultAsync(cmd, 5000);
             isSending = false;
         }
 

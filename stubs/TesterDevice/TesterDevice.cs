@@ -121,7 +121,6 @@ internal sealed class TesterDevice : IDisposable
         string action = (string)request["action"];
         lock (Commands) Commands.Add(command);
         var reply = new JObject { ["id"] = request["id"], ["device"] = request["device"], ["response"] = command, ["code"] = 0 };
-        if (PumpOn) FlowTotal += 1.5;
 
         if (command == "LI")
             reply["list"] = new JArray(new[] { ProductName, "flowMeter", "termoController", "root" }.Select(d => new JObject { ["device"] = d }));
@@ -147,6 +146,8 @@ internal sealed class TesterDevice : IDisposable
         }
         else if (command == "single" || command == "stable")
         {
+            // The measured total grows while the pump runs.
+            if (PumpOn) FlowTotal += 1.5;
             reply["unit"] = 0;
             reply["transducers"] = new JArray(((JArray)request["transducers"] ?? new JArray()).Select(t =>
                 new JObject { ["sensor"] = t, ["measurement"] = FlowTotal, ["stable"] = command == "stable", ["valid"] = PowerOn }));
@@ -188,6 +189,13 @@ internal sealed class TesterDevice : IDisposable
             reply["curve_length"] = curve.Count;
             reply["time_constant"] = 0.5;
             reply["value_constant"] = 0.1;
+        }
+        else if (command == "DorpatRotationStatus")
+        {
+            // The rotation sensor turns with the pump.
+            reply["speed"] = reply["live"] = PumpOn ? 1000 : 0;
+            reply["angle"] = PumpOn ? 45 : 0;
+            reply["angle2"] = 90;
         }
         else if (command == "HeapFree")
             reply["size"] = 30000 - Commands.Count;

@@ -124,6 +124,9 @@ namespace Cascade.Tests
             var buffer = new ResponseBufferPoller(communicator, 0, 0) { IsDevicePollingEnabled = true };
             await buffer.Poll();
             Assert.Equal(7, buffer.RBuffer[1]);
+            await communicator.AnglePoller.Poll();
+            Assert.Equal(90, communicator.AnglePoller.SecondaryAngle);
+            Assert.True(communicator.AnglePoller.Angle > 0);
 
             // Flow meter: a measurement, then reset to zero.
             bool measured = false;

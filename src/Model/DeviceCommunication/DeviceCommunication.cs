@@ -292,6 +292,7 @@ internal sealed class PidSettingsCommand : Cascade.Model.DeviceCommand
     [JsonProperty("pid1_proportional")]
     public double PidProportional
     {
+        get { return _pidProportional; }
         set { _pidProportional = value; }
     }
 
@@ -299,6 +300,7 @@ internal sealed class PidSettingsCommand : Cascade.Model.DeviceCommand
     [JsonProperty("pid2_integral")]
     public double PidIntegral
     {
+        get { return _pidIntegral; }
         set { _pidIntegral = value; }
     }
 
@@ -306,6 +308,7 @@ internal sealed class PidSettingsCommand : Cascade.Model.DeviceCommand
     [JsonProperty("pid3_differential")]
     public double PidDifferential
     {
+        get { return _pidDifferential; }
         set { _pidDifferential = value; }
     }
 

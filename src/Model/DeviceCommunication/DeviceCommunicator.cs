@@ -28,6 +28,12 @@ namespace Cascade.Model.DeviceCommunication
 
 		public Product Product;
 
+		private AngleDevicePoller m_anglePoller;
+		/// <summary>
+		/// Poller of the rotation angle sensor, made on first use
+		/// </summary>
+		public AngleDevicePoller AnglePoller => m_anglePoller ?? (m_anglePoller = new AngleDevicePoller(this));
+
         public DebugLogger Logger;
 
         private int m_commandCounter;

@@ -11,5 +11,9 @@ namespace Cascade.Model.DeviceCommunication
     /// </summary>
     public class DorpatRotationStatusComman : DeviceCommand
     {
+        public DorpatRotationStatusComman()
+        {
+            Command = "DorpatRotationStatus";
+        }
     }
 }

@@ -25,5 +25,11 @@ namespace Cascade.Model.DeviceCommunication
         /// </summary>
         [JsonProperty("angle")]
         public double Angle { get; set; }
+
+        /// <summary>
+        /// The second angle the sensor reports.
+        /// </summary>
+        [JsonProperty("angle2")]
+        public double FrictionCollection { get; set; }
     }
 }
