@@ -1,6 +1,7 @@
 using Cascade.Model.DeviceCommunication;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading.Tasks;
 
 namespace Cascade.Model.Licenses
@@ -11,7 +12,6 @@ namespace Cascade.Model.Licenses
     /// </summary>
     public class LicenseManager
     {
-        private readonly DeviceCommunicator communicator;
         private readonly Root root;
 
         /// <summary>
@@ -19,9 +19,11 @@ namespace Cascade.Model.Licenses
         /// </summary>
         public string UniqueCode { get; private set; }
 
+        /// <summary>
+        /// The licences sit with the device's root, reached through the root's own link to coms.
+        /// </summary>
         public LicenseManager(DeviceCommunicator coms, Root root)
         {
-            communicator = coms;
             this.root = root;
         }
 
@@ -56,7 +58,7 @@ namespace Cascade.Model.Licenses
         public Task<License> GenerateLicense(LicenseCommands command, string name, DateTime date)
         {
             License license = new License();
-            license.LicenseString = ((byte)command).ToString("X2") + date.ToString("yyyyMMdd") + name;
+            license.LicenseString = ((byte)command).ToString("X2") + date.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + name;
             return Task.FromResult(license);
         }
 
