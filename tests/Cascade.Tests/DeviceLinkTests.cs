@@ -9,6 +9,15 @@ using Xunit;
 namespace Cascade.Tests
 {
     /// <summary>
+    /// The link's reply times are the stand-in's short ones, so the tests that use the tester
+    /// stand-in run on their own.
+    /// </summary>
+    [CollectionDefinition("Tester device", DisableParallelization = true)]
+    public class DeviceLinkCollection
+    {
+    }
+
+    /// <summary>
     /// The device link against the tester stand-in (stubs/TesterDevice) over a pseudo-terminal.
     /// </summary>
     [Collection("Tester device")]
@@ -104,6 +113,17 @@ namespace Cascade.Tests
             await thermo.Poll();
             Assert.Equal(22, thermo.FlowTemperature);
             Assert.Equal(24, thermo.TankTemperature);
+
+            // Pressure, pulse curve and response buffer pollers.
+            var pressure = new PressurePoller(communicator) { PollingEnabled = true };
+            await pressure.Poll();
+            Assert.Equal(1800, pressure.CurrentPressure);
+            var pulse = new PulseCurvePoller(communicator, 1, 0) { PolleBIPOnly = true };
+            await pulse.Poll();
+            Assert.Equal(new[] { 0, 14, 24, 30, 32, 30, 24, 14 }, pulse.Curve);
+            var buffer = new ResponseBufferPoller(communicator, 0, 0) { IsDevicePollingEnabled = true };
+            await buffer.Poll();
+            Assert.Equal(7, buffer.RBuffer[1]);
 
             // Flow meter: a measurement, then drain to zero.
             bool measured = false;
