@@ -114,14 +114,30 @@ namespace Cascade.Tests
             Assert.Equal(22, thermo.FlowTemperature);
             Assert.Equal(24, thermo.TankTemperature);
 
-            // Flow meter: a measurement, then drain to zero.
+            // Pressure, pulse curve and response buffer pollers.
+            var pressure = new PressurePoller(communicator) { PollingEnabled = true };
+            await pressure.Poll();
+            Assert.Equal(1800, pressure.CurrentPressure);
+            var pulse = new PulseCurvePoller(communicator, 1, 0) { PolleBIPOnly = true };
+            await pulse.Poll();
+            Assert.Equal(new[] { 0, 14, 24, 30, 32, 30, 24, 14 }, pulse.Curve);
+            var buffer = new ResponseBufferPoller(communicator, 0, 0) { IsDevicePollingEnabled = true };
+            await buffer.Poll();
+            Assert.Equal(7, buffer.RBuffer[1]);
+            await communicator.AnglePoller.Poll();
+            Assert.Equal(90, communicator.AnglePoller.SecondaryAngle);
+            Assert.True(communicator.AnglePoller.Angle > 0);
+
+            // Flow meter: a measurement, then reset to zero.
             bool measured = false;
             communicator.MeasurementChanged += (s, e) => measured = true;
             var single = new FlowMeterSingleMeasurementCommand { Command = "single", Transducers = new List<string> { "FLOW1" } };
             var flow = await communicator.SendCommandWaitForResultAsync<FlowMeterMeasurementResponse>(single);
             Assert.True(flow.GetTransducerByName("FLOW1").MeasurementValue > 0);
             Assert.True(measured);
-            Assert.NotNull(await communicator.SendCommandWaitForResultAsync(new FlowMeterDrainCommand()));
+            // The tester's injectors need WPF, which the test host lacks; the reset does not use them.
+            var meter = new FlowMeter(communicator, (CrTester)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(CrTester)));
+            await meter.FlowReset();
             Assert.Equal(0, device.FlowTotal);
         }
 
