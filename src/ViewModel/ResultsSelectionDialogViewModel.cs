@@ -96,21 +96,19 @@ namespace Cascade.ViewModel
             CrManufacturerUser userdb = null;
 
             // The data source follows the first matching type in the visible list. UIS takes
-            // precedence over Pr, and anything else falls back to Bridelix.
+            // precedence, and anything else falls back to Bridelix (the Petrol user data is not
+            // in the build).
             bool is_uis = VisibleManufacturers.OfType<CrManufacturerUserUIS>().Count() > 0;
-            bool is_pr = VisibleManufacturers.OfType<PrManufacturerUser>().Count() > 0;
 
             if (is_uis)
                 userdb = new CrManufacturerUserUIS();
-            else if (is_pr)
-                userdb = new PrManufacturerUser();
             else
                 userdb = new CrManufacturerUserBridelix();
 
             ObservableCollection<TestPlanDataGridItemViewModel> injectors =
                 new ObservableCollection<TestPlanDataGridItemViewModel>();
 
-            IList<ICrManufacturer> inj = await userdb.get_data();
+            IList<ICrManufacturer> inj = await userdb.GetResultsList();
 
             // A null search string means no text filter, so every record is kept.
             if (searchString != null)
@@ -127,13 +125,14 @@ namespace Cascade.ViewModel
                 TestPlanDataGridItemViewModel inj_model =
                     new TestPlanDataGridItemViewModel();
                 // The test plan is loaded before the name, correction and descriptor are read from
-                // the injector.
-                await manufacturer.Injector.Testplan.LoadAsync();
+                // the injector; a saved result keeps the steps it was saved with.
+                if (manufacturer.Injector.Testplan.Steps == null)
+                    await manufacturer.Injector.Testplan.LoadStepsAsync();
 
                 inj_model.Item = manufacturer;
                 inj_model.testplan_type_descriptor = manufacturer.Injector.Name;
-                inj_model.Correction = manufacturer.Injector.ReadCorrection();
-                inj_model.Injector = manufacturer.Injector.Descriptor;
+                inj_model.Correction = manufacturer.Injector.Correction;
+                inj_model.Injector = manufacturer.Injector;
 
                 injectors.Add(inj_model);
             }
@@ -145,21 +144,21 @@ namespace Cascade.ViewModel
 
         private async void openTestPlanFile(object args)
         {
-            Tuple<object, string> loaded = TestPlanLoader.Load(FileIOProvider, InitialDirectory, TestPlanFileTypes.GetAll());
+            Tuple<object, string> loaded = Common.OpenTestPlan(new DialogHandler(this), FileIOProvider, CrInjector.GetCrJsonResultFolder());
             if (loaded == null)
                 return;
 
             // The "as" cast leaves UserData null when the loaded object is not a CrManufacturer.
             UserData = loaded.Item1 as CrManufacturer;
-            // The Bridelix injector data is loaded before End(), so the caller gets a fully
+            // The Bridelix injector data is loaded before Close(), so the caller gets a fully
             // populated record.
             if (UserData is CrManufacturerBridelix)
             {
                 CrManufacturerBridelix bridelix = UserData as CrManufacturerBridelix;
-                await (bridelix.Injector as CrInjectorBridelix).LoadDataAsync();
+                await (bridelix.Injector as CrInjectorBridelix).LoadTargetFiles();
             }
 
-            End();
+            Close();
         }
 
         private void displayAll(object args)
@@ -176,12 +175,12 @@ namespace Cascade.ViewModel
                 return;
 
             UserData = SelectedInjector.Item;
-            // The Bridelix injector data is loaded before End(), so the caller gets a fully
+            // The Bridelix injector data is loaded before Close(), so the caller gets a fully
             // populated record.
             if (UserData is CrManufacturerBridelix)
-                await (UserData.Injector as CrInjectorBridelix).LoadDataAsync();
+                await (UserData.Injector as CrInjectorBridelix).LoadTargetFiles();
 
-            End();
+            Close();
         }
 
         private ObservableCollection<TestPlanDataGridItemViewModel> kop;
@@ -218,9 +217,18 @@ namespace Cascade.ViewModel
         {
             // A null UserData tells the caller the dialog was cancelled.
             UserData = null;
-            End();
+            Close();
         }
 
-        private void onManufacturersLoaded() => RefreshView();
+        private void onManufacturersLoaded() => OnPropertyChanged(string.Empty);
+
+        /// <summary>
+        /// A result matches when its injector's name, serial or part number holds the search text.
+        /// </summary>
+        private bool matchesSearchString(ICrManufacturer item)
+        {
+            CrInjector injector = (item as CrManufacturer)?.Injector;
+            return injector != null && (injector.Name + " " + injector.SerialNumber + " " + injector.PartNumber).IndexOf(searchString, StringComparison.OrdinalIgnoreCase) >= 0;
+        }
     }
 }

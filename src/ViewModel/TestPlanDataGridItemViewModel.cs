@@ -21,6 +21,13 @@ namespace Cascade.ViewModel
         private CrTestPlan _testPlan;
         private string _sourceFilePath;
 
+        /// <summary>
+        /// The saved result or plan the row stands for, its plan description and correction.
+        /// </summary>
+        public CrManufacturer Item { get; set; }
+        public string testplan_type_descriptor { get; set; }
+        public int Correction { get; set; }
+
         public string InjectorIdentifier
         {
             get { return this._injectorIdentifier; }

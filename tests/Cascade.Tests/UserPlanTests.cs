@@ -163,19 +163,31 @@ namespace Cascade.Tests
         }
 
         [Fact]
-        public async Task ASavedResultOpensWithItsInjectorAndSteps()
+        public async Task ASavedResultIsListedAndOpensInTheResultsDialog()
         {
             var result = UserPlan("tested");
             result.Injector.SerialNumber = "SN-77";
             result.Injector.Testplan.Steps[1].FlowRate = 41.9;
             using (Stream stream = File.Create(Path.Combine(CrInjector.GetCrJsonResultFolder(), "tested.json")))
                 result.Save(stream);
+            using (Stream stream = File.Create(Path.Combine(CrInjector.GetCrJsonResultFolder(), "other.json")))
+                UserPlan("other").Save(stream);
 
-            var results = await new CrManufacturerUser().GetResultsList();
+            var dialog = new ResultsSelectionDialogViewModel(new List<CrManufacturer>());
+            bool closed = false;
+            dialog.Closing += (s, e) => closed = true;
+            dialog.FileIOProvider = new FileIOProvider();
+            for (int i = 0; i < 100 && (dialog.UserInjectors.Count < 2); i++) await Task.Delay(20);
+            Assert.Equal(2, dialog.UserInjectors.Count);
 
-            var opened = (CrManufacturer)Assert.Single(results);
-            Assert.Equal("SN-77", opened.Injector.SerialNumber);
-            Assert.Equal(41.9, opened.Injector.Testplan.Steps[1].FlowRate);
+            dialog.searchString = "sn-77";
+            for (int i = 0; i < 100 && (dialog.UserInjectors.Count != 1); i++) await Task.Delay(20);
+            dialog.SelectedInjector = Assert.Single(dialog.UserInjectors);
+            dialog.OpenSelectedTestPlanCommand.Execute(null);
+
+            Assert.True(closed);
+            Assert.Equal("SN-77", dialog.UserData.Injector.SerialNumber);
+            Assert.Equal(41.9, dialog.UserData.Injector.Testplan.Steps[1].FlowRate);
         }
 
         /// <summary>
