@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using Cascade.Model;
 using Cascade.Model.Coding;
 using Cascade.Model.Coding.Bridelix;
@@ -20,26 +23,26 @@ internal sealed class TestPlanImporter
 		{
 			return null;
 		}
-		CrTestPlan testPlan = InjectorAccessor.uae(injector);
-		BridelixTestPlanImport planImport = hqs.agod(fyl.addr(source));
-		foreach (ModuleType module in hqu.agoh(planImport))
+		CrTestPlan testPlan = injector.Testplan;
+		Cascade.Model.Coding.BridelixTestPlanImport planImport = Read(source);
+		foreach (ModuleType module in planImport.Modules)
 		{
-			if (hrt.agqf(module) != "Global parameters")
+			if (module.TypeOfModule != "Global parameters")
 			{
 				continue;
 			}
-			foreach (CommandType command in hqy.agop(module))
+			foreach (CommandType command in module.ModuleCommands)
 			{
-				if (hrv.agqj(command) != "CREVERIFY")
+				if (command.TypeOfCommand != "CREVERIFY")
 				{
 					continue;
 				}
-				// A step matches only if its name equals CURVECODE, its number equals CODE1 read
-				// with the shared culture, and it is a measure step. Without a match the command
-				// is skipped.
-				CrTestPlanStepMeasure measureStep = edk.znt(StepListProvider.xgn(testPlan), step =>
-					ddd.xnh(step) == InstanceHolder148.vam(hrc.agox(hrb.agov(hra.agot(command), parameter => hrz.agqr(parameter) == "CURVECODE")))
-					&& ValueConverter.uam(step) == (int)ebn.zjz(hrc.agox(hrb.agov(hra.agot(command), parameter => hrz.agqr(parameter) == "CODE1")), CultureInfoProvider.ttw())
+				// A step matches only if its pressure equals CURVECODE, its pulse width equals CODE1
+				// read with the invariant culture, and it is a measure step. Without a match the
+				// command is skipped.
+				CrTestPlanStepMeasure measureStep = testPlan.Steps.Find(step =>
+					step.Pressure == int.Parse(Value(command, "CURVECODE"), CultureInfo.InvariantCulture)
+					&& step.PulseWidth == (int)double.Parse(Value(command, "CODE1"), CultureInfo.InvariantCulture)
 					&& step is CrTestPlanStepMeasure) as CrTestPlanStepMeasure;
 				if (measureStep == null)
 				{
@@ -47,19 +50,19 @@ internal sealed class TestPlanImporter
 				}
 				// A new result is built for each matching command, so the step's result list grows
 				// by one each time.
-				CrTestPlanStepResult stepResult = ResultFactory2.aaah();
-				ResultChannelsSetter.aaan(stepResult, ChannelListFactory.zyz());
-				FlowChannelMeasurementResult channelResult = ResultFactory.wvb();
-				ResultNameCopier.wvx(channelResult, 1);
-				cua.wvd(channelResult, StringTable.rnf(23934));
-				ResultFlagCopier.aden(channelResult, true);
-				// GREENSTD_LOW and INQUSTDLR_HIGH are parsed with the same culture provider as
-				// CODE1, so decimal separators are read the same way.
-				cug.wvp(channelResult, ebn.zjz(hrc.agox(hrb.agov(hra.agot(command), parameter => hrz.agqr(parameter) == "GREENSTD_LOW")), CultureInfoProvider.ttw()));
-				ResultRateCopier.wvf(channelResult, ebn.zjz(hrc.agox(hrb.agov(hra.agot(command), parameter => hrz.agqr(parameter) == "INQUSTDLR_HIGH")), CultureInfoProvider.ttw()));
-				ListAppender2.wvz(bjr.uaq(stepResult), channelResult);
-				daf.xhn(measureStep, dae.xhl());
-				dah.xhr(bjq.uao(measureStep), stepResult);
+				CrTestPlanStepResult stepResult = new CrTestPlanStepResult();
+				stepResult.Channels = new List<FlowChannelMeasurementResult>();
+				FlowChannelMeasurementResult channelResult = new FlowChannelMeasurementResult();
+				channelResult.ChannelNumber = 1;
+				channelResult.InjectorName = StringTable.rnf(23934);
+				channelResult.HasResult = true;
+				// GREENSTD_LOW (the flow) and INQUSTDLR_HIGH (the overflow) are parsed with the same
+				// culture as CODE1, so decimal separators are read the same way.
+				channelResult.FlowRate = double.Parse(Value(command, "GREENSTD_LOW"), CultureInfo.InvariantCulture);
+				channelResult.OverflowRate = double.Parse(Value(command, "INQUSTDLR_HIGH"), CultureInfo.InvariantCulture);
+				stepResult.Channels.Add(channelResult);
+				measureStep.Results = measureStep.Results ?? new ResultsList();
+				measureStep.Results.Add(stepResult);
 			}
 		}
 		return injector;
@@ -75,29 +78,29 @@ internal sealed class TestPlanImporter
 		{
 			return null;
 		}
-		BridelixTestPlanImport planImport = hqs.agod(fyl.addr(source));
-		BridelixC2iTarget c2iTarget = hod.agiz();
-		hrw.agql(c2iTarget, NotificationArgsFactory.agmt());
-		foreach (ModuleType module in hqu.agoh(planImport))
+		Cascade.Model.Coding.BridelixTestPlanImport planImport = Read(source);
+		BridelixC2iTarget c2iTarget = new BridelixC2iTarget();
+		c2iTarget.Targets = new List<Target>();
+		foreach (ModuleType module in planImport.Modules)
 		{
-			if (hrt.agqf(module) != "Target definition")
+			if (module.TypeOfModule != "Target definition")
 			{
 				continue;
 			}
-			foreach (CommandType command in hqy.agop(module))
+			foreach (CommandType command in module.ModuleCommands)
 			{
 				// A later CREVPARSET command overwrites the value set by an earlier one.
-				if (hrv.agqj(command) == "CREVPARSET")
+				if (command.TypeOfCommand == "CREVPARSET")
 				{
-					hlf.agdd(c2iTarget, ebn.zjz(hrc.agox(hrb.agov(hra.agot(command), parameter => hrz.agqr(parameter) == "GRE_MED")), CultureInfoProvider.ttw()));
+					c2iTarget.ResponseTime = double.Parse(Value(command, "GRE_MED"), CultureInfo.InvariantCulture);
 				}
-				if (hrv.agqj(command) == StringTable.rnf(24183))
+				if (command.TypeOfCommand == StringTable.rnf(24183))
 				{
-					Target target = hoj.agjl();
-					hok.agjn(target, InstanceHolder148.vam(hrc.agox(hrb.agov(hra.agot(command), parameter => hrz.agqr(parameter) == "TARPR_FAC"))));
-					hom.agjr(target, NumberValueConverter.aeuf(hrc.agox(hrb.agov(hra.agot(command), parameter => hrz.agqr(parameter) == "SW_VER_C2I"))));
-					hon.agjt(target, NumberValueConverter.aeuf(hrc.agox(hrb.agov(hra.agot(command), parameter => hrz.agqr(parameter) == "SW_VER_HW"))));
-					hoq.agjz(hoi.agjj(c2iTarget), target);
+					Target target = new Target();
+					target.Pressure = int.Parse(Value(command, "TARPR_FAC"), CultureInfo.InvariantCulture);
+					target.PilotPulseWidth = double.Parse(Value(command, "SW_VER_C2I"), CultureInfo.InvariantCulture);
+					target.MainPulseWidth = double.Parse(Value(command, "SW_VER_HW"), CultureInfo.InvariantCulture);
+					c2iTarget.Targets.Add(target);
 				}
 			}
 		}
@@ -115,40 +118,59 @@ internal sealed class TestPlanImporter
 		{
 			return null;
 		}
-		BridelixTestPlanImport planImport = hqs.agod(fyl.addr(source));
-		BridelixC3iTarget c3iTarget = hmf.agfd();
-		foreach (ModuleType module in hqu.agoh(planImport))
+		Cascade.Model.Coding.BridelixTestPlanImport planImport = Read(source);
+		BridelixC3iTarget c3iTarget = new BridelixC3iTarget();
+		foreach (ModuleType module in planImport.Modules)
 		{
-			if (hrt.agqf(module) != "Target definition")
+			if (module.TypeOfModule != "Target definition")
 			{
 				continue;
 			}
-			foreach (CommandType command in hqy.agop(module))
+			foreach (CommandType command in module.ModuleCommands)
 			{
-				if (hrv.agqj(command) == "CREVPARSET")
+				if (command.TypeOfCommand == "CREVPARSET")
 				{
 					// This uses GRE_LOW, whereas the C2i target reads GRE_MED.
-					hlf.agdd(c3iTarget, ebn.zjz(hrc.agox(hrb.agov(hra.agot(command), parameter => hrz.agqr(parameter) == "GRE_LOW")), CultureInfoProvider.ttw()));
+					c3iTarget.ResponseTime = double.Parse(Value(command, "GRE_LOW"), CultureInfo.InvariantCulture);
 				}
-				if (hrv.agqj(command) != StringTable.rnf(24329))
+				if (command.TypeOfCommand != StringTable.rnf(24329))
 				{
 					continue;
 				}
-				int pressure = InstanceHolder148.vam(hrc.agox(hrb.agov(hra.agot(command), parameter => hrz.agqr(parameter) == "GREENSTD_HIGH")));
-				PressureTargetCurve curve = TargetCurveFinder.agfz(hmp.agfx(c3iTarget), candidate => CurvePressureReader.aggn(candidate) == pressure);
+				int pressure = int.Parse(Value(command, "GREENSTD_HIGH"), CultureInfo.InvariantCulture);
+				PressureTargetCurve curve = c3iTarget.Targets.Find(candidate => candidate.Pressure == pressure);
 				if (curve == null)
 				{
-					curve = CurveFactory.aghb();
-					CurvePressureSetter.aghd(curve, pressure);
-					CurveStateSetter.aghh(curve, CurveStateFactory.aghf());
-					CurveCommitter.aghr(hmp.agfx(c3iTarget), curve);
+					curve = new PressureTargetCurve();
+					curve.Pressure = pressure;
+					curve.TargetCurve = new List<TargetCurvePoint>();
+					c3iTarget.Targets.Add(curve);
 				}
-				TargetCurvePoint point = CurvePointListFactory.aghj();
-				CurveLabelSetter.aghn(point, ebn.zjz(hrc.agox(hrb.agov(hra.agot(command), parameter => hrz.agqr(parameter) == "CODE1")), CultureInfoProvider.ttw()));
-				CurvePointAdder.aghl(point, ebn.zjz(hrc.agox(hrb.agov(hra.agot(command), parameter => hrz.agqr(parameter) == "CODE0")), CultureInfoProvider.ttw()));
-				CurveTargetSetter.aghp(CurvePointAccessor.agar(curve), point);
+				TargetCurvePoint point = new TargetCurvePoint();
+				point.PulseWidth = double.Parse(Value(command, "CODE1"), CultureInfo.InvariantCulture);
+				point.Delivery = double.Parse(Value(command, "CODE0"), CultureInfo.InvariantCulture);
+				curve.TargetCurve.Add(point);
 			}
 		}
 		return c3iTarget;
+	}
+
+	/// <summary>
+	/// The Bridelix code file (its system parameters, the modules and their commands).
+	/// </summary>
+	private static Cascade.Model.Coding.BridelixTestPlanImport Read(string source)
+	{
+		using (Stream stream = File.OpenRead(source))
+		{
+			return Cascade.Model.Coding.BridelixTestPlanImport.Deserialize(stream);
+		}
+	}
+
+	/// <summary>
+	/// The value of the command's parameter of that id; a missing parameter throws.
+	/// </summary>
+	private static string Value(CommandType command, string id)
+	{
+		return command.Parameters.Find(parameter => parameter.ID == id).Value;
 	}
 }

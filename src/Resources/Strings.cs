@@ -140,5 +140,29 @@ namespace Cascade.Resources
         public static string Valderia_IDWIdString => ResourceManager.GetString("Valderia_IDWIdString", Culture);
         public static string WriteIuvaData => ResourceManager.GetString("WriteIuvaData", Culture);
         public static string WriteSerialPopupText => ResourceManager.GetString("WriteSerialPopupText", Culture);
+
+        // The plan editor (TestPlanEditViewModel).
+        public static string TestPlanEditTitle => ResourceManager.GetString("TestPlanEditTitle", Culture);
+        public static string MsgManufacturerIsUndefined => ResourceManager.GetString("MsgManufacturerIsUndefined", Culture);
+        public static string PulseProfileNamePrefix => ResourceManager.GetString("PulseProfileNamePrefix", Culture);
+        public static string PulseProfileNameSuffix => ResourceManager.GetString("PulseProfileNameSuffix", Culture);
+        public static string SampleTypeNumber => ResourceManager.GetString("SampleTypeNumber", Culture);
+        public static string SampleStepName1 => ResourceManager.GetString("SampleStepName1", Culture);
+        public static string SampleStepName2 => ResourceManager.GetString("SampleStepName2", Culture);
+        public static string SampleStepName3 => ResourceManager.GetString("SampleStepName3", Culture);
+        public static string SampleStepName4 => ResourceManager.GetString("SampleStepName4", Culture);
+        public static string SampleStepName5 => ResourceManager.GetString("SampleStepName5", Culture);
+        public static string SaveTestPlanFileFilter => ResourceManager.GetString("SaveTestPlanFileFilter", Culture);
+        public static string SaveTestPlanTitle => ResourceManager.GetString("SaveTestPlanTitle", Culture);
+        public static string MsgCreateTestPlanFailed => ResourceManager.GetString("MsgCreateTestPlanFailed", Culture);
+        public static string MsgWriteTestPlanFailed => ResourceManager.GetString("MsgWriteTestPlanFailed", Culture);
+        public static string InvalidFileNameCharReplacement => ResourceManager.GetString("InvalidFileNameCharReplacement", Culture);
+        public static string TestPlanFileExtension => ResourceManager.GetString("TestPlanFileExtension", Culture);
+        public static string DefaultTestPlanFileName => ResourceManager.GetString("DefaultTestPlanFileName", Culture);
+        public static string MsgNoPulseProfileSelected => ResourceManager.GetString("MsgNoPulseProfileSelected", Culture);
+        public static string MsgResetTestPlan => ResourceManager.GetString("MsgResetTestPlan", Culture);
+        public static string MsgSaveChanges => ResourceManager.GetString("MsgSaveChanges", Culture);
+        public static string MsgEnterValderiaCode => ResourceManager.GetString("MsgEnterValderiaCode", Culture);
+        public static string NewStepName => ResourceManager.GetString("NewStepName", Culture);
     }
 }

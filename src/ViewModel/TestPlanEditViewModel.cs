@@ -2,6 +2,7 @@ using Cascade.Model;
 using Cascade.Model.Testplans;
 using Cascade.Model.Testplans.CatepillarUIS;
 using Cascade.Model.Testplans.BridelixUIS;
+using Cascade.Resources;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -68,7 +69,7 @@ namespace Cascade.ViewModel
             // ShowTestPlan replaces it.
             Manufacturer = new CrManufacturerUser();
             Date = DateTime.Now.Date;
-            Title = Resources.TestPlanEditTitle;
+            Title = Strings.TestPlanEditTitle;
         }
 
         /// <summary>
@@ -89,7 +90,7 @@ namespace Cascade.ViewModel
                     // converted step assigned. Changing this order changes which values the item
                     // shows.
                     CrTestPlanStep convertedStep = SelectedTestPlanItem.TestPlanStep.ConvertTo(value);
-                    SelectedTestPlanItem.Load(SelectedTestPlanItem.TestPlanStep);
+                    SelectedTestPlanItem.LoadInformationFromTestPlanStep(SelectedTestPlanItem.TestPlanStep);
                     SelectedTestPlanItem.TestPlanStep = convertedStep;
                 }
                 else
@@ -112,21 +113,17 @@ namespace Cascade.ViewModel
         /// </summary>
         public async Task FetchPulseProfiles()
         {
+            // The user profiles are read by the user injectors (the Petrol user plans are not in
+            // the build).
             if (Manufacturer is CrManufacturerUserUIS)
             {
-                List<CrPulseProfile> list = await CrPulseProfileUISDatabase.Instance.GetAllPulseProfileAsync();
-                PulseProfiles = list;
-                list = null;
-            }
-            else if (Manufacturer is PrManufacturerUser)
-            {
-                List<CrPulseProfile> list = await PrPulseProfileDatabase.Instance.GetAllPulseProfileAsync();
+                List<CrPulseProfile> list = await new CrInjectorUserUIS().GetProfilesList();
                 PulseProfiles = list;
                 list = null;
             }
             else if (Manufacturer is CrManufacturerUser)
             {
-                List<CrPulseProfile> list = await CrPulseProfileDatabase.Instance.GetUserAsync();
+                List<CrPulseProfile> list = await new CrInjectorUser().GetProfilesList();
                 PulseProfiles = list;
                 list = null;
             }
@@ -205,7 +202,7 @@ namespace Cascade.ViewModel
         {
             get
             {
-                if (Manufacturer is CrManufacturerUserUIS || Manufacturer is CrManufacturerBoschUIS)
+                if (Manufacturer is CrManufacturerUserUIS || (Manufacturer != null && Manufacturer.ManufacturerType == ManufacturerType.MANUFACTURER_BOSCH_UIS))
                 {
                     return true;
                 }
@@ -254,21 +251,21 @@ namespace Cascade.ViewModel
         {
             if (manufacturer == null)
             {
-                throw new ArgumentNullException(Resources.MsgManufacturerIsUndefined);
+                throw new ArgumentNullException(Strings.MsgManufacturerIsUndefined);
             }
 
             // All UIS makes share the user UIS manufacturer, and Valderia is kept as passed. Every
             // other make becomes the generic user manufacturer, and each of these assignments runs
             // OnManufacturerChanged.
-            if (manufacturer is CrManufacturerBoschUIS ||
+            if (manufacturer.ManufacturerType == ManufacturerType.MANUFACTURER_BOSCH_UIS ||
                 manufacturer is CrManufacturerUserUIS ||
-                manufacturer is CrManufacturerBridelixUIS ||
+                manufacturer.ManufacturerType == ManufacturerType.MANUFACTURER_BRIDELIX_UIS ||
                 manufacturer is CrManufacturerCatepillarUIS ||
-                manufacturer is CrManufacturerVDOUIS)
+                manufacturer.ManufacturerType == ManufacturerType.MANUFACTURER_VDO_UIS)
             {
                 Manufacturer = new CrManufacturerUserUIS();
             }
-            else if (manufacturer is CrManufacturerValderia)
+            else if (manufacturer.ManufacturerType == ManufacturerType.MANUFACTURER_VALDERIA)
             {
                 Manufacturer = manufacturer;
             }
@@ -282,22 +279,22 @@ namespace Cascade.ViewModel
             CrInjector injector = manufacturer.Injector;
             Manufacturer.Injector = injector;
             CurrentPlanFilePath = filePath;
-            TypeNumber = injector.TypeNumber;
-            Date = injector.CodingDate;
+            TypeNumber = injector.Name;
+            Date = injector.CreationDate;
 
             // CodingPossible is set only in the piezo branch. The other branches leave whatever
             // value it already had.
-            if (manufacturer.CrInjectorType == CRInjectorType.PIEZO)
+            if (injector.PulseProfile != null && new CrPulseProfileTypes().PiezoProfiles.Contains(injector.PulseProfile.PulseProfileType))
             {
                 if (injector.PulseProfile != null)
                 {
                     selectedPulseProfile = injector.PulseProfile;
-                    selectedPulseProfile.Load();
+                    await selectedPulseProfile.LoadAsync();
                     // Profiles that do not come from a user plan get the prefix and suffix around
                     // their name. That keeps them apart in the list from user profiles.
-                    if (!(manufacturer.Injector.TestPlan is CrTestPlanUser))
+                    if (!(manufacturer.Injector.Testplan is CrTestPlanUser))
                     {
-                        selectedPulseProfile.Name = Resources.PulseProfileNamePrefix + selectedPulseProfile.Name + Resources.PulseProfileNameSuffix;
+                        selectedPulseProfile.Name = Strings.PulseProfileNamePrefix + selectedPulseProfile.Name + Strings.PulseProfileNameSuffix;
                     }
                     // This changes the List in place, so no PulseProfiles change notification is
                     // raised.
@@ -305,28 +302,28 @@ namespace Cascade.ViewModel
                 }
                 CodingPossible = true;
             }
-            else if (manufacturer.CrInjectorType == CRInjectorType.UIS_Logical || manufacturer.CrInjectorType == CRInjectorType.ACTUATOR_INTERFACE || manufacturer.CrInjectorType == CRInjectorType.CRI_2_18)
+            else if (Manufacturer is CrManufacturerUserUIS && manufacturer.ManufacturerType != ManufacturerType.MANUFACTURER_BRIDELIX_UIS)
             {
                 // First throws when no profile of the injector's type is in the list, or when the
                 // injector has no profile.
-                selectedPulseProfile = PulseProfiles.First(p => p.GetPulseProfileType() == manufacturer.Injector.PulseProfile.GetPulseProfileType());
+                selectedPulseProfile = PulseProfiles.First(p => p.PulseProfileType == manufacturer.Injector.PulseProfile.PulseProfileType);
             }
-            else if (manufacturer.CrInjectorType == CRInjectorType.BRIDELIX_UIS)
+            else if (manufacturer.ManufacturerType == ManufacturerType.MANUFACTURER_BRIDELIX_UIS)
             {
                 // Bridelix UIS always uses the first Bridelix profile in the list, whatever the
                 // injector holds.
-                selectedPulseProfile = PulseProfiles.First(p => p.GetPulseProfileType() == CrPulseProfile.PulseProfileType.PP_Bridelix);
+                selectedPulseProfile = PulseProfiles.First(p => p.PulseProfileType == CrPulseProfileType.PULSE_TYPE_BRIDELIX);
             }
             else
             {
-                if (manufacturer.CrInjectorType == CRInjectorType.VALDERIA)
+                if (manufacturer.ManufacturerType == ManufacturerType.MANUFACTURER_VALDERIA)
                 {
                     try
                     {
                         // The catch covers both "no profile with this ID" and a missing injector
                         // profile. Either one falls through to the fallback below with a null
                         // selection.
-                        selectedPulseProfile = PulseProfiles.First(p => p.ID == injector.PulseProfile.ID);
+                        selectedPulseProfile = PulseProfiles.First(p => p.Id == injector.PulseProfile.Id);
                     }
                     catch (Exception)
                     {
@@ -338,7 +335,7 @@ namespace Cascade.ViewModel
                 if (selectedPulseProfile == null)
                 {
                     List<CrPulseProfile> profiles = PulseProfiles;
-                    CrPulseProfileUser crPulseProfileUser = await CrPulseProfileUserDatabase.CreateCrPulseProfileUserAsync(injector.PulseProfile);
+                    CrPulseProfileUser crPulseProfileUser = await injector.PulseProfile.CloneAsUserProfile();
                     profiles.Add(crPulseProfileUser);
                     profiles = null;
                     crPulseProfileUser = null;
@@ -349,33 +346,33 @@ namespace Cascade.ViewModel
 
             if (injector is CrInjectorUser userInjector)
             {
-                // A null FullInformation shows as an empty string.
-                Info = userInjector.FullInformation != null ? userInjector.FullInformation : "";
+                // A null InjectorInfo shows as an empty string.
+                Info = userInjector.InjectorInfo != null ? userInjector.InjectorInfo : "";
             }
             // Clearing raises CollectionChanged and sets HasChanged. Each later Add sets it too,
             // so it is reset at the end.
             TestPlanItems.Clear();
-            if (injector.TestPlan == null)
+            if (injector.Testplan == null)
             {
                 // An injector without a plan gets the sample plan. That path also clears the file
                 // path and resets HasChanged itself.
                 GenerateSampleTestPlan();
                 return;
             }
-            if (injector.TestPlan.Steps == null)
+            if (injector.Testplan.Steps == null)
             {
-                // Steps are loaded on demand. The await fills injector.TestPlan.Steps before the
+                // Steps are loaded on demand. The await fills injector.Testplan.Steps before the
                 // loop reads it.
-                await CrTestPlanDatabase.GetStepsAsync(injector.TestPlan);
+                await injector.Testplan.LoadStepsAsync();
             }
 
-            foreach (CrTestPlanStep crTestPlanStep in injector.TestPlan.Steps)
+            foreach (CrTestPlanStep crTestPlanStep in injector.Testplan.Steps)
             {
                 // Null steps are skipped, so the item count can be lower than the step count.
                 if (crTestPlanStep != null)
                 {
                     TestPlanStepViewModel tsvm = new TestPlanStepViewModel();
-                    tsvm.Load(crTestPlanStep);
+                    tsvm.LoadInformationFromTestPlanStep(crTestPlanStep);
                     tsvm.CodingEnabled = CodingEnabled;
                     // Edits made to a loaded step mark the plan as changed.
                     tsvm.PropertyChanged += HandleChanged;
@@ -401,13 +398,13 @@ namespace Cascade.ViewModel
         {
             TestPlanItems.Clear();
             HasPrepareSteps = true;
-            TypeNumber = Resources.SampleTypeNumber;
+            TypeNumber = Strings.SampleTypeNumber;
             CurrentPlanFilePath = null;
-            TestPlanItems.Add(new TestPlanStepViewModel { TestPlanStep = new StepNoDelta(), Info = Resources.SampleStepName1, AutomaticStart = true, Timeout = EmbeddedData.GetInt(100), Code = 0, Delta = EmbeddedData.GetInt(58), Repetitions = EmbeddedData.GetInt(36), SaveResult = false, ShowResult = true, MinimumFlow = EmbeddedData.GetDouble(53), MaximumFlow = EmbeddedData.GetDouble(7), CodingEnabled = this.CodingEnabled });
-            TestPlanItems.Add(new TestPlanStepViewModel { TestPlanStep = new StepNoDelta(), Info = Resources.SampleStepName2, Timeout = EmbeddedData.GetInt(102), Code = EmbeddedData.GetInt(103), Delta = EmbeddedData.GetInt(58), Repetitions = EmbeddedData.GetInt(36), SaveResult = true, MinimumPressure = EmbeddedData.GetDouble(53), MaximumPressure = EmbeddedData.GetDouble(59), ShowResult = false, MinimumFlow = EmbeddedData.GetDouble(53), MaximumFlow = EmbeddedData.GetDouble(7), CodingEnabled = this.CodingEnabled });
-            TestPlanItems.Add(new TestPlanStepViewModel { TestPlanStep = new StepNoDelta(), Info = Resources.SampleStepName3, Timeout = EmbeddedData.GetInt(34), Code = EmbeddedData.GetInt(33), Delta = EmbeddedData.GetInt(58), Repetitions = EmbeddedData.GetInt(36), SaveResult = true, MinimumPressure = EmbeddedData.GetDouble(53), MaximumPressure = EmbeddedData.GetDouble(59), ShowResult = false, MinimumFlow = EmbeddedData.GetDouble(53), MaximumFlow = EmbeddedData.GetDouble(7), CodingEnabled = this.CodingEnabled });
-            TestPlanItems.Add(new TestPlanStepViewModel { TestPlanStep = new StepNoDelta(), Info = Resources.SampleStepName4, Timeout = EmbeddedData.GetInt(101), Code = EmbeddedData.GetInt(58), Delta = EmbeddedData.GetInt(58), Repetitions = EmbeddedData.GetInt(36), SaveResult = true, MinimumPressure = EmbeddedData.GetDouble(53), MaximumPressure = EmbeddedData.GetDouble(59), ShowResult = true, MinimumFlow = EmbeddedData.GetDouble(53), MaximumFlow = EmbeddedData.GetDouble(7), CodingEnabled = this.CodingEnabled });
-            TestPlanItems.Add(new TestPlanStepViewModel { TestPlanStep = new StepNoDelta(), Info = Resources.SampleStepName5, Timeout = EmbeddedData.GetInt(34), Code = EmbeddedData.GetInt(16), Delta = EmbeddedData.GetInt(58), Repetitions = EmbeddedData.GetInt(36), SaveResult = true, MinimumPressure = EmbeddedData.GetDouble(53), MaximumPressure = EmbeddedData.GetDouble(59), ShowResult = false, MinimumFlow = EmbeddedData.GetDouble(53), MaximumFlow = EmbeddedData.GetDouble(7), CodingEnabled = this.CodingEnabled });
+            TestPlanItems.Add(new TestPlanStepViewModel { TestPlanStep = new StepNoDelta(), DescriptionOfStep = Strings.SampleStepName1, AutomaticStart = true, StepTimeout = EmbeddedData.GetInt(100), Code = 0, Delta = EmbeddedData.GetInt(58), NumberOfAttempts = EmbeddedData.GetInt(36), SaveResult = false, ShowResult = true, FlowLowerBound = EmbeddedData.GetDouble(53), FlowUpperBound = EmbeddedData.GetDouble(7), CodingEnabled = this.CodingEnabled });
+            TestPlanItems.Add(new TestPlanStepViewModel { TestPlanStep = new StepNoDelta(), DescriptionOfStep = Strings.SampleStepName2, StepTimeout = EmbeddedData.GetInt(102), Code = EmbeddedData.GetInt(103), Delta = EmbeddedData.GetInt(58), NumberOfAttempts = EmbeddedData.GetInt(36), SaveResult = true, MinimiumAllowablePressure = EmbeddedData.GetDouble(53), MaximumAllowablePressure = EmbeddedData.GetDouble(59), ShowResult = false, FlowLowerBound = EmbeddedData.GetDouble(53), FlowUpperBound = EmbeddedData.GetDouble(7), CodingEnabled = this.CodingEnabled });
+            TestPlanItems.Add(new TestPlanStepViewModel { TestPlanStep = new StepNoDelta(), DescriptionOfStep = Strings.SampleStepName3, StepTimeout = EmbeddedData.GetInt(34), Code = EmbeddedData.GetInt(33), Delta = EmbeddedData.GetInt(58), NumberOfAttempts = EmbeddedData.GetInt(36), SaveResult = true, MinimiumAllowablePressure = EmbeddedData.GetDouble(53), MaximumAllowablePressure = EmbeddedData.GetDouble(59), ShowResult = false, FlowLowerBound = EmbeddedData.GetDouble(53), FlowUpperBound = EmbeddedData.GetDouble(7), CodingEnabled = this.CodingEnabled });
+            TestPlanItems.Add(new TestPlanStepViewModel { TestPlanStep = new StepNoDelta(), DescriptionOfStep = Strings.SampleStepName4, StepTimeout = EmbeddedData.GetInt(101), Code = EmbeddedData.GetInt(58), Delta = EmbeddedData.GetInt(58), NumberOfAttempts = EmbeddedData.GetInt(36), SaveResult = true, MinimiumAllowablePressure = EmbeddedData.GetDouble(53), MaximumAllowablePressure = EmbeddedData.GetDouble(59), ShowResult = true, FlowLowerBound = EmbeddedData.GetDouble(53), FlowUpperBound = EmbeddedData.GetDouble(7), CodingEnabled = this.CodingEnabled });
+            TestPlanItems.Add(new TestPlanStepViewModel { TestPlanStep = new StepNoDelta(), DescriptionOfStep = Strings.SampleStepName5, StepTimeout = EmbeddedData.GetInt(34), Code = EmbeddedData.GetInt(16), Delta = EmbeddedData.GetInt(58), NumberOfAttempts = EmbeddedData.GetInt(36), SaveResult = true, MinimiumAllowablePressure = EmbeddedData.GetDouble(53), MaximumAllowablePressure = EmbeddedData.GetDouble(59), ShowResult = false, FlowLowerBound = EmbeddedData.GetDouble(53), FlowUpperBound = EmbeddedData.GetDouble(7), CodingEnabled = this.CodingEnabled });
             SelectedTestPlanItem = TestPlanItems[0];
             // Clear and Add set HasChanged, so it is reset last.
             HasChanged = false;
@@ -418,11 +415,7 @@ namespace Cascade.ViewModel
             get
             {
                 return selectedPulseProfile != null &&
-                    (selectedPulseProfile.GetPulseProfileType() == CrPulseProfile.PulseProfileType.PP_PIEZO ||
-                    selectedPulseProfile.GetPulseProfileType() == CrPulseProfile.PulseProfileType.PP_PIEZO_5_PIN ||
-                    selectedPulseProfile.GetPulseProfileType() == CrPulseProfile.PulseProfileType.PP_PIEZO_4_PIN ||
-                    selectedPulseProfile.GetPulseProfileType() == CrPulseProfile.PulseProfileType.PP_Bridelix ||
-                    selectedPulseProfile.GetPulseProfileType() == CrPulseProfile.PulseProfileType.PP_4_PIN_CODING_PLUG_PIEZO_16);
+                    new CrPulseProfileTypes().PiezoProfiles.Contains(selectedPulseProfile.PulseProfileType);
             }
         }
 
@@ -431,11 +424,12 @@ namespace Cascade.ViewModel
             get
             {
                 return selectedPulseProfile != null &&
-                    (selectedPulseProfile.GetPulseProfileType() == CrPulseProfile.PulseProfileType.PP_CRI_2_18 ||
-                    selectedPulseProfile.GetPulseProfileType() == CrPulseProfile.PulseProfileType.PP_4_PIN_CODING_PLUG_UIS_24 ||
-                    selectedPulseProfile.GetPulseProfileType() == CrPulseProfile.PulseProfileType.PP_5_PIN_CODING_PLUG_UIS_18 ||
-                    selectedPulseProfile.GetPulseProfileType() == CrPulseProfile.PulseProfileType.PP_4_PIN_CODING_PLUG_UIS_18 ||
-                    selectedPulseProfile.GetPulseProfileType() == CrPulseProfile.PulseProfileType.PP_UIS_LOGICAL);
+                    (selectedPulseProfile.PulseProfileType == CrPulseProfileType.PULSE_TYPE_BOSCH_UIS ||
+                    selectedPulseProfile.PulseProfileType == CrPulseProfileType.PULSE_TYPE_SIMPLE_UIS ||
+                    selectedPulseProfile.PulseProfileType == CrPulseProfileType.PULSE_TYPE_UIS_PIEZO ||
+                    selectedPulseProfile.PulseProfileType == CrPulseProfileType.PULSE_TYPE_UIS_PIEZO_CHARGE ||
+                    selectedPulseProfile.PulseProfileType == CrPulseProfileType.PULSE_TYPE_UIS_4PIN ||
+                    selectedPulseProfile.PulseProfileType == CrPulseProfileType.PULSE_TYPE_UIS_4PIN_SIMPLE);
             }
         }
 
@@ -443,16 +437,20 @@ namespace Cascade.ViewModel
         {
             get
             {
-                // True only for the 18 and 24 variants of the 4-pin UIS coding plug.
-                return (selectedPulseProfile != null) ? (selectedPulseProfile.GetPulseProfileType() == CrPulseProfile.PulseProfileType.PP_4_PIN_CODING_PLUG_UIS_18 || selectedPulseProfile.GetPulseProfileType() == CrPulseProfile.PulseProfileType.PP_4_PIN_CODING_PLUG_UIS_24) : false;
+                // True only for the two 4-pin UIS profile types.
+                return (selectedPulseProfile != null) ? (selectedPulseProfile.PulseProfileType == CrPulseProfileType.PULSE_TYPE_UIS_4PIN || selectedPulseProfile.PulseProfileType == CrPulseProfileType.PULSE_TYPE_UIS_4PIN_SIMPLE) : false;
             }
         }
 
+        /// <summary>
+        /// The profile types of this program have no common rail 4-pin coding plug type, so no
+        /// profile is one.
+        /// </summary>
         public bool PulseProfileIsCR4pinType
         {
             get
             {
-                return (selectedPulseProfile != null) ? (selectedPulseProfile.GetPulseProfileType() == CrPulseProfile.PulseProfileType.PP_4_PIN_CODING_PLUG_CR) : false;
+                return false;
             }
         }
 
@@ -463,18 +461,19 @@ namespace Cascade.ViewModel
         private void HandleSaveTestPlanAs(object obj)
         {
             SaveFileDialogViewModel saveFileDialogViewModel = new SaveFileDialogViewModel();
-            saveFileDialogViewModel.Filter = Resources.SaveTestPlanFileFilter;
-            saveFileDialogViewModel.Title = Resources.SaveTestPlanTitle;
+            saveFileDialogViewModel.Filter = Strings.SaveTestPlanFileFilter;
+            saveFileDialogViewModel.Title = Strings.SaveTestPlanTitle;
             string fileName = GetDefaultFileName();
-            saveFileDialogViewModel.FilePath = fileName;
+            saveFileDialogViewModel.InitialDirectory = CrInjector.GetCrJsonUserFolder();
+            saveFileDialogViewModel.FileName = fileName;
             ShowDialog(saveFileDialogViewModel);
-            if (!saveFileDialogViewModel.Result)
+            if (saveFileDialogViewModel.DialogResult != true)
             {
                 return;
             }
-            if (SaveTestPlan(saveFileDialogViewModel.FilePath))
+            if (SaveTestPlan(saveFileDialogViewModel.FileName))
             {
-                CurrentPlanFilePath = saveFileDialogViewModel.FilePath;
+                CurrentPlanFilePath = saveFileDialogViewModel.FileName;
                 HasChanged = false;
             }
         }
@@ -504,7 +503,7 @@ namespace Cascade.ViewModel
                 try
                 {
                     InformationDialogViewModel informationDialogViewModel = new InformationDialogViewModel();
-                    informationDialogViewModel.Message = Resources.MsgCreateTestPlanFailed + ex.Message;
+                    informationDialogViewModel.Message = Strings.MsgCreateTestPlanFailed + ex.Message;
                     ShowDialog(informationDialogViewModel);
                 }
                 catch (Exception)
@@ -516,7 +515,7 @@ namespace Cascade.ViewModel
             try
             {
                 // The file is opened only after serialization has succeeded.
-                using (Stream fileStream = FileSystem.OpenWrite(filePath))
+                using (Stream fileStream = File.Create(filePath))
                 {
                     // Rewinds the stream after Save so that the copy starts at byte zero.
                     memoryStream.Position = 0;
@@ -527,7 +526,7 @@ namespace Cascade.ViewModel
             catch (Exception ex)
             {
                 InformationDialogViewModel informationDialogViewModel = new InformationDialogViewModel();
-                informationDialogViewModel.Message = Resources.MsgWriteTestPlanFailed + ex.Message;
+                informationDialogViewModel.Message = Strings.MsgWriteTestPlanFailed + ex.Message;
                 ShowDialog(informationDialogViewModel);
                 return false;
             }
@@ -550,25 +549,25 @@ namespace Cascade.ViewModel
                 {
                     name = name.Substring(0, EmbeddedData.GetInt(30));
                 }
-                HashSet<char> invalidChars = new HashSet<char>(FileSystem.GetInvalidFileNameChars());
+                HashSet<char> invalidChars = new HashSet<char>(Path.GetInvalidFileNameChars());
                 fileName = "";
                 for (int i = 0; i < name.Length; i++)
                 {
                     char c = name[i];
                     if (invalidChars.Contains(c))
                     {
-                        fileName += Resources.InvalidFileNameCharReplacement;
+                        fileName += Strings.InvalidFileNameCharReplacement;
                     }
                     else
                     {
                         fileName += c.ToString();
                     }
                 }
-                fileName += Resources.TestPlanFileExtension;
+                fileName += Strings.TestPlanFileExtension;
             }
             else
             {
-                fileName = Resources.DefaultTestPlanFileName;
+                fileName = Strings.DefaultTestPlanFileName;
             }
             return fileName;
         }
@@ -580,7 +579,7 @@ namespace Cascade.ViewModel
             if (selectedPulseProfile == null)
             {
                 InformationDialogViewModel informationDialogViewModel = new InformationDialogViewModel();
-                informationDialogViewModel.Message = Resources.MsgNoPulseProfileSelected;
+                informationDialogViewModel.Message = Strings.MsgNoPulseProfileSelected;
                 informationDialogViewModel.ShowModal = true;
                 ShowDialog(informationDialogViewModel);
                 return;
@@ -600,9 +599,9 @@ namespace Cascade.ViewModel
         private void HandleReset(object obj)
         {
             ConfirmationDialogViewModel confirmationDialogViewModel = new ConfirmationDialogViewModel();
-            confirmationDialogViewModel.Message = Resources.MsgResetTestPlan;
+            confirmationDialogViewModel.Message = Strings.MsgResetTestPlan;
             ShowDialog(confirmationDialogViewModel);
-            if (confirmationDialogViewModel.Result == DialogResult.Yes)
+            if (confirmationDialogViewModel.Result == ConfirmationDialogResult.Yes)
             {
                 GenerateSampleTestPlan();
             }
@@ -624,50 +623,52 @@ namespace Cascade.ViewModel
                 return true;
             }
             ConfirmationDialogViewModel confirmationDialogViewModel = new ConfirmationDialogViewModel();
-            confirmationDialogViewModel.Message = Resources.MsgSaveChanges;
+            confirmationDialogViewModel.Message = Strings.MsgSaveChanges;
             ShowDialog(confirmationDialogViewModel);
-            if (confirmationDialogViewModel.Result == DialogResult.Yes)
+            if (confirmationDialogViewModel.Result == ConfirmationDialogResult.Yes)
             {
                 HandleSaveTestPlan(null);
                 return true;
             }
-            return confirmationDialogViewModel.Result == DialogResult.No;
+            return confirmationDialogViewModel.Result == ConfirmationDialogResult.No;
         }
 
         /// <summary>
         /// Only Valderia injectors take this setting. For any other injector the set is ignored and no
-        /// notification is raised.
+        /// notification is raised. The Valderia injector class is not in the build, so the
+        /// injector of a Valderia maker keeps its code in its Code text.
         /// </summary>
         public bool CodingEnabled
         {
             get => codingEnabled;
             set
             {
-                if (!(Manufacturer.Injector is CrInjectorValderia valderiaInjector))
+                CrInjector valderiaInjector = Manufacturer.Injector;
+                if (Manufacturer.ManufacturerType != ManufacturerType.MANUFACTURER_VALDERIA || valderiaInjector == null)
                 {
                     return;
                 }
                 // Once a code is known, the flag switches freely without a prompt.
-                if (valderiaInjector.HasCode)
+                if (!string.IsNullOrEmpty(valderiaInjector.Code))
                 {
                     codingEnabled = value;
                     OnPropertyChanged(nameof(CodingEnabled));
                     return;
                 }
                 InputDialogViewModel inputDialogViewModel = new InputDialogViewModel();
-                inputDialogViewModel.Message = Resources.MsgEnterValderiaCode;
+                inputDialogViewModel.Message = Strings.MsgEnterValderiaCode;
                 inputDialogViewModel.ShowModal = true;
                 ShowDialog(inputDialogViewModel);
-                // On cancel both the flag and HasCode stay unchanged.
-                if (inputDialogViewModel.Result != DialogResult.Ok)
+                // On cancel both the flag and the code stay unchanged.
+                if (inputDialogViewModel.Result != InputDialogResult.OK)
                 {
                     return;
                 }
                 codingEnabled = value;
-                valderiaInjector.HasCode = true;
                 // Only the first two characters of the input are read, as a hex byte. For example,
-                // "3F" gives 63. Input shorter than two characters or not in hex throws here.
-                valderiaInjector.Code = byte.Parse(inputDialogViewModel.Text.Substring(0, 2), NumberStyles.HexNumber);
+                // "3F" gives 63, kept as "3F". Input shorter than two characters or not in hex
+                // throws here.
+                valderiaInjector.Code = byte.Parse(inputDialogViewModel.Text.Substring(0, 2), NumberStyles.HexNumber).ToString("X2");
                 OnPropertyChanged(nameof(CodingEnabled));
             }
         }
@@ -680,6 +681,45 @@ namespace Cascade.ViewModel
                 codingPossible = value;
                 OnPropertyChanged(nameof(CodingPossible));
             }
+        }
+
+        /// <summary>
+        /// The make decides which injector kind the plan is for, so the kind flags are raised
+        /// again.
+        /// </summary>
+        private void OnManufacturerChanged()
+        {
+            OnPropertyChanged(nameof(InjectorIsUISType));
+            OnPropertyChanged(nameof(InjectorIsNOTUISType));
+            OnPropertyChanged(nameof(InjectorIsNormalType));
+        }
+
+        /// <summary>
+        /// The user injector the edited plan makes: its type number, info and date, the selected
+        /// pulse profile and a user plan of the items' steps in their order.
+        /// </summary>
+        private CrInjector CreateInjector(CrManufacturer manufacturer)
+        {
+            bool uis = manufacturer is CrManufacturerUserUIS;
+            CrInjectorUser injector = uis ? new CrInjectorUserUIS() : new CrInjectorUser();
+            injector.Name = TypeNumber;
+            injector.InjectorInfo = Info;
+            injector.CreationDate = Date;
+            injector.PulseProfile = selectedPulseProfile;
+            CrTestPlanUser plan = uis ? new CrTestPlanUserUIS() : new CrTestPlanUser();
+            plan.Name = TypeNumber;
+            plan.TestPlanType = CodingEnabled ? TestPlanType.TESTPLAN_TYPE_CODING : TestPlanType.TESTPLAN_TYPE_CHECK;
+            plan.Steps = new List<CrTestPlanStep>();
+            foreach (TestPlanStepViewModel item in TestPlanItems)
+            {
+                // The step view model builds the measure and prepare kinds from its values; the
+                // user step kinds are kept as they are, with the item's description.
+                CrTestPlanStep step = item.GetTestPlanStep() ?? item.TestPlanStep;
+                step.DescriptionOfStep = item.DescriptionOfStep;
+                plan.Steps.Add(step);
+            }
+            injector.Testplan = plan;
+            return injector;
         }
 
         public string CurrentPlanFilePath
@@ -814,17 +854,17 @@ namespace Cascade.ViewModel
                 tSVM = new TestPlanStepViewModel
                 {
                     TestPlanStep = new StepMeasureRamp(),
-                    Info = Resources.NewStepName,
+                    DescriptionOfStep = Strings.NewStepName,
                     AutomaticStart = true,
                     Code = 0,
                     Delta = EmbeddedData.GetInt(58),
-                    Repetitions = EmbeddedData.GetInt(36),
+                    NumberOfAttempts = EmbeddedData.GetInt(36),
                     SaveResult = false,
                     ShowResult = true,
-                    MinimumFlow = EmbeddedData.GetDouble(53),
-                    MaximumFlow = EmbeddedData.GetDouble(7),
+                    FlowLowerBound = EmbeddedData.GetDouble(53),
+                    FlowUpperBound = EmbeddedData.GetDouble(7),
                     CodingEnabled = this.CodingEnabled,
-                    TargetPressure = EmbeddedData.GetDouble(14),
+                    Pressure = (int)EmbeddedData.GetDouble(14),
                     Tolerance = EmbeddedData.GetDouble(5)
                 };
                 index = 0;

@@ -14,6 +14,14 @@ namespace Cascade.ViewModel
 
     public LastSearchObject LastSearch;
 
+    /// <summary>
+    /// The plan, user plan or result the closing tab handed back (a maker holding its injector);
+    /// null when it was cancelled. The module reads it as SelectedTestPlan.
+    /// </summary>
+    public object UserData;
+
+    public object SelectedTestPlan => UserData;
+
     RelayCommand tere;
     public RelayCommand Tere
     {
@@ -59,8 +67,8 @@ namespace Cascade.ViewModel
     }
 
     /// <summary>
-    /// Builds the three tab view models and routes their selection, closing and switch events to
-    /// this dialog. The lastsearch argument goes only to the factory tab; the LastSearch field
+    /// Builds the three tab view models and routes their dialogs (editor, file dialogs, messages),
+    /// closing and switch events to this dialog. The lastsearch argument goes only to the factory tab; the LastSearch field
     /// starts empty here.
     /// </summary>
     public TestPlanSelectionBaseDialogViewModel(LastSearchObject lastsearch, List<CrManufacturer> visible_manufacturers)
@@ -75,27 +83,27 @@ namespace Cascade.ViewModel
       this.FactoryTestplansViewModel = new FactoryTestPlanSelectionDialogViewModel(visible_manufacturers, lastsearch);
       this.UserTestplansViewModel = new UserTestPlanSelectionDialogViewModel(visible_manufacturers);
 
-      this.UserTestplansViewModel.TestplanFileSelected += NotifyTestplanFileSelection;
+      this.UserTestplansViewModel.NewDialog += NotifyTestplanFileSelection;
       this.ResultsSelectionViewModel.Closing += ChildDialog_Closing;
-      this.FactoryTestplansViewModel.TestplanFileSelected += NotifyTestplanFileSelection;
+      this.FactoryTestplansViewModel.NewDialog += NotifyTestplanFileSelection;
       this.FactoryTestplansViewModel.Closing += ChildDialog_Closing;
       this.UserTestplansViewModel.Closing += ChildDialog_Closing;
-      this.ResultsSelectionViewModel.TestplanFileSelected += NotifyTestplanFileSelection;
-      this.FactoryTestplansViewModel.SwitchToPlans += FactoryTestplansViewModel_SwitchToPlans;
+      this.ResultsSelectionViewModel.NewDialog += NotifyTestplanFileSelection;
+      this.FactoryTestplansViewModel.SwitchToUserTestplansEvent += FactoryTestplansViewModel_SwitchToPlans;
     }
 
     protected override void OnFileIOProviderSet()
     {
       this.UserTestplansViewModel.FileIOProvider = this.FileIOProvider;
       this.FactoryTestplansViewModel.FileIOProvider = this.FileIOProvider;
-      // The results tab gets its own provider from the factory instead of the one set on this
-      // dialog.
-      this.ResultsSelectionViewModel.FileIOProvider = FileIOFactory.Create();
+      // The results tab gets its own provider instead of the one set on this dialog.
+      this.ResultsSelectionViewModel.FileIOProvider = Cascade.Model.FileIOProvider.GetInstance();
     }
 
     private void NotifyTestplanFileSelection(object sender, EventArgs e)
     {
-      this.ApplyTestplanFileSelection((NewDialogEventArgs)e);
+      // A tab's dialog is shown through this dialog's owner.
+      this.OnNewDialog((NewDialogEventArgs)e);
     }
 
     private void FactoryTestplansViewModel_SwitchToPlans(object sender, EventArgs e)
@@ -112,7 +120,7 @@ namespace Cascade.ViewModel
       // Matches by name rather than by reference, since the manufacturer from the factory tab need
       // not be the same instance as the one in the user tab's list. Find returns null when no name
       // matches, which leaves the user tab with no selection.
-      this.UserTestplansViewModel.SelectedManufacturer = this.UserTestplansViewModel.VwVisibleCrManufacturers.Find(m => string.Equals(m.Name, (e as SwitchToPlansEventArgs).Manufacturer.Name));
+      this.UserTestplansViewModel.SelectedOriginalManufacturer = this.UserTestplansViewModel.OriginalManufacturers?.Find(m => string.Equals(m.Name, (e as SwitchToPlansEventArgs).Manufacturer.Name));
     }
 
     /// <summary>

@@ -84,6 +84,15 @@ namespace Cascade.ViewModel
 		public double MaximumAllowablePressure { get; set; }
 		public double Temperature { get; set; }
 
+		// Flags and values the user plan editor sets on its steps.
+		public bool AutomaticStart { get; set; }
+		public int Code { get; set; }
+		public int Delta { get; set; }
+		public bool SaveResult { get; set; }
+		public bool ShowResult { get; set; }
+		public bool CodingEnabled { get; set; }
+		public double Tolerance { get; set; }
+
 		/// <summary>
 		/// Loads in the current test plan step into the UI such that it can be edited.
 		/// </summary>

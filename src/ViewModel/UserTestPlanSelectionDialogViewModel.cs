@@ -72,11 +72,9 @@ namespace Cascade.ViewModel
             // The grid is reloaded when the editor closes, so new or changed plans appear.
             dialog.Closed += OnTestPlanEditorClosed;
 
-            await dialog.InitializeAsync();
+            await dialog.FetchPulseProfiles();
 
             ShowDialog(dialog);
-            // The editor is disposed once ShowDialog returns.
-            dialog.Dispose();
         }
 
         #endregion
@@ -109,16 +107,14 @@ namespace Cascade.ViewModel
             var tp = new TestPlanEditViewModel();
             tp.Closed += OnTestPlanEditorClosed;
 
-            await tp.InitializeAsync();
+            await tp.FetchPulseProfiles();
 
-            // Only a Valderia plan swaps UserData for a Valderia instance. For any other plan, the
-            // current UserData instance is reused and receives the injector.
-            if (SelectedInjector.Injector is CrInjectorValderia)
-                UserData = new CrManufacturerUserValderia();
+            // The current UserData instance is reused and receives the injector (the Valderia
+            // user data is not in the build).
             UserData.SetInjector(SelectedInjector.Injector);
 
             // The editor gets the selected plan's file path, so the edit is tied to that file.
-            TestPlanEditViewModel.SetInjectorData(tp, UserData, SelectedInjector.FilePath);
+            tp.ShowTestPlan(UserData, SelectedInjector.SourceFilePath);
             ShowDialog(tp);
         }
 
@@ -131,17 +127,17 @@ namespace Cascade.ViewModel
 
         private async void ExecuteEditTestPlanFileCommand(object a)
         {
-            var tuple = TestPlanManager.LoadTestPlanFromFile(FileIoProvider, OwnerViewModel, UserInterfaceIO.Version);
+            var tuple = Common.OpenTestPlan(new DialogHandler(this), FileIOProvider, CrInjector.GetCrJsonUserFolder());
             // A null tuple means no plan was loaded, and nothing else happens.
             if (tuple == null) return;
 
             var dialog = new TestPlanEditViewModel();
             // No Closed handler is attached here, so the grid is not reloaded after editing a plan
             // taken from a file.
-            await dialog.InitializeAsync();
+            await dialog.FetchPulseProfiles();
 
             // The "as" cast passes null when the loaded object is not a CrManufacturer.
-            TestPlanEditViewModel.SetInjectorData(dialog, tuple.Item1 as CrManufacturer, tuple.Item2);
+            dialog.ShowTestPlan(tuple.Item1 as CrManufacturer, tuple.Item2);
             ShowDialog(dialog);
         }
 
@@ -153,7 +149,7 @@ namespace Cascade.ViewModel
 
         private async void ExecuteOpenTestPlanFileAction(object a)
         {
-            var tuple = TestPlanManager.LoadTestPlanFromFile(FileIoProvider, OwnerViewModel, UserInterfaceIO.Version);
+            var tuple = Common.OpenTestPlan(new DialogHandler(this), FileIOProvider, CrInjector.GetCrJsonUserFolder());
             if (tuple == null) return;
 
             // UserData becomes null when the loaded object is not a CrManufacturer. The dialog
@@ -164,7 +160,7 @@ namespace Cascade.ViewModel
                 var bridelix = UserData as CrManufacturerBridelix;
                 // The Bridelix codes are imported before Close, so they are in place when the caller
                 // reads UserData.
-                await TestPlanManager.ImportBridelixCodesAsync(bridelix.Injector as CrInjectorBridelix);
+                await TestPlanManager.ImportBridelixCodesAsync(new DialogHandler(this), bridelix.Injector as CrInjectorBridelix);
             }
             Close();
         }
@@ -283,23 +279,14 @@ namespace Cascade.ViewModel
         /// </summary>
         private async Task LoadInjectorsAsync()
         {
-            // When both UIS and PR manufacturers are visible, UIS takes precedence here and when
-            // the user data type is chosen below.
+            // When UIS manufacturers are visible, the UIS user data is chosen below (the Petrol
+            // user data is not in the build).
             bool isUIS = visibleManufacturers.OfType<CrManufacturerUserUIS>().Count() > 0;
-            bool isPR = visibleManufacturers.OfType<PrManufacturerUser>().Count() > 0;
 
-            // The manufacturer list is built only on the first load and reused afterwards. If
-            // neither UIS nor PR is visible, it comes from an empty ManufacturerSource2.
+            // The manufacturer list is built only on the first load and reused afterwards: the
+            // makes the module shows (none for the common rail module).
             if (OriginalManufacturers == null) { //not set
-                var testplans = new ManufacturerSource2();
-
-                if (isUIS)
-                    testplans = TestPlanManager.getDefaultInjectorTestPlansUIS();
-                else if (isPR)
-                    testplans = TestPlanManager.getDefaultInjectorTestPlansPR();
-
-                OriginalManufacturers = testplans.Manufacturers;
-                testplans = null;
+                OriginalManufacturers = new List<CrManufacturer>(visibleManufacturers);
             }
 
             //construct Datagrid
@@ -308,11 +295,11 @@ namespace Cascade.ViewModel
             CrManufacturerUser userdata;
             if (isUIS)
                 userdata = new CrManufacturerUserUIS();
-            else if (isPR) userdata = new PrManufacturerUser(); else userdata = new CrManufacturerUserBosch();
+            else userdata = new CrManufacturerUserBosch();
 
             // The user data object only chooses which stored plans are fetched, and it is created
             // fresh for every load.
-            var injectors = await TestPlanManager.GetInjectorsForManufacturerAsync(userdata);
+            var injectors = await userdata.GetInjectorsList();
             // A null search string means no filter; DisplayAllCommand sets it to null. An empty
             // string is not null, so it still goes through the filter.
             if (searchString != null) //filter
@@ -322,18 +309,18 @@ namespace Cascade.ViewModel
                     // If the filter throws, the warning is logged and the unfiltered list is kept.
                     injectors = injectors.Where(match).ToList();
                 }
-                catch (Exception err) { Log.Warn("Error in filter expression. " + err.Message); }
+                catch (Exception err) { ErrorLogger.Log("Error in filter expression. " + err.Message); }
             }
             foreach (CrInjector injector in injectors)
             {
                 TestPlanDataGridItemViewModel item;
                 item = new TestPlanDataGridItemViewModel();
 
-                // An injector whose data fails to load is left out of the grid without any
+                // An injector whose plan fails to load is left out of the grid without any
                 // message.
                 try
                 {
-                    await TestPlanManager.LoadInjectorDataAsync(injector.InjectorData);
+                    await injector.Testplan.LoadStepsAsync();
                 }
                 catch (Exception)
                 {
@@ -341,52 +328,13 @@ namespace Cascade.ViewModel
                 }
 
                 item.Injector = injector;
-                item.Serial = injector.Serial;
-                item.Project = injector.Project;
-                item.FilePath = injector.FilePath;
+                item.TestPlan = injector.Testplan;
+                item.InjectorIdentifier = injector.Name;
+                item.SourceFilePath = injector.FileName;
 
-                // With no manufacturer selected, every loaded injector is shown. A selected
-                // manufacturer of any type not tested below shows none.
-                if (this.SelectedOriginalManufacturer != null)
-                {
-                    if (this.SelectedOriginalManufacturer is CrManufacturerBosch)
-                    {
-                        if (injector.InjectorData.BarcodeFormat == (byte)BarcodeFormat.Bosch || injector.InjectorData.BarcodeFormat == (byte)BarcodeFormat.BoschPiezo)
-                        {
-                            injectorItems.Add(item);
-                        }
-                    }
-                    else if (this.SelectedOriginalManufacturer is CrManufacturerBridelix)
-                    {
-                        if (injector.InjectorData.BarcodeFormat == (byte)BarcodeFormat.Bridelix || injector.InjectorData.BarcodeFormat == (byte)BarcodeFormat.BridelixPiezo)
-                        {
-                            injectorItems.Add(item);
-                        }
-                    }
-                    else if (this.SelectedOriginalManufacturer is CrManufacturerValderia)
-                    {
-                        if (injector.InjectorData.BarcodeFormat == (byte)BarcodeFormat.Valderia || injector.InjectorData.BarcodeFormat == (byte)BarcodeFormat.ValderiaSmart1 )
-                        {
-                            injectorItems.Add(item);
-                        }
-                    }
-                    else if (this.SelectedOriginalManufacturer is CrManufacturerSiemens)
-                    {
-                        if (injector.InjectorData.BarcodeFormat == (byte)BarcodeFormat.Siemens || injector.InjectorData.BarcodeFormat == (byte)BarcodeFormat.CF3)
-                        {
-                            injectorItems.Add(item);
-                        }
-                    }
-                    else if (this.SelectedOriginalManufacturer is CrManufacturerBoschUIS)
-                    {
-                        if (injector.InjectorData.BarcodeFormat == (byte)BarcodeFormat.UIS )
-                        {
-                            injectorItems.Add(item);
-                        }
-                    }
-                    
-                }
-                else
+                // With no manufacturer selected, every loaded injector is shown; otherwise the
+                // plans of that make (the make a factory plan was copied from).
+                if (this.SelectedOriginalManufacturer == null || injector.Testplan.TestPlanManufacturer == this.SelectedOriginalManufacturer.Name)
                 {
                     injectorItems.Add(item);
                 }
@@ -396,6 +344,15 @@ namespace Cascade.ViewModel
             UserInjectors = injectorItems;
         }
 
+
+        /// <summary>
+        /// A plan matches when its injector's name, serial or part number holds the search text.
+        /// </summary>
+        private bool match(ICrInjector item)
+        {
+            CrInjector injector = item as CrInjector;
+            return injector != null && (injector.Name + " " + injector.SerialNumber + " " + injector.PartNumber).IndexOf(searchString, StringComparison.OrdinalIgnoreCase) >= 0;
+        }
 
         private async void OnTestPlanEditorClosed(object sender, EventArgs e)
         {
@@ -409,7 +366,7 @@ namespace Cascade.ViewModel
         /// </summary>
         protected async override void OnFileIOProviderSet()
         {
-            RefreshView();
+            OnPropertyChanged(string.Empty);
             await LoadInjectorsAsync();
         }
 

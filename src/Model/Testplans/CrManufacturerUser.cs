@@ -45,6 +45,8 @@ namespace Cascade.Model.Testplans
                             if (manid != null)
                             {
                                 injector1 = manid.Injector;
+                                // The plan remembers its file, so an edit saves it back there.
+                                injector1.FileName = p;
                                 user_injectors.Add(injector1);
                                 // The injector is written back to the same path while the read
                                 // stream is still open.

@@ -37,6 +37,14 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrTestPlanStepiArtA))]
     [XmlInclude(typeof(CrTestPlanStepiArtB))]
     [XmlInclude(typeof(BoschUIS.CrTestPlanStepBoschUIS))]
+    [XmlInclude(typeof(StepNoDelta))]
+    [XmlInclude(typeof(StepMeasureFlowOpen))]
+    [XmlInclude(typeof(StepMeasureFlowClosed))]
+    [XmlInclude(typeof(StepToComeBack))]
+    [XmlInclude(typeof(StepLeakage))]
+    [XmlInclude(typeof(StepLeakageVacuum))]
+    [XmlInclude(typeof(StepCoding))]
+    [XmlInclude(typeof(StepMeasureRamp))]
     public class CrTestPlanStep : ICrTestPlanStep, ICorrectionsTargetInterface
     {
         #region ICrTestStep Interface
@@ -512,5 +520,18 @@ namespace Cascade.Model.Testplans
         public int TimeDelay { get; set; }
         public int TimeStart { get; set; }
         public double VoltagePWM2_SetPoint { get; set; }
+
+        /// <summary>
+        /// A step of the kind of <paramref name="kind"/> holding this step's values (every public
+        /// value a CrTestPlanStep has), as the plan editor changes a step's kind.
+        /// </summary>
+        public CrTestPlanStep ConvertTo(CrTestPlanStep kind)
+        {
+            CrTestPlanStep step = (CrTestPlanStep)Activator.CreateInstance(kind.GetType());
+            foreach (System.Reflection.PropertyInfo property in typeof(CrTestPlanStep).GetProperties())
+                if (property.CanRead && property.CanWrite && property.GetIndexParameters().Length == 0)
+                    property.SetValue(step, property.GetValue(this));
+            return step;
+        }
     }
 }
