@@ -18,7 +18,8 @@ namespace Cascade.Tests
         private class DialogRecorder : IDialogHandler
         {
             public readonly List<DialogViewModel> Shown = new List<DialogViewModel>();
-            public void ShowDialog(DialogViewModel dialog) => Shown.Add(dialog);
+            public Action<DialogViewModel> Answer = d => { };
+            public void ShowDialog(DialogViewModel dialog) { Shown.Add(dialog); Answer(dialog); }
         }
 
         public UserPlanTests()
@@ -188,6 +189,100 @@ namespace Cascade.Tests
             Assert.True(closed);
             Assert.Equal("SN-77", dialog.UserData.Injector.SerialNumber);
             Assert.Equal(41.9, dialog.UserData.Injector.Testplan.Steps[1].FlowRate);
+        }
+
+        [Fact]
+        public async Task APlanMadeInTheEditorIsSavedAndListedAgainWithItsSteps()
+        {
+            string path = Path.Combine(CrInjector.GetCrJsonUserFolder(), "edited.json");
+            var editor = new TestPlanEditViewModel();
+            editor.NewDialog += (s, e) =>
+            {
+                var save = Assert.IsType<SaveFileDialogViewModel>(e.Dialog);
+                save.FileName = path;
+                save.DialogResult = true;
+            };
+            editor.GenerateSampleTestPlan();
+            editor.TypeNumber = "0445110101";
+            editor.selectedPulseProfile = new CrPulseProfileUser { Name = "own profile", UNorm = 48 };
+            editor.SelectedTestPlanItem = editor.TestPlanItems[1];
+            editor.SelectedStepType = editor.StepTypes.OfType<StepLeakage>().Single();
+            editor.DeleteItemCommand.Execute(editor.TestPlanItems[4]);
+            editor.SelectedTestPlanItem = editor.TestPlanItems[0];
+            editor.AddTestPlanItemCommand.Execute(null);
+
+            editor.SaveTestPlanCommand.Execute(null);
+
+            Assert.False(editor.HasChanged);
+            Assert.Equal(path, editor.CurrentPlanFilePath);
+            var dialog = new UserTestPlanSelectionDialogViewModel(new List<CrManufacturer>());
+            dialog.FileIOProvider = new FileIOProvider();
+            for (int i = 0; i < 100 && dialog.UserInjectors.Count == 0; i++) await Task.Delay(20);
+            var row = Assert.Single(dialog.UserInjectors);
+            Assert.Equal("0445110101", row.InjectorIdentifier);
+            Assert.Equal("edited.json", row.SourceFileName);
+            Assert.Equal(new[] { typeof(StepNoDelta), typeof(StepNoDelta), typeof(StepLeakage), typeof(StepNoDelta), typeof(StepNoDelta) },
+                row.TestPlan.Steps.Select(st => st.GetType()));
+            Assert.Equal(48, ((CrPulseProfileUser)row.Injector.PulseProfile).UNorm);
+
+            dialog.SelectedInjector = row;
+            dialog.OpenSelectedTestPlanCommand.Execute(null);
+            Assert.Same(row.Injector, dialog.UserData.Injector);
+        }
+
+        [Fact]
+        public async Task BridelixCodesAreImportedIntoTheMatchingMeasureSteps()
+        {
+            string codes = Path.Combine(folder, "codes.xml");
+            File.WriteAllText(codes, @"<SystemParameters>
+  <Module ModuleType=""Target definition"" ID=""1"" />
+  <Module ModuleType=""Global parameters"" ID=""2"">
+    <Command StepNumber=""1"" CommandType=""CREVERIFY"" ID=""a"">
+      <Parameter Number=""1"" Type=""0"" ID=""CURVECODE"" Value=""1600"" />
+      <Parameter Number=""2"" Type=""1"" ID=""CODE1"" Value=""500.0"" />
+      <Parameter Number=""3"" Type=""1"" ID=""GREENSTD_LOW"" Value=""42.5"" />
+      <Parameter Number=""4"" Type=""1"" ID=""INQUSTDLR_HIGH"" Value=""3.25"" />
+    </Command>
+    <Command StepNumber=""2"" CommandType=""CREVERIFY"" ID=""b"">
+      <Parameter ID=""CURVECODE"" Value=""250"" />
+      <Parameter ID=""CODE1"" Value=""900"" />
+    </Command>
+    <Command StepNumber=""3"" CommandType=""OTHER"" ID=""c"" />
+  </Module>
+</SystemParameters>");
+            var injector = new CrInjectorBridelix { Name = "0445110101" };
+            injector.Testplan = new CrTestPlanUser
+            {
+                Steps = new List<CrTestPlanStep>
+                {
+                    new CrTestPlanStepPrepare { Pressure = 1600, PulseWidth = 500 },
+                    new CrTestPlanStepMeasure { Pressure = 1600, PulseWidth = 500 },
+                    new CrTestPlanStepMeasure { Pressure = 250, PulseWidth = 800 },
+                }
+            };
+            var dialogs = new DialogRecorder();
+            dialogs.Answer = d => { ((OpenFileDialogViewModel)d).FileName = codes; d.DialogResult = true; };
+
+            await TestPlanManager.ImportBridelixCodesAsync(dialogs, injector);
+
+            var measured = (CrTestPlanStepMeasure)injector.Testplan.Steps[1];
+            var channel = Assert.Single(Assert.Single(measured.Results).Channels);
+            Assert.Equal(42.5, channel.FlowRate);
+            Assert.Equal(3.25, channel.OverflowRate);
+            Assert.Null(((CrTestPlanStepMeasure)injector.Testplan.Steps[2]).Results);
+        }
+
+        [Fact]
+        public async Task ACancelledCodeFileChoiceImportsNothing()
+        {
+            var injector = new CrInjectorBridelix();
+            injector.Testplan = new CrTestPlanUser { Steps = new List<CrTestPlanStep> { new CrTestPlanStepMeasure() } };
+            var dialogs = new DialogRecorder();
+
+            await TestPlanManager.ImportBridelixCodesAsync(dialogs, injector);
+
+            Assert.IsType<OpenFileDialogViewModel>(Assert.Single(dialogs.Shown));
+            Assert.Null(((CrTestPlanStepMeasure)injector.Testplan.Steps[0]).Results);
         }
 
         /// <summary>
