@@ -608,3 +608,144 @@ namespace Cascade.Model.Testplans
     {
     }
 }
+
+namespace Cascade.Model
+{
+    /// <summary>
+    /// The Bosch injector list the tester keeps (CrTester.3's Get_Available_Injectors): the
+    /// injectors its serial number read reports installed, those attached to a test, and those
+    /// gone offline; each read is a command whose reply the tester keeps.
+    /// </summary>
+    public partial class CrTester
+    {
+        private readonly ActionTaskScheduler _taskScheduler = new ActionTaskScheduler();
+        private readonly List<CrInjectorBosch> Installed_Injectors = new List<CrInjectorBosch>();
+        private readonly List<CrInjector> Attached_Injectors = new List<CrInjector>();
+        private readonly List<CrInjectorBosch> Offline_Injectors = new List<CrInjectorBosch>();
+        private TaskCompletionSource<bool> installedInjectorsChanged = new TaskCompletionSource<bool>();
+        private ConnectDisconnectCommand connectDisconnectCommand;
+
+        public bool Connected => IsInControl;
+
+        /// <summary>
+        /// Connects the tester again; a run of it completes its task completion source.
+        /// </summary>
+        public ConnectDisconnectCommand ConnectDisconnectCommand => connectDisconnectCommand ??= new ConnectDisconnectCommand(Communicator);
+
+        private TesterReadCommand UpdateTimeCommand => new TesterReadCommand(this, "update_time");
+        private TesterReadCommand UpdateConfigurationCommand => new TesterReadCommand(this, "update_configuration");
+        private TesterReadCommand GetInjectorSerialNumbersCommand => serialNumbersCommand ??= new TesterReadCommand(this, "injector_serial_numbers");
+        private TesterReadCommand GetInjectorISA_M_Classification_InternalCommand => new TesterReadCommand(this, "isa_m_internal");
+        private TesterReadCommand GetInjectorISA_M_Classification_ExternalCommand => new TesterReadCommand(this, "isa_m_external");
+        private TesterReadCommand GetInjectorISA_M_Classification_UserDefinedCommand => new TesterReadCommand(this, "isa_m_user");
+        private TesterReadCommand GetInjectorISA_C_Classification_InternalCommand => new TesterReadCommand(this, "isa_c_internal");
+        private TesterReadCommand GetInjectorISA_C_Classification_ExternalCommand => new TesterReadCommand(this, "isa_c_external");
+        private TesterReadCommand GetInjectorISA_C_Classification_UserDefinedCommand => new TesterReadCommand(this, "isa_c_user");
+        private TesterReadCommand serialNumbersCommand;
+
+        /// <summary>
+        /// The injectors the last serial number read reports installed, one per IVM unit.
+        /// </summary>
+        private IEnumerable<CrInjectorBosch> Get_Installed_Injectors()
+        {
+            var units = serialNumbersCommand?.Response?.Transducers ?? new List<string>();
+            return units.Select(unit => Installed_Injectors.Concat(Offline_Injectors).FirstOrDefault(i => i.IVM_Unit == unit) ?? new CrInjectorBosch { IVM_Unit = unit });
+        }
+
+        /// <summary>
+        /// Awaited until the installed injectors change.
+        /// </summary>
+        private Task Installed_Injectors_Changed => installedInjectorsChanged.Task;
+
+        private void IsInactiveChanged()
+        {
+            installedInjectorsChanged.TrySetResult(true);
+            installedInjectorsChanged = new TaskCompletionSource<bool>();
+            OnStatusChanged();
+        }
+
+        private void RaiseCurrentPressureChanged(int pressure)
+        {
+            CurrentPressure = pressure;
+            OnStatusChanged();
+        }
+
+        private void RaiseCurrentTargetPressureChanged(int pressure)
+        {
+            CurrentTargetPressure = pressure;
+            OnStatusChanged();
+        }
+    }
+
+    public enum TaskStatus { Start, Running, End, Ended }
+
+    /// <summary>
+    /// A named task of the tester; its status tells whether it runs.
+    /// </summary>
+    public class ActionTask
+    {
+        public ActionTask(object owner, string name)
+        {
+            Owner = owner;
+            Name = name;
+        }
+
+        public object Owner { get; }
+        public string Name { get; }
+        public TaskStatus Status { get; set; }
+    }
+
+    /// <summary>
+    /// Starts the tester's tasks: a scheduled task runs.
+    /// </summary>
+    public class ActionTaskScheduler
+    {
+        public void ScheduleTask(ActionTask task) => task.Status = TaskStatus.Running;
+    }
+
+    /// <summary>
+    /// Connects the tester's communicator again; IsRunning while it does, and its task completion
+    /// source completes when it ends.
+    /// </summary>
+    public class ConnectDisconnectCommand
+    {
+        private readonly DeviceCommunicator communicator;
+
+        public ConnectDisconnectCommand(DeviceCommunicator communicator) { this.communicator = communicator; }
+
+        public bool IsRunning { get; private set; }
+
+        public TaskCompletionSource<int> TaskCompletionSource { get; set; } = new TaskCompletionSource<int>();
+
+        public async void Execute(object parameter)
+        {
+            IsRunning = true;
+            bool connected = await communicator.ConnectAsync();
+            IsRunning = false;
+            TaskCompletionSource.TrySetResult(connected ? 1 : 0);
+        }
+    }
+
+    /// <summary>
+    /// A read the tester sends; the reply (the transducers it lists) is kept.
+    /// </summary>
+    public class TesterReadCommand
+    {
+        private readonly CrTester tester;
+        private readonly string command;
+
+        public TesterReadCommand(CrTester tester, string command)
+        {
+            this.tester = tester;
+            this.command = command;
+        }
+
+        public DeviceTransducersResponse Response { get; private set; }
+
+        public async Task ExecuteAsync()
+        {
+            var request = new DeviceCommand { DeviceName = tester.BaseDeviceName, Command = command };
+            Response = await tester.Communicator.SendCommandWaitForResultAsync<DeviceTransducersResponse>(request, EmbeddedData.GetInt(105));
+        }
+    }
+}

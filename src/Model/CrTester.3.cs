@@ -1,4 +1,5 @@
 using Cascade.Model.DeviceCommunication;
+using Cascade.Model.Testplans;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -27,7 +28,7 @@ namespace Cascade.Model
         {
             foreach (var cInjector in this.GetAttachedInjectors())
             {
-                cInjector.InvalidateMeasurementResults();
+                cInjector.ClearFlows();
             };
         }
 
@@ -114,7 +115,7 @@ namespace Cascade.Model
                 // Copies the sender's I1C to every other attached injector so all of them share
                 // one setting. The sender itself is skipped.
                 if (cItem != cInjector)
-                    cItem.I1C = cInjector.I1C;
+                    cItem.PiezoVoltage = cInjector.PiezoVoltage;
             };
 
             EventHandler cHandler = this.injectorSelectedHandler;

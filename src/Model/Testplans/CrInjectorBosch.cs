@@ -10,6 +10,12 @@ namespace Cascade.Model.Testplans
     {
         private string ojj;
         public uint CodeType;
+
+        /// <summary>
+        /// The tester's IVM unit the injector sits on, and whether the tester still reports it.
+        /// </summary>
+        public string IVM_Unit { get; set; }
+        public bool IsOnline { get; set; }
         private bool ojk;
         private double ojl;
         private string ojm;
