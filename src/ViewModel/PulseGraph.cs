@@ -44,6 +44,22 @@ namespace Cascade.ViewModel
 
         public event EventHandler SourcePulseUpdated;
 
+        /// <summary>
+        /// The coil 0 (pulse) curve is drawn in the graph's colour, the other coils in LocalColour.
+        /// </summary>
+        public string GlobalColour => GraphColor;
+
+        public string LocalColour { get; set; }
+
+        /// <summary>
+        /// Draws the curve the poller reads each time it has new data.
+        /// </summary>
+        public PulseGraph(PulseCurvePoller poller)
+        {
+            curvePoller = poller;
+            curvePoller.DataChanged += CurvePoller_DataChanged2;
+        }
+
         #endregion Properties
 
         #region Event Handler
@@ -54,7 +70,7 @@ namespace Cascade.ViewModel
         /// </summary>
         public async void UpdateCurves()
         {
-            PolledPointCurve = await GetPointCurve(curvePoller.intPulse);
+            PolledPointCurve = await GetPointCurve(curvePoller.Curve);
         }
 
         protected virtual void CurvePoller_DataChanged2(object sender, EventArgs e)
@@ -64,7 +80,7 @@ namespace Cascade.ViewModel
             // The curve has to be rebuilt before UpdateGraph, or the graph would draw the previous
             // samples.
             UpdateCurves();
-            UpdateGraph();
+            Dirty();
 
             // Listeners receive null event args, not EventArgs.Empty.
             SourcePulseUpdated?.Invoke(this, null);
@@ -142,7 +158,7 @@ namespace Cascade.ViewModel
 
                 ResultTrace trace = new ResultTrace
                 {
-                    Trace = new List<Point>(),
+                    Trace = new System.Windows.Media.PointCollection(),
                     TraceColor = traceColour
                 };
 

@@ -21,12 +21,26 @@ namespace Cascade.ViewModel
         private List<List<Point>> _polledPointCurves = new List<List<Point>>();
 
         /// <summary>
+        /// The height one response adds to its time bin, so a bin's height counts its responses.
+        /// </summary>
+        private const double DefaultPolledPointCurvePlotSize = 1;
+
+        /// <summary>
+        /// Draws the responses the poller reads each time it has new data.
+        /// </summary>
+        public ResponseGraph(ResponseBufferPoller poller)
+        {
+            curvePoller = poller;
+            curvePoller.DataChanged += CurvePoller_DataChanged2;
+        }
+
+        /// <summary>
         /// async void: callers cannot await this, so the event raised after it may fire before the
         /// curves are replaced.
         /// </summary>
         public async void UpdateCurves()
         {
-            var updateTask = GetPointCurve(curvePoller.InjectorNumber.ToList());
+            var updateTask = GetPointCurve(curvePoller.RBuffer);
             PolledPointCurve = await updateTask;
 
             AccumulatePolledPointCurves(PolledPointCurve);
@@ -42,6 +56,7 @@ namespace Cascade.ViewModel
             Debug.WriteLine("Injector number: " + curvePoller.InjectorNumber);
 
             UpdateCurves();
+            Dirty();
 
             SourcePulseUpdated?.Invoke(this, null);
         }
