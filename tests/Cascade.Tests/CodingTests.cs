@@ -75,6 +75,18 @@ namespace Cascade.Tests
         }
 
         [Fact]
+        public void ValderiaIdEncoderScalesEachDeviationIntoItsCode()
+        {
+            var encoder = new ValderiaCodeEncoder { CodeType = ValderiaCodeType.VALDERIA_TYPE4_16 };
+            string code = encoder.FormatCode(new MeasurementBuffer { Status = 1, Values = new List<double> { 40, 0 } }, false);
+            string changed = encoder.FormatCode(new MeasurementBuffer { Status = 1, Values = new List<double> { 80, 0 } }, false);
+
+            // Status, then each deviation divided by the scale (the stand-in's 37): 40 gives 1.
+            Assert.StartsWith("010100", code);
+            Assert.NotEqual(code, changed);
+        }
+
+        [Fact]
         public void CodingNeedsEveryStepMeasuredOnTheChannelAndWithinBounds()
         {
             var plan = new Plan { Steps = new List<CrTestPlanStep> { MeasuredStep(2, 10, true), MeasuredStep(2, 12, false) } };
