@@ -21,6 +21,31 @@ namespace Cascade.Model.Testplans.Valderia
 
         private CrTester crTester;
 
+        public CrTesterValderiaMDPTester(CrTester tester)
+        {
+            crTester = tester;
+            // Each flow reading of the tester's flow meter is one measurement update.
+            crTester.FlowMeter.FlowRatesChanged += HandleMeasurementUpdated;
+        }
+
+        /// <summary>
+        /// Ends the detection: the minimum drive pulse width found on the active injector goes to
+        /// every injector, and the end is announced.
+        /// </summary>
+        private async Task EnableDevicesByDevicePwmFindMaxHoldCommand()
+        {
+            TestActive = false;
+            foreach (var inj in crTester.Injectors)
+            {
+                inj.MDPWidth = crTester.ActiveInjector.MDPWidth;
+            }
+            var ev = this.AnnounceEndOfDetection;
+            if (ev != null)
+            {
+                ev(this, null);
+            }
+        }
+
         private void HandleMeasurementUpdated(object sender, EventArgs e)
         {
             if (TestActive == false)
@@ -64,7 +89,7 @@ namespace Cascade.Model.Testplans.Valderia
 
             // Waits until the device request settles on one of these codes; only 55 lets detection
             // go on.
-            while ((int)crTester.DeviceNumberOfDevicesRequested != 55 && (int)crTester.DeviceNumberOfDevicesRequested != 0 && (int)crTester.DeviceNumberOfDevicesRequested != 68 && (int)crTester.DeviceNumberOfDevicesRequested != 38 && (int)crTester.DeviceNumberOfDevicesRequested != 99)
+            while ((int)crTester.TestType != 55 && (int)crTester.TestType != 0 && (int)crTester.TestType != 68 && (int)crTester.TestType != 38 && (int)crTester.TestType != 99)
             {
                 try
                 {
@@ -76,13 +101,13 @@ namespace Cascade.Model.Testplans.Valderia
                 }
             }
 
-            if ((int)crTester.DeviceNumberOfDevicesRequested != 55)
+            if ((int)crTester.TestType != 55)
             {
                 return;
             }
             try
             {
-                while (!crTester.TestControl.MeasurementSuccess)
+                while (!crTester.ActiveInjector.FlowStable)
                 {
                     await Task.Delay(60, token);
                 }
@@ -111,7 +136,7 @@ namespace Cascade.Model.Testplans.Valderia
         private async void CheckResults()
         {
             measurementCount = 0;
-            double? measurement = crTester.TestControl.CurrentMeasurement;
+            double? measurement = crTester.ActiveInjector.FlowRate;
             double currmeasurement = Math.Round(measurement.Value, 4);
             // Only a falling flow feeds the step-size adaptation; a rise or no change leaves rate
             // as it is.
@@ -134,11 +159,11 @@ namespace Cascade.Model.Testplans.Valderia
             // drive pulse.
             if (currmeasurement < .5)
             {
-                this.crTester.TestControl.MDPWidth = this.ActivePulseWidth;
+                this.crTester.ActiveInjector.MDPWidth = this.ActivePulseWidth;
                 this.EnableDevicesByDevicePwmFindMaxHoldCommand();
                 return;
             }
-            measurement = crTester.TestControl.CurrentMeasurement;
+            measurement = crTester.ActiveInjector.FlowRate;
             // Near the end of the flow curve the step drops to one unit so the minimum is not
             // overshot.
             if (measurement < 2.0)
@@ -159,7 +184,7 @@ namespace Cascade.Model.Testplans.Valderia
             // recorded.
             if (this.ActivePulseWidth < 64)
             {
-                this.crTester.TestControl.MDPWidth = this.ActivePulseWidth;
+                this.crTester.ActiveInjector.MDPWidth = this.ActivePulseWidth;
                 await this.EnableDevicesByDevicePwmFindMaxHoldCommand();
             }
             else
