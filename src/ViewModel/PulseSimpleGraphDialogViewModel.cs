@@ -91,7 +91,7 @@ namespace Cascade.ViewModel
                     {
                         foreach (PulseGraph graph in _selectedInjector.GraphViewModel.RegisteredGraphs)
                         {
-                            graph.curvePoller.DeviceCommunicator_DataRecieved(false);
+                            graph.curvePoller.IsDevicePollingEnabled = false;
                         }
                     }
                     _selectedInjector = value;
@@ -99,7 +99,7 @@ namespace Cascade.ViewModel
                     // a check.
                     foreach (PulseGraph graph in _selectedInjector.GraphViewModel.RegisteredGraphs)
                     {
-                        graph.curvePoller.DeviceCommunicator_DataRecieved(true);
+                        graph.curvePoller.IsDevicePollingEnabled = true;
                     }
                     NotifyPropertyChanged("SelectedInjector");
                 }
@@ -170,23 +170,23 @@ namespace Cascade.ViewModel
         {
             Title = "Pulse graph";
             PulseGraphViewModels = new List<SimpleGraphHelper>();
-            com.ConnectionStatusChange += ComOnConnectionStatusChange;
+            com.ConnectionStatusChanged += ComOnConnectionStatusChange;
 
             foreach (var injector in injectors.Where(i => i.HardwareVersion != HardwareVersion.VPR))
             {
                 // Only the most recent poller stays subscribed through the field; earlier
                 // subscriptions stay on their own pollers and are released in OnDialogClosed.
                 if (poller != null)
-                    poller.HasData -= PollerOnHasData;
+                    poller.DataChanged -= PollerOnHasData;
                 // Injector numbers are 1-based while the poller channel index is 0-based, so
                 // injector 3 polls index 2; the last argument selects the curve, 0 for pulse.
                 poller = new PulseCurvePoller(com, injector.ChannelNumber - 1, 0);
                 poller.PollingFrequency = (int)ADCFrequencies.Frequency200;
                 // Pollers start stopped; polling is driven by selection rather than by
                 // construction.
-                poller.StopPolling();
-                poller.HasData += PollerOnHasData;
-                pulseGraph = poller.Graph;
+                poller.IsDevicePollingEnabled = false;
+                poller.DataChanged += PollerOnHasData;
+                pulseGraph = new PulseGraph(poller);
                 PulseGraphViewModel = new PulseGraphViewModel();
                 PulseGraphViewModel.AddGraph(pulseGraph);
                 // voltage curve
@@ -201,21 +201,21 @@ namespace Cascade.ViewModel
                     if (useVoltageCurve)
                     {
                         if(voltagePoller != null)
-                            voltagePoller.HasData -= VoltagePollerDataRdy;
+                            voltagePoller.DataChanged -= VoltagePollerDataRdy;
                         // The last argument 1 selects the voltage curve for the same injector
                         // index.
                         voltagePoller = new PulseCurvePoller(com, injector.ChannelNumber - 1, 1);
                         voltagePoller.PollingFrequency = (int)ADCFrequencies.Frequency200;
-                        voltagePoller.StopPolling();
-                        voltagePoller.HasData += VoltagePollerDataRdy;
-                        PulseGraphViewModel.AddGraph(voltagePoller.Graph);
+                        voltagePoller.IsDevicePollingEnabled = false;
+                        voltagePoller.DataChanged += VoltagePollerDataRdy;
+                        PulseGraphViewModel.AddGraph(new PulseGraph(voltagePoller));
                     }
                 }
 
                 var helper = new SimpleGraphHelper();
                 helper.Name = "Injector #" + injector.ChannelNumber;
                 helper.Color = injector.IDColor;
-                helper.Dispatcher = Dispatcher;
+                helper.Dispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
                 helper.GraphViewModel = PulseGraphViewModel;
                 PulseGraphViewModels.Add(helper);
             }
@@ -249,7 +249,7 @@ namespace Cascade.ViewModel
             {
                 foreach (PulseGraph graph2 in graph.GraphViewModel.RegisteredGraphs)
                 {
-                    graph2.curvePoller.StopPolling();
+                    graph2.curvePoller.IsDevicePollingEnabled = false;
                 }
             }
         }
@@ -270,7 +270,7 @@ namespace Cascade.ViewModel
             {
                 foreach (PulseGraph graph in helper.GraphViewModel.RegisteredGraphs)
                 {
-                    graph.curvePoller.HasData -= PollerOnHasData;
+                    graph.curvePoller.DataChanged -= PollerOnHasData;
                     graph.curvePoller.Dispose();
                 }
             }
