@@ -340,17 +340,16 @@ internal sealed partial class DeviceConnection
             _serialPort.ReadTimeout = 2000;
 
             _serialPort.Open();
-            // Signalled only after a successful open, so a waiter is released before connecting
-            // begins; on failure it is never set.
+            await ConnectAsync();
+            // Signalled only after a successful open, once the port receives, so the waiter's
+            // first command cannot be answered unheard; on failure it is never set.
             portOpened.Set();
 
-            await ConnectAsync();
-
             // Polls every 20 ms until the port is closed elsewhere, keeping this worker alive for
-            // the port's lifetime.
+            // the port's lifetime; the wait gives its pool thread back in between.
             while (_serialPort.IsOpen)
             {
-                Thread.Sleep(20);
+                await Task.Delay(20);
             }
 
             ConnectionState = ConnectionStateEnum.DISCONNECTED;
