@@ -30,7 +30,9 @@ internal sealed partial class DeviceConnection
 
     public DeviceConnection()
     {
-        Process.GetCurrentProcess().PriorityClass = ProcessPriorityClass.High;
+        // Elsewhere than on Windows a raised priority needs privileges an ordinary user lacks.
+        if (OperatingSystem.IsWindows())
+            Process.GetCurrentProcess().PriorityClass = ProcessPriorityClass.High;
 
         _dataReceivedHandler = LocalRead;
 
