@@ -35,7 +35,7 @@ namespace Cascade.Model.Testplans
                 await System.Threading.Tasks.Task.Run(() =>
                 {
                     CrInjector injector1 = null;
-                    using (Stream stream = fp.OpenFIleStreamRead(p))
+                    using (Stream stream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(fp.FileReadAllText(p))))
                     {
                         try
                         {
@@ -48,8 +48,8 @@ namespace Cascade.Model.Testplans
                                 // The plan remembers its file, so an edit saves it back there.
                                 injector1.FileName = p;
                                 user_injectors.Add(injector1);
-                                // The injector is written back to the same path while the read
-                                // stream is still open.
+                                // The file is read whole first, so the injector can be written
+                                // back to the same path in the current form.
                                 CrInjector.SaveToJSON(injector1, p);
 
                             }
@@ -81,7 +81,7 @@ namespace Cascade.Model.Testplans
             foreach (string p in result_paths)
                 await System.Threading.Tasks.Task.Run(() =>
                 {
-                    using (Stream stream = fp.OpenFIleStreamRead(p))
+                    using (Stream stream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(fp.FileReadAllText(p))))
                     {
                         try
                         {
