@@ -170,6 +170,7 @@ namespace Cascade.ViewModel
             MoveSelectedItemDownCommand = new RelayCommand(HandleMoveSelectedItemDown);
             MoveSelectedItemUpCommand = new RelayCommand(HandleMoveSelectedItemUp);
             ResetCommand = new RelayCommand(HandleReset);
+            OpenTestPlanCommand = new RelayCommand(HandleOpenTestPlan);
             SaveTestPlanCommand = new RelayCommand(HandleSaveTestPlan);
             SaveTestPlanAsCommand = new RelayCommand(HandleSaveTestPlanAs);
             CloseCommand = new RelayCommand(HandleClose);
@@ -289,7 +290,9 @@ namespace Cascade.ViewModel
                 if (injector.PulseProfile != null)
                 {
                     selectedPulseProfile = injector.PulseProfile;
-                    await selectedPulseProfile.LoadAsync();
+                    // A profile of the database (an Id other than 0) is read again from it.
+                    if (selectedPulseProfile.Id != 0)
+                        await selectedPulseProfile.LoadAsync();
                     // Profiles that do not come from a user plan get the prefix and suffix around
                     // their name. That keeps them apart in the list from user profiles.
                     if (!(manufacturer.Injector.Testplan is CrTestPlanUser))
@@ -335,7 +338,7 @@ namespace Cascade.ViewModel
                 if (selectedPulseProfile == null)
                 {
                     List<CrPulseProfile> profiles = PulseProfiles;
-                    CrPulseProfileUser crPulseProfileUser = await injector.PulseProfile.CloneAsUserProfile();
+                    CrPulseProfileUser crPulseProfileUser = injector.PulseProfile != null ? await injector.PulseProfile.CloneAsUserProfile() : new CrPulseProfileUser();
                     profiles.Add(crPulseProfileUser);
                     profiles = null;
                     crPulseProfileUser = null;
@@ -570,6 +573,19 @@ namespace Cascade.ViewModel
                 fileName = Strings.DefaultTestPlanFileName;
             }
             return fileName;
+        }
+
+        /// <summary>
+        /// Opens a plan file in the editor; a cancelled or refused file leaves the plan as it is.
+        /// </summary>
+        private void HandleOpenTestPlan(object obj)
+        {
+            Tuple<object, string> tuple = Common.OpenTestPlan(new DialogHandler(this), Cascade.Model.FileIOProvider.GetInstance(), CrInjector.GetCrJsonUserFolder());
+            if (tuple == null)
+            {
+                return;
+            }
+            ShowTestPlan(tuple.Item1 as CrManufacturer, tuple.Item2);
         }
 
         private void HandleSaveTestPlan(object obj)

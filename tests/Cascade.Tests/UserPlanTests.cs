@@ -228,6 +228,24 @@ namespace Cascade.Tests
             dialog.SelectedInjector = row;
             dialog.OpenSelectedTestPlanCommand.Execute(null);
             Assert.Same(row.Injector, dialog.UserData.Injector);
+
+            // Opened again in the editor, the plan shows its steps and type number.
+            MakeFactoryDatabase();
+            var again = new TestPlanEditViewModel();
+            again.NewDialog += (s, e) =>
+            {
+                var open = Assert.IsType<OpenFileDialogViewModel>(e.Dialog);
+                open.FileName = path;
+                open.DialogResult = true;
+            };
+            await again.FetchPulseProfiles();
+            again.OpenTestPlanCommand.Execute(null);
+            for (int i = 0; i < 100 && again.TestPlanItems.Count < 5; i++) await Task.Delay(20);
+            Assert.Equal("0445110101", again.TypeNumber);
+            Assert.Equal(path, again.CurrentPlanFilePath);
+            Assert.Equal(row.TestPlan.Steps.Select(st => st.GetType()), again.TestPlanItems.Select(item => item.TestPlanStep.GetType()));
+            Assert.Equal(48, ((CrPulseProfileUser)again.selectedPulseProfile).UNorm);
+            Assert.False(again.HasChanged);
         }
 
         [Fact]
