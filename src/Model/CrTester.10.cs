@@ -278,6 +278,8 @@ namespace Cascade.Model
             if (CurrentStep != null && !stopRequested)
                 RecordStepResult(CurrentStep);
             await OnTestDone();
+            // The trigger is allowed again a second later, once the done state has been read.
+            _ = Task.Run(RunTestDoneCheck);
             stepDone?.TrySetResult(!stopRequested);
         }
 
