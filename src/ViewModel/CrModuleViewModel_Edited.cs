@@ -164,7 +164,7 @@ namespace Cascade.ViewModel
             try
             {
                 stream = this.crTester.ExportTable(filePath);
-                Manufacturer.Serialize(stream);
+                Manufacturer.Save(stream);
             }
             catch (Exception ex)
             {

@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Text;
 using Cascade.Model;
+using Cascade.Model.DeviceCommunication;
+using Cascade.Model.Testplans;
 using Cascade.ViewModel;
 using Xunit;
 
@@ -140,6 +143,39 @@ namespace Cascade.Tests
             Assert.Equal(new object[] { "Jan Novak", "JN", "Diesel s.r.o.", "Test bench" },
                 new[] { row["Name"], row["Editor"], row["Company"], row["Department"] });
             Assert.NotEqual("SQLite format 3", Encoding.ASCII.GetString(File.ReadAllBytes(Path.Combine(folder, "Owner.db")), 0, 15));
+        }
+
+        [Fact]
+        public void ExportWritesTheResultsOfAFinishedTestOverAnOlderFile()
+        {
+            var step = new CrTestPlanStepMeasure { Name = "full load", Pressure = 1600 };
+            step.Results = new ResultsList
+            {
+                new CrTestPlanStepResult
+                {
+                    ResultNumber = 1,
+                    Channels = new List<FlowChannelMeasurementResult> { new FlowChannelMeasurementResult { ChannelNumber = 1, FlowRate = 41.9, OverflowRate = 3.2 } }
+                }
+            };
+            var maker = new CrManufacturerUser
+            {
+                Name = "User",
+                Injector = new CrInjectorUser { Name = "tested", Testplan = new CrTestPlanUser { Name = "tested plan", Steps = new List<CrTestPlanStep> { step } } }
+            };
+            string path = Path.Combine(folder, "Results", "export.xls");
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, new string('x', 100000));
+
+            // As the module's ExportResults does: the tester opens the file, the maker writes into it.
+            var tester = new CrTester(new DeviceCommunicator(new TriumphProduct()));
+            using (Stream stream = tester.ExportTable(path))
+                maker.Save(stream);
+
+            CrManufacturer exported;
+            using (Stream stream = File.OpenRead(path))
+                exported = (CrManufacturer)CrInjector.LoadFromJSON(stream);
+            var result = ((CrTestPlanStepMeasure)exported.Injector.Testplan.Steps.Single()).Results.Single();
+            Assert.Equal(new[] { 41.9, 3.2 }, new[] { result.GetChannel(1).FlowRate, result.GetChannel(1).OverflowRate });
         }
     }
 }
