@@ -11,11 +11,12 @@ namespace Cascade.Helpers
     public static class HelperClass
     {
         /// <summary>
-        /// Writes a factory plan into the user plan folder as a user plan: a copy of the injector
-        /// with the plan's steps, named after the injector; an existing user copy of the same name
-        /// is replaced. Returns the file written, or null when there is no plan to copy.
+        /// Writes a factory plan as a user plan: a copy of the injector with the plan's steps, into
+        /// the file given (an export) or else into the user plan folder, named after the injector;
+        /// an existing file of that name is replaced. Returns the file written, or null when there
+        /// is no plan to copy.
         /// </summary>
-        public static async Task<string> FactoryTpCopyAsUserTp(CrManufacturer maker, CrInjector injector)
+        public static async Task<string> FactoryTpCopyAsUserTp(CrManufacturer maker, CrInjector injector, string path = null)
         {
             if (maker == null || injector == null) return null;
             CrInjector copy = injector.Clone();
@@ -32,7 +33,7 @@ namespace Cascade.Helpers
                 InjectorType = plan.InjectorType,
                 Steps = plan.Steps
             };
-            string path = Path.Combine(CrInjector.GetCrJsonUserFolder(), new FileIOProvider().RemoveInvalidCharsFromFileName(copy.Name ?? plan.Name, '_') + ".json");
+            path = path ?? Path.Combine(CrInjector.GetCrJsonUserFolder(), new FileIOProvider().RemoveInvalidCharsFromFileName(copy.Name ?? plan.Name, '_') + ".json");
             using (Stream stream = File.Create(path))
                 user.Save(stream);
             return path;

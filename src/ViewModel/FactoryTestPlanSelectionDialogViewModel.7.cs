@@ -163,9 +163,20 @@ namespace Cascade.ViewModel
         }
 
         /// <summary>
-        /// Exports the selected plan as a user plan.
+        /// Exports the selected plan as a user plan file the user chooses; a cancelled choice
+        /// writes nothing.
         /// </summary>
-        private void RunAsyncAction(object o) => OpenAsUserTestplan(o);
+        private async void RunAsyncAction(object o)
+        {
+            SaveFileDialogViewModel save = new SaveFileDialogViewModel();
+            save.Title = "Export test plan";
+            save.Filter = Cascade.Resources.Strings.SaveTestPlanFileFilter;
+            save.FileName = (SelectedInjector as CrInjector)?.Name + Cascade.Resources.Strings.TestPlanFileExtension;
+            ShowDialog(save);
+            if (save.DialogResult != true)
+                return;
+            await Cascade.Helpers.HelperClass.FactoryTpCopyAsUserTp(this.Manufacturer, this.SelectedInjector as CrInjector, save.FileName);
+        }
 
         private void FastClose()
         {

@@ -94,25 +94,46 @@ namespace Cascade.Tests
         }
 
         [Fact]
-        public async Task AFactoryPlanCopiedAsAUserPlanIsListedWithItsSteps()
+        public async Task AFactoryPlanCopiedAsAUserPlanOrExportedKeepsItsSteps()
         {
             MakeFactoryDatabase();
             var maker = new CrManufacturerFenberen();
             var injector = (CrInjectorFenberen)(await maker.GetInjectorsList()).First();
             await injector.GetTestplansList();
             var factorySteps = await injector.Testplan.GetTestPlanSteps();
+            var dialog = new FactoryTestPlanSelectionDialogViewModel(new List<CrManufacturer> { maker }, null);
+            dialog.Manufacturer = maker;
+            dialog.SelectedInjector = injector;
+            string exported = Path.Combine(folder, "exported.json");
+            dialog.NewDialog += (s, e) =>
+            {
+                var save = Assert.IsType<SaveFileDialogViewModel>(e.Dialog);
+                save.FileName = exported;
+                save.DialogResult = true;
+            };
 
-            string path = await Cascade.Helpers.HelperClass.FactoryTpCopyAsUserTp(maker, injector);
+            dialog.OpenAsUserTestplanCommand.Execute(null);
+            dialog.ExportCommand.Execute(null);
 
-            Assert.True(File.Exists(path));
-            var copy = (CrInjector)Assert.Single(await new CrManufacturerUser().GetInjectorsList());
+            var copies = new List<ICrInjector>();
+            for (int i = 0; i < 100 && (copies.Count == 0 || !File.Exists(exported)); i++)
+            {
+                await Task.Delay(20);
+                copies = await new CrManufacturerUser().GetInjectorsList();
+            }
+            var copy = (CrInjector)Assert.Single(copies);
             Assert.Equal(injector.Name, copy.Name);
             Assert.IsType<CrTestPlanUser>(copy.Testplan);
             await copy.Testplan.LoadStepsAsync();
-            Assert.Equal(factorySteps.Select(s => s.GetType()), copy.Testplan.Steps.Select(s => s.GetType()));
-            Assert.Equal(factorySteps.Select(s => s.PulseWidth), copy.Testplan.Steps.Select(s => s.PulseWidth));
+            Assert.Equal(factorySteps.Select(st => st.GetType()), copy.Testplan.Steps.Select(st => st.GetType()));
+            Assert.Equal(factorySteps.Select(st => st.PulseWidth), copy.Testplan.Steps.Select(st => st.PulseWidth));
             // The factory injector keeps its own plan.
             Assert.IsNotType<CrTestPlanUser>(injector.Testplan);
+
+            // The exported file opens as a plan file with the same steps.
+            var opened = Common.OpenTestPlanFromFile(new DialogRecorder(), new FileIOProvider(), exported);
+            var exportedSteps = await ((CrManufacturer)opened.Item1).Injector.Testplan.GetTestPlanSteps();
+            Assert.Equal(factorySteps.Select(st => st.GetType()), exportedSteps.Select(st => st.GetType()));
         }
 
         [Fact]
