@@ -21,6 +21,8 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(Testplans.CatepillarUIS.CrManufacturerCatepillarUIS))]
     [XmlInclude(typeof(CrManufacturerUser))]
     [XmlInclude(typeof(CrManufacturerUserUIS))]
+    [XmlInclude(typeof(CrManufacturerUserBosch))]
+    [XmlInclude(typeof(CrManufacturerUserBridelix))]
     // [XmlInclude(typeof(PrManufacturerUser))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrManufacturerValderia))] (its class is not in the build yet)
     [XmlInclude(typeof(CrManufacturerSiemens))]
