@@ -254,8 +254,12 @@ namespace Cascade.Model
         {
             stepDone = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
             TestDoneAllowedToTrigger = true;
+            // The thermo controller is read all through a temperature check.
             if (step is CrTestPlanStepTemperatureCheck)
+            {
                 await ThermoController.InitializeAsync(Injectors);
+                ThermoController.IsDevicePollingEnabled = true;
+            }
             if (step is CrTestPlanStepBoschISA)
                 foreach (Injector injector in GetAttachedInjectors())
                     injector.StartISAClassDetection();
