@@ -13,8 +13,26 @@ namespace Cascade.Tests
     /// stand-in run on their own.
     /// </summary>
     [CollectionDefinition("Tester device", DisableParallelization = true)]
-    public class DeviceLinkCollection
+    public class DeviceLinkCollection : ICollectionFixture<DeviceLinkCollection.ReplyTypes>
     {
+        /// <summary>
+        /// Json.NET builds each reply type's contract on its first use, which can take longer
+        /// than the stand-in's reply time; this builds them before the tests.
+        /// </summary>
+        public sealed class ReplyTypes
+        {
+            public ReplyTypes()
+            {
+                Type[] types;
+                try { types = typeof(DeviceResponse).Assembly.GetTypes(); }
+                catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+                foreach (var type in types.Where(t => typeof(DeviceResponse).IsAssignableFrom(t) && !t.IsAbstract))
+                {
+                    try { Newtonsoft.Json.JsonConvert.DeserializeObject("{}", type); }
+                    catch (Exception) { }
+                }
+            }
+        }
     }
 
     /// <summary>
@@ -67,6 +85,7 @@ namespace Cascade.Tests
             Assert.True(device.PowerOn);
             Assert.True(product.SystemStatusVariables.systemReadyStatus);
             Assert.True(product.ExtendedSystemVariables.mainPowerOn);
+            await communicator.CloseAsync();
         }
 
         [Fact]
@@ -77,6 +96,7 @@ namespace Cascade.Tests
 
             Assert.False(await communicator.ConnectAsync());
             Assert.Equal(ConnectionStateEnum.DISCONNECTED, communicator.ConnectionState);
+            await communicator.CloseAsync();
         }
 
         [Fact]
@@ -139,6 +159,7 @@ namespace Cascade.Tests
             var meter = new FlowMeter(communicator, (CrTester)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(CrTester)));
             await meter.FlowReset();
             Assert.Equal(0, device.FlowTotal);
+            await communicator.CloseAsync();
         }
 
         [Fact]
@@ -154,18 +175,19 @@ namespace Cascade.Tests
             Assert.Null(response);
             Assert.Equal(TesterDevice.UnknownCommandCode, failure.Code);
             Assert.Equal("no such command", failure.Command);
+            await communicator.CloseAsync();
         }
 
         [Fact]
         public async Task TheTesterGoingAwayRaisesConnectionLostAndItCanBeFoundAgain()
         {
             var communicator = new DeviceCommunicator(new TriumphProduct()) { Logger = new DebugLogger() };
-            var lost = new TaskCompletionSource<bool>();
-            communicator.comms_lost += (s, e) => lost.TrySetResult(true);
             using (var device = new TesterDevice())
             {
                 Assert.True(await TryConnectAsync(communicator));
             }
+            var lost = new TaskCompletionSource<bool>();
+            communicator.comms_lost += (s, e) => lost.TrySetResult(true);
 
             await communicator.SendCommandWaitForResultAsync(new DeviceCommand { Command = "HeapFree" });
 
@@ -175,6 +197,7 @@ namespace Cascade.Tests
             {
                 Assert.True(await TryConnectAsync(communicator));
             }
+            await communicator.CloseAsync();
         }
     }
 }
