@@ -11,6 +11,12 @@ using Xunit;
 
 namespace Cascade.Tests
 {
+    // The user folders and the factory database path are process-wide, so these tests run on
+    // their own, not beside the settings and plan tests that set them too.
+    [CollectionDefinition("User folders", DisableParallelization = true)]
+    public class UserFoldersCollection { }
+
+    [Collection("User folders")]
     public class UserPlanTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "cascade-user-" + Guid.NewGuid().ToString("N"));
