@@ -26,8 +26,15 @@ CREATE TABLE IF NOT EXISTS rTestSection (id INTEGER PRIMARY KEY, TestplanName TE
 CREATE TABLE IF NOT EXISTS rSweepStep (
     SectionId INTEGER, SweepStepIndex INTEGER, NozzleId INTEGER, RepetitionCount INTEGER, InjectorCount INTEGER,
     SignalType TEXT, C1InMicroSeconds REAL DEFAULT 0, C3InMicroSeconds REAL DEFAULT 0, C4InMicroSeconds REAL DEFAULT 0,
-    C5InMicroSeconds REAL DEFAULT 0, C7InMicroSeconds REAL DEFAULT 0
+    C5InMicroSeconds REAL DEFAULT 0, C7InMicroSeconds REAL DEFAULT 0,
+    SprayCode TEXT DEFAULT '', PulseSectionDescription TEXT DEFAULT '', PulseWidthMicroSeconds REAL DEFAULT 0,
+    QuantityInMilliGrams REAL DEFAULT 0, CalibratedPulseWidthMicroSeconds REAL DEFAULT 0,
+    CalibratedQuantityInMilliGrams REAL DEFAULT 0, SecondPulseWidthMicroSeconds REAL DEFAULT 0,
+    SecondQuantityInMilliGrams REAL DEFAULT 0
 );
+-- Valderia RS plans: the nozzles of a plan and its coding, matched by calibration bias.
+CREATE TABLE IF NOT EXISTS rNozzle (TestplanId TEXT, Position INTEGER, CalibrationBias INTEGER);
+CREATE TABLE IF NOT EXISTS rCoding (TestplanId TEXT, CalibrationBias INTEGER);
 
 -- Pulse profiles.
 CREATE TABLE IF NOT EXISTS siemens_injectors_piezo_profiles (

@@ -23,7 +23,7 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrTestPlanBridelixC4I))]
     [XmlInclude(typeof(CrTestPlanBridelixRS))]
     // [XmlInclude(typeof(CrTestPlanValderia))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrTestPlanValderiaRS))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrTestPlanValderiaRS))]
     // [XmlInclude(typeof(CrTestPlanValderiaOther))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanValderiaOtherDLW))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanValderiaDLW))] (its class is not in the build yet)

@@ -32,13 +32,13 @@ namespace Cascade.Model.Testplans
             {
                 // A cached list is returned as is, so steps load from the database once per plan
                 // instance.
-                if (TestPlanSteps != null)
-                    return TestPlanSteps;
+                if (Steps != null)
+                    return Steps;
                 var result = new List<CrTestPlanStep>();
                 result = await base.GetTestPlanSteps();
                 // Single quotes are doubled because the name is placed straight into the SQL text.
                 var planName = Name?.Replace("'", "''");
-                var dt = await OpenFileDialogViewModel.GetTestPlanStepsDataSourcesAsync(this,
+                var dt = await GetSQLSelectResult(
                     $@"SELECT NozzleId, SprayCode, PulseSectionDescription, SweepStepIndex,
 PulseWidthMicroSeconds, QuantityInMilliGrams, CalibratedPulseWidthMicroSeconds, CalibratedQuantityInMilliGrams,
 SecondPulseWidthMicroSeconds, SecondQuantityInMilliGrams
@@ -106,7 +106,7 @@ WHERE rTestSection.TestplanName = '{planName}' AND rTestSection.TestplanId = '{I
 
                     result.Add(step);
                 }
-                TestPlanSteps = result;
+                Steps = result;
 
                 return result;
             }
