@@ -111,7 +111,12 @@ namespace Cascade.Model
 
         private void StartDeviceSession() => OnStatusChanged();
 
-        private void SetCorrectionConfigMode(int mode) => TestType = mode;
+        /// <summary>
+        /// The correction mode the sent configuration runs in; 0 is the plain test.
+        /// </summary>
+        public int CorrectionConfigMode { get; private set; }
+
+        private void SetCorrectionConfigMode(int mode) => CorrectionConfigMode = mode;
 
         private Task<bool> SendTestconfigurationAsync(CrTestConfiguration config, bool useOxyBlade)
             => UploadTestSequenceAsync(config, GetTestSettingProperties(), useOxyBlade);
@@ -172,7 +177,14 @@ namespace Cascade.Model
             set { testPlan = value; currentStepIndex = 0; }
         }
 
-        public int CurrentStepIndex => currentStepIndex;
+        /// <summary>
+        /// The index of the plan's step that runs next; an index outside the plan keeps the step.
+        /// </summary>
+        public int CurrentStepIndex
+        {
+            get { return currentStepIndex; }
+            set { if (testPlan?.Steps != null && value >= 0 && value < testPlan.Steps.Count) currentStepIndex = value; }
+        }
 
         public CrTestPlanStep CurrentStep => testPlan?.Steps?.ElementAtOrDefault(currentStepIndex);
 
