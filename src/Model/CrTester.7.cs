@@ -22,8 +22,8 @@ namespace Cascade.Model
 			{
 				for (int num = 0; num < Injectors.Count; num++)
 				{
-					// Transducers are numbered from 1, so injector index num pairs with transducer
-					// num + 1; a missing transducer yields null.
+					// Each injector takes the transducer status reported under its own name; a missing
+					// one yields null.
 					TransducerStatus transducerStatus = testStatusResponse.TransducerStatuses.FirstOrDefault((TransducerStatus x) => x.InjectorName == Injectors[num].Name);
 					Injector injector = Injectors[num];
 					if (transducerStatus != null)
@@ -41,12 +41,12 @@ namespace Cascade.Model
 					else
 					{
 						// With no status for this injector, its flags are cleared and its
-						// hydraulic pressure is set to null rather than left at the last value.
+						// response time is set to null rather than left at the last value.
 						injector.IsEnabled = false;
 						injector.IsTestRunning = false;
 						Injector obj = injector;
-						int? hydraulicPressure = null;
-						obj.ResponseTime = hydraulicPressure;
+						int? responseTime = null;
+						obj.ResponseTime = responseTime;
 					}
 				}
 				// The state is logged only when it differs from the stored one, so the log holds

@@ -171,8 +171,7 @@ namespace Cascade.Model
             DeviceResponse result =
                 await Communicator.SendCommandWaitForResultAsync(flow_meter_activation_command);
 
-            // The flag is set before the communicator configures the measurement mode for this
-            // device.
+            // The long-average measurement mode goes to the flow meter with each poll (AverageMode).
             ReadLongAverage = true;
         }
 
