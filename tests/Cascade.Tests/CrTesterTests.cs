@@ -113,6 +113,27 @@ namespace Cascade.Tests
         }
 
         [Fact]
+        public async Task PauseHoldsTheRunAndNextInjectorMovesTheTesterOn()
+        {
+            using var device = new TesterDevice { MainPulseReads = int.MaxValue };
+            await WithTesterAsync(async tester =>
+            {
+                tester.TestPlan = new CrTestPlanBosch { Steps = new List<CrTestPlanStep> { MeasureStep(200, 10) } };
+
+                Task<bool> run = tester.RunTestPlanAsync(new CrTestConfiguration());
+                await WaitUntil(() => tester.TestState == CrTesterState.Running_main_pulses);
+                await tester.PauseTestAsync();
+                await WaitUntil(() => tester.TestState == CrTesterState.Paused);
+                Assert.True(tester.IsTestRunning);
+                Assert.True(await tester.SelectNextInjectorAsync());
+                Assert.Equal(1, device.ActiveInjector);
+
+                await tester.StopTestPlanAsync();
+                Assert.False(await run.WaitAsync(RunTime));
+            });
+        }
+
+        [Fact]
         public async Task ThePulseWidthSearchEndsOnAWidthWhoseFlowMeetsTheStep()
         {
             using var device = new TesterDevice { MainPulseReads = int.MaxValue };
