@@ -73,7 +73,7 @@ namespace Cascade.ViewModel
         /// </summary>
         private async void RetrieveCurrFwDateClick()
         {
-            DateTime date = await product.CurrFlashFirmwareDate();
+            DateTime date = await product.GetFirmwareDate();
             CurrentFirmwareDate = date;
         }
 
@@ -161,7 +161,7 @@ namespace Cascade.ViewModel
 
         private void CloseDialog(object obj)
         {
-            DialogClose();
+            Close();
         }
 
     }//class

@@ -22,7 +22,7 @@ using System.Text;
 using System.Threading;
 using Newtonsoft.Json.Linq;
 
-internal sealed class TesterDevice : IDisposable
+internal sealed partial class TesterDevice : IDisposable
 {
     [DllImport("libc", SetLastError = true)] private static extern int posix_openpt(int flags);
     [DllImport("libc", SetLastError = true)] private static extern int grantpt(int fd);
@@ -91,6 +91,7 @@ internal sealed class TesterDevice : IDisposable
         if (closed) return;
         closed = true;
         worker.Join();
+        Bootloader?.Dispose();
         close(master);
     }
 
@@ -233,6 +234,8 @@ internal sealed class TesterDevice : IDisposable
             reply["angle"] = PumpOn ? 45 : 0;
             reply["angle2"] = 90;
         }
+        else if (command == "bootloader" && HasBootloader)
+            EnterBootloader();
         else if (command == "HeapFree")
             reply["size"] = 30000 - Commands.Count;
         else if (command == "StackFree")

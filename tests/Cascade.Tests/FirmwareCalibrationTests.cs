@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Cascade.Model;
+using Cascade.Model.DeviceCommunication;
+using Cascade.ViewModel;
+using Xunit;
+
+namespace Cascade.Tests
+{
+    /// <summary>
+    /// Firmware update and calibration against the tester stand-in.
+    /// </summary>
+    [Collection("Tester device")]
+    public class FirmwareCalibrationTests
+    {
+        static FirmwareCalibrationTests()
+        {
+            System.Threading.ThreadPool.SetMinThreads(32, 32);
+        }
+
+        private static async Task<DeviceCommunicator> ConnectAsync(Product product)
+        {
+            var communicator = new DeviceCommunicator(product) { Logger = new DebugLogger() };
+            bool connected = false;
+            for (int attempt = 0; attempt < 3 && !connected; attempt++)
+                connected = await communicator.ConnectAsync();
+            Assert.True(connected);
+            product.Communicator = communicator;
+            return communicator;
+        }
+
+        private static async Task<List<ul_status>> UploadAsync(TesterDevice device, byte[] image)
+        {
+            var communicator = await ConnectAsync(new TriumphProduct());
+            var service = new DeviceTransferService(communicator);
+            var states = new List<ul_status>();
+            service.StateChanged += (s, e) => { lock (states) states.Add(service.CurrentFwUploadState); };
+            await service.UploadAsync(new MemoryStream(image)).WaitAsync(TimeSpan.FromSeconds(60));
+            await communicator.CloseAsync();
+            return states;
+        }
+
+        [Fact]
+        public async Task FirmwareUploadGoesThroughTheBootloaderStatesAndWritesTheImage()
+        {
+            using var device = new TesterDevice();
+            byte[] image = Enumerable.Range(0, 700).Select(i => (byte)(i * 7)).ToArray();
+
+            var states = await UploadAsync(device, image);
+
+            Assert.Equal(new[] { ul_status.FIND_PORT, ul_status.ENTER_BOOTLOADER, ul_status.SWITCH_TO_BINARY, ul_status.GET_CHIP_ID,
+                ul_status.UPLOAD_INIT, ul_status.WRITE_FW, ul_status.CHECK_FW, ul_status.REBOOT, ul_status.DONE }, states);
+            Assert.Equal(image, device.Bootloader.Flash.Take(device.Bootloader.FlashWritten));
+            Assert.True(device.Bootloader.Started);
+        }
+
+        [Fact]
+        public async Task FirmwareUploadStopsWhenTheDeviceDoesNotAnswerTheBootloader()
+        {
+            using var device = new TesterDevice { HasBootloader = false };
+
+            var states = await UploadAsync(device, new byte[16]);
+
+            Assert.Equal(new[] { ul_status.FIND_PORT, ul_status.FAILED }, states);
+            Assert.Null(device.Bootloader);
+        }
+
+        [Fact]
+        public async Task FirmwareUpdateDialogSaysSoAndStopsWhenNoImageIsEmbedded()
+        {
+            using var device = new TesterDevice();
+            var product = new TriumphProduct();
+            var communicator = await ConnectAsync(product);
+            var dialog = new FirmwareUpdateDialog(communicator, product);
+
+            dialog.Start.Execute(null);
+
+            Assert.Contains("stdNoFirmwareImageEmbedded", dialog.Status);
+            Assert.EndsWith("stdUploadFailed", dialog.Status);
+            Assert.True(dialog.Start.IsEnabled && dialog.CloseB.IsEnabled);
+            Assert.Null(device.Bootloader);
+            await communicator.CloseAsync();
+        }
+    }
+}
