@@ -27,7 +27,7 @@ namespace Cascade.Model
     [XmlInclude(typeof(CrPulseProfileBridelixSolenoid))]
     // [XmlInclude(typeof(CrPulseProfileValderiaSolenoid))] (its class is not in the build yet)
     [XmlInclude(typeof(CrPulseProfileSiemensPiezo))]
-    // [XmlInclude(typeof(CrPulseProfileValderiaPiezo))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrPulseProfileValderiaPiezo))]
     [XmlInclude(typeof(CrPulseProfileHEUISolenoid))]
     [XmlInclude(typeof(CrPulseProfileVDOChargePiezo))]
     [XmlInclude(typeof(CrPulseProfileUser))]

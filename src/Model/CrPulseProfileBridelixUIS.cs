@@ -80,7 +80,7 @@ namespace Cascade.Model
 		public override async Task LoadPulseProfileData()
 		{
 			// Load original data
-			var dataTable = await CreateSelectDataTableAwait("SELECT * FROM PPSDATA WHERE KZ_Profilart='" + Name?.Replace("'", "''") + "' AND Nr=" + No + " ORDER BY Nr ASC");
+			var dataTable = await GetSQLSelectResult("SELECT * FROM PPSDATA WHERE KZ_Profilart='" + Name?.Replace("'", "''") + "' AND Nr=" + Id + " ORDER BY Nr ASC");
 			// Every matching row overwrites the same properties, so the last row wins; with no
 			// rows the previous values and Description stay unchanged.
 			foreach (DataRow dr in dataTable.Rows)
@@ -115,7 +115,7 @@ namespace Cascade.Model
 		public CrPulseProfileBridelixUIS() : base()
         {
             Name = "Default";
-            Type = CrPulseProfileType.EInjector;
+            PulseProfileType = CrPulseProfileType.PULSE_TYPE_BRIDELIX;
         }
 
 		/// <summary>
@@ -137,7 +137,7 @@ namespace Cascade.Model
 			pulseProfileUser.IBeginning = IBeginning;
 			pulseProfileUser.IHold = IHold;
 			pulseProfileUser.Description = Description;
-			pulseProfileUser.Type = Type;
+			pulseProfileUser.PulseProfileType = PulseProfileType;
 			return pulseProfileUser;
 		}
 	}

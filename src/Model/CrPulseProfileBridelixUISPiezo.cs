@@ -10,7 +10,7 @@ namespace Cascade.Model
 	{
 		public CrPulseProfileBridelixUISPiezo()
 		{
-			ProfileType = CrPulseProfileType.BridelixUISPiezo;
+			PulseProfileType = CrPulseProfileType.PULSE_TYPE_UIS_PIEZO;
 			Name = "";
 		}
 
@@ -59,7 +59,7 @@ namespace Cascade.Model
 			// Single quotes in the name are doubled so the name stays inside its SQL string
 			// literal.
 			string query = "" + Name?.Replace("'", "''") + "" + Id.ToString() + "";
-			DataTable table = await ExecuteQueryAsync(query);
+			DataTable table = await GetSQLSelectResult(query);
 			// Each row overwrites the previous values, so the last row wins; an empty result
 			// leaves the current values unchanged.
 			foreach (DataRow row in table.Rows)
@@ -76,7 +76,7 @@ namespace Cascade.Model
 			await LoadPulseProfileData();
 			CrPulseProfileUserUIS userProfile = new CrPulseProfileUserUIS();
 			userProfile.Code = Code;
-			userProfile.SourceProfileType = ProfileType;
+			userProfile.SourceProfileType = PulseProfileType;
 			userProfile.UBoost = UBoost;
 			userProfile.IBoost = IBoost;
 			userProfile.IBeginning = IBeginning;

@@ -3,7 +3,9 @@ using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Cascade.Model;
 using Cascade.Model.Testplans;
+using Cascade.Model.Testplans.BridelixUIS;
 using Xunit;
 
 namespace Cascade.Tests
@@ -51,6 +53,39 @@ INSERT INTO rSweepStep (SectionId, SweepStepIndex, NozzleId, SprayCode, PulseSec
             Assert.Equal(320, steps[0].C5InMicroSeconds);
             Assert.Equal(100, steps[1].C3InMicroSeconds);
             Assert.True(steps[1].IgnoreC2);
+        }
+
+        /// <summary>
+        /// The Bridelix UIS plans are read by queries held in the string table, which the stand-in
+        /// does not give; the maker's injector lists and the UIS pulse profile are plain SQL.
+        /// </summary>
+        [Fact]
+        public async Task BridelixUISMakerListsItsProjectSerialsAndProfileLoads()
+        {
+            MakeFactoryDatabase(@"
+INSERT INTO Project VALUES (0), (1);
+INSERT INTO TestPlan VALUES (31, 'UIS-A', 0);
+INSERT INTO serialschange VALUES (5, 0, 'ACME', 'S-5', '2021-02-03', 31, 'B123', 2.5), (6, 0, 'ACME', 'S-6', '2021-02-04', 31, 'X9', 1.5),
+ (7, 1, 'other', 'S-7', '2021-02-05', 32, 'B1', 9);
+INSERT INTO serialschangebx VALUES (8, 'BX-8', 'A', 33, 'B77'), (9, 'BX-9', '', 34, 'B78');
+INSERT INTO PPSDATA VALUES ('E1', 4, 2.5, 12, 48, 0.5, 14, 9);");
+            var maker = new CrManufacturerBridelixUIS();
+
+            var injectors = (await maker.GetInjectorsList()).Cast<CrInjectorBridelixUIS>().ToList();
+
+            // The project's own serials first, then every serialschangebx row.
+            Assert.Equal(new[] { "S-5", "S-6", "BX-8-A", "BX-9" }, injectors.Select(i => i.SerialNumber));
+            Assert.Equal(new[] { InjectorType.BridelixUISB, InjectorType.BridelixUISS, InjectorType.BridelixUISS, InjectorType.BridelixUISS }, injectors.Select(i => i.InjectorType));
+            Assert.Equal(new[] { 2.5, 1.5, 0, 0 }, injectors.Select(i => i.Parameters.GradeCode));
+            Assert.Equal(new[] { 31u, 31u, 33u, 34u }, injectors.Select(i => i.TestplanID));
+            Assert.Same(injectors[0], (await maker.GetInjectorsList())[0]);
+
+            var profile = new CrPulseProfileBridelixUIS { Name = "E1", Id = 4 };
+            await profile.LoadPulseProfileData();
+            // Below 3 V closing voltage the boost current takes the boost voltage; a boost current
+            // of 1 A or more keeps the hold current.
+            Assert.Equal(48, profile.IBoost);
+            Assert.Equal(9, profile.IHold);
         }
     }
 }

@@ -26,7 +26,7 @@ namespace Cascade.Model.Testplans
     // [XmlInclude(typeof(PrInjectorUser))] (its class is not in the build yet)
     [XmlInclude(typeof(CrInjectorFenberen))]
     // [XmlInclude(typeof(CrInjectorBoschUIS))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrInjectorBridelixUIS))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrInjectorBridelixUIS))]
     [XmlInclude(typeof(CrInjectorCatepillarUIS))]
     // [XmlInclude(typeof(PrInjectorPetrol6bar))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrInjectorPetrolVDO))] (its class is not in the build yet)
@@ -379,6 +379,7 @@ namespace Cascade.Model.Testplans
 
         public DateTime ImportDate { get; set; }
         public string SerialNumber { get; set; }
+        public string Customer { get; set; }
         public DateTime TestDate { get; set; }
 
         public string CrInjCode2 { get; set; }

@@ -17,6 +17,8 @@ namespace Cascade.Model.Testplans
     {
         public uint TestplanID;
 
+        public string Manufacturer { get; set; }
+
         private string _identificatorExtender;
         public string IdentificatorExtender
         {
@@ -33,7 +35,7 @@ namespace Cascade.Model.Testplans
         public CrInjectorBridelixUIS()
         {
             this.Manufacturer = StringTable.Get(6937);
-            this.InjectorType = StringTable.Get(6941);
+            this.InjectorType = Enum.Parse<InjectorType>(StringTable.Get(6941));
         }
 
         /// <summary>
@@ -43,48 +45,48 @@ namespace Cascade.Model.Testplans
         {
             // Plans are loaded once per injector; later calls return the cached list, so a changed
             // TestplanID is not reloaded.
-            if (this.Testplans != null)
+            if (this.TestplansList != null)
             {
-                return this.Testplans;
+                return this.TestplansList;
             }
 
             List<CrTestPlan> _crTestplans = new List<CrTestPlan>();
 
             // Matching identificator reads the template plan; any other value reads the part's own
             // plan from SchemaName.
-            if (this.DUTIdentificator == StringTable.Get(7220))
+            if (this.Identificator == StringTable.Get(7220))
             {
-                DataTable dt = await this.OpenTable(StringTable.Get(7250) + this.TestplanID.ToString() + StringTable.Get(7576));
+                DataTable dt = await this.GetSQLSelectResult(StringTable.Get(7250) + this.TestplanID.ToString() + StringTable.Get(7576));
 
                 // An empty result leaves the list empty, and that empty list is still cached.
                 if (dt.Rows.Count > 0)
                 {
                     CrTestPlanBridelixUISTemplate crTestPlanTemplate = new CrTestPlanBridelixUISTemplate();
 
-                    crTestPlanTemplate.ID = this.TestplanID;
-                    crTestPlanTemplate.TestPlanType = TestPlanType.UIS;
+                    crTestPlanTemplate.Id = this.TestplanID;
+                    crTestPlanTemplate.TestPlanType = TestPlanType.TESTPLAN_TYPE_UIS;
 
                     _crTestplans.Add(crTestPlanTemplate);
                 }
             }
             else
             {
-                DataTable dt_2 = await this.OpenTable(StringTable.Get(7658) + this.SchemaName + StringTable.Get(7433) + this.TestplanID.ToString() + StringTable.Get(7541));
+                DataTable dt_2 = await this.GetSQLSelectResult(StringTable.Get(7658) + this.CrDatabase + StringTable.Get(7433) + this.TestplanID.ToString() + StringTable.Get(7541));
 
                 if (dt_2.Rows.Count > 0)
                 {
                     CrTestPlanBridelixUIS crTestPlanUIS = new CrTestPlanBridelixUIS();
 
-                    crTestPlanUIS.ID = this.TestplanID;
-                    crTestPlanUIS.TestPlanType = TestPlanType.UIS;
+                    crTestPlanUIS.Id = this.TestplanID;
+                    crTestPlanUIS.TestPlanType = TestPlanType.TESTPLAN_TYPE_UIS;
 
                     _crTestplans.Add(crTestPlanUIS);
                 }
             }
 
-            this.Testplans = _crTestplans;
+            this.TestplansList = _crTestplans;
 
-            return this.Testplans;
+            return this.TestplansList;
         }
 
     }
@@ -107,8 +109,8 @@ namespace Cascade.Model.Testplans
 
             // Steps keep the row order returned by this query; the copy pass below relies on that
             // order.
-            string sql = StringTable.Get(1847) + this.SchemaName + StringTable.Get(1810) + this.ID.ToString() + StringTable.Get(2548);
-            DataTable dt = await this.OpenTable(sql);
+            string sql = StringTable.Get(1847) + this.CrDatabase + StringTable.Get(1810) + this.Id.ToString() + StringTable.Get(2548);
+            DataTable dt = await this.GetSQLSelectResult(sql);
 
             foreach (DataRow dr in dt.Rows)
             {
@@ -131,24 +133,23 @@ namespace Cascade.Model.Testplans
                     // measure quantity, backflow or both.
                     measureStep.MeasureQuantity = quantityTime > 0;
                     measureStep.MeasureBackflow = backflowTime > 0;
-                    measureStep.Pressure = pressure;
-                    measureStep.PulseWidth = pulseWidth;
+                    measureStep.Pressure = (int)pressure;
+                    measureStep.PulseWidth = (int)pulseWidth;
                     step = measureStep;
                 }
                 else
                 {
                     CrTestPlanStepPrepareUIS prepareStep = new CrTestPlanStepPrepareUIS();
-                    prepareStep.Pressure = pressure;
-                    prepareStep.PulseWidth = pulseWidth;
+                    prepareStep.Pressure = (int)pressure;
+                    prepareStep.PulseWidth = (int)pulseWidth;
                     step = prepareStep;
                 }
 
                 // Every step gets the same settling time regardless of row data.
-                step.SettlingTime = 5;
+                step.StepStabilization = 5;
                 step.Frequency = Convert.ToInt32(dr[StringTable.Get(2412)]);
                 step.Name = dr[StringTable.Get(2406)].ToString();
-                // A negative value from the database wraps to a large uint here.
-                step.StepNumber = (uint)Convert.ToInt32(dr[StringTable.Get(2392)]);
+                step.Number = Convert.ToInt32(dr[StringTable.Get(2392)]);
 
                 _crTestPlanSteps.Add(step);
             }

@@ -17,7 +17,7 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrManufacturerBoschNew))]
     // [XmlInclude(typeof(CrManufacturerBoschUIS))] (its class is not in the build yet)
     [XmlInclude(typeof(CrManufacturerBridelix))]
-    // [XmlInclude(typeof(Testplans.BridelixUIS.CrManufacturerBridelixUIS))] (its class is not in the build yet)
+    [XmlInclude(typeof(Testplans.BridelixUIS.CrManufacturerBridelixUIS))]
     [XmlInclude(typeof(Testplans.CatepillarUIS.CrManufacturerCatepillarUIS))]
     [XmlInclude(typeof(CrManufacturerUser))]
     [XmlInclude(typeof(CrManufacturerUserUIS))]
@@ -74,6 +74,11 @@ namespace Cascade.Model.Testplans
         public string Label { get; set; }
 
         public uint Id { get; set; }
+
+        /// <summary>
+        /// The maker's project in the factory database (UIS makers).
+        /// </summary>
+        public int ProjectID { get; set; }
 
         /// <summary>
         /// The maker's factory plans: its injectors, once listed by GetInjectorsList.

@@ -35,14 +35,18 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrTestPlanFenberen))]
     // [XmlInclude(typeof(CrTestPlanValderiaDLC))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanBoschUIS))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrTestPlanBridelixUIS))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrTestPlanBridelixUIS))]
     [XmlInclude(typeof(CrTestPlanCatepillarUIS))]
     // [XmlInclude(typeof(PrTestplanPetrol6bar))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrTestplanPetrol))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrTestplanPetrolVDO))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrTestplanPetrolBoschPiezo))] (its class is not in the build yet)
-    public abstract class CrTestPlan : FactoryDatabaseMember, ICrTestPlan
+    public abstract class CrTestPlan : FactoryDatabaseMember, ICrTestPlan, System.ComponentModel.INotifyPropertyChanged
     {
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
+        protected void OnPropertyChanged(string name) => PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(name));
+
         public virtual bool StepSkippingEnabled { get; set; }
         public uint DataRecordID { get; set; }
         public string TestPlansTableName { get; set; }

@@ -7,6 +7,8 @@ namespace Cascade.Model.Testplans
     public class CrTestPlanBridelixUISTemplate : CrTestPlan
     {
         public uint TestplanID;
+
+        public string Template { get; set; }
         public CrTestPlanBridelixUISTemplate()
         {
             Name = "Bridelix UIS Template";
@@ -20,7 +22,7 @@ namespace Cascade.Model.Testplans
             // with ID 7 gives "#A#7#".
             q = "#" + _.Template + "#" + TestplanID.ToString() + "#";
             System.Data.DataTable dataTable;
-            dataTable = await CrSql.GetTable(this, q);
+            dataTable = await GetSQLSelectResult(q);
             List<CrTestPlanStep> list;
             list = new List<CrTestPlanStep>();
             System.Collections.IEnumerator enumerator_;
@@ -35,9 +37,9 @@ namespace Cascade.Model.Testplans
                     double voltageLowLimit;
                     double voltageHighLimit;
                     CrTestPlanStep testplanStepStart;
-                    num = Util.ToDouble(row["t_start"]);
-                    voltageLowLimit = Util.ToDouble(row["VoltageLowLimit"]);
-                    voltageHighLimit = Util.ToDouble(row["VoltageHighLimit"]);
+                    num = GetDoubleFromNull(row["t_start"]);
+                    voltageLowLimit = GetDoubleFromNull(row["VoltageLowLimit"]);
+                    voltageHighLimit = GetDoubleFromNull(row["VoltageHighLimit"]);
                     // A positive start time makes the row a measure step; zero, negative or
                     // unparsable values make it a prepare step.
                     if (num > 0.0)
@@ -45,7 +47,7 @@ namespace Cascade.Model.Testplans
                         CrTestPlanStepMeasureUIS testplanStepMeasure;
                         testplanStepMeasure = new CrTestPlanStepMeasureUIS();
                         testplanStepMeasure.T_Start = num;
-                        testplanStepMeasure.T_Target = Util.ToDouble(row["t_target"]);
+                        testplanStepMeasure.T_Target = GetDoubleFromNull(row["t_target"]);
                         testplanStepMeasure.Activated = num > 0.0;
                         testplanStepMeasure.NominalVoltage = voltageLowLimit;
                         testplanStepMeasure.LowVoltage = voltageHighLimit;
@@ -61,12 +63,12 @@ namespace Cascade.Model.Testplans
                     }
 
                     // Every step gets a fixed duration of 5 ms regardless of the row.
-                    testplanStepStart.DurationMSec = 5;
-                    testplanStepStart.NominalChannel = Util.ToInt(row["MeasureChannel"]);
-                    testplanStepStart.Comment = Convert.ToString(row["info"]);
+                    testplanStepStart.Duration = 5;
+                    testplanStepStart.Channel = GetIntFromNull(row["MeasureChannel"]);
+                    testplanStepStart.Description = Convert.ToString(row["info"]);
                     // The integer read is cast to uint, so a negative value in the row wraps to a
                     // large ID.
-                    testplanStepStart.ElTaskId = (uint)Util.ToInt(row["ElTaskId"]);
+                    testplanStepStart.ElTaskId = (uint)GetIntFromNull(row["ElTaskId"]);
                     list.Add(testplanStepStart);
                     testplanStepStart = null;
                 }
@@ -94,7 +96,7 @@ namespace Cascade.Model.Testplans
                     // A prepare step whose comment is exactly "$KONENTLADEN" takes start, target
                     // and active flag from the step after it, so the row order from the query
                     // decides what it copies.
-                    if (step is CrTestPlanStepPrepare && step.Comment.Equals("$KONENTLADEN"))
+                    if (step is CrTestPlanStepPrepare && step.Description.Equals("$KONENTLADEN"))
                     {
                         // The last step has no successor and keeps its own timing; a marked last
                         // row is left unchanged.
@@ -111,13 +113,13 @@ namespace Cascade.Model.Testplans
             }
 
             // The built list is also stored on the plan, replacing any earlier steps.
-            TestPlanSteps = list;
+            Steps = list;
             return list;
         }
 
         protected override void UpdateCorrectionReference(object sender, EventArgs e)
         {
-            LogError("Not yet implemented!");
+            ErrorLogger.LogError("Not yet implemented!");
             base.UpdateCorrectionReference(sender, e);
         }
     }

@@ -521,6 +521,18 @@ namespace Cascade.Model.Testplans
         public int TimeStart { get; set; }
         public double VoltagePWM2_SetPoint { get; set; }
 
+        public int Frequency { get; set; }
+        public bool MeasureQuantity { get; set; }
+        public double QuantityMeasureTime { get; set; }
+        public double QuantityMeasureDelay { get; set; }
+        public bool MeasureBackflow { get; set; }
+        public double BackflowMeasureTime { get; set; }
+        public double BackflowMeasureDelay { get; set; }
+        public double T_Start { get; set; }
+        public double T_Target { get; set; }
+        public bool Activated { get; set; }
+        public uint ElTaskId { get; set; }
+
         /// <summary>
         /// A step of the kind of <paramref name="kind"/> holding this step's values (every public
         /// value a CrTestPlanStep has), as the plan editor changes a step's kind.

@@ -18,6 +18,10 @@ namespace Cascade.Model.Testplans
 
         public double SmallFlowMaxPressure { get; set; }
 
+        public double NominalVoltage { get; set; }
+
+        public double LowVoltage { get; set; }
+
         public double SmallFlowMaxPressureTolerance { get; set; }
 
         public int BIPTimeCenter

@@ -19,6 +19,10 @@ namespace Cascade.Model.Testplans
 
         public double PreLiftPressure { get; set; }
 
+        public double VoltageLowLimit { get; set; }
+
+        public double VoltageHighLimit { get; set; }
+
         public double SupplyStartTime { get; set; }
 
         public int BIPTimeCenter

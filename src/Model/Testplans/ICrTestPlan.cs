@@ -12,6 +12,7 @@ namespace Cascade.Model.Testplans
 		TESTPLAN_TYPE_CHECK,
 		TESTPLAN_TYPE_VALDERIA_DLWR,
 		TESTPLAN_INVALID,
+		TESTPLAN_TYPE_UIS,
 	}
 
     

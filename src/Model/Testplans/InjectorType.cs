@@ -8,7 +8,11 @@ namespace Cascade.Model.Testplans
         Undefined,
         HeuiBosch,
         IntVBoschNew,
-        IntDBoschNew
+        IntDBoschNew,
+        BridelixUISB,
+        BridelixUISS,
+        VDOUISB,
+        VDOUISS
     }
 
     /// <summary>
@@ -17,5 +21,7 @@ namespace Cascade.Model.Testplans
     public class CrInjectorParameters
     {
         public int Correction { get; set; }
+
+        public double GradeCode { get; set; }
     }
 }

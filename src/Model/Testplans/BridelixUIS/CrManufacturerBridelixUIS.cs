@@ -1,6 +1,7 @@
 using Cascade.Model.Coding;
 using Cascade.Model.DeviceCommunication;
 using Cascade.ViewModel;
+using Cascade.Resources;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -18,19 +19,19 @@ namespace Cascade.Model.Testplans.BridelixUIS
         {
             this.Name = EngStrings.Manufacturer_BridelixUIS;
             this.Label = EngStrings.Manufacturer_BridelixUIS_Label;
-            this.Type = ManufacturerType.BridelixUIS;
+            this.ManufacturerType = ManufacturerType.MANUFACTURER_BRIDELIX_UIS;
         }
 
         public override async Task<List<ICrInjector>> GetInjectorsList()
         {
             // After the first call the cached list is returned, so neither table is read again.
-            if (this.injectorsList != null) return this.injectorsList;
+            if (this.InjectorsList != null) return this.InjectorsList;
 
-            DataTable testplanReference = await DataManager.DbExecuteQuery($"SELECT TestPlan.TestPlanId, TestPlan.TestPlanName FROM Project, TestPlan WHERE Project.ProjectId = TestPlan.ProjectId AND Project.ProjectId = {this.ProjectID}");
+            DataTable testplanReference = await this.GetSQLSelectResult($"SELECT TestPlan.TestPlanId, TestPlan.TestPlanName FROM Project, TestPlan WHERE Project.ProjectId = TestPlan.ProjectId AND Project.ProjectId = {this.ProjectID}");
 
-            if (this.injectorsList != null && testplanReference.Rows.Count > 0 && this.injectorsList.Count > 0 && this.injectorsList[0].TestplanID == Convert.ToDouble(testplanReference.Rows[0][EngStrings.TestPlanColumnName__TestPlanId])) return this.injectorsList;
+            if (this.InjectorsList != null && testplanReference.Rows.Count > 0 && this.InjectorsList.Count > 0 && (this.InjectorsList[0] as CrInjectorBridelixUIS)?.TestplanID == Convert.ToDouble(testplanReference.Rows[0][EngStrings.TestPlanColumnName__TestPlanId])) return this.InjectorsList;
 
-            DataTable serialschange = await DataManager.DbExecuteQuery($"SELECT * FROM serialschange WHERE ProjectId = {this.ProjectID}");
+            DataTable serialschange = await this.GetSQLSelectResult($"SELECT * FROM serialschange WHERE ProjectId = {this.ProjectID}");
 
             List<ICrInjector> injectors = new List<ICrInjector>();
 
@@ -41,9 +42,9 @@ namespace Cascade.Model.Testplans.BridelixUIS
                 injector = new CrInjectorBridelixUIS
                 {
                     Customer = row[EngStrings.SQLQueryTable_serialschange_FieldName_customer].ToString(),
-                    InjectorID = (uint)Convert.ToDouble(row[EngStrings.SQLQueryTable_serialschange_FieldName_id]),
+                    Id = (uint)Convert.ToDouble(row[EngStrings.SQLQueryTable_serialschange_FieldName_id]),
                     SerialNumber = row[EngStrings.SQLQueryTable_serialschange_FieldName_serialno].ToString(),
-                    Date = Convert.ToDateTime(row[EngStrings.SQLQueryTable_serialschange_FieldName_date]),
+                    CreationDate = Convert.ToDateTime(row[EngStrings.SQLQueryTable_serialschange_FieldName_date]),
                     TestplanID = (uint)Convert.ToDouble(row[EngStrings.SQLQueryTable_serialschange_FieldName_testplanno])
                 };
 
@@ -54,12 +55,12 @@ namespace Cascade.Model.Testplans.BridelixUIS
                 if (PartNumber.StartsWith("B"))
                 {
                     injector.InjectorType = InjectorType.BridelixUISB;
-                    injector.Coding.GradeCode = Convert.ToDouble(row[EngStrings.SQLQueryTable_serialschange_FieldName_gradeCode]);
+                    injector.Parameters.GradeCode = Convert.ToDouble(row[EngStrings.SQLQueryTable_serialschange_FieldName_gradeCode]);
                 }
                 else
                 {
                     injector.InjectorType = InjectorType.BridelixUISS;
-                    injector.Coding.GradeCode = Convert.ToDouble(row[EngStrings.SQLQueryTable_serialschange_FieldName_gradeCode]);
+                    injector.Parameters.GradeCode = Convert.ToDouble(row[EngStrings.SQLQueryTable_serialschange_FieldName_gradeCode]);
                 }
 
                 injectors.Add(injector);
@@ -67,7 +68,7 @@ namespace Cascade.Model.Testplans.BridelixUIS
 
             // This query has no ProjectId filter, so serialschangebx rows from all projects are
             // appended after the project's own rows.
-            DataTable serialschangebx = await DataManager.DbExecuteQuery("SELECT * FROM serialschangebx");
+            DataTable serialschangebx = await this.GetSQLSelectResult("SELECT * FROM serialschangebx");
 
             foreach (DataRow row in serialschangebx.Rows)
             {
@@ -79,9 +80,9 @@ namespace Cascade.Model.Testplans.BridelixUIS
                 injector = new CrInjectorBridelixUIS
                 {
                     Customer = EngStrings.NA, // Column doesn't exist in table "serialschangebx"
-                    InjectorID = (uint)Convert.ToDouble(row[EngStrings.SQLQueryTable_serialschange_FieldName_id]),
+                    Id = (uint)Convert.ToDouble(row[EngStrings.SQLQueryTable_serialschange_FieldName_id]),
                     SerialNumber = row[EngStrings.SQLQueryTable_serialschangebx_FieldName_serialno].ToString() + (serialSuffix.Length > 0 ? EngStrings.SerialNumberSeparator + serialSuffix : ""),
-                    Date = Convert.ToDateTime(EngStrings.DefaultInjectorDate),
+                    CreationDate = Convert.ToDateTime(EngStrings.DefaultInjectorDate),
                     TestplanID = (uint)Convert.ToDouble(row[EngStrings.SQLQueryTable_serialschangebx_FieldName_testplanno])
                 };
                 string partNo = row[EngStrings.SQLQueryTable_serialschange_FieldName_partNo].ToString();
@@ -89,16 +90,16 @@ namespace Cascade.Model.Testplans.BridelixUIS
                 // Rows from serialschangebx are always BridelixUISS with grade code 0, whatever
                 // their part number.
                 injector.InjectorType = InjectorType.BridelixUISS;
-                injector.Coding.GradeCode = 0;
+                injector.Parameters.GradeCode = 0;
 
                 injectors.Add(injector);
             }
 
             // The list holds the serialschange entries first and the serialschangebx entries after
             // them, and it is cached only once both tables have been read.
-            this.injectorsList = injectors;
+            this.InjectorsList = injectors;
 
-            return this.injectorsList;
+            return this.InjectorsList;
         }
     }
 }

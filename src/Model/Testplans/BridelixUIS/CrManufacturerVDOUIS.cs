@@ -56,7 +56,7 @@ namespace Cascade.Model.Testplans.BridelixUIS
 
                 // The grade code is taken from the row for every variant, and a row without a
                 // grade code throws here.
-                injector.Coding.GradeCode = Convert.ToDouble(row[EngStrings.SQLQueryTable_serialschange_FieldName_gradeCode]);
+                injector.Parameters.GradeCode = Convert.ToDouble(row[EngStrings.SQLQueryTable_serialschange_FieldName_gradeCode]);
 
                 injectors.Add(injector);
             }

@@ -1,0 +1,12 @@
+using System.Threading.Tasks;
+
+namespace Cascade.Model
+{
+    /// <summary>
+    /// A pulse profile whose values are read from a database.
+    /// </summary>
+    public interface IPulseProfileSource
+    {
+        Task LoadPulseProfileData();
+    }
+}
