@@ -8,11 +8,11 @@ namespace Cascade.Model
 {
     public class Root : DevicePollerBase
     {
-        public event EventHandler CalibrationStatuschanged;
+        public event EventHandler CalibrationStatusChanged;
         public event EventHandler HeapFreeChanged;
         public event EventHandler MemoryStatusChanged;
         public const string DeviceName = "root";
-        public int StageNum;
+        public CalibrationStage StageNum;
         private CalibrationStatus _calibrationStatus;
         public CalibrationStatus CalibrationStatus
         {
@@ -42,7 +42,7 @@ namespace Cascade.Model
         {
             // Copying the delegate first keeps a concurrent unsubscribe from nulling it between
             // the check and the call.
-            var handler = CalibrationStatuschanged;
+            var handler = CalibrationStatusChanged;
             if (handler == null) return;
             handler(this, null);
         }
@@ -71,7 +71,7 @@ namespace Cascade.Model
 
         public Root()
         {
-            StageNum = 1;
+            StageNum = CalibrationStage.PRECONDITIONING;
             CalibrationStatus = CalibrationStatus.CALIBRATION_NOT_DEFINED;
             CalibrationStatus2 = CalibrationStatus.CALIBRATION_NOT_DEFINED;
             // Poll interval for this device, read by the poller base.
@@ -85,7 +85,7 @@ namespace Cascade.Model
         /// </summary>
         public override async Task Poll()
         {
-            await GetCalibrationStatus();
+            await ReadCalibrationStatus();
             await GetTaskList();
             await GetMemoryStatus();
         }
@@ -94,6 +94,30 @@ namespace Cascade.Model
         /// Starts the status polling of the root device.
         /// </summary>
         public void startIO() => EnableStatusPolling();
+
+        /// <summary>
+        /// A root of its own, as a calibration dialog uses while it is open.
+        /// </summary>
+        public static Root Create() => new Root();
+
+        /// <summary>
+        /// Sets the link the calibration runs over.
+        /// </summary>
+        public void SetMainFlowStartAsync(DeviceCommunicator com) => Communicator = com;
+
+        public void Start() => EnableStatusPolling();
+
+        public void Cancel() => DisableStatusPolling();
+
+        /// <summary>
+        /// Status of the first (injector) stage, as last polled.
+        /// </summary>
+        public CalibrationStatus GetCalibrationStatus() => CalibrationStatus;
+
+        /// <summary>
+        /// Status of the second (flow meter) stage, as last polled.
+        /// </summary>
+        public CalibrationStatus GetFlowMeterCalibrationStatus() => CalibrationStatus2;
 
         public int DpsGetFreeHeap() => HeapFree;
 
@@ -147,13 +171,13 @@ namespace Cascade.Model
 
         }
 
-        public async Task StartCalibration()
+        public async Task StartCalibrationAsync()
         {
             
             DeviceCommand Calibration_cmd = new DeviceCommand();
             Calibration_cmd.Initialize();
             
-            // StageNum 0 selects the second stage's start reference; any other value, including
+            // StageNum 0 (CALIBRATION) selects the second stage's start reference; any other value, including
             // the default 1, uses ref_start.
             if (StageNum == 0)
             {
@@ -176,7 +200,7 @@ namespace Cascade.Model
 
 
 
-        private async Task GetCalibrationStatus()
+        private async Task ReadCalibrationStatus()
         {
             DeviceCommand cmd = new DeviceCommand();
             cmd.Initialize();
@@ -210,7 +234,7 @@ namespace Cascade.Model
             {
                 LogService.Log(LogLevel.Error, "Failed to get device calibration status", ex);
                 
-                // The catch resets both stages without raising CalibrationStatuschanged, so
+                // The catch resets both stages without raising CalibrationStatusChanged, so
                 // subscribers keep showing the last status until a later successful poll finds a
                 // difference.
                 CalibrationStatus = CalibrationStatus.CALIBRATION_NOT_DEFINED;

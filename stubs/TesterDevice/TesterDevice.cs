@@ -144,7 +144,9 @@ internal sealed partial class TesterDevice : IDisposable
         if (command == "LI")
             reply["list"] = new JArray(new[] { ProductName, "flowMeter", "termoController", "root" }.Select(d => new JObject { ["device"] = d }));
         else if (command == "2" && request["device"] == null)
-            reply["state"] = reply["state2"] = 0;
+            CalibrationStatus(reply);
+        else if (command == null && request["parameter"] != null)
+            StartCalibration(double.Parse((string)request["parameter"], System.Globalization.CultureInfo.InvariantCulture));
         else if (command == "1" || command == "2")
             PowerOn = command == "1";
         else if (command == "pump")

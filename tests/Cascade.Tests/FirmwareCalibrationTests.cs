@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Cascade.Model;
 using Cascade.Model.DeviceCommunication;
+using Cascade.Model.Settings;
 using Cascade.ViewModel;
 using Xunit;
 
@@ -84,5 +85,36 @@ namespace Cascade.Tests
             Assert.Null(device.Bootloader);
             await communicator.CloseAsync();
         }
-    }
+    
+        private static async Task WaitForAsync(Func<bool> condition)
+        {
+            for (int waited = 0; !condition() && waited < 30000; waited += 50)
+                await Task.Delay(50);
+            Assert.True(condition());
+        }
+
+        [Fact]
+        public async Task CalibrationRunsTheInjectorStageThenTheFlowMeterStageWithItsOwnReference()
+        {
+            using var device = new TesterDevice();
+            var communicator = await ConnectAsync(new TriumphProduct());
+            AppSettings.Instance.ref_start = 1.5;
+            AppSettings.Instance.ref_start_stage2 = 2.5;
+            var dialog = new CalibrationViewModel(communicator);
+            var texts = new List<string>();
+            dialog.PropertyChanged += (s, e) => { lock (texts) texts.Add(dialog.CalibrationStatus); };
+            int Finished() { lock (texts) return texts.Count(t => t == "CalibrationFinished"); }
+
+            await WaitForAsync(() => { lock (texts) return texts.Contains("WaitingForDevice"); });
+            dialog.CalibrationCommand.Execute(null);
+            await WaitForAsync(() => Finished() == 1);
+            dialog.CalibrationCommand.Execute(null);
+            await WaitForAsync(() => Finished() == 2);
+            dialog.CloseCommand.Execute(null);
+
+            Assert.Equal(new[] { 1.5, 2.5 }, device.CalibrationReferences);
+            Assert.Equal(new[] { "WaitingForDevice", "MeasurementInProgress", "CalibrationFinished", "MeasurementInProgress", "CalibrationFinished" }, texts);
+            await communicator.CloseAsync();
+        }
+}
 }
