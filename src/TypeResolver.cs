@@ -86,11 +86,11 @@ internal sealed class TypeResolver
         bool flag = c == null;
         if (flag)
         {
-            c = Type.GetType(a.QualifiedName);
+            c = Type.GetType(a.Name);
             bool a3 = c == null;
             if (a3)
             {
-                bool flag2 = a.QualifiedName != StringDecryptor.Decrypt(@"伯偲僀", 63716);
+                bool flag2 = a.Name != StringDecryptor.Decrypt(@"伯偲僀", 63716);
                 if (flag2)
                 {
                     throw new InvalidOperationException(string.Format(StringDecryptor.Decrypt(@"冲傶賀堺僸ᄺሼ㐾嬀歃⠅ᰇ濉⸋뤍ꀏ鰑썓熕ࠗ消皛☝ꠟꨡ珣骥™빯鰱ルヷぼ桽儿㈁㄃片᠅⌇㴉آӫ㸍⠏帑暓㸕㜗甙␛赝ओ䢟曡⨣」ᜧ早⬫殭҃氯㨱ਲ਼证䴵ᨷ䩹䔻䴽璿孁散牄每⁆ለ碊⁌୎⍐ⱒ᱔畖帘सꁚ㭜㽞濠Ĥ潦齨空끬潮疰㉲鱴牶膸ྺ㑼ⱾЀ瑂ࣄ Āㄆ䡈ᚊ䵌㙎汐Ʉ筒㽖檘筚敜傞毠₢氤缦ﵨ幪樬콮脰漲뙴慶п鹺鹼社洀ȂեW獇서⁊朌摎提⡒抔Ѧ྘ύߜ٠ħ㍨鴪ኬˮ皰溲锴俶绸Ⅼ蹾大擀岂廄导ṇ", 59117), a.FullName));
