@@ -73,3 +73,15 @@ CREATE TABLE IF NOT EXISTS serialschangebx (id INTEGER, serialno TEXT, serialSuf
 CREATE TABLE IF NOT EXISTS PPSDATA (
     KZ_Profilart TEXT, Nr INTEGER, Init_UClose REAL, Init_UNom REAL, EV_Uboost REAL, EV_Iboost REAL, StepIni_Ion REAL, EV_Ihold REAL
 );
+
+-- Valderia plans: the steps of each test, its code and its method.
+CREATE TABLE IF NOT EXISTS TestPlans (TestPlanID INTEGER PRIMARY KEY);
+CREATE TABLE IF NOT EXISTS Tests (TestID INTEGER PRIMARY KEY, TestCodeID INTEGER, MethodID INTEGER, TestPlanID INTEGER);
+CREATE TABLE IF NOT EXISTS TestCodes (TestCodeID INTEGER PRIMARY KEY, Code TEXT, Units TEXT);
+CREATE TABLE IF NOT EXISTS Methods (MethodID INTEGER PRIMARY KEY, MethodName TEXT);
+CREATE TABLE IF NOT EXISTS TestSteps (
+    TestStepID INTEGER PRIMARY KEY, TestID INTEGER, Description TEXT, MeasureLower REAL DEFAULT -1, MeasureLowerStat REAL DEFAULT -1,
+    MeasureUpper REAL DEFAULT 0, MeasureUpperStat REAL DEFAULT 0, Repeat REAL DEFAULT 1, Duration REAL DEFAULT 0,
+    DurationStat REAL DEFAULT 0, InjectionDwell REAL DEFAULT -1, InjectionDwellStat REAL DEFAULT -1, SOI REAL DEFAULT 0,
+    SOIStat REAL DEFAULT 0, Pulse2 INTEGER DEFAULT 0
+);

@@ -41,6 +41,11 @@ namespace Cascade.Model
             }
         }
 
+        /// <summary>
+        /// A plan step's second-pulse value names the piezo profile the pulse uses.
+        /// </summary>
+        public void ParseParam(int param) => Id = param;
+
         public CrPulseProfileValderiaPiezo() : base() { PulseProfileType = CrPulseProfileType.PULSE_TYPE_VALDERIA_PIEZO; }
 
         public override async Task<CrPulseProfileUser> CloneAsUserProfile()

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Cascade.Model;
 using Cascade.Model.Testplans;
 using Cascade.Model.Testplans.BridelixUIS;
+using Cascade.Model.Testplans.Valderia;
 using Xunit;
 
 namespace Cascade.Tests
@@ -86,6 +87,36 @@ INSERT INTO PPSDATA VALUES ('E1', 4, 2.5, 12, 48, 0.5, 14, 9);");
             // of 1 A or more keeps the hold current.
             Assert.Equal(48, profile.IBoost);
             Assert.Equal(9, profile.IHold);
+        }
+
+        [Fact]
+        public async Task ValderiaOtherPlanLoadsItsMeasuringStepsAndSecondPulse()
+        {
+            MakeFactoryDatabase(@"
+INSERT INTO TestPlans VALUES (12), (13);
+INSERT INTO Methods VALUES (1, 'Flow'), (2, 'Modulation MDP');
+INSERT INTO TestCodes VALUES (1, 'Q1', 'mm3');
+INSERT INTO Tests VALUES (1, 1, 1, 12), (2, 1, 2, 12), (3, 1, 1, 13);
+INSERT INTO TestSteps (TestStepID, TestID, Description, MeasureLowerStat, MeasureLower, MeasureUpperStat, MeasureUpper, Duration, Pulse2) VALUES
+ (1, 1, 'Full load', 2.5, -1, 3.5, 4, 30, 0), (2, 2, 'Pilot', -1, -1, 2, 6, 20, 7), (3, 3, 'other plan', 1, 1, 1, 1, 1, 0);");
+            var plan = new CrTestPlanValderiaOther { Id = 12 };
+
+            var steps = (await plan.GetTestPlanSteps()).Skip(TestplanRepository.GeneralSteps().Count).Cast<CrTestPlanStepMeasure>().ToList();
+
+            Assert.Equal(new[] { "Full load", "Pilot" }, steps.Select(s => s.Description));
+            Assert.IsType<CrTestPlanStepValderiaMeasureWidth>(steps[0]);
+            Assert.IsType<CrTestPlanStepValderiaMeasurePiezoMDP>(steps[1]);
+            // A missing lower rate with a lower flow is the flow times 60; with neither, the
+            // lower flow lies half way to the upper rate.
+            Assert.Equal(150, steps[0].Lower);
+            Assert.Equal(4, steps[1].Upper);
+            Assert.Equal(30, steps[0].DelayOff);
+            Assert.Null(steps[0].Pulse2);
+            Assert.Equal(7, Assert.IsType<CrPulseProfileValderiaPiezo>(steps[1].Pulse2).Id);
+
+            // The DLW form turns the measuring steps into width steps and ends on the MDP step.
+            var dlw = (await new CrTestPlanValderiaOtherDLW { Id = 12 }.GetTestPlanSteps()).Skip(TestplanRepository.GeneralSteps().Count).ToList();
+            Assert.Equal(new[] { typeof(CrTestPlanStepValderiaMeasureWidth), typeof(CrTestPlanStepValderiaMeasureWidth), typeof(CrTestPlanStepValderiaMeasureMDP) }, dlw.Select(s => s.GetType()));
         }
     }
 }

@@ -24,8 +24,8 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrTestPlanBridelixRS))]
     // [XmlInclude(typeof(CrTestPlanValderia))] (its class is not in the build yet)
     [XmlInclude(typeof(CrTestPlanValderiaRS))]
-    // [XmlInclude(typeof(CrTestPlanValderiaOther))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrTestPlanValderiaOtherDLW))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrTestPlanValderiaOther))]
+    [XmlInclude(typeof(CrTestPlanValderiaOtherDLW))]
     // [XmlInclude(typeof(CrTestPlanValderiaDLW))] (its class is not in the build yet)
     [XmlInclude(typeof(CrTestPlanSiemens))]
     [XmlInclude(typeof(CrTestPlanHEUI))]

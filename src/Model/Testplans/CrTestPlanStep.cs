@@ -532,6 +532,7 @@ namespace Cascade.Model.Testplans
         public double T_Target { get; set; }
         public bool Activated { get; set; }
         public uint ElTaskId { get; set; }
+        public CrPulseProfile Pulse2 { get; set; }
 
         /// <summary>
         /// A step of the kind of <paramref name="kind"/> holding this step's values (every public

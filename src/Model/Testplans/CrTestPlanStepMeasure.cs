@@ -11,6 +11,17 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrTestPlanStepSiemensCoding))]
     public class CrTestPlanStepMeasure : CrTestPlanStep
     {
+        public double Lower { get; set; }
+        public double Upper { get; set; }
+        public double Left { get; set; }
+        public double Right { get; set; }
+        public bool LowerUpperChecked { get; set; }
+        public bool LeftRightChecked { get; set; }
+        public int Mode { get; set; }
+        public int DelayOn { get; set; }
+        public int DelayOff { get; set; }
+        public string Remark { get; set; }
+
         private bool _canMeasurementEndTest;
 
         private bool _canValidResultEndTest;

@@ -28,12 +28,12 @@ namespace Cascade.Model.Testplans
 		{
 			// The cached list is returned as is, so the query and conversion run at most once per
 			// instance.
-			if (_steps != null) 
-				return (List<CrTestPlanStep>)_steps; 
+			if (Steps != null) 
+				return Steps; 
 
 			var steps = await base.GetTestPlanSteps();
 
-			DataTable tablePlanSteps = await Database.RunAsyncEx(Database.Cmd($@"
+			DataTable tablePlanSteps = await GetSQLSelectResult($@"
 				SELECT 
 					TestSteps.{nameof(TestSteps.MeasureLower)}
 					,TestSteps.{nameof(TestSteps.MeasureLowerStat)}
@@ -64,8 +64,8 @@ namespace Cascade.Model.Testplans
 					AND Tests.{nameof(Tests.TestCodeID)} = TestCodes.{nameof(TestCodes.TestCodeID)}
 					AND Tests.{nameof(Tests.MethodID)} = Methods.{nameof(Methods.MethodID)}
 					AND Tests.{nameof(Tests.TestPlanID)} = TestPlans.{nameof(TestPlans.TestPlanID)}
-					AND TestPlans.{nameof(TestPlans.TestPlanID)} = {Factory.CustomerData.TestPlanID};
-			"), 0, 1);
+					AND TestPlans.{nameof(TestPlans.TestPlanID)} = {Id};
+			");
 
 			// Each row becomes one step, appended after whatever steps the base plan already
 			// returned.
@@ -147,7 +147,7 @@ namespace Cascade.Model.Testplans
 				steps.Add(step);
 			}
 
-			_steps = steps;
+			Steps = steps;
 			return steps;
 		}
 	}

@@ -75,7 +75,7 @@ namespace Cascade.Model.Testplans
 			stepsDLW.Add(mdpStep);
 
 			// Caching the converted list means later calls to the base method return it directly.
-			_steps = stepsDLW;
+			Steps = stepsDLW;
 			return stepsDLW;
 		}
 	}

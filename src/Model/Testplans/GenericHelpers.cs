@@ -24,5 +24,16 @@ namespace Cascade.Model.Testplans
         {
             return value != null && (value.Trim() == "1" || value.Trim().Equals("true", StringComparison.OrdinalIgnoreCase));
         }
+
+        public static double ToDouble(this object value) => value.GetValue<double>();
+
+        public static int ToInt(this object value) => value.GetValue<int>();
+
+        public static string String(this object value) => value.GetValue<string>() ?? "";
+
+        /// <summary>
+        /// A column name quoted for SQL (names such as Duration that the database may reserve).
+        /// </summary>
+        public static string F(this string name) => "[" + name + "]";
     }
 }
