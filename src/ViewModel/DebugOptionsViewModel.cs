@@ -42,7 +42,7 @@ namespace Cascade.ViewModel
                 SpringCompensation_m = value;
                 // The value is stored before the follow-up handling and the change notification,
                 // so both see the new value.
-                SingletonHolder243.yjd(this);
+                if (liveChanges_m) SetSpringCompensation();
                 PropertyNotifier.uaa(this, StringTable.rnf(45252));
             }
         }
@@ -57,7 +57,7 @@ namespace Cascade.ViewModel
             {
                 // The three pressure settings share the same follow-up handling on every change.
                 PressureCorrection_m = value;
-                SingletonHolder244.yjf(this);
+                if (liveChanges_m) SetPressureCorrection();
                 PropertyNotifier.uaa(this, StringTable.rnf(45487));
             }
         }
@@ -71,7 +71,7 @@ namespace Cascade.ViewModel
             set
             {
                 PressureSupplyVoltage_m = value;
-                SingletonHolder244.yjf(this);
+                if (liveChanges_m) SetPressureCorrection();
                 PropertyNotifier.uaa(this, StringTable.rnf(45419));
             }
         }
@@ -84,7 +84,7 @@ namespace Cascade.ViewModel
             set
             {
                 PressureSenosorNominal_m = value;
-                SingletonHolder244.yjf(this);
+                if (liveChanges_m) SetPressureCorrection();
                 PropertyNotifier.uaa(this, StringTable.rnf(45779));
             }
         }
@@ -113,13 +113,13 @@ namespace Cascade.ViewModel
                 // connection, one per tuning group, so stale sets from the previous device are
                 // replaced.
                 communicator_m = value;
-                SingletonHolder246.yjj(this, SingletonHolder245.yjh(StringTable.rnf(46157), value));
-                SingletonHolder247.yjl(this, SingletonHolder245.yjh(StringTable.rnf(46020), value));
-                SingletonHolder248.yjn(this, SingletonHolder245.yjh(StringTable.rnf(46118), value));
-                SingletonHolder249.yjp(this, SingletonHolder245.yjh(StringTable.rnf(45865), value));
-                SingletonHolder250.yjr(this, SingletonHolder245.yjh(StringTable.rnf(46088), value));
-                SingletonHolder251.yjt(this, SingletonHolder245.yjh(StringTable.rnf(46132), value));
-                SingletonHolder252.yjv(this, SingletonHolder245.yjh(StringTable.rnf(45953), value));
+                main_pids = new PIDs(StringTable.rnf(46157), value);
+                pressure_pids = new PIDs(StringTable.rnf(46020), value);
+                piezo_voltage_pids = new PIDs(StringTable.rnf(46118), value);
+                negative_pids = new PIDs(StringTable.rnf(45865), value);
+                boost_pids = new PIDs(StringTable.rnf(46088), value);
+                current_pids = new PIDs(StringTable.rnf(46132), value);
+                first_pids = new PIDs(StringTable.rnf(45953), value);
             }
         }
 
@@ -128,19 +128,19 @@ namespace Cascade.ViewModel
         /// </summary>
         public async void GetSpringCompensation()
         {
-            DeviceCommand command = SingletonHolder274.yln();
-            SingletonHolder275.ylp(command, StringTable.rnf(46906));
-            SingletonHolder276.ylr(command, StringTable.rnf(47059));
+            DeviceCommand command = new DeviceCommand();
+            command.DeviceName = StringTable.rnf(46906);
+            command.Command = StringTable.rnf(47059);
         }
 
         public async void SetSpringCompensation()
         {
-            SpringCompensationCommand command = SingletonHolder294.ynb();
-            SingletonHolder275.ylp(command, StringTable.rnf(45785));
-            SingletonHolder276.ylr(command, StringTable.rnf(45811));
-            SingletonHolder296.ynf(command, SingletonHolder295.ynd(this));
+            SpringCompensationCommand command = new SpringCompensationCommand();
+            command.DeviceName = StringTable.rnf(45785);
+            command.Command = StringTable.rnf(45811);
+            command.springCompensation = SpringCompensation;
             // The response is not checked, so a failed spring compensation write goes unreported.
-            await SingletonHolder290.ymt(SingletonHolder272.ylj(this), command, EmbeddedData.GetInt(96));
+            await communicator.SendCommandWaitForResultAsync(command, EmbeddedData.GetInt(96));
         }
 
         public async void SetPressureCorrection()
@@ -152,13 +152,13 @@ namespace Cascade.ViewModel
             {
                 return;
             }
-            PressureCorrectionCommand pressureCorrectionCommand = SingletonHolder283.ymf();
-            SingletonHolder275.ylp(pressureCorrectionCommand, StringTable.rnf(45493));
-            SingletonHolder276.ylr(pressureCorrectionCommand, StringTable.rnf(45105));
-            SingletonHolder285.ymj(pressureCorrectionCommand, SingletonHolder284.ymh(this));
-            SingletonHolder287.ymn(pressureCorrectionCommand, SingletonHolder286.yml(this));
-            SingletonHolder289.ymr(pressureCorrectionCommand, SingletonHolder288.ymp(this));
-            DeviceResponse deviceResponse = await SingletonHolder290.ymt(SingletonHolder272.ylj(this), pressureCorrectionCommand, EmbeddedData.GetInt(96));
+            PressureCorrectionCommand pressureCorrectionCommand = new PressureCorrectionCommand();
+            pressureCorrectionCommand.DeviceName = StringTable.rnf(45493);
+            pressureCorrectionCommand.Command = StringTable.rnf(45105);
+            pressureCorrectionCommand.PresssureCorrection = PressureCorrection;
+            pressureCorrectionCommand.PressureSensorNominal = PressureSenosorNominal;
+            pressureCorrectionCommand.PressureSensorSupplyVoltage = PressureSupplyVoltage;
+            DeviceResponse deviceResponse = await communicator.SendCommandWaitForResultAsync(pressureCorrectionCommand, EmbeddedData.GetInt(96));
             // A null response means the write got no reply; it is only logged, and the local
             // values stay as edited.
             if (deviceResponse == null)
@@ -169,11 +169,11 @@ namespace Cascade.ViewModel
 
         public async void GetPressureCorrection()
         {
-            DeviceCommand command = SingletonHolder274.yln();
-            SingletonHolder275.ylp(command, StringTable.rnf(46846));
-            SingletonHolder276.ylr(command, StringTable.rnf(46771));
+            DeviceCommand command = new DeviceCommand();
+            command.DeviceName = StringTable.rnf(46846);
+            command.Command = StringTable.rnf(46771);
             // The timeout here is the same one used by the write commands.
-            PressureCorrectionResponse response = await SingletonHolder272.ylj(this).SendCommandWaitForResultAsync<PressureCorrectionResponse>(command, EmbeddedData.GetInt(96));
+            PressureCorrectionResponse response = await communicator.SendCommandWaitForResultAsync<PressureCorrectionResponse>(command, EmbeddedData.GetInt(96));
             if (response != null)
             {
                 // Set only when a response arrives, so a failed or null read leaves writes
@@ -182,9 +182,9 @@ namespace Cascade.ViewModel
                 // Backing fields are assigned directly so the property setters, which run extra
                 // handling on each change, are skipped while loading device values; change
                 // notifications are raised once afterwards.
-                PressureCorrection_m = SingletonHolder280.ylz(response);
-                PressureSenosorNominal_m = SingletonHolder281.ymb(response);
-                PressureSupplyVoltage_m = SingletonHolder282.ymd(response);
+                PressureCorrection_m = response.PresssureCorrection;
+                PressureSenosorNominal_m = response.PressureSensorNominal;
+                PressureSupplyVoltage_m = response.PressureSupplyVoltage;
                 PropertyNotifier.uaa(this, StringTable.rnf(46607));
                 PropertyNotifier.uaa(this, StringTable.rnf(46633));
                 PropertyNotifier.uaa(this, StringTable.rnf(46827));
@@ -214,7 +214,7 @@ namespace Cascade.ViewModel
                 crtester_m = value;
                 // Subscribes on every assignment; assigning the tester again adds another handler
                 // rather than replacing the first.
-                cpx.wmx(SingletonHolder253.yjx(this), new EventHandler(OnCrTesterUpdated));
+                crtester_m.StatusChanged += new EventHandler(OnCrTesterUpdated);
             }
         }
 
@@ -229,7 +229,7 @@ namespace Cascade.ViewModel
                 SetPressureToZeroLevel_m = value;
                 // Changing the zero-level flag triggers the handling at once instead of waiting
                 // for the next tester update.
-                SingletonHolder254.yjz(this, this, null);
+                OnCrTesterUpdated(this, null);
             }
         }
 
@@ -249,19 +249,19 @@ namespace Cascade.ViewModel
         {
             crtesterview = cr;
             // Commands are created once in the constructor; the panel starts hidden and non-modal.
-            ForceReconnect = CommandFactory.sib(new Action<object>(ForceReconnect_Command));
-            SingletonHolder257.ykf(this, CommandFactory.sib(new Action<object>(btn_get_message_queue_Click)));
-            SingletonHolder258.ykh(this, false);
+            ForceReconnect = new RelayCommand(new Action<object>(ForceReconnect_Command));
+            ShowDebugOptions = new RelayCommand(new Action<object>(btn_get_message_queue_Click));
+            liveChanges = false;
             DebugVisible = Visibility.Collapsed;
             ShowModal = false;
         }
 
         private async void btn_get_message_queue_Click(object a)
         {
-            DeviceCommand c = SingletonHolder274.yln();
-            SingletonHolder275.ylp(c, StringTable.rnf(45073));
-            SingletonHolder276.ylr(c, StringTable.rnf(45165));
-            await SingletonHolder297.ynh(SingletonHolder272.ylj(this), c);
+            DeviceCommand c = new DeviceCommand();
+            c.DeviceName = StringTable.rnf(45073);
+            c.Command = StringTable.rnf(45165);
+            await communicator.SendCommandWaitForResultAsync(c);
         }
 
         /// <summary>
@@ -269,7 +269,7 @@ namespace Cascade.ViewModel
         /// </summary>
         public async void ForceReconnect_Command(object s)
         {
-            await SingletonHolder273.yll(SingletonHolder272.ylj(this));
+            await communicator.Reconnect();
         }
 
         private void OnCrTesterUpdated(object sender, EventArgs e)
@@ -280,7 +280,7 @@ namespace Cascade.ViewModel
             {
                 return;
             }
-            cwp.xah(SingletonHolder213.ygv(SingletonHolder268.ylb(this)), CrTesterCommandSender.wxj(SingletonHolder253.yjx(this)));
+            cwp.xah(SingletonHolder213.ygv(crtesterview), CrTesterCommandSender.wxj(crtester_m));
         }
 
         /// <summary>
@@ -289,8 +289,8 @@ namespace Cascade.ViewModel
         /// </summary>
         public void GetData()
         {
-            SingletonHolder269.yld(this);
-            SingletonHolder270.ylf(this);
+            GetSpringCompensation();
+            GetPressureCorrection();
             SingletonHolder271.ylh(this);
         }
     }
