@@ -93,7 +93,7 @@ internal sealed partial class DeviceTransferService
             try
             {
                 port.Open();
-                return await Task.Run(() => Upload(port, firmware));
+                return await Upload(port, firmware);
             }
             catch (Exception ex) when (ex is IOException || ex is TimeoutException || ex is UnauthorizedAccessException || ex is InvalidOperationException)
             {
@@ -102,39 +102,53 @@ internal sealed partial class DeviceTransferService
         }
     }
 
-    private bool Upload(SerialPort port, byte[] firmware)
+    /// <summary>
+    /// Each port operation runs on the pool; the states are set between them on the caller's
+    /// context, so the dialog sees them on its own thread.
+    /// </summary>
+    private async Task<bool> Upload(SerialPort port, byte[] firmware)
     {
         CurrentFwUploadState = ul_status.SWITCH_TO_BINARY;
-        port.Write("N#");
-        ReadExactly(port, 2);
+        await Send(port, "N#");
+        await Receive(port, 2);
 
         CurrentFwUploadState = ul_status.GET_CHIP_ID;
-        port.Write(string.Format("w{0:X8},#", ChipIdAddress));
-        Message(BitConverter.ToUInt32(ReadExactly(port, 4), 0).ToString("X8"));
+        await Send(port, string.Format("w{0:X8},#", ChipIdAddress));
+        Message(BitConverter.ToUInt32(await Receive(port, 4), 0).ToString("X8"));
 
         CurrentFwUploadState = ul_status.UPLOAD_INIT;
         CurrentFwUploadState = ul_status.WRITE_FW;
         for (int offset = 0; offset < firmware.Length; offset += ChunkSize)
         {
             int length = Math.Min(ChunkSize, firmware.Length - offset);
-            port.Write(string.Format("S{0:X8},{1:X8}#", FlashAddress + offset, length));
-            port.Write(firmware, offset, length);
+            await Send(port, string.Format("S{0:X8},{1:X8}#", FlashAddress + offset, length), firmware, offset, length);
         }
 
         CurrentFwUploadState = ul_status.CHECK_FW;
         for (int offset = 0; offset < firmware.Length; offset += ChunkSize)
         {
             int length = Math.Min(ChunkSize, firmware.Length - offset);
-            port.Write(string.Format("R{0:X8},{1:X8}#", FlashAddress + offset, length));
-            if (!ReadExactly(port, length).SequenceEqual(firmware.Skip(offset).Take(length)))
+            await Send(port, string.Format("R{0:X8},{1:X8}#", FlashAddress + offset, length));
+            if (!(await Receive(port, length)).SequenceEqual(firmware.Skip(offset).Take(length)))
                 return Fail(Localizer.GetLocalized("stdFirmwareCheckFailed"));
         }
 
         CurrentFwUploadState = ul_status.REBOOT;
-        port.Write(string.Format("G{0:X8}#", FlashAddress));
+        await Send(port, string.Format("G{0:X8}#", FlashAddress));
         CurrentFwUploadState = ul_status.DONE;
         return true;
     }
+
+    private static Task Send(SerialPort port, string command, byte[] data = null, int offset = 0, int length = 0)
+    {
+        return Task.Run(() =>
+        {
+            port.Write(command);
+            if (data != null) port.Write(data, offset, length);
+        });
+    }
+
+    private static Task<byte[]> Receive(SerialPort port, int count) => Task.Run(() => ReadExactly(port, count));
 
     private static byte[] ReadExactly(SerialPort port, int count)
     {

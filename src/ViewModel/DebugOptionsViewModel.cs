@@ -42,7 +42,7 @@ namespace Cascade.ViewModel
                 SpringCompensation_m = value;
                 // The value is stored before the follow-up handling and the change notification,
                 // so both see the new value.
-                if (liveChanges_m) SetSpringCompensation();
+                SetSpringCompensation();
                 PropertyNotifier.uaa(this, StringTable.rnf(45252));
             }
         }
@@ -57,7 +57,7 @@ namespace Cascade.ViewModel
             {
                 // The three pressure settings share the same follow-up handling on every change.
                 PressureCorrection_m = value;
-                if (liveChanges_m) SetPressureCorrection();
+                SetPressureCorrection();
                 PropertyNotifier.uaa(this, StringTable.rnf(45487));
             }
         }
@@ -71,7 +71,7 @@ namespace Cascade.ViewModel
             set
             {
                 PressureSupplyVoltage_m = value;
-                if (liveChanges_m) SetPressureCorrection();
+                SetPressureCorrection();
                 PropertyNotifier.uaa(this, StringTable.rnf(45419));
             }
         }
@@ -84,7 +84,7 @@ namespace Cascade.ViewModel
             set
             {
                 PressureSenosorNominal_m = value;
-                if (liveChanges_m) SetPressureCorrection();
+                SetPressureCorrection();
                 PropertyNotifier.uaa(this, StringTable.rnf(45779));
             }
         }
