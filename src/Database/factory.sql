@@ -63,13 +63,13 @@ CREATE TABLE IF NOT EXISTS CRProfil (
     Parameter_Wert0 TEXT, Parameter_a_Wert0 TEXT, Parameter_b_Wert0 TEXT, Parameter_c_Wert0 TEXT, Parameter_d_Wert0 TEXT, Parameter_e_Wert0 TEXT, Parameter_h_Wert0 TEXT, Parameter_Wert1 TEXT, Parameter_a_Wert1 TEXT, Parameter_b_Wert1 TEXT, Parameter_c_Wert1 TEXT, Parameter_d_Wert1 TEXT, Parameter_e_Wert1 TEXT, Parameter_h_Wert1 TEXT, Parameter_Wert2 TEXT, Parameter_a_Wert2 TEXT, Parameter_b_Wert2 TEXT, Parameter_c_Wert2 TEXT, Parameter_d_Wert2 TEXT, Parameter_e_Wert2 TEXT, Parameter_h_Wert2 TEXT, Parameter_Wert3 TEXT, Parameter_a_Wert3 TEXT, Parameter_b_Wert3 TEXT, Parameter_c_Wert3 TEXT, Parameter_d_Wert3 TEXT, Parameter_e_Wert3 TEXT, Parameter_h_Wert3 TEXT, Parameter_Wert4 TEXT, Parameter_a_Wert4 TEXT, Parameter_b_Wert4 TEXT, Parameter_c_Wert4 TEXT, Parameter_d_Wert4 TEXT, Parameter_e_Wert4 TEXT, Parameter_h_Wert4 TEXT, Parameter_Wert5 TEXT, Parameter_a_Wert5 TEXT, Parameter_b_Wert5 TEXT, Parameter_c_Wert5 TEXT, Parameter_d_Wert5 TEXT, Parameter_e_Wert5 TEXT, Parameter_h_Wert5 TEXT, Parameter_Wert6 TEXT, Parameter_a_Wert6 TEXT, Parameter_b_Wert6 TEXT, Parameter_c_Wert6 TEXT, Parameter_d_Wert6 TEXT, Parameter_e_Wert6 TEXT, Parameter_h_Wert6 TEXT, Parameter_Wert7 TEXT, Parameter_a_Wert7 TEXT, Parameter_b_Wert7 TEXT, Parameter_c_Wert7 TEXT, Parameter_d_Wert7 TEXT, Parameter_e_Wert7 TEXT, Parameter_h_Wert7 TEXT, Parameter_Wert8 TEXT, Parameter_a_Wert8 TEXT, Parameter_b_Wert8 TEXT, Parameter_c_Wert8 TEXT, Parameter_d_Wert8 TEXT, Parameter_e_Wert8 TEXT, Parameter_h_Wert8 TEXT, Parameter_Wert9 TEXT, Parameter_a_Wert9 TEXT, Parameter_b_Wert9 TEXT, Parameter_c_Wert9 TEXT, Parameter_d_Wert9 TEXT, Parameter_e_Wert9 TEXT, Parameter_h_Wert9 TEXT, Parameter_Wert10 TEXT, Parameter_a_Wert10 TEXT, Parameter_b_Wert10 TEXT, Parameter_c_Wert10 TEXT, Parameter_d_Wert10 TEXT, Parameter_e_Wert10 TEXT, Parameter_h_Wert10 TEXT, Parameter_Wert11 TEXT, Parameter_a_Wert11 TEXT, Parameter_b_Wert11 TEXT, Parameter_c_Wert11 TEXT, Parameter_d_Wert11 TEXT, Parameter_e_Wert11 TEXT, Parameter_h_Wert11 TEXT, Parameter_Wert12 TEXT, Parameter_a_Wert12 TEXT, Parameter_b_Wert12 TEXT, Parameter_c_Wert12 TEXT, Parameter_d_Wert12 TEXT, Parameter_e_Wert12 TEXT, Parameter_h_Wert12 TEXT, Parameter_Wert13 TEXT, Parameter_a_Wert13 TEXT, Parameter_b_Wert13 TEXT, Parameter_c_Wert13 TEXT, Parameter_d_Wert13 TEXT, Parameter_e_Wert13 TEXT, Parameter_h_Wert13 TEXT, Parameter_Wert14 TEXT, Parameter_a_Wert14 TEXT, Parameter_b_Wert14 TEXT, Parameter_c_Wert14 TEXT, Parameter_d_Wert14 TEXT, Parameter_e_Wert14 TEXT, Parameter_h_Wert14 TEXT, Parameter_Wert15 TEXT, Parameter_a_Wert15 TEXT, Parameter_b_Wert15 TEXT, Parameter_c_Wert15 TEXT, Parameter_d_Wert15 TEXT, Parameter_e_Wert15 TEXT, Parameter_h_Wert15 TEXT, Parameter_f_Wert TEXT, Parameter_g_Wert TEXT, Parameter17_Wert TEXT
 );
 
--- Bridelix UIS: the maker's project, its plans and its serial lists; the UIS pulse profiles.
+-- Bridelix and VDO UIS: the maker's project, its plans and its serial lists; the UIS pulse profiles.
 CREATE TABLE IF NOT EXISTS Project (ProjectId INTEGER PRIMARY KEY);
 CREATE TABLE IF NOT EXISTS TestPlan (TestPlanId INTEGER, TestPlanName TEXT, ProjectId INTEGER);
 CREATE TABLE IF NOT EXISTS serialschange (
-    id INTEGER, ProjectId INTEGER, customer TEXT, serialno TEXT, date TEXT, testplanno INTEGER, partNo TEXT, gradeCode REAL
+    id INTEGER, ProjectId INTEGER, customer TEXT, serialno TEXT, date TEXT, testplanno INTEGER, "Part No." TEXT, gradeCode REAL
 );
-CREATE TABLE IF NOT EXISTS serialschangebx (id INTEGER, serialno TEXT, serialSuffix TEXT DEFAULT '', testplanno INTEGER, partNo TEXT);
+CREATE TABLE IF NOT EXISTS serialschangebx (id INTEGER, serialno TEXT, serialSuffix TEXT DEFAULT '', testplanno INTEGER, "Part No." TEXT);
 CREATE TABLE IF NOT EXISTS PPSDATA (
     KZ_Profilart TEXT, Nr INTEGER, Init_UClose REAL, Init_UNom REAL, EV_Uboost REAL, EV_Iboost REAL, StepIni_Ion REAL, EV_Ihold REAL
 );
@@ -85,3 +85,14 @@ CREATE TABLE IF NOT EXISTS TestSteps (
     DurationStat REAL DEFAULT 0, InjectionDwell REAL DEFAULT -1, InjectionDwellStat REAL DEFAULT -1, SOI REAL DEFAULT 0,
     SOIStat REAL DEFAULT 0, Pulse2 INTEGER DEFAULT 0
 );
+
+-- VDO UIS plans, their steps and the names of their assembly groups and preparation benches.
+CREATE TABLE IF NOT EXISTS VDOUISTestplans (TestplanID INTEGER);
+CREATE TABLE IF NOT EXISTS VDOUISTestplanSteps (
+    TestplanType TEXT, TestplanID INTEGER, StepNumber INTEGER, FlowQBaseline REAL DEFAULT 0, Measure REAL DEFAULT 0,
+    ForwardFlow REAL DEFAULT 0, MinimalFlow REAL DEFAULT 0, ControlGasPressure REAL DEFAULT 0, VTram REAL DEFAULT 0,
+    Injector INTEGER DEFAULT 0, InjectorsRButtons TEXT DEFAULT '', AssemblyGroupType INTEGER, PreparationStand INTEGER
+);
+CREATE TABLE IF NOT EXISTS VDOUISAssemblyGroups (Type INTEGER, Name TEXT);
+CREATE TABLE IF NOT EXISTS VDOUISBenches (Type INTEGER, Name TEXT);
+CREATE TABLE IF NOT EXISTS CrProfilePulses (ProfileName TEXT, ProfileNo INTEGER, TCharge_us INTEGER, U_V REAL, CrPulseProfileType INTEGER);

@@ -193,6 +193,10 @@ namespace Cascade.Model
         public bool IsDeactivated { get; set; }
 
         public string ProfileName { get; set; }
+        public bool IsDefault { get; set; }
+        public int StartTime { get; set; }
+        public int MidWaitTime { get; set; }
+        public int StopTime { get; set; }
         public uint TestplanID { get; set; }
 
         public string Code { get; set; }

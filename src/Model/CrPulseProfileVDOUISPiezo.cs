@@ -14,8 +14,8 @@ namespace Cascade.Model
         public override async Task LoadPulseProfileData()
         {
             // Single quotes in Name are doubled so the name stays inside its SQL string literal;
-            // ProfileNo is numeric and goes in unquoted.
-            DataTable schemaTable = await Database.CalibrationDB.ExecuteQueryAsync("SELECT * FROM CrProfilePulses WHERE ProfileName = '" + Name?.Replace("'", "''") + "' AND ProfileNo = " + ProfileNo + ";");
+            // the profile number (Id) is numeric and goes in unquoted.
+            DataTable schemaTable = await GetSQLSelectResult("SELECT * FROM CrProfilePulses WHERE ProfileName = '" + Name?.Replace("'", "''") + "' AND ProfileNo = " + Id + ";");
             DataTable dataTable = schemaTable;
             // If several rows match, the last row's values win; with no rows, charge time, voltage
             // and type keep their earlier values.
@@ -23,15 +23,15 @@ namespace Cascade.Model
             {
                 this.TChargePiezo = Convert.ToInt32(dataRow["TCharge_us"]);
                 this.UPiezo = Convert.ToDouble(dataRow["U_V"]);
-                this.ProfileType = (CrPulseProfileType)Convert.ToInt32(dataRow["CrPulseProfileType"]);
-                this.Name_LOC = "Piezo " + UPiezo + " V";
+                this.PulseProfileType = (CrPulseProfileType)Convert.ToInt32(dataRow["CrPulseProfileType"]);
+                this.Description = "Piezo " + UPiezo + " V";
             }
         }
 
         public CrPulseProfileVDOUISPiezo()
         {
             this.Name = "VDO UIS Piezo";
-            this.ProfileType = CrPulseProfileType.CrVDOUISPiezo;
+            this.PulseProfileType = CrPulseProfileType.PULSE_TYPE_UIS_PIEZO;
         }
 
         public async override Task<CrPulseProfileUser> CloneAsUserProfile()
@@ -41,8 +41,8 @@ namespace Cascade.Model
             await LoadPulseProfileData();
             CrPulseProfileUserUIS crProfileVDOUIS = new()
             {
-                ProfileNo = ProfileNo,
-                Type = ProfileType,
+                Id = Id,
+                PulseProfileType = PulseProfileType,
                 TChargePiezo = TChargePiezo,
                 UPiezo = UPiezo
             };

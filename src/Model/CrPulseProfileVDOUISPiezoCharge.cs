@@ -19,14 +19,13 @@ namespace Cascade.Model
 		public CrPulseProfileVDOUISPiezoCharge()
 		{
 			ProfileName = "VDO UIS Piezo Charge";
-			ProfileType = CrPulseProfileType.ChargeAtPressure;
+			PulseProfileType = CrPulseProfileType.PULSE_TYPE_UIS_PIEZO_CHARGE;
 		}
 
 		public async override Task LoadPulseProfileData()
 		{
-			// Single quotes in the part number are doubled so it stays inside the SQL string
-			// literal; rows come back in ITEM_NBR order.
-			DataTable charge = await PulseProfileDataBaseManager.ExecuteReaderAsync("SELECT * FROM INJECTOR_PRODUCTION_CHARGE WHERE PART_NBR='" + PartNumber?.Replace("'", "''") + "' AND PROFILE_ID=" + ProfileId.ToString() + " ORDER BY ITEM_NBR");
+			// The part number is numeric; rows come back in ITEM_NBR order.
+			DataTable charge = await GetSQLSelectResult("SELECT * FROM INJECTOR_PRODUCTION_CHARGE WHERE PART_NBR='" + PartNumber + "' AND PROFILE_ID=" + Id.ToString() + " ORDER BY ITEM_NBR");
 			foreach (DataRow chargeRow in charge.Rows)
 			{
 				foreach (DataRow chargeItemRow in charge.Rows)
@@ -34,7 +33,7 @@ namespace Cascade.Model
 					// Every row overwrites these fields, so the last row in ITEM_NBR order decides
 					// IsDefault and ProfileType.
 					IsDefault = Convert.ToBoolean(chargeItemRow["Is_Default"]);
-					ProfileType = (CrPulseProfileType)Convert.ToInt32(chargeItemRow["PRODUCTION_TEST_SPECIFICS_TYPE"]);
+					PulseProfileType = (CrPulseProfileType)Convert.ToInt32(chargeItemRow["PRODUCTION_TEST_SPECIFICS_TYPE"]);
 					int energyPressure = Convert.ToInt32(chargeItemRow["PRES_ENE1"]);
 					// A row with an energy pressure of zero or less leaves ChargeDefinition and
 					// ProfileName as they were.
@@ -85,7 +84,7 @@ namespace Cascade.Model
 			// values.
 			await LoadPulseProfileData();
 			CrPulseProfileUserUIS crPulseProfileUserUIS = new CrPulseProfileUserUIS();
-			crPulseProfileUserUIS.ProfileType = ProfileType;
+			crPulseProfileUserUIS.PulseProfileType = PulseProfileType;
 			crPulseProfileUserUIS.StartTime = StartTime;
 			crPulseProfileUserUIS.MidWaitTime = MidWaitTime;
 			crPulseProfileUserUIS.StopTime = StopTime;

@@ -118,5 +118,41 @@ INSERT INTO TestSteps (TestStepID, TestID, Description, MeasureLowerStat, Measur
             var dlw = (await new CrTestPlanValderiaOtherDLW { Id = 12 }.GetTestPlanSteps()).Skip(TestplanRepository.GeneralSteps().Count).ToList();
             Assert.Equal(new[] { typeof(CrTestPlanStepValderiaMeasureWidth), typeof(CrTestPlanStepValderiaMeasureWidth), typeof(CrTestPlanStepValderiaMeasureMDP) }, dlw.Select(s => s.GetType()));
         }
+
+        [Fact]
+        public async Task VDOUISInjectorLoadsItsPlanStepsAndPiezoProfile()
+        {
+            MakeFactoryDatabase(@"
+INSERT INTO serialschange VALUES (5, 0, 'ACME', 'V-5', '2021-02-03', 41, 'S123', 1.25), (6, 0, 'ACME', 'V-6', '2021-02-04', 42, 'B9', 2);
+INSERT INTO VDOUISTestplans VALUES (41);
+INSERT INTO VDOUISAssemblyGroups VALUES (1, 'Nozzle');
+INSERT INTO VDOUISBenches VALUES (2, 'Bench A');
+INSERT INTO VDOUISTestplanSteps (TestplanType, TestplanID, StepNumber, FlowQBaseline, Measure, ForwardFlow, MinimalFlow, ControlGasPressure, VTram, InjectorsRButtons, AssemblyGroupType, PreparationStand) VALUES
+ ('TESTPLAN_TYPE_UIS', 41, 2, 0, 0, 3, 4, 0, 0, 'No', 1, 2), ('TESTPLAN_TYPE_UIS', 41, 3, 12, 0, 5, 6, 1.5, 7, 'Yes', 1, 2),
+ ('TESTPLAN_TYPE_UIS', 42, 1, 9, 9, 9, 9, 9, 9, 'Yes', 1, 2);
+INSERT INTO CrProfilePulses VALUES ('VDO UIS Piezo', 3, 110, 140.5, 19);");
+            var injectors = (await new CrManufacturerVDOUIS().GetInjectorsList()).Cast<CrInjectorVDOUIS>().ToList();
+            Assert.Equal(new[] { InjectorType.VDOUISS, InjectorType.VDOUISB }, injectors.Select(i => i.InjectorType));
+            Assert.Equal(1.25, injectors[0].Parameters.GradeCode);
+
+            var plans = await injectors[0].GetTestplansList();
+            // Injector 6's plan has no entry in the plan table.
+            Assert.Empty(await injectors[1].GetTestplansList());
+            var steps = await Assert.Single(plans).GetTestPlanSteps();
+
+            Assert.Equal(new[] { 2, 3 }, steps.Select(s => s.Number));
+            var measure = Assert.IsType<CrTestPlanStepMeasureUIS>(steps[1]);
+            Assert.Equal(5, measure.Measure1);
+            // The preparation step marked "No" takes the flow settings of the step after it.
+            var prepare = Assert.IsType<CrTestPlanStepPrepareUIS>(steps[0]);
+            Assert.Equal(new[] { 12, 1.5, 7 }, new[] { prepare.Flow, prepare.ControlGasPressure, prepare.VTram });
+            Assert.True(prepare.StepFlowName);
+            Assert.Equal(3, prepare.Low1);
+
+            var profile = new CrPulseProfileVDOUISPiezo { Id = 3 };
+            await profile.LoadPulseProfileData();
+            Assert.Equal(110, profile.TChargePiezo);
+            Assert.Equal(140.5, profile.UPiezo);
+        }
     }
 }

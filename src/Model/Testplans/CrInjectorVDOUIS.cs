@@ -31,14 +31,14 @@ namespace Cascade.Model.Testplans
             if (result != null)
                 return result;
 
-            DataTable linksTable = await App.DAL.RunSelect(this, $"SELECT * FROM {Properties.Resources.TableTestplans} L WHERE L.{Properties.Resources.MappingTableTypeColumn} = {TestplanID}");
+            DataTable linksTable = await GetSQLSelectResult($"SELECT * FROM {Properties.Resources.TableTestplans} L WHERE L.{Properties.Resources.MappingTableTypeColumn} = {TestplanID}");
             result = new List<CrTestPlan>();
             // At most one plan is offered. It is created only when at least one row links to
             // TestplanID; with no rows the cached list stays empty.
             if (linksTable.Rows.Count > 0)
             {
                 CrTestPlanVDOUIS testPlan = new CrTestPlanVDOUIS();
-                testPlan.TestPlanType = TestPlanType.VDOUIS;
+                testPlan.TestPlanType = TestPlanType.TESTPLAN_TYPE_UIS;
                 testPlan.TestplanID = TestplanID;
                 result.Add(testPlan);
             }

@@ -533,6 +533,14 @@ namespace Cascade.Model.Testplans
         public bool Activated { get; set; }
         public uint ElTaskId { get; set; }
         public CrPulseProfile Pulse2 { get; set; }
+        public double Flow { get; set; }
+        public double ControlGasPressure { get; set; }
+        public double Measure { get; set; }
+        public double VTram { get; set; }
+        public bool StepFlowName { get; set; }
+        public bool MeasureName { get; set; }
+        public uint StepActiveInjector { get; set; }
+        public string StepRadioButtonsInjectorsLName { get; set; }
 
         /// <summary>
         /// A step of the kind of <paramref name="kind"/> holding this step's values (every public

@@ -22,6 +22,10 @@ namespace Cascade.Model.Testplans
 
         public double LowVoltage { get; set; }
 
+        public double Measure1 { get; set; }
+
+        public double Measure2 { get; set; }
+
         public double SmallFlowMaxPressureTolerance { get; set; }
 
         public int BIPTimeCenter

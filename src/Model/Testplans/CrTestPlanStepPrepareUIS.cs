@@ -23,6 +23,10 @@ namespace Cascade.Model.Testplans
 
         public double VoltageHighLimit { get; set; }
 
+        public double Low1 { get; set; }
+
+        public double Low2 { get; set; }
+
         public double SupplyStartTime { get; set; }
 
         public int BIPTimeCenter

@@ -28,9 +28,9 @@ namespace Cascade.Model.Testplans
             string query = $"SELECT S.*, A.{Properties.Resources.TableAssemblyGroupsNameColumn} AS {Properties.Resources.PreparationVDO.VDOAssemblyGroup}, B.{Properties.Resources.TableBenchesNameColumn} AS {Properties.Resources.PreparationVDO.VDOPreparationStandName} FROM {Properties.Resources.TableTestplanSteps} S" +
                                 $" LEFT JOIN {Properties.Resources.TableAssemblyGroups} A ON S.{Properties.Resources.TableTestplanStepsAssemblyGroupType} = A.{Properties.Resources.TableAssemblyGroupsTypeColumn}" +
                                 $" LEFT JOIN {Properties.Resources.TableBenches} B ON S.{Properties.Resources.TableTestplanStepsPreparationStandColumn} = B.{Properties.Resources.TableBenchesTypeColumn}" +
-                                $" WHERE S.{Properties.Resources.TableTestplanStepsTestplanType} = '{Type.ToString()}' AND S.{Properties.Resources.TableTestplanStepsTestplanID} = {TestplanID}" +
+                                $" WHERE S.{Properties.Resources.TableTestplanStepsTestplanType} = '{TestPlanType.ToString()}' AND S.{Properties.Resources.TableTestplanStepsTestplanID} = {TestplanID}" +
                                 $" ORDER BY S.{Properties.Resources.TableTestplanStepsStepNumberColumn}";
-            DataTable table = await App.DAL.RunSelect(this, query);
+            DataTable table = await GetSQLSelectResult(query);
             DataTable flowsTable = table;
             foreach (DataRow row in flowsTable.Rows)
             {
@@ -64,8 +64,8 @@ namespace Cascade.Model.Testplans
                         Low2 = minimalFlowValue,
                     };
                 }
-                step.Count = 5;
-                step.StepNumber = Convert.ToInt32(row[Properties.Resources.TableTestplanStepsStepNumberColumn]);
+                step.StepStabilization = 5;
+                step.Number = Convert.ToInt32(row[Properties.Resources.TableTestplanStepsStepNumberColumn]);
                 step.StepActiveInjector = (uint)Convert.ToInt32(row[Properties.Resources.TableTestplanStepsInjectorColumn]);
                 step.StepRadioButtonsInjectorsLName = Convert.ToString(row[Properties.Resources.TableTestplanStepsInjectorsRButtonsColumn]);
                 result.Add(step);

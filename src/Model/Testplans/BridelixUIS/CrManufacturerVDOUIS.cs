@@ -1,6 +1,7 @@
 using Cascade.Model.Coding;
 using Cascade.Model.DeviceCommunication;
 using Cascade.ViewModel;
+using Cascade.Resources;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -18,19 +19,19 @@ namespace Cascade.Model.Testplans.BridelixUIS
         {
             this.Name = EngStrings.Manufacturer_VDOUIS;
             this.Label = EngStrings.Manufacturer_VDOUIS_Label;
-            this.Type = ManufacturerType.VDOUIS;
+            this.ManufacturerType = ManufacturerType.MANUFACTURER_VDO_UIS;
         }
         public override async Task<List<ICrInjector>> GetInjectorsList()
         {
             // Once a list is built it is returned on every later call, so database changes made
             // after the first call are not picked up.
-            if (this.injectorsList != null) return this.injectorsList;
+            if (this.InjectorsList != null) return this.InjectorsList;
 
-            DataTable t = await DataManager.DbExecuteQuery($"SELECT TestPlan.TestPlanId, TestPlan.TestPlanName FROM Project, TestPlan WHERE Project.ProjectId = TestPlan.ProjectId AND Project.ProjectId = {this.ProjectID}");
+            DataTable t = await this.GetSQLSelectResult($"SELECT TestPlan.TestPlanId, TestPlan.TestPlanName FROM Project, TestPlan WHERE Project.ProjectId = TestPlan.ProjectId AND Project.ProjectId = {this.ProjectID}");
 
-            if (this.injectorsList != null && t.Rows.Count > 0 && this.injectorsList.Count > 0 && this.injectorsList[0].TestplanID == Convert.ToDouble(t.Rows[0][EngStrings.TestPlanColumnName__TestPlanId])) return this.injectorsList;
+            if (this.InjectorsList != null && t.Rows.Count > 0 && this.InjectorsList.Count > 0 && (this.InjectorsList[0] as CrInjectorVDOUIS)?.TestplanID == Convert.ToDouble(t.Rows[0][EngStrings.TestPlanColumnName__TestPlanId])) return this.InjectorsList;
 
-            DataTable serialschange = await DataManager.DbExecuteQuery($"SELECT * FROM serialschange WHERE ProjectId = {this.ProjectID}");
+            DataTable serialschange = await this.GetSQLSelectResult($"SELECT * FROM serialschange WHERE ProjectId = {this.ProjectID}");
 
             List<ICrInjector> injectors = new List<ICrInjector>();
 
@@ -39,9 +40,9 @@ namespace Cascade.Model.Testplans.BridelixUIS
                 CrInjector injector = new CrInjectorVDOUIS
                 {
                     Customer = row[EngStrings.SQLQueryTable_serialschange_FieldName_customer].ToString(),
-                    InjectorID = (uint)Convert.ToDouble(row[EngStrings.SQLQueryTable_serialschange_FieldName_id]),
+                    Id = (uint)Convert.ToDouble(row[EngStrings.SQLQueryTable_serialschange_FieldName_id]),
                     SerialNumber = row[EngStrings.SQLQueryTable_serialschange_FieldName_serialno].ToString(),
-                    Date = Convert.ToDateTime(row[EngStrings.SQLQueryTable_serialschange_FieldName_date]),
+                    CreationDate = Convert.ToDateTime(row[EngStrings.SQLQueryTable_serialschange_FieldName_date]),
                     TestplanID = (uint)Convert.ToDouble(row[EngStrings.SQLQueryTable_serialschange_FieldName_testplanno])
                 };
 
@@ -63,9 +64,9 @@ namespace Cascade.Model.Testplans.BridelixUIS
 
             // Only a fully built list is cached, so a failure partway through the rows leaves
             // injectorsList unset and the next call reads again.
-            this.injectorsList = injectors;
+            this.InjectorsList = injectors;
 
-            return this.injectorsList;
+            return this.InjectorsList;
         }
     }
 }
