@@ -21,6 +21,12 @@ namespace Cascade.Model.Testplans
         public int DelayOn { get; set; }
         public int DelayOff { get; set; }
         public string Remark { get; set; }
+        public string MeasurementId { get; set; }
+        public bool ShowMessageBox { get; set; }
+        public bool ShowInLog { get; set; }
+        public int TimeoutAborted { get; set; }
+        public bool DoNotShowOnEquipmentPage { get; set; }
+        public int NumberOfDropsToMeasure { get; set; }
 
         private bool _canMeasurementEndTest;
 

@@ -69,7 +69,7 @@ namespace Cascade.Model.Testplans
 
                         // The metadata takes newWidth.ID, so it must come after the step is
                         // constructed.
-                        newWidth.Metadata = new CrTestPlanMetadataValderiaWidth(newWidth.ID);
+                        newWidth.Metadata = new CrTestPlanMetadataValderiaWidth(newWidth.Id);
 
                         mergedSteps.Add(newWidth);
 

@@ -72,7 +72,7 @@ namespace Cascade.Model.Testplans
 
                         // Metadata is keyed by the width step's own ID, so it has to be built
                         // after the step exists.
-                        newWidth.Metadata = new CrTestPlanMetadataValderiaWidth(newWidth.ID);
+                        newWidth.Metadata = new CrTestPlanMetadataValderiaWidth(newWidth.Id);
 
                         mergedSteps.Add(newWidth);
 

@@ -9,8 +9,14 @@ namespace Cascade.Model.Testplans.Valderia
     {
         public CrTestPlanStepValderiaMeasureMDP()
         {
-            Name = "Measure MDP";
+            Name = CrInjectorValderiaDeviceIO.MEASEURE_ID_MDP;
         }
+
+        public bool IsCylinderOffset { get; set; }
+
+        public bool SendAlignmentStep { get; set; }
+
+        public bool RecalculateMDPByAlignmentStep { get; set; }
 
         public CrTestPlanStepValderiaMeasureMDP(CrTestPlanStepMeasure ch)
         {

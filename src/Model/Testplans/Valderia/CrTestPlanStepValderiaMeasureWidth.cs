@@ -9,8 +9,11 @@ namespace Cascade.Model.Testplans.Valderia
     {
         public CrTestPlanStepValderiaMeasureWidth()
         {
-            Name = "Measure Width";
+            Name = CrInjectorValderiaDeviceIO.MEASEURE_ID_WIDTH;
         }
+
+        [System.Xml.Serialization.XmlIgnore]
+        public CrTestPlanMetadataValderiaWidth Metadata { get; set; }
 
         public CrTestPlanStepValderiaMeasureWidth(CrTestPlanStepMeasure ch)
         {
