@@ -96,3 +96,19 @@ CREATE TABLE IF NOT EXISTS VDOUISTestplanSteps (
 CREATE TABLE IF NOT EXISTS VDOUISAssemblyGroups (Type INTEGER, Name TEXT);
 CREATE TABLE IF NOT EXISTS VDOUISBenches (Type INTEGER, Name TEXT);
 CREATE TABLE IF NOT EXISTS CrProfilePulses (ProfileName TEXT, ProfileNo INTEGER, TCharge_us INTEGER, U_V REAL, CrPulseProfileType INTEGER);
+
+-- Valderia solenoid pulse profiles, where each is used, and the RS flow adjustments of each use.
+CREATE TABLE IF NOT EXISTS CrPulseProfileValderiaSolenoid (
+    ID INTEGER PRIMARY KEY, Timestamp TEXT, Archived INTEGER DEFAULT 0, FuelFlowTemperature REAL DEFAULT 0,
+    FuelFlowTemperatureCalculated REAL DEFAULT 0, HighPressureFuelPumpOffsetBase REAL DEFAULT 0, EnergyOffsetQC REAL DEFAULT 0,
+    DampingForceInverseBase REAL DEFAULT 0, InjectionQuantityOffset REAL DEFAULT 0, BarrelFrictionForce REAL DEFAULT 0,
+    ProtectionLimitDeviation REAL DEFAULT 0, ProtectionLimitMaxQuantity REAL DEFAULT 0, CorrectionUsed INTEGER DEFAULT 0,
+    CorrectionType INTEGER DEFAULT 0, Description TEXT, UNormal REAL, UNegative REAL, UBoost REAL, IBoost REAL, IBeginning REAL,
+    IHold REAL, TBeginningMax INTEGER, TMinHold INTEGER, ShiftingValue REAL DEFAULT 0
+);
+CREATE TABLE IF NOT EXISTS CrPulseProfileUsageMap (ID INTEGER PRIMARY KEY, CrPulseProfileID INTEGER);
+CREATE TABLE IF NOT EXISTS FlowCorrectionValderiaRS (
+    CrPulseProfileUsageMapID INTEGER, MinFlow REAL, MaxFlow REAL, RSMinFlow REAL, RSMaxFlow REAL, MinPressure INTEGER,
+    MaxPressure INTEGER, X0 REAL DEFAULT 0, X1 REAL DEFAULT 0, Y0 REAL DEFAULT 0, Y1 REAL DEFAULT 0, XOffset REAL DEFAULT 0,
+    YOffset REAL DEFAULT 0
+);

@@ -25,7 +25,7 @@ namespace Cascade.Model
     [XmlInclude(typeof(CrPulseProfileBoschPiezo))]
     [XmlInclude(typeof(CrPulseProfileBoschUIS))]
     [XmlInclude(typeof(CrPulseProfileBridelixSolenoid))]
-    // [XmlInclude(typeof(CrPulseProfileValderiaSolenoid))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrPulseProfileValderiaSolenoid))]
     [XmlInclude(typeof(CrPulseProfileSiemensPiezo))]
     [XmlInclude(typeof(CrPulseProfileValderiaPiezo))]
     [XmlInclude(typeof(CrPulseProfileHEUISolenoid))]
@@ -194,6 +194,11 @@ namespace Cascade.Model
 
         public string ProfileName { get; set; }
         public bool IsDefault { get; set; }
+        public double FuelFlowTemperature { get; set; }
+        public double FuelFlowTemperatureCalculated { get; set; }
+        public double HighPressureFuelPumpOffsetBase { get; set; }
+        public double EnergyOffsetQC { get; set; }
+        public double DampingForceInverseBase { get; set; }
         public int StartTime { get; set; }
         public int MidWaitTime { get; set; }
         public int StopTime { get; set; }

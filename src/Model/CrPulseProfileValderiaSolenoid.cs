@@ -111,7 +111,7 @@ namespace Cascade.Model
             // The query reads every row of the table, then the loop below keeps only the row whose
             // ID matches this profile. If no row matches, nothing changes and Corrections keeps
             // its earlier value.
-            DataTable dataTable = await ProjDatabase.ExecuteDataTableAsync(ProjDatabase, String.Concat(
+            DataTable dataTable = await GetSQLSelectResult(String.Concat(
                  "SELECT ID,",
                     "Timestamp,",
                     "Archived,",
@@ -145,9 +145,9 @@ namespace Cascade.Model
                     {
                         // The cast assumes the ID column comes back as a boxed int; any other type
                         // throws InvalidCastException here rather than failing the match.
-                        if (ID == (int)dataRow["ID"])
+                        if (Id == Convert.ToInt32(dataRow["ID"]))
                         {
-                            Archived = Convert.ToBoolean(dataRow["Archived"]);
+                            IsDeactivated = Convert.ToBoolean(dataRow["Archived"]);
                             UNorm = Convert.ToDouble(dataRow["UNormal"]);
                             UNegative = Convert.ToDouble(dataRow["UNegative"]);
                             UBoost = Convert.ToDouble(dataRow["UBoost"]);
@@ -164,13 +164,13 @@ namespace Cascade.Model
                             // CrPulseProfileUsageMap, so a profile with no usage-map entries gets
                             // an empty correction list.
                             foreach (Testplans.AdjustmentFlowValderiaRS adjustmentFlowValderiaRS in GenerateCorrectionsFromDataTable(
-                                await ProjDatabase.ExecuteDataTableAsync(ProjDatabase,
+                                await GetSQLSelectResult(
                                 String.Concat(
                                     "SELECT FlowCorrectionValderiaRS.* " +
                                         "FROM FlowCorrectionValderiaRS " +
                                         "LEFT JOIN CrPulseProfileUsageMap ON CrPulseProfileUsageMap.ID = FlowCorrectionValderiaRS.CrPulseProfileUsageMapID " +
                                         "LEFT JOIN CrPulseProfileValderiaSolenoid ON CrPulseProfileValderiaSolenoid.ID = CrPulseProfileUsageMap.CrPulseProfileID " +
-                                "WHERE CrPulseProfileValderiaSolenoid.ID = " + ID))))
+                                "WHERE CrPulseProfileValderiaSolenoid.ID = " + Id))))
                             {
                                 // Each row is copied field by field into a CorrectionValderiaRS, in
                                 // the same argument order on both sides.
@@ -199,10 +199,26 @@ namespace Cascade.Model
         /// Sets a fixed description and the ValderiaSolenoid type. All other values stay at their
         /// defaults until LoadPulseProfileData fills them.
         /// </summary>
+        /// <summary>
+        /// One adjustment per row of FlowCorrectionValderiaRS, read by its column names.
+        /// </summary>
+        private static List<Testplans.AdjustmentFlowValderiaRS> GenerateCorrectionsFromDataTable(DataTable table)
+        {
+            List<Testplans.AdjustmentFlowValderiaRS> adjustments = new List<Testplans.AdjustmentFlowValderiaRS>();
+            foreach (DataRow row in table.Rows)
+            {
+                adjustments.Add(new CorrectionValderiaRS(Convert.ToDouble(row["MinFlow"]), Convert.ToDouble(row["MaxFlow"]),
+                    Convert.ToDouble(row["RSMinFlow"]), Convert.ToDouble(row["RSMaxFlow"]), Convert.ToInt32(row["MinPressure"]),
+                    Convert.ToInt32(row["MaxPressure"]), Convert.ToDouble(row["X0"]), Convert.ToDouble(row["X1"]), Convert.ToDouble(row["Y0"]),
+                    Convert.ToDouble(row["Y1"]), Convert.ToDouble(row["XOffset"]), Convert.ToDouble(row["YOffset"])));
+            }
+            return adjustments;
+        }
+
         public CrPulseProfileValderiaSolenoid() : base()
         {
             Description = "Valderia Solenoid";
-            PulseProfileType = CrPulseProfileType.ValderiaSolenoid;
+            PulseProfileType = CrPulseProfileType.PULSE_TYPE_VALDERIA;
         }
 
         public async override System.Threading.Tasks.Task<CrPulseProfileUser> CloneAsUserProfile()

@@ -154,5 +154,26 @@ INSERT INTO CrProfilePulses VALUES ('VDO UIS Piezo', 3, 110, 140.5, 19);");
             Assert.Equal(110, profile.TChargePiezo);
             Assert.Equal(140.5, profile.UPiezo);
         }
+
+        [Fact]
+        public async Task ValderiaSolenoidProfileLoadsItsValuesAndFlowAdjustments()
+        {
+            MakeFactoryDatabase(@"
+INSERT INTO CrPulseProfileValderiaSolenoid (ID, Archived, UNormal, UNegative, UBoost, IBoost, IBeginning, IHold, TBeginningMax, TMinHold) VALUES
+ (1, 0, 12, -5, 48, 18, 14, 9, 300, 150), (2, 1, 13, -6, 50, 20, 15, 10, 310, 160);
+INSERT INTO CrPulseProfileUsageMap VALUES (10, 2), (11, 1);
+INSERT INTO FlowCorrectionValderiaRS (CrPulseProfileUsageMapID, MinFlow, MaxFlow, RSMinFlow, RSMaxFlow, MinPressure, MaxPressure) VALUES
+ (10, 2, 40, 1, 38, 300, 1600), (11, 9, 9, 9, 9, 1, 2);");
+            var profile = new CrPulseProfileValderiaSolenoid { Id = 2 };
+
+            await profile.LoadPulseProfileData();
+
+            Assert.True(profile.IsDeactivated);
+            Assert.Equal(new[] { 13.0, 50, 20, 10 }, new[] { profile.UNorm, profile.UBoost, profile.IBoost, profile.IHold });
+            Assert.Equal(160, profile.TMinHold);
+            // Only the adjustments of the profile's own use.
+            var adjustment = Assert.IsType<CorrectionValderiaRS>(Assert.Single(profile.Corrections));
+            Assert.Equal(new[] { 300, 1600 }, new[] { adjustment.MinPressure, adjustment.MaxPressure });
+        }
     }
 }

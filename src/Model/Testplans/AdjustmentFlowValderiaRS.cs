@@ -14,6 +14,18 @@ namespace Cascade.Model.Testplans
 
         public double MaxFlow;
 
+        public double X0;
+
+        public double X1;
+
+        public double Y0;
+
+        public double Y1;
+
+        public double XOffset;
+
+        public double YOffset;
+
         public override double Value
         {
             get
@@ -32,6 +44,24 @@ namespace Cascade.Model.Testplans
             set
             {
             }
+        }
+    }
+
+    /// <summary>
+    /// A flow adjustment of a Valderia RS pulse profile, made from its stored values.
+    /// </summary>
+    public class CorrectionValderiaRS : AdjustmentFlowValderiaRS
+    {
+        public CorrectionValderiaRS()
+        {
+        }
+
+        public CorrectionValderiaRS(double minFlow, double maxFlow, double rsMinFlow, double rsMaxFlow, int minPressure, int maxPressure,
+            double x0, double x1, double y0, double y1, double xOffset, double yOffset)
+        {
+            MinFlow = minFlow; MaxFlow = maxFlow; RSMinFlow = rsMinFlow; RSMaxFlow = rsMaxFlow;
+            MinPressure = minPressure; MaxPressure = maxPressure;
+            X0 = x0; X1 = x1; Y0 = y0; Y1 = y1; XOffset = xOffset; YOffset = yOffset;
         }
     }
 }
