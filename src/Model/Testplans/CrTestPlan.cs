@@ -31,7 +31,7 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrTestPlanHEUI))]
     [XmlInclude(typeof(CrTestPlanUser))]
     [XmlInclude(typeof(CrTestPlanUserUIS))]
-    // [XmlInclude(typeof(PrTestPlanUser))] (its class is not in the build yet)
+    [XmlInclude(typeof(PrTestPlanUser))]
     [XmlInclude(typeof(CrTestPlanFenberen))]
     // [XmlInclude(typeof(CrTestPlanValderiaDLC))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrTestPlanBoschUIS))] (its class is not in the build yet)

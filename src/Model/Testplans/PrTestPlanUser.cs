@@ -13,7 +13,7 @@ namespace Cascade.Model.Testplans
         {
             // Without an await, steps load synchronously on the caller's thread and return as a
             // completed task.
-            return PlanStepLoader.adqz(this);
+            return Steps;
         }
     }
 }
