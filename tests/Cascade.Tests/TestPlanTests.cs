@@ -10,6 +10,7 @@ using Xunit;
 
 namespace Cascade.Tests
 {
+    [Collection("User folders")]
     public class TestPlanTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "cascade-tp-" + Guid.NewGuid().ToString("N"));
