@@ -33,7 +33,7 @@ sealed internal class BridelixCoding : CodingBase, ICoding
     {
         get
         {
-            return CodeType.EEWR1;
+            return CodeType.BRIDELIX_C2I;
         }
     }
 
@@ -68,7 +68,7 @@ sealed internal class BridelixCoding : CodingBase, ICoding
             // A null injector keeps the previous C2iTarget rather than clearing it.
             if (value == null) return;
             // C2iTarget becomes null if the coding parameter is not a BridelixC2iTarget.
-            C2iTarget = BridelixInjector.GetCodingParameter() as BridelixC2iTarget;
+            C2iTarget = BridelixInjector.CodingTarget as BridelixC2iTarget;
         }
     }
 
@@ -113,15 +113,15 @@ sealed internal class BridelixCoding : CodingBase, ICoding
     #region Public methods 
     public override bool AreAllResultsMeasured(int flowMeterId, int injectorId, CrTestPlan testplan)
     {
-        int numberAllResult = testplan.GetAllSteps().OfType<CrTestPlanStepMeasure>().Count();
+        int numberAllResult = testplan.Steps.OfType<CrTestPlanStepMeasure>().Count();
         int count = 0;
 
-        foreach (CrTestPlanStepMeasure testplanOzOutputMeasure in testplan.GetAllSteps().OfType<CrTestPlanStepMeasure>())
+        foreach (CrTestPlanStepMeasure testplanOzOutputMeasure in testplan.Steps.OfType<CrTestPlanStepMeasure>())
         {
             // A step counts as missing when it has no result list, an empty one, or a first result
             // without a channel for this injector. Only the first result of each step is checked.
             if (testplanOzOutputMeasure.Results == null || testplanOzOutputMeasure.Results.Count() < 1 ||
-                testplanOzOutputMeasure.Results.First().GetFlowChannelMeasures().Find(x => x.Id == injectorId) == null) count++;
+                testplanOzOutputMeasure.Results.First().Channels.Find(x => x.ChannelNumber == injectorId) == null) count++;
         }
         // Returns true while the count of steps missing this injector's result stays under a
         // fraction of all measure steps. If the plan has no measure steps, 0 < 0 is false, so the
@@ -132,10 +132,10 @@ sealed internal class BridelixCoding : CodingBase, ICoding
     public override bool AreResultsValid(int flowMeterId, int injectorId, CrTestPlan testplan)
     {
         int errorsAllowed = 0;
-        int numberAllResult = testplan.GetAllSteps().OfType<CrTestPlanStepMeasure>().Count();
+        int numberAllResult = testplan.Steps.OfType<CrTestPlanStepMeasure>().Count();
         bool resultExisting;
 
-        foreach (CrTestPlanStepMeasure testplanOzOutputMeasure in testplan.GetAllSteps().OfType<CrTestPlanStepMeasure>())
+        foreach (CrTestPlanStepMeasure testplanOzOutputMeasure in testplan.Steps.OfType<CrTestPlanStepMeasure>())
         {
             resultExisting = testplanOzOutputMeasure.Results != null;
             if (resultExisting)
@@ -146,7 +146,7 @@ sealed internal class BridelixCoding : CodingBase, ICoding
                 if (!(testplanOzOutputMeasure.Results.Count() == 0))
                 {
                     FlowChannelMeasurementResult result = testplanOzOutputMeasure.Results.
-                        First().GetFlowChannelMeasures().Find(x => x.Id == injectorId);
+                        First().Channels.Find(x => x.ChannelNumber == injectorId);
 
                     if (result == null)
                     {
@@ -155,7 +155,7 @@ sealed internal class BridelixCoding : CodingBase, ICoding
                         // its flow rate below would throw.
                         continue;
                     }
-                    if (result.MeanStabilizedFlowRateOrificeCheck1 > EmbeddedData.GetDouble(58))
+                    if (result.FlowRate > EmbeddedData.GetDouble(58))
                     {
                         errorsAllowed++;
                     }
@@ -175,7 +175,7 @@ sealed internal class BridelixCoding : CodingBase, ICoding
     /// <returns>The generated code.</returns>
     public override string GetCode(int partI, int index)
     {
-        return GenerateCode(partI);
+        return ValidateCoding(BridelixInjector, partI);
     }
 
     /// <summary>
@@ -191,7 +191,7 @@ sealed internal class BridelixCoding : CodingBase, ICoding
         // The injector must be assigned first, since every check below reads it through the
         // property.
         if (BridelixInjector == null) return Language.ID_286;
-        else if (GetBridelixTestPlanForCoding(BridelixInjector).GetTestPlanType() != 0) return Language.ID_385; // Only one of the injector part only test plans are allowed
+        else if (GetBridelixTestPlanForCoding(BridelixInjector).TestPlanType != 0) return Language.ID_385; // Only one of the injector part only test plans are allowed
         else if (GetGlobalCorrection() == null)
         {
             return Language.ID_281;
@@ -200,10 +200,11 @@ sealed internal class BridelixCoding : CodingBase, ICoding
         //Start check
         CurveAnalyzer calculatedParameter = BridelixInjector.GetOffsetCorrectionForMeasurementTime(measureTimeId);
 
-        // The index threshold and ControlCorrection run only when FullChecking is not set. A full
+        // The index threshold and ControlCorrection run only when FullChecking (IGNORE_ALL_ERRORS)
+        // is not set. A full
         // check goes on to compute and log the deviations even for a correction that would fail
         // these tests.
-        if ((CheckTherefore & CodeCalulationOptions.FullChecking) == 0)
+        if (!CalculationOptions.Contains(CodeCalulationOptions.IGNORE_ALL_ERRORS))
         {
             if (calculatedParameter.SelectedIndex < EmbeddedData.GetInt(32))
             {
@@ -269,13 +270,13 @@ sealed internal class BridelixCoding : CodingBase, ICoding
             {
                 case 0:
                     {
-                        failure.Add(BridelixInjector.GetComparisonValue());
+                        failure.Add(BridelixInjector.FamMethodCheck);
                     }
 
                     break;
                 case 1:
                     {
-                        double zmet = (GetBridelixTestPlanForCoding(BridelixInjector) as CrTestPlanBridelix).GetZMAixZyl(measureTimeId);
+                        double zmet = (GetBridelixTestPlanForCoding(BridelixInjector) as CrTestPlanBridelix).GetODMeanAtLastTwoPressures(measureTimeId);
 
                         // A measured value below the lower limit is replaced by a fixed embedded
                         // value before the global Zmetfix is subtracted.
@@ -284,7 +285,7 @@ sealed internal class BridelixCoding : CodingBase, ICoding
                             zmet = EmbeddedData.GetDouble(140);
                         }
 
-                        failure.Add(zmet - GetGlobalCorrection().Zmetfix);
+                        failure.Add(zmet - GetGlobalCorrection().Value);
                     }
 
                     break;
@@ -292,11 +293,11 @@ sealed internal class BridelixCoding : CodingBase, ICoding
                     {
                         // Flow-rate mode 1 combines the deviations of pairs 1, 3 and 4 into one
                         // weighted value. The other recognised mode takes pair 2 directly.
-                        if (BridelixInjector.GetUsedFlowRate() == 1)
+                        if (BridelixInjector.FamMethod200 == 1)
                         {
                             failure.Add((EmbeddedData.GetDouble(10) * calDeviation1 - EmbeddedData.GetDouble(82) * calDeviation3 + EmbeddedData.GetDouble(39) * calDeviation4) / EmbeddedData.GetDouble(141));
                         }
-                        else if (BridelixInjector.GetUsedFlowRate() == EmbeddedData.GetInt(4))
+                        else if (BridelixInjector.FamMethod200 == EmbeddedData.GetInt(4))
                         {
                             failure.Add(calDeviation2);
                         }
@@ -305,11 +306,11 @@ sealed internal class BridelixCoding : CodingBase, ICoding
                     break;
                 case 3:
                     {
-                        if (BridelixInjector.GetUsedFlowRate() == 1)
+                        if (BridelixInjector.FamMethod200 == 1)
                         {
                             failure.Add((EmbeddedData.GetDouble(10) * cofDeviation1 - EmbeddedData.GetDouble(82) * cofDeviation3 + EmbeddedData.GetDouble(39) * cofDeviation4) / EmbeddedData.GetDouble(141));
                         }
-                        else if (BridelixInjector.GetUsedFlowRate() == EmbeddedData.GetInt(4))
+                        else if (BridelixInjector.FamMethod200 == EmbeddedData.GetInt(4))
                         {
                             failure.Add(cofDeviation2);
                         }
@@ -342,7 +343,7 @@ sealed internal class BridelixCoding : CodingBase, ICoding
                     break;
                 case 8:
                     {
-                        switch (BridelixInjector.GetPressureCorrectionMode())
+                        switch (BridelixInjector.FamMethod1600)
                         {
                             case 1:
                                 failure.Add(calDeviation6);
@@ -353,7 +354,7 @@ sealed internal class BridelixCoding : CodingBase, ICoding
                                     // the pair read with GetInt(35), otherwise from the pair read
                                     // with GetInt(100). The pressure-4 deviation is then
                                     // subtracted from the scaled result.
-                                    double deviation = BridelixInjector.PumpPressure > EmbeddedData.GetInt(100) ? calDeviation6 : calDeviation5;
+                                    double deviation = BridelixInjector.FamMaxPressure > EmbeddedData.GetInt(100) ? calDeviation6 : calDeviation5;
                                     failure.Add(EmbeddedData.GetDouble(1) * deviation - calDeviation4);
                                 }
 
@@ -367,14 +368,14 @@ sealed internal class BridelixCoding : CodingBase, ICoding
                     break;
                 case 9:
                     {
-                        switch (BridelixInjector.GetPressureCorrectionMode())
+                        switch (BridelixInjector.FamMethod1600)
                         {
                             case 1:
                                 failure.Add(cofDeviation6);
                                 break;
                             case 2:
                                 {
-                                    double deviation = BridelixInjector.PumpPressure > EmbeddedData.GetInt(100) ? cofDeviation6 : cofDeviation5;
+                                    double deviation = BridelixInjector.FamMaxPressure > EmbeddedData.GetInt(100) ? cofDeviation6 : cofDeviation5;
                                     failure.Add(EmbeddedData.GetDouble(1) * deviation - cofDeviation4);
                                 }
 
@@ -392,7 +393,7 @@ sealed internal class BridelixCoding : CodingBase, ICoding
         BridelixContext context = new BridelixContext();
         // These log lines are written only in full checking mode, the same mode that skips the
         // SelectedIndex and ControlCorrection checks above.
-        if ((CheckTherefore & CodeCalulationOptions.FullChecking) != 0)
+        if (CalculationOptions.Contains(CodeCalulationOptions.IGNORE_ALL_ERRORS))
         {
             LogValues(failure);
             // The list is logged once as built and once after an encode and decode round trip, so
@@ -400,9 +401,9 @@ sealed internal class BridelixCoding : CodingBase, ICoding
             LogValues(context.Decode(context.Encode(failure)));
         }
 
-        // Checking is turned on when either ExecuteCheck or FullChecking is set. The
-        // non-short-circuit | is harmless here because both sides are plain flag tests.
-        context.CheckingEnabled = (CheckTherefore & CodeCalulationOptions.ExecuteCheck) != 0 | (CheckTherefore & CodeCalulationOptions.FullChecking) != 0;
+        // Checking is turned on unless wider tolerances are allowed, and always in full checking
+        // mode. The non-short-circuit | is harmless here because both sides are plain flag tests.
+        context.CheckingEnabled = !CalculationOptions.Contains(CodeCalulationOptions.ALLOW_WIDER_TOLERANCES) | CalculationOptions.Contains(CodeCalulationOptions.IGNORE_ALL_ERRORS);
         return context.Encode(failure);
     }
 
@@ -440,22 +441,22 @@ sealed internal class BridelixCoding : CodingBase, ICoding
         CurveAnalyzer correction = injector.GetOffsetCorrectionForMeasurementTime(measureTime);
 
         // A correction without correction data yields no target at all, not an empty one.
-        if (correction.Correction == null)
+        if (correction.Result == null)
             return null;
 
         // The first target is the plan value minus Zmetfix, added before any per-injector targets,
         // so its position comes ahead of them.
-        codeDefinition.AddTarget((GetBridelixTestPlanForCoding(injector) as CrTestPlanBridelix).GetZMAixZyl(measureTime) - correction.Correction.Zmetfix);
+        codeDefinition.AddTarget((GetBridelixTestPlanForCoding(injector) as CrTestPlanBridelix).GetODMeanAtLastTwoPressures(measureTime) - correction.Result.Value);
 
-        foreach (BridelixOFFCorrectionPair pair in correction.Correction.corrections)
+        foreach (CorrectionResultField pair in correction.Result.corrections)
         {
             Target target = new Target();
-            target.SetInjectorId(pair.Id);
+            target.Pressure = pair.PartNumber;
             // Each per-injector target is the measured value minus that pair's reference Rcof or
             // Rcal. Cvh is stored as read, with no reference subtracted.
-            target.Set_Cof(GetValue(correction, pair.Id, EmbeddedData.GetDouble(19), measureTime) - pair.Rcof);
-            target.Set_Cal(GetValue(correction, pair.Id, EmbeddedData.GetDouble(0), measureTime) - pair.Rcal);
-            target.Set_Cvh(GetValue(correction, pair.Id, measureTime));
+            target.Cof = GetValue(correction, pair.PartNumber, EmbeddedData.GetDouble(19), measureTime) - pair.FieldTemp;
+            target.Cal = GetValue(correction, pair.PartNumber, EmbeddedData.GetDouble(0), measureTime) - pair.FieldOut;
+            target.Cvh = GetValue(correction, pair.PartNumber, measureTime);
             codeDefinition.Targets.Add(target);
         }
         return codeDefinition;
@@ -469,6 +470,65 @@ sealed internal class BridelixCoding : CodingBase, ICoding
     public string GetCodeDescription(int measureTimeId)
     {
         return GetMeasureTimeDescription(BridelixInjector, measureTimeId);
+    }
+
+    /// <summary>
+    /// The test plan the code is taken from: the plan the injector was tested with.
+    /// </summary>
+    private CrTestPlan GetBridelixTestPlanForCoding(CrInjectorBridelix injector)
+    {
+        return injector.Testplan;
+    }
+
+    /// <summary>
+    /// The correction the injector carries already: the fields decoded from its old code.
+    /// </summary>
+    private CorrectionResult GetGlobalCorrection()
+    {
+        return new CurveAnalyzer() { Injector = BridelixInjector }.Result;
+    }
+
+    /// <summary>
+    /// The correction measured now on a channel: a control fails when no measure at the coding
+    /// pressures gives a result on it.
+    /// </summary>
+    private bool ControlCorrection(CurveAnalyzer correction, int channel)
+    {
+        return !correction.HasMatchingResult(channel);
+    }
+
+    /// <summary>
+    /// Measured value at a pressure: the offset of the fitted flow line (selector GetDouble(0),
+    /// Cal) or its slope (Cof).
+    /// </summary>
+    private double GetValue(CurveAnalyzer correction, int pressure, double selector, int channel)
+    {
+        System.Tuple<double, double> line = correction.ComputeCurvePoints(pressure, channel);
+        return selector == EmbeddedData.GetDouble(0) ? line.Item2 : line.Item1;
+    }
+
+    /// <summary>
+    /// Stored value of a pressure's correction field: Cal (out) or Cof (temp); 0 without field.
+    /// </summary>
+    private double GetValue(CorrectionResult correction, int pressure, double selector)
+    {
+        CorrectionResultField field = correction.corrections.Find(f => f.PartNumber == pressure);
+        if (field == null) return 0;
+        return selector == EmbeddedData.GetDouble(0) ? field.FieldOut : field.FieldTemp;
+    }
+
+    /// <summary>
+    /// Pulse width at which the fitted line of a pressure starts to deliver (flow 0).
+    /// </summary>
+    private double GetValue(CurveAnalyzer correction, int pressure, int channel)
+    {
+        System.Tuple<double, double> line = correction.ComputeCurvePoints(pressure, channel);
+        return -line.Item2 / line.Item1;
+    }
+
+    private string GetMeasureTimeDescription(CrInjectorBridelix injector, int measureTimeId)
+    {
+        return injector.InjectorId + " " + measureTimeId;
     }
     #endregion 
 }

@@ -28,14 +28,14 @@ internal sealed partial class CurveAnalyzer
             if (value == null)
                 return;
 
-            if (value.Attributes == null)
+            if (value.OldCode == null)
                 return;
 
-            if (value.Attributes.Count() > 0)
+            if (value.OldCode.Count() > 0)
             {
                 // Decode must yield at least eleven values: index 2 becomes Result.Value and
                 // indices 3 to 10 hold four out/temp pairs, one pair per correction field.
-                Result = CalculateForFields(BridelixContext.Instance.Decode(value.Attributes));
+                Result = CalculateForFields(BridelixContext.Instance.Decode(value.OldCode));
             }
         }
     }
@@ -58,7 +58,7 @@ internal sealed partial class CurveAnalyzer
             switch (i)
             {
                 case 0:
-                    if (Injector.Device == 1)
+                    if (Injector.FamMethod200 == 1)
                     {
                         field.PartNumber = EmbeddedData.GetInt(126);
                         // Device 1 combines the out values of pairs 0, 1 and 2 (indices 3, 5, 7)
@@ -67,7 +67,7 @@ internal sealed partial class CurveAnalyzer
                         field.FieldOut = (values[3 + i * 2] * EmbeddedData.GetDouble(141) + EmbeddedData.GetDouble(82) * values[3 + (i + 1) * 2] - EmbeddedData.GetDouble(39) * values[3 + (i + 2) * 2]) / EmbeddedData.GetDouble(10);
                         field.FieldTemp = (values[4 + i * 2] * EmbeddedData.GetDouble(141) + EmbeddedData.GetDouble(82) * values[4 + (i + 1) * 2] - EmbeddedData.GetDouble(39) * values[4 + (i + 2) * 2]) / EmbeddedData.GetDouble(10);
                     }
-                    else if (Injector.Device == 2)
+                    else if (Injector.FamMethod200 == 2)
                     {
                         field.PartNumber = EmbeddedData.GetInt(29);
                         field.FieldOut = values[3 + i * 2];
@@ -86,16 +86,16 @@ internal sealed partial class CurveAnalyzer
                     field.FieldTemp = values[4 + i * 2];
                     break;
                 case 3:
-                    if (Injector.Device == 1)
+                    if (Injector.FamMethod1600 == 1)
                     {
                         field.PartNumber = EmbeddedData.GetInt(35);
                         field.FieldOut = values[3 + i * 2];
                         field.FieldTemp = values[4 + i * 2];
 
                     }
-                    else if (Injector.Device == 2)
+                    else if (Injector.FamMethod1600 == 2)
                     {
-                        if (Injector.LowPressurePoint <= EmbeddedData.GetInt(100))
+                        if (Injector.FamMaxPressure <= EmbeddedData.GetInt(100))
                         {
                             field.PartNumber = EmbeddedData.GetInt(100);
                             // Device 2 averages pair 3 with pair 2: out from indices 9 and 7, temp
@@ -111,7 +111,7 @@ internal sealed partial class CurveAnalyzer
                             field.FieldTemp = (values[4 + i * 2] + values[4 + (i - 1) * 2]) / 2;
                         }
                     }
-                    else if (Injector.Device == 3)
+                    else if (Injector.FamMethod1600 == 3)
                     {
                         field.PartNumber = EmbeddedData.GetInt(35);
                         // Device 3 takes the larger of the pair 2 temp value (index 8) and a fixed
@@ -141,11 +141,11 @@ internal sealed partial class CurveAnalyzer
 
         // Each selected measure contributes one point; measures without results are skipped, so
         // the curve can hold fewer points than there are measures.
-        var measuers = Injector.TestPlan.Measures.OfType<CrTestPlanStepMeasure>().ToList().FindAll(matcher.SelectsMeasure);
+        var measuers = Injector.Testplan.Steps.OfType<CrTestPlanStepMeasure>().ToList().FindAll(matcher.SelectsMeasure);
 
         foreach (var measure in measuers)
         {
-            int partNumber = measure.PartNumber;
+            int partNumber = measure.PulseWidth;
 
             if (measure.Results == null || measure.Results.Count < 1)
                 continue;
@@ -154,7 +154,7 @@ internal sealed partial class CurveAnalyzer
             // list is then empty.
             double targetLevelValue = measure.Results.FindAll(matcher.HasChannelMatch).Average(r => matcher.GetChannelAverage(r));
 
-            points.Add(new TargetCurvePoint() { TestPlanStepPartNumber = partNumber, TargetFlow = targetLevelValue });
+            points.Add(new TargetCurvePoint() { PulseWidth = partNumber, Delivery = targetLevelValue });
         }
 
         curve.TargetCurvePoints = points;
@@ -177,14 +177,14 @@ internal sealed partial class CurveAnalyzer
             MeasurementRecord record = new MeasurementRecord();
             record.Count = partNumber;
 
-            var measures = Injector.TestPlan.Measures.OfType<CrTestPlanStepMeasure>().ToList().FindAll(record.SelectsMeasure);
+            var measures = Injector.Testplan.Steps.OfType<CrTestPlanStepMeasure>().ToList().FindAll(record.SelectsMeasure);
 
             if (measures.Count <= 0)
                 continue;
 
             // First throws when none of the found measures is active with a part number above the
             // limit, so one such measure must exist whenever any measure is found.
-            var measure = measures.First(m => m.IsActive && m.PartNumber > EmbeddedData.GetInt(14));
+            var measure = measures.First(m => m.IsFlowMeasurementActive && m.PulseWidth > EmbeddedData.GetInt(14));
 
             if (measure.Results == null)
                 continue;
@@ -195,9 +195,9 @@ internal sealed partial class CurveAnalyzer
                 // active measure whose results were checked above.
                 CrTestPlanStepResult stepResult = measures.First().Results.First();
 
-                if (stepResult.HasChannel(chanelNumber))
+                if (stepResult.DoesChannelHaveResult(chanelNumber))
                 {
-                    if (stepResult.GetChannel(chanelNumber).Value > EmbeddedData.GetDouble(138))
+                    if (stepResult.GetChannel(chanelNumber).FlowRate > EmbeddedData.GetDouble(138))
                         return true;
                 }
             }
@@ -218,14 +218,14 @@ internal sealed partial class CurveAnalyzer
 
         List<Tuple<double, double>> list = new List<Tuple<double, double>>();
 
-        var measures = Injector.TestPlan.Measures.OfType<CrTestPlanStepMeasure>().ToList().FindAll(statistics.SelectsMeasure);
+        var measures = Injector.Testplan.Steps.OfType<CrTestPlanStepMeasure>().ToList().FindAll(statistics.SelectsMeasure);
 
         if (measures.Count < 1)
             return new Tuple<double, double>(0, 0);
 
         foreach (var measure in measures)
         {
-            int partNumber = measure.PartNumber;
+            int partNumber = measure.PulseWidth;
 
             if (measure.Results == null || measure.Results.Count < 1)
             {
@@ -347,9 +347,14 @@ internal sealed partial class CurveAnalyzer
         public int ChannelIndex;
         public double ScaleFactor;
 
+        internal bool SelectsMeasure(CrTestPlanStepMeasure measure)
+        {
+            return measure.Pressure == SampleCount;
+        }
+
         internal bool HasChannelMatch(CrTestPlanStepResult result)
         {
-            return result.FlowChannelMeasurementResults.FindAll(IsChannelIndex).Count > 0;
+            return result.Channels.FindAll(IsChannelIndex).Count > 0;
         }
 
         internal bool IsChannelIndex(FlowChannelMeasurementResult channelResult)
@@ -361,7 +366,7 @@ internal sealed partial class CurveAnalyzer
         {
             // Find returns null when no entry has the channel, so callers filter with
             // HasChannelMatch first.
-            return result.FlowChannelMeasurementResults.Find(IsChannelIndex).Value;
+            return result.Channels.Find(IsChannelIndex).FlowRate;
         }
 
         internal double GetCovarianceTerm(Tuple<double, double> point)
@@ -380,9 +385,14 @@ internal sealed partial class CurveAnalyzer
         public int MeasureIndex;
         public int ChannelIndex;
 
+        internal bool SelectsMeasure(CrTestPlanStepMeasure measure)
+        {
+            return measure.Pressure == MeasureIndex;
+        }
+
         internal bool HasChannelMatch(CrTestPlanStepResult result)
         {
-            return result.FlowChannelMeasurementResults.FindAll(IsChannelIndex).Count > 0;
+            return result.Channels.FindAll(IsChannelIndex).Count > 0;
         }
 
         internal bool IsChannelIndex(FlowChannelMeasurementResult channelResult)
@@ -392,13 +402,34 @@ internal sealed partial class CurveAnalyzer
 
         internal double GetChannelAverage(CrTestPlanStepResult result)
         {
-            return result.FlowChannelMeasurementResults.Find(IsChannelIndex).Value;
+            return result.Channels.Find(IsChannelIndex).FlowRate;
         }
     }
 
     internal sealed partial class MeasurementRecord
     {
         public int Count;
+
+        internal bool SelectsMeasure(CrTestPlanStepMeasure measure)
+        {
+            return measure.Pressure == Count;
+        }
     }
     #endregion
+}
+
+/// <summary>
+/// The correction decoded from a code: the offset (Value) and one field per coding pressure.
+/// </summary>
+internal sealed class CorrectionResult
+{
+    public double Value;
+    public List<CorrectionResultField> corrections;
+}
+
+internal sealed class CorrectionResultField
+{
+    public int PartNumber;
+    public double FieldOut;
+    public double FieldTemp;
 }

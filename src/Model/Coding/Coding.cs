@@ -89,10 +89,7 @@ namespace Cascade.Model.Coding
                         this.code = new BridelixCoding();
                         break;
                     case CrInjectorValderia _:
-                        if (((value as CrInjectorValderia).Testplan is CrTestPlanValderiaDLW)
-                            || ((value as CrInjectorValderia).Testplan is CrTestPlanValderiaOtherDLW)
-
-                            )
+                        if ((value as CrInjectorValderia).Testplan is CrTestPlanValderiaOtherDLW)
                             this.code = new ValderiaIDW();
                              else
                         {

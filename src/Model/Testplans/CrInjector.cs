@@ -19,7 +19,7 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrInjectorBridelix))]
     [XmlInclude(typeof(CrInjectorBridelixC3i))]
     [XmlInclude(typeof(CrInjectorBridelixC4i))]
-    // [XmlInclude(typeof(CrInjectorValderia))] (its class is not in the build yet)
+    [XmlInclude(typeof(CrInjectorValderia))]
     [XmlInclude(typeof(CrInjectorSiemens))]
     [XmlInclude(typeof(CrInjectorUser))]
     [XmlInclude(typeof(CrInjectorUserUIS))]

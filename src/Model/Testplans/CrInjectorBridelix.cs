@@ -239,6 +239,11 @@ namespace Cascade.Model.Testplans
 
         public void ResetTargetType() => SelectedTargetType = default(TargetType);
 
+        /// <summary>
+        /// The curve analysis of this injector's results for the measurement time (channel) chosen.
+        /// </summary>
+        internal CurveAnalyzer GetOffsetCorrectionForMeasurementTime(int measureTime) => new CurveAnalyzer { Injector = this, SelectedIndex = measureTime };
+
         public CrInjectorBridelix()
         {
             Settings = new CrInjectorSettings();

@@ -55,91 +55,24 @@ namespace Cascade.Model.Testplans
         public CrInjectorValderia()
         {
             _ReferencedInjector = "";
-            DeviceType = Dkd.CrDeviceType.RE;
-        }
-
-        public override bool CodingPlanPresent
-        {
-            get
-            {
-                return ValderiaCodingPluginHost.Instance.CodingService.ParserType == ParserType.JSON
-                    || ValderiaCodingPluginHost.Instance.CodingService.ParserType == ParserType.JSONPreCoded;
-            }
         }
 
         //returns all valid testplans for current injectorarticle, empty list if none exist
         public async override Task<List<CrTestPlan>> GetTestplansList()
         {
             // Return cached if available
-            if (Testplans != null && Testplans.Count > 0)
-                return Testplans;
+            if (TestplansList != null && TestplansList.Count > 0)
+                return TestplansList;
 
-            List<CrTestPlan> plans = new List<CrTestPlan>();
+            // The RS, DLC and DLW selection by CARTID/FIR3 reads another product's master
+            // database; here the injector's plan is the Valderia plan this tree builds.
+            CrTestPlanValderiaOther testplan_other = new CrTestPlanValderiaOther();
+            testplan_other.TestPlanType = TestPlanType.TESTPLAN_TYPE_CHECK;
+            List<CrTestPlan> plans = new List<CrTestPlan> { testplan_other };
 
-            // RS Testplans
-            if (Validate_CARTID(Injector_FIR3, "8") == ResultType.OK)
-            {
-                DataTable result_RS = await DB.CAS_MST_ExecuteQuery(string.Format(CrTestPlanValderiaRS.SQLselect, InjectorConstants.TestplanStatus_Released, Coding_FIR3));
+            TestplansList = plans;
 
-                if (result_RS.Rows.Count > 0)
-                {
-                    CrTestPlanValderiaRS testplan_RS = CrTestPlanValderiaRS.Create();
-                    testplan_RS.Type = IsSerialProd ? TestPlanType.SERIAL : TestPlanType.PP;
-                    testplan_RS.UpdateFromDB(Coding_FIR3);
-                    plans.Add(testplan_RS);
-
-                    //in production serialprod testplans are also usable for pp
-                    if (IsSerialProd)
-                    {
-                        testplan_RS = CrTestPlanValderiaRS.Create();
-                        testplan_RS.Type = TestPlanType.SUBASSEMBLY;
-                        testplan_RS.UpdateFromDB(Coding_FIR3);
-                        plans.Add(testplan_RS);
-                    }
-                }
-            }
-            // Other variant (Serial) testplans
-            else if (Validate_CARTID(Coding_CARTID, InjectorConstants.CARTID_Type_Serial) == ResultType.OK)
-            {
-                DataTable result_Other = await DB.CAS_MST_ExecuteQuery(string.Format(CrTestPlanValderiaOther.SQLselect, InjectorConstants.TestplanStatus_Released, Coding_FIR3));
-
-                if (result_Other.Rows.Count > 0)
-                {
-                    CrTestPlanValderiaOther testplan_other = CrTestPlanValderiaOther.Create();
-                    testplan_other.Type = IsSerialProd ? TestPlanType.SERIAL : TestPlanType.PP;
-                    testplan_other.UpdateFromDB(Coding_FIR3);
-                    plans.Add(testplan_other);
-                }
-            }
-            // DLC + DLW Testplans
-            else if ((Validate_CARTID(Coding_CARTID, InjectorConstants.CARTID_Type_Serial) != ResultType.OK && Validate_BatchOrSerial(Injector_BatchNo) == ResultType.OK))
-            {
-                // DLC 
-                DataTable result_DLC = await DB.CAS_MST_ExecuteQuery(string.Format(CrTestPlanValderiaDLC.SQLselect, InjectorConstants.TestplanStatus_Released, Coding_FIR3));
-
-                if (result_DLC.Rows.Count > 0)
-                {
-                    CrTestPlanValderiaDLC testplan_dlc = CrTestPlanValderiaDLC.Create();
-                    testplan_dlc.Type = IsSerialProd ? TestPlanType.SERIAL : TestPlanType.PP;
-                    testplan_dlc.UpdateFromDB(Coding_FIR3);
-                    plans.Add(testplan_dlc);
-                }
-
-                // DLW   
-                DataTable result_DLW = await DB.CAS_MST_ExecuteQuery(string.Format(CrTestPlanValderiaDLW.SQLselect, InjectorConstants.TestplanStatus_Released, Coding_FIR3));
-
-                if (result_DLW.Rows.Count > 0)
-                {
-                    CrTestPlanValderiaDLW testplan_dlw = CrTestPlanValderiaDLW.Create();
-                    testplan_dlw.Type = IsSerialProd ? TestPlanType.SERIAL : TestPlanType.PP;
-                    testplan_dlw.UpdateFromDB(Coding_FIR3);
-                    plans.Add(testplan_dlw);
-                }
-            }
-
-            Testplans = plans;
-
-            return plans;
+            return await Task.FromResult(plans);
         }
     }
 }

@@ -28,6 +28,15 @@ namespace Cascade.Model.Coding.Bridelix
             "#AA7F00", "#FFAA00"
         ];
 
+        /// <summary>
+        /// Adds a target holding only its MDP (the plan's mean less the stored offset).
+        /// </summary>
+        public void AddTarget(double mdp)
+        {
+            Targets = Targets ?? new List<Target>();
+            Targets.Add(new Target() { MDP = mdp });
+        }
+
         public BridelixC2iTarget() : base()
         {
             // The graph traces depend on Targets, so replacing the list refreshes the plot (see

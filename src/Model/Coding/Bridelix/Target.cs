@@ -47,6 +47,12 @@ namespace Cascade.Model.Coding.Bridelix
       set { _mdp = value; }
     }
 
+    /// <summary>Offset (Cal), slope (Cof) and start width (Cvh) of the measured flow line against
+    /// the stored correction.</summary>
+    [XmlIgnore] public double Cal { get; set; }
+    [XmlIgnore] public double Cof { get; set; }
+    [XmlIgnore] public double Cvh { get; set; }
+
     [XmlElement("TargetCurve")]
     public TargetCurve TargetCurve
     {
