@@ -3,8 +3,10 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Cascade.Model;
+using Cascade.Model.Coding;
 using Cascade.Model.DeviceCommunication;
 using Cascade.Model.Licenses;
+using Cascade.Resources;
 using Cascade.ViewModel;
 using Xunit;
 
@@ -70,6 +72,21 @@ namespace Cascade.Tests
             Assert.Equal(TesterDevice.LicenseRefusedCode, failure.Code);
             Assert.Equal(license.LicenseString, device.LicensesRefused.Single());
             Assert.Empty(await manager.ActuateGetLicense());
+            await communicator.CloseAsync();
+        }
+
+        [Fact]
+        public async Task WithNoLicenceOnTheDeviceNoCodingTypeIsEnabled()
+        {
+            using var device = new TesterDevice();
+            var (communicator, manager) = await ConnectAsync();
+            var vm = ViewModelFor(manager);
+            await vm.ReadLicensesStatus();
+
+            var coding = new Coding();
+            coding.SetEnabledCodingTypes(vm);
+
+            Assert.Equal(Strings.Error_NoLicenseToCode, coding.GetCode(1, 1));
             await communicator.CloseAsync();
         }
 
