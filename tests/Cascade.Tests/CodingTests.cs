@@ -75,15 +75,18 @@ namespace Cascade.Tests
         }
 
         [Fact]
-        public void ValderiaIdEncoderScalesEachDeviationIntoItsCode()
+        public void ValderiaIdCodeCarriesEachActiveStepsDeviationFromNominal()
         {
-            var encoder = new ValderiaCodeEncoder { CodeType = ValderiaCodeType.VALDERIA_TYPE4_16 };
-            string code = encoder.FormatCode(new MeasurementBuffer { Status = 1, Values = new List<double> { 40, 0 } }, false);
-            string changed = encoder.FormatCode(new MeasurementBuffer { Status = 1, Values = new List<double> { 80, 0 } }, false);
+            CrTestPlanStepMeasure Step(double flow) => Measured(new CrTestPlanStepMeasure { NominalFlow = 40, IsFlowMeasurementActive = true }, 1, flow);
+            var injector = new CrInjectorValderia { CalibrationID = 1, CodeType = ValderiaCodeType.VALDERIA_TYPE4_16 };
+            injector.Testplan = new CrTestPlanValderiaOther { Steps = new List<CrTestPlanStep> { Step(40), Step(0) } };
 
-            // Status, then each deviation divided by the scale (the stand-in's 37): 40 gives 1.
-            Assert.StartsWith("010100", code);
-            Assert.NotEqual(code, changed);
+            string code = new ValderiaID(injector).GetCode(1, 1);
+            injector.Testplan.Steps[1] = Step(-40);
+
+            // Status 01, then each deviation over the scale (the stand-in's 37): 0 and 40 give 00, 01.
+            Assert.StartsWith("010001", code);
+            Assert.NotEqual(code, new ValderiaID(injector).GetCode(1, 1));
         }
 
         [Fact]
