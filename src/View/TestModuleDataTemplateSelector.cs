@@ -1,6 +1,7 @@
 namespace Cascade.View
 {
     using Cascade.ViewModel;
+    using Cascade.View.CpTester;
     using System.Windows;
     using System.Windows.Controls;
 

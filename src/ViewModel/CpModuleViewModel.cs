@@ -3,6 +3,7 @@ using System.Windows.Input;
 using Cascade.Model;
 using Cascade.Model.DeviceCommunication;
 using Cascade.Properties;
+using Cascade.Resources;
 using Cascade.View;
 using Cascade.ViewModel.Commands;
 
