@@ -131,3 +131,32 @@ namespace Cascade.Tests
         }
     }
 }
+
+namespace Cascade.Tests
+{
+    using System.Collections.Generic;
+    using Cascade.ViewModel;
+    using Xunit;
+
+    public class ModuleDialogTests
+    {
+        [Fact]
+        public void AModuleHandsTheDialogItAsksForToItsWindowAndReadsItsAnswer()
+        {
+            var module = new TestModuleViewModel();
+            var asked = new List<DialogViewModel>();
+            // The window's part: it shows the dialog; here the user answers Yes at once.
+            module.NewDialog += (s, e) =>
+            {
+                asked.Add(e.RequestedDialog);
+                ((ConfirmationDialogViewModel)e.RequestedDialog).YesCommand.Execute(null);
+            };
+
+            var question = new ConfirmationDialogViewModel();
+            module.ShowDialog(question);
+
+            Assert.Equal(new DialogViewModel[] { question }, asked);
+            Assert.Equal(ConfirmationDialogResult.Yes, question.Result);
+        }
+    }
+}
