@@ -89,17 +89,12 @@ namespace Cascade.ViewModel
             return GetCorrelation(stepResults);
         }
 
-        [AsyncStateMachine(typeof(ReleaseStateMachine))]
-        private Task ExecutionLoop()
+        private async Task ExecutionLoop()
         {
-            // State -1 marks the state machine as not yet started; Start runs it on this thread
-            // until its first await.
-            ReleaseStateMachine stateMachine = new ReleaseStateMachine();
-            stateMachine.Owner = this;
-            stateMachine.Builder = AsyncTaskMethodBuilder.Create();
-            stateMachine.State = -1;
-            stateMachine.Builder.Start(ref stateMachine);
-            return stateMachine.Builder.Task;
+            // Releases the flow measurement while the execution is marked active.
+            IsExecutionActive = true;
+            await crTester.SendReleaseFlowMeasurementCommandAsync();
+            IsExecutionActive = false;
         }
         private bool IsExecutionActive
         {
@@ -107,17 +102,9 @@ namespace Cascade.ViewModel
             set => executionActiveFlag = value;
         }
 
-        [AsyncStateMachine(typeof(FlowRateCommandRunner))]
-        private Task StartTemperatureTest()
+        private async Task StartTemperatureTest()
         {
-            // Same start pattern as ExecutionLoop; the returned Task completes when the runner
-            // finishes.
-            FlowRateCommandRunner stateMachine = new FlowRateCommandRunner();
-            stateMachine.Owner = this;
-            stateMachine.Builder = AsyncTaskMethodBuilder.Create();
-            stateMachine.State = -1;
-            stateMachine.Builder.Start(ref stateMachine);
-            return stateMachine.Builder.Task;
+            await StartTemperatureTestAsync(false);
         }
     }
 }

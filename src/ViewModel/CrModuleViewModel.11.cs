@@ -31,42 +31,26 @@ namespace Cascade.ViewModel
             }
         }
 
-        /// <summary>
-        /// Hand-built async state machine; State starts at -1 so the first MoveNext runs from the
-        /// beginning.
-        /// </summary>
-        [AsyncStateMachine(typeof(ResultDialogStateMachine))]
-        private Task StartTemperatureTestAsync(bool isRetry)
+        private async Task StartTemperatureTestAsync(bool isRetry)
         {
-            ResultDialogStateMachine stateMachine = new ResultDialogStateMachine();
-            stateMachine.IsRetry = isRetry;
-            stateMachine.State = -1;
-            stateMachine.Owner = this;
-            stateMachine.Builder = AsyncTaskMethodBuilder.Create();
-            stateMachine.Builder.Start(ref stateMachine);
-            return stateMachine.Builder.Task;
+            // Starts a stable temperature measurement; a retry first ends the running one.
+            if (isRetry)
+            {
+                await StopTemperatureTest();
+            }
+            crTester.ThermoController.StableMeasurementIsRunning = true;
+            await crTester.ThermoController.Poll();
         }
 
-        [AsyncStateMachine(typeof(FlagResetRunner))]
-        private Task StopTemperatureTest()
+        private async Task StopTemperatureTest()
         {
-            FlagResetRunner stateMachine = new FlagResetRunner();
-            stateMachine.Builder = AsyncTaskMethodBuilder.Create();
-            stateMachine.State = -1;
-            stateMachine.Owner = this;
-            stateMachine.Builder.Start(ref stateMachine);
-            return stateMachine.Builder.Task;
+            crTester.ThermoController.StableMeasurementIsRunning = false;
+            await crTester.StopTestAsync();
         }
 
-        [AsyncStateMachine(typeof(CommandErrorStateMachine))]
-        private Task ResetTestAsync()
+        private async Task ResetTestAsync()
         {
-            CommandErrorStateMachine stateMachine = new CommandErrorStateMachine();
-            stateMachine.Builder = AsyncTaskMethodBuilder.Create();
-            stateMachine.Owner = this;
-            stateMachine.State = -1;
-            stateMachine.Builder.Start(ref stateMachine);
-            return stateMachine.Builder.Task;
+            await crTester.StopTestPlanAsync();
         }
 
         private void ApplyMdpWidths(object sender, EventArgs args)
@@ -139,15 +123,10 @@ namespace Cascade.ViewModel
             InstanceHolder445.vxj(ConfigReader.udu(this), cos.wkn(ConfigReader.udu(this)) + EmbeddedData.GetInt(58));
         }
 
-        [AsyncStateMachine(typeof(DeviceBindingStateMachine))]
-        private Task RunPulseCycleAsync()
+        private async Task RunPulseCycleAsync()
         {
-            DeviceBindingStateMachine stateMachine = new DeviceBindingStateMachine();
-            stateMachine.Builder = AsyncTaskMethodBuilder.Create();
-            stateMachine.Owner = this;
-            stateMachine.State = -1;
-            stateMachine.Builder.Start(ref stateMachine);
-            return stateMachine.Builder.Task;
+            // Runs the MDP pulse width detection from the tester's active pulse width.
+            await mdpTester.StartDetection(mdpTester.ActivePulseWidth, System.Threading.CancellationToken.None);
         }
 
         private void ApplyAdjustedPulseWidths(object sender, EventArgs args)
