@@ -187,6 +187,11 @@ namespace Cascade.Model
         }
 
         public bool IsSolenoidPulse { get; set; }
+
+        /// <summary>Which voltage curve the pulse graph shows next to the pulse curve.</summary>
+        public enum VoltageChoice { None, Both, EntirePulse }
+        public VoltageChoice ShowVoltage { get; set; }
+        public int ADCFrequency { get; set; }
         public int MinorVersion { get; set; }
         public string PulseId { get; set; }
         public int Version { get; set; }

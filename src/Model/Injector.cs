@@ -255,6 +255,8 @@ public partial class Injector : IDisposable
 
 	public int ChannelNumber { get; private set; }
 
+	public HardwareVersion HardwareVersion { get; set; }
+
 	public DetectedInjectorTypes DetectedInjectorType
 	{
 		get
