@@ -36,7 +36,7 @@ namespace Cascade.Model
         /// </summary>
         public override async Task Poll()
         {
-            if (IsDevicePollingEnabled)
+            if (PollingEnabled)
             {
                 var command = new ResponseBufferCommand();
                 command.InjectorNumberToPoll = InjectorNumber;

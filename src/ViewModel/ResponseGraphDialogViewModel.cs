@@ -147,7 +147,7 @@ namespace Cascade.ViewModel
                 {
                     foreach (ResponseGraph g in _SelectedInjector.PulseGraphViewModel.RegisteredGraphs)
                     {
-                        g.curvePoller.Polling = false;
+                        g.curvePoller.PollingEnabled = false;
                     }
                 }
                 
@@ -157,7 +157,7 @@ namespace Cascade.ViewModel
                 {
                     foreach (ResponseGraph g in _SelectedInjector.PulseGraphViewModel.RegisteredGraphs)
                     {
-                        g.curvePoller.Polling = true;
+                        g.curvePoller.PollingEnabled = true;
                     }
                 }
 
@@ -190,7 +190,7 @@ namespace Cascade.ViewModel
             // back into the settings and reparse them.
             _Voltage = UnitTranslator.HexStepToMicrovolts(Settings.Settings.Where(s => s.Label == "BTERM_CMC_SET1_Voltage1 (uC)").First().Value);
             PulseGraphViewModels = new List<SimpleGraphHelper>();
-            com.Reconnected += Communicator_Reconnected;
+            com.ConnectionStatusChanged += Communicator_Reconnected;
             Title = "Response Graph";
             foreach(Injector inj in injectors.Where((i)=> i.IsEnabled))
             {
@@ -211,7 +211,7 @@ namespace Cascade.ViewModel
 
                 // Every configured injector's poller is started here; the SelectedInjector setter
                 // below then decides which graphs have Polling on.
-                _ResponseBufferPoller.Start();
+                _ResponseBufferPoller.IsDevicePollingEnabled = true;
             }
             RaisePropertyChanged(nameof(PulseGraphViewModels));
 
@@ -238,7 +238,7 @@ namespace Cascade.ViewModel
             {
                 foreach (ResponseGraph graph in helper.PulseGraphViewModel.RegisteredGraphs)
                 {
-                    graph.curvePoller.Start();
+                    graph.curvePoller.IsDevicePollingEnabled = true;
                 }
             }
         }
@@ -249,7 +249,7 @@ namespace Cascade.ViewModel
             {
                 foreach (ResponseGraph graph in helper.PulseGraphViewModel.RegisteredGraphs)
                 {
-                    graph.curvePoller.Stop();
+                    graph.curvePoller.IsDevicePollingEnabled = false;
                 }
             }
         }
