@@ -19,21 +19,21 @@ namespace Cascade.ViewModel
         public ConnectionStateEnum CrTesterConnectionState { get { return connectionState; } set { connectionState = value; NotifyPropertyChanged(nameof(CrTesterConnectionState)); } }
         /// <summary>
         /// async void, so exceptions thrown after an await are not returned to the event raiser;
-        /// only the Connected state is acted on, other states fall through with nothing done.
+        /// only the CONNECTED state is acted on, other states fall through with nothing done.
         /// </summary>
         protected virtual async void On_comms_established(object sender, EventArgs e)
         {
             Int32 versionValue;
-            switch (((CrTesterConnectionEventArgs)e).NewState)
+            // The communicator raises plain EventArgs; crTester is the one the constructor made for it.
+            switch (communicator.ConnectionState)
             {
-                case ConnectionStateEnum.Connected:
-                    crTester = ((CrTesterConnectionEventArgs)e).CrTester;
+                case ConnectionStateEnum.CONNECTED:
 
                     //Get the firmware version number
                     CrTesterInfoBoschUISCommand crTesterFwVersionCommand = new CrTesterInfoBoschUISCommand(crTester, CrTesterInfoItemEnum.Version);
                     // The version query must finish before Get_Adjustment so the two commands
                     // reach the tester in this order.
-                    await communicator.EnqueueAndWait(crTesterFwVersionCommand);
+                    await communicator.SendCommandWaitForResultAsync(crTesterFwVersionCommand);
                     if (crTesterFwVersionCommand.IsSuccessful)
                     {
                         CrTesterInfoBoschUISCommand info = (CrTesterInfoBoschUISCommand)crTesterFwVersionCommand;

@@ -29,7 +29,7 @@ namespace Cascade.ViewModel
             // Stays null for any CrTesterState value not listed below.
             string txt = null;
 
-            switch (crTester.DpsGetState())
+            switch (crTester.TestState)
             {
                 case CrTesterState.Idle: txt = "Idle"; break;
                 case CrTesterState.Running: txt = "Running"; break;
@@ -80,20 +80,20 @@ namespace Cascade.ViewModel
         {
             // With no Dps connected, the drain request is dropped silently and nothing is reported
             // to the user.
-            if (crTester.Dps == null)
+            if (crTester.FlowMeter == null)
                 return;
             // Drain issues both flowmeter actions in this order, while reset issues only the
             // second one.
-            crTester.Dps.FlowmeterActionDrainInject();
-            crTester.Dps.FlowmeterActionDrainInject2();
+            crTester.FlowMeter.FlowDrain();
+            _ = crTester.FlowMeter.FlowReset();
         }
 
         public void FlowMeterReset(object sender)
         {
             // Same guard as drain: without Dps the reset does nothing.
-            if (crTester.Dps == null)
+            if (crTester.FlowMeter == null)
                 return;
-            crTester.Dps.FlowmeterActionDrainInject2();
+            _ = crTester.FlowMeter.FlowReset();
         }
 
         public void TestplanClick(object sender)

@@ -33,7 +33,7 @@ namespace Cascade.ViewModel
             get => pumpOn;
             set
             {
-               crTester.SetPumpState(value, Settings);
+               _ = crTester.SetHPPumpState(value, Settings);
                 pumpOn = value;
             }
         }

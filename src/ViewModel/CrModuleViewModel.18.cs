@@ -25,7 +25,7 @@ namespace Cascade.ViewModel
                 var List = new List<Tuple<int, string>>(); ;
                 try
                 {
-                    IEnumerable<CrTestPlanStepMeasure> Measures = CurrentInjector.TestPlan.Steps.OfType<CrTestPlanStepMeasure>();
+                    IEnumerable<CrTestPlanStepMeasure> Measures = CurrentInjector.Testplan.Steps.OfType<CrTestPlanStepMeasure>();
 
                     foreach (CrTestPlanStepMeasure crTestPlanStepMeasure in Measures)
                     {

@@ -79,14 +79,14 @@ namespace Cascade.ViewModel
 			{
 				CultureInfo culture = CultureInfo.CurrentCulture;
 				// Shows "N/A" while no green calibrator is present.
-				if (crTester.GreenCalibrator == null)
+				if (crTester.ActiveInjector == null)
 				{
 					return "N/A";
 				}
 				else
 				{
 					
-					return $"{crTester.GreenCalibrator.PulsePower.ToString("0.00", culture)}%";
+					return $"{crTester.ActiveInjector.PulsePower.ToString("0.00", culture)}%";
 				}
 				
 			}

@@ -38,35 +38,35 @@ namespace Cascade.ViewModel
         /// </summary>
         public virtual void ApplyFlowMeterAdjustments(CrInjector injector, CrTestPlanStep step)
         {
-            if (crTester.flowMeter10k == null)
+            if (crTester.FlowMeter == null)
             {
                 return;
             }
-            crTester.flowMeter10k.flow_offset = EmbeddedData.GetDouble(0);
-            crTester.flowMeter10k.overflow_offset = EmbeddedData.GetDouble(0);
-            crTester.flowMeter10k.flow_multiplier = EmbeddedData.GetDouble(18) / Configuration.FlowScale;
-            crTester.flowMeter10k.overflow_multiplier = EmbeddedData.GetDouble(18) / Configuration.FlowScale;
+            crTester.FlowMeter.flow_offset = EmbeddedData.GetDouble(0);
+            crTester.FlowMeter.overflow_offset = EmbeddedData.GetDouble(0);
+            crTester.FlowMeter.flow_multiplier = EmbeddedData.GetDouble(18) / Configuration.FlowScale;
+            crTester.FlowMeter.overflow_multiplier = EmbeddedData.GetDouble(18) / Configuration.FlowScale;
             if (Manufacturer == null)
             {
                 return;
             }
             // This check uses the injector from Manufacturer rather than the injector argument. It
             // applies only when the current plan item's injector index matches as well.
-            if (Manufacturer.Injector.ModelName == StringTable.GetString(23893) && CurrentTestPlanItem.InjectorIndex == EmbeddedData.GetInt(29))
+            if (Manufacturer.SelectedInjector.ModelName == StringTable.GetString(23893) && CurrentTestPlanItem.InjectorIndex == EmbeddedData.GetInt(29))
             {
-                crTester.flowMeter10k.overflow_offset = EmbeddedData.GetDouble(0);
-                crTester.flowMeter10k.overflow_multiplier = EmbeddedData.GetDouble(17);
+                crTester.FlowMeter.overflow_offset = EmbeddedData.GetDouble(0);
+                crTester.FlowMeter.overflow_multiplier = EmbeddedData.GetDouble(17);
             }
             // This branch runs after the model-specific one, so for this pulse profile type its
             // values win. It also replaces the flow multiplier, which the model branch leaves
             // alone.
-            if (!(Manufacturer.Injector.PulseProfile is CrPulseProfileBoschUIS))
+            if (!(Manufacturer.SelectedInjector.PulseProfile is CrPulseProfileBoschUIS))
             {
                 return;
             }
-            crTester.flowMeter10k.overflow_offset = EmbeddedData.GetDouble(0);
-            crTester.flowMeter10k.flow_multiplier = EmbeddedData.GetDouble(17);
-            crTester.flowMeter10k.overflow_multiplier = EmbeddedData.GetDouble(17);
+            crTester.FlowMeter.overflow_offset = EmbeddedData.GetDouble(0);
+            crTester.FlowMeter.flow_multiplier = EmbeddedData.GetDouble(17);
+            crTester.FlowMeter.overflow_multiplier = EmbeddedData.GetDouble(17);
         }
         /// <summary>
         /// Only Flow and Backflow corrections are used; other types are skipped. If a list holds
@@ -78,7 +78,7 @@ namespace Cascade.ViewModel
             {
                 return;
             }
-            if (crTester.flowMeter10k == null)
+            if (crTester.FlowMeter == null)
             {
                 return;
             }
@@ -91,11 +91,11 @@ namespace Cascade.ViewModel
                     CorrectionType correctionType = current.CorrectionType;
                     if (correctionType == CorrectionType.Flow)
                     {
-                        crTester.flowMeter10k.flow_offset = current.Value;
+                        crTester.FlowMeter.flow_offset = current.Value;
                     }
                     else if (correctionType == CorrectionType.Backflow)
                     {
-                        crTester.flowMeter10k.overflow_offset = current.Value;
+                        crTester.FlowMeter.overflow_offset = current.Value;
                     }
                 }
             }

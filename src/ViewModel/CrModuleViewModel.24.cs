@@ -58,16 +58,16 @@ namespace Cascade.ViewModel
             // Full QS, analysis and power-on are offered only for a Bridelix rail profile and never
             // while a sensor measurement or an analysis runs.
             this.StartFullQsCommand
-                .SetCanExecute(!this.crTester.SensorMeasurementRunning
+                .SetCanExecute(!this.crTester.ThermoController.StableMeasurementIsRunning
                 && this.IsAnalyzeRunning == false
                 && CrHardware.Default.CrProfile.Type == CrType.Bridelix);
             this.AnalyzeInjectorCommand
-                .SetCanExecute(!this.crTester.SensorMeasurementRunning
+                .SetCanExecute(!this.crTester.ThermoController.StableMeasurementIsRunning
                 && CrHardware.Default.CrProfile.Type == CrType.Bridelix
                 && IsTestplanRunning == false
                 && IsAnalyzeRunning == false);
             this.PowerOnAndStart
-                .SetCanExecute(!this.crTester.SensorMeasurementRunning
+                .SetCanExecute(!this.crTester.ThermoController.StableMeasurementIsRunning
                 && CrHardware.Default.CrProfile.Type == CrType.Bridelix
                 && IsTestplanRunning == false
                 && IsAnalyzeRunning == false);

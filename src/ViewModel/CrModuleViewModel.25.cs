@@ -53,14 +53,14 @@ namespace Cascade.ViewModel
         {
             // Polling stops before the settings write so no tick runs during or after saving.
             pollingTimer.Stop();
-            await crTester.WriteSettings(ModuleConfiguration, propertyInfos, true);
+            await crTester.SetTestDataAsync(ModuleConfiguration, propertyInfos, true);
             // Cleared only after the awaited write, since that write receives this collection.
             propertyInfos.Clear();
         }
 
         public async void OnCrStatusReceived(object sender, EventArgs e)
         {
-            await crTester.RefreshStatus(settingsStore.StoredSettings);
+            await crTester.SendStaticSettings(settingsStore.StoredSettings);
         }
     }
 }

@@ -15,11 +15,11 @@ namespace Cascade.ViewModel
 			IList<ICrManufacturer> manufacturers = await manufacturerUser.GetCrManufacturer();
 			// First throws unless some manufacturer has a C3i injector; that injector is the
 			// fallback when no test plan matches TestPlanName.
-			CrInjector injector = manufacturers.First(a => a.Injector is CrInjectorBridelixC3i).Injector;
+			CrInjector injector = manufacturers.First(a => a.SelectedInjector is CrInjectorBridelixC3i).SelectedInjector;
 			Tuple<object, string> lookupResult = LoadTestPlan(TestPlanName, TestPlanCatalog.Instance);
 			if (lookupResult != null)
 			{
-				injector = (lookupResult.Item1 as CrManufacturer).Injector;
+				injector = (lookupResult.Item1 as CrManufacturer).SelectedInjector;
 			}
 			List<CrTestPlanStep> planSteps = await injector.matProductionTestPlan.GetSteps();
 			int stepIndex = 0;
@@ -64,7 +64,7 @@ namespace Cascade.ViewModel
 			if (SelectedManufacturer != null)
 			{
 				CodeDialogViewModel codeDialog = new CodeDialogViewModel(Coder, CodingReport);
-				codeDialog.Injector = SelectedManufacturer.Injector;
+				codeDialog.Injector = SelectedManufacturer.SelectedInjector;
 				ShowDialog(codeDialog);
 				// Coding data is logged once ShowDialog returns.
 				debuglogger.WriteCoding(Coder.CodingData);
@@ -79,7 +79,7 @@ namespace Cascade.ViewModel
 			// ConfigureDevices call.
 			List<DeviceBase> devices = new List<DeviceBase>();
 			devices.Add(crTester);
-			devices.Add(crTester.Relais);
+			devices.Add(crTester.MeasurementDevice);
 			devices.Add(crTester.StimulationDevice);
 			devices.Add(Product);
 			devices.Add(modelRoot);

@@ -22,13 +22,13 @@ namespace Cascade.ViewModel
             // Unlike the lines above, these two are added without removing first, so each repeated
             // connect adds another call per event.
             crTester.InjectorOperationChanged += ApplyInjectorOperation;
-            crTester.InjectorSelected += HandleInjectorSelected;
+            crTester.InjectorPiezoChargesChanged += HandleInjectorSelected;
 
             ControlsEnabled.Value = true;
             ControlsVisible.Value = true;
 
-            crTester.Temperatures.Changed -= OnTemperaturesChanged;
-            crTester.Temperatures.Changed += OnTemperaturesChanged;
+            crTester.ThermoController.DeviceTemperaturesChanged -= OnTemperaturesChanged;
+            crTester.ThermoController.DeviceTemperaturesChanged += OnTemperaturesChanged;
 
             FlowMeter.CrTester = crTester;
             RefreshCrTester();

@@ -118,7 +118,7 @@ namespace Cascade.ViewModel
                             string result = "";
                             if (this.CurrentInjector is Cascade.Model.Testplans.CrInjectorBosch)
                             {
-                                if (this.CurrentInjector.CurrentTestPlan != null && this.CurrentInjector.CurrentTestPlan.Steps != null)
+                                if (this.CurrentInjector.Testplan != null && this.CurrentInjector.Testplan.Steps != null)
                                 {
                                     BoschIMA boschIma = new BoschIMA();
                                     boschIma.injector = (Cascade.Model.Testplans.CrInjectorBosch)this.CurrentInjector;
@@ -126,7 +126,7 @@ namespace Cascade.ViewModel
                                     // The query is lazy, so it is re-run for every offset in the
                                     // loop below. Only steps flagged IncludeInCsv can be matched
                                     // to an offset by name.
-                                    IEnumerable<Cascade.Model.Testplans.CrTestPlanStepMeasureBosch> measureSteps = this.CurrentInjector.CurrentTestPlan.Steps.OfType<Cascade.Model.Testplans.CrTestPlanStepMeasureBosch>().Where(f => f.IncludeInCsv);
+                                    IEnumerable<Cascade.Model.Testplans.CrTestPlanStepMeasureBosch> measureSteps = this.CurrentInjector.Testplan.Steps.OfType<Cascade.Model.Testplans.CrTestPlanStepMeasureBosch>().Where(f => f.IncludeInCsv);
                                     foreach (BoschOffsetBase offset in boschOffsets)
                                     {
                                         try
@@ -158,7 +158,7 @@ namespace Cascade.ViewModel
                                 // It also applies to a user plan that holds at least one
                                 // width-measure step. Every other Valderia plan uses the encoder path
                                 // below.
-                                if (this.CurrentInjector.CurrentTestPlan is Cascade.Model.Testplans.CrTestPlanValderiaOtherDLW || this.CurrentInjector.CurrentTestPlan is Cascade.Model.Testplans.CrTestPlanValderiaDLW || this.CurrentInjector.CurrentTestPlan is Cascade.Model.Testplans.CrTestPlanValderiaDLWR || (this.CurrentInjector.CurrentTestPlan is Cascade.Model.Testplans.CrTestPlanUser && this.CurrentInjector.CurrentTestPlan.Steps.OfType<CrTestPlanStepValderiaMeasureWidth>().ToList<CrTestPlanStepValderiaMeasureWidth>().Count > 0))
+                                if (this.CurrentInjector.Testplan is Cascade.Model.Testplans.CrTestPlanValderiaOtherDLW || this.CurrentInjector.Testplan is Cascade.Model.Testplans.CrTestPlanValderiaDLW || this.CurrentInjector.Testplan is Cascade.Model.Testplans.CrTestPlanValderiaDLWR || (this.CurrentInjector.Testplan is Cascade.Model.Testplans.CrTestPlanUser && this.CurrentInjector.Testplan.Steps.OfType<CrTestPlanStepValderiaMeasureWidth>().ToList<CrTestPlanStepValderiaMeasureWidth>().Count > 0))
                                 {
                                     ValderiaMeasureContext valderiaContext = new ValderiaMeasureContext();
                                     // For code types 3 and 5, a leading "0" is prepended before
@@ -169,7 +169,7 @@ namespace Cascade.ViewModel
                                         code = "0" + code;
                                     }
                                     List<double> valderiaFactors = valderiaContext.ParseCode(code).Values;
-                                    List<CrTestPlanStepValderiaMeasureWidth> widthSteps = this.CurrentInjector.CurrentTestPlan.Steps.OfType<CrTestPlanStepValderiaMeasureWidth>().ToList<CrTestPlanStepValderiaMeasureWidth>();
+                                    List<CrTestPlanStepValderiaMeasureWidth> widthSteps = this.CurrentInjector.Testplan.Steps.OfType<CrTestPlanStepValderiaMeasureWidth>().ToList<CrTestPlanStepValderiaMeasureWidth>();
                                     int valderiaIndex = 0;
                                     // Width steps are reversed so that the first decoded factor
                                     // pairs with the last width step in plan order.
@@ -203,7 +203,7 @@ namespace Cascade.ViewModel
                                         code = "0" + code;
                                     }
                                     List<double> calcFactors = valderiaEncoder.ParseCode(code).Values;
-                                    List<CrTestPlanStep> calcSteps = this.CurrentInjector.CurrentTestPlan.Steps.OfType<CrTestPlanStep>().Where(f => f.IncludeInCsv).ToList<CrTestPlanStep>();
+                                    List<CrTestPlanStep> calcSteps = this.CurrentInjector.Testplan.Steps.OfType<CrTestPlanStep>().Where(f => f.IncludeInCsv).ToList<CrTestPlanStep>();
                                     int calcIndex = 0;
                                     // Here the factors are reversed, not the steps, which is the
                                     // opposite of the width branch. The last decoded factor pairs
@@ -236,7 +236,7 @@ namespace Cascade.ViewModel
                                 // appended at the end.
                                 List<SiemensOffset> siemensOffset = new SiemensCode(this.CurrentInjector as Cascade.Model.Testplans.CrInjectorSiemens).GetOffsetsFromCode(code);
                                 string str2 = new SiemensCode(this.CurrentInjector as Cascade.Model.Testplans.CrInjectorSiemens).GetCodeFromOffsets(siemensOffset);
-                                List<CrTestPlanStepSiemensCoding> list5 = this.CurrentInjector.CurrentTestPlan.Steps.OfType<CrTestPlanStepSiemensCoding>().Where(f => f.IncludeInCsv).ToList<CrTestPlanStepSiemensCoding>();
+                                List<CrTestPlanStepSiemensCoding> list5 = this.CurrentInjector.Testplan.Steps.OfType<CrTestPlanStepSiemensCoding>().Where(f => f.IncludeInCsv).ToList<CrTestPlanStepSiemensCoding>();
                                 int num15 = 0;
                                 foreach (SiemensOffset current in siemensOffset)
                                 {

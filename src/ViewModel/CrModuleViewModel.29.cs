@@ -21,7 +21,7 @@ namespace Cascade.ViewModel
 
             // At least one channel must be active, otherwise the run is refused with a dialog and
             // polling keeps going.
-            if (this.crTester.Injectors.Where(inj => inj.IsActive == true).ToList().Count < 1)
+            if (this.crTester.Injectors.Where(inj => inj.IsEnabled == true).ToList().Count < 1)
             {
                 InformationDialogViewModel dialogVm = new InformationDialogViewModel();
                 dialogVm.Message = StringTable.Get(42404);
@@ -91,7 +91,7 @@ namespace Cascade.ViewModel
                 this.RefreshView(this);
             }
 
-            if (manufacturer == null || manufacturer.Injector == null)
+            if (manufacturer == null || manufacturer.SelectedInjector == null)
             {
                 return;
             }
@@ -101,19 +101,19 @@ namespace Cascade.ViewModel
             this.NotificationTargets.Clear();
             this.NotificationTargets.Add(this);
 
-            this.CurrentInjector = manufacturer.Injector;
+            this.CurrentInjector = manufacturer.SelectedInjector;
             this.Manufacturer = manufacturer;
 
             // Any CrInjectorBoschNew whose test plan has ValveSpringType 0 gets a bilingual
             // notice, but loading goes on; the dialog does not stop the apply.
-            if (this.CurrentInjector is CrInjectorBoschNew && (int)this.CurrentInjector.TestPlan.ValveSpringType == 0)
+            if (this.CurrentInjector is CrInjectorBoschNew && (int)this.CurrentInjector.Testplan.ValveSpringType == 0)
             {
                 InformationDialogViewModel dialogVm7 = new InformationDialogViewModel("В форсунке установлен дифференцированный клапан!" + Converter.Synchronization + "A differentiated valve is installed in the injector!");
                 this.LoadDialog(dialogVm7);
                 dialogVm7 = null;
             }
 
-            CrInjector injector = manufacturer.Injector;
+            CrInjector injector = manufacturer.SelectedInjector;
 
             if (injector.PulseProfile != null)
             {
@@ -173,23 +173,23 @@ namespace Cascade.ViewModel
                 }
             }
 
-            if (injector.TestPlan == null)
+            if (injector.Testplan == null)
             {
                 return;
             }
 
             // Steps are loaded lazily once; a plan loaded earlier is reused as is.
-            if (injector.TestPlan.Steps == null)
+            if (injector.Testplan.Steps == null)
             {
-                await injector.TestPlan.LoadStepsAsync();
+                await injector.Testplan.LoadStepsAsync();
             }
 
-            this.Corrections = manufacturer.Injector.Corrections;
+            this.Corrections = manufacturer.SelectedInjector.Corrections;
             this.NotifyPropertyChanged(StringTable.Get(36092));
             this.UpdateCorrectionOptions();
             this.NotifyPropertyChanged(StringTable.Get(36067));
 
-            if (injector.TestPlan.Document != null || injector.Information != null)
+            if (injector.Testplan.Document != null || injector.Information != null)
             {
                 this.Status.HasInjectorData = true;
             }
@@ -204,12 +204,12 @@ namespace Cascade.ViewModel
             // empty list.
             this.PlanItems.Clear();
 
-            if (injector.TestPlan.Steps.Count < 1)
+            if (injector.Testplan.Steps.Count < 1)
             {
                 return;
             }
 
-            foreach (CrTestPlanStep step in injector.TestPlan.Steps)
+            foreach (CrTestPlanStep step in injector.Testplan.Steps)
             {
                 if (step == null)
                 {

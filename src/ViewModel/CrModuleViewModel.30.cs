@@ -19,7 +19,7 @@ namespace Cascade.ViewModel
             // not attach duplicate handlers.
             if (mdpTester == null)
             {
-                mdpTester = new MdpTester(crTester);
+                mdpTester = new CrTesterValderiaMDPTester(crTester);
                 mdpTester.WidthFlowMeasured += RecordWidthFlowValues;
                 mdpTester.WidthsDetermined += ApplyMdpWidths;
             }

@@ -96,7 +96,7 @@ namespace Cascade.ViewModel
         this.ConfigurePressure(false);
         this.ResetPumpSettings();
       }
-      await this.crTester.StopFlowAsync();
+      await this.crTester.StopTestAsync();
       // Stopping diagnostics is not awaited, so the tester stops below may run before it finishes.
       if (this.IsDiagnosticsRunning)
         _ = this.StopDiagnosticsAsync();

@@ -123,7 +123,7 @@ namespace Cascade.ViewModel
             communicator.CommandFailed += HandleAsync;
             crTester = CrTesterFactory.MakeCrTester(communicator);
             crTester.dbg = debuglogger;
-            crTester.TestFinished += HandleEmptyEvent;
+            crTester.TestDone += HandleEmptyEvent;
             crTester.StatusChanged += CrTester_StatusChanged;
 
             settingsStore = new SettingsManager(communicator);

@@ -60,11 +60,11 @@ namespace Cascade.ViewModel
                 // The value is stored and announced only when the tester's init block exists; with
                 // no tester or no CrInit the set is dropped and the getter keeps returning the old
                 // value.
-                if (crTester?.CrInit != null)
+                if (crTester?.FlowMeter != null)
                 {
                     // The tester is updated before the stored state, so the switch never reports a
                     // mode the tester was not given.
-                    crTester.CrInit.ReadLongAverage = value;
+                    crTester.FlowMeter.ReadLongAverage = value;
                     averageFlowState = value;
                     PropertyNotifier.uaa(this, StringTable.rnf(53025));
                 }
@@ -81,7 +81,7 @@ namespace Cascade.ViewModel
             {
                 // Unlike AverageFlow, the state is kept and announced even when there is no
                 // tester, so the screen can show vacuum on while nothing was configured.
-                crTester?.ConfigVacuum(value);
+                crTester?.SetVacuumPumpState(value);
                 vacuumState = value;
                 PropertyNotifier.uaa(this, StringTable.rnf(61850));
             }

@@ -178,10 +178,10 @@ namespace Cascade.ViewModel
 
         private void OnTemperaturesChanged(object a, EventArgs b)
         {
-            this.TankTemperature = crTester.Status.TankTemperature;
-            this.FlowTemperature = crTester.Status.FlowTemperature;
-            this.OverFlowTemperature = crTester.Status.OverFlowTemperature;
-            this.TankStatus = crTester.Status.TankStatus;
+            this.TankTemperature = crTester.ThermoController.TankTemperature;
+            this.FlowTemperature = crTester.ThermoController.FlowTemperature;
+            this.OverFlowTemperature = crTester.ThermoController.OverFlowTemperature;
+            this.TankStatus = crTester.ThermoController.TankStatus;
             UpdateTemperatureDisplay();
         }
 #endregion
