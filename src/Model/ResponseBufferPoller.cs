@@ -36,7 +36,7 @@ namespace Cascade.Model
         /// </summary>
         public override async Task Poll()
         {
-            if (PollingEnabled)
+            if (IsDevicePollingEnabled)
             {
                 var command = new ResponseBufferCommand();
                 command.InjectorNumberToPoll = InjectorNumber;

@@ -147,7 +147,7 @@ namespace Cascade.ViewModel
                 {
                     foreach (ResponseGraph g in _SelectedInjector.PulseGraphViewModel.RegisteredGraphs)
                     {
-                        g.curvePoller.PollingEnabled = false;
+                        g.curvePoller.IsDevicePollingEnabled = false;
                     }
                 }
                 
@@ -157,7 +157,7 @@ namespace Cascade.ViewModel
                 {
                     foreach (ResponseGraph g in _SelectedInjector.PulseGraphViewModel.RegisteredGraphs)
                     {
-                        g.curvePoller.PollingEnabled = true;
+                        g.curvePoller.IsDevicePollingEnabled = true;
                     }
                 }
 
@@ -211,7 +211,7 @@ namespace Cascade.ViewModel
 
                 // Every configured injector's poller is started here; the SelectedInjector setter
                 // below then decides which graphs have Polling on.
-                _ResponseBufferPoller.IsDevicePollingEnabled = true;
+                _ResponseBufferPoller.PollingEnabled = true;
             }
             RaisePropertyChanged(nameof(PulseGraphViewModels));
 
@@ -238,7 +238,7 @@ namespace Cascade.ViewModel
             {
                 foreach (ResponseGraph graph in helper.PulseGraphViewModel.RegisteredGraphs)
                 {
-                    graph.curvePoller.IsDevicePollingEnabled = true;
+                    graph.curvePoller.PollingEnabled = true;
                 }
             }
         }
