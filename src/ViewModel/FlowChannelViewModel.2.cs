@@ -7,35 +7,35 @@ namespace Cascade.ViewModel
     {
         private void RefreshResistanceCache(object sender, EventArgs e)
         {
-            cachedResistance = InjectorInfoProvider.wxd(SourceResolver.aadr(this));
-            PropertyNotifier.uaa(this, StringTable.rnf(42561));
+            cachedResistance = Injector.PiezoEnergy;
+            OnPropertyChanged(StringTable.rnf(42561));
         }
 
         private void ApplyResistanceCorrection(object sender, EventArgs e)
         {
-            emf.aafj(this, new double?(eme.aafh(SourceResolver.aadr(this)) + SourceResolver.aadr(this).ResistanceCorrection));
+            Resistance = new double?(Injector.Resistance + Injector.ResistanceCorrection);
         }
 
         private void CacheMdpWidth(object sender, EventArgs e)
         {
-            cachedMdpWidth = new double?((double)SourceResolver.aadr(this).MDPWidth);
-            PropertyNotifier.uaa(this, StringTable.rnf(42995));
+            cachedMdpWidth = new double?((double)Injector.MDPWidth);
+            OnPropertyChanged(StringTable.rnf(42995));
         }
 
         private void CacheFlowValue(object sender, EventArgs e)
         {
-            cachedFlowValue = InjectorConverter.wwt(SourceResolver.aadr(this));
-            PropertyNotifier.uaa(this, StringTable.rnf(42811));
+            cachedFlowValue = Injector.PiezoVoltage;
+            OnPropertyChanged(StringTable.rnf(42811));
         }
 
         private void RefreshDetectedValue(object sender, EventArgs e)
         {
             // A missing detected value clears the target to null rather than passing null into the
             // conversion.
-            if (InstanceHolder310.vmz(SourceResolver.aadr(this)) == null)
-                emg.aafl(this, null);
+            if (Injector.ISAClass == null)
+                ISAClass = null;
             else
-                emg.aafl(this, emh.aafn(InstanceHolder310.vmz(SourceResolver.aadr(this))));
+                ISAClass = Tuple.Create(Injector.ISAClass.IsaCodeChar, Injector.ISAClass);
         }
 
         private void ApplyOptionalReading(object sender, EventArgs e)
@@ -44,20 +44,20 @@ namespace Cascade.ViewModel
             // left showing.
             if (LiveChangesEnabled)
             {
-                int? _temp_reading = ChannelValueReader2.wvl(SourceResolver.aadr(this));
+                int? _temp_reading = Injector.ResponseTime;
                 // An empty reading becomes a null double instead of zero, keeping "no reading"
                 // apart from a real zero.
-                emi.aafp(this, (HasValueChecker.wup(ref _temp_reading) ? (double?)ValueExtractor.wun(ref _temp_reading) : null));
+                ReponseTime = _temp_reading.HasValue ? (double?)_temp_reading.Value : null;
             }
             else
-                emi.aafp(this, null);
+                ReponseTime = null;
         }
 
         private void ApplyMeasurementSet(object sender, EventArgs e)
         {
-            emm.aafx(this, new double?(eml.aafv(SourceResolver.aadr(this))));
-            emo.aagb(this, new double?(emn.aafz(SourceResolver.aadr(this))));
-            emk.aaft(this, new double?(emj.aafr(SourceResolver.aadr(this))));
+            InjectorTemperature = new double?(Injector.BackFlowTemperature);
+            FlowTemperature = new double?(Injector.FlowTemperature);
+            OverflowTemperature = new double?(Injector.OverflowTemperature);
         }
 
         private void ApplyLiveChanges(object sender, EventArgs e)
@@ -65,22 +65,22 @@ namespace Cascade.ViewModel
             // With live changes off both values keep whatever they last held.
             if (!LiveChangesEnabled)
                 return;
-            emq.aagf(this, ChannelValueParser.wvh(SourceResolver.aadr(this)));
-            emp.aagd(this, InstanceHolder306.vmr(SourceResolver.aadr(this)));
+            FlowRate = Injector.FlowRate;
+            OverflowRate = Injector.OverflowRate;
         }
 
         private void ApplyStatusValue(object sender, EventArgs e)
         {
-            els.aaej(this, elr.aaeh(SourceResolver.aadr(this)));
+            IsTestRunning = Injector.IsTestRunning;
         }
 
         private void ReadDetectedInjectorKind(object sender, EventArgs e)
         {
             // The kind is stored before the notification below, so a listener reading
             // DetectedInjectorType gets the new text.
-            detectedInjectorKind = SingletonHolder74.xwd(SourceResolver.aadr(this));
-            eli.aadp(this, cty.wuz(SourceResolver.aadr(this)));
-            PropertyNotifier.uaa(this, StringTable.rnf(42842));
+            detectedInjectorKind = Injector.DetectedInjectorType;
+            IsConnected = Injector.IsConnected;
+            OnPropertyChanged(StringTable.rnf(42842));
         }
 
         public string DetectedInjectorType
@@ -90,15 +90,15 @@ namespace Cascade.ViewModel
                 switch (detectedInjectorKind)
                 {
                     case DetectedInjectorTypes.INJECTOR_TYPE_SOLENOID:
-                        return emr.aagh();
+                        return detectedInjectorKind.ToString();
                     case DetectedInjectorTypes.INJECTRO_TYPE_PIEZO:
-                        return ems.aagj();
+                        return detectedInjectorKind.ToString();
                     case DetectedInjectorTypes.INJECTOR_TYPE_NOTDEFINED:
-                        return emt.aagl();
+                        return DetectedInjectorTypes.INJECTOR_TYPE_NOTDEFINED.ToString();
                     // Any kind outside the three listed cases shows the same text as the
                     // not-defined kind.
                     default:
-                        return emt.aagl();
+                        return DetectedInjectorTypes.INJECTOR_TYPE_NOTDEFINED.ToString();
                 }
             }
 
@@ -109,11 +109,11 @@ namespace Cascade.ViewModel
 
         private void ApplyFlagState(object parameter)
         {
-            // Without this value the flag is left unchanged.
-            if (emu.aagn(this) == null)
+            // Without an injector the flag is left unchanged.
+            if (Injector == null)
                 return;
             // The flag is set true only when the boolean, as 1 or 0, equals the embedded integer.
-            elq.aaef(this, (emv.aagp(this) ? 1 : 0) == EmbeddedData.GetInt(0));
+            IsEnabled = (IsEnabled ? 1 : 0) == EmbeddedData.GetInt(0);
         }
     }
 }

@@ -52,7 +52,7 @@ namespace Cascade.ViewModel
             {
                 // The thread check runs before the field is written, so a rejected call leaves the
                 // old value and raises no notification.
-                VerifyAccess();
+                refreshTimer.Dispatcher.VerifyAccess();
 
                 flowRateValue = value;
                 // The notification is raised on every set, even when the value is unchanged.
@@ -71,7 +71,7 @@ namespace Cascade.ViewModel
             }
             set
             {
-                VerifyAccess();
+                refreshTimer.Dispatcher.VerifyAccess();
 
                 overflowRateValue = value;
                 OnPropertyChanged("OverflowRate");

@@ -80,7 +80,7 @@ namespace Cascade.ViewModel
             OnPropertyChanged(StringTable.GetString(43972));
             OnPropertyChanged(StringTable.GetString(43807));
             OnPropertyChanged(StringTable.GetString(43786));
-            enabledFlag = InstanceHolder077.IsAvailable(SourceResolver.Resolve(this));
+            enabledFlag = Injector.IsEnabled;
         }
     }
 }

@@ -29,20 +29,20 @@ namespace Cascade.ViewModel
                 enabledFlag = value;
                 NotifyPropertyChanged(nameof(IsEnabled));
 
-                if (InjectorTemperatureValues != null)
+                if (FlowBounds != null)
                 {
-                    IList<double> injectorTemperatureValues = InjectorTemperatureValues;
+                    IList<double> flowBounds = FlowBounds;
                     // Assigning null and then the same list makes the setter see a change, so the
                     // display redraws the series even though the list instance is unchanged.
-                    InjectorTemperatureValues = null;
-                    InjectorTemperatureValues = injectorTemperatureValues;
+                    FlowBounds = null;
+                    FlowBounds = flowBounds;
                 }
 
-                if (FlowTemperatureValues != null)
+                if (OverflowBounds != null)
                 {
-                    IList<double> flowTemperatureValues = FlowTemperatureValues;
-                    FlowTemperatureValues = null;
-                    FlowTemperatureValues = flowTemperatureValues;
+                    IList<double> overflowBounds = OverflowBounds;
+                    OverflowBounds = null;
+                    OverflowBounds = overflowBounds;
                 }
             }
         }

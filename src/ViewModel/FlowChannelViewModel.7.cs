@@ -125,7 +125,7 @@ namespace Cascade.ViewModel
 
             internal async Task RunAsync()
             {
-                await FlowChannelControl.StartAsync(DeviceLocator.GetDevice(Owner), SourceResolver.Resolve(Owner), ForceRestart);
+                await Owner.CrTester.ChangeInjectorActivationStateAsync(Owner.Injector, ForceRestart);
             }
         }
     }

@@ -87,10 +87,10 @@ namespace Cascade.ViewModel
             get { return cachedFlowValue; }
             set
             {
-                // CrTester must be assigned before this setter runs. The value goes straight to
-                // the tester.
-                CrTester.PiezoVoltage = value;
-                NotifyPropertyChanged(() => PiezoVoltage);
+                // Injector must be assigned before this setter runs. The value reaches the tester
+                // through the injector's PiezoVoltageChanged.
+                Injector.PiezoVoltage = value;
+                NotifyOfPropertyChange(() => PiezoVoltage);
             }
         }
         
@@ -99,11 +99,11 @@ namespace Cascade.ViewModel
             get { return cachedResistance; }
             set
             {
-                // CrTester must be assigned first. The value is sent to the tester and also kept
+                // Injector must be assigned first. The value goes to the injector and is also kept
                 // for the getter.
-                CrTester.PiezoEnergy = value;
+                Injector.PiezoEnergy = value;
                 cachedResistance = value;
-                NotifyPropertyChanged(() => PiezoEnergy);
+                NotifyOfPropertyChange(() => PiezoEnergy);
             }
         }
 
@@ -118,7 +118,7 @@ namespace Cascade.ViewModel
                 // not set it again.
                 if (value != null && CrTester.SelectedIsaClass != value.Item2)
                     CrTester.SelectedIsaClass = value.Item2;
-                NotifyPropertyChanged(() => ISAClass);
+                NotifyOfPropertyChange(() => ISAClass);
             }
         }
         
@@ -132,29 +132,29 @@ namespace Cascade.ViewModel
 
                 // Detaching before attaching keeps these six handlers from being added twice when
                 // the same injector is assigned again.
-                injectorValue.ChannelStateChanged -= RefreshChannelState;
-                injectorValue.DetectedInjectorTypeChanged -= ReadDetectedInjectorKind;
-                injectorValue.StatusChanged -= ApplyStatusValue;
-                injectorValue.LiveValuesChanged -= ApplyLiveChanges;
-                injectorValue.MeasurementSetChanged -= ApplyMeasurementSet;
-                injectorValue.OptionalReadingChanged -= ApplyOptionalReading;
+                injectorValue.IsEnabledChanged -= RefreshChannelState;
+                injectorValue.IsConnectedChanged -= ReadDetectedInjectorKind;
+                injectorValue.IsTestRunningChanged -= ApplyStatusValue;
+                injectorValue.FlowRatesChanged -= ApplyLiveChanges;
+                injectorValue.TemperaturesChanged -= ApplyMeasurementSet;
+                injectorValue.ResponseTimeChanged -= ApplyOptionalReading;
 
                 // Channel state is copied from the injector before its events are attached.
                 IsEnabled = injectorValue.IsEnabled;
                 ChannelNumber = injectorValue.ChannelNumber;
-                IsInjectorSelected = injectorValue.IsSelected;
 
-                injectorValue.ChannelStateChanged += RefreshChannelState;
-                injectorValue.DetectedInjectorTypeChanged += ReadDetectedInjectorKind;
-                injectorValue.StatusChanged += ApplyStatusValue;
-                injectorValue.LiveValuesChanged += ApplyLiveChanges;
-                injectorValue.MeasurementSetChanged += ApplyMeasurementSet;
-                injectorValue.OptionalReadingChanged += ApplyOptionalReading;
-                injectorValue.MdpWidthChanged += CacheMdpWidth;
-                injectorValue.DetectedValueChanged += RefreshDetectedValue;
-                injectorValue.FlowValueChanged += CacheFlowValue;
-                injectorValue.ResistanceChanged += RefreshResistanceCache;
-                injectorValue.ResistanceCorrectionChanged += ApplyResistanceCorrection;
+                injectorValue.IsEnabledChanged += RefreshChannelState;
+                // The injector's detected type is announced through IsConnectedChanged.
+                injectorValue.IsConnectedChanged += ReadDetectedInjectorKind;
+                injectorValue.IsTestRunningChanged += ApplyStatusValue;
+                injectorValue.FlowRatesChanged += ApplyLiveChanges;
+                injectorValue.TemperaturesChanged += ApplyMeasurementSet;
+                injectorValue.ResponseTimeChanged += ApplyOptionalReading;
+                injectorValue.MDPChanged += CacheMdpWidth;
+                injectorValue.ISAClassChanged += RefreshDetectedValue;
+                injectorValue.PiezoVoltageChanged += CacheFlowValue;
+                injectorValue.PiezoEnergyChanged += RefreshResistanceCache;
+                injectorValue.ResistanceChanged += ApplyResistanceCorrection;
             }
         }
     }
