@@ -6,12 +6,14 @@ namespace Cascade.ViewModel
     public enum TraceScaling : uint
     {
         TRACE_SCALING_NORMAL,
-        TRACE_SCALING_IGNORE
+        TRACE_SCALING_IGNORE,
+        AdditiveAutoScaling
     };
 
     public enum TraceType : uint
     {
         TRACE_TYPE_LINE,
-        TRACE_TYPE_DASHED
+        TRACE_TYPE_DASHED,
+        Scatter
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
+using System.Windows.Media;
 
 
 namespace Cascade.ViewModel
@@ -82,10 +83,10 @@ namespace Cascade.ViewModel
             // first derivative must be computed before the second, because the second pass reads
             // the first pass's output.
             polledFirstDerivativePointCurve = CalculateDerivativeCurve(SourcePulseGraph.PolledPointCurve, FirstDerivativeStep, EmbeddedData.GetDouble(17));
-            // Only this second pass sets last, so only the second derivative goes through aof.sjq
+            // Only this second pass sets last, so only the second derivative is taken as its magnitude
             // before scaling.
             polledSecondDerivativePointCurve = CalculateDerivativeCurve(polledFirstDerivativePointCurve, SecondDerivativeStep, EmbeddedData.GetDouble(14), true);
-            InstanceHolder013.uqc(this);
+            Dirty();
         }
 
         /// <summary>
@@ -125,7 +126,7 @@ namespace Cascade.ViewModel
                 // This is a central difference over roughly one step, centred on p, rather than a
                 // slope between neighbouring samples.
                 double p2val = (rightPoint.Y - leftPoint.Y) / (rightPoint.X - leftPoint.X);
-                p2val = last ? aof.sjq(p2val) : p2val;
+                p2val = last ? Math.Abs(p2val) : p2val;
                 retVal.Add(new Point(p.X, gausswidth * p2val));
             }
 
@@ -239,7 +240,7 @@ namespace Cascade.ViewModel
             {
                 // Every candidate is measured against the whole window using the shared gausswidth
                 // field, not a per-call width.
-                retVal += Math.Pow(currentReference.Y - GetPointValueAtX(currentReference.X, xcenter, amplitude, gausswidth), 2.0);
+                retVal += Math.Pow(currentReference.Y - GetUrefDerivative(currentReference.X, xcenter, amplitude, gausswidth), 2.0);
             }
 
             return retVal / referencePointSampleCount;
@@ -259,30 +260,30 @@ namespace Cascade.ViewModel
             SmoothedPointsTrace.TraceColor = "#0eeb01";
             // The traces receive copies, so later recalculation replaces the lists without
             // changing what the chart already holds.
-            SmoothedPointsTrace.Trace = new List<Point>(polledFirstDerivativePointCurve);
+            SmoothedPointsTrace.Trace = new PointCollection(polledFirstDerivativePointCurve);
 
             ResultTrace MaxMinTrace;
             MaxMinTrace = new ResultTrace();
             MaxMinTrace.TraceColor = "#f2cd37";
-            MaxMinTrace.Trace = new List<Point>(polledSecondDerivativePointCurve);
+            MaxMinTrace.Trace = new PointCollection(polledSecondDerivativePointCurve);
 
             ResultTrace ROIDerivativeTrace;
             ROIDerivativeTrace = new ResultTrace();
             ROIDerivativeTrace.TraceColor = "#f2cd37";
             ROIDerivativeTrace.TraceType = TraceType.Scatter;
             ROIDerivativeTrace.TraceScalingMode = TraceScaling.AdditiveAutoScaling;
-            ROIDerivativeTrace.Trace = new List<Point>();
+            ROIDerivativeTrace.Trace = new PointCollection();
 
             ResultTrace ROIDataTrace;
             ROIDataTrace = new ResultTrace();
             ROIDataTrace.TraceColor = "#f2cd37";
-            ROIDataTrace.Trace = new List<Point>();
+            ROIDataTrace.Trace = new PointCollection();
 
             foreach (Point p in SourcePulseGraph.PolledPointCurve)
             {
                 // The fitted curve is evaluated across the full source pulse, not just the ROI
                 // window. Before any BIP calculation, BIPValue and minimumValue are both 0.
-                ROIDataTrace.Trace.Add(new Point(p.X, GetPointValueAtX(p.X, BIPValue, minimumValue, gausswidth)));
+                ROIDataTrace.Trace.Add(new Point(p.X, GetUrefDerivative(p.X, BIPValue, minimumValue, gausswidth)));
             }
             // The vertical BIP marker is drawn only for a positive BIP, so the 0.0 returned for an
             // empty window shows no marker.
