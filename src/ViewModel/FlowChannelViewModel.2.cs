@@ -67,6 +67,7 @@ namespace Cascade.ViewModel
                 return;
             FlowRate = Injector.FlowRate;
             OverflowRate = Injector.OverflowRate;
+            RaiseFlowRatesChanged();
         }
 
         private void ApplyStatusValue(object sender, EventArgs e)

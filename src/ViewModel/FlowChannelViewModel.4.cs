@@ -15,6 +15,26 @@ namespace Cascade.ViewModel
             }
         }
 
+        public bool ShowTargetValues
+        {
+            get { return showTargetValues; }
+            set
+            {
+                showTargetValues = value;
+                OnPropertyChanged(nameof(ShowTargetValues));
+            }
+        }
+
+        public bool ShowMeasuredValues
+        {
+            get { return showMeasuredValues; }
+            set
+            {
+                showMeasuredValues = value;
+                OnPropertyChanged(nameof(ShowMeasuredValues));
+            }
+        }
+
         public IList<double> CodingBounds
         {
             get { return codingBounds; }

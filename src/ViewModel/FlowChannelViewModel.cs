@@ -29,6 +29,8 @@ namespace Cascade.ViewModel
         private double averageValue;
         private IList<double> codingBounds;
         private bool isSampling;
+        private bool showTargetValues;
+        private bool showMeasuredValues;
         private IList<double> energySamples;
         private IList<double> flowSamples;
         private bool enabledFlag;

@@ -35,7 +35,7 @@ namespace Cascade.ViewModel
 					channel.CrTester = value;
 					channel.ShowTargetValues = true;
 					channel.ShowMeasuredValues = true;
-					channel.FlowValuesChanged += this.OnChannelFlowValuesChanged;
+					channel.FlowRatesChanged += this.OnChannelFlowValuesChanged;
 					this.FlowChannels.Add(channel);
 				}
 
@@ -213,8 +213,9 @@ namespace Cascade.ViewModel
 				{
 					foreach (var channel in this.FlowChannels)
 					{
-						channel.ShowTargetValues = this.CurrentTestPlanItem.ShowTargetValues;
-						channel.ShowMeasuredValues = this.CurrentTestPlanItem.ShowMeasuredValues;
+						// The step's targets are its flow bounds; its measured values show with its result.
+						channel.ShowTargetValues = this.CurrentTestPlanItem.FlowBounds != null;
+						channel.ShowMeasuredValues = this.CurrentTestPlanItem.ShowResult;
 						// This runs once per channel, and each call updates every channel.
 						this.UpdateFlowChannelsConf();
 					}
@@ -232,11 +233,9 @@ namespace Cascade.ViewModel
 		{
 			foreach (var flowChannel in this.FlowChannels)
 			{
-				flowChannel.DataSetRateMin = null;
-				flowChannel.FlowRateMeasMin = null;
-				flowChannel.DataSetRateMax = null;
-				flowChannel.FlowRateMeasMax = null;
-				flowChannel.DamagedConstant = null;
+				flowChannel.FlowRate = null;
+				flowChannel.OverflowRate = null;
+				flowChannel.ReponseTime = null;
 			}
 		}
 
@@ -266,11 +265,10 @@ namespace Cascade.ViewModel
 
 			var allMichFflowValues = new List<double?>();
 
-			allMichFflowValues.Add(this.FlowChannels.Max(x => x.MichFlowRateTargetMax));
-			allMichFflowValues.Add(this.FlowChannels.Max(x => x.MichFlowRateMeasMax));
-			// The step contributes whichever is larger: its measured or its target maximum flow
-			// rate.
-			allMichFflowValues.Add(this.CurrentTestPlanItem.MaxFlowRate > this.CurrentTestPlanItem.MaxFlowRateTarget ? this.CurrentTestPlanItem.MaxFlowRate : this.CurrentTestPlanItem.MaxFlowRateTarget);
+			allMichFflowValues.Add(this.FlowChannels.Max(x => x.FlowBounds?.Max()));
+			allMichFflowValues.Add(this.FlowChannels.Max(x => x.FlowRate));
+			// The step contributes whichever is larger: its flow or its overflow upper bound.
+			allMichFflowValues.Add(this.CurrentTestPlanItem.FlowUpperBound > this.CurrentTestPlanItem.OverflowUpperBound ? this.CurrentTestPlanItem.FlowUpperBound : this.CurrentTestPlanItem.OverflowUpperBound);
 
 			// Max over nullable doubles skips nulls. If every entry is null, it returns null and
 			// .Value throws.
@@ -287,10 +285,11 @@ namespace Cascade.ViewModel
 		{
 			foreach (var channel in this.FlowChannels)
 			{
-				channel.NominalFlow = this.CurrentTestPlanItem.NominalFlow;
-				channel.FlowToleranceMin = this.CurrentTestPlanItem.FlowToleranceMin;
+				channel.CodingBounds = this.CurrentTestPlanItem.CodingBounds;
+				channel.OverflowBounds = this.CurrentTestPlanItem.OverflowBounds;
+				// Set before FlowBounds, which reads it.
 				channel.ShowMiddleValues = this.ShowMiddleValues;
-				channel.FlowToleranceMax = this.CurrentTestPlanItem.FlowToleranceMax;
+				channel.FlowBounds = this.CurrentTestPlanItem.FlowBounds;
 			}
 		}
 
@@ -316,28 +315,26 @@ namespace Cascade.ViewModel
 
 				// Channel numbers in results are 1-based, matching ChannelNumber set when the
 				// channels are built.
-				current = resultViewModel.ChannelResults.Find(a => a.ChannelNumber == channelIndex + 1);
+				current = resultViewModel.Channels.Find(a => a.ChannelNumber == channelIndex + 1);
 				hasValue = current != null;
 				channel = this.FlowChannels[channelIndex];
 
 				if (hasValue)
 				{
 					// An invalid result leaves the channel's previous values on screen.
-					if (current.IsValid)
+					if (current.HasResult)
 					{
-						channel.FlowRateMeasMax = current.MaxFlow;
-						channel.DataSetRateMax = current.DatasetMaxFlow;
-						channel.DamagedConstant = current.DmgFactor;
-						channel.DataSetRateMin = current.DatasetMinFlow;
-						channel.FlowRateMeasMin = current.MinFlow;
+						channel.FlowRate = current.FlowRate;
+						channel.OverflowRate = current.OverflowRate;
+						channel.ReponseTime = current.ResponseTime;
 					}
 				}
 				else
 				{
-					// With no result for the channel, only the dataset limits are cleared. The
-					// measured values and the damage constant stay.
-					channel.DataSetRateMax = null;
-					channel.DataSetRateMin = null;
+					// With no result for the channel, its flow rates are cleared; the response time
+					// stays.
+					channel.FlowRate = null;
+					channel.OverflowRate = null;
 				}
 			}
 		}
