@@ -126,15 +126,15 @@ namespace Cascade.ViewModel
 
 private void RefreshSystemStatus(object sender, System.EventArgs e)
 {
-    SystemReady = Product.SystemStatusVariables.IsSystemReady();
-    TemperaturesOK = Product.ExtendedSystemVariables.hr_TemperaturesOk();
+    SystemReady = Product.SystemStatusVariables.systemReadyStatus;
+    TemperaturesOK = Product.ExtendedSystemVariables.temperatureOK;
     Frequency_Hz = Product.ExtendedSystemVariables.Act_FMC_sp_ms1_Hz;
-    OilLevelOK = Product.ExtendedSystemVariables.hr_OilLevelOk();
-    MotorConnectionOK = Product.ExtendedSystemVariables.hr_MotorConnectionOk();
+    OilLevelOK = Product.ExtendedSystemVariables.oilSensor;
+    MotorConnectionOK = Product.ExtendedSystemVariables.motorOK;
 
     // Power counts as on if either the power flag or system ready is set, so a ready system never
     // shows power off.
-    PowerOn = Product.ExtendedSystemVariables.IsSmcPowerOn() | Product.SystemStatusVariables.IsSystemReady();
+    PowerOn = Product.ExtendedSystemVariables.mainPowerOn | Product.SystemStatusVariables.systemReadyStatus;
 
     OnPropertyChanged(StringTable.GetString(62192));
     OnPropertyChanged(StringTable.GetString(62295));
