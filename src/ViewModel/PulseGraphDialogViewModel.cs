@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using Cascade.Model;
 using Cascade.Model.Testplans;
@@ -81,7 +82,7 @@ public class PulseGraphDialogViewModel : DialogViewModel
 		set
 		{
 			adcFrequency = value;
-			PropertyNotifier.uaa(this, "ADCFrequency");
+			OnPropertyChanged("ADCFrequency");
 		}
 	}
 
@@ -91,13 +92,13 @@ public class PulseGraphDialogViewModel : DialogViewModel
 		{
 			// The value is always read from the step, never from _BIPCenter, so the setter's
 			// effect is to raise notifications for BIPCenter and the BIPWindow derived from it.
-			return bmm.ugg(step);
+			return step.BIPTimeCenter;
 		}
 		set
 		{
 			_BIPCenter = value;
-			PropertyNotifier.uaa(this, "BIPCenter");
-			PropertyNotifier.uaa(this, "BIPWindow");
+			OnPropertyChanged("BIPCenter");
+			OnPropertyChanged("BIPWindow");
 		}
 	}
 
@@ -107,13 +108,13 @@ public class PulseGraphDialogViewModel : DialogViewModel
 		{
 			// Returns "-" when the module does not provide IBipSettings, so the window text never
 			// fails for other modules.
-			if (SingletonHolder212.ygt(moduleViewModel) is IBipSettings)
+			if (moduleViewModel.PulseProfile is IBipSettings)
 			{
-				int num = bmm.ugg(step) - bmn.ugi(SingletonHolder212.ygt(moduleViewModel) as IBipSettings) / EmbeddedData.GetInt(4);
-				string text = IndexReference.rwo(ref num);
+				int num = step.BIPTimeCenter - (moduleViewModel.PulseProfile as IBipSettings).BIPCalulcationWindow / EmbeddedData.GetInt(4);
+				string text = num.ToString();
 				string text2 = "\t  ";
-				num = bmm.ugg(step) + bmn.ugi(SingletonHolder212.ygt(moduleViewModel) as IBipSettings) / EmbeddedData.GetInt(4);
-				return string.Concat(text, text2, IndexReference.rwo(ref num));
+				num = step.BIPTimeCenter + (moduleViewModel.PulseProfile as IBipSettings).BIPCalulcationWindow / EmbeddedData.GetInt(4);
+				return string.Concat(text, text2, num.ToString());
 			}
 			return "-";
 		}
@@ -125,12 +126,12 @@ public class PulseGraphDialogViewModel : DialogViewModel
 		{
 			// Reads the step from the module view model on each call rather than using the step
 			// field.
-			Cascade.Model.Testplans.ICrTestPlanStepUIS iCrTestPlanStepUIS = ItemValueReader.ufe(SingletonHolder213.ygv(moduleViewModel)) as Cascade.Model.Testplans.ICrTestPlanStepUIS;
-			int num = bmm.ugg(iCrTestPlanStepUIS) - bmt.ugu(iCrTestPlanStepUIS);
-			string text = IndexReference.rwo(ref num);
+			Cascade.Model.Testplans.ICrTestPlanStepUIS iCrTestPlanStepUIS = moduleViewModel.CurrentTestPlanStep.Step as Cascade.Model.Testplans.ICrTestPlanStepUIS;
+			int num = iCrTestPlanStepUIS.BIPTimeCenter - iCrTestPlanStepUIS.BIPTimeTolerance;
+			string text = num.ToString();
 			string text2 = " .. ";
-			num = bmm.ugg(iCrTestPlanStepUIS) + bmt.ugu(iCrTestPlanStepUIS);
-			return text + text2 + IndexReference.rwo(ref num);
+			num = iCrTestPlanStepUIS.BIPTimeCenter + iCrTestPlanStepUIS.BIPTimeTolerance;
+			return text + text2 + num.ToString();
 		}
 	}
 
@@ -147,9 +148,9 @@ public class PulseGraphDialogViewModel : DialogViewModel
 			// the poller, then raises notifications for both properties so bound controls stay
 			// consistent.
 			fullPulse = (bipOnly ? 1 : 0) == EmbeddedData.GetInt(0);
-			PropertyNotifier.uaa(this, "BIPOnly");
+			OnPropertyChanged("BIPOnly");
 			curvePoller.PolleBIPOnly = BIPOnly;
-			PropertyNotifier.uaa(this, "FullPulse");
+			OnPropertyChanged("FullPulse");
 		}
 	}
 
@@ -163,9 +164,9 @@ public class PulseGraphDialogViewModel : DialogViewModel
 		{
 			fullPulse = value;
 			bipOnly = (fullPulse ? 1 : 0) == EmbeddedData.GetInt(0);
-			PropertyNotifier.uaa(this, "FullPulse");
+			OnPropertyChanged("FullPulse");
 			curvePoller.PolleBIPOnly = BIPOnly;
-			PropertyNotifier.uaa(this, "BIPOnly");
+			OnPropertyChanged("BIPOnly");
 		}
 	}
 
@@ -173,7 +174,7 @@ public class PulseGraphDialogViewModel : DialogViewModel
 	{
 		get
 		{
-			return DoubleRounding.slm(SingletonHolder215.ygz(pulseDerivativeGraph), EmbeddedData.GetInt(0));
+			return Math.Round(pulseDerivativeGraph.BIPValue, EmbeddedData.GetInt(0));
 		}
 	}
 
@@ -181,7 +182,7 @@ public class PulseGraphDialogViewModel : DialogViewModel
 	{
 		get
 		{
-			return DoubleRounding.slm(InstanceHolder078.uvc(pulseGraph), EmbeddedData.GetInt(4));
+			return Math.Round(pulseGraph.Resolution, EmbeddedData.GetInt(4));
 		}
 	}
 
@@ -189,7 +190,7 @@ public class PulseGraphDialogViewModel : DialogViewModel
 	{
 		get
 		{
-			return DoubleRounding.slm(SingletonHolder216.yhb(this) - SingletonHolder217.yhd(this), EmbeddedData.GetInt(0));
+			return Math.Round(BIPValue - BIPCenter, EmbeddedData.GetInt(0));
 		}
 	}
 
@@ -197,8 +198,8 @@ public class PulseGraphDialogViewModel : DialogViewModel
 	{
 		// Both graphs get the same range. Each bound is applied as soon as it is set, so a range
 		// with start after stop can reach the graphs between two edits.
-		InstanceHolder037.ury(SingletonHolder219.yhh(this), displayStartTime, displayStopTime);
-		InstanceHolder037.ury(SingletonHolder218.yhf(this), displayStartTime, displayStopTime);
+		PulseDerivativeGraphViewModel.SetDisplayRange(displayStartTime, displayStopTime);
+		PulseGraphViewModel.SetDisplayRange(displayStartTime, displayStopTime);
 	}
 
 	public double DisplayStartTime
@@ -210,7 +211,7 @@ public class PulseGraphDialogViewModel : DialogViewModel
 		set
 		{
 			displayStartTime = value;
-			PropertyNotifier.uaa(this, "DisplayStartTime");
+			OnPropertyChanged("DisplayStartTime");
 			UpdateDisplayRange();
 		}
 	}
@@ -224,7 +225,7 @@ public class PulseGraphDialogViewModel : DialogViewModel
 		set
 		{
 			displayStopTime = value;
-			PropertyNotifier.uaa(this, "DisplayStopTime");
+			OnPropertyChanged("DisplayStopTime");
 			UpdateDisplayRange();
 		}
 	}
@@ -238,7 +239,7 @@ public class PulseGraphDialogViewModel : DialogViewModel
 		set
 		{
 			polleCurveAveragingWindow = value;
-			PropertyNotifier.uaa(this, "PolleCurveAveragingWindow");
+			OnPropertyChanged("PolleCurveAveragingWindow");
 		}
 	}
 
@@ -257,7 +258,7 @@ public class PulseGraphDialogViewModel : DialogViewModel
 			{
 				pulseDerivativeGraph.FirstDerivativeStep = value;
 			}
-			PropertyNotifier.uaa(this, "FirstDerivativeWindow");
+			OnPropertyChanged("FirstDerivativeWindow");
 		}
 	}
 
@@ -274,7 +275,7 @@ public class PulseGraphDialogViewModel : DialogViewModel
 			{
 				pulseDerivativeGraph.SecondDerivativeStep = value;
 			}
-			PropertyNotifier.uaa(this, "SecondDerivativeWindow");
+			OnPropertyChanged("SecondDerivativeWindow");
 		}
 	}
 
@@ -291,7 +292,7 @@ public class PulseGraphDialogViewModel : DialogViewModel
 			{
 				pulseDerivativeGraph.gausswidth = value;
 			}
-			PropertyNotifier.uaa(this, "Gaussw");
+			OnPropertyChanged("Gaussw");
 		}
 	}
 
@@ -303,42 +304,42 @@ public class PulseGraphDialogViewModel : DialogViewModel
 		pulseDerivativeGraph = deriv;
 		pulseProfile = profile;
 		curvePoller = poller;
-		SingletonHolder224.yhr(this, EmbeddedData.GetInt(7));
-		SingletonHolder228.yhz(this, InstanceHolder059.utq());
+		SecondDerivativeWindow = EmbeddedData.GetInt(7);
+		PulseGraphViewModel = new PulseGraphViewModel();
+		PulseDerivativeGraphViewModel = new PulseGraphViewModel();
 		// Changes in the derivative graph refresh the detected BIP value, the delta and the
 		// center.
-		SingletonHolder226.yhv(pulseDerivativeGraph, OnDerivativeGraphChanged);
+		pulseDerivativeGraph.GraphItemChanged += OnDerivativeGraphChanged;
 		// Configuration changes can move the BIP center, so the center and its window are
 		// refreshed.
-		blh.udw(config, OnConfigurationPropertyChanged);
-		SingletonHolder223.yhp(this, EmbeddedData.GetInt(7));
+		config.PropertyChanged += OnConfigurationPropertyChanged;
+		FirstDerivativeWindow = EmbeddedData.GetInt(7);
 		moduleViewModel = model;
-		SingletonHolder225.yht(this, EmbeddedData.GetInt(32));
+		Gaussw = EmbeddedData.GetInt(32);
 		this.config = config;
 		this.step = step;
-		SingletonHolder222.yhn(this, EmbeddedData.GetInt(20));
-		InstanceHolder061.utu(SingletonHolder219.yhh(this), pulseDerivativeGraph);
-		InstanceHolder061.utu(SingletonHolder218.yhf(this), pulseGraph);
+		PolleCurveAveragingWindow = EmbeddedData.GetInt(20);
+		PulseDerivativeGraphViewModel.AddGraph(pulseDerivativeGraph);
+		PulseGraphViewModel.AddGraph(pulseGraph);
 		// Module changes can alter the time resolution, so it is refreshed.
-		SingletonHolder221.yhl(model, OnModuleChanged);
-		SingletonHolder227.yhx(this, InstanceHolder059.utq());
+		model.GraphItemChanged += OnModuleChanged;
 	}
 
 	private void OnModuleChanged(object sender, System.EventArgs e)
 	{
-		PropertyNotifier.uaa(this, "Resolution");
+		OnPropertyChanged("Resolution");
 	}
 
 	private void OnConfigurationPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
 	{
-		PropertyNotifier.uaa(this, "BIPCenter");
-		PropertyNotifier.uaa(this, "BIPWindow");
+		OnPropertyChanged("BIPCenter");
+		OnPropertyChanged("BIPWindow");
 	}
 
 	private void OnDerivativeGraphChanged(object sender, System.EventArgs e)
 	{
-		PropertyNotifier.uaa(this, "BIPValue");
-		PropertyNotifier.uaa(this, "BIPDelta");
-		PropertyNotifier.uaa(this, "BIPCenter");
+		OnPropertyChanged("BIPValue");
+		OnPropertyChanged("BIPDelta");
+		OnPropertyChanged("BIPCenter");
 	}
 }
