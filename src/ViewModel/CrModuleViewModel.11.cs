@@ -58,12 +58,12 @@ namespace Cascade.ViewModel
             ctk.wtx(this);
             // Only the final result of the current measure step is updated; Last throws if that
             // step has no results yet.
-            CrTestPlanStepResult lastResult = bjq.uao(ItemValueReader.ufe(CurrentStepProvider.ufc(this)) as CrTestPlanStepMeasure).Last();
-            foreach (FlowChannelMeasurementResult channel in bjr.uaq(lastResult))
+            CrTestPlanStepResult lastResult = (CurrentTestPlanItem.TestPlanStep as CrTestPlanStepMeasure).Results.Last();
+            foreach (FlowChannelMeasurementResult channel in lastResult.Channels)
             {
                 // Channel indices are offset by a fixed amount before looking up the injector on
                 // the tester, so channel numbering and injector list order must stay aligned.
-                ctl.wtz(channel, InjectorLookup.ugk(InjectorListProvider.udk(crTester), ChannelIndexProvider.ter(channel) - EmbeddedData.GetInt(1)).MDPWidth);
+                ctl.wtz(channel, crTester.Injectors[channel.ChannelNumber - EmbeddedData.GetInt(1)].MDPWidth);
             }
             InstanceHolder314.vnh(this);
         }
@@ -132,10 +132,10 @@ namespace Cascade.ViewModel
         private void ApplyAdjustedPulseWidths(object sender, EventArgs args)
         {
             ctk.wtx(this);
-            CrTestPlanStepResult lastResult = bjq.uao(ItemValueReader.ufe(CurrentStepProvider.ufc(this)) as CrTestPlanStepMeasure).Last();
-            foreach (FlowChannelMeasurementResult channel in bjr.uaq(lastResult))
+            CrTestPlanStepResult lastResult = (CurrentTestPlanItem.TestPlanStep as CrTestPlanStepMeasure).Results.Last();
+            foreach (FlowChannelMeasurementResult channel in lastResult.Channels)
             {
-                ctu.wur(channel, InjectorLookup.ugk(InjectorListProvider.udk(crTester), ChannelIndexProvider.ter(channel) - EmbeddedData.GetInt(1)).AdjustedPulseWidth);
+                ctu.wur(channel, crTester.Injectors[channel.ChannelNumber - EmbeddedData.GetInt(1)].AdjustedPulseWidth);
             }
             InstanceHolder314.vnh(this);
         }

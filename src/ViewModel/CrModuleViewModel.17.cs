@@ -8,7 +8,7 @@ namespace Cascade.ViewModel
     {
         private void RefreshBindings(object obj)
         {
-            TestModuleHandler.ApplyAdjustments(this);
+            ApplyAdjustments(CurrentInjector, CurrentTestPlanItem?.TestPlanStep);
         }
 
         public bool PowerState

@@ -64,8 +64,8 @@ namespace Cascade.ViewModel
                 NotifyPropertyChanged("HasTestPlanItems");
                 // Passing a Reset action makes the handler treat the whole list as replaced, so
                 // anything it keeps per item is rebuilt from the new collection.
-                TestPlanItems_CollectionChanged(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
-                TestPlanItems_CollectionChanged(null, null);
+                OnTestPlanItemsChanged(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+                OnTestPlanItemsChanged(null, null);
             }
         }
     }

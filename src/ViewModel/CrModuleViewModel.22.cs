@@ -107,25 +107,25 @@ namespace Cascade.ViewModel
                 // A null selection with editing allowed gives a fresh empty step to fill in.
                 if (value == null)
                 {
-                    if (this.CanEdit)
-                        this.ActiveStep = new TestPlanStepViewModel();
+                    if (this.IsEditParametersEnabled)
+                        this.CurrentTestPlanItem = new TestPlanStepViewModel();
 
                     this.IsStepTestPlanNodeSelected = true;
                 }
                 else if (value is TestPlanStepViewModel)
                 {
-                    this.FlowMeter.SelectStep((TestPlanStepViewModel)value);
+                    this.FlowMeter.CurrentTestPlanItem = (TestPlanStepViewModel)value;
                     // IsRunning is read before Reinitialize, so the branch below uses the state
                     // from before reinitialization.
-                    bool notRunning = !this.IsRunning;
-                    this.FlowMeter.Reinitialize();
+                    bool notRunning = !this.isRunning;
+                    this.FlowMeter.ClearAllChannels();
 
                     if (notRunning)
                     {
-                        this.ActiveStep = (TestPlanStepViewModel)value;
+                        this.CurrentTestPlanItem = (TestPlanStepViewModel)value;
                         this.IsStepTestPlanNodeSelected = true;
                     }
-                    else if (this.CurrentStep == (TestPlanStepViewModel)value)
+                    else if (this.CurrentTestPlanItem == (TestPlanStepViewModel)value)
                     {
                         this.IsStepTestPlanNodeSelected = true;
                         foreach (FlowChannelViewModel channel in this.FlowMeter.FlowChannels)
@@ -147,19 +147,19 @@ namespace Cascade.ViewModel
                     TestPlanStepResultViewModel result = (TestPlanStepResultViewModel)value;
                     // During a run the active step is left alone, so viewing a result does not
                     // switch the executing step.
-                    if (!this.IsRunning)
-                        this.ActiveStep = result.Step;
+                    if (!this.isRunning)
+                        this.CurrentTestPlanItem = result.TestPlanStep;
 
                     this.IsStepTestPlanNodeSelected = false;
-                    this.FlowMeter.SelectResult(result);
-                    this.FlowMeter.SelectStep(result.Step);
+                    this.FlowMeter.ShowResult(result);
+                    this.FlowMeter.CurrentTestPlanItem = result.TestPlanStep;
                 }
 
                 string status;
                 // The selector text depends only on the lens head connection and whether the
                 // active step already has results.
                 if (!this.FlowMeter.IsLensHeadConnected)
-                    status = (this.ActiveStep != null && this.ActiveStep.ResultCount > 0) ? StringTable.rnf(22045) : "selector free";
+                    status = (this.CurrentTestPlanItem != null && this.CurrentTestPlanItem.ResultCount > 0) ? StringTable.rnf(22045) : "selector free";
                 else
                     status = "selector locked";
                 this.FlowMeter.Status = status;

@@ -137,7 +137,7 @@ namespace Cascade.ViewModel
                 {
                     // A step's own pulse profile is used only for Siemens injectors. Every other
                     // injector keeps its own profile.
-                    crPulseProfile = ((CurrentTestPlanItem.Step.PulseProfile != null && CurrentInjector is CrInjectorSiemens) ? CurrentTestPlanItem.Step.PulseProfile : CurrentInjector.PulseProfile);
+                    crPulseProfile = ((CurrentTestPlanItem.TestPlanStep.PulseProfile != null && CurrentInjector is CrInjectorSiemens) ? CurrentTestPlanItem.TestPlanStep.PulseProfile : CurrentInjector.PulseProfile);
                 }
                 // A null candidate never clears a profile that is already set. The profile is
                 // replaced only when none is set yet or the candidate differs.

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using Cascade.Model;
 using Cascade.Model.Settings;
@@ -48,7 +49,7 @@ namespace Cascade.ViewModel
         #endregion
 
         #region Buttons
-        private bool IsCurrentStep(TestPlanStepViewModel item) => item == this.SelectedTestPlanStep;
+        private bool IsCurrentStep(TestPlanStepViewModel item) => item == this.CurrentTestPlanItem;
         private void UpdateCommandStates()
         {
             // Stop stays enabled while IsStopped is null or false, so an unknown tester state
@@ -64,12 +65,12 @@ namespace Cascade.ViewModel
             this.AnalyzeInjectorCommand
                 .SetCanExecute(!this.crTester.ThermoController.StableMeasurementIsRunning
                 && CrHardware.Default.CrProfile.Type == CrType.Bridelix
-                && IsTestplanRunning == false
+                && isRunning == false
                 && IsAnalyzeRunning == false);
             this.PowerOnAndStart
                 .SetCanExecute(!this.crTester.ThermoController.StableMeasurementIsRunning
                 && CrHardware.Default.CrProfile.Type == CrType.Bridelix
-                && IsTestplanRunning == false
+                && isRunning == false
                 && IsAnalyzeRunning == false);
             // Cancel is the reverse of the analysis guards, so exactly one of analyze and cancel
             // is usable when the other conditions hold.
@@ -82,9 +83,9 @@ namespace Cascade.ViewModel
             // IndexOf returns -1 when no step is selected and 0 for the first step, so the command
             // needs a selected step after the first.
             this.InjectorCommand
-                .SetCanExecute(this.TestPlanSteps.IndexOf(this.SelectedTestPlanStep) > 0);
+                .SetCanExecute(this.TestPlanItems.OfType<TestPlanStepViewModel>().ToList().IndexOf(this.CurrentTestPlanItem) > 0);
             this.ResetCommand
-                .SetCanExecute(this.SelectedTestPlanStep != null);
+                .SetCanExecute(this.CurrentTestPlanItem != null);
         }
         #endregion
     }

@@ -28,7 +28,7 @@ namespace Cascade.ViewModel
 				stepIndex++;
 				if (step is CrTestPlanStepMeasure)
 				{
-					if ((step as CrTestPlanStepMeasure).TestplanStepResult == null)
+					if ((step as CrTestPlanStepMeasure).Results == null)
 					{
 						continue;
 					}
@@ -44,7 +44,7 @@ namespace Cascade.ViewModel
 					{
 						continue;
 					}
-					foreach (CrTestPlanStepResult result in (step as CrTestPlanStepMeasure).TestplanStepResult)
+					foreach (CrTestPlanStepResult result in (step as CrTestPlanStepMeasure).Results)
 					{
 						TestPlanStepResultViewModel resultViewModel = new TestPlanStepResultViewModel();
 						resultViewModel.Measurements.Add(result.Measurement);

@@ -66,13 +66,13 @@ namespace Cascade.ViewModel
         {
             this.isLayoutLoaded = false;
 
-            TestPlanStepViewModel previousStep = this.CurrentTestPlanStep;
+            TestPlanStepViewModel previousStep = this.CurrentTestPlanItem;
 
-            this.CurrentTestPlanStep = this.GetTestPlanStep(this.CurrentTestPlanStep, stepIndex);
+            this.CurrentTestPlanItem = this.GetTestPlanStep(this.CurrentTestPlanItem, stepIndex);
 
-            if (this.CurrentTestPlanStep != previousStep)
+            if (this.CurrentTestPlanItem != previousStep)
             {
-                this.SelectedTestPlanStep = this.CurrentTestPlanStep;
+                this.CurrentTestPlanItem = this.CurrentTestPlanItem;
                 return true;
             }
 
@@ -86,7 +86,7 @@ namespace Cascade.ViewModel
             // missing test plan or an empty step list all leave it false.
             this.IsTestPlanOpen = false;
 
-            if (this.IsRunning)
+            if (this.isRunning)
             {
                 this.RefreshView(this);
             }
@@ -202,7 +202,7 @@ namespace Cascade.ViewModel
 
             // Old rows are cleared before the empty-plan return, so a plan with no steps shows an
             // empty list.
-            this.PlanItems.Clear();
+            this.TestPlanItems.Clear();
 
             if (injector.Testplan.Steps.Count < 1)
             {
@@ -231,7 +231,7 @@ namespace Cascade.ViewModel
                     await step.PulseProfile.LoadAsync();
                 }
 
-                this.PlanItems.Add(stepViewModel);
+                this.TestPlanItems.Add(stepViewModel);
 
                 // The cast to CrTestPlanStepMeasure runs for CrTestPlanStepBoschISA too, so an ISA
                 // step that is not also a measure step makes the cast null and the Results read
@@ -246,7 +246,7 @@ namespace Cascade.ViewModel
                         resultViewModel.ResultId = result.Id;
                         resultViewModel.Parent = stepViewModel;
                         resultViewModel.DataAcquisitionManager = this.DataAcquisitionManager;
-                        this.PlanItems.Add(resultViewModel);
+                        this.TestPlanItems.Add(resultViewModel);
                     }
                 }
             }
@@ -254,7 +254,7 @@ namespace Cascade.ViewModel
             this.IsTestPlanOpen = true;
             // The first plan item is always a step view model, because result rows are only added
             // after their parent step; the cast holds while that order is kept.
-            this.SelectedTestPlanStep = (TestPlanStepViewModel)this.PlanItems.First();
+            this.CurrentTestPlanItem = (TestPlanStepViewModel)this.TestPlanItems.First();
             this.NotifyPropertyChanged(StringTable.Get(45183));
             this.NotifyPropertyChanged(StringTable.Get(45615));
             this.UpdateCommands();

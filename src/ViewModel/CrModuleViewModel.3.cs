@@ -27,12 +27,12 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
                 if (target == null) throw InstanceHolder395.vtn(StringTable.rnf(41887));
                 InstanceHolder376.vsb(target, Clock.ume());
 
-                c = DialogFactory2.ues();
+                c = new InformationDialogViewModel();
                 b = InstanceHolder380.vsj(InstanceHolder377.vsd(this),
-                    QueryTextBuilder.shd(InstanceHolder378.vsf(), InstanceHolder379.vsh(CurrentInjector as CrInjectorBridelix), StringTable.rnf(41981)));
+                    string.Concat(InstanceHolder378.vsf(), InstanceHolder379.vsh(CurrentInjector as CrInjectorBridelix), StringTable.rnf(41981)));
                 InstanceHolder381.vsl(target, b);
                 InstanceHolder396.vtp(b);
-                DialogContentSetter.uew(c, InstanceHolder384.vsr(new[]
+                c.Message = (InstanceHolder384.vsr(new[]
                 {
                     InstanceHolder382.vsn(),
                     StringTable.rnf(41866),
@@ -40,13 +40,13 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
                     StringTable.rnf(41866),
                     InstanceHolder383.vsp()
                 }));
-                DialogPresenter.uek(this, c);
+                ShowDialog(c);
             }
             catch (Exception e)
             {
-                f = DialogFactory2.ues();
-                DialogContentSetter.uew(f, QueryTextBuilder.shd(InstanceHolder385.vst(), StringTable.rnf(41866), ExceptionDescriber.rus(e)));
-                DialogPresenter.uek(this, f);
+                f = new InformationDialogViewModel();
+                f.Message = (string.Concat(InstanceHolder385.vst(), StringTable.rnf(41866), ExceptionDescriber.Describe(e)));
+                ShowDialog(f);
             }
         }
         finally
@@ -70,15 +70,15 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
 
     private bool EditTargetParameters()
     {
-        TargetParametersDialogViewModel dialog = InstanceHolder398.vtt(ReportInfoProvider.ufo(this), InstanceHolder397.vtr(InjectorListProvider.udk(crTester)));
+        TargetParametersDialogViewModel dialog = InstanceHolder398.vtt(ReportInfoProvider.ufo(this), InstanceHolder397.vtr(crTester.Injectors));
         dialog.ShowModal = true;
-        DialogPresenter.uek(this, dialog);
+        ShowDialog(dialog);
         bool confirmed = (int)InstanceHolder399.vtv(dialog) == 1;
         if (!confirmed) return false;
 
         // Both selections and a non-empty code are required; a missing one ends the edit as not
         // confirmed.
-        if (InstanceHolder400.vtx(dialog) == null || InstanceHolder401.vtz(dialog) == null || StringLengthReader.rty(InstanceHolder402.vub(dialog)) < 1) return false;
+        if (InstanceHolder400.vtx(dialog) == null || InstanceHolder401.vtz(dialog) == null || InstanceHolder402.vub(dialog).Length < 1) return false;
 
         // lastCode and the second value are updated only when the check on the two extracted ids
         // passes; a failed check still lets the code step below run.
@@ -110,7 +110,7 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
 
         InputDialogViewModel dialog = InstanceHolder408.vun(InstanceHolder407.vul(), InstanceHolder358.vqr(injector));
         dialog.ShowModal = true;
-        DialogPresenter.uek(this, dialog);
+        ShowDialog(dialog);
         bool confirmed = (int)InstanceHolder399.vtv(dialog) == 1;
         if (!confirmed)
         {
@@ -122,9 +122,9 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
 
         // Length is checked before any decoding, so the round-trip checks only ever see codes of
         // the expected length.
-        if (StringLengthReader.rty(InstanceHolder409.vup(dialog)) != codeLength)
+        if (InstanceHolder409.vup(dialog).Length != codeLength)
         {
-            DialogPresenter.uek(this, DialogFactory.uei(InstanceHolder410.vur()));
+            ShowDialog(new InformationDialogViewModel(InstanceHolder410.vur()));
             return false;
         }
 
@@ -136,7 +136,7 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
                 InstanceHolder389.vtb(InstanceHolder409.vup(dialog)));
             if (mismatch)
             {
-                DialogPresenter.uek(this, DialogFactory.uei(InstanceHolder415.vvb()));
+                ShowDialog(new InformationDialogViewModel(InstanceHolder415.vvb()));
                 return false;
             }
         }
@@ -154,7 +154,7 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
                 bool mismatch = InstanceHolder414.vuz(formatted, InstanceHolder389.vtb(InstanceHolder409.vup(dialog)));
                 if (mismatch)
                 {
-                    DialogPresenter.uek(this, DialogFactory.uei(InstanceHolder418.vvh()));
+                    ShowDialog(new InformationDialogViewModel(InstanceHolder418.vvh()));
                     return false;
                 }
             }
@@ -167,7 +167,7 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
                 bool mismatch = InstanceHolder414.vuz(formatted, InstanceHolder389.vtb(InstanceHolder409.vup(dialog)));
                 if (mismatch)
                 {
-                    DialogPresenter.uek(this, DialogFactory.uei(InstanceHolder418.vvh()));
+                    ShowDialog(new InformationDialogViewModel(InstanceHolder418.vvh()));
                     return false;
                 }
             }
@@ -189,9 +189,9 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
             ? EmbeddedData.GetInt(20)
             : EmbeddedData.GetInt(17);
 
-        if (StringLengthReader.rty(code) != codeLength)
+        if (code.Length != codeLength)
         {
-            DialogPresenter.uek(this, DialogFactory.uei(InstanceHolder410.vur()));
+            ShowDialog(new InformationDialogViewModel(InstanceHolder410.vur()));
             return false;
         }
 
@@ -203,7 +203,7 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
                 InstanceHolder389.vtb(code));
             if (mismatch)
             {
-                DialogPresenter.uek(this, DialogFactory.uei(InstanceHolder415.vvb()));
+                ShowDialog(new InformationDialogViewModel(InstanceHolder415.vvb()));
                 return false;
             }
         }
@@ -219,7 +219,7 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
                 bool mismatch = InstanceHolder414.vuz(formatted, InstanceHolder389.vtb(code));
                 if (mismatch)
                 {
-                    DialogPresenter.uek(this, DialogFactory.uei(InstanceHolder418.vvh()));
+                    ShowDialog(new InformationDialogViewModel(InstanceHolder418.vvh()));
                     return false;
                 }
             }
@@ -232,7 +232,7 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
                 bool mismatch = InstanceHolder414.vuz(formatted, InstanceHolder389.vtb(code));
                 if (mismatch)
                 {
-                    DialogPresenter.uek(this, DialogFactory.uei(InstanceHolder418.vvh()));
+                    ShowDialog(new InformationDialogViewModel(InstanceHolder418.vvh()));
                     return false;
                 }
             }
@@ -251,14 +251,14 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
         bool blocked = (int)InstanceHolder419.vvj(InjectorAccessor.uae(CurrentInjector)) != 0;
         if (blocked)
         {
-            DialogPresenter.uek(this, DialogFactory.uei(InstanceHolder420.vvl()));
+            ShowDialog(new InformationDialogViewModel(InstanceHolder420.vvl()));
             result = 0;
             return result;
         }
 
         InputDialogViewModel dialog = InstanceHolder421.vvn();
         InstanceHolder423.vvr(dialog, InstanceHolder422.vvp());
-        DialogPresenter.uek(this, dialog);
+        ShowDialog(dialog);
 
         int value;
         try
@@ -268,9 +268,9 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
         }
         catch (Exception)
         {
-            errorDialog = DialogFactory2.ues();
-            DialogContentSetter.uew(errorDialog, InstanceHolder424.vvt());
-            DialogPresenter.uek(this, errorDialog);
+            errorDialog = new InformationDialogViewModel();
+            errorDialog.Message = (InstanceHolder424.vvt());
+            ShowDialog(errorDialog);
             result = 0;
             return result;
         }

@@ -15,7 +15,7 @@ namespace Cascade.ViewModel
       this.cancellationSource = new CancellationTokenSource();
       // Temperature checks return before diagnostics are stopped, so running diagnostics carry on
       // through this step.
-      if (this.TestPlan.CurrentStep is CrTestPlanStepTemperatureCheck)
+      if (this.crTester.CurrentStep is CrTestPlanStepTemperatureCheck)
       {
         this.crTester.HandleFlowRatesChangeLocally = true;
         await this.ConfigureTestplanStepDependency();
@@ -25,18 +25,18 @@ namespace Cascade.ViewModel
         await this.StopDiagnosticsAsync();
       // Bosch ISA and both Valderia measurement steps turn off local flow-rate handling; every other
       // step turns it on.
-      if (this.TestPlan.CurrentStep is CrTestPlanStepBoschISA)
+      if (this.crTester.CurrentStep is CrTestPlanStepBoschISA)
       {
         this.crTester.HandleFlowRatesChangeLocally = false;
         await this.ConfigureTestplanStepDependency();
       }
-      else if (this.TestPlan.CurrentStep is Cascade.Model.Testplans.Valderia.CrTestPlanStepValderiaMeasureWidth)
+      else if (this.crTester.CurrentStep is Cascade.Model.Testplans.Valderia.CrTestPlanStepValderiaMeasureWidth)
       {
         this.UseValderiaWidthOffsets = false;
         this.crTester.HandleFlowRatesChangeLocally = false;
         await this.ConfigureTestplanStepDependency();
       }
-      else if (this.TestPlan.CurrentStep is Cascade.Model.Testplans.Valderia.CrTestPlanStepValderiaMeasureMDP)
+      else if (this.crTester.CurrentStep is Cascade.Model.Testplans.Valderia.CrTestPlanStepValderiaMeasureMDP)
       {
         this.UseValderiaWidthOffsets = false;
         this.crTester.HandleFlowRatesChangeLocally = false;

@@ -114,7 +114,7 @@ namespace Cascade.ViewModel
 
             // Only steps with graph output enabled are considered; an empty selection returns an
             // empty list rather than null.
-            var filteredGraphSteps = from steps in this.CurrentTestplan.OfType<TestPlanStepViewModel>() where steps.GraphSettings.GraphEnabled select steps;
+            var filteredGraphSteps = from steps in this.TestPlanItems.OfType<TestPlanStepViewModel>() where steps.GraphSettings.GraphEnabled select steps;
             if (filteredGraphSteps.Count() < 1)
             {
                 return result;
@@ -133,7 +133,7 @@ namespace Cascade.ViewModel
                 stepGraph.ResultTraces = new List<ResultTrace>();
                 stepGraph.GlobalTraceColor = "#FFA0A0A0";
                 var matchingSteps = from m in filteredGraphSteps where m.StepId == stepId select m;
-                var matchingResultSteps = from m in this.CurrentTestplan.OfType<TestPlanStepResultViewModel>() where m.StepId == stepId select m;
+                var matchingResultSteps = from m in this.TestPlanItems.OfType<TestPlanStepResultViewModel>() where m.StepId == stepId select m;
 
                 // Border points are added in ascending TimeDeltaMs order so the limit lines run
                 // left to right.

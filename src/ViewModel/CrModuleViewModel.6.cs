@@ -24,7 +24,7 @@ namespace Cascade.ViewModel
             {
                 // Only items of type TestPlanStepViewModel are counted; other plan items are
                 // skipped. With no plan items loaded, the count is 0.
-                return (PlanItemsProvider.uce(this) != null) ? PlanItemsProvider.uce(this).OfType<TestPlanStepViewModel>().Count() : 0;
+                return (TestPlanItems != null) ? TestPlanItems.OfType<TestPlanStepViewModel>().Count() : 0;
             }
         }
 
@@ -34,8 +34,8 @@ namespace Cascade.ViewModel
             {
                 int current_step_number = 0;
 
-                if (PlanItemsProvider.uce(this) != null)
-                    current_step_number = StepCounter.wpd(PlanItemsProvider.uce(this).OfType<TestPlanStepViewModel>().ToList(), new Predicate<TestPlanStepViewModel>(IsCurrentStep)) + 1;
+                if (TestPlanItems != null)
+                    current_step_number = TestPlanItems.OfType<TestPlanStepViewModel>().ToList().FindIndex(new Predicate<TestPlanStepViewModel>(IsCurrentStep)) + 1;
 
                 return current_step_number;
             }
@@ -94,9 +94,9 @@ namespace Cascade.ViewModel
 
         private void ShowInformationDialog(object sender, EventArgs e)
         {
-            InformationDialogViewModel infoDialog = DialogFactory.uei(StringTable.rnf(51081));
+            InformationDialogViewModel infoDialog = new InformationDialogViewModel(StringTable.rnf(51081));
 
-            DialogPresenter.uek(this, infoDialog);
+            ShowDialog(infoDialog);
 
             infoDialog.ShowModal = true;
         }
@@ -111,15 +111,15 @@ namespace Cascade.ViewModel
             // check. The offset comes from embedded data, not from the device.
             if (InstanceHolder157.vbf(deviceTime, TimeAdjuster.wox(ref now, EmbeddedData.GetDouble(17))))
             {
-                InformationDialogViewModel atmDialog = DialogFactory2.ues();
+                InformationDialogViewModel atmDialog = new InformationDialogViewModel();
 
                 InstanceHolder328.voj(this, this);
 
                 DebugLogWriter.ubu(debuglogger, StringTable.rnf(51012));
 
-                DialogContentSetter.uew(atmDialog, StringTable.rnf(51374));
+                atmDialog.Message = (StringTable.rnf(51374));
 
-                DialogPresenter.uek(this, atmDialog);
+                ShowDialog(atmDialog);
 
                 atmDialog.ShowModal = true;
             }

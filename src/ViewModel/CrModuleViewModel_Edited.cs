@@ -12,7 +12,7 @@ namespace Cascade.ViewModel
     {
         private void AttachInjector(object sender, EventArgs e)
         {
-            SetInjector(CurrentInjector, CurrentStep.CrTestPlanStep);
+            ApplyAdjustments(CurrentInjector, CurrentTestPlanItem.TestPlanStep);
         }
 
         private void UpdateInjectorState(object a)
@@ -66,19 +66,19 @@ namespace Cascade.ViewModel
             result.Step = controller;
 
             var testPlanStepMeasure = controller.CrTestPlanStep as CrTestPlanStepMeasure;
-            if (testPlanStepMeasure.CrTestPlanStepResults == null)
-                testPlanStepMeasure.CrTestPlanStepResults = new ResultsList();
+            if (testPlanStepMeasure.Results == null)
+                testPlanStepMeasure.Results = new ResultsList();
 
             var simpleResult = result.GetTestPlanStepResult();
 
-            testPlanStepMeasure.CrTestPlanStepResults.Add(simpleResult);
+            testPlanStepMeasure.Results.Add(simpleResult);
             // The view model keeps the Id of the stored result so SelectStepMeasure can find and
             // remove the matching entry from the step's result list later.
             result.ResultId = simpleResult.Id;
             result.Title = string.Concat(StringTable.Get(13393), simpleResult.Id.ToString());
 
             var predicate = new Func<TestPlanItemViewModel, bool>(i => (i as TestPlanStepResultViewModel)?.Step == controller);
-            var measuredPlanItems = TestPlanViewModel.TestPlanItems.Where(predicate).ToList();
+            var measuredPlanItems = TestPlanItems.Where(predicate).ToList();
 
             int index;
 
@@ -86,9 +86,9 @@ namespace Cascade.ViewModel
             // step itself if it has none, so results stay grouped in insertion order under their
             // step.
             if (measuredPlanItems.Any())
-                index = TestPlanViewModel.TestPlanItems.IndexOf( measuredPlanItems.Last() ) + 1;
+                index = TestPlanItems.IndexOf( measuredPlanItems.Last() ) + 1;
             else
-                index = TestPlanViewModel.TestPlanItems.IndexOf(controller) + 1;
+                index = TestPlanItems.IndexOf(controller) + 1;
 
             // The result is stamped with the overflow temperature as it stands when the result is
             // saved, not when it was measured.
@@ -96,7 +96,7 @@ namespace Cascade.ViewModel
 
             // The list change goes through the UI dispatcher because the item list is bound to the
             // view.
-            uiDispatcher.Invoke(new Action(() => this.TestPlanViewModel.AddToListwithExtend(index, result)));
+            uiDispatcher.Invoke(new Action(() => this.TestPlanItems.Insert(index, result)));
             UpdateGraph(null, null);
         }
 
@@ -110,21 +110,21 @@ namespace Cascade.ViewModel
             // Selection moves to the item above the removed one. The result always sits below its
             // step, so this normally lands on a sibling result or on the step. A result at index 0
             // keeps index 0 and stays selected before it is removed.
-            var index = this.TestPlanViewModel.TestPlanItems.IndexOf(simpleResult);
+            var index = this.TestPlanItems.IndexOf(simpleResult);
             if(index > 0) index -= 1;
 
-            SelectedItem = this.TestPlanViewModel.TestPlanItems[index];
+            SelectedItem = this.TestPlanItems[index];
 
-            this.TestPlanViewModel.TestPlanItems.Remove(simpleResult);
+            this.TestPlanItems.Remove(simpleResult);
 
             var testPlanStepMeasure = simpleResult.Step.CrTestPlanStep as CrTestPlanStepMeasure;
 
             // The result is removed from both the displayed item list and the step's stored result
             // list, matched by ResultId.
             var measureResult =
-                testPlanStepMeasure.CrTestPlanStepResults.Find(i => i.Id == simpleResult.ResultId);
+                testPlanStepMeasure.Results.Find(i => i.Id == simpleResult.ResultId);
 
-            (simpleResult.Step.CrTestPlanStep as CrTestPlanStepMeasure).CrTestPlanStepResults.Remove(measureResult);
+            (simpleResult.Step.CrTestPlanStep as CrTestPlanStepMeasure).Results.Remove(measureResult);
         }
 
         private void ExportResults(object a)
@@ -149,7 +149,7 @@ namespace Cascade.ViewModel
             // extension. Other paths are exported even if no results exist.
             var isTableFile = filePath.EndsWith(StringTable.Get(13963));
 
-            if (isTableFile && !TestPlanViewModel.TestPlanItems.Any(i => i is TestPlanStepResultViewModel))
+            if (isTableFile && !TestPlanItems.Any(i => i is TestPlanStepResultViewModel))
             {
                 str = Properties.Resources.SaveDiaLogCanNotExcute;
                 var informationDialog = new InformationDialogViewModel();
