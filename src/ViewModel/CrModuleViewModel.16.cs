@@ -423,7 +423,7 @@ namespace Cascade.ViewModel
             if (!(sender is TestPlanStepViewModel tpsvm)) return;
             // A missing user correction is created here, before the dialog opens, so the dialog
             // always edits a non-null correction on the step's test.
-            if (tpsvm.Test.UserCorrection == null) tpsvm.Test.UserCorrection = new Correction();
+            if (tpsvm.TestPlanStep.UserCorrection == null) tpsvm.TestPlanStep.UserCorrection = new Correction();
             var checkCorrectionsDVM = new CorrectionDialogViewModel();
             // Only IDs 157, 158 and 160 fill in the x1 fields, and only 159 fills in the Fwx
             // fields. Any other ID leaves both sets at their defaults. The target, degassed flag
@@ -433,17 +433,17 @@ namespace Cascade.ViewModel
                 case 157:
                 case 158:
                     checkCorrectionsDVM.x1TipText = AATranslation.CorrectionsX1TipText;
-                    checkCorrectionsDVM.x1Target = tpsvm.Test.ID;
+                    checkCorrectionsDVM.x1Target = tpsvm.TestPlanStep.ID;
                     checkCorrectionsDVM.x1CorrectionType = tpsvm.CorrectionType;
                     checkCorrectionsDVM.x1ActionFlush = CurrentInjector.ActionFlush;
                     break;
                 case 159:
                     checkCorrectionsDVM.FwxTipText = AATranslation.CorrectionsFwxTipText;
-                    checkCorrectionsDVM.FwxTarget = tpsvm.Test.ID;
+                    checkCorrectionsDVM.FwxTarget = tpsvm.TestPlanStep.ID;
                     break;
                 case 160:
                     checkCorrectionsDVM.x1TipText = AATranslation.CorrectionsX1TipText;
-                    checkCorrectionsDVM.x1Target = tpsvm.Test.ID;
+                    checkCorrectionsDVM.x1Target = tpsvm.TestPlanStep.ID;
                     checkCorrectionsDVM.x1CorrectionType = tpsvm.CorrectionType;
                     checkCorrectionsDVM.x1ActionFlush = CurrentInjector.ActionFlush;
                     break;
@@ -451,7 +451,7 @@ namespace Cascade.ViewModel
             // This reads CurrentInjector.Correction, so the current injector must already carry a
             // correction object.
             checkCorrectionsDVM.Degassed = CurrentInjector.Correction.Degassed;
-            checkCorrectionsDVM.CorrectionsTarget = tpsvm.Test;
+            checkCorrectionsDVM.CorrectionsTarget = tpsvm.TestPlanStep;
             ShowDialog(checkCorrectionsDVM);
         }
 

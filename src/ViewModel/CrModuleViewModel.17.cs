@@ -33,7 +33,7 @@ namespace Cascade.ViewModel
             get => pumpOn;
             set
             {
-               _ = crTester.SetHPPumpState(value, Settings);
+               _ = crTester.SetHPPumpState(value, testConfig);
                 pumpOn = value;
             }
         }

@@ -53,7 +53,7 @@ namespace Cascade.ViewModel
         {
             // Polling stops before the settings write so no tick runs during or after saving.
             pollingTimer.Stop();
-            await crTester.SetTestDataAsync(ModuleConfiguration, propertyInfos, true);
+            await crTester.SetTestDataAsync(testConfig, propertyInfos, true);
             // Cleared only after the awaited write, since that write receives this collection.
             propertyInfos.Clear();
         }

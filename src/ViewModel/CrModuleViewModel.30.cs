@@ -43,7 +43,7 @@ namespace Cascade.ViewModel
             Settings.Apply(CurrentStep.Conditions);
             mdpTester.Start(Settings.TesterName, cancellationSource.Token);
 
-            await crTester.ApplySettingsAsync(Settings, false);
+            await crTester.SetTestDataAsync(testConfig, false);
         }
 
         private async Task StartInjectorData()
@@ -61,7 +61,7 @@ namespace Cascade.ViewModel
 
             // The settings are sent to the tester before the run starts here, unlike the MDP path,
             // which starts first and sends afterwards.
-            await crTester.ApplySettingsAsync(Settings, false);
+            await crTester.SetTestDataAsync(testConfig, false);
 
             injectorData.Start(Settings.TesterName, CurrentStep.Value, cancellationSource.Token);
         }
@@ -96,7 +96,7 @@ namespace Cascade.ViewModel
 
             // The settings are sent before the timer starts, so the first refresh comes after the
             // tester has them.
-            await crTester.ApplySettingsAsync(Settings, false);
+            await crTester.SetTestDataAsync(testConfig, false);
 
             updateTimer.Start();
         }

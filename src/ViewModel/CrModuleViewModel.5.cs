@@ -108,19 +108,19 @@ namespace Cascade.ViewModel
             DebugLogger.Logger = debuglogger;
             // Called once by hand so the current test plan items are handled before the handler is
             // attached for later changes.
-            OnTestPlanItemsChanged(TestModuleModel.TestPlan, null);
-            TestModuleModel.TestPlan.CollectionChanged += OnTestPlanItemsChanged;
+            OnTestPlanItemsChanged(TestPlanItems, null);
+            TestPlanItems.CollectionChanged += OnTestPlanItemsChanged;
             ProgressViewModel = new CrProgressViewModel(this);
 
             lastUpdate = DateTime.Now;
             Product = GetProduct;
             Product.ProductSaved += ShowInformationDialog;
             Product.TreeChanged += ShowInformationDialog2;
-            Product.StatusChanged += RefreshSystemStatus;
+            Product.ProductStatusChanged += RefreshSystemStatus;
             communicator = DeviceCommunicatorFactory.MakeCommunicatorForProduct(Product);
             communicator.comms_established += On_comms_established;
             communicator.comms_lost += On_comms_lost;
-            communicator.CommandFailed += HandleAsync;
+            communicator.CommandFailed += OnCommunicationErrorCodeEventArgsReceived;
             crTester = CrTesterFactory.MakeCrTester(communicator);
             crTester.dbg = debuglogger;
             crTester.TestDone += HandleEmptyEvent;
@@ -131,7 +131,7 @@ namespace Cascade.ViewModel
             CommandLibrary = engineersCommandLibrary;
             TestCommandLibrary = testCommandLibrary;
             
-            Settings = new SettingsViewModel(this);
+            Settings = new SettingsViewModel();
 
 
             List<SoftwareSetting> SoftwareSettings = settingsStore.StoredSettings;
@@ -141,7 +141,7 @@ namespace Cascade.ViewModel
             SoftwareSetting MinimumEventCycleTime = SoftwareSettings.Find(s =>
                 s.Name == "Minimum Event Cycle Time"
             );
-            MinimumEventCycleTime.ValueChanged += OnCrStatusAsync;
+            MinimumEventCycleTime.ValueChanged += OnCrStatusReceived;
 
             SoftwareSetting framerate = SoftwareSettings.Find(s => s.Name == "Adjustments Loop Frame Rate");
             framerate.ValueChanged += ApplyStoredAdjustments;
@@ -166,7 +166,7 @@ namespace Cascade.ViewModel
             Coder.SetEnabledCodingTypes(LicenseManagerViewModel);
             LicenseManagerViewModel.LicensesUpdated += (s, e) => Coder.SetEnabledCodingTypes(LicenseManagerViewModel);
             
-            testConfig = new CrTestConfiguration(this);
+            testConfig = new CrTestConfiguration();
 
             cur = new PhysicalCurve(this);
 

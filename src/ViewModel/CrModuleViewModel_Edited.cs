@@ -63,7 +63,7 @@ namespace Cascade.ViewModel
             var isCrTestResult = controller.StepType == TestPlanStepType.Measure;
             if (!isCrTestResult) return;
 
-            result.Step = controller;
+            result.TestPlanStep = controller;
 
             var testPlanStepMeasure = controller.CrTestPlanStep as CrTestPlanStepMeasure;
             if (testPlanStepMeasure.Results == null)
@@ -77,7 +77,7 @@ namespace Cascade.ViewModel
             result.ResultId = simpleResult.Id;
             result.Title = string.Concat(StringTable.Get(13393), simpleResult.Id.ToString());
 
-            var predicate = new Func<TestPlanItemViewModel, bool>(i => (i as TestPlanStepResultViewModel)?.Step == controller);
+            var predicate = new Func<TestPlanItemViewModel, bool>(i => (i as TestPlanStepResultViewModel)?.TestPlanStep == controller);
             var measuredPlanItems = TestPlanItems.Where(predicate).ToList();
 
             int index;
@@ -117,14 +117,14 @@ namespace Cascade.ViewModel
 
             this.TestPlanItems.Remove(simpleResult);
 
-            var testPlanStepMeasure = simpleResult.Step.CrTestPlanStep as CrTestPlanStepMeasure;
+            var testPlanStepMeasure = simpleResult.TestPlanStep.TestPlanStep as CrTestPlanStepMeasure;
 
             // The result is removed from both the displayed item list and the step's stored result
             // list, matched by ResultId.
             var measureResult =
                 testPlanStepMeasure.Results.Find(i => i.Id == simpleResult.ResultId);
 
-            (simpleResult.Step.CrTestPlanStep as CrTestPlanStepMeasure).Results.Remove(measureResult);
+            (simpleResult.TestPlanStep.TestPlanStep as CrTestPlanStepMeasure).Results.Remove(measureResult);
         }
 
         private void ExportResults(object a)
