@@ -73,6 +73,17 @@ namespace Cascade.ViewModel
 
         #region MemberFunctions
         /// <summary>
+        /// The derivatives follow the source pulse: they are recomputed each time it is updated.
+        /// </summary>
+        public PulseDerivativeGraph(PulseGraph source)
+        {
+            SourcePulseGraph = source;
+            polledFirstDerivativePointCurve = new List<Point>();
+            polledSecondDerivativePointCurve = new List<Point>();
+            source.SourcePulseUpdated += CollectionChangedHandler;
+        }
+
+        /// <summary>
         /// A function to respond to a collection change event.
         /// </summary>
         /// <param name="sender">An object representing the invoker of the event.</param>

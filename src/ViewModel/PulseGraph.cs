@@ -44,6 +44,11 @@ namespace Cascade.ViewModel
 
         public event EventHandler SourcePulseUpdated;
 
+        private PulseDerivativeGraph derivativeGraph;
+
+        /// <summary>The derivative graph computed from this pulse, made on first use.</summary>
+        public PulseDerivativeGraph DerivativeGraph => derivativeGraph ??= new PulseDerivativeGraph(this);
+
         /// <summary>
         /// The coil 0 (pulse) curve is drawn in the graph's colour, the other coils in LocalColour.
         /// </summary>
