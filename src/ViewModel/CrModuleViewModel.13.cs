@@ -40,9 +40,9 @@ namespace Cascade.ViewModel
                         // A parsed version goes into a local that is not kept, so only a parse
                         // failure has any visible effect, a log line.
                         if (!Int32.TryParse(info.Result, out versionValue))
-                            CascadeLog.LogMessage("Warning! Couldn't parse FirmwareVersion = \"" + info.Result + "\"");
+                            debuglogger.LogMessage("Warning! Couldn't parse FirmwareVersion = \"" + info.Result + "\"");
                     }
-                    else CascadeLog.LogMessage("Warning! Couldn't get FirmwareVersion");
+                    else debuglogger.LogMessage("Warning! Couldn't get FirmwareVersion");
 
                     // Adjustments are read even when the version query failed or did not parse.
                     await Get_Adjustment();
@@ -54,12 +54,12 @@ namespace Cascade.ViewModel
         private void ShowPulse()
         {
             // The default profile is assigned before the early return, so CrUISModuleViewModel
-            // instances also end up with a non-null currentTest.
-            if (currentTest == null)
-                currentTest = new CrPulseProfileBoschSolenoid();
+            // instances also end up with a non-null CurrentPulseProfile.
+            if (CurrentPulseProfile == null)
+                CurrentPulseProfile = new CrPulseProfileBoschSolenoid();
             if (this is CrUISModuleViewModel)
                 return;
-            PulseSimpleGraphDialogViewModel pulseVm = new PulseSimpleGraphDialogViewModel(communicator, currentTest, crTester);
+            PulseSimpleGraphDialogViewModel pulseVm = new PulseSimpleGraphDialogViewModel(communicator, CurrentPulseProfile, crTester);
             // Non-modal, so the graph stays open alongside the module view.
             pulseVm.ShowModal = false;
             DialogCloseNotifierViewModel.Show(this, pulseVm);

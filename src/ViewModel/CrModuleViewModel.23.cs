@@ -122,7 +122,7 @@ namespace Cascade.ViewModel
                 selectedPlanStep = value;
                 // All items are deselected before the new one is marked, so only one step shows as
                 // selected.
-                using (IEnumerator<TestPlanStepViewModel> enumerator = ((IEnumerable)Items).OfType<TestPlanStepViewModel>().GetEnumerator())
+                using (IEnumerator<TestPlanStepViewModel> enumerator = ((IEnumerable)TestPlanItems).OfType<TestPlanStepViewModel>().GetEnumerator())
                 {
                     while (enumerator.MoveNext())
                     {
@@ -141,13 +141,13 @@ namespace Cascade.ViewModel
                 }
                 // A null candidate never clears a profile that is already set. The profile is
                 // replaced only when none is set yet or the candidate differs.
-                if (GetPulseProfile() == null)
+                if (CurrentPulseProfile == null)
                 {
-                    SetPulseProfile(crPulseProfile);
+                    CurrentPulseProfile = crPulseProfile;
                 }
-                else if (crPulseProfile != null && GetPulseProfile() != crPulseProfile)
+                else if (crPulseProfile != null && CurrentPulseProfile != crPulseProfile)
                 {
-                    SetPulseProfile(crPulseProfile);
+                    CurrentPulseProfile = crPulseProfile;
                 }
                 RefreshSteps();
                 OnPropertyChanged(StringTable.GetString(24200));

@@ -68,18 +68,18 @@ namespace Cascade.ViewModel
         /// </summary>
         private async void On_comms_lost(Object sender, System.EventArgs e)
         {
-            if (tim == null)
+            if (DPPConnectionWatchdog == null)
             {
                 // Created once on first loss and reused, so the Tick handler is attached only
                 // once.
-                tim = new DispatcherTimer();
-                tim.Interval = new TimeSpan(0, 0, 3);
-                tim.Tick += On_comms_lost;
+                DPPConnectionWatchdog = new DispatcherTimer();
+                DPPConnectionWatchdog.Interval = new TimeSpan(0, 0, 3);
+                DPPConnectionWatchdog.Tick += On_comms_lost;
             }
 
             // Stopping first means a tick cannot fire again while the asynchronous stop below is
             // still running.
-            tim.Stop();
+            DPPConnectionWatchdog.Stop();
 
             debuglogger.log("On_comms_lost");
 
@@ -94,7 +94,7 @@ namespace Cascade.ViewModel
 
                     if (stopsuccess == false)
                     {
-                        tim.Start();
+                        DPPConnectionWatchdog.Start();
                     }
                 }
             }

@@ -14,9 +14,9 @@ namespace Cascade.ViewModel
         {
             // With no profile chosen the check falls back to a Bosch solenoid profile, which also
             // sets the drive type the channels must match.
-            if (this.PulseProfile == null)
+            if (this.CurrentPulseProfile == null)
             {
-                this.PulseProfile = new CrPulseProfileBoschSolenoid();
+                this.CurrentPulseProfile = new CrPulseProfileBoschSolenoid();
             }
 
             // At least one channel must be active, otherwise the run is refused with a dialog and
@@ -35,7 +35,7 @@ namespace Cascade.ViewModel
             {
                 // Drive type 2 is taken as piezo and 1 as solenoid, so one mounted channel of the
                 // profile's kind is enough to start; the match does not check IsActive.
-                if ((int)injector.DriveType == (this.PulseProfile.IsPiezo ? 2 : 1))
+                if ((int)injector.DriveType == (this.CurrentPulseProfile.IsPiezo ? 2 : 1))
                 {
                     injectorFound = true;
                 }
@@ -44,7 +44,7 @@ namespace Cascade.ViewModel
             if (injectorFound == false)
             {
                 InformationDialogViewModel dialogVm = new InformationDialogViewModel();
-                dialogVm.Message = StringTable.Get(42475) + (this.PulseProfile.IsPiezo ? StringTable.Get(43658) : StringTable.Get(42453)) + StringTable.Get(43763);
+                dialogVm.Message = StringTable.Get(42475) + (this.CurrentPulseProfile.IsPiezo ? StringTable.Get(43658) : StringTable.Get(42453)) + StringTable.Get(43763);
                 this.LoadDialog(dialogVm);
                 return;
             }

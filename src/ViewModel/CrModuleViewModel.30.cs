@@ -69,11 +69,11 @@ namespace Cascade.ViewModel
         private async Task InitializeTest()
         {
             // The timer is created once; later calls only restart it.
-            if (updateTimer == null)
+            if (timer == null)
             {
-                updateTimer = new DispatcherTimer(DispatcherPriority.Background, Application.Current.Dispatcher);
-                updateTimer.Tick += OnCrTesterUpdated;
-                updateTimer.Interval = new TimeSpan(0, 0, EmbeddedData.GetInt(23));
+                timer = new DispatcherTimer(DispatcherPriority.Background, Application.Current.Dispatcher);
+                timer.Tick += OnCrTesterUpdated;
+                timer.Interval = new TimeSpan(0, 0, EmbeddedData.GetInt(23));
             }
 
             IsTestRunning = false;
@@ -81,7 +81,7 @@ namespace Cascade.ViewModel
             isaClasses = new List<BoschISAClass>();
             // The pulse profile must be a CrPulseProfileBoschPiezo here; any other type makes the
             // cast yield null and the next line throws.
-            var isaDefinitions = (PulseProfile as CrPulseProfileBoschPiezo).ISADefinitions;
+            var isaDefinitions = (CurrentPulseProfile as CrPulseProfileBoschPiezo).ISADefinitions;
             // Only definitions with UChar above zero become classes, ordered from highest UChar to
             // lowest; with none above zero the list stays empty.
             isaClasses.AddRange(isaDefinitions.FindAll(x => x.UChar > 0).OrderBy(x => x.UChar).Reverse().ToList());
@@ -98,7 +98,7 @@ namespace Cascade.ViewModel
             // tester has them.
             await crTester.SetTestDataAsync(testConfig, false);
 
-            updateTimer.Start();
+            timer.Start();
         }
 
         private async Task ReleaseTest()

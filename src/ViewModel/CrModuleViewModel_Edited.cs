@@ -36,7 +36,7 @@ namespace Cascade.ViewModel
 
             var result = this.resultAddingViewModel.GetResult();
             this.SaveStepResult(controller, result);
-            SelectedItem = result;
+            SelectedTestPlanItem = result;
         }
 
 
@@ -113,7 +113,7 @@ namespace Cascade.ViewModel
             var index = this.TestPlanItems.IndexOf(simpleResult);
             if(index > 0) index -= 1;
 
-            SelectedItem = this.TestPlanItems[index];
+            SelectedTestPlanItem = this.TestPlanItems[index];
 
             this.TestPlanItems.Remove(simpleResult);
 
