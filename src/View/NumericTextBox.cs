@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
@@ -162,6 +163,12 @@ namespace Cascade.View
         {
             if (IsReadOnly) return;
             SetIncreaseReadOnly(false);
+        }
+
+        private void ReceivePreviewTextInput(object a, TextCompositionEventArgs b)
+        {
+            // Typed text that can be no part of a number (digits, sign, separator, exponent) is not taken.
+            b.Handled = IsReadOnly || !b.Text.All(c => char.IsDigit(c) || "+-.,eE".IndexOf(c) >= 0);
         }
 
         private void ReceivePreviewKeyDown(object a, KeyEventArgs b)
