@@ -88,7 +88,7 @@ namespace Cascade.ViewModel
             CrTesterLimitSetter.Set(this, CrTesterLimitReader.Read(crTester));
             // Command states are refreshed through the UI dispatcher because this status handler
             // may run off the UI thread.
-            DispatcherService.Invoke(uiDispatcher, new Action(UpdateCommandStates));
+            uiDispatcher.Invoke(new Action(UpdateCommandStates));
             PropertyNotifier.Notify(this, StringTable.Get(6158));
             CrTesterPowerSetter.Set(this, CrTesterPowerReader.Read(crTester));
             CrTesterCalibrationSetter.Set(this, CrTesterCalibrationReader.Read(crTester));

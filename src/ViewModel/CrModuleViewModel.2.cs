@@ -70,9 +70,9 @@ namespace Cascade.ViewModel
             // Unknown enum values fall to default and do nothing.
             switch ((CrModuleMenuItems)sender)
             {
-                case CrModuleMenuItems.Tasks: uiDispatcher.BeginInvoke(new Action(this.ShowTaskList), DispatcherPriority.Default); break;
-                case CrModuleMenuItems.Response: uiDispatcher.BeginInvoke(new Action(this.ShowResponse), DispatcherPriority.Default); break;
-                case CrModuleMenuItems.Options: uiDispatcher.BeginInvoke(new Action(this.OpenOptionsWindow), DispatcherPriority.Default); break;
+                case CrModuleMenuItems.Tasks: uiDispatcher.BeginInvoke(new Action(this.ShowTaskList), DispatcherPriority.Normal); break;
+                case CrModuleMenuItems.Response: uiDispatcher.BeginInvoke(new Action(this.ShowResponse), DispatcherPriority.Normal); break;
+                case CrModuleMenuItems.Options: uiDispatcher.BeginInvoke(new Action(this.OpenOptionsWindow), DispatcherPriority.Normal); break;
                 // This runs directly, not through the dispatcher, and the awaited result is not
                 // used.
                 case CrModuleMenuItems.Generatec3iresults: this.Generatec3iresults(); break;

@@ -54,38 +54,31 @@ namespace Cascade.ViewModel
         {
             // Stop stays enabled while IsStopped is null or false, so an unknown tester state
             // still allows stopping; it is disabled during an analysis.
-            this.StopCommand
-                .SetCanExecute(this.crTester.IsStopped != true && this.IsAnalyzeRunning == false);
+            this.StopTestCommand.IsEnabled = (this.crTester.IsStopped != true && this.IsAnalyzeRunning == false);
             // Full QS, analysis and power-on are offered only for a Bridelix rail profile and never
             // while a sensor measurement or an analysis runs.
-            this.StartFullQsCommand
-                .SetCanExecute(!this.crTester.ThermoController.StableMeasurementIsRunning
+            this.StartFullQsCommand.IsEnabled = (!this.crTester.ThermoController.StableMeasurementIsRunning
                 && this.IsAnalyzeRunning == false
                 && CrHardware.Default.CrProfile.Type == CrType.Bridelix);
-            this.AnalyzeInjectorCommand
-                .SetCanExecute(!this.crTester.ThermoController.StableMeasurementIsRunning
+            this.AnalyzeInjectorCommand.IsEnabled = (!this.crTester.ThermoController.StableMeasurementIsRunning
                 && CrHardware.Default.CrProfile.Type == CrType.Bridelix
                 && isRunning == false
                 && IsAnalyzeRunning == false);
-            this.PowerOnAndStart
-                .SetCanExecute(!this.crTester.ThermoController.StableMeasurementIsRunning
+            this.PowerOnAndStart.IsEnabled = (!this.crTester.ThermoController.StableMeasurementIsRunning
                 && CrHardware.Default.CrProfile.Type == CrType.Bridelix
                 && isRunning == false
                 && IsAnalyzeRunning == false);
             // Cancel is the reverse of the analysis guards, so exactly one of analyze and cancel
             // is usable when the other conditions hold.
-            this.AnalyzeInjectorCancelCommand
-                .SetCanExecute(IsAnalyzeRunning == true);
+            this.AnalyzeInjectorCancelCommand.IsEnabled = (IsAnalyzeRunning == true);
         }
         private void ApplyInput(object type) => AnalyzeInector(type);
         private void InitializeCommands()
         {
             // IndexOf returns -1 when no step is selected and 0 for the first step, so the command
             // needs a selected step after the first.
-            this.InjectorCommand
-                .SetCanExecute(this.TestPlanItems.OfType<TestPlanStepViewModel>().ToList().IndexOf(this.CurrentTestPlanItem) > 0);
-            this.ResetCommand
-                .SetCanExecute(this.CurrentTestPlanItem != null);
+            this.InjectorCommand.IsEnabled = (this.TestPlanItems.OfType<TestPlanStepViewModel>().ToList().IndexOf(this.CurrentTestPlanItem) > 0);
+            this.ResetCommand.IsEnabled = (this.CurrentTestPlanItem != null);
         }
         #endregion
     }
