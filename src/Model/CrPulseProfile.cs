@@ -32,7 +32,7 @@ namespace Cascade.Model
     [XmlInclude(typeof(CrPulseProfileVDOChargePiezo))]
     [XmlInclude(typeof(CrPulseProfileUser))]
     [XmlInclude(typeof(CrPulseProfileUserUIS))]
-    // [XmlInclude(typeof(PrPulseProfileUser))] (its class is not in the build yet)
+    [XmlInclude(typeof(PrPulseProfileUser))]
     [XmlInclude(typeof(CrPulseProfileFenberenSolenoid))]
     // [XmlInclude(typeof(PrPulseProfilePetrol))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrPulseProfilePetrol6bar))] (its class is not in the build yet)

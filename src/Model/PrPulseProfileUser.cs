@@ -7,19 +7,21 @@ namespace Cascade.Model
 {
     public class PrPulseProfileUser : CrPulseProfileUser
     {
-        public const string PulseProfilesTableName = "user_pulse_profiles";
+        public new const string PulseProfilesTableName = "user_pulse_profiles";
+        public const string NamePropertyName = "name";
+        public const string UClosePropertyName = "u_close";
         public override async Task LoadPulseProfileData()
         {
             // The query matches on the profile ID, so at most one row is expected. If several rows
             // match, the last one read wins.
-            var model = await DeviceSQLCommand.DoCommand(DB_FILE, $@"SELECT * FROM {PulseProfilesTableName} WHERE {IdPropertyName}=" + ID);
+            var model = await GetSQLSelectResult($@"SELECT * FROM {PulseProfilesTableName} WHERE {PrimaryKeyColumnName}=" + Id);
             // When no row matches, every property keeps its current value, including the type set
             // by the constructor.
             foreach (DataRow row in model.Rows)
             {
                 // The stored integer is cast straight to the enum, so a number with no matching
                 // member is still accepted as it is.
-                ProfileType = (CrPulseProfileType)Convert.ToInt32(row["pulse_profile_type"]);
+                PulseProfileType = (CrPulseProfileType)Convert.ToInt32(row["pulse_profile_type"]);
                 Name = Convert.ToString(row[NamePropertyName]);
                 UClose = Convert.ToDouble(row[UClosePropertyName]);
                 second_low_voltage = Convert.ToDouble(row["second_low_voltage"]);
@@ -37,7 +39,7 @@ namespace Cascade.Model
         /// </summary>
         public PrPulseProfileUser()
         {
-            ProfileType = CrPulseProfileType.User_HighCurrent;
+            PulseProfileType = CrPulseProfileType.PULSE_TYPE_PETROL;
         }
 
         /// <summary>

@@ -23,7 +23,7 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrInjectorSiemens))]
     [XmlInclude(typeof(CrInjectorUser))]
     [XmlInclude(typeof(CrInjectorUserUIS))]
-    // [XmlInclude(typeof(PrInjectorUser))] (its class is not in the build yet)
+    [XmlInclude(typeof(PrInjectorUser))]
     [XmlInclude(typeof(CrInjectorFenberen))]
     // [XmlInclude(typeof(CrInjectorBoschUIS))] (its class is not in the build yet)
     [XmlInclude(typeof(CrInjectorBridelixUIS))]

@@ -27,18 +27,18 @@ namespace Cascade.Model.Testplans
             List<CrPulseProfile> output = new List<CrPulseProfile>();
             // The table name ends with this injector's Id, so each injector reads its own profile
             // table; an Id of 7 reads tblPulseProfiles7.
-            DataTable dataTable = await this.GetDataTableAsync("SELECT * FROM tblPulseProfiles" + this.Id);
+            DataTable dataTable = await this.GetSQLSelectResult("SELECT * FROM tblPulseProfiles" + this.Id);
             foreach (DataRow dr in dataTable.Rows)
             {
                 PrPulseProfileUser base2 = new PrPulseProfileUser
                 {
                     Id = Convert.ToInt32(dr["Id"]),
-                    ProfileType = (CrPulseProfileType)Convert.ToInt32(dr["ProfileType"]),
+                    PulseProfileType = (CrPulseProfileType)Convert.ToInt32(dr["ProfileType"]),
                     Name = dr["Name"].ToString()
                 };
                 // Each profile is prepared and awaited before the next row is read, so rows are
                 // handled one at a time in table order.
-                await base2.UpdateRestMode();
+                await base2.LoadAsync();
                 output.Add(base2);
             }
             return output;
@@ -52,7 +52,7 @@ namespace Cascade.Model.Testplans
         {
             // Callers never get null; when a list exists, the same instance is returned rather
             // than a copy.
-            return (base.TestPlans != null) ? base.TestPlans : new List<CrTestPlan>();
+            return (base.TestplansList != null) ? base.TestplansList : new List<CrTestPlan>();
         }
 
         /// <summary>
@@ -77,7 +77,7 @@ namespace Cascade.Model.Testplans
             {
                 // The exception is logged and not rethrown, so properties copied before the
                 // failure keep their values and the rest stay at their defaults.
-                LogEvent(ex);
+                ErrorLogger.Log(ex.Message);
             }
         }
     }

@@ -12,8 +12,8 @@ namespace Cascade.Model.Testplans
         {
             // Every user manufacturer created here starts as an injector type with the "BIP"
             // injector number.
-            Type = ManufacturerType.Injector;
-            InjectorNumber = "BIP";
+            ManufacturerType = ManufacturerType.MANUFACTURER_USER_PETROL;
+            Name = "BIP";
         }
 
         /// <summary>
