@@ -35,7 +35,7 @@ namespace Cascade.ViewModel
             {
                 // Drive type 2 is taken as piezo and 1 as solenoid, so one mounted channel of the
                 // profile's kind is enough to start; the match does not check IsActive.
-                if ((int)injector.DriveType == (this.CurrentPulseProfile.IsPiezo ? 2 : 1))
+                if ((int)injector.DriveType == (this.CurrentPulseProfile.IsPiezoProfile ? 2 : 1))
                 {
                     injectorFound = true;
                 }
@@ -44,7 +44,7 @@ namespace Cascade.ViewModel
             if (injectorFound == false)
             {
                 InformationDialogViewModel dialogVm = new InformationDialogViewModel();
-                dialogVm.Message = StringTable.Get(42475) + (this.CurrentPulseProfile.IsPiezo ? StringTable.Get(43658) : StringTable.Get(42453)) + StringTable.Get(43763);
+                dialogVm.Message = StringTable.Get(42475) + (this.CurrentPulseProfile.IsPiezoProfile ? StringTable.Get(43658) : StringTable.Get(42453)) + StringTable.Get(43763);
                 this.LoadDialog(dialogVm);
                 return;
             }
@@ -127,22 +127,22 @@ namespace Cascade.ViewModel
                 injector.PulseProfile = new CrPulseProfileBoschSolenoid();
             }
 
-            if (injector.PulseProfile.IsPiezo)
+            if (injector.PulseProfile.IsPiezoProfile)
             {
-                this.FlowMeter.IsPiezoMode = true;
+                this.FlowMeter.ArePiezoControlsVisible = true;
             }
             else
             {
-                this.FlowMeter.IsPiezoMode = false;
+                this.FlowMeter.ArePiezoControlsVisible = false;
             }
 
             if (injector.PulseProfile is CrPulseProfileVDOChargePiezo || injector.PulseProfile is CrPulseProfileVDOUISPiezoCharge)
             {
-                this.FlowMeter.IsVdoChargeMode = true;
+                this.FlowMeter.PiezoEnergyMode = true;
             }
             else
             {
-                this.FlowMeter.IsVdoChargeMode = false;
+                this.FlowMeter.PiezoEnergyMode = false;
             }
 
             this.NotifyPropertyChanged(StringTable.Get(36013));
@@ -198,7 +198,7 @@ namespace Cascade.ViewModel
                 this.Status.HasInjectorData = false;
             }
 
-            this.Coder.InjectorForCoding = this.Manufacturer.Injector;
+            this.Coder.InjectorForCoding = this.Manufacturer.SelectedInjector;
 
             // Old rows are cleared before the empty-plan return, so a plan with no steps shows an
             // empty list.
@@ -218,10 +218,10 @@ namespace Cascade.ViewModel
 
                 TestPlanStepViewModel stepViewModel = new TestPlanStepViewModel();
                 stepViewModel.TestPlanStep = step;
-                stepViewModel.Tester = this.CrTester;
-                stepViewModel.PlotManager = this.PlotManager;
-                stepViewModel.InjectorAttached += this.AttachInjector;
-                stepViewModel.Initialize();
+                // The step's ApplyCorrections asks the module to apply the injector's and the
+                // step's adjustments.
+                stepViewModel.ApplyCorrections += this.AttachInjector;
+                stepViewModel.LoadInformationFromTestPlanStep(step);
                 // Each step subscribes to correction changes here and is never unsubscribed in
                 // this method, so reapplying a manufacturer adds more handlers.
                 this.CorrectionOptionsChanged += stepViewModel.CorrectionOptionsChangedHandler;
@@ -241,11 +241,10 @@ namespace Cascade.ViewModel
                     foreach (CrTestPlanStepResult result in (step as CrTestPlanStepMeasure).Results)
                     {
                         TestPlanStepResultViewModel resultViewModel = new TestPlanStepResultViewModel();
-                        resultViewModel.Measurements.AddRange(result.Measurements);
-                        resultViewModel.Name = StringTable.Get(35900) + result.Id.ToString();
-                        resultViewModel.ResultId = result.Id;
-                        resultViewModel.Parent = stepViewModel;
-                        resultViewModel.DataAcquisitionManager = this.DataAcquisitionManager;
+                        resultViewModel.Channels.AddRange(result.Channels);
+                        resultViewModel.Name = StringTable.Get(35900) + result.ResultNumber.ToString();
+                        resultViewModel.ResultNumber = result.ResultNumber;
+                        resultViewModel.TestPlanStep = stepViewModel;
                         this.TestPlanItems.Add(resultViewModel);
                     }
                 }
