@@ -59,10 +59,10 @@ namespace Cascade.ViewModel
                 CurrentPulseProfile = new CrPulseProfileBoschSolenoid();
             if (this is CrUISModuleViewModel)
                 return;
-            PulseSimpleGraphDialogViewModel pulseVm = new PulseSimpleGraphDialogViewModel(communicator, CurrentPulseProfile, crTester);
+            PulseSimpleGraphDialogViewModel pulseVm = new PulseSimpleGraphDialogViewModel(communicator, CurrentPulseProfile, crTester.Injectors);
             // Non-modal, so the graph stays open alongside the module view.
             pulseVm.ShowModal = false;
-            DialogCloseNotifierViewModel.Show(this, pulseVm);
+            ShowDialog(pulseVm);
         }
     }
 }

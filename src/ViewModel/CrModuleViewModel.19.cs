@@ -14,7 +14,7 @@ namespace Cascade.ViewModel
 			set
 			{
 				tankStatus = value;
-				OnPropertyChanged(nameof(TempStatusEnum));
+				OnPropertyChanged(nameof(TankStatusEnum));
 			}
 		}
 

@@ -181,7 +181,7 @@ namespace Cascade.ViewModel
             this.TankTemperature = crTester.ThermoController.TankTemperature;
             this.FlowTemperature = crTester.ThermoController.FlowTemperature;
             this.OverFlowTemperature = crTester.ThermoController.OverFlowTemperature;
-            this.TankStatus = crTester.ThermoController.TankStatus;
+            this.TankStatusEnum = crTester.ThermoController.TankStatus;
             UpdateTemperatureDisplay();
         }
 #endregion
