@@ -75,7 +75,11 @@ CREATE TABLE IF NOT EXISTS PPSDATA (
 );
 
 -- Valderia plans: the steps of each test, its code and its method.
-CREATE TABLE IF NOT EXISTS TestPlans (TestPlanID INTEGER PRIMARY KEY);
+-- (Testplans and Teststeps also hold the petrol 6 bar plans and their loop steps.)
+CREATE TABLE IF NOT EXISTS TestPlans (
+    TestPlanID INTEGER PRIMARY KEY, TP_ID INTEGER, TP_Name TEXT, Injector_Code TEXT, Regulator TEXT, Injector_Type TEXT,
+    Injector_ID INTEGER
+);
 CREATE TABLE IF NOT EXISTS Tests (TestID INTEGER PRIMARY KEY, TestCodeID INTEGER, MethodID INTEGER, TestPlanID INTEGER);
 CREATE TABLE IF NOT EXISTS TestCodes (TestCodeID INTEGER PRIMARY KEY, Code TEXT, Units TEXT);
 CREATE TABLE IF NOT EXISTS Methods (MethodID INTEGER PRIMARY KEY, MethodName TEXT);
@@ -83,7 +87,9 @@ CREATE TABLE IF NOT EXISTS TestSteps (
     TestStepID INTEGER PRIMARY KEY, TestID INTEGER, Description TEXT, MeasureLower REAL DEFAULT -1, MeasureLowerStat REAL DEFAULT -1,
     MeasureUpper REAL DEFAULT 0, MeasureUpperStat REAL DEFAULT 0, Repeat REAL DEFAULT 1, Duration REAL DEFAULT 0,
     DurationStat REAL DEFAULT 0, InjectionDwell REAL DEFAULT -1, InjectionDwellStat REAL DEFAULT -1, SOI REAL DEFAULT 0,
-    SOIStat REAL DEFAULT 0, Pulse2 INTEGER DEFAULT 0
+    SOIStat REAL DEFAULT 0, Pulse2 INTEGER DEFAULT 0, TS_ID INTEGER, Step_Name TEXT, LS REAL DEFAULT 0, LW REAL DEFAULT 0,
+    LR INTEGER DEFAULT 0, B_energised BOOLEAN DEFAULT 0, B_ontime REAL DEFAULT 0, B_deontime REAL DEFAULT 0, Info TEXT,
+    Testplan TEXT, Testplan_UniqueID INTEGER
 );
 
 -- VDO UIS plans, their steps and the names of their assembly groups and preparation benches.

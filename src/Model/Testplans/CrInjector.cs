@@ -28,7 +28,7 @@ namespace Cascade.Model.Testplans
     // [XmlInclude(typeof(CrInjectorBoschUIS))] (its class is not in the build yet)
     [XmlInclude(typeof(CrInjectorBridelixUIS))]
     [XmlInclude(typeof(CrInjectorCatepillarUIS))]
-    // [XmlInclude(typeof(PrInjectorPetrol6bar))] (its class is not in the build yet)
+    [XmlInclude(typeof(PrInjectorPetrol6bar))]
     // [XmlInclude(typeof(PrInjectorPetrolVDO))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrInjectorPetrolBoschPiezo))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrInjectorPetrol))] (its class is not in the build yet)

@@ -37,7 +37,7 @@ namespace Cascade.Model.Testplans
     // [XmlInclude(typeof(CrTestPlanBoschUIS))] (its class is not in the build yet)
     [XmlInclude(typeof(CrTestPlanBridelixUIS))]
     [XmlInclude(typeof(CrTestPlanCatepillarUIS))]
-    // [XmlInclude(typeof(PrTestplanPetrol6bar))] (its class is not in the build yet)
+    [XmlInclude(typeof(PrTestplanPetrol6bar))]
     // [XmlInclude(typeof(PrTestplanPetrol))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrTestplanPetrolVDO))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrTestplanPetrolBoschPiezo))] (its class is not in the build yet)

@@ -498,6 +498,16 @@ namespace Cascade.Model.Testplans
         public int StepTargetValue { get; set; }
         public string StepType { get; set; }
 
+        // Loop step of a petrol 6 bar plan (PrTestplanPetrol6bar): the injector is switched for
+        // LoopSeconds, then waits LoopWait, LoopCount times.
+        public double LoopSeconds { get; set; }
+        public double LoopWait { get; set; }
+        public long LoopCount { get; set; }
+        public bool EnergizeState { get; set; }
+        public double EnergizedDurationTime { get; set; }
+        public double DeenergizedDurationTime { get; set; }
+        public TestPlanType TestPlanType { get; set; }
+
         public double FlowMeterSetpoint { get; set; }
         public bool FlowRateMeasure { get; set; }
         public MeasurementSystemSourceType PressureCtrlType { get; set; }

@@ -13,6 +13,7 @@ namespace Cascade.Model.Testplans
 		TESTPLAN_TYPE_VALDERIA_DLWR,
 		TESTPLAN_INVALID,
 		TESTPLAN_TYPE_UIS,
+		Petrol6Bar,
 	}
 
     

@@ -22,26 +22,27 @@ namespace Cascade.Model.Testplans
         /// </summary>
         public override async Task<List<CrTestPlan>> GetTestplansList()
         {
-            if (Testplans != null)
+            if (TestplansList != null)
             {
-                return Testplans;
+                return TestplansList;
             }
 
             DataTable testplans = null;
             // Quotes in Type are doubled so the value stays inside its SQL string literal; Id is
             // appended as a number.
-            testplans = await Query("SELECT TP_ID AS Id, TP_ID AS UniqueId, TP_Name As Name, Injector_Code AS InjectorCode FROM Testplans WHERE Regulator = 'PRI' AND Injector_Type = '" + Convert.ToString(this.Type)?.Replace("'", "''")
+            testplans = await GetSQLSelectResult("SELECT TP_ID AS Id, TP_ID AS UniqueId, TP_Name As Name, Injector_Code AS InjectorCode FROM Testplans WHERE Regulator = 'PRI' AND Injector_Type = '" + Convert.ToString(this.InjectorType)?.Replace("'", "''")
                 + "' AND Injector_ID = " + this.Id);
             List<CrTestPlan> tplist = new List<CrTestPlan>();
             foreach (DataRow row in testplans.Rows)
             {
-                var tp = new PrTestplanPetrol6bar() { Type = TestPlanType.Petrol6Bar };
+                var tp = new PrTestplanPetrol6bar() { TestPlanType = TestPlanType.Petrol6Bar };
                 // The Id column is read as a long and narrowed to uint, so an ID above uint range
                 // would wrap.
                 tp.Id = (uint)(long)row["Id"];
+                tp.Name = Convert.ToString(row["Name"]);
                 tplist.Add(tp);
             }
-            Testplans = tplist;
+            TestplansList = tplist;
             return tplist;
         }
     }

@@ -23,11 +23,11 @@ namespace Cascade.Model.Testplans
             }
 
             DataTable testplans = null;
-            testplans = await Query("SELECT TS_ID AS Id, Step_Name as Name, LS AS LoopSeconds, LW AS LoopWait, LR AS LoopCount, " +
+            testplans = await GetSQLSelectResult("SELECT TS_ID AS Id, Step_Name as Name, LS AS LoopSeconds, LW AS LoopWait, LR AS LoopCount, " +
                 " B_energised AS EnergizeState, B_ontime AS EnergizedDuration, B_deontime AS DeenergizedDuration, Info FROM Teststeps WHERE Testplan = '" + Name?.Replace("'", "''")
-                + "' AND Testplan_UniqueID = " + this.UniqueId);
+                + "' AND Testplan_UniqueID = " + this.Id);
 
-            var type = this.Type;
+            var type = this.TestPlanType;
 
             List<CrTestPlanStep> trlist = new List<CrTestPlanStep>();
             foreach (DataRow row in testplans.Rows)
@@ -38,7 +38,7 @@ namespace Cascade.Model.Testplans
                     + (double)row["DeenergizedDuration"] > 0.0 && (((string)row["Name"]).ToLower() != "dummy");
 
                 CrTestPlanStep step = isEnabled ? new PrTestPlanStepPetrol6bar() as CrTestPlanStep : new CrTestPlanStepCommand() as CrTestPlanStep;
-                step.Id = (uint)(long)row["Id"];
+                step.Id = (int)(long)row["Id"];
                 step.Name = (string)row["Name"];
                 step.LoopSeconds = (double)row["LoopSeconds"];
                 step.LoopWait = (double)row["LoopWait"];
@@ -50,7 +50,7 @@ namespace Cascade.Model.Testplans
                 step.DeenergizedDurationTime = (double)row["DeenergizedDuration"];
                 // Info may be NULL in the database, so it is read with as and ends up null instead
                 // of throwing.
-                step.Info = row["Info"] as string;
+                step.StepInfo = row["Info"] as string;
                 step.TestPlanType = type;
                 trlist.Add(step);
             }

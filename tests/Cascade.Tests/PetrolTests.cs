@@ -1,0 +1,61 @@
+using System;
+using System.Data.SQLite;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Cascade.Model;
+using Cascade.Model.Testplans;
+using Xunit;
+
+namespace Cascade.Tests
+{
+    /// <summary>
+    /// Petrol plans read from a factory database made from the shipped schema. The factory
+    /// database path is process-wide.
+    /// </summary>
+    [Collection("User folders")]
+    public class PetrolTests
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "cascade-petrol-" + Guid.NewGuid().ToString("N"));
+
+        private void MakeFactoryDatabase(string rows)
+        {
+            Directory.CreateDirectory(folder);
+            string path = Path.Combine(folder, "factory.db");
+            gXDatabaseConnection.CreateDatabase(path);
+            using (var connection = new SQLiteConnection("Data Source=" + path + ";Version=3;").OpenAndReturn())
+            using (var command = new SQLiteCommand(rows, connection))
+                command.ExecuteNonQuery();
+            gXDatabaseConnection.GetInstance().sqlitePath = path;
+        }
+
+        [Fact]
+        public async Task Petrol6barInjectorListsItsPlanAndThePlanLoadsItsLoopSteps()
+        {
+            MakeFactoryDatabase(@"
+INSERT INTO TestPlans (TP_ID, TP_Name, Injector_Code, Regulator, Injector_Type, Injector_ID) VALUES
+ (11, 'P6-A', 'X1', 'PRI', 'Undefined', 3), (12, 'P6-B', 'X2', 'SEC', 'Undefined', 3), (13, 'P6-C', 'X3', 'PRI', 'Undefined', 4);
+INSERT INTO TestSteps (TS_ID, Step_Name, LS, LW, LR, B_energised, B_ontime, B_deontime, Info, Testplan, Testplan_UniqueID) VALUES
+ (1, 'Leak', 2.5, 1, 3, 1, 0.02, 0.08, 'loop', 'P6-A', 11), (2, 'DUMMY', 1, 0, 1, 0, 0, 0, NULL, 'P6-A', 11),
+ (3, 'Wait', 0, 0, 0, 0, 0, 0, NULL, 'P6-A', 11), (4, 'Other', 1, 1, 1, 1, 1, 1, NULL, 'P6-B', 12);");
+            var injector = new PrInjectorPetrol6bar { Id = 3, InjectorType = InjectorType.Undefined };
+
+            var plan = Assert.Single(await injector.GetTestplansList());
+            var steps = await plan.GetTestPlanSteps();
+
+            Assert.Equal(TestPlanType.Petrol6Bar, plan.TestPlanType);
+            Assert.Equal(new[] { 1, 2, 3 }, steps.Select(s => s.Id));
+            // Only a timed step not named "dummy" is a loop step; the others are plain commands.
+            Assert.IsType<PrTestPlanStepPetrol6bar>(steps[0]);
+            Assert.IsType<CrTestPlanStepCommand>(steps[1]);
+            Assert.IsType<CrTestPlanStepCommand>(steps[2]);
+            Assert.Equal(2.5, steps[0].LoopSeconds);
+            Assert.Equal(3, steps[0].LoopCount);
+            Assert.True(steps[0].EnergizeState);
+            Assert.Equal(0.08, steps[0].DeenergizedDurationTime);
+            Assert.Equal("loop", steps[0].StepInfo);
+            Assert.Null(steps[1].StepInfo);
+            Assert.Equal(TestPlanType.Petrol6Bar, steps[0].TestPlanType);
+        }
+    }
+}
