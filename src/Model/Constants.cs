@@ -9,5 +9,8 @@ namespace Cascade.Model
         public const double DBL_MIN_LIMIT = 1e-6;
 
         public const double DBL_ZERO = 0.0;
+
+        /// <summary>The tester's state text for its error state.</summary>
+        public const string THERE_S_ERROR = "There's an error";
     }
 }

@@ -46,13 +46,13 @@ namespace Cascade.ViewModel
                 case CrTesterState.MotorError: txt = "Motor error"; break;
                 case CrTesterState.PressureError: txt = "Pressure error"; break;
             }
-            // Assigns only when the text differs, so the TaskStateText setter doesn't run on every
+            // Assigns only when the text differs, so the StatusText setter doesn't run on every
             // poll while the state stays the same.
-            if (!(TaskStateText != txt))
+            if (!(StatusText != txt))
                 return;
             // A state with no case leaves txt null, which is shown as empty text rather than
             // stored as null.
-            TaskStateText = txt ?? "";
+            StatusText = txt ?? "";
         }
 
         /// <summary>
