@@ -75,21 +75,21 @@ namespace Cascade.ViewModel
 
             // The module mode is set only when it differs from the tester's device state, so an
             // unchanged state does not trigger a redundant mode change.
-            if (CrModuleStateReader.Read(this) != CrTesterDeviceReader.Read(crTester))
+            if (TesterState != crTester.TestState)
             {
-                CrModuleModeSetter.Set(this, CrTesterDeviceReader.Read(crTester));
+                TesterState = crTester.TestState;
             }
             CommunicatorStatusSetter.Set(this, CommunicatorStateReader.Read(communicator));
 
             CrTesterTempSetter.Set(this, CrTesterTempReader.Read(crTester));
-            PropertyNotifier.Notify(this, StringTable.Get(6317));
-            PropertyNotifier.Notify(this, StringTable.Get(6160));
+            OnPropertyChanged(StringTable.Get(6317));
+            OnPropertyChanged(StringTable.Get(6160));
             CrTesterAlarmSetter.Set(this, CrTesterAlarmReader.Read(crTester));
             CrTesterLimitSetter.Set(this, CrTesterLimitReader.Read(crTester));
             // Command states are refreshed through the UI dispatcher because this status handler
             // may run off the UI thread.
             uiDispatcher.Invoke(new Action(UpdateCommandStates));
-            PropertyNotifier.Notify(this, StringTable.Get(6158));
+            OnPropertyChanged(StringTable.Get(6158));
             CrTesterPowerSetter.Set(this, CrTesterPowerReader.Read(crTester));
             CrTesterCalibrationSetter.Set(this, CrTesterCalibrationReader.Read(crTester));
         }
