@@ -93,7 +93,7 @@ INSERT INTO PPSDATA VALUES ('E1', 4, 2.5, 12, 48, 0.5, 14, 9);");
         public async Task ValderiaOtherPlanLoadsItsMeasuringStepsAndSecondPulse()
         {
             MakeFactoryDatabase(@"
-INSERT INTO TestPlans VALUES (12), (13);
+INSERT INTO TestPlans (TestPlanID) VALUES (12), (13);
 INSERT INTO Methods VALUES (1, 'Flow'), (2, 'Modulation MDP');
 INSERT INTO TestCodes VALUES (1, 'Q1', 'mm3');
 INSERT INTO Tests VALUES (1, 1, 1, 12), (2, 1, 2, 12), (3, 1, 1, 13);
