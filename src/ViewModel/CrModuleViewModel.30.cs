@@ -7,6 +7,7 @@ using System.Windows.Threading;
 using Cascade.Model;
 using Cascade.Model.Coding.Bosch;
 using Cascade.Model.Testplans;
+using Cascade.Model.Testplans.Valderia;
 using Newtonsoft.Json;
 
 namespace Cascade.ViewModel
