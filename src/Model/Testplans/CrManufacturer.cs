@@ -28,7 +28,7 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrManufacturerSiemens))]
     [XmlInclude(typeof(CrManufacturerFenberen))]
     // [XmlInclude(typeof(PetrolBase.PrManufacturerPetrol))] (its class is not in the build yet)
-    // [XmlInclude(typeof(PetrolBase.PrManufacturerPetrol6bar))] (its class is not in the build yet)
+    [XmlInclude(typeof(PetrolBase.PrManufacturerPetrol6bar))]
     // [XmlInclude(typeof(PetrolBase.PrManufacturerPetrolBoschPiezo))] (its class is not in the build yet)
     // [XmlInclude(typeof(PetrolBase.PrManufacturerPetrolVDO))] (its class is not in the build yet)
     [XmlRoot("CrManufacturer")]

@@ -12,7 +12,7 @@ namespace Cascade.Model.Testplans.PetrolBase
         {
             this.Name = StringTable.GetString(13414);
             this.Label = StringTable.GetString(13434);
-            this.Type = ManufacturerType.PETROL_Bosch_6bar;
+            this.ManufacturerType = ManufacturerType.MANUFACTURER_PETROL_6BAR;
         }
 
         /// <summary>
@@ -23,13 +23,11 @@ namespace Cascade.Model.Testplans.PetrolBase
         {
             // Any non-null list counts as loaded, including an empty one, so an empty result is
             // not queried again.
-            if (this.Injectors != null)
-                return this.Injectors;
+            if (this.InjectorsList != null)
+                return this.InjectorsList;
 
-            var replaySqlConnectionViewModel = this.GetReplaySqlConnectionViewModel();
-            // The query text comes from the string table and is filled with the installation
-            // config id; the format string must have a {0} placeholder.
-            DataTable dt = await base.ExecuteSubCubeQuery(string.Format(StringTable.GetString(13744), replaySqlConnectionViewModel.CheckalibInstallationconfigsId));
+            // The query text comes from the string table and runs on the factory database.
+            DataTable dt = await this.GetSQLSelectResult(StringTable.GetString(13744));
 
             List<ICrInjector> injectors = new List<ICrInjector>();
 
@@ -38,21 +36,18 @@ namespace Cascade.Model.Testplans.PetrolBase
             {
                 PrInjectorPetrol6bar injector = new PrInjectorPetrol6bar();
 
-                injector.SetSqlConnectionViewModel(this.GetReplaySqlConnectionViewModel());
-
-                injector.Settings.Settings_id = Convert.ToInt32(row[StringTable.GetString(13709)]);
-                injector.ArtNr1272 = FileServices.GetStringFromObject(row[StringTable.GetString(13820)]);
+                injector.ManufacturerPartNumber = Convert.ToString(row[StringTable.GetString(13820)]);
                 // A negative database value wraps to a large uint instead of failing.
-                injector.MasterList_id = (uint)Convert.ToInt32(row[StringTable.GetString(13712)]);
-                injector.SerialNumber = FileServices.GetStringFromObject(row[StringTable.GetString(13717)]);
+                injector.Id = (uint)Convert.ToInt32(row[StringTable.GetString(13712)]);
+                injector.SerialNumber = Convert.ToString(row[StringTable.GetString(13717)]);
                 // Convert.ToDateTime throws on a DBNull production date, which aborts the whole
                 // load and leaves nothing cached.
-                injector.ProductionDate = Convert.ToDateTime(row[StringTable.GetString(13726)]);
+                injector.CreationDate = Convert.ToDateTime(row[StringTable.GetString(13726)]);
 
                 injectors.Add(injector);
             }
 
-            this.Injectors = injectors;
+            this.InjectorsList = injectors;
             return injectors;
         }
     }
