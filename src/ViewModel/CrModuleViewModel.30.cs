@@ -21,13 +21,13 @@ namespace Cascade.ViewModel
             if (mdpTester == null)
             {
                 mdpTester = new CrTesterValderiaMDPTester(crTester);
-                mdpTester.WidthFlowMeasured += RecordWidthFlowValues;
-                mdpTester.WidthsDetermined += ApplyMdpWidths;
+                mdpTester.AnnounceNewPulseWidth += RecordWidthFlowValues;
+                mdpTester.AnnounceEndOfDetection += ApplyMdpWidths;
             }
 
             if (mdpGraphViewModel == null)
             {
-                mdpGraphViewModel = new MdpGraphViewModel();
+                mdpGraphViewModel = new MDPTesterGraphViewModel();
                 Graphs.Add(mdpGraphViewModel);
             }
 
@@ -41,8 +41,8 @@ namespace Cascade.ViewModel
                 mdpGraphViewModel.MDPInjectors.Add(mdpResult);
             }
 
-            Settings.Apply(CurrentStep.Conditions);
-            mdpTester.Start(Settings.TesterName, cancellationSource.Token);
+            ApplyAdjustments(CurrentInjector, CurrentTestPlanItem?.TestPlanStep);
+            _ = mdpTester.StartDetection(testConfig.PulseWidth, cancellationSource.Token);
 
             await crTester.SetTestDataAsync(testConfig, false);
         }
@@ -51,20 +51,20 @@ namespace Cascade.ViewModel
         {
             if (injectorData == null)
             {
-                injectorData = new InjectorDataTester(crTester);
-                injectorData.InjectorChanged += HandleInjectorChanged;
-                injectorData.PulseWidthsAdjusted += ApplyAdjustedPulseWidths;
+                injectorData = new FlowCalibrator(crTester);
+                injectorData.TestFinished += HandleInjectorChanged;
+                injectorData.TestStarted += ApplyAdjustedPulseWidths;
             }
 
             // Settings take the current step's conditions before being sent, so the tester runs
             // with that step's values.
-            Settings.Apply(CurrentStep.Conditions);
+            ApplyAdjustments(CurrentInjector, CurrentTestPlanItem?.TestPlanStep);
 
             // The settings are sent to the tester before the run starts here, unlike the MDP path,
             // which starts first and sends afterwards.
             await crTester.SetTestDataAsync(testConfig, false);
 
-            injectorData.Start(Settings.TesterName, CurrentStep.Value, cancellationSource.Token);
+            _ = injectorData.RunStepAsync(testConfig.PulseWidth, CurrentTestPlanItem.TestPlanStep, cancellationSource.Token);
         }
 
         private async Task InitializeTest()
@@ -77,7 +77,7 @@ namespace Cascade.ViewModel
                 timer.Interval = new TimeSpan(0, 0, EmbeddedData.GetInt(23));
             }
 
-            IsTestRunning = false;
+            isRunning = false;
 
             isaClasses = new List<BoschISAClass>();
             // The pulse profile must be a CrPulseProfileBoschPiezo here; any other type makes the

@@ -15,10 +15,9 @@ namespace Cascade.ViewModel
                 // The choice reaches every Bosch piezo injector on the tester, but only while the
                 // current injector is one; a null value stores the setting without pushing it out.
                 if (CurrentInjector is CrInjectorBoschPiezo piezo && value != null) {
-                    foreach (var injector in crTester.Injectors)
+                    foreach (Injector injector in crTester.Injectors)
                     {
-                        var piezoInjector = injector as CrInjectorBoschPiezo;
-                        if (piezoInjector != null) piezoInjector.ISAClass = value.Item2;
+                        injector.ISAClass = value.Item2;
                     }
                 }
                 UpdateTestplansToExecute();
@@ -46,8 +45,8 @@ namespace Cascade.ViewModel
                 }
                 else
                 {
-                    if (CurrentInjector.CrPulseProfile == null) return false;
-                    pulseProfile = CurrentInjector.CrPulseProfile;
+                    if (CurrentInjector.PulseProfile == null) return false;
+                    pulseProfile = CurrentInjector.PulseProfile;
                 }
 
                 if (!(pulseProfile is CrPulseProfileVDOChargePiezo)) return false;
@@ -66,12 +65,12 @@ namespace Cascade.ViewModel
                 if (inj != null)
                 {
                     List<Tuple<string, BoschISAClass>> isaclasses = new List<Tuple<string, BoschISAClass>>();
-                    var isadef = (this.CurrentInjector.CrPulseProfile as CrPulseProfileBoschPiezo).ISADefinitions;
+                    var isadef = (this.CurrentInjector.PulseProfile as CrPulseProfileBoschPiezo).ISADefinitions;
                     foreach (var isaDefinition in isadef)
                     {
                         // Definitions with a zero or negative UChar are not offered as a choice.
                         if (isaDefinition.UChar <= 0) { continue; }
-                        isaclasses.Add(new Tuple<string, BoschISAClass>((char) isaDefinition.IsaCodeChar + "", isaDefinition));
+                        isaclasses.Add(new Tuple<string, BoschISAClass>(isaDefinition.IsaCodeChar, isaDefinition));
                     }
                     return isaclasses;
                 }
@@ -79,11 +78,11 @@ namespace Cascade.ViewModel
                 if (inj2 != null)
                 {
                     List<Tuple<string, BoschISAClass>> isaclasses = new List<Tuple<string, BoschISAClass>>();
-                    foreach (var isaDefinition in (this.CurrentInjector.CrPulseProfile as CrPulseProfileBoschDCIPiezo).ISADefinitions)
+                    foreach (var isaDefinition in (this.CurrentInjector.PulseProfile as CrPulseProfileBoschDCIPiezo).ISADefinitions)
                     {
                         // For the newer piezo type the filter is UHighPressure instead of UChar.
                         if (isaDefinition.UHighPressure <= 0) { continue; }
-                        isaclasses.Add(new Tuple<string, BoschISAClass>((char) isaDefinition.IsaCodeChar + "", isaDefinition));
+                        isaclasses.Add(new Tuple<string, BoschISAClass>(isaDefinition.IsaCodeChar, isaDefinition));
                     }
                     return isaclasses;
                 }
@@ -104,7 +103,7 @@ namespace Cascade.ViewModel
                 {
                     EnableAutomaticExecutionSteps(true);
                 }
-                OnPropertyChanged(() => AutomaticTestplanExecution);
+                OnPropertyChanged();
                 UpdateTestplansToExecute();
             }
         }
@@ -115,7 +114,7 @@ namespace Cascade.ViewModel
             set
             {
                 skipPrepareStepsSetting = value;
-                OnPropertyChanged(() => SkipPrepareSteps);
+                OnPropertyChanged();
             }
         }
 
