@@ -74,6 +74,12 @@ CREATE TABLE IF NOT EXISTS PPSDATA (
     KZ_Profilart TEXT, Nr INTEGER, Init_UClose REAL, Init_UNom REAL, EV_Uboost REAL, EV_Iboost REAL, StepIni_Ion REAL, EV_Ihold REAL
 );
 
+-- Petrol pulse profiles, found by characteristic and BIP window.
+CREATE TABLE IF NOT EXISTS PulseProfilePetrol (
+    CHAR_PPROF TEXT, BIP_PPROF INTEGER, CFP_PPROF TEXT, UNORM_PPROF REAL, UBOOST_PPROF REAL, IBOOST_PPROF REAL,
+    IBEGINN_PPROF REAL, IHOLD_PPROF REAL, TBEGINNMAX_PPROF INTEGER
+);
+
 -- Valderia plans: the steps of each test, its code and its method.
 -- (Testplans and Teststeps also hold the petrol 6 bar plans and their loop steps.)
 CREATE TABLE IF NOT EXISTS TestPlans (

@@ -34,7 +34,7 @@ namespace Cascade.Model
     [XmlInclude(typeof(CrPulseProfileUserUIS))]
     [XmlInclude(typeof(PrPulseProfileUser))]
     [XmlInclude(typeof(CrPulseProfileFenberenSolenoid))]
-    // [XmlInclude(typeof(PrPulseProfilePetrol))] (its class is not in the build yet)
+    [XmlInclude(typeof(PrPulseProfilePetrol))]
     // [XmlInclude(typeof(PrPulseProfilePetrol6bar))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrPulseProfilePetrolVDO))] (its class is not in the build yet)
     // [XmlInclude(typeof(PrPulseProfilePetrolBoschPiezo))] (its class is not in the build yet)
@@ -198,6 +198,8 @@ namespace Cascade.Model
         public bool IsDeactivated { get; set; }
 
         public string ProfileName { get; set; }
+        /// <summary>The check value of a petrol profile (PrPulseProfilePetrol).</summary>
+        public string BpCheck { get; set; }
         public bool IsDefault { get; set; }
         public double FuelFlowTemperature { get; set; }
         public double FuelFlowTemperatureCalculated { get; set; }

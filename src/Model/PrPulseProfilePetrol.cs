@@ -34,6 +34,12 @@ namespace Cascade.Model
             set { corrections = value; }
         }
 
+        /// <summary>
+        /// The characteristic and the BIP window the profile row is found by.
+        /// </summary>
+        public string Char_Profile { get; set; }
+        public int BIP_PROF { get; set; }
+
         [XmlIgnore()]
         public double UNorm
         {
@@ -89,7 +95,7 @@ namespace Cascade.Model
 
         public override async Task LoadPulseProfileData()
         {
-            DataTable pulseProfilesTable = await PrPulseProfileGetter.GetFirst(this,
+            DataTable pulseProfilesTable = await GetSQLSelectResult("SELECT * FROM " + PulseProfilesTableName +
                 string.Concat(new string[] { " WHERE CHAR_PPROF = ", Char_Profile, " AND BIP_PPROF = ", BIP_PROF.ToString(), "" }));
 
             foreach (DataRow pulseProfileRow in pulseProfilesTable.Rows)
@@ -101,22 +107,24 @@ namespace Cascade.Model
                 IBeginning = Convert.ToDouble(pulseProfileRow["IBEGINN_PPROF"]);
                 IHold = Convert.ToDouble(pulseProfileRow["IHOLD_PPROF"]);
                 TBeginningMax = Convert.ToInt32(pulseProfileRow["TBEGINNMAX_PPROF"]);
-                Type = CrPulseProfileType.PulseProfile;
+                PulseProfileType = CrPulseProfileType.PULSE_TYPE_PETROL;
             }
         }
 
         public PrPulseProfilePetrol()
         {
-            Type = CrPulseProfileType.PulseProfile;
+            PulseProfilesTableName = "PulseProfilePetrol";
+            PulseProfileType = CrPulseProfileType.PULSE_TYPE_PETROL;
         }
 
         public override async Task<CrPulseProfileUser> CloneAsUserProfile()
         {
             await LoadPulseProfileData();
 
-            CrPulseProfileUser userProfile = new CrPulseProfilePetrolUser();
+            PrPulseProfileUser userProfile = new PrPulseProfileUser();
 
-            userProfile.Type = this.Type;
+            userProfile.PulseProfileType = this.PulseProfileType;
+
             userProfile.BpCheck = this.BpCheck;
 
             userProfile.UNorm = this.UNorm;

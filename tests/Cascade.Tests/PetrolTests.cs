@@ -57,5 +57,23 @@ INSERT INTO TestSteps (TS_ID, Step_Name, LS, LW, LR, B_energised, B_ontime, B_de
             Assert.Null(steps[1].StepInfo);
             Assert.Equal(TestPlanType.Petrol6Bar, steps[0].TestPlanType);
         }
+
+        [Fact]
+        public async Task PetrolProfileLoadsTheRowOfItsCharacteristicAndBipWindow()
+        {
+            MakeFactoryDatabase(@"
+INSERT INTO PulseProfilePetrol VALUES ('7', 1, 'A', 12, 65, 11, 2.5, 1.2, 300), ('7', 2, 'B', 13, 66, 12, 3, 1.5, 310),
+ ('8', 1, 'C', 14, 67, 13, 3.5, 1.8, 320);");
+            var profile = new PrPulseProfilePetrol { Char_Profile = "7", BIP_PROF = 2 };
+
+            await profile.LoadAsync();
+
+            Assert.Equal("B", profile.BpCheck);
+            Assert.Equal(66, profile.UBoost);
+            Assert.Equal(1.5, profile.IHold);
+            Assert.Equal(310, profile.TBeginningMax);
+            // A characteristic the database does not hold is reported, not loaded half.
+            await Assert.ThrowsAsync<InvalidDataException>(() => new PrPulseProfilePetrol { Char_Profile = "9", BIP_PROF = 1 }.LoadAsync());
+        }
     }
 }
