@@ -11,67 +11,67 @@ namespace Cascade.ViewModel
         private void ApplyInjectorOperation(object sender, EventArgs e)
         {
             Injector injector = sender as Injector;
-            int operation = InstanceHolder055.Get(injector);
+            int operation = injector.ChannelNumber;
             // Operation codes other than 1 to 4 fall through the switch and do nothing.
             switch (operation)
             {
                 case 1:
-                    InjectorStarter.Start(ConfigReader.Read(this), InjectorConverter.Convert(injector));
+                    testConfig.PiezoVoltageInjector1 = injector.PiezoVoltage;
                     return;
                 case 2:
-                    InjectorStopper.Stop(ConfigReader.Read(this), InjectorConverter.Convert(injector));
+                    testConfig.PiezoVoltageInjector2 = injector.PiezoVoltage;
                     return;
                 case 3:
-                    InjectorResetter.Reset(ConfigReader.Read(this), InjectorConverter.Convert(injector));
+                    testConfig.PiezoVoltageInjector3 = injector.PiezoVoltage;
                     return;
                 case 4:
-                    InjectorCalibrator.Calibrate(ConfigReader.Read(this), InjectorConverter.Convert(injector));
+                    testConfig.PiezoVoltageInjector4 = injector.PiezoVoltage;
                     return;
             }
         }
 
         private void HandleInjectorSelected(object sender, EventArgs e)
         {
-            InjectorSelectionService.Select(ConfigReader.Read(this), InjectorInfoProvider.Get(sender as Injector));
+            testConfig.PiezoVoltage = (sender as Injector).PiezoVoltage;
         }
 
         private void ApplyPiezoInjectorSettings(object sender, EventArgs e)
         {
             // Both the current injector and the sender are cast with "as", so a mismatched type
             // arrives here as null.
-            PiezoInjectorUpdater.Update(CurrentInjector as Cascade.Model.Testplans.ICrInjectorPiezo, InstanceHolder055.Get(sender as Injector), InstanceHolder310.Get(sender as Injector));
-            InstanceHolder434.Invoke(this, sender);
+            (CurrentInjector as Cascade.Model.Testplans.ICrInjectorPiezo).SetISAClass((sender as Injector).ChannelNumber, (sender as Injector).ISAClass);
+            UpdateInjectorState(sender);
         }
 
         protected virtual void CrTester_StatusChanged(object sender, EventArgs e)
         {
             // Clamp the pump reading to the range 0 to EmbeddedData.GetInt(65) before it is shown;
             // a negative result becomes 0 and anything above the table limit is cut to that limit.
-            int pump = CrTesterCommandSender.Send(crTester);
+            int pump = crTester.CurrentPressure;
             if (pump < 0)
                 pump = 0;
             if (pump > EmbeddedData.GetInt(65))
                 pump = EmbeddedData.GetInt(65);
-            CrTesterLevelUpdater.Update(this, CrTesterStateReader.Read(crTester));
-            CommsLevelNotifier.Notify(this, pump);
+            CurrentPressureTargetReadout = crTester.CurrentTargetPressure;
+            CurrentPressureReadout = pump;
 
             // The reading is clamped between EmbeddedData.GetDouble(0) and
             // EmbeddedData.GetDouble(13), so the displayed value never leaves that range whatever
             // the tester reports.
-            double value = CrTesterValueReader.Read(crTester);
+            double value = crTester.CurrentPressurePwm;
             if (value < EmbeddedData.GetDouble(0))
                 value = EmbeddedData.GetDouble(0);
             else if (value > EmbeddedData.GetDouble(13))
                 value = EmbeddedData.GetDouble(13);
-            CrTesterValueNotifier.Notify(this, value);
+            CurrentPressurePwmReadout = value;
 
-            CrTesterModeSetter.Set(this, CrTesterSerialReader.Read(crTester));
-            CrTesterFlagSetter.Set(this, InstanceHolder302.Get(crTester));
-            CrTesterRefresher.Refresh(this);
+            CurrentPulseCount = crTester.CurrentPulseCount;
+            CrTesterFlagSetter.Set(this, crTester.TestType);
+            ShowStateStatus();
             // A command counts as pending only while the tester flag equals
             // EmbeddedData.GetInt(55); this must be set before UpdateCommandStates runs below so
             // the buttons see the current value.
-            isCommandPending = (int)InstanceHolder302.Get(crTester) == EmbeddedData.GetInt(55);
+            isCommandPending = crTester.TestType == EmbeddedData.GetInt(55);
 
             // The module mode is set only when it differs from the tester's device state, so an
             // unchanged state does not trigger a redundant mode change.
@@ -79,24 +79,24 @@ namespace Cascade.ViewModel
             {
                 TesterState = crTester.TestState;
             }
-            CommunicatorStatusSetter.Set(this, CommunicatorStateReader.Read(communicator));
+            CrTesterConnectionState = communicator.ConnectionState;
 
             CrTesterTempSetter.Set(this, CrTesterTempReader.Read(crTester));
             OnPropertyChanged(StringTable.Get(6317));
             OnPropertyChanged(StringTable.Get(6160));
-            CrTesterAlarmSetter.Set(this, CrTesterAlarmReader.Read(crTester));
-            CrTesterLimitSetter.Set(this, CrTesterLimitReader.Read(crTester));
+            CurrentHighVoltageLevel = crTester.CurrentHighVoltageLevel;
+            CurrentLowVoltageLevel = crTester.CurrentLowVoltageLevel;
             // Command states are refreshed through the UI dispatcher because this status handler
             // may run off the UI thread.
             uiDispatcher.Invoke(new Action(UpdateCommandStates));
             OnPropertyChanged(StringTable.Get(6158));
-            CrTesterPowerSetter.Set(this, CrTesterPowerReader.Read(crTester));
-            CrTesterCalibrationSetter.Set(this, CrTesterCalibrationReader.Read(crTester));
+            ActualHighVoltageLevel = crTester.ActualHighVoltageLevel;
+            ActualLowVoltageLevel = crTester.ActualLowVoltageLevel;
         }
 
         public int Queue {
             get {
-                return CommunicatorIdReader.Read(communicator);
+                return communicator.QueueFree;
             }
           }
     }

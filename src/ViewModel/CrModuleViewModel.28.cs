@@ -310,7 +310,7 @@ namespace Cascade.ViewModel
                             // Runs for every injector type once the input dialog returned 1,
                             // including when result is empty.
                             InformationDialogViewModel vm = new InformationDialogViewModel();
-                            vm.SetInformation(result);
+                            vm.Message = result;
                             this.ShowDialog(vm);
                             // Also writes the same text to the console.
                             Console.WriteLine(result);
