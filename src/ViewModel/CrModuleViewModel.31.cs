@@ -7,6 +7,48 @@ namespace Cascade.ViewModel
 {
   public partial class CrModuleViewModel : TestModuleViewModel
   {
+    /// <summary>How the pump runs for the corner flow (XTRIM) of the current step.</summary>
+    private CrPumpSettings PumpSettings { get; set; } = new CrPumpSettings();
+
+    private bool IsPressureConfigured { get; set; }
+
+    private bool IsCornerFlowActive { get; set; }
+
+    private bool IsDiagnosticsRunning { get; set; }
+
+    private bool UseValderiaWidthOffsets { get; set; }
+
+    /// <summary>
+    /// On, the pump is regulated to pressure for the step; off, it keeps the mode its settings name.
+    /// </summary>
+    private void ConfigurePressure(bool configure)
+    {
+      this.IsPressureConfigured = configure;
+      if (configure)
+        this.PumpSettings.PumpMode = CrPumpMode.Pressure;
+    }
+
+    private void ResetPumpSettings()
+    {
+      this.PumpSettings = new CrPumpSettings();
+    }
+
+    private Task StopDiagnosticsAsync()
+    {
+      this.IsDiagnosticsRunning = false;
+      return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// Steps that measure on their own (temperature check, Bosch ISA, Valderia) mark the layout
+    /// loaded here, as the other steps do after their corner flow is set.
+    /// </summary>
+    private Task ConfigureTestplanStepDependency()
+    {
+      this.isLayoutLoaded = true;
+      return Task.CompletedTask;
+    }
+
     private async Task InjectorDEPLChangedAsync()
     {
       // Cancelling before replacing the source stops work started for the previous step; tokens
@@ -49,7 +91,7 @@ namespace Cascade.ViewModel
         {
           // In PWM pump mode, pressure is configured only for this part number when the injector
           // is not a Bridelix C4i.
-          if (this.TestPlan.PartNumber == "186785212" && this.CurrentInjector is CrInjectorBridelixC4i == false)
+          if (this.CurrentInjector.PartNumber == "186785212" && this.CurrentInjector is CrInjectorBridelixC4i == false)
             this.ConfigurePressure(true);
           else
             this.ConfigurePressure(false);
@@ -58,8 +100,8 @@ namespace Cascade.ViewModel
         // turned it off.
         if (this.CurrentInjector.PulseProfile is PrPulseProfilePetrol6bar)
           this.ConfigurePressure(true);
-        CommandErrorResult p = await this.crTester.SetCornerFlowStateAsync(this.PumpSettings, false);
-        if (p != CommandErrorResult.NoError)
+        CrTester.CommandErrorResult p = await this.crTester.SetCornerFlowStateAsync(this.PumpSettings, false);
+        if (p != CrTester.CommandErrorResult.NoError)
         {
           InformationDialogViewModel dialogViewModel = new InformationDialogViewModel();
           // The error code is appended directly to the message key text.
@@ -101,9 +143,9 @@ namespace Cascade.ViewModel
       if (this.IsDiagnosticsRunning)
         _ = this.StopDiagnosticsAsync();
       if (this.injectorData != null && this.injectorData.TestActive)
-        this.injectorData.StopTest();
+        this.injectorData.RefreshTestActive();
       if (this.mdpTester != null && this.mdpTester.TestActive)
-        this.mdpTester.StopTest();
+        this.mdpTester.StopDetection();
     }
   }
 }
