@@ -10,6 +10,37 @@ namespace Cascade.ViewModel
 
     public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, ApplyAdjustments, IDialogCloseNotifier
     {
+        private List<Correction> corrections;
+
+        /// <summary>
+        /// The graph sources the view draws: the module itself and, for a Bridelix injector, its
+        /// coding target.
+        /// </summary>
+        public List<GraphInterface> NotificationTargets { get; } = new List<GraphInterface>();
+
+        /// <summary>
+        /// The selected injector's corrections; the step rows follow their options through
+        /// CorrectionOptionsChanged.
+        /// </summary>
+        public List<Correction> Corrections
+        {
+            get => this.corrections;
+            set
+            {
+                this.corrections = value;
+                this.NotifyPropertyChanged(nameof(Corrections));
+            }
+        }
+
+        public event EventHandler CorrectionOptionsChanged;
+
+        private void UpdateCorrectionOptions() => this.CorrectionOptionsChanged?.Invoke(this, EventArgs.Empty);
+
+        /// <summary>
+        /// Tells the view that the graph sources changed, so it draws their traces again.
+        /// </summary>
+        private void RefreshView(GraphInterface source) => this.NotifyPropertyChanged(nameof(NotificationTargets));
+
         private async void CheckInjectorsAndStart()
         {
             // With no profile chosen the check falls back to a Bosch solenoid profile, which also
@@ -35,7 +66,7 @@ namespace Cascade.ViewModel
             {
                 // Drive type 2 is taken as piezo and 1 as solenoid, so one mounted channel of the
                 // profile's kind is enough to start; the match does not check IsActive.
-                if ((int)injector.DriveType == (this.CurrentPulseProfile.IsPiezoProfile ? 2 : 1))
+                if ((int)injector.DetectedInjectorType == (this.CurrentPulseProfile.IsPiezoProfile ? 2 : 1))
                 {
                     injectorFound = true;
                 }
@@ -147,9 +178,9 @@ namespace Cascade.ViewModel
 
             this.NotifyPropertyChanged(StringTable.Get(36013));
 
-            if ((int)injector.PulseProfile.DriveType == 2 && !(injector is CrInjectorUser))
+            if (injector.PulseProfile.IsPiezoProfile && !(injector is CrInjectorUser))
             {
-                // Only drive type 2 with a non-user injector reaches here, and the code relies on
+                // Only a piezo profile with a non-user injector reaches here, and the code relies on
                 // such an injector being ICrInjectorPiezo and its profile being
                 // CrPulseProfileBoschPiezo; either cast coming back null would throw below.
                 ICrInjectorPiezo qSactivePiezo = injector as ICrInjectorPiezo;
@@ -167,7 +198,7 @@ namespace Cascade.ViewModel
                             new Predicate<BoschISAClass>(isa => (byte)isa.PulseProfileCode == calibrationData.ValveCode && isa.ISAChapter == calibrationData.LanguageSpecificIsaChapter));
                         if (isaObject != null)
                         {
-                            channelInjector.ISA = isaObject;
+                            channelInjector.ISAClass = isaObject;
                         }
                     }
                 }
