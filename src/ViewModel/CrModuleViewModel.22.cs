@@ -90,6 +90,22 @@ namespace Cascade.ViewModel
             this.FlowMeter.CanStart = !this.isActive && this.HasValidSelection && this.TesterState == CrTesterState.Running;
         }
 
+        /// <summary>
+        /// True while the selected tree node is a step the module may show or edit, false while a
+        /// result or another run's step is selected.
+        /// </summary>
+        public bool IsStepTestPlanNodeSelected
+        {
+            get { return isStepTestPlanNodeSelected; }
+            set
+            {
+                isStepTestPlanNodeSelected = value;
+                this.NotifyPropertyChanged();
+            }
+        }
+
+        private bool isStepTestPlanNodeSelected;
+
         public TestPlanItemViewModel SelectedTestPlanItem
         {
             get { return selectedItem; }
@@ -166,7 +182,7 @@ namespace Cascade.ViewModel
 
                 this.FlowMeter.TimeConditionCompare = (this.FlowMeter.IsLensHeadConnected ? "non-regular" : "regular");
 
-                this.NotifyPropertyChanged(this.MemberName());
+                this.NotifyPropertyChanged();
                 this.NotifyPropertyChanged(StringTable.rnf(23783));
             }
 

@@ -88,7 +88,7 @@ namespace Cascade.ViewModel
 
 		private async void OnDisposing(object sender)
 		{
-			await ShutdownModule(true, 1);
+			await ShutdownAsync();
 		}
 	}
 }
