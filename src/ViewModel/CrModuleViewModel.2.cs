@@ -88,7 +88,7 @@ namespace Cascade.ViewModel
         private void ShowResponse()
         {
             // First throws if no stored device part number contains the injector type value.
-            EEPROMDeviceViewModel injector = Settings.EEPROMDeviceVMs.First(a => a.StoredSettings.Information.PartNumber.Contains(TestPlanDefaults.DEVICE_TYPE_VALUE_0_INJ));
+            EEPROMDeviceViewModel injector = Settings.AllSettings.First(a => a.StoredSettings.Information.PartNumber.Contains(TestPlanDefaults.DEVICE_TYPE_VALUE_0_INJ));
             ResponseGraphDialogViewModel responseGraphDialogViewModel = new ResponseGraphDialogViewModel(communicator, crTester.Injectors, injector);
             responseGraphDialogViewModel.ShowModal = true;
             ShowDialog(responseGraphDialogViewModel);

@@ -74,7 +74,7 @@ namespace Cascade.ViewModel
         /// </summary>
         private void ApplyCorrections(ICorrectionsTargetInterface step)
         {
-            if (step.MCR_SteppedpulseCorrections == null)
+            if (step.CorrectionsObject?.Corrections == null)
             {
                 return;
             }
@@ -82,18 +82,18 @@ namespace Cascade.ViewModel
             {
                 return;
             }
-            List<Correction>.Enumerator enumerator = step.MCR_SteppedpulseCorrections.GetEnumerator();
+            List<Correction>.Enumerator enumerator = step.CorrectionsObject.Corrections.GetEnumerator();
             try
             {
                 while (enumerator.MoveNext())
                 {
                     Correction current = enumerator.Current;
                     CorrectionType correctionType = current.CorrectionType;
-                    if (correctionType == CorrectionType.Flow)
+                    if (correctionType == CorrectionType.FlowCorrection)
                     {
                         crTester.FlowMeter.flow_offset = current.Value;
                     }
-                    else if (correctionType == CorrectionType.Backflow)
+                    else if (correctionType == CorrectionType.OverflowCorrection)
                     {
                         crTester.FlowMeter.overflow_offset = current.Value;
                     }

@@ -42,7 +42,7 @@ namespace Cascade.ViewModel
             {
                 // First throws InvalidOperationException when no device or group matches; the
                 // catch below turns that into 0.
-                setting = this.Settings.Devices.First(d => d.Name == "D").Groups.First(s => s.Name == "C");
+                setting = this.Settings.AllSettings.First(d => d.DeviceName == "D").Settings.First(s => s.Label == "C");
                 // Only a missing device or group falls back to 0; a value that is not an integer
                 // throws FormatException, which escapes this method.
                 EepromSettingValue = Convert.ToInt32(setting.Value.ToString());

@@ -114,7 +114,7 @@ namespace Cascade.ViewModel
 
             lastUpdate = DateTime.Now;
             Product = GetProduct;
-            Product.ProductSaved += ShowInformationDialog;
+            Product.PowerNotDetected += ShowInformationDialog;
             Product.TreeChanged += ShowInformationDialog2;
             Product.ProductStatusChanged += RefreshSystemStatus;
             communicator = DeviceCommunicatorFactory.MakeCommunicatorForProduct(Product);
