@@ -63,7 +63,7 @@ namespace Cascade.ViewModel
             {
                 // Channel indices are offset by a fixed amount before looking up the injector on
                 // the tester, so channel numbering and injector list order must stay aligned.
-                ctl.wtz(channel, crTester.Injectors[channel.ChannelNumber - EmbeddedData.GetInt(1)].MDPWidth);
+                channel.DetectedMDPWidth = crTester.Injectors[channel.ChannelNumber - EmbeddedData.GetInt(1)].MDPWidth;
             }
             InstanceHolder314.vnh(this);
         }
@@ -74,53 +74,43 @@ namespace Cascade.ViewModel
         /// </summary>
         private void RecordWidthFlowValues(object sender, EventArgs args)
         {
-            InjectorMatcher matcher = ctm.wub();
-            ObservableCollection<FlowChannelViewModel> channels = ChannelCollectionProvider.wud(FlowMeterAccessor.wrn(this));
-            // Lazily caches the predicate delegate so later calls reuse one instance instead of
-            // allocating a new one.
-            Func<FlowChannelViewModel, bool> isValid = PredicateCache.IsFlowChannelValid;
-            if (isValid == null)
-            {
-                isValid = new Func<FlowChannelViewModel, bool>(PredicateCache.Instance.IsFlowChannelValidMatch);
-                PredicateCache.IsFlowChannelValid = isValid;
-            }
-            // First throws if no channel satisfies the predicate, so at least one valid flow
-            // channel must exist before this handler runs.
-            matcher.TargetInjector = ChannelSourceProvider.wuf(channels.First(isValid));
+            ObservableCollection<FlowChannelViewModel> channels = FlowMeter.FlowChannels;
+            // First throws if no channel is enabled, so at least one enabled flow channel must
+            // exist before this handler runs.
+            Injector targetInjector = channels.First(c => c.IsFlowChannelEnabled).Injector;
             // The result list is used directly below; if no graph entry matches the target
             // injector it is dereferenced without a check.
-            MDPResult result = ctp.wuh(mdpGraphViewModel.MDPInjectors, new Predicate<MDPResult>(matcher.IsSameInjector));
+            MDPResult result = mdpGraphViewModel.MDPInjectors.Find(r => r.AssociatedInjector == targetInjector);
 
             List<Tuple<double, double>> widthFlowValues = result.WidthFlowValues;
-            double width = TesterNameProvider.vzt(ConfigReader.udu(this));
-            double? flow = InstanceHolder306.vmr(matcher.TargetInjector);
+            double width = testConfig.PulseWidth;
+            double? flow = targetInjector.FlowRate;
             double flowValue;
             // When the flow reading has no value the point is still recorded, using a fallback
             // flow value instead of skipping it.
-            if (NullableChecker.svf(ref flow))
+            if (flow.HasValue)
             {
-                flow = InstanceHolder306.vmr(matcher.TargetInjector);
-                flowValue = bec.tpl(ref flow);
+                flowValue = flow.Value;
             }
             else
             {
                 flowValue = EmbeddedData.GetDouble(0);
             }
-            widthFlowValues.Add(LinearCoefficientFactory.wsj(width, flowValue));
+            widthFlowValues.Add(Tuple.Create(width, flowValue));
 
-            ctq.wuj(mdpGraphViewModel);
-            InstanceHolder446.vxl(ConfigReader.udu(this), mdpTester.ActivePulseWidth);
-            int? measured = CrTesterSerialReader.wul(crTester);
-            int limit = cos.wkn(ConfigReader.udu(this)) - EmbeddedData.GetInt(58);
+            mdpGraphViewModel.OnGraphItemChanged();
+            testConfig.PulseWidth = mdpTester.ActivePulseWidth;
+            int? measured = crTester.CurrentPulseCount;
+            int limit = testConfig.PulseTotalCount - EmbeddedData.GetInt(58);
             // Non-short-circuit "&" evaluates both sides; the bound is raised only when a value is
             // present and above the limit.
-            if (!(ValueExtractor.wun(ref measured) > limit & HasValueChecker.wup(ref measured)))
+            if (!(measured.GetValueOrDefault() > limit & measured.HasValue))
             {
                 return;
             }
             // The new bound is the current one plus the same margin that was subtracted for the
             // comparison.
-            InstanceHolder445.vxj(ConfigReader.udu(this), cos.wkn(ConfigReader.udu(this)) + EmbeddedData.GetInt(58));
+            testConfig.PulseTotalCount = testConfig.PulseTotalCount + EmbeddedData.GetInt(58);
         }
 
         private async Task RunPulseCycleAsync()
@@ -135,14 +125,14 @@ namespace Cascade.ViewModel
             CrTestPlanStepResult lastResult = (CurrentTestPlanItem.TestPlanStep as CrTestPlanStepMeasure).Results.Last();
             foreach (FlowChannelMeasurementResult channel in lastResult.Channels)
             {
-                ctu.wur(channel, crTester.Injectors[channel.ChannelNumber - EmbeddedData.GetInt(1)].AdjustedPulseWidth);
+                channel.DetectedPulseWidth = crTester.Injectors[channel.ChannelNumber - EmbeddedData.GetInt(1)].AdjustedPulseWidth;
             }
             InstanceHolder314.vnh(this);
         }
 
         private void HandleInjectorChanged(object sender, EventArgs args)
         {
-            InstanceHolder446.vxl(ConfigReader.udu(this), injectorData.pulseWidth);
+            testConfig.PulseWidth = injectorData.pulseWidth;
         }
     }
 }
