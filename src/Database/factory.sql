@@ -74,6 +74,12 @@ CREATE TABLE IF NOT EXISTS PPSDATA (
     KZ_Profilart TEXT, Nr INTEGER, Init_UClose REAL, Init_UNom REAL, EV_Uboost REAL, EV_Iboost REAL, StepIni_Ion REAL, EV_Ihold REAL
 );
 
+-- Petrol user pulse profiles (PrPulseProfileUser).
+CREATE TABLE IF NOT EXISTS user_pulse_profiles (
+    profile_id INTEGER PRIMARY KEY, pulse_profile_type INTEGER, name TEXT, u_close REAL, second_low_voltage REAL,
+    second_high_voltage REAL, second_boost_current REAL, second_first_current REAL, second_beginning_time INTEGER
+);
+
 -- Petrol pulse profiles, found by characteristic and BIP window.
 CREATE TABLE IF NOT EXISTS PulseProfilePetrol (
     CHAR_PPROF TEXT, BIP_PPROF INTEGER, CFP_PPROF TEXT, UNORM_PPROF REAL, UBOOST_PPROF REAL, IBOOST_PPROF REAL,

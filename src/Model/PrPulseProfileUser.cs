@@ -9,7 +9,6 @@ namespace Cascade.Model
     {
         public new const string PulseProfilesTableName = "user_pulse_profiles";
         public const string NamePropertyName = "name";
-        public const string UClosePropertyName = "u_close";
         public override async Task LoadPulseProfileData()
         {
             // The query matches on the profile ID, so at most one row is expected. If several rows
@@ -23,7 +22,7 @@ namespace Cascade.Model
                 // member is still accepted as it is.
                 PulseProfileType = (CrPulseProfileType)Convert.ToInt32(row["pulse_profile_type"]);
                 Name = Convert.ToString(row[NamePropertyName]);
-                UClose = Convert.ToDouble(row[UClosePropertyName]);
+                UClose = Convert.ToDouble(row[DatabaseNaming.CR_U_CLOSE]);
                 second_low_voltage = Convert.ToDouble(row["second_low_voltage"]);
                 second_high_voltage = Convert.ToDouble(row["second_high_voltage"]);
                 // Both currents are read through Convert.ToInt32 and then widened to double, so a

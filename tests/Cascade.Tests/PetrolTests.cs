@@ -72,6 +72,10 @@ INSERT INTO PulseProfilePetrol VALUES ('7', 1, 'A', 12, 65, 11, 2.5, 1.2, 300), 
             Assert.Equal(66, profile.UBoost);
             Assert.Equal(1.5, profile.IHold);
             Assert.Equal(310, profile.TBeginningMax);
+            // Copied as a user plan, the profile becomes a Petrol user profile with the same values.
+            var copy = Assert.IsType<PrPulseProfileUser>(await profile.CloneAsUserProfile());
+            Assert.Equal("B", copy.BpCheck);
+            Assert.Equal(66, copy.UBoost);
             // A characteristic the database does not hold is reported, not loaded half.
             await Assert.ThrowsAsync<InvalidDataException>(() => new PrPulseProfilePetrol { Char_Profile = "9", BIP_PROF = 1 }.LoadAsync());
         }
