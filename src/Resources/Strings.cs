@@ -162,6 +162,13 @@ namespace Cascade.Resources
         public static string MsgNoPulseProfileSelected => ResourceManager.GetString("MsgNoPulseProfileSelected", Culture);
         public static string MsgResetTestPlan => ResourceManager.GetString("MsgResetTestPlan", Culture);
         public static string MsgSaveChanges => ResourceManager.GetString("MsgSaveChanges", Culture);
+        public static string MsgEnterBridelixCode => ResourceManager.GetString("MsgEnterBridelixCode", Culture);
+        public static string MsgCodeLengthWrong => ResourceManager.GetString("MsgCodeLengthWrong", Culture);
+        public static string MsgCodeInvalid => ResourceManager.GetString("MsgCodeInvalid", Culture);
+        public static string MsgTargetSaved => ResourceManager.GetString("MsgTargetSaved", Culture);
+        public static string MsgTargetSaveFailed => ResourceManager.GetString("MsgTargetSaveFailed", Culture);
+        public static string MsgEnterNumber => ResourceManager.GetString("MsgEnterNumber", Culture);
+        public static string MsgNotANumber => ResourceManager.GetString("MsgNotANumber", Culture);
         public static string MsgEnterValderiaCode => ResourceManager.GetString("MsgEnterValderiaCode", Culture);
         public static string NewStepName => ResourceManager.GetString("NewStepName", Culture);
     }

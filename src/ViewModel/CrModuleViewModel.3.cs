@@ -7,6 +7,7 @@ using Cascade.Model;
 using Cascade.Model.Coding;
 using Cascade.Model.Coding.Bridelix;
 using Cascade.Model.Testplans;
+using Cascade.Resources;
 
 #endregion
 
@@ -24,28 +25,28 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
             {
                 // A null target is turned into an exception so it reaches the catch below and is
                 // reported in the error dialog.
-                if (target == null) throw InstanceHolder395.vtn(StringTable.rnf(41887));
-                InstanceHolder376.vsb(target, Clock.ume());
+                if (target == null) throw new ArgumentNullException(nameof(target), StringTable.rnf(41887));
+                target.Time = DateTime.Now;
 
                 c = new InformationDialogViewModel();
-                b = InstanceHolder380.vsj(InstanceHolder377.vsd(this),
-                    string.Concat(InstanceHolder378.vsf(), InstanceHolder379.vsh(CurrentInjector as CrInjectorBridelix), StringTable.rnf(41981)));
-                InstanceHolder381.vsl(target, b);
-                InstanceHolder396.vtp(b);
-                c.Message = (InstanceHolder384.vsr(new[]
+                b = FileIOProvider.OpenFileForWrite(
+                    string.Concat(SoftwareConfiguration.UserBridelixTargetsFolderDefaultPath, (CurrentInjector as CrInjectorBridelix).InjectorId, StringTable.rnf(41981)));
+                target.Serialize(b);
+                b.Flush();
+                c.Message = (string.Concat(new[]
                 {
-                    InstanceHolder382.vsn(),
+                    Strings.MsgTargetSaved,
                     StringTable.rnf(41866),
-                    InstanceHolder379.vsh(CurrentInjector as CrInjectorBridelix),
+                    (CurrentInjector as CrInjectorBridelix).InjectorId,
                     StringTable.rnf(41866),
-                    InstanceHolder383.vsp()
+                    SoftwareConfiguration.UserBridelixTargetsFolderDefaultPath
                 }));
                 ShowDialog(c);
             }
             catch (Exception e)
             {
                 f = new InformationDialogViewModel();
-                f.Message = (string.Concat(InstanceHolder385.vst(), StringTable.rnf(41866), ExceptionDescriber.Describe(e)));
+                f.Message = (string.Concat(Strings.MsgTargetSaveFailed, StringTable.rnf(41866), ExceptionDescriber.Describe(e)));
                 ShowDialog(f);
             }
         }
@@ -53,7 +54,7 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
         {
             // The stream is released in finally so it is closed whether the write succeeded or the
             // error dialog was shown.
-            if (b != null) InstanceHolder218.vfx(b);
+            if (b != null) b.Close();
         }
 
         // LastSearch is cleared on both the success and the failure path.
@@ -70,29 +71,29 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
 
     private bool EditTargetParameters()
     {
-        TargetParametersDialogViewModel dialog = InstanceHolder398.vtt(ReportInfoProvider.ufo(this), InstanceHolder397.vtr(crTester.Injectors));
+        TargetParametersDialogViewModel dialog = new TargetParametersDialogViewModel(ResultSelectionList, crTester.Injectors.Count);
         dialog.ShowModal = true;
         ShowDialog(dialog);
-        bool confirmed = (int)InstanceHolder399.vtv(dialog) == 1;
+        bool confirmed = (int)dialog.Result == 1;
         if (!confirmed) return false;
 
         // Both selections and a non-empty code are required; a missing one ends the edit as not
         // confirmed.
-        if (InstanceHolder400.vtx(dialog) == null || InstanceHolder401.vtz(dialog) == null || InstanceHolder402.vub(dialog).Length < 1) return false;
+        if (dialog.SelectedChannel == null || dialog.SelectedResult == null || dialog.Text.Length < 1) return false;
 
         // lastCode and the second value are updated only when the check on the two extracted ids
         // passes; a failed check still lets the code step below run.
-        if (InstanceHolder403.vud(this, IdExtractor.svr(InstanceHolder401.vtz(dialog)), IdExtractor.svr(InstanceHolder400.vtx(dialog))))
+        if (EvaluateInjectorCondition(dialog.SelectedResult.Item1, dialog.SelectedChannel.Item1))
         {
-            lastCode = IdExtractor.svr(InstanceHolder401.vtz(dialog));
-            InstanceHolder404.vuf(this, IdExtractor.svr(InstanceHolder400.vtx(dialog)));
+            lastCode = dialog.SelectedResult.Item1;
+            SelectedIndex = dialog.SelectedChannel.Item1;
         }
 
         // A code rejected here leaves the injector's code untouched and returns false, even if the
         // ids above were applied.
-        if (!InstanceHolder405.vuh(this, InstanceHolder402.vub(dialog))) return false;
+        if (!ApplyBridelixCode(dialog.Text)) return false;
 
-        InstanceHolder406.vuj(CurrentInjector as CrInjectorBridelix, InstanceHolder402.vub(dialog));
+        (CurrentInjector as CrInjectorBridelix).Code = dialog.Text;
         return true;
     }
 
@@ -101,42 +102,40 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
         CrInjectorBridelix injector = CurrentInjector as CrInjectorBridelix;
         // A null code on the injector is replaced with an empty string first, so the code read
         // into the dialog below is never null.
-        if (InstanceHolder358.vqr(injector) == null) InstanceHolder406.vuj(injector, "");
+        if (injector.Code == null) injector.Code = "";
         // C3i and C4i injectors take codes of length GetInt(20); every other Bridelix injector takes
         // GetInt(17). The two round-trip checks below are chosen by this length, not by type.
         int codeLength = CurrentInjector is CrInjectorBridelixC3i || CurrentInjector is CrInjectorBridelixC4i
             ? EmbeddedData.GetInt(20)
             : EmbeddedData.GetInt(17);
 
-        InputDialogViewModel dialog = InstanceHolder408.vun(InstanceHolder407.vul(), InstanceHolder358.vqr(injector));
+        InputDialogViewModel dialog = new InputDialogViewModel(Strings.MsgEnterBridelixCode, injector.Code);
         dialog.ShowModal = true;
         ShowDialog(dialog);
-        bool confirmed = (int)InstanceHolder399.vtv(dialog) == 1;
+        bool confirmed = (int)dialog.Result == 1;
         if (!confirmed)
         {
             // On cancel the injector's code is overwritten with a table string, not left as it
             // was, and false is returned.
-            InstanceHolder406.vuj(injector, StringTable.rnf(41931));
+            injector.Code = StringTable.rnf(41931);
             return false;
         }
 
         // Length is checked before any decoding, so the round-trip checks only ever see codes of
         // the expected length.
-        if (InstanceHolder409.vup(dialog).Length != codeLength)
+        if (dialog.Text.Length != codeLength)
         {
-            ShowDialog(new InformationDialogViewModel(InstanceHolder410.vur()));
+            ShowDialog(new InformationDialogViewModel(Strings.MsgCodeLengthWrong));
             return false;
         }
 
         if (codeLength == EmbeddedData.GetInt(17))
         {
-            BridelixContext context = InstanceHolder411.vut();
-            bool mismatch = InstanceHolder414.vuz(
-                InstanceHolder413.vux(context, InstanceHolder412.vuv(context, InstanceHolder389.vtb(InstanceHolder409.vup(dialog)))),
-                InstanceHolder389.vtb(InstanceHolder409.vup(dialog)));
+            BridelixContext context = BridelixContext.Instance;
+            bool mismatch = context.Encode(context.Decode(dialog.Text.ToUpper())) != dialog.Text.ToUpper();
             if (mismatch)
             {
-                ShowDialog(new InformationDialogViewModel(InstanceHolder415.vvb()));
+                ShowDialog(new InformationDialogViewModel(Strings.MsgCodeInvalid));
                 return false;
             }
         }
@@ -145,29 +144,29 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
         {
             if (CurrentInjector is CrInjectorBridelixC4i)
             {
-                CurveCatalog catalog = InstanceHolder416.vvd();
+                CalibrationData catalog = new CalibrationData();
                 // C3i/C4i codes are checked by parsing into values, formatting back and comparing
                 // to the entered code; a code that does not reproduce itself exactly is rejected.
-                List<double> values = InstanceHolder417.vvf(catalog, InstanceHolder389.vtb(InstanceHolder409.vup(dialog)));
-                string formatted = CurveFormatter.uca(catalog, values);
-                List<double> reparsed = InstanceHolder417.vvf(catalog, formatted);
-                bool mismatch = InstanceHolder414.vuz(formatted, InstanceHolder389.vtb(InstanceHolder409.vup(dialog)));
+                List<double> values = catalog.LoadMeasurementValues(dialog.Text.ToUpper());
+                string formatted = catalog.BuildResultMessage(values);
+                List<double> reparsed = catalog.LoadMeasurementValues(formatted);
+                bool mismatch = formatted != dialog.Text.ToUpper();
                 if (mismatch)
                 {
-                    ShowDialog(new InformationDialogViewModel(InstanceHolder418.vvh()));
+                    ShowDialog(new InformationDialogViewModel(Strings.MsgCodeInvalid));
                     return false;
                 }
             }
             else
             {
-                CalibrationData calibration = ListCreator.uby();
-                List<double> values = InstanceHolder417.vvf(calibration, InstanceHolder389.vtb(InstanceHolder409.vup(dialog)));
-                string formatted = CurveFormatter.uca(calibration, values);
-                List<double> reparsed = InstanceHolder417.vvf(calibration, formatted);
-                bool mismatch = InstanceHolder414.vuz(formatted, InstanceHolder389.vtb(InstanceHolder409.vup(dialog)));
+                CalibrationData calibration = new CalibrationData();
+                List<double> values = calibration.LoadMeasurementValues(dialog.Text.ToUpper());
+                string formatted = calibration.BuildResultMessage(values);
+                List<double> reparsed = calibration.LoadMeasurementValues(formatted);
+                bool mismatch = formatted != dialog.Text.ToUpper();
                 if (mismatch)
                 {
-                    ShowDialog(new InformationDialogViewModel(InstanceHolder418.vvh()));
+                    ShowDialog(new InformationDialogViewModel(Strings.MsgCodeInvalid));
                     return false;
                 }
             }
@@ -175,7 +174,7 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
 
         // The code is stored only after every check above has passed; any rejection returns false
         // with the injector's code unchanged.
-        InstanceHolder406.vuj(injector, InstanceHolder389.vtb(InstanceHolder409.vup(dialog)));
+        injector.Code = dialog.Text.ToUpper();
         return true;
     }
 
@@ -184,26 +183,24 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
         // Same rules as EnterBridelixCode, but the code comes from the caller instead of a dialog,
         // and nothing is written to the injector on failure.
         CrInjectorBridelix injector = CurrentInjector as CrInjectorBridelix;
-        if (InstanceHolder358.vqr(injector) == null) InstanceHolder406.vuj(injector, "");
+        if (injector.Code == null) injector.Code = "";
         int codeLength = CurrentInjector is CrInjectorBridelixC3i || CurrentInjector is CrInjectorBridelixC4i
             ? EmbeddedData.GetInt(20)
             : EmbeddedData.GetInt(17);
 
         if (code.Length != codeLength)
         {
-            ShowDialog(new InformationDialogViewModel(InstanceHolder410.vur()));
+            ShowDialog(new InformationDialogViewModel(Strings.MsgCodeLengthWrong));
             return false;
         }
 
         if (codeLength == EmbeddedData.GetInt(17))
         {
-            BridelixContext context = InstanceHolder411.vut();
-            bool mismatch = InstanceHolder414.vuz(
-                InstanceHolder413.vux(context, InstanceHolder412.vuv(context, InstanceHolder389.vtb(code))),
-                InstanceHolder389.vtb(code));
+            BridelixContext context = BridelixContext.Instance;
+            bool mismatch = context.Encode(context.Decode(code.ToUpper())) != code.ToUpper();
             if (mismatch)
             {
-                ShowDialog(new InformationDialogViewModel(InstanceHolder415.vvb()));
+                ShowDialog(new InformationDialogViewModel(Strings.MsgCodeInvalid));
                 return false;
             }
         }
@@ -212,33 +209,33 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
         {
             if (CurrentInjector is CrInjectorBridelixC4i)
             {
-                CurveCatalog catalog = InstanceHolder416.vvd();
-                List<double> values = InstanceHolder417.vvf(catalog, InstanceHolder389.vtb(code));
-                string formatted = CurveFormatter.uca(catalog, values);
-                List<double> reparsed = InstanceHolder417.vvf(catalog, formatted);
-                bool mismatch = InstanceHolder414.vuz(formatted, InstanceHolder389.vtb(code));
+                CalibrationData catalog = new CalibrationData();
+                List<double> values = catalog.LoadMeasurementValues(code.ToUpper());
+                string formatted = catalog.BuildResultMessage(values);
+                List<double> reparsed = catalog.LoadMeasurementValues(formatted);
+                bool mismatch = formatted != code.ToUpper();
                 if (mismatch)
                 {
-                    ShowDialog(new InformationDialogViewModel(InstanceHolder418.vvh()));
+                    ShowDialog(new InformationDialogViewModel(Strings.MsgCodeInvalid));
                     return false;
                 }
             }
             else
             {
-                CalibrationData calibration = ListCreator.uby();
-                List<double> values = InstanceHolder417.vvf(calibration, InstanceHolder389.vtb(code));
-                string formatted = CurveFormatter.uca(calibration, values);
-                List<double> reparsed = InstanceHolder417.vvf(calibration, formatted);
-                bool mismatch = InstanceHolder414.vuz(formatted, InstanceHolder389.vtb(code));
+                CalibrationData calibration = new CalibrationData();
+                List<double> values = calibration.LoadMeasurementValues(code.ToUpper());
+                string formatted = calibration.BuildResultMessage(values);
+                List<double> reparsed = calibration.LoadMeasurementValues(formatted);
+                bool mismatch = formatted != code.ToUpper();
                 if (mismatch)
                 {
-                    ShowDialog(new InformationDialogViewModel(InstanceHolder418.vvh()));
+                    ShowDialog(new InformationDialogViewModel(Strings.MsgCodeInvalid));
                     return false;
                 }
             }
         }
 
-        InstanceHolder406.vuj(injector, InstanceHolder389.vtb(code));
+        injector.Code = code.ToUpper();
         return true;
     }
 
@@ -248,28 +245,28 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
         InformationDialogViewModel errorDialog;
         // A non-zero state on the current injector blocks entry; the notice is shown and 0 is
         // returned without prompting.
-        bool blocked = (int)InstanceHolder419.vvj(InjectorAccessor.uae(CurrentInjector)) != 0;
+        bool blocked = (int)CurrentInjector.Testplan.TestPlanType != 0;
         if (blocked)
         {
-            ShowDialog(new InformationDialogViewModel(InstanceHolder420.vvl()));
+            ShowDialog(new InformationDialogViewModel(Strings.Error_HandlingInvalidPlan));
             result = 0;
             return result;
         }
 
-        InputDialogViewModel dialog = InstanceHolder421.vvn();
-        InstanceHolder423.vvr(dialog, InstanceHolder422.vvp());
+        InputDialogViewModel dialog = new InputDialogViewModel();
+        dialog.Message = Strings.MsgEnterNumber;
         ShowDialog(dialog);
 
         int value;
         try
         {
             // Input that cannot be parsed shows an error dialog and yields 0 instead of throwing.
-            value = InstanceHolder148.vam(InstanceHolder409.vup(dialog));
+            value = int.Parse(dialog.Text);
         }
         catch (Exception)
         {
             errorDialog = new InformationDialogViewModel();
-            errorDialog.Message = (InstanceHolder424.vvt());
+            errorDialog.Message = (Strings.MsgNotANumber);
             ShowDialog(errorDialog);
             result = 0;
             return result;
@@ -277,7 +274,7 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
 
         // A parsed value that fails the check against 1 also yields 0, so 0 means no valid
         // selection.
-        result = InstanceHolder403.vud(this, 1, value) ? value : 0;
+        result = EvaluateInjectorCondition(1, value) ? value : 0;
         return result;
     }
 }
