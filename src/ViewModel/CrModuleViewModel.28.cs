@@ -15,6 +15,11 @@ namespace Cascade.ViewModel
     public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, ApplyAdjustments, IDialogCloseNotifier
     {
         /// <summary>
+        /// Coding counts as enabled while the tester's licences allow at least one coding type.
+        /// </summary>
+        private bool IsCodingEnabled => Enum.GetValues(typeof(LicensedFeature)).Cast<LicensedFeature>().Any(LicenseManagerViewModel.IsLicensed);
+
+        /// <summary>
         /// Dispatches a tool-menu command string. A parameter that is not a string becomes null and
         /// matches no case, so nothing happens. Command09 and any unknown command are silently
         /// ignored.
@@ -138,7 +143,7 @@ namespace Cascade.ViewModel
                                             // The tolerance is the nominal value minus the offset.
                                             // For example, a nominal value of 10 and an offset of
                                             // 2.5 gives a tolerance of 7.5.
-                                            result = result + offset.Name + " = " + offset.Value + "  Tolerance = " + (measure.NominalValue - offset.Value) + "\n";
+                                            result = result + offset.Name + " = " + offset.Value + "  Tolerance = " + (measure.NominalFlow - offset.Value) + "\n";
                                         }
                                         catch (Exception)
                                         {
@@ -186,7 +191,7 @@ namespace Cascade.ViewModel
                                             // This value is the nominal width plus the offset. For
                                             // example, a nominal width of 300 and an offset of -4
                                             // gives 296.
-                                            result = result + widthStep.Name + " Offset = " + valderiaOffset.ToString() + "  Value = " + (widthStep.NominalWidth + valderiaOffset).ToString() + "\r\n";
+                                            result = result + widthStep.Name + " Offset = " + valderiaOffset.ToString() + "  Value = " + (widthStep.PulseWidth + valderiaOffset).ToString() + "\r\n";
                                             valderiaIndex++;
                                         }
                                     }
@@ -298,8 +303,8 @@ namespace Cascade.ViewModel
                             }
                             else if (this.CurrentInjector is Cascade.Model.Testplans.CrInjectorBridelix)
                             {
-                                BridelixContext bridelixContext = new BridelixContext();
-                                List<double> bridelixFactors = bridelixContext.DecodeFactors(code);
+                                Cascade.Model.Coding.Bridelix.BridelixContext bridelixContext = new Cascade.Model.Coding.Bridelix.BridelixContext();
+                                List<double> bridelixFactors = bridelixContext.Decode(code);
                                 int bridelixIndex = 1;
                                 foreach (double bridelixValue in bridelixFactors)
                                 {

@@ -120,6 +120,10 @@ namespace Cascade.Model.Testplans
         public double NominalOverflow { get; set; }
         public double OverflowTolerance { get; set; }
         public double ToleranceMeasure1 { get; set; }
+        /// <summary>
+        /// Marks the steps whose results go to the coding list; the offset tool pairs decoded offsets with them.
+        /// </summary>
+        public bool IncludeInCsv { get; set; }
         public int NumberOfAttempts { get; set; }
         public int StepTimeout { get; set; }
         public bool AutomaticallyCanFail { get; set; }
