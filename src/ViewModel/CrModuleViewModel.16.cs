@@ -467,7 +467,7 @@ namespace Cascade.ViewModel
             List<TestPlanInfo> objects = new List<TestPlanInfo>
             {
                 CurrentInjector.Correction,
-                CurrentInjector.TestplanInfo
+                CurrentInjector.InjectorTestplanInfo
             };
             InformationDialogWithTestInfoViewModel informationDialogWithTestInfoViewModel = new InformationDialogWithTestInfoViewModel(title, objects);
             ShowDialog(informationDialogWithTestInfoViewModel);

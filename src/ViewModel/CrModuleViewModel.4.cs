@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using System.Windows.Media;
 using Cascade.Model;
 using Cascade.Model.Coding;
 using Cascade.Model.Coding.Bridelix;
@@ -147,15 +148,15 @@ namespace Cascade.ViewModel
                     }
                     // Both borders are created together and start at the origin, so the lower and
                     // upper lines always hold the same number of points.
-                    if (stepGraph.TraceLowerBorder == null)
+                    if (stepGraph.LowerBoundTrace == null)
                     {
-                        stepGraph.TraceLowerBorder = new List<Point>();
-                        stepGraph.TraceUpperBorder = new List<Point>();
-                        stepGraph.TraceLowerBorder.Add(new Point(0, 0));
-                        stepGraph.TraceUpperBorder.Add(new Point(0, 0));
+                        stepGraph.LowerBoundTrace = new PointCollection();
+                        stepGraph.UpperBoundTrace = new PointCollection();
+                        stepGraph.LowerBoundTrace.Add(new Point(0, 0));
+                        stepGraph.UpperBoundTrace.Add(new Point(0, 0));
                     }
-                    stepGraph.TraceLowerBorder.Add(new Point(timeDelta.TimeDeltaMs, timeDelta.RelativeTime));
-                    stepGraph.TraceUpperBorder.Add(new Point(timeDelta.TimeDeltaMs, timeDelta.UpperLimit));
+                    stepGraph.LowerBoundTrace.Add(new Point(timeDelta.TimeDeltaMs, timeDelta.RelativeTime));
+                    stepGraph.UpperBoundTrace.Add(new Point(timeDelta.TimeDeltaMs, timeDelta.UpperLimit));
                 }
 
                 // Result rows are also taken in ascending TimeDeltaMs order, so each channel's
@@ -170,7 +171,7 @@ namespace Cascade.ViewModel
                         {
                             continue;
                         }
-                        var point = new Point(result1.Step.TimeDeltaMs, channelResult.FlowRate);
+                        var point = new Point(result1.TestPlanStep.TimeDeltaMs, channelResult.FlowRate);
                         // Traces are matched by channel label, so two channels with the same label
                         // share one trace.
                         ResultTrace graphTrace = stepGraph.ResultTraces.Find(arg => arg.TraceLabel == channelResult.Label);
@@ -178,7 +179,7 @@ namespace Cascade.ViewModel
                         if (graphTrace == null)
                         {
                             graphTrace = new ResultTrace();
-                            graphTrace.Trace = new List<Point>();
+                            graphTrace.Trace = new PointCollection();
                             graphTrace.TraceLabel = channelResult.Label;
                             // Each result trace starts at the origin, matching the border lines.
                             graphTrace.Trace.Add(new Point(0, 0));
@@ -187,7 +188,7 @@ namespace Cascade.ViewModel
                             // measurement's channel; the trace then falls back to the default
                             // color but is still added.
                             try {
-                                graphTrace.TraceColor = crTester.Injectors.First(injector => injector.Channel == channelResult.Channel).GraphColor;
+                                graphTrace.TraceColor = crTester.Injectors.First(injector => injector.ChannelNumber == channelResult.Channel).GraphColor;
                                 stepGraph.ResultTraces.Add(graphTrace);
                             } catch (InvalidOperationException) {
                                 graphTrace.TraceColor = CrMeasurementSource.DEFAULT_COLOR;

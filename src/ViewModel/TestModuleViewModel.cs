@@ -118,8 +118,15 @@ namespace Cascade.ViewModel
         /// </summary>
         public void ShowDialog(DialogViewModel dialog)
         {
+            DialogViewModel = dialog;
+            dialog.Closed += (sender, e) => { if (DialogViewModel == sender) DialogViewModel = null; };
             OnNewDialog(dialog);
         }
+
+        /// <summary>
+        /// The dialog shown last, until it closes; the module ignores F-keys while it is open.
+        /// </summary>
+        public DialogViewModel DialogViewModel { get; private set; }
 
         // Other names the modules use for ShowDialog.
         protected void OpenDialog(DialogViewModel dialog) => ShowDialog(dialog);
