@@ -12,7 +12,7 @@ namespace Cascade.ViewModel
 		private async void GenerateC3iResults()
 		{
 			CrManufacturerUser manufacturerUser = new CrManufacturerUser();
-			IList<ICrManufacturer> manufacturers = await manufacturerUser.GetCrManufacturer();
+			IList<ICrManufacturer> manufacturers = await manufacturerUser.GetResultsList();
 			// First throws unless some manufacturer has a C3i injector; that injector is the
 			// fallback when no test plan matches TestPlanName.
 			CrInjector injector = manufacturers.First(a => a.SelectedInjector is CrInjectorBridelixC3i).SelectedInjector;
@@ -21,7 +21,7 @@ namespace Cascade.ViewModel
 			{
 				injector = (lookupResult.Item1 as CrManufacturer).SelectedInjector;
 			}
-			List<CrTestPlanStep> planSteps = await injector.matProductionTestPlan.GetSteps();
+			List<CrTestPlanStep> planSteps = await injector.Testplan.GetTestPlanSteps();
 			int stepIndex = 0;
 			foreach (CrTestPlanStep step in planSteps)
 			{
@@ -32,28 +32,28 @@ namespace Cascade.ViewModel
 					{
 						continue;
 					}
-					// Keeps the ElementAt call below within the bounds of Steps.
-					if (stepIndex > Steps.Count - 1)
+					// Keeps the ElementAt call below within the bounds of the step rows.
+					if (stepIndex > TestPlanItems.OfType<TestPlanStepViewModel>().Count() - 1)
 					{
 						continue;
 					}
-					TestPlanStepViewModel stepViewModel = Steps.OfType<TestPlanStepViewModel>().ElementAt(stepIndex);
+					TestPlanStepViewModel stepViewModel = TestPlanItems.OfType<TestPlanStepViewModel>().ElementAt(stepIndex);
 					// Results are added only when the view model at that position has the same
 					// step number, so plan and view order must match.
-					if (stepViewModel.TestPlanStepNo != step.TestPlanStepNo)
+					if (stepViewModel.TestPlanStep.TestPlanStepNo != step.TestPlanStepNo)
 					{
 						continue;
 					}
 					foreach (CrTestPlanStepResult result in (step as CrTestPlanStepMeasure).Results)
 					{
 						TestPlanStepResultViewModel resultViewModel = new TestPlanStepResultViewModel();
-						resultViewModel.Measurements.Add(result.Measurement);
-						// The sub-step label is "U" plus the result id, e.g. ResultId 3 gives
+						resultViewModel.Channels.AddRange(result.Channels);
+						// The result's name is "U" plus the result number, e.g. ResultNumber 3 gives
 						// "U3".
-						resultViewModel.SubStep = "U" + result.ResultId.ToString();
-						resultViewModel.ResultId = result.ResultId;
-						resultViewModel.Locale = Locale;
-						AddStepResult(stepViewModel, resultViewModel);
+						resultViewModel.Name = "U" + result.ResultNumber.ToString();
+						resultViewModel.ResultNumber = result.ResultNumber;
+						resultViewModel.TestPlanStep = stepViewModel;
+						TestPlanItems.Add(resultViewModel);
 					}
 				}
 			}
@@ -61,10 +61,10 @@ namespace Cascade.ViewModel
 
 		private async Task ShowCodeDialog()
 		{
-			if (SelectedManufacturer != null)
+			if (Manufacturer != null)
 			{
 				CodeDialogViewModel codeDialog = new CodeDialogViewModel(Coder, CodingReport);
-				codeDialog.Injector = SelectedManufacturer.SelectedInjector;
+				codeDialog.Injector = Manufacturer.SelectedInjector;
 				ShowDialog(codeDialog);
 				// Coding data is logged once ShowDialog returns.
 				debuglogger.WriteCoding(Coder.CodingData);
