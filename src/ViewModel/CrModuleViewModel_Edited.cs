@@ -29,12 +29,12 @@ namespace Cascade.ViewModel
             resultAddingViewModel = new TestResultAddingViewModel();
             this.OpenDialog(this.resultAddingViewModel);
 
-            if (this.resultAddingViewModel.IsValid() == false)
+            if (this.resultAddingViewModel.IsResultAdded == false)
             {
                 return;
             }
 
-            var result = this.resultAddingViewModel.GetResult();
+            var result = this.resultAddingViewModel.Result;
             this.SaveStepResult(controller, result);
             SelectedTestPlanItem = result;
         }
@@ -60,22 +60,22 @@ namespace Cascade.ViewModel
         /// </summary>
         private void SaveStepResult(TestPlanStepViewModel controller, TestPlanStepResultViewModel result)
         {
-            var isCrTestResult = controller.StepType == TestPlanStepType.Measure;
+            var isCrTestResult = controller.StepType == TestPlanItemViewModel.step_type.MEASUREMENT_STEP;
             if (!isCrTestResult) return;
 
             result.TestPlanStep = controller;
 
-            var testPlanStepMeasure = controller.CrTestPlanStep as CrTestPlanStepMeasure;
+            var testPlanStepMeasure = controller.TestPlanStep as CrTestPlanStepMeasure;
             if (testPlanStepMeasure.Results == null)
                 testPlanStepMeasure.Results = new ResultsList();
 
-            var simpleResult = result.GetTestPlanStepResult();
+            var simpleResult = result.GetResultForOriginalStep();
 
-            testPlanStepMeasure.Results.Add(simpleResult);
-            // The view model keeps the Id of the stored result so SelectStepMeasure can find and
+            testPlanStepMeasure.Results.AddNext(simpleResult);
+            // The view model keeps the number of the stored result so SelectStepMeasure can find and
             // remove the matching entry from the step's result list later.
-            result.ResultId = simpleResult.Id;
-            result.Title = string.Concat(StringTable.Get(13393), simpleResult.Id.ToString());
+            result.ResultNumber = simpleResult.ResultNumber;
+            result.Name = string.Concat(StringTable.Get(13393), simpleResult.ResultNumber.ToString());
 
             var predicate = new Func<TestPlanItemViewModel, bool>(i => (i as TestPlanStepResultViewModel)?.TestPlanStep == controller);
             var measuredPlanItems = TestPlanItems.Where(predicate).ToList();
@@ -97,7 +97,7 @@ namespace Cascade.ViewModel
             // The list change goes through the UI dispatcher because the item list is bound to the
             // view.
             uiDispatcher.Invoke(new Action(() => this.TestPlanItems.Insert(index, result)));
-            UpdateGraph(null, null);
+            OnGraphItemChanged();
         }
 
         private void SelectStepMeasure(object a)
@@ -120,9 +120,9 @@ namespace Cascade.ViewModel
             var testPlanStepMeasure = simpleResult.TestPlanStep.TestPlanStep as CrTestPlanStepMeasure;
 
             // The result is removed from both the displayed item list and the step's stored result
-            // list, matched by ResultId.
+            // list, matched by ResultNumber.
             var measureResult =
-                testPlanStepMeasure.Results.Find(i => i.Id == simpleResult.ResultId);
+                testPlanStepMeasure.Results.Find(i => i.ResultNumber == simpleResult.ResultNumber);
 
             (simpleResult.TestPlanStep.TestPlanStep as CrTestPlanStepMeasure).Results.Remove(measureResult);
         }
