@@ -39,7 +39,7 @@ namespace Cascade.ViewModel
                     // Each X comes from this step result and each Y from the testplan item just
                     // before it; a result that is first in the list or fails to read throws and is
                     // skipped by the catch below.
-                    TestPlanItemViewModel previousItem = testplanSteps[testplanSteps.IndexOf(stepResult) - 1];
+                    TestPlanItemViewModel previousItem = TestPlanItems[TestPlanItems.IndexOf(stepResult) - 1];
                     p.X = FlowValueReader.ReadFlow(StepValueSource.GetValue(stepResult));
                     p.Y = ValueConverter.ToDouble(ItemValueReader.GetValue(previousItem));
 
@@ -79,7 +79,7 @@ namespace Cascade.ViewModel
         {
             ResultMatcher matcher = new ResultMatcher();
             matcher.TargetResult = step;
-            var relevant = testplanSteps.OfType<TestPlanStepResultViewModel>().Where(data => matcher.IsSameResultGroup(data)).ToList();
+            var relevant = TestPlanItems.OfType<TestPlanStepResultViewModel>().Where(data => matcher.IsSameResultGroup(data)).ToList();
             int stepIndex = relevant.IndexOf(matcher.TargetResult);
             int start = stepIndex - delayStep;
             // Takes up to delayStep results that come before the target, never the target itself.
