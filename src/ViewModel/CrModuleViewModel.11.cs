@@ -65,7 +65,7 @@ namespace Cascade.ViewModel
                 // the tester, so channel numbering and injector list order must stay aligned.
                 channel.DetectedMDPWidth = crTester.Injectors[channel.ChannelNumber - EmbeddedData.GetInt(1)].MDPWidth;
             }
-            InstanceHolder314.vnh(this);
+            RaiseCurrentTestplanItemChanged();
         }
 
         /// <summary>
@@ -127,7 +127,7 @@ namespace Cascade.ViewModel
             {
                 channel.DetectedPulseWidth = crTester.Injectors[channel.ChannelNumber - EmbeddedData.GetInt(1)].AdjustedPulseWidth;
             }
-            InstanceHolder314.vnh(this);
+            RaiseCurrentTestplanItemChanged();
         }
 
         private void HandleInjectorChanged(object sender, EventArgs args)
