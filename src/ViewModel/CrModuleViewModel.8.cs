@@ -154,8 +154,8 @@ private async void ShowInformationDialog2(object sender, System.EventArgs e)
     dlg.MessageCaption = Cascade.Properties.Localization.InfoText_CyclesUpdate_Caption;
     // Assumes the event args are AdjustmentsChangedEventArgs; other args make the cast null and
     // throw here.
-    dlg.MessageText = string.Format(Cascade.Properties.Localization.InfoText_CyclesUpdate, (e as AdjustmentsChangedEventArgs).Location);
-    dlg.DialogTitle = Cascade.Properties.Localization.InfoCaption;
+    dlg.Message = string.Format(Cascade.Properties.Localization.InfoText_CyclesUpdate, (e as AdjustmentsChangedEventArgs).Location);
+    dlg.Title = Cascade.Properties.Localization.InfoCaption;
     ShowDialog(dlg);
 }
 
