@@ -316,15 +316,15 @@ namespace Cascade.ViewModel
 
                 if (this.CurrentInjector is CrInjectorBridelixC3i && bridelixInjector.CodingTarget != null)
                 {
-                    bridelixInjector.CodingTarget.CodgingInfoObject = new CodingInfoObject();
-                    bridelixInjector.CodingTarget.CodgingInfoObject.Fill(bridelixInjector);
+                    // The C3i coding is filled from the injector it is made for.
+                    bridelixInjector.CodingTarget.CodgingInfoObject = new Cascade.Model.Coding.Bridelix.BridelixC3i((CrInjectorBridelixC3i)bridelixInjector);
                 }
 
                 if (bridelixInjector.CodingTarget != null)
                 {
                     bridelixInjector.CodingTarget.SetDescription(StringTable.Get(45577));
                     this.NotificationTargets.Add(bridelixInjector.CodingTarget);
-                    bridelixInjector.CodingTarget.Refresh();
+                    bridelixInjector.CodingTarget.OnGraphItemChanged();
                 }
             }
         }
