@@ -272,6 +272,12 @@ namespace Cascade.ViewModel
             FlowMeterDrainCommand = new RelayCommand(new Action<object>(FlowMeterDrain));
             FlowMeterResetCommand = new RelayCommand(new Action<object>(FlowMeterReset));
             NextInjectorCommand = new RelayCommand(new Action<object>(HandleInjectorChange));
+            StartFullQsCommand = new RelayCommand(parameter => CheckInjectorsAndStart());
+            AnalyzeInjectorCommand = new RelayCommand(new Action<object>(ApplyInput));
+            AnalyzeInjectorCancelCommand = new RelayCommand(new Action<object>(StopTest));
+            PowerOnAndStart = new RelayCommand(parameter => { if (!PowerOn) TogglePower(parameter); CheckInjectorsAndStart(); });
+            InjectorCommand = new RelayCommand(new Action<object>(SelectPreviousTest));
+            ResetCommand = new RelayCommand(new Action<object>(FlowMeterReset));
         }
         #endregion
 

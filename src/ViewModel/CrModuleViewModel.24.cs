@@ -59,13 +59,13 @@ namespace Cascade.ViewModel
             // while a sensor measurement or an analysis runs.
             this.StartFullQsCommand.IsEnabled = (!this.crTester.ThermoController.StableMeasurementIsRunning
                 && this.IsAnalyzeRunning == false
-                && CrHardware.Default.CrProfile.Type == CrType.Bridelix);
+                && CurrentPulseProfile?.PulseProfileType == CrPulseProfileType.PULSE_TYPE_BRIDELIX);
             this.AnalyzeInjectorCommand.IsEnabled = (!this.crTester.ThermoController.StableMeasurementIsRunning
-                && CrHardware.Default.CrProfile.Type == CrType.Bridelix
+                && CurrentPulseProfile?.PulseProfileType == CrPulseProfileType.PULSE_TYPE_BRIDELIX
                 && isRunning == false
                 && IsAnalyzeRunning == false);
             this.PowerOnAndStart.IsEnabled = (!this.crTester.ThermoController.StableMeasurementIsRunning
-                && CrHardware.Default.CrProfile.Type == CrType.Bridelix
+                && CurrentPulseProfile?.PulseProfileType == CrPulseProfileType.PULSE_TYPE_BRIDELIX
                 && isRunning == false
                 && IsAnalyzeRunning == false);
             // Cancel is the reverse of the analysis guards, so exactly one of analyze and cancel
@@ -73,6 +73,31 @@ namespace Cascade.ViewModel
             this.AnalyzeInjectorCancelCommand.IsEnabled = (IsAnalyzeRunning == true);
         }
         private void ApplyInput(object type) => AnalyzeInector(type);
+        public bool IsAnalyzeRunning { get; private set; }
+        public RelayCommand StartFullQsCommand { get; private set; }
+        public RelayCommand AnalyzeInjectorCommand { get; private set; }
+        public RelayCommand PowerOnAndStart { get; private set; }
+        public RelayCommand AnalyzeInjectorCancelCommand { get; private set; }
+        public RelayCommand InjectorCommand { get; private set; }
+        public RelayCommand ResetCommand { get; private set; }
+        /// <summary>
+        /// Runs the open plan as an analysis of the current injector; the analysis guards in
+        /// UpdateCommandStates hold until the run ends or is stopped.
+        /// </summary>
+        private async void AnalyzeInector(object type)
+        {
+            IsAnalyzeRunning = true;
+            UpdateCommandStates();
+            try
+            {
+                await RunTestAsync();
+            }
+            finally
+            {
+                IsAnalyzeRunning = false;
+                UpdateCommandStates();
+            }
+        }
         private void InitializeCommands()
         {
             // IndexOf returns -1 when no step is selected and 0 for the first step, so the command

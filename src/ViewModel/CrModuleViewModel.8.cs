@@ -21,17 +21,29 @@ namespace Cascade.ViewModel
                 // A null profile is stored but leaves the injector, steps and flags from the
                 // previous profile in place and raises no notification.
                 if (value == null) return;
-                SelectedInjector = value.Injector;
                 IsPiezoProfile = value is Cascade.Model.CrPulseProfileBoschPiezo;
                 // Coding is offered only when the profile's injector code matches the embedded
                 // value.
-                IsCodingAvailable = (int)value.InjectorCode == EmbeddedData.GetInt(9);
-                PulseSteps = value.Steps;
+                IsCodingAvailable = (int)value.PulseProfileType == EmbeddedData.GetInt(9);
                 // Notify before RefreshSteps so listeners see the new profile while the steps are
                 // rebuilt.
                 OnPropertyChanged(StringTable.GetString(61810));
                 RefreshSteps();
             }
+        }
+
+        public bool IsCodingAvailable { get; private set; }
+        public double Frequency_Hz { get; private set; }
+        public GaugeViewModel FrequencyGauge { get; } = new GaugeViewModel();
+        public GaugeViewModel FrequencySetpointGauge { get; } = new GaugeViewModel();
+
+        /// <summary>
+        /// Tells the views that the test plan's steps may have changed.
+        /// </summary>
+        private void RefreshSteps()
+        {
+            OnPropertyChanged(nameof(TestPlanItems));
+            OnPropertyChanged(nameof(CurrentTestPlanItem));
         }
 
         public bool SystemReady

@@ -32,5 +32,10 @@ namespace Cascade.Model.DeviceCommunication
         /// </summary>
         [JsonProperty("Motor connection lost")]
         public bool motorOK { get; set; }
+
+        /// <summary>
+        /// Frequency setpoint in Hz.
+        /// </summary>
+        public double Act_FMC_sp_ms1_Hz { get; set; }
     }
 }

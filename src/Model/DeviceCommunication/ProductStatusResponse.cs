@@ -37,5 +37,10 @@ namespace Cascade.Model.DeviceCommunication
 
         [JsonProperty("errorStringAvailable")]
         public bool errorStringAvailable { get; set; }
+
+        /// <summary>
+        /// Actual frequency in Hz.
+        /// </summary>
+        public double Act_FMC_Hz { get; set; }
     }
 }
