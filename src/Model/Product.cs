@@ -105,6 +105,8 @@ namespace Cascade.Model
 
     public event EventHandler PowerNotDetected;
 
+    public event EventHandler TreeChanged;
+
     private void PowerCheckTimer_Tick(object sender, EventArgs e)
     {
       // mainPowerOn comes from the extended status, which each successful poll refreshes, so

@@ -66,7 +66,7 @@ namespace Cascade.ViewModel
             powerStep.FuelAmountUg = EmbeddedData.GetInt(60);
             powerStep.Frequency = EmbeddedData.GetInt(58);
             powerStep.StepPeriodmS = EmbeddedData.GetInt(58);
-            powerStep.Pressure = EmbeddedData.GetDouble(54);
+            powerStep.Pressure = (int)EmbeddedData.GetDouble(54);
             powerStep.CorrectedVoltage = EmbeddedData.GetDouble(34);
             powerStep.FuelPulseElectricTime = EmbeddedData.GetDouble(12);
             powerStep.FuelPulsePressure = EmbeddedData.GetDouble(55);
@@ -98,7 +98,7 @@ namespace Cascade.ViewModel
 
         public void TestplanClick(object sender)
         {
-            OpenTestPlan(CurrentCrTestPlan);
+            OpenOrCloseTestPlan(CurrentTestPlan);
         }
 
         public override void ProcessKeys(object sender)

@@ -52,6 +52,19 @@ namespace Cascade.ViewModel
                 handler(this, e);
         }
 
+        /// <summary>
+        /// The step list changed: the views bound to it read it again.
+        /// </summary>
+        private void RefreshTestPlan()
+        {
+            this.NotifyPropertyChanged(nameof(TestPlanItems));
+        }
+
+        /// <summary>
+        /// A step of the open plan is selected, so a run has something to start.
+        /// </summary>
+        private bool HasValidSelection => this.CurrentTestPlanItem != null && this.IsStepTestPlanNodeSelected;
+
         #region Properties
         /// <summary>
         /// State of the CR tester.
@@ -144,14 +157,6 @@ namespace Cascade.ViewModel
                     else if (this.CurrentTestPlanItem == (TestPlanStepViewModel)value)
                     {
                         this.IsStepTestPlanNodeSelected = true;
-                        foreach (FlowChannelViewModel channel in this.FlowMeter.FlowChannels)
-                        {
-                            channel.Value = channel.QuantumFlowChannel.Value;
-                            channel.Unit = channel.QuantumFlowChannel.Unit;
-                            // A missing nominal stays null rather than becoming zero.
-                            int? nominal = channel.QuantumFlowChannel.Nominal;
-                            channel.NominalValue = nominal.HasValue ? (double?)nominal.Value : null;
-                        }
                     }
                     else
                     {

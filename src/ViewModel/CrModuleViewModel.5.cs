@@ -152,7 +152,7 @@ namespace Cascade.ViewModel
             // thread that built this object.
             pollingTimer = new DispatcherTimer();
             pollingTimer.Interval = new TimeSpan(0, 0, 0, 0, 16);
-            pollingTimer.Tick += OnCloseRequested;
+            pollingTimer.Tick += RefreshSystemStatus;
 
             modelRoot = new Root();
             modelRoot.Communicator = communicator;
@@ -174,17 +174,33 @@ namespace Cascade.ViewModel
             ResultsGraphContent = new GraphViewModel("tm", "Measurements");
             MDPGraphContent = new GraphViewModel("Delivery", "MDP");
 
-            CurrentInjector = new Cascade.Model.Testplans.CrInjector();
+            CurrentInjector = new Cascade.Model.Testplans.CrInjectorUser();
             crTester.ChangeRequested += OnChangeRequested;
             crTester.PiezoSettingsRequested += ApplyPiezoInjectorSettings;
 
-            CurrentInjectorUser = new CrInjectorUser(communicator, modelRoot);
+            CurrentInjectorUser = new CrInjectorUser();
             CurrentBlocks = new CurrentBlocksViewModel(this, communicator);
 
             // The commands exist before the F-key buttons take them.
             SubscribeViewActions();
             RefreshCommandButtons();
             LoadLayout();
+        }
+
+        // The command libraries the module offers, by name: the engineers' and the test commands.
+        private readonly Dictionary<string, System.Windows.Input.ICommand> engineersCommandLibrary = new Dictionary<string, System.Windows.Input.ICommand>();
+        private readonly Dictionary<string, System.Windows.Input.ICommand> testCommandLibrary = new Dictionary<string, System.Windows.Input.ICommand>();
+        public Dictionary<string, System.Windows.Input.ICommand> CommandLibrary { get; private set; }
+        public Dictionary<string, System.Windows.Input.ICommand> TestCommandLibrary { get; private set; }
+
+        public CrInjectorUser CurrentInjectorUser { get; private set; }
+
+        /// <summary>
+        /// The tester chose another plan step: the step's values go to the injector again.
+        /// </summary>
+        private void OnChangeRequested(object sender, EventArgs e)
+        {
+            ApplyAdjustments(CurrentInjector, CurrentTestPlanItem?.TestPlanStep);
         }
 
         /// <summary>

@@ -338,5 +338,10 @@ namespace Cascade.ViewModel
 				}
 			}
 		}
+
+		public bool CanStart { get; set; }
+		public bool IsLensHeadConnected { get; set; }
+		public string Status { get; set; }
+		public string TimeConditionCompare { get; set; }
 	}
 }

@@ -1114,5 +1114,24 @@ namespace Cascade.ViewModel
 
 			return testPlanStep;
 		}
+
+		/// <summary>The step's index in its plan, read from the plan step.</summary>
+		public int StepIndex => TestPlanStep?.Step_index ?? 0;
+		public double PressureDefaultsToClosingPressure { get; set; }
+		public double PressureDefaultsToNegotiatedInjectorClosingPressure { get; set; }
+		public int ResultCount { get; set; }
+		public int FuelAmountUg { get; set; }
+		public int Frequency { get; set; }
+		public int StepPeriodmS { get; set; }
+		public double CorrectedVoltage { get; set; }
+		public double FuelPulseElectricTime { get; set; }
+		public double FuelPulsePressure { get; set; }
+		public int FluidIdWord { get; set; }
+		public VoltageType VoltageType { get; set; }
+	}
+
+	public enum VoltageType
+	{
+		SMOOTH
 	}
 }
