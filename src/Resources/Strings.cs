@@ -166,6 +166,7 @@ namespace Cascade.Resources
         public static string MsgCodeLengthWrong => ResourceManager.GetString("MsgCodeLengthWrong", Culture);
         public static string MsgCodeInvalid => ResourceManager.GetString("MsgCodeInvalid", Culture);
         public static string MsgTargetSaved => ResourceManager.GetString("MsgTargetSaved", Culture);
+        public static string TestInfoTitle => ResourceManager.GetString("TestInfoTitle", Culture);
         public static string MsgTargetSaveFailed => ResourceManager.GetString("MsgTargetSaveFailed", Culture);
         public static string MsgEnterNumber => ResourceManager.GetString("MsgEnterNumber", Culture);
         public static string MsgNotANumber => ResourceManager.GetString("MsgNotANumber", Culture);

@@ -421,37 +421,13 @@ namespace Cascade.ViewModel
             // The command parameter must be the test plan step itself. Any other argument is
             // silently ignored.
             if (!(sender is TestPlanStepViewModel tpsvm)) return;
-            // A missing user correction is created here, before the dialog opens, so the dialog
-            // always edits a non-null correction on the step's test.
-            if (tpsvm.TestPlanStep.UserCorrection == null) tpsvm.TestPlanStep.UserCorrection = new Correction();
+            // A step without a corrections object gets one here, before the dialog opens, so the
+            // dialog always edits a non-null object on the step.
+            if (tpsvm.TestPlanStep.CorrectionsObject == null) tpsvm.TestPlanStep.CreateCorrectionObject(null);
             var checkCorrectionsDVM = new CorrectionDialogViewModel();
-            // Only IDs 157, 158 and 160 fill in the x1 fields, and only 159 fills in the Fwx
-            // fields. Any other ID leaves both sets at their defaults. The target, degassed flag
-            // and correction target below are set for every ID.
-            switch(CurrentInjector.BoschID)
-            {
-                case 157:
-                case 158:
-                    checkCorrectionsDVM.x1TipText = AATranslation.CorrectionsX1TipText;
-                    checkCorrectionsDVM.x1Target = tpsvm.TestPlanStep.ID;
-                    checkCorrectionsDVM.x1CorrectionType = tpsvm.CorrectionType;
-                    checkCorrectionsDVM.x1ActionFlush = CurrentInjector.ActionFlush;
-                    break;
-                case 159:
-                    checkCorrectionsDVM.FwxTipText = AATranslation.CorrectionsFwxTipText;
-                    checkCorrectionsDVM.FwxTarget = tpsvm.TestPlanStep.ID;
-                    break;
-                case 160:
-                    checkCorrectionsDVM.x1TipText = AATranslation.CorrectionsX1TipText;
-                    checkCorrectionsDVM.x1Target = tpsvm.TestPlanStep.ID;
-                    checkCorrectionsDVM.x1CorrectionType = tpsvm.CorrectionType;
-                    checkCorrectionsDVM.x1ActionFlush = CurrentInjector.ActionFlush;
-                    break;
-            }
-            // This reads CurrentInjector.Correction, so the current injector must already carry a
-            // correction object.
-            checkCorrectionsDVM.Degassed = CurrentInjector.Correction.Degassed;
+            checkCorrectionsDVM.StepName = tpsvm.TestPlanStep.Name;
             checkCorrectionsDVM.CorrectionsTarget = tpsvm.TestPlanStep;
+            checkCorrectionsDVM.CorrectionsObject = tpsvm.TestPlanStep.CorrectionsObject;
             ShowDialog(checkCorrectionsDVM);
         }
 
@@ -461,12 +437,12 @@ namespace Cascade.ViewModel
             if (CurrentInjector == null)
                 return;
 
-            string title = AATranslation.TestInfoTitle;
-            // The list order sets the order the dialog receives them in: the correction info
+            string title = Strings.TestInfoTitle;
+            // The list order sets the order the dialog receives them in: the injector's own info
             // first, then the test plan info.
             List<TestPlanInfo> objects = new List<TestPlanInfo>
             {
-                CurrentInjector.Correction,
+                CurrentInjector.TestPlanInfo,
                 CurrentInjector.InjectorTestplanInfo
             };
             InformationDialogWithTestInfoViewModel informationDialogWithTestInfoViewModel = new InformationDialogWithTestInfoViewModel(title, objects);

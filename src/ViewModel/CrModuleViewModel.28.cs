@@ -163,7 +163,7 @@ namespace Cascade.ViewModel
                                 // It also applies to a user plan that holds at least one
                                 // width-measure step. Every other Valderia plan uses the encoder path
                                 // below.
-                                if (this.CurrentInjector.Testplan is Cascade.Model.Testplans.CrTestPlanValderiaOtherDLW || this.CurrentInjector.Testplan is Cascade.Model.Testplans.CrTestPlanValderiaDLW || this.CurrentInjector.Testplan is Cascade.Model.Testplans.CrTestPlanValderiaDLWR || (this.CurrentInjector.Testplan is Cascade.Model.Testplans.CrTestPlanUser && this.CurrentInjector.Testplan.Steps.OfType<CrTestPlanStepValderiaMeasureWidth>().ToList<CrTestPlanStepValderiaMeasureWidth>().Count > 0))
+                                if (this.CurrentInjector.Testplan is Cascade.Model.Testplans.CrTestPlanValderiaOtherDLW || this.CurrentInjector.Testplan is Cascade.Model.Testplans.CrTestPlanValderiaDLWR || (this.CurrentInjector.Testplan is Cascade.Model.Testplans.CrTestPlanUser && this.CurrentInjector.Testplan.Steps.OfType<CrTestPlanStepValderiaMeasureWidth>().ToList<CrTestPlanStepValderiaMeasureWidth>().Count > 0))
                                 {
                                     ValderiaMeasureContext valderiaContext = new ValderiaMeasureContext();
                                     // For code types 3 and 5, a leading "0" is prepended before
@@ -327,5 +327,55 @@ namespace Cascade.ViewModel
                     break;
             }
         }
+
+        /// <summary>
+        /// Opens a tool-menu entry: the named file or program in the program's folder, started
+        /// through the shell. A missing file is logged and nothing opens.
+        /// </summary>
+        private void OpenToolFile(string name)
+        {
+            try
+            {
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name)) { UseShellExecute = true });
+            }
+            catch (Exception ex)
+            {
+                this.debuglogger.Log(ex.ToString());
+            }
+        }
+
+        private void OpenTool1() => OpenToolFile("Tool01");
+
+        private void OpenTool2() => OpenToolFile("Tool02");
+
+        private void OpenTool3() => OpenToolFile("Tool03");
+
+        private void OpenTool4() => OpenToolFile("Tool04");
+
+        private void OpenTool5() => OpenToolFile("Tool05");
+
+        private void OpenTool6() => OpenToolFile("Tool06");
+
+        private void OpenTool7() => OpenToolFile("Tool07");
+
+        private void OpenTool8() => OpenToolFile("Tool08");
+
+        private void OpenTool9() => OpenToolFile("Tool09");
+
+        private void OpenTool10() => OpenToolFile("Tool10");
+
+        private void OpenTool11() => OpenToolFile("Tool11");
+
+        private void OpenTool12() => OpenToolFile("Tool12");
+
+        private void OpenTool13() => OpenToolFile("Tool13");
+
+        private void OpenTool14() => OpenToolFile("Tool14");
+
+        private void OpenTool15() => OpenToolFile("Tool15");
+
+        private void OpenTool16() => OpenToolFile("Tool16");
+
+        private void OpenTool17() => OpenToolFile("Tool17");
     }
 }

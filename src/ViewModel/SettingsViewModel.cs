@@ -28,6 +28,11 @@ namespace Cascade.ViewModel
 
         #endregion Members
 
+        /// <summary>
+        /// Pump volume for the flow meter's preconditioning; the CR module's PumpVol writes it.
+        /// </summary>
+        public int FlowMeterPreconditionVolume { get; set; }
+
         #region Commands
         public ICommand SaveCommand
         {
