@@ -40,8 +40,8 @@ namespace Cascade.ViewModel
                     // before it; a result that is first in the list or fails to read throws and is
                     // skipped by the catch below.
                     TestPlanItemViewModel previousItem = TestPlanItems[TestPlanItems.IndexOf(stepResult) - 1];
-                    p.X = FlowValueReader.ReadFlow(StepValueSource.GetValue(stepResult));
-                    p.Y = ValueConverter.ToDouble(ItemValueReader.GetValue(previousItem));
+                    p.X = stepResult.MaxChannelResult.FlowRate;
+                    p.Y = ((TestPlanStepViewModel)previousItem).MaxFlow;
 
                     points.Add(p);
                 }
@@ -87,6 +87,37 @@ namespace Cascade.ViewModel
             // only the two earlier results.
             var stepResults = relevant.GetRange(start < 0 ? 0 : start, start < 0 ? delayStep + start : delayStep);
             return GetCorrelation(stepResults);
+        }
+
+        /// <summary>
+        /// The mean point and fitted line of GetCorrelation, with its per-point terms.
+        /// </summary>
+        private class PointMetrics
+        {
+            public double OriginX;
+            public double OriginY;
+            public double SlopeB;
+            public double InterceptA;
+
+            public double ComputeCrossProduct(Point p) => (p.X - OriginX) * (p.Y - OriginY);
+
+            public double ComputeSquaredX(Point p) => (p.X - OriginX) * (p.X - OriginX);
+
+            public double ComputeResidual(Point p)
+            {
+                double residual = p.Y - (InterceptA + SlopeB * p.X);
+                return residual * residual;
+            }
+        }
+
+        /// <summary>
+        /// Picks the results that belong to the same step as the target result.
+        /// </summary>
+        private class ResultMatcher
+        {
+            public TestPlanStepResultViewModel TargetResult;
+
+            public bool IsSameResultGroup(TestPlanStepResultViewModel result) => result.TestPlanStep == TargetResult.TestPlanStep;
         }
 
         private async Task ExecutionLoop()

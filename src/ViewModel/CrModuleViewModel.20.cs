@@ -111,5 +111,28 @@ namespace Cascade.ViewModel
                 
             }
         }
+
+        public TestModule Module { get; } = new TestModule();
+
+        public TestModule.TestType TypeOfTest { get; set; }
+
+        public bool IsSampleTest
+        {
+            get => isSampleTestValue;
+            private set
+            {
+                isSampleTestValue = value;
+                NotifyPropertyChanged(nameof(IsSampleTest));
+            }
+        }
+        private bool isSampleTestValue;
+
+        public bool IsEditLocked { get; set; }
+
+        // Assigning the command's CanExecuteValue raises CanExecuteChanged, so bound controls re-query.
+        private static void NotifyCanExecuteCommand(RelayCommand command)
+        {
+            if (command != null) command.CanExecuteValue = command.CanExecuteValue;
+        }
     }
 }

@@ -83,7 +83,7 @@ namespace Cascade.ViewModel
                 if (CurrentInjector == null)
                     result = false;
                 else
-                    result = (int)CurrentInjector.LOA_Profile_Coil == 57;
+                    result = CurrentInjector.PulseProfile is CrPulseProfileBoschSolenoidTwoCoil;
 
                 return result;
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Cascade.Model;
 using Cascade.Model.Testplans;
 
@@ -123,5 +124,38 @@ namespace Cascade.ViewModel
         /// present.
         /// </summary>
         public bool TestplanExecutionToTheEndEnabled => !HasCustomerCodeTestplan;
+
+        /// <summary>
+        /// Set when the open plan carries a customer code; it then blocks running to the end.
+        /// </summary>
+        public bool HasCustomerCodeTestplan
+        {
+            get => hasCustomerCodeTestplan;
+            set
+            {
+                hasCustomerCodeTestplan = value;
+                UpdateTestplansToExecute();
+            }
+        }
+        private bool hasCustomerCodeTestplan;
+
+        /// <summary>
+        /// The charging/discharging flow setting the flow meter display follows; null when none exists.
+        /// </summary>
+        public ChargingDischargeFlowSetting FlowMeterDuringChargingDischarge { get; set; }
+
+        private void UpdateTestplansToExecute() => NotifyPropertyChanged(nameof(TestplanExecutionToTheEndEnabled));
+
+        private void EnableAutomaticExecutionSteps(bool enabled)
+        {
+            if (TestPlanItems == null) return;
+            foreach (var step in TestPlanItems.OfType<TestPlanStepViewModel>())
+                step.AutomaticStart = enabled;
+        }
+    }
+
+    public class ChargingDischargeFlowSetting
+    {
+        public double? FlowrateDuringChargingDischarge { get; set; }
     }
 }

@@ -179,6 +179,23 @@ namespace Cascade.ViewModel
 
 		#endregion
 
+		#region TesterFlowmeterVisible
+
+		private bool testerFlowmeterVisible;
+
+		// Whether the tester's own flow meter is shown while injectors charge and discharge.
+		public bool TesterFlowmeterVisible
+		{
+			get => testerFlowmeterVisible;
+			set
+			{
+				testerFlowmeterVisible = value;
+				this.NotifyOfPropertyChange(() => this.TesterFlowmeterVisible);
+			}
+		}
+
+		#endregion
+
 		#region ShowMiddleValues
 
 		private bool showMiddleValues;
