@@ -170,6 +170,7 @@ namespace Cascade.Resources
         public static string MsgTargetSaveFailed => ResourceManager.GetString("MsgTargetSaveFailed", Culture);
         public static string MsgEnterNumber => ResourceManager.GetString("MsgEnterNumber", Culture);
         public static string MsgNotANumber => ResourceManager.GetString("MsgNotANumber", Culture);
+        public static string InjectorConditionNotMet => ResourceManager.GetString("InjectorConditionNotMet", Culture);
         public static string MsgEnterValderiaCode => ResourceManager.GetString("MsgEnterValderiaCode", Culture);
         public static string NewStepName => ResourceManager.GetString("NewStepName", Culture);
     }

@@ -18,24 +18,19 @@ namespace Cascade.ViewModel
         private bool EvaluateInjectorCondition(int condition, int index)
         {
             bool fulfilled;
-            // Subtype checks run before the plain Bridelix branch, which casts with "as" and needs
+            // The C3i check (C4i included) runs before the plain Bridelix branch, which casts with "as" and needs
             // CurrentInjector to be a CrInjectorBridelix.
-            if (CurrentInjector is CrInjectorBridelixC4i)
+            if (CurrentInjector is CrInjectorBridelixC3i)
             {
-                BridelixC4iSession session = (CurrentInjector as CrInjectorBridelixC4i).Session;
-                fulfilled = session.CheckCondition(condition, index, CurrentInjector.InjectorType);
-            }
-            else if (CurrentInjector is CrInjectorBridelixC3i)
-            {
-                BridelixC3i coding = (CurrentInjector as CrInjectorBridelixC3i).Coding;
-                fulfilled = coding.CheckCondition(condition, index);
+                BridelixC3i coding = new BridelixC3i(CurrentInjector as CrInjectorBridelixC3i);
+                fulfilled = coding.AreAllResultsMeasured(condition, index);
             }
             else
             {
                 // This branch returns its check result directly, so a failed condition here shows
                 // no dialog.
-                BridelixCoding coding = (CurrentInjector as CrInjectorBridelix).Coding;
-                return coding.CheckCondition(condition, index);
+                BridelixCoding coding = new BridelixCoding(CurrentInjector as CrInjectorBridelix);
+                return coding.AreAllResultsMeasured(condition, index);
             }
 
             // Only the C4i and C3i branches reach this point; a failed check shows a message and
@@ -43,7 +38,7 @@ namespace Cascade.ViewModel
             if (!fulfilled)
             {
                 var dialogViewModel = new InformationDialogViewModel();
-                dialogViewModel.Message = LanguageEn.InjectorConditionNotMet;
+                dialogViewModel.Message = Cascade.Resources.Strings.InjectorConditionNotMet;
                 ShowDialog(dialogViewModel);
                 return false;
             }
