@@ -45,6 +45,11 @@ namespace Cascade.Model
         public DeviceBase MeasurementDevice { get; private set; }
 
         /// <summary>
+        /// The device that drives the injectors' pulses, when the tester has one apart from the base device.
+        /// </summary>
+        public DeviceBase StimulationDevice { get; private set; }
+
+        /// <summary>
         /// Address of the flow rate meter the pump is switched for.
         /// </summary>
         public string FRMAddress => FlowMeter.DeviceName;

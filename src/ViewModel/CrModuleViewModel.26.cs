@@ -16,7 +16,7 @@ namespace Cascade.ViewModel
 			// First throws unless some manufacturer has a C3i injector; that injector is the
 			// fallback when no test plan matches TestPlanName.
 			CrInjector injector = manufacturers.First(a => a.SelectedInjector is CrInjectorBridelixC3i).SelectedInjector;
-			Tuple<object, string> lookupResult = LoadTestPlan(TestPlanName, TestPlanCatalog.Instance);
+			Tuple<object, string> lookupResult = LoadTestPlan(TestPlanName, manufacturers);
 			if (lookupResult != null)
 			{
 				injector = (lookupResult.Item1 as CrManufacturer).SelectedInjector;
@@ -85,6 +85,25 @@ namespace Cascade.ViewModel
 			devices.Add(modelRoot);
 			await Settings.ConfigureDevices(devices);
 		}
+
+		/// <summary>
+		/// The manufacturer whose selected injector's plan carries the given name, with that name;
+		/// null when none does.
+		/// </summary>
+		private static Tuple<object, string> LoadTestPlan(string testPlanName, IEnumerable<ICrManufacturer> catalog)
+		{
+			ICrManufacturer match = catalog.FirstOrDefault(m => m.SelectedInjector?.Testplan?.Name == testPlanName);
+			return match == null ? null : new Tuple<object, string>(match, testPlanName);
+		}
+
+		private string TestPlanName => CurrentTestPlan?.Name;
+
+		/// <summary>
+		/// The result number the code dialog codes.
+		/// </summary>
+		public int CodingReport { get; set; }
+
+		public Cascade.Model.Coding.ModuleType ModuleType { get; set; }
 
 		private async void OnDisposing(object sender)
 		{

@@ -116,9 +116,38 @@ namespace Cascade.ViewModel
         }
 
 
+        public BindableFlag ControlsEnabled { get; } = new BindableFlag();
+
+        public BindableFlag ControlsVisible { get; } = new BindableFlag();
+
+        /// <summary>
+        /// The integer the device's "C" setting held when the module connected; 0 when it has none.
+        /// </summary>
+        public int EepromSettingValue { get; set; }
+
+        private void RefreshCrTester() => NotifyPropertyChanged(nameof(crTester));
+
         private async void Configure(object sender)
         {
             await ConfigureAsync(true, 0);
+        }
+    }
+
+    /// <summary>
+    /// A switch the module's view binds to (controls enabled, controls visible).
+    /// </summary>
+    public class BindableFlag : ViewModel
+    {
+        private bool flagValue;
+
+        public bool Value
+        {
+            get => flagValue;
+            set
+            {
+                flagValue = value;
+                NotifyPropertyChanged();
+            }
         }
     }
 }

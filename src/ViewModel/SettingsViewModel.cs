@@ -84,6 +84,8 @@ namespace Cascade.ViewModel
         #region Methods
         public Task ConfigureDevices(List<DeviceBase> devices) => InitDevices(devices);
 
+        public Cascade.Model.Coding.ModuleType ModuleType { get; set; }
+
         private void DialogClear() => Message = "";
         private void DialogInfo(string message) => Message = message;
 

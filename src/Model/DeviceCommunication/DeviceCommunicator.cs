@@ -366,6 +366,15 @@ namespace Cascade.Model.DeviceCommunication
 		}
 
 		/// <summary>
+		/// Stops the cyclic polling: the loop ends after its current pass. True once stopped.
+		/// </summary>
+		public Task<bool> StopCyclicCommsAsync()
+		{
+			closing = true;
+			return Task.FromResult(true);
+		}
+
+		/// <summary>
 		/// Close the communication port
 		/// </summary>
         public async Task CloseAsync()
