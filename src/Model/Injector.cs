@@ -340,6 +340,8 @@ public partial class Injector : IDisposable
 
 	public bool FlowValid { get; private set; }
 
+	public bool IsTested { get; set; }
+
 	public bool OverflowValid { get; private set; }
 
 	internal void SetFlowRates(double a, double b, bool c, bool d, bool e, bool f)

@@ -14,20 +14,20 @@ namespace Cascade.ViewModel
         private void RunTemperatureControl()
         {
             // Aborts silently when the diagnostics check fails.
-            if (!DiagnosticsCheck.wtp(this))
+            if (!TemperaturesOK)
             {
                 return;
             }
             // Temperature control starts only above a fixed threshold; otherwise a message is
             // shown instead.
-            if (InstanceHolder002.upg(this) > EmbeddedData.GetDouble(53))
+            if (TankTemperature > EmbeddedData.GetDouble(53))
             {
-                ModuleTaskFactory.wtr(this);
-                cti.wtt(this, this, null);
+                _ = StartTemperatureTest();
+                OnTemperaturesChanged(this, EventArgs.Empty);
             }
             else
             {
-                ctj.wtv(this, StringTable.rnf(63336));
+                ShowDialog(new InformationDialogViewModel { Message = StringTable.rnf(63336) });
             }
         }
 
@@ -55,7 +55,7 @@ namespace Cascade.ViewModel
 
         private void ApplyMdpWidths(object sender, EventArgs args)
         {
-            ctk.wtx(this);
+            UpdateStatus();
             // Only the final result of the current measure step is updated; Last throws if that
             // step has no results yet.
             CrTestPlanStepResult lastResult = (CurrentTestPlanItem.TestPlanStep as CrTestPlanStepMeasure).Results.Last();
@@ -121,7 +121,7 @@ namespace Cascade.ViewModel
 
         private void ApplyAdjustedPulseWidths(object sender, EventArgs args)
         {
-            ctk.wtx(this);
+            UpdateStatus();
             CrTestPlanStepResult lastResult = (CurrentTestPlanItem.TestPlanStep as CrTestPlanStepMeasure).Results.Last();
             foreach (FlowChannelMeasurementResult channel in lastResult.Channels)
             {

@@ -30,22 +30,21 @@ namespace Cascade.ViewModel
                 case ConnectionStateEnum.CONNECTED:
 
                     //Get the firmware version number
-                    CrTesterInfoBoschUISCommand crTesterFwVersionCommand = new CrTesterInfoBoschUISCommand(crTester, CrTesterInfoItemEnum.Version);
-                    // The version query must finish before Get_Adjustment so the two commands
-                    // reach the tester in this order.
-                    await communicator.SendCommandWaitForResultAsync(crTesterFwVersionCommand);
-                    if (crTesterFwVersionCommand.IsSuccessful)
+                    InterfaceVersionCommand crTesterFwVersionCommand = new InterfaceVersionCommand { DeviceName = CrTester.DeviceName };
+                    // The version query must finish before the adjustments so the two reach the
+                    // tester in this order.
+                    DeviceResponse info = await communicator.SendCommandWaitForResultAsync(crTesterFwVersionCommand);
+                    if (info != null && info.Code == 0)
                     {
-                        CrTesterInfoBoschUISCommand info = (CrTesterInfoBoschUISCommand)crTesterFwVersionCommand;
                         // A parsed version goes into a local that is not kept, so only a parse
                         // failure has any visible effect, a log line.
-                        if (!Int32.TryParse(info.Result, out versionValue))
-                            debuglogger.LogMessage("Warning! Couldn't parse FirmwareVersion = \"" + info.Result + "\"");
+                        if (!Int32.TryParse(info.Response, out versionValue))
+                            debuglogger.LogMessage("Warning! Couldn't parse FirmwareVersion = \"" + info.Response + "\"");
                     }
                     else debuglogger.LogMessage("Warning! Couldn't get FirmwareVersion");
 
-                    // Adjustments are read even when the version query failed or did not parse.
-                    await Get_Adjustment();
+                    // Adjustments are applied even when the version query failed or did not parse.
+                    ApplyStoredAdjustments(this, EventArgs.Empty);
                     // The licences are read once the tester answers; the coding gate follows them.
                     await LicenseManagerViewModel.ReadLicensesStatus();
                     break;

@@ -66,7 +66,7 @@ namespace Cascade.ViewModel
             CurrentPressurePwmReadout = value;
 
             CurrentPulseCount = crTester.CurrentPulseCount;
-            CrTesterFlagSetter.Set(this, crTester.TestType);
+            TestType = crTester.TestType;
             ShowStateStatus();
             // A command counts as pending only while the tester flag equals
             // EmbeddedData.GetInt(55); this must be set before UpdateCommandStates runs below so
@@ -81,7 +81,7 @@ namespace Cascade.ViewModel
             }
             CrTesterConnectionState = communicator.ConnectionState;
 
-            CrTesterTempSetter.Set(this, CrTesterTempReader.Read(crTester));
+            OnTemperaturesChanged(this, EventArgs.Empty);
             OnPropertyChanged(StringTable.Get(6317));
             OnPropertyChanged(StringTable.Get(6160));
             CurrentHighVoltageLevel = crTester.CurrentHighVoltageLevel;
@@ -93,6 +93,8 @@ namespace Cascade.ViewModel
             ActualHighVoltageLevel = crTester.ActualHighVoltageLevel;
             ActualLowVoltageLevel = crTester.ActualLowVoltageLevel;
         }
+
+        public int TestType { get; set; }
 
         public int Queue {
             get {

@@ -38,13 +38,13 @@ namespace Cascade.ViewModel
                                 // Deduplicates by the category's string name, not its integer
                                 // value, so two enum members sharing a number would still both
                                 // appear.
-                                bool flag = List.Find(p => p.Item2 == result.result.ToString()) == null;
+                                bool flag = List.Find(p => p.Item2 == result.ResultNumber.ToString()) == null;
                                 if (flag)
                                 {
                                     // Item1 carries the numeric enum value for selection, Item2
                                     // the display text; order follows first appearance in step
                                     // order.
-                                    List.Add(new Tuple<int, string>((int)result.result, result.result.ToString()));
+                                    List.Add(new Tuple<int, string>((int)result.ResultNumber, result.ResultNumber.ToString()));
                                 }
                             }
                         }
@@ -62,9 +62,8 @@ namespace Cascade.ViewModel
 
         public override void OnDebugOptionsVisibleChanged()
         {
-            // Toggling debug options rewrites the flow meter report into the shared report
-            // context.
-            FlowMeter.WriteReport(ReportContext);
+            // Toggling debug options is handed on to the flow meter.
+            FlowMeter.DebugOptionsVisible = DebugOptionsVisible;
         }
 
         public CrManufacturer Manufacturer

@@ -64,6 +64,11 @@ namespace Cascade.ViewModel
 		/// This is computed on each read and raises nothing itself, so it refreshes only when a
 		/// notification names it.
 		/// </summary>
+		public double TankVoltage { get; set; }
+		public double FlowVoltage { get; set; }
+		public double OverFlowVoltage { get; set; }
+		public double BackupVoltage { get; set; }
+
 		public string CombinedVoltages
 		{
 			get

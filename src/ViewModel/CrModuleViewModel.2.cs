@@ -87,8 +87,9 @@ namespace Cascade.ViewModel
         }
         private void ShowResponse()
         {
-            // First throws if no stored device part number contains the injector type value.
-            EEPROMDeviceViewModel injector = Settings.AllSettings.First(a => a.StoredSettings.Information.PartNumber.Contains(TestPlanDefaults.DEVICE_TYPE_VALUE_0_INJ));
+            // The device is the one holding the voltage setting the response dialog reads; First
+            // throws if no device holds it.
+            EEPROMDeviceViewModel injector = Settings.AllSettings.First(a => a.Settings.Any(s => s.Label == "BTERM_CMC_SET1_Voltage1 (uC)"));
             ResponseGraphDialogViewModel responseGraphDialogViewModel = new ResponseGraphDialogViewModel(communicator, crTester.Injectors, injector);
             responseGraphDialogViewModel.ShowModal = true;
             ShowDialog(responseGraphDialogViewModel);

@@ -44,15 +44,15 @@ namespace Cascade.ViewModel
             }
             crTester.FlowMeter.flow_offset = EmbeddedData.GetDouble(0);
             crTester.FlowMeter.overflow_offset = EmbeddedData.GetDouble(0);
-            crTester.FlowMeter.flow_multiplier = EmbeddedData.GetDouble(18) / Configuration.FlowScale;
-            crTester.FlowMeter.overflow_multiplier = EmbeddedData.GetDouble(18) / Configuration.FlowScale;
+            crTester.FlowMeter.flow_multiplier = EmbeddedData.GetDouble(18) / FlowScale;
+            crTester.FlowMeter.overflow_multiplier = EmbeddedData.GetDouble(18) / FlowScale;
             if (Manufacturer == null)
             {
                 return;
             }
             // This check uses the injector from Manufacturer rather than the injector argument. It
             // applies only when the current plan item's injector index matches as well.
-            if (Manufacturer.SelectedInjector.ModelName == StringTable.GetString(23893) && CurrentTestPlanItem.InjectorIndex == EmbeddedData.GetInt(29))
+            if ((Manufacturer.SelectedInjector as CrInjectorBoschNew)?.ModelName == StringTable.GetString(23893) && CurrentTestPlanItem.TestPlanStep.StepActiveInjector == EmbeddedData.GetInt(29))
             {
                 crTester.FlowMeter.overflow_offset = EmbeddedData.GetDouble(0);
                 crTester.FlowMeter.overflow_multiplier = EmbeddedData.GetDouble(17);
@@ -130,7 +130,7 @@ namespace Cascade.ViewModel
                     }
                 }
                 selectedPlanStep.IsSelected = true;
-                FlowMeter.Detach();
+                FlowMeter.ClearAllChannels();
                 crTester.NotifyStepChanged();
                 uiDispatcher.Invoke(new Action(InitializeCommands));
                 if (CurrentInjector != null)
@@ -189,6 +189,20 @@ namespace Cascade.ViewModel
                 }
             }
         }
+        /// <summary>
+        /// Scale the flow meter's multipliers are divided by; 1 leaves the base multiplier as it is.
+        /// </summary>
+        public double FlowScale { get; set; } = 1;
+
+        /// <summary>
+        /// The step count and number are computed on read and raise nothing themselves.
+        /// </summary>
+        private void RefreshSteps()
+        {
+            OnPropertyChanged(nameof(CurrentTestPlanStepsCount));
+            OnPropertyChanged(nameof(CurrentTestPlanStepsNumber));
+        }
+
         private void RaiseCurrentTestplanItemChanged()
         {
             OnPropertyChanged(StringTable.GetString(24167));

@@ -19,14 +19,14 @@ namespace Cascade.ViewModel
             {
                 debuglogger.LogMessage(string.Concat(StringTable.rnf(35072), isActive.ToString()));
                 // Monitoring stops before the devices are released.
-                StopMonitoring();
-                await ReleaseDevices();
+                pollingTimer.Stop();
+                await ShutdownAsync();
             }
         }
 
         public async Task DisableAdjustments()
         {
-            await ApplyAdjustmentsAsync(false, 1);
+            await crTester.SetTestDataAsync(testConfig, false);
         }
 
         public async void OnCommunicationErrorCodeEventArgsReceived(object sender, EventArgs e)
@@ -43,7 +43,7 @@ namespace Cascade.ViewModel
             if (args.DeviceName != "Osprey HS Calibration Unit" && args.Command != "TakeStableMeasurement" && args.Code == EmbeddedData.GetInt(69))
             {
                 dialog.Message = StringTable.rnf(35868);
-                await MeasurementSequence.Cancel();
+                cancellationSource.Cancel();
             }
 
             ShowDialog(dialog);

@@ -28,7 +28,7 @@ namespace Cascade.ViewModel
             if (mdpGraphViewModel == null)
             {
                 mdpGraphViewModel = new MDPTesterGraphViewModel();
-                Graphs.Add(mdpGraphViewModel);
+                NotificationTargets.Add(mdpGraphViewModel);
             }
 
             // A result is added for every injector on each call, including invalid ones, and
@@ -73,7 +73,7 @@ namespace Cascade.ViewModel
             if (timer == null)
             {
                 timer = new DispatcherTimer(DispatcherPriority.Background, Application.Current.Dispatcher);
-                timer.Tick += OnCrTesterUpdated;
+                timer.Tick += CrTester_StatusChanged;
                 timer.Interval = new TimeSpan(0, 0, EmbeddedData.GetInt(23));
             }
 
@@ -87,7 +87,7 @@ namespace Cascade.ViewModel
             // lowest; with none above zero the list stays empty.
             isaClasses.AddRange(isaDefinitions.FindAll(x => x.UChar > 0).OrderBy(x => x.UChar).Reverse().ToList());
 
-            foreach (var injector in crTester.Injectors.Where(x => x.IsValid))
+            foreach (var injector in crTester.Injectors.Where(x => x.IsEnabled))
             {
                 injector.IsTested = false;
             }
@@ -100,6 +100,13 @@ namespace Cascade.ViewModel
             await crTester.SetTestDataAsync(testConfig, false);
 
             timer.Start();
+        }
+
+        private Task SetActiveAsync(bool active)
+        {
+            isActive = active;
+            OnIsActiveChanged(this, EventArgs.Empty);
+            return Task.CompletedTask;
         }
 
         private async Task ReleaseTest()

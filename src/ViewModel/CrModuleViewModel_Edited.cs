@@ -184,6 +184,8 @@ namespace Cascade.ViewModel
             this.TankStatusEnum = crTester.ThermoController.TankStatus;
             UpdateTemperatureDisplay();
         }
+
+        private void UpdateTemperatureDisplay() => OnPropertyChanged(nameof(CombinedFlowTemperature));
 #endregion
 
     }

@@ -210,6 +210,8 @@ namespace Cascade.ViewModel
 
         public int DeviceNumber { get; set; }
 
+        public double TemperatureOfDevice { get; set; }
+
         public System.Windows.Input.ICommand DeleteCommand
         {
             get { return this._deleteCommand; }
