@@ -48,6 +48,9 @@ namespace Cascade.Model
         private string _pulseProfilesTableName;
         private CorrectionsObject _correctionsObject;
 
+        /// <summary>The profile's named parameters, once loaded.</summary>
+        public Dictionary<string, double> Parameters { get; set; }
+
         public event System.EventHandler CorrectionsObjectChangedEvent;
 
         protected CrPulseProfile()

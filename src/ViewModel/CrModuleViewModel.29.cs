@@ -10,6 +10,17 @@ namespace Cascade.ViewModel
 
     public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, ApplyAdjustments, IDialogCloseNotifier
     {
+        /// <summary>The parameters of the selected injector's pulse profile.</summary>
+        public Dictionary<string, double> PulseProfileParameters { get; private set; }
+
+        /// <summary>What the module knows about the selected injector.</summary>
+        public CrModuleStatus Status { get; } = new CrModuleStatus();
+
+        public class CrModuleStatus
+        {
+            public bool HasInjectorData { get; set; }
+        }
+
         private List<Correction> corrections;
 
         /// <summary>
@@ -139,7 +150,7 @@ namespace Cascade.ViewModel
             // notice, but loading goes on; the dialog does not stop the apply.
             if (this.CurrentInjector is CrInjectorBoschNew && (int)this.CurrentInjector.Testplan.ValveSpringType == 0)
             {
-                InformationDialogViewModel dialogVm7 = new InformationDialogViewModel("В форсунке установлен дифференцированный клапан!" + Converter.Synchronization + "A differentiated valve is installed in the injector!");
+                InformationDialogViewModel dialogVm7 = new InformationDialogViewModel("В форсунке установлен дифференцированный клапан!" + Environment.NewLine + "A differentiated valve is installed in the injector!");
                 this.LoadDialog(dialogVm7);
                 dialogVm7 = null;
             }
@@ -177,32 +188,6 @@ namespace Cascade.ViewModel
             }
 
             this.NotifyPropertyChanged(StringTable.Get(36013));
-
-            if (injector.PulseProfile.IsPiezoProfile && !(injector is CrInjectorUser))
-            {
-                // Only a piezo profile with a non-user injector reaches here, and the code relies on
-                // such an injector being ICrInjectorPiezo and its profile being
-                // CrPulseProfileBoschPiezo; either cast coming back null would throw below.
-                ICrInjectorPiezo qSactivePiezo = injector as ICrInjectorPiezo;
-
-                foreach (var channelInjector in this.crTester.Injectors)
-                {
-                    CrInjectorBoschCommonRailCalibrationData calibrationData = qSactivePiezo.GetCalibrationDataForTestPlanStepFromInjectorSetup(channelInjector.ValveCode);
-
-                    if (calibrationData != null)
-                    {
-                        // A channel gets an ISA class only when both the pulse profile code and
-                        // the chapter match its calibration data; channels with no match keep
-                        // whatever ISA they had.
-                        BoschISAClass isaObject = (injector.PulseProfile as CrPulseProfileBoschPiezo).ISADefinitions.Find(
-                            new Predicate<BoschISAClass>(isa => (byte)isa.PulseProfileCode == calibrationData.ValveCode && isa.ISAChapter == calibrationData.LanguageSpecificIsaChapter));
-                        if (isaObject != null)
-                        {
-                            channelInjector.ISAClass = isaObject;
-                        }
-                    }
-                }
-            }
 
             if (injector.Testplan == null)
             {

@@ -34,6 +34,10 @@ namespace Cascade.Model.Testplans
     // [XmlInclude(typeof(PrInjectorPetrol))] (its class is not in the build yet)
     public abstract class CrInjector : FactoryDatabaseMember, ICrInjector, ICorrectionsTargetInterface
     {
+        /// <summary>The injector's information text, when it has one.</summary>
+        [XmlIgnore]
+        public string Information { get; set; }
+
         #region Testplans
 
         /// <summary>

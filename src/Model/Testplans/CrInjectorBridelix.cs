@@ -15,6 +15,11 @@ namespace Cascade.Model.Testplans
     {
 
         [XmlIgnore]    public BridelixTarget CodingTarget;
+
+        /// <summary>
+        /// Coding starts again from the newest available target, or from none.
+        /// </summary>
+        public void ResetCoding() => CodingTarget = LoadFirstAvailableTarget();
         private TargetType selectedTargetType;
         private string injectorFamily;
         private string codeType;

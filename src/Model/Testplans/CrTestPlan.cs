@@ -48,6 +48,11 @@ namespace Cascade.Model.Testplans
         protected void OnPropertyChanged(string name) => PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(name));
 
         public virtual bool StepSkippingEnabled { get; set; }
+
+        public int ValveSpringType { get; set; }
+
+        /// <summary>The plan's document, when one comes with it.</summary>
+        public string Document { get; set; }
         public uint DataRecordID { get; set; }
         public string TestPlansTableName { get; set; }
 

@@ -114,6 +114,14 @@ namespace Cascade.Model.Coding.Bridelix
 		{
 		}
 
+		[XmlIgnore]
+		public string Description { get; private set; }
+
+		public void SetDescription(string description)
+		{
+			Description = description;
+		}
+
 		public virtual double PulseOffsetNegativeLimit(BridelixTargetPulseType ptype)
 		{
 			return 0;
