@@ -49,6 +49,7 @@ namespace Cascade.Model
         private CorrectionsObject _correctionsObject;
 
         /// <summary>The profile's named parameters, once loaded.</summary>
+        [XmlIgnore]
         public Dictionary<string, double> Parameters { get; set; }
 
         public event System.EventHandler CorrectionsObjectChangedEvent;
