@@ -200,6 +200,9 @@ namespace Cascade.Model
         public string ProfileName { get; set; }
         /// <summary>The check value of a petrol profile (PrPulseProfilePetrol).</summary>
         public string BpCheck { get; set; }
+        public string WesDescription { get; set; }
+        public string AgentSpecifier { get; set; }
+        public string Fuel { get; set; }
         public bool IsDefault { get; set; }
         public double FuelFlowTemperature { get; set; }
         public double FuelFlowTemperatureCalculated { get; set; }

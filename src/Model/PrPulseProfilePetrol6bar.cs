@@ -33,6 +33,13 @@ namespace Cascade.Model
                 corrections = value;
             }
         }
+
+        public int OpenTime { get; set; }
+        public double Frequency { get; set; }
+        public int CloseTime { get; set; }
+        public int PulseCount { get; set; }
+        public int PauseTime { get; set; }
+        public int Cycles { get; set; }
         #endregion
 
         #region - Constructor -
@@ -41,8 +48,8 @@ namespace Cascade.Model
         {
             // Fixes the profile type and display name on construction; loading data sets the same
             // type again.
-            this.Type = CrPulseProfileType.P066k_PULSE_PROFILE;
-            this.Name = ELanguageResource.default_pulse_profile_68.GetDescription();
+            this.PulseProfileType = CrPulseProfileType.PULSE_TYPE_PETROL_6BAR;
+            this.Name = "Petrol 6 bar";
         }
         #endregion
 
@@ -55,7 +62,7 @@ namespace Cascade.Model
 
             CrPulseProfileUser prPulseProfile = new CrPulseProfileUser();
             prPulseProfile.Code = this.Code;
-            prPulseProfile.Type = this.Type;
+            prPulseProfile.PulseProfileType = this.PulseProfileType;
             prPulseProfile.WesDescription = this.WesDescription;
             prPulseProfile.AgentSpecifier = this.AgentSpecifier;
             prPulseProfile.Name = this.Name;
@@ -74,10 +81,10 @@ namespace Cascade.Model
             DataTable pulseProfileData;
             // The query text is built from the table name and this profile's Id, so both must be
             // set before loading.
-            pulseProfileData = await this.LoadTableAsync(string.Concat(new string[]
+            pulseProfileData = await this.GetSQLSelectResult(string.Concat(new string[]
             {
                 StringTable.rnf(54934),
-                this.TableName,
+                this.PulseProfilesTableName,
                 StringTable.rnf(56087),
                 this.Id.ToString(),
                 StringTable.rnf(56072)
@@ -94,7 +101,7 @@ namespace Cascade.Model
                 this.PulseCount = Convert.ToInt32(dataRow[StringTable.rnf(56775)]);
                 // Type is forced back to the 6 bar petrol value on every row, whatever was
                 // assigned in between.
-                this.Type = CrPulseProfileType.P066k_PULSE_PROFILE;
+                this.PulseProfileType = CrPulseProfileType.PULSE_TYPE_PETROL_6BAR;
                 this.PauseTime = Convert.ToInt32(dataRow[StringTable.rnf(56639)]);
                 this.Cycles = Convert.ToInt32(dataRow[StringTable.rnf(56607)]);
             }

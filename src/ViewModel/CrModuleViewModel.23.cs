@@ -194,15 +194,6 @@ namespace Cascade.ViewModel
         /// </summary>
         public double FlowScale { get; set; } = 1;
 
-        /// <summary>
-        /// The step count and number are computed on read and raise nothing themselves.
-        /// </summary>
-        private void RefreshSteps()
-        {
-            OnPropertyChanged(nameof(CurrentTestPlanStepsCount));
-            OnPropertyChanged(nameof(CurrentTestPlanStepsNumber));
-        }
-
         private void RaiseCurrentTestplanItemChanged()
         {
             OnPropertyChanged(StringTable.GetString(24167));
