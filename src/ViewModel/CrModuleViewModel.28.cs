@@ -254,27 +254,8 @@ namespace Cascade.ViewModel
                                 }
                                 result = result + "\n" + str2;
                             }
-                            else if (this.CurrentInjector is Cascade.Model.Testplans.CrInjectorBridelixC4i)
-                            {
-                                CurveCatalog curveCatalog = new CurveCatalog();
-                                List<double> c4iFactors = curveCatalog.DecodeFactors(code);
-                                // Factors are numbered from 1 in the dialog text.
-                                int c4iIndex = 1;
-                                foreach (double c4iValue in c4iFactors)
-                                {
-                                    result = result + c4iIndex.ToString() + ": " + c4iValue.ToString() + "\n";
-                                    c4iIndex++;
-                                }
-                                PressureCurve c4iResult = curveCatalog.DecodeCurve(code);
-                                // A decoded curve with zero points falls back to the injector's
-                                // DefaultPointCount before it is described.
-                                if (c4iResult.PointCount == 0)
-                                {
-                                    c4iResult.PointCount = (this.CurrentInjector as Cascade.Model.Testplans.CrInjectorBridelixC4i).DefaultPointCount;
-                                }
-                                string c4iSummary = curveCatalog.Describe(c4iResult);
-                                result = result + c4iSummary;
-                            }
+                            // A C4i code is a C3i code (Coding gives C4i injectors the C3i coding), so C4i
+                            // injectors take the C3i branch.
                             else if (this.CurrentInjector is Cascade.Model.Testplans.CrInjectorBridelixC3i)
                             {
                                 CalibrationData calibrationData = new CalibrationData();
