@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using Cascade.Resources;
 using System.Windows;
 using System.Windows.Threading;
@@ -126,6 +127,29 @@ namespace Cascade.ViewModel
         public int EepromSettingValue { get; set; }
 
         private void RefreshCrTester() => NotifyPropertyChanged(nameof(crTester));
+
+        /// <summary>
+        /// Loads the selected manufacturer's plan again once the device is connected.
+        /// </summary>
+        private Task LoadTestPlanAsync()
+        {
+            ApplyManufacturer(Manufacturer);
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Hands the module's devices to the settings (Setup) and, when asked, shows them. The
+        /// settings dialog has one device list, so the start index is not used.
+        /// </summary>
+        private async Task ConfigureAsync(bool showSettings, int startIndex)
+        {
+            await Setup();
+            if (showSettings)
+            {
+                Settings.ShowModal = true;
+                ShowDialog(Settings);
+            }
+        }
 
         private async void Configure(object sender)
         {
