@@ -110,34 +110,34 @@ namespace Cascade.ViewModel
 
             // Only steps with graph output enabled are considered; an empty selection returns an
             // empty list rather than null.
-            var filteredGraphSteps = from steps in this.TestPlanItems.OfType<TestPlanStepViewModel>() where steps.GraphSettings.GraphEnabled select steps;
+            var filteredGraphSteps = from steps in this.TestPlanItems.OfType<TestPlanStepViewModel>() where steps.ShowResult select steps;
             if (filteredGraphSteps.Count() < 1)
             {
                 return result;
             }
 
 
-            var stepsById = from steps in filteredGraphSteps group steps by steps.StepId;
+            var stepsById = from steps in filteredGraphSteps group steps by steps.StepIndex;
 
-            // One trace set is built per distinct StepId, so several plan rows sharing an id
+            // One trace set is built per distinct StepIndex, so several plan rows sharing an id
             // contribute to the same graph.
             foreach (var step in stepsById)
             {
                 var stepGraph = new TraceWithBounds();
-                int stepId = step.Select(x => x.StepId).First();
+                int stepId = step.Select(x => x.StepIndex).First();
                 stepGraph.TraceLabel = stepId + " - Result";
                 stepGraph.ResultTraces = new List<ResultTrace>();
                 stepGraph.GlobalTraceColor = "#FFA0A0A0";
-                var matchingSteps = from m in filteredGraphSteps where m.StepId == stepId select m;
-                var matchingResultSteps = from m in this.TestPlanItems.OfType<TestPlanStepResultViewModel>() where m.StepId == stepId select m;
+                var matchingSteps = from m in filteredGraphSteps where m.StepIndex == stepId select m;
+                var matchingResultSteps = from m in this.TestPlanItems.OfType<TestPlanStepResultViewModel>() where m.TestPlanStep.StepIndex == stepId select m;
 
-                // Border points are added in ascending TimeDeltaMs order so the limit lines run
+                // Border points are added in ascending measure-time order so the limit lines run
                 // left to right.
-                foreach (TestPlanStepViewModel timeDelta in matchingSteps.OrderBy(x => x.TimeDeltaMs))
+                foreach (TestPlanStepViewModel timeDelta in matchingSteps.OrderBy(x => x.TestPlanStep.QuantityMeasureTime))
                 {
-                    // Rows with a RelativeTime of zero or less add no border point; if every row
+                    // Rows with a lower limit of zero or less add no border point; if every row
                     // is skipped, both borders stay null.
-                    if (timeDelta.RelativeTime <= 0)
+                    if (timeDelta.TestPlanStep.LowerLimit <= 0)
                     {
                         continue;
                     }
@@ -150,32 +150,32 @@ namespace Cascade.ViewModel
                         stepGraph.LowerBoundTrace.Add(new Point(0, 0));
                         stepGraph.UpperBoundTrace.Add(new Point(0, 0));
                     }
-                    stepGraph.LowerBoundTrace.Add(new Point(timeDelta.TimeDeltaMs, timeDelta.RelativeTime));
-                    stepGraph.UpperBoundTrace.Add(new Point(timeDelta.TimeDeltaMs, timeDelta.UpperLimit));
+                    stepGraph.LowerBoundTrace.Add(new Point(timeDelta.TestPlanStep.QuantityMeasureTime, timeDelta.TestPlanStep.LowerLimit));
+                    stepGraph.UpperBoundTrace.Add(new Point(timeDelta.TestPlanStep.QuantityMeasureTime, timeDelta.TestPlanStep.UpperLimit));
                 }
 
-                // Result rows are also taken in ascending TimeDeltaMs order, so each channel's
+                // Result rows are also taken in ascending measure-time order, so each channel's
                 // points grow along the x axis.
-                foreach (TestPlanStepResultViewModel result1 in matchingResultSteps.OrderBy(x => x.TimeDeltaMs))
+                foreach (TestPlanStepResultViewModel result1 in matchingResultSteps.OrderBy(x => x.TestPlanStep.TestPlanStep.QuantityMeasureTime))
                 {
-                    foreach (var channelResult in result1.Measurements)
+                    foreach (var channelResult in result1.Channels)
                     {
                         // Invalid measurements are dropped entirely, leaving a gap instead of a
                         // zero value in the trace.
-                        if (!channelResult.IsValid)
+                        if (!channelResult.HasResult)
                         {
                             continue;
                         }
-                        var point = new Point(result1.TestPlanStep.TimeDeltaMs, channelResult.FlowRate);
+                        var point = new Point(result1.TestPlanStep.TestPlanStep.QuantityMeasureTime, channelResult.FlowRate);
                         // Traces are matched by channel label, so two channels with the same label
                         // share one trace.
-                        ResultTrace graphTrace = stepGraph.ResultTraces.Find(arg => arg.TraceLabel == channelResult.Label);
+                        ResultTrace graphTrace = stepGraph.ResultTraces.Find(arg => arg.TraceLabel == channelResult.InjectorName);
 
                         if (graphTrace == null)
                         {
                             graphTrace = new ResultTrace();
                             graphTrace.Trace = new PointCollection();
-                            graphTrace.TraceLabel = channelResult.Label;
+                            graphTrace.TraceLabel = channelResult.InjectorName;
                             // Each result trace starts at the origin, matching the border lines.
                             graphTrace.Trace.Add(new Point(0, 0));
 
@@ -183,10 +183,10 @@ namespace Cascade.ViewModel
                             // measurement's channel; the trace then falls back to the default
                             // color but is still added.
                             try {
-                                graphTrace.TraceColor = crTester.Injectors.First(injector => injector.ChannelNumber == channelResult.Channel).GraphColor;
+                                graphTrace.TraceColor = crTester.Injectors.First(injector => injector.ChannelNumber == channelResult.ChannelNumber).IDColor;
                                 stepGraph.ResultTraces.Add(graphTrace);
                             } catch (InvalidOperationException) {
-                                graphTrace.TraceColor = CrMeasurementSource.DEFAULT_COLOR;
+                                graphTrace.TraceColor = stepGraph.GlobalTraceColor;
                                 stepGraph.ResultTraces.Add(graphTrace);
                             }
 
