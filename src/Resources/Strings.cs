@@ -171,6 +171,8 @@ namespace Cascade.Resources
         public static string MsgEnterNumber => ResourceManager.GetString("MsgEnterNumber", Culture);
         public static string MsgNotANumber => ResourceManager.GetString("MsgNotANumber", Culture);
         public static string InjectorConditionNotMet => ResourceManager.GetString("InjectorConditionNotMet", Culture);
+        public static string InfoText_CyclesUpdate => ResourceManager.GetString("InfoText_CyclesUpdate", Culture);
+        public static string InfoCaption => ResourceManager.GetString("InfoCaption", Culture);
         public static string MsgEnterValderiaCode => ResourceManager.GetString("MsgEnterValderiaCode", Culture);
         public static string NewStepName => ResourceManager.GetString("NewStepName", Culture);
     }

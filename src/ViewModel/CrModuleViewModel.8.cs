@@ -163,11 +163,10 @@ private void RefreshSystemStatus(object sender, System.EventArgs e)
 private async void ShowInformationDialog2(object sender, System.EventArgs e)
 {
     InformationDialogViewModel dlg = new InformationDialogViewModel();
-    dlg.MessageCaption = Cascade.Properties.Localization.InfoText_CyclesUpdate_Caption;
     // Assumes the event args are AdjustmentsChangedEventArgs; other args make the cast null and
     // throw here.
-    dlg.Message = string.Format(Cascade.Properties.Localization.InfoText_CyclesUpdate, (e as AdjustmentsChangedEventArgs).Location);
-    dlg.Title = Cascade.Properties.Localization.InfoCaption;
+    dlg.Message = string.Format(Cascade.Resources.Strings.InfoText_CyclesUpdate, (e as Cascade.Model.AdjustmentsChangedEventArgs).Location);
+    dlg.Title = Cascade.Resources.Strings.InfoCaption;
     ShowDialog(dlg);
 }
 
