@@ -109,8 +109,10 @@ namespace Cascade.ViewModel
 
             await tp.FetchPulseProfiles();
 
-            // The current UserData instance is reused and receives the injector (the Valderia
-            // user data is not in the build).
+            // Only a Valderia plan swaps UserData for a Valderia instance. For any other plan, the
+            // current UserData instance is reused and receives the injector.
+            if (SelectedInjector.Injector is CrInjectorValderia)
+                UserData = new CrManufacturerUserValderia();
             UserData.SetInjector(SelectedInjector.Injector);
 
             // The editor gets the selected plan's file path, so the edit is tied to that file.

@@ -23,6 +23,7 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrManufacturerUserUIS))]
     [XmlInclude(typeof(CrManufacturerUserBosch))]
     [XmlInclude(typeof(CrManufacturerUserBridelix))]
+    [XmlInclude(typeof(CrManufacturerUserValderia))]
     // [XmlInclude(typeof(PrManufacturerUser))] (its class is not in the build yet)
     // [XmlInclude(typeof(CrManufacturerValderia))] (its class is not in the build yet)
     [XmlInclude(typeof(CrManufacturerSiemens))]
