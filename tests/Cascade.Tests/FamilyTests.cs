@@ -20,7 +20,7 @@ namespace Cascade.Tests
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "cascade-family-" + Guid.NewGuid().ToString("N"));
 
-        private void MakeFactoryDatabase(string rows)
+        internal static void MakeFactoryDatabase(string folder, string rows)
         {
             Directory.CreateDirectory(folder);
             string path = Path.Combine(folder, "factory.db");
@@ -34,7 +34,7 @@ namespace Cascade.Tests
         [Fact]
         public async Task ValderiaRSPlanLoadsItsSweepStepsInNozzleOrder()
         {
-            MakeFactoryDatabase(@"
+            MakeFactoryDatabase(folder, @"
 INSERT INTO rTestSection VALUES (1, 'RS-1', '7'), (2, 'RS-1', '8');
 INSERT INTO rNozzle VALUES ('7', 2, 1), ('7', 1, 0);
 INSERT INTO rCoding VALUES ('7', 1);
@@ -63,7 +63,7 @@ INSERT INTO rSweepStep (SectionId, SweepStepIndex, NozzleId, SprayCode, PulseSec
         [Fact]
         public async Task BridelixUISMakerListsItsProjectSerialsAndProfileLoads()
         {
-            MakeFactoryDatabase(@"
+            MakeFactoryDatabase(folder, @"
 INSERT INTO Project VALUES (0), (1);
 INSERT INTO TestPlan VALUES (31, 'UIS-A', 0);
 INSERT INTO serialschange VALUES (5, 0, 'ACME', 'S-5', '2021-02-03', 31, 'B123', 2.5), (6, 0, 'ACME', 'S-6', '2021-02-04', 31, 'X9', 1.5),
@@ -92,7 +92,7 @@ INSERT INTO PPSDATA VALUES ('E1', 4, 2.5, 12, 48, 0.5, 14, 9);");
         [Fact]
         public async Task ValderiaOtherPlanLoadsItsMeasuringStepsAndSecondPulse()
         {
-            MakeFactoryDatabase(@"
+            MakeFactoryDatabase(folder, @"
 INSERT INTO TestPlans (TestPlanID) VALUES (12), (13);
 INSERT INTO Methods VALUES (1, 'Flow'), (2, 'Modulation MDP');
 INSERT INTO TestCodes VALUES (1, 'Q1', 'mm3');
@@ -122,7 +122,7 @@ INSERT INTO TestSteps (TestStepID, TestID, Description, MeasureLowerStat, Measur
         [Fact]
         public async Task VDOUISInjectorLoadsItsPlanStepsAndPiezoProfile()
         {
-            MakeFactoryDatabase(@"
+            MakeFactoryDatabase(folder, @"
 INSERT INTO serialschange VALUES (5, 0, 'ACME', 'V-5', '2021-02-03', 41, 'S123', 1.25), (6, 0, 'ACME', 'V-6', '2021-02-04', 42, 'B9', 2);
 INSERT INTO VDOUISTestplans VALUES (41);
 INSERT INTO VDOUISAssemblyGroups VALUES (1, 'Nozzle');
@@ -158,7 +158,7 @@ INSERT INTO CrProfilePulses VALUES ('VDO UIS Piezo', 3, 110, 140.5, 19);");
         [Fact]
         public async Task ValderiaSolenoidProfileLoadsItsValuesAndFlowAdjustments()
         {
-            MakeFactoryDatabase(@"
+            MakeFactoryDatabase(folder, @"
 INSERT INTO CrPulseProfileValderiaSolenoid (ID, Archived, UNormal, UNegative, UBoost, IBoost, IBeginning, IHold, TBeginningMax, TMinHold) VALUES
  (1, 0, 12, -5, 48, 18, 14, 9, 300, 150), (2, 1, 13, -6, 50, 20, 15, 10, 310, 160);
 INSERT INTO CrPulseProfileUsageMap VALUES (10, 2), (11, 1);

@@ -18,21 +18,10 @@ namespace Cascade.Tests
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "cascade-petrol-" + Guid.NewGuid().ToString("N"));
 
-        private void MakeFactoryDatabase(string rows)
-        {
-            Directory.CreateDirectory(folder);
-            string path = Path.Combine(folder, "factory.db");
-            gXDatabaseConnection.CreateDatabase(path);
-            using (var connection = new SQLiteConnection("Data Source=" + path + ";Version=3;").OpenAndReturn())
-            using (var command = new SQLiteCommand(rows, connection))
-                command.ExecuteNonQuery();
-            gXDatabaseConnection.GetInstance().sqlitePath = path;
-        }
-
         [Fact]
         public async Task Petrol6barInjectorListsItsPlanAndThePlanLoadsItsLoopSteps()
         {
-            MakeFactoryDatabase(@"
+            FamilyTests.MakeFactoryDatabase(folder, @"
 INSERT INTO TestPlans (TP_ID, TP_Name, Injector_Code, Regulator, Injector_Type, Injector_ID) VALUES
  (11, 'P6-A', 'X1', 'PRI', 'Undefined', 3), (12, 'P6-B', 'X2', 'SEC', 'Undefined', 3), (13, 'P6-C', 'X3', 'PRI', 'Undefined', 4);
 INSERT INTO TestSteps (TS_ID, Step_Name, LS, LW, LR, B_energised, B_ontime, B_deontime, Info, Testplan, Testplan_UniqueID) VALUES
@@ -61,7 +50,7 @@ INSERT INTO TestSteps (TS_ID, Step_Name, LS, LW, LR, B_energised, B_ontime, B_de
         [Fact]
         public async Task PetrolProfileLoadsTheRowOfItsCharacteristicAndBipWindow()
         {
-            MakeFactoryDatabase(@"
+            FamilyTests.MakeFactoryDatabase(folder, @"
 INSERT INTO PulseProfilePetrol VALUES ('7', 1, 'A', 12, 65, 11, 2.5, 1.2, 300), ('7', 2, 'B', 13, 66, 12, 3, 1.5, 310),
  ('8', 1, 'C', 14, 67, 13, 3.5, 1.8, 320);");
             var profile = new PrPulseProfilePetrol { Char_Profile = "7", BIP_PROF = 2 };

@@ -30,7 +30,7 @@ namespace Cascade.Tests
         /// A factory database made from the shipped schema, holding two Siemens and two Fenberen
         /// injectors, a Fenberen plan of three sweep steps and one Siemens piezo profile.
         /// </summary>
-        private string MakeFactoryDatabase()
+        internal static string MakeFactoryDatabase(string folder)
         {
             string path = Path.Combine(folder, "factory.db");
             gXDatabaseConnection.CreateDatabase(path);
@@ -57,7 +57,7 @@ INSERT INTO siemens_injectors_piezo_profiles (name, PulseProfileType, profile_id
         [Fact]
         public async Task MakersListTheirFactoryInjectors()
         {
-            MakeFactoryDatabase();
+            MakeFactoryDatabase(folder);
             var siemens = await new CrManufacturerSiemens().GetInjectorsList();
             var fenberen = await new CrManufacturerFenberen().GetInjectorsList();
 
@@ -81,7 +81,7 @@ INSERT INTO siemens_injectors_piezo_profiles (name, PulseProfileType, profile_id
         [Fact]
         public async Task SelectionDialogFiltersMakersSearchesAndPagesPlans()
         {
-            MakeFactoryDatabase();
+            MakeFactoryDatabase(folder);
             var dialog = await MakeDialog();
             Assert.Equal(2, dialog.Manufacturers.Count);
 
@@ -108,7 +108,7 @@ INSERT INTO siemens_injectors_piezo_profiles (name, PulseProfileType, profile_id
         [Fact]
         public async Task ReferenceInjectorSearchFiltersByBatchYearWeekAndLot()
         {
-            MakeFactoryDatabase();
+            MakeFactoryDatabase(folder);
             var dialog = await MakeDialog();
             var all = (await new CrManufacturerSiemens().GetInjectorsList()).Concat(await new CrManufacturerFenberen().GetInjectorsList()).ToList();
             all[0].Year = 2019; all[0].Week = 7; all[0].Lot = "L1"; all[0].ChipType = ChipFamily.B; all[0].Mc = McVersion.Mc2;
@@ -135,7 +135,7 @@ INSERT INTO siemens_injectors_piezo_profiles (name, PulseProfileType, profile_id
         [Fact]
         public async Task CheckingAnInjectorLoadsItsPlansAndEnablesOpening()
         {
-            MakeFactoryDatabase();
+            MakeFactoryDatabase(folder);
             var dialog = await MakeDialog();
             dialog.Manufacturer = dialog.Manufacturers.Single(m => m is CrManufacturerFenberen);
             dialog.SelectedInjector = (CrInjector)dialog.FactoryInjectors.VisibleList.First();
@@ -150,7 +150,7 @@ INSERT INTO siemens_injectors_piezo_profiles (name, PulseProfileType, profile_id
         [Fact]
         public async Task OpeningAPlanLoadsItsStepsAndPulseProfiles()
         {
-            MakeFactoryDatabase();
+            MakeFactoryDatabase(folder);
             var maker = new CrManufacturerFenberen();
             var injector = (CrInjectorFenberen)(await maker.GetInjectorsList()).First();
             injector.PulseProfile = new CrPulseProfileSiemensPiezo { Id = 3 };
@@ -175,7 +175,7 @@ INSERT INTO siemens_injectors_piezo_profiles (name, PulseProfileType, profile_id
         {
             // Every maker, injector, plan, step and profile type the program can save must be
             // known to the XML serializer, or saving any plan fails.
-            MakeFactoryDatabase();
+            MakeFactoryDatabase(folder);
             var maker = new CrManufacturerFenberen();
             var injector = (CrInjectorFenberen)(await maker.GetInjectorsList()).First();
             injector.PulseProfile = new CrPulseProfileSiemensPiezo { Id = 3 };
@@ -195,7 +195,7 @@ INSERT INTO siemens_injectors_piezo_profiles (name, PulseProfileType, profile_id
         [Fact]
         public async Task APlanWithAMissingProfileIsReportedNotLoaded()
         {
-            MakeFactoryDatabase();
+            MakeFactoryDatabase(folder);
             var maker = new CrManufacturerFenberen();
             var injector = (CrInjectorFenberen)(await maker.GetInjectorsList()).First();
             injector.PulseProfile = new CrPulseProfileSiemensPiezo { Id = 8 };

@@ -102,7 +102,7 @@ namespace Cascade.Tests
         [Fact]
         public async Task AFactoryPlanCopiedAsAUserPlanOrExportedKeepsItsSteps()
         {
-            MakeFactoryDatabase();
+            TestPlanTests.MakeFactoryDatabase(folder);
             var maker = new CrManufacturerFenberen();
             var injector = (CrInjectorFenberen)(await maker.GetInjectorsList()).First();
             await injector.GetTestplansList();
@@ -257,7 +257,7 @@ namespace Cascade.Tests
             Assert.Same(row.Injector, dialog.UserData.Injector);
 
             // Opened again in the editor, the plan shows its steps and type number.
-            MakeFactoryDatabase();
+            TestPlanTests.MakeFactoryDatabase(folder);
             var again = new TestPlanEditViewModel();
             again.NewDialog += (s, e) =>
             {
@@ -328,33 +328,6 @@ namespace Cascade.Tests
 
             Assert.IsType<OpenFileDialogViewModel>(Assert.Single(dialogs.Shown));
             Assert.Null(((CrTestPlanStepMeasure)injector.Testplan.Steps[0]).Results);
-        }
-
-        /// <summary>
-        /// The factory database of TestPlanTests (the same rows, so tests running side by side read
-        /// the same plans).
-        /// </summary>
-        private void MakeFactoryDatabase()
-        {
-            string path = Path.Combine(folder, "factory.db");
-            gXDatabaseConnection.CreateDatabase(path);
-            using (var connection = new SQLiteConnection("Data Source=" + path + ";Version=3;").OpenAndReturn())
-            using (var command = connection.CreateCommand())
-            {
-                command.CommandText = @"
-INSERT INTO Injectors (ID, Branch, Deleted, Date, Name, TBody, PartNumber, Code) VALUES
- (1, 'Siemens', '0', '2020-01-02', 'A2C59511606', 1.5, '5WS40000', 'X1'),
- (2, 'Siemens', '1', '2020-01-02', 'old', 1.5, '5WS40001', 'X2'),
- (3, 'Siemens', '0', '2021-03-04', 'A2C59513484', 1.5, '5WS40156', '');
-INSERT INTO t_universal_serie_170ky VALUES (10, '2019-05-06', 'V1', '0445110101', 4711, 3), (11, '2019-05-07', 'V2', '0445110102', 4712, 3);
-INSERT INTO t_universal_testplan VALUES (10, 'SWEEP-A');
-INSERT INTO rTestSection VALUES (1, 'SWEEP-A', '10'), (2, 'OTHER', '10');
-INSERT INTO rSweepStep (SectionId, SweepStepIndex, NozzleId, RepetitionCount, InjectorCount, SignalType, C1InMicroSeconds, C4InMicroSeconds) VALUES
- (1, 1, 1, 0, 2, 'BMEU', 0, 0), (1, 2, 1, 3, 0, 'PLS', 250, 0), (1, 3, 2, 1, 1, 'PLS', 0, 180), (2, 9, 9, 1, 1, 'PLS', 0, 0);
-INSERT INTO siemens_injectors_piezo_profiles (name, PulseProfileType, profile_id, u_piezo, t_charge_piezo) VALUES ('VDO piezo', 7, 3, 148.5, 120);";
-                command.ExecuteNonQuery();
-            }
-            gXDatabaseConnection.GetInstance().sqlitePath = path;
         }
     }
 }
