@@ -53,11 +53,7 @@ namespace Cascade.ViewModel
                 EepromSettingValue = 0;
             }
 
-            await TestSequence.startStabilisationRun();
-
             modelRoot.startIO();
-
-            communicator.registerForDEVNP();
 
             RefreshSteps();
         }

@@ -103,17 +103,15 @@ namespace Cascade.ViewModel
 
         private void ValidateDeviceClock()
         {
-            DateTime deviceTime = TimeConverter.wov(DeviceSessionFactory.wot(communicator));
+            DateTime deviceTime = communicator.Product.GetFirmwareDate().Result;
             // The local time is taken after the device time has been read.
-            DateTime now = Clock.ume();
+            DateTime now = DateTime.Now;
 
-            // A warning appears only when the device time and the adjusted local time fail the
-            // check. The offset comes from embedded data, not from the device.
-            if (InstanceHolder157.vbf(deviceTime, TimeAdjuster.wox(ref now, EmbeddedData.GetDouble(17))))
+            // A warning appears when the device's firmware date is older than the local time less
+            // the number of days from embedded data.
+            if (deviceTime < now.AddDays(-EmbeddedData.GetDouble(17)))
             {
                 InformationDialogViewModel atmDialog = new InformationDialogViewModel();
-
-                InstanceHolder328.voj(this, this);
 
                 DebugLogWriter.ubu(debuglogger, StringTable.rnf(51012));
 
@@ -131,10 +129,11 @@ namespace Cascade.ViewModel
 
         private void ApplyStoredAdjustments(object sender, EventArgs e)
         {
-            double atm = SettingValueReader.woz(SettingFinder.umc(settingsStore.StoredSettings, PredicateCache.Instance.IsSettingMatchNamedK) as RegistrySettingNumeric);
-            // The stored pressure setting is truncated to an int before it is applied, so any
-            // fractional part is lost.
-            AdjustmentApplier.wpb(this, (int)atm);
+            double framerate = Convert.ToDouble(settingsStore.StoredSettings.Find(s => s.Name == SettingsCol.AdjustmentsLoopFrameRate).Value);
+            // The stored frame rate is truncated to an int and sets the status refresh interval;
+            // 0 keeps the interval set when the module was built.
+            if ((int)framerate > 0)
+                pollingTimer.Interval = TimeSpan.FromMilliseconds(1000 / (int)framerate);
         }
 
         #endregion GUI EVENTS

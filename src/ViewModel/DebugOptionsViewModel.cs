@@ -280,7 +280,8 @@ namespace Cascade.ViewModel
             {
                 return;
             }
-            cwp.xah(SingletonHolder213.ygv(crtesterview), CrTesterCommandSender.wxj(crtester_m));
+            // The module's pressure readout follows the tester's current pressure level.
+            crtesterview.CurrentPressureReadout = crtester_m.CurrentPressure;
         }
 
         /// <summary>
@@ -291,7 +292,8 @@ namespace Cascade.ViewModel
         {
             GetSpringCompensation();
             GetPressureCorrection();
-            SingletonHolder271.ylh(this);
+            foreach (PIDs pids in new[] { main_pids, pressure_pids, piezo_voltage_pids, negative_pids, boost_pids, current_pids, first_pids })
+                pids?.get_pid_data();
         }
     }
 }

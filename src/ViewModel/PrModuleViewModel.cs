@@ -10,10 +10,12 @@ namespace Cascade.ViewModel
 {
     public class PrModuleViewModel : CrModuleViewModel
     {
-        public override Product GetProduct => Delphicurrentproduct();
+        public override Product GetProduct => base.GetProduct;
         public PrModuleViewModel() 
         { 
         }
+
+        public string FlowTemperatureText { get; private set; }
 
         private double bridelixFlowBenchTemp;
         /// <summary>
@@ -41,20 +43,19 @@ namespace Cascade.ViewModel
         //Opens the test plan selection dialog for the supported manufacturers
         public override async void OpenOrCloseTestPlan(object parameter)
         {
-            // Only these five makers are offered in the dialog, in this order.
+            // Only these makers are offered in the dialog, in this order; Continental's plans are
+            // the Siemens branch, and the Valderia family is out of the build.
             List<CrManufacturer> manufacturers = new List<CrManufacturer>();
-            manufacturers.Add(CrManufacturer.Bosch);
-            manufacturers.Add(CrManufacturer.Bridelix);
-            manufacturers.Add(CrManufacturer.Valderia);
-            manufacturers.Add(CrManufacturer.Continental);
-            manufacturers.Add(CrManufacturer.Siemens);
+            manufacturers.Add(new CrManufacturerBosch());
+            manufacturers.Add(new CrManufacturerBridelix());
+            manufacturers.Add(new CrManufacturerSiemens());
 
             TestPlanSelectionBaseDialogViewModel dialog = new TestPlanSelectionBaseDialogViewModel(LastSearch, manufacturers);
             dialog.ShowModal = true;
             // Subscribe before assigning DialogViewModel so the close is handled as soon as the
             // dialog is shown.
             dialog.Closed += DialogViewModel_Closed;
-            DialogViewModel = dialog;
+            ShowDialog(dialog);
         }
     }
 }
