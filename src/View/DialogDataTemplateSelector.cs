@@ -39,7 +39,6 @@ public class DialogDataTemplateSelector : DataTemplateSelector
         else if (item is UserTestPlanSelectionDialogViewModel) dialogDataTemplate = (DataTemplate)((FrameworkElement)container).FindResource(nameof(DialogPresenters.TestPlanSelection));
         else if (item is DebugOptionsViewModel) dialogDataTemplate = (DataTemplate)((FrameworkElement)container).FindResource(nameof(DialogPresenters.DebugOptions));
         else if (item is FirmwareUpdateDialog) dialogDataTemplate = (DataTemplate)((FrameworkElement)container).FindResource(nameof(DialogPresenters.PlainDialog));
-        else if (item is C3iViewModel) dialogDataTemplate = (DataTemplate)((FrameworkElement)container).FindResource(nameof(DialogPresenters.C3iView));
         else if (item is SettingsViewModel) dialogDataTemplate = (DataTemplate)((FrameworkElement)container).FindResource(nameof(DialogPresenters.SettingsView));
       
         else if (item is TestPlanSelectionBaseDialogViewModel) dialogDataTemplate = (DataTemplate)((FrameworkElement)container).FindResource(nameof(DialogPresenters.TestPlanSelectionBase));

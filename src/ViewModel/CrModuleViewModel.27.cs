@@ -100,7 +100,11 @@ namespace Cascade.ViewModel
 
         private async void OpenTestPlanSelection(object sender)
         {
-            TestPlanSelectionBaseDialogViewModel dialog = new TestPlanSelectionDialogViewModel(LastSearch);
+            // The common rail makers, each with its factory plans listed before the dialog shows them.
+            var manufacturers = new System.Collections.Generic.List<Cascade.Model.Testplans.CrManufacturer> { new Cascade.Model.Testplans.CrManufacturerBosch(), new Cascade.Model.Testplans.CrManufacturerBoschNew(), new Cascade.Model.Testplans.CrManufacturerBoschDCI2(), new Cascade.Model.Testplans.CrManufacturerBridelix(), new Cascade.Model.Testplans.CrManufacturerSiemens(), new Cascade.Model.Testplans.CrManufacturerFenberen(), new Cascade.Model.Testplans.CrManufacturerHEUI(), new Cascade.Model.Testplans.CrManufactureriArt() };
+            foreach (var maker in manufacturers)
+                await maker.GetInjectorsList();
+            TestPlanSelectionBaseDialogViewModel dialog = new TestPlanSelectionDialogViewModel(LastSearch, manufacturers);
             dialog.Closed += DialogViewModel_Closed;
             dialog.ShowModal = true;
             ShowDialog(dialog);

@@ -49,6 +49,8 @@ namespace Cascade.ViewModel
             manufacturers.Add(new CrManufacturerBosch());
             manufacturers.Add(new CrManufacturerBridelix());
             manufacturers.Add(new CrManufacturerSiemens());
+            foreach (CrManufacturer maker in manufacturers)
+                await maker.GetInjectorsList();
 
             TestPlanSelectionBaseDialogViewModel dialog = new TestPlanSelectionBaseDialogViewModel(LastSearch, manufacturers);
             dialog.ShowModal = true;

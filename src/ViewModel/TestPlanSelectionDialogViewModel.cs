@@ -8,14 +8,6 @@ namespace Cascade.ViewModel
     /// </summary>
     public class TestPlanSelectionDialogViewModel : TestPlanSelectionBaseDialogViewModel
     {
-        /// <summary>
-        /// No UIS or petrol manufacturer among the visible ones: the common rail plans.
-        /// </summary>
-        public TestPlanSelectionDialogViewModel(LastSearchObject lastsearch)
-            : this(lastsearch, new List<CrManufacturer>())
-        {
-        }
-
         public TestPlanSelectionDialogViewModel(LastSearchObject lastsearch, List<CrManufacturer> visible_manufacturers)
             : base(lastsearch, visible_manufacturers)
         {
