@@ -60,6 +60,12 @@ namespace Cascade.Properties {
             }
         }
 
+        public static string UIS_NO_TEST_RESULTS {
+            get {
+                return ResourceManager.GetString("UIS_NO_TEST_RESULTS", resourceCulture);
+            }
+        }
+
         public static string vdo_testplan_warning {
             get {
                 return ResourceManager.GetString("vdo_testplan_warning", resourceCulture);
