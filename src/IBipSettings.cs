@@ -8,4 +8,10 @@ internal interface IBipSettings : IChargeProfile
     int BIPVoltage { get; set; }
 
     int BIPCalulcationWindow { get; set; }
+
+    /// <summary>
+    /// No profile of this program holds a start for the BIP capture window: it starts with the
+    /// pulse.
+    /// </summary>
+    int WindowStart => 0;
 }
