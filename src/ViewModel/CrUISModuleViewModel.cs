@@ -7,6 +7,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
+using System.Windows.Media;
 
 namespace Cascade.ViewModel
 {
@@ -17,7 +18,7 @@ namespace Cascade.ViewModel
         private ICommand correctionApplyCommand;
         public ICommand CorrectionApplyCommand { get { return correctionApplyCommand; } private set { correctionApplyCommand = value; } }
         private Product product;
-        public override Product GetProduct { get { return Product.CrUIS; } }
+        public override Product GetProduct { get { return base.GetProduct; } }
         private int bipstart = 0;
         public int BIPStart { get { return bipstart; } set { bipstart = value; OnPropertyChanged(nameof(BIPStart)); } }
         private int bipstop = 0;
@@ -35,7 +36,7 @@ namespace Cascade.ViewModel
         /// <summary>
         /// The BIP display is only shown for the Bosch UIS and user UIS pulse profiles.
         /// </summary>
-        public bool BIPVisible { get { return PulseProfile != null && (((PulseProfile as CrPulseProfileBoschUIS) != null) || ((PulseProfile as CrPulseProfileUserUIS) != null)); } }
+        public bool BIPVisible { get { return CurrentPulseProfile != null && (((CurrentPulseProfile as CrPulseProfileBoschUIS) != null) || ((CurrentPulseProfile as CrPulseProfileUserUIS) != null)); } }
         private PulseCurvePoller pulsePoller { get; set; }
         private AngleDevicePoller pulseGraph { get; set; }
         private PulseDerivativeGraph pulseDerivativeGraph { get; set; }
@@ -45,7 +46,7 @@ namespace Cascade.ViewModel
         /// Changing this flag reapplies the BIP settings at once, so the window matches the new
         /// choice without waiting for a settings change.
         /// </summary>
-        public bool BIPPlusStop { get { return BIPPlusStop_; } set { BIPPlusStop_ = value; OnPropertyChanged(nameof(BIPPlusStop)); ApplyBIPSettings(this); } }
+        public bool BIPPlusStop { get { return BIPPlusStop_; } set { BIPPlusStop_ = value; OnPropertyChanged(nameof(BIPPlusStop)); Settings_PropertyChanged(this, null); } }
         private double BIPValue_ = 0;
         public double BIPValue { get { return Math.Round(BIPValue_, 0); } set { BIPValue_ = value; OnPropertyChanged(nameof(BIPValue)); } }
         private bool BIPInRange_ = false;
@@ -54,7 +55,7 @@ namespace Cascade.ViewModel
         /// Setting the delta also recomputes the delta angle from the motor speed, so the two
         /// values stay in step whenever BIPDelta is assigned.
         /// </summary>
-        public double BIPDelta { get { return BIPDelta_; } set { BIPDelta_ = value; OnPropertyChanged(nameof(BIPDelta)); BIPDeltaAngle = value * (Settings.MotorSpeed / EmbeddedData.GetInt(36) * EmbeddedData.GetInt(37)) / EmbeddedData.GetDouble(40); } }
+        public double BIPDelta { get { return BIPDelta_; } set { BIPDelta_ = value; OnPropertyChanged(nameof(BIPDelta)); BIPDeltaAngle = value * (testConfig.MotorFrequency / EmbeddedData.GetInt(36) * EmbeddedData.GetInt(37)) / EmbeddedData.GetDouble(40); } }
         private double BIPDelta_ = 0;
         private double BIPDeltaAngle_ = 0;
         public double BIPDeltaAngle { get { return Math.Round(BIPDeltaAngle_, 2); } set { BIPDeltaAngle_ = value; OnPropertyChanged(nameof(BIPDeltaAngle)); } }
@@ -63,38 +64,46 @@ namespace Cascade.ViewModel
         private double angle = 0;
         public double Angle { get { return Math.Round(angle, 1); } set { angle = value; OnPropertyChanged(nameof(Angle)); } }
         private double liveSpeed = 0;
+        private double correctionValue = 0;
+        /// <summary>
+        /// The BIP angle correction the user enters; ApplyCorrection writes it to the test
+        /// configuration while IsCorrectionActive is set.
+        /// </summary>
+        public double CorrectionValue { get { return correctionValue; } set { correctionValue = value; OnPropertyChanged(nameof(CorrectionValue)); } }
+        private bool isCorrectionActive = false;
+        public bool IsCorrectionActive { get { return isCorrectionActive; } set { isCorrectionActive = value; OnPropertyChanged(nameof(IsCorrectionActive)); } }
         public double LiveSpeed { get { return Math.Round(liveSpeed, 1); } set {
                 liveSpeed = value;
                 OnPropertyChanged(nameof(LiveSpeed));
-                UpdateSpeedDependentValues();
+                Settings_PropertyChanged(this, null);
             } }
 
         public CrUISModuleViewModel()
         {
-            ModuleTitle = StringTable.Get(33832);
+            Header = StringTable.Get(33832);
             CorrectionApplyCommand = new RelayCommand(ApplyCorrection);
             OpenUISReportPrintingWindow = new RelayCommand(OpenReportPrintingWindow);
-            product = GetProduct;
-            Settings.PropertyChanged += Settings_PropertyChanged;
-            product.Changed += Product_Changed;
-            ModuleMenuName = StringTable.Get(34107);
+            product = Product;
+            testConfig.PropertyChanged += Settings_PropertyChanged;
+            product.TreeChanged += Product_Changed;
+            Abbreviation = StringTable.Get(34107);
             BIPAngle = 0;
         }
 
         public override List<TraceWithBounds> GetGraphTraces()
         {
             List<TraceWithBounds> graphTraces = new List<TraceWithBounds>();
-            IEnumerable<TestPlanStepViewModel> steps = TestPlan.OfType<TestPlanStepViewModel>().Where(_ => _.IsVisible);
+            IEnumerable<TestPlanStepViewModel> steps = TestPlanItems.OfType<TestPlanStepViewModel>().Where(_ => _.ShowResult);
             // With no visible steps an empty list is returned, so callers always receive a list
             // and never null.
             if (steps.Count() < 1)
                 return graphTraces;
-            IEnumerable<IGrouping<int, TestPlanStepViewModel>> injectorGroups = steps.GroupBy(_ => _.InjectorNr);
+            IEnumerable<IGrouping<int, TestPlanStepViewModel>> injectorGroups = steps.GroupBy(_ => _.StepIndex);
             foreach (IGrouping<int, TestPlanStepViewModel> injectorGroup in injectorGroups)
             {
                 TraceIndexMatcher matcher = new TraceIndexMatcher();
                 TraceWithBounds graphTrace = new TraceWithBounds();
-                matcher.TraceIndex = injectorGroup.Select(_ => _.InjectorNr).First();
+                matcher.TraceIndex = injectorGroup.Select(_ => _.StepIndex).First();
                 graphTrace.ResultTraces = new List<ResultTrace>();
                 graphTrace.GlobalTraceColor = StringTable.Get(33182);
                 graphTrace.TraceLabel = matcher.TraceIndex.ToString() + StringTable.Get(33254);
@@ -102,51 +111,51 @@ namespace Cascade.ViewModel
                 // Results are filtered with MatchesResult while steps use MatchesTraceIndex, so
                 // results are grouped by injector through the matcher rather than by the step
                 // grouping above.
-                IEnumerable<TestPlanStepResultViewModel> injectorResults = TestPlan.OfType<TestPlanStepResultViewModel>().Where(matcher.MatchesResult);
+                IEnumerable<TestPlanStepResultViewModel> injectorResults = TestPlanItems.OfType<TestPlanStepResultViewModel>().Where(matcher.MatchesResult);
                 // Points are added in ascending speed order so each trace is drawn left to right
                 // without folding back.
-                foreach (TestPlanStepViewModel step in injectorSteps.OrderBy(_ => _.Speed))
+                foreach (TestPlanStepViewModel step in injectorSteps.OrderBy(_ => _.TestPlanStep.QuantityMeasureTime))
                 {
                     // Steps with a setpoint of zero or below are left off the graph, because they
                     // carry no flow target to draw.
-                    if (step.Setpoint > 0)
+                    if (step.TestPlanStep.LowerLimit > 0)
                     {
                         // The steps and bound traces are created lazily on the first step with a
-                        // positive setpoint, so an injector with no such step keeps Trace and
-                        // BoundTrace null instead of getting a lone origin point.
-                        if (graphTrace.Trace == null)
+                        // positive setpoint, so an injector with no such step keeps LowerBoundTrace and
+                        // UpperBoundTrace null instead of getting a lone origin point.
+                        if (graphTrace.LowerBoundTrace == null)
                         {
-                            graphTrace.BoundTrace = new ObservableCollection<Point>();
-                            graphTrace.Trace = new ObservableCollection<Point>();
+                            graphTrace.UpperBoundTrace = new PointCollection();
+                            graphTrace.LowerBoundTrace = new PointCollection();
                             // Both lines start at the origin so the plotted curve runs from zero
                             // speed and zero flow up to the first setpoint.
-                            graphTrace.Trace.Add(new Point(0, 0));
-                            graphTrace.BoundTrace.Add(new Point(0, 0));
+                            graphTrace.LowerBoundTrace.Add(new Point(0, 0));
+                            graphTrace.UpperBoundTrace.Add(new Point(0, 0));
                         }
-                        graphTrace.Trace.Add(new Point(step.Speed, step.Setpoint));
-                        graphTrace.BoundTrace.Add(new Point(step.Speed, step.Tolerance));
+                        graphTrace.LowerBoundTrace.Add(new Point(step.TestPlanStep.QuantityMeasureTime, step.TestPlanStep.LowerLimit));
+                        graphTrace.UpperBoundTrace.Add(new Point(step.TestPlanStep.QuantityMeasureTime, step.TestPlanStep.UpperLimit));
                     }
                 }
-                foreach (TestPlanStepResultViewModel result in injectorResults.OrderBy(_ => _.Step.Speed))
+                foreach (TestPlanStepResultViewModel result in injectorResults.OrderBy(_ => _.TestPlanStep.TestPlanStep.QuantityMeasureTime))
                 {
-                    foreach (FlowChannelMeasurementResult measurement in result.Measurements)
+                    foreach (FlowChannelMeasurementResult measurement in result.Channels)
                     {
                         // Invalid measurements are skipped entirely, so a channel whose
                         // measurements are all invalid gets no trace at all.
-                        if (measurement.IsValid)
+                        if (measurement.HasResult)
                         {
-                            Point point = new Point(result.Step.Speed, measurement.Flow);
+                            Point point = new Point(result.TestPlanStep.TestPlanStep.QuantityMeasureTime, measurement.FlowRate);
                             // One result trace is kept per channel name, so measurements from
                             // several steps on the same channel join a single line instead of
                             // adding duplicate traces.
-                            ResultTrace existing = graphTrace.ResultTraces.Find(_ => _.TraceLabel == measurement.ChannelName);
+                            ResultTrace existing = graphTrace.ResultTraces.Find(_ => _.TraceLabel == measurement.InjectorName);
                             bool resultExist = existing != null;
                             if (resultExist) existing.Trace.Add(point);
                             else
                             {
                                 ResultTrace tmpTrace = new ResultTrace();
-                                tmpTrace.TraceLabel = measurement.ChannelName;
-                                tmpTrace.Trace = new ObservableCollection<Point>();
+                                tmpTrace.TraceLabel = measurement.InjectorName;
+                                tmpTrace.Trace = new PointCollection();
                                 // A new channel trace also starts at the origin to match the
                                 // setpoint trace; later points for that channel are appended
                                 // without it.
@@ -157,12 +166,12 @@ namespace Cascade.ViewModel
                                     // First throws InvalidOperationException when no injector has
                                     // this channel name; the catch below then gives the trace the
                                     // unknown colour, so the trace is added in either case.
-                                    tmpTrace.TraceColor = crTester.Injectors.First(_ => _.Name == measurement.ChannelName).InjectorColor;
+                                    tmpTrace.TraceColor = crTester.Injectors.First(_ => _.Name == measurement.InjectorName).IDColor;
                                     graphTrace.ResultTraces.Add(tmpTrace);
                                 }
                                 catch (InvalidOperationException)
                                 {
-                                    tmpTrace.TraceColor = GlobalHelpers.TRACE_UNKNOWN;
+                                    tmpTrace.TraceColor = graphTrace.GlobalTraceColor;
                                     graphTrace.ResultTraces.Add(tmpTrace);
                                 }
                             }
@@ -187,14 +196,14 @@ namespace Cascade.ViewModel
             // An inactive correction yields zero, so applying it clears any earlier angle
             // correction instead of leaving it in place.
             correction += CorrectionValue * (IsCorrectionActive ? 1 : 0);
-            Settings.AngleCorrection = correction;
+            testConfig.PulseBIPStartCorrection = correction;
         }
 
         private void OpenReportPrintingWindow(object parameter)
         {
             // The report needs at least one result row, so the user is told there are no results
             // and the report dialog is not opened.
-            bool noResults = !TestPlan.Any(_ => _ is TestPlanStepResultViewModel);
+            bool noResults = !TestPlanItems.Any(_ => _ is TestPlanStepResultViewModel);
             if (noResults)
             {
                 InformationDialogViewModel info = new InformationDialogViewModel();
@@ -207,14 +216,14 @@ namespace Cascade.ViewModel
             // null; once both exist, the report is configured with no pulse graph.
             if (pulsePoller == null || pulseDerivativeGraph == null)
             {
-                PulseGraphDialogViewModel crQAPulseDialog = new PulseGraphDialogViewModel(pulsePoller, pulseDerivativeGraph, Settings, CurrentTestPlanStep.Step as ICrTestPlanStepUIS, PulseProfile as CrPulseProfileBoschUIS, this);
-                report = new ReportConfigurationViewModel(TestBench, Coder, crQAPulseDialog.PulseGraph, ReportInfo);
+                PulseGraphDialogViewModel crQAPulseDialog = new PulseGraphDialogViewModel(pulsePoller, pulseDerivativeGraph, testConfig, CurrentTestPlanItem?.TestPlanStep as ICrTestPlanStepUIS, CurrentPulseProfile as CrPulseProfileBoschUIS, this);
+                report = new ReportConfigurationViewModel(Manufacturer, Coder, crQAPulseDialog.PulseGraphViewModel, ResultSelectionList);
             }
             else
             {
-                report = new ReportConfigurationViewModel(TestBench, Coder, null, ReportInfo);
+                report = new ReportConfigurationViewModel(Manufacturer, Coder, null, ResultSelectionList);
             }
-            report.PlanWithResults = TestPlan;
+            report.PlanWithResults = TestPlanItems;
             ShowDialog(report);
         }
 
@@ -230,16 +239,16 @@ namespace Cascade.ViewModel
             {
                 pulsePoller = new PulseCurvePoller(communicator, 0, 0);
             }
-            await pulsePoller.StartAsync();
+            await pulsePoller.InitializeAsync();
             pulseGraph = communicator.AnglePoller;
-            pulsePoller.IsPaused = false;
+            pulsePoller.IsDevicePollingEnabled = true;
             // This handler is attached on every comms-established event, and nothing here detaches
             // it.
             pulseGraph.AngleChanged += PulseGraph_AngleChanged;
             if (pulseCurveGraph == null)
             {
                 pulseCurveGraph = new PulseGraph(pulsePoller);
-                pulseCurveGraph.Updated += PulseCurveGraph_Updated;
+                pulseCurveGraph.SourcePulseUpdated += PulseCurveGraph_Updated;
             }
             if (pulseDerivativeGraph == null)
             {
@@ -249,22 +258,22 @@ namespace Cascade.ViewModel
 
         protected override void CrTester_StatusChanged(object sender, EventArgs e)
         {
-            OutputEsperMessage(sender, e);
+            base.CrTester_StatusChanged(sender, e);
             // Both measure and prepare UIS steps carry the center and tolerance; any other step
             // kind leaves the values from the last UIS step untouched.
-            ICrTestPlanStepUIS tax = CurrentTestPlanStep.Step as CrTestPlanStepMeasureUIS;
+            ICrTestPlanStepUIS tax = CurrentTestPlanItem?.TestPlanStep as CrTestPlanStepMeasureUIS;
             if (tax == null)
-                tax = CurrentTestPlanStep.Step as CrTestPlanStepPrepareUIS;
+                tax = CurrentTestPlanItem?.TestPlanStep as CrTestPlanStepPrepareUIS;
             if (tax == null) return;
-            if (!(PulseProfile is IBipSettings)) return;
-            BIPValue = crTester.Injectors[0].BIPValue;
+            if (!(CurrentPulseProfile is IBipSettings)) return;
+            BIPValue = crTester.Injectors[0].BIPTime;
             // BIPValue is read back through its getter here, so the delta is taken from the value
             // rounded to a whole number.
-            BIPDelta = BIPValue - tax.Center;
+            BIPDelta = BIPValue - tax.BIPTimeCenter;
             // In range means strictly inside center plus or minus tolerance, and only counts when
             // the center is positive; a step with a zero center is never reported in range.
-            BIPInRange = (BIPValue > tax.Center - tax.Tolerance && BIPValue < tax.Center + tax.Tolerance) ? tax.Center > 0 : false;
-            LiveSpeed = crTester.Injectors[0].Speed;
+            BIPInRange = (BIPValue > tax.BIPTimeCenter - tax.BIPTimeTolerance && BIPValue < tax.BIPTimeCenter + tax.BIPTimeTolerance) ? tax.BIPTimeCenter > 0 : false;
+            LiveSpeed = Product.SystemStatusVariables.Act_FMC_Hz;
         }
 
         private void PulseGraph_AngleChanged(object sender, EventArgs e)
@@ -280,28 +289,28 @@ namespace Cascade.ViewModel
             OnPropertyChanged(StringTable.Get(46878));
             OnPropertyChanged(StringTable.Get(46912));
             if (UseUISPulseWidth) return;
-            IBipSettings bipSettings = PulseProfile as IBipSettings;
+            IBipSettings bipSettings = CurrentPulseProfile as IBipSettings;
             if (bipSettings == null) return;
             // When the pulse width is not entered by hand, it is derived from the current
             // begin-of-injection value plus the offset converted using the pump speed; with
             // UseUISPulseWidth set, the user's value is kept.
-            UISPulseWidth = BIPValue + EmbeddedData.GetDouble(40) * (Settings.BIPOffset / (Settings.PumpSpeed / EmbeddedData.GetDouble(34) * EmbeddedData.GetDouble(41)));
+            UISPulseWidth = BIPValue + EmbeddedData.GetDouble(40) * (testConfig.PulseBIPStopCorrection / (testConfig.MotorFrequency / EmbeddedData.GetDouble(34) * EmbeddedData.GetDouble(41)));
             // The margin is the free space in the window around the BIP width and is split evenly
             // on both sides; for example, window start 100, length 60 and width 20 give a margin
             // of 40 and a BIP range from 120 to 140. Integer division drops half a unit when the
             // margin is odd.
-            int margin = bipSettings.WindowLength - bipSettings.BipWidth;
+            int margin = bipSettings.BIPFangWindow - bipSettings.BIPCalulcationWindow;
             BIPWindowStart = bipSettings.WindowStart;
-            BIPWindowStop = bipSettings.WindowStart + bipSettings.WindowLength;
+            BIPWindowStop = bipSettings.WindowStart + bipSettings.BIPFangWindow;
             BIPStart = bipSettings.WindowStart + margin / 2;
-            BIPStop = bipSettings.WindowStart + bipSettings.BipWidth + margin / 2;
-            ICrTestPlanStepUIS step = CurrentTestPlanStep.Step as CrTestPlanStepMeasureUIS;
+            BIPStop = bipSettings.WindowStart + bipSettings.BIPCalulcationWindow + margin / 2;
+            ICrTestPlanStepUIS step = CurrentTestPlanItem?.TestPlanStep as CrTestPlanStepMeasureUIS;
             if (step == null)
-                step = CurrentTestPlanStep.Step as CrTestPlanStepPrepareUIS;
+                step = CurrentTestPlanItem?.TestPlanStep as CrTestPlanStepPrepareUIS;
             if (step == null) return;
-            BIPTolStart = step.Center - step.Tolerance;
-            BIPTolStop = step.Center + step.Tolerance;
-            BIPCenter = step.Center;
+            BIPTolStart = step.BIPTimeCenter - step.BIPTimeTolerance;
+            BIPTolStop = step.BIPTimeCenter + step.BIPTimeTolerance;
+            BIPCenter = step.BIPTimeCenter;
         }
 
         private bool[] bipModeArray_ = new bool[] { true, false };
@@ -310,35 +319,35 @@ namespace Cascade.ViewModel
             get
             {
                 // The mode is taken only when exactly one of the two flags is set; with both
-                // equal, Settings.BIPMode keeps its previous value.
+                // equal, testConfig.PulseBIPType keeps its previous value.
                 if (bipModeArray_[0] != bipModeArray_[1])
                 {
                     // Index 0 set selects the fixed 10 degree pulse mode, and index 1 selects the
                     // 2600 RPM mode.
-                    BIPType mode = System.Array.IndexOf(bipModeArray_, true) == 0 ? BIPType.Pulse_10deg_Fixed : BIPType.WOT_2600RPM;
+                    BIPType mode = System.Array.IndexOf(bipModeArray_, true) == 0 ? BIPType.FROM_BIP : BIPType.FROM_START;
                     OnPropertyChanged(StringTable.Get(47139));
-                    Settings.BIPMode = mode;
+                    testConfig.PulseBIPType = mode;
                 }
                 return bipModeArray_;
             }
             set { bipModeArray_ = value; OnPropertyChanged(StringTable.Get(47545)); }
         }
         /// <summary>
-        /// Reading this property also writes Settings.BIPMode, so a binding that only reads it
+        /// Reading this property also writes testConfig.PulseBIPType, so a binding that only reads it
         /// still pushes the mode into the settings.
         /// </summary>
-        public BIPType SelectedBIPMode { get { BIPType mode = System.Array.IndexOf(bipModeArray_, true) == 0 ? BIPType.Pulse_10deg_Fixed : BIPType.WOT_2600RPM; Settings.BIPMode = mode; return mode; } set { BIPModeArray = (value == BIPType.Pulse_10deg_Fixed ? new bool[] { true, false } : new bool[] { false, true }); } }
+        public BIPType SelectedBIPMode { get { BIPType mode = System.Array.IndexOf(bipModeArray_, true) == 0 ? BIPType.FROM_BIP : BIPType.FROM_START; testConfig.PulseBIPType = mode; return mode; } set { BIPModeArray = (value == BIPType.FROM_BIP ? new bool[] { true, false } : new bool[] { false, true }); } }
         public bool PulseProfileIsUIS4pinType 
         {
             get
             {
                 try
                 {
-                    if (TestBench.Injector.Connector != null)
+                    if (CurrentPulseProfile != null)
                     {
-                        // The connector type is compared as an int against two embedded values;
-                        // any other type, or a missing connector, counts as not 4-pin.
-                        return (int)TestBench.Injector.Connector.Type == EmbeddedData.GetInt(20) || (int)TestBench.Injector.Connector.Type == EmbeddedData.GetInt(24);
+                        // The pulse profile type is compared as an int against two embedded values;
+                        // any other type, or a missing profile, counts as not 4-pin.
+                        return (int)CurrentPulseProfile.PulseProfileType == EmbeddedData.GetInt(20) || (int)CurrentPulseProfile.PulseProfileType == EmbeddedData.GetInt(24);
                     }
                     return false;
                 }
@@ -356,10 +365,10 @@ namespace Cascade.ViewModel
                 UISPulseWidth_ = value;
                 OnPropertyChanged(nameof(UISPulseWidth));
                 // The hand-entered width is converted back through the pump speed into
-                // Settings.PulseWidth only when UseUISPulseWidth is set, which mirrors the
+                // testConfig.PulseWidthAngle only when UseUISPulseWidth is set, which mirrors the
                 // conversion in Settings_PropertyChanged.
                 if (UseUISPulseWidth)
-                    Settings.PulseWidth = Settings.PumpSpeed / EmbeddedData.GetDouble(34) * EmbeddedData.GetDouble(41) * (UISPulseWidth / EmbeddedData.GetDouble(40));
+                    testConfig.PulseWidthAngle = testConfig.MotorFrequency / EmbeddedData.GetDouble(34) * EmbeddedData.GetDouble(41) * (UISPulseWidth / EmbeddedData.GetDouble(40));
             }
         }
         public bool UseUISPulseWidth { get { return UseUISPulseWidth_; } set { UseUISPulseWidth_ = value; OnPropertyChanged(nameof(UseUISPulseWidth)); } }
@@ -368,22 +377,16 @@ namespace Cascade.ViewModel
         public override async void OpenOrCloseTestPlan(object parameter)
         {
             List<CrManufacturer> manufacturers = new List<CrManufacturer>();
-            manufacturers.Add(CrManufacturer.Bosch);
-            manufacturers.Add(CrManufacturer.Bridelix);
-            manufacturers.Add(CrManufacturer.Valderia);
-            manufacturers.Add(CrManufacturer.Siemens);
-            manufacturers.Add(CrManufacturer.Caterpillar);
-            manufacturers.Add(CrManufacturer.User);
+            // The UIS makers of this tree: Siemens UIS plans are the VDO UIS family; Bosch UIS is
+            // out of the build and Valderia has no UIS family.
+            manufacturers.Add(new Cascade.Model.Testplans.BridelixUIS.CrManufacturerBridelixUIS());
+            manufacturers.Add(new Cascade.Model.Testplans.BridelixUIS.CrManufacturerVDOUIS());
+            manufacturers.Add(new Cascade.Model.Testplans.CatepillarUIS.CrManufacturerCatepillarUIS());
+            manufacturers.Add(new CrManufacturerUserUIS());
             TestPlanSelectionBaseDialogViewModel selectionDialog = new TestPlanSelectionDialogViewModel(LastSearch, manufacturers);
             selectionDialog.Closed += DialogViewModel_Closed;
             selectionDialog.ShowModal = true;
             ShowDialog(selectionDialog);
-            // This runs right after ShowDialog returns, so the motor coding is taken from
-            // whichever injector is current at that moment.
-            if (CurrentInjector is CrInjectorBoschUIS)
-            {
-                CurrentMotorCoding = (CurrentInjector as CrInjectorBoschUIS).MotorCoding;
-            }
         }
         public override async void ProcessMenuCommand(Object sender)
         {
@@ -397,11 +400,11 @@ namespace Cascade.ViewModel
         void ShowPulse()
         {
             DialogViewModel profile = null;
-            if (PulseProfile == null) return;
-            if ((PulseProfile as CrPulseProfileBoschUIS) != null)
-                profile = new PulseSimpleGraphDialogViewModel(communicator, PulseProfile, crTester.Injectors);
+            if (CurrentPulseProfile == null) return;
+            if ((CurrentPulseProfile as CrPulseProfileBoschUIS) != null)
+                profile = new PulseSimpleGraphDialogViewModel(communicator, CurrentPulseProfile, crTester.Injectors);
             else
-                profile = new PulseSimpleGraphDialogViewModel(communicator, PulseProfile, crTester.Injectors);
+                profile = new PulseSimpleGraphDialogViewModel(communicator, CurrentPulseProfile, crTester.Injectors);
             profile.ShowModal = false;
             ShowDialog(profile);
         }
@@ -410,18 +413,20 @@ namespace Cascade.ViewModel
             // Without a flow calibration the meter adjustments are skipped; otherwise offsets are
             // cleared and both multipliers are scaled inversely with motor speed, so doubling the
             // speed halves them.
-            if (crTester.FlowCalibration == null) return;
-            crTester.FlowCalibration.flow_offset = 0;
-            crTester.FlowCalibration.overflow_offset = 0;
-            crTester.FlowCalibration.flow_multiplier = EmbeddedData.GetDouble(18) / Settings.MotorSpeed;
-            crTester.FlowCalibration.overflow_multiplier = EmbeddedData.GetDouble(18) / Settings.MotorSpeed;
+            if (crTester.FlowMeter == null) return;
+            crTester.FlowMeter.flow_offset = 0;
+            crTester.FlowMeter.overflow_offset = 0;
+            crTester.FlowMeter.flow_multiplier = EmbeddedData.GetDouble(18) / testConfig.MotorFrequency;
+            crTester.FlowMeter.overflow_multiplier = EmbeddedData.GetDouble(18) / testConfig.MotorFrequency;
         }
 
         internal sealed partial class TraceIndexMatcher
         {
             public int TraceIndex;
 
-            internal bool MatchesTraceIndex(TestPlanStepViewModel step) => step.InjectorNr == TraceIndex;
+            internal bool MatchesTraceIndex(TestPlanStepViewModel step) => step.StepIndex == TraceIndex;
+
+            internal bool MatchesResult(TestPlanStepResultViewModel result) => result.TestPlanStep.StepIndex == TraceIndex;
         }
     }
 }
