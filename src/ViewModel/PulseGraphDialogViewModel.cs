@@ -108,12 +108,12 @@ public class PulseGraphDialogViewModel : DialogViewModel
 		{
 			// Returns "-" when the module does not provide IBipSettings, so the window text never
 			// fails for other modules.
-			if (moduleViewModel.PulseProfile is IBipSettings)
+			if (moduleViewModel.CurrentPulseProfile is IBipSettings)
 			{
-				int num = step.BIPTimeCenter - (moduleViewModel.PulseProfile as IBipSettings).BIPCalulcationWindow / EmbeddedData.GetInt(4);
+				int num = step.BIPTimeCenter - (moduleViewModel.CurrentPulseProfile as IBipSettings).BIPCalulcationWindow / EmbeddedData.GetInt(4);
 				string text = num.ToString();
 				string text2 = "\t  ";
-				num = step.BIPTimeCenter + (moduleViewModel.PulseProfile as IBipSettings).BIPCalulcationWindow / EmbeddedData.GetInt(4);
+				num = step.BIPTimeCenter + (moduleViewModel.CurrentPulseProfile as IBipSettings).BIPCalulcationWindow / EmbeddedData.GetInt(4);
 				return string.Concat(text, text2, num.ToString());
 			}
 			return "-";
@@ -126,7 +126,7 @@ public class PulseGraphDialogViewModel : DialogViewModel
 		{
 			// Reads the step from the module view model on each call rather than using the step
 			// field.
-			Cascade.Model.Testplans.ICrTestPlanStepUIS iCrTestPlanStepUIS = moduleViewModel.CurrentTestPlanStep.Step as Cascade.Model.Testplans.ICrTestPlanStepUIS;
+			Cascade.Model.Testplans.ICrTestPlanStepUIS iCrTestPlanStepUIS = moduleViewModel.CurrentTestPlanItem?.TestPlanStep as Cascade.Model.Testplans.ICrTestPlanStepUIS;
 			int num = iCrTestPlanStepUIS.BIPTimeCenter - iCrTestPlanStepUIS.BIPTimeTolerance;
 			string text = num.ToString();
 			string text2 = " .. ";
