@@ -278,6 +278,12 @@ namespace Cascade.ViewModel
             PowerOnAndStart = new RelayCommand(parameter => { if (!PowerOn) TogglePower(parameter); CheckInjectorsAndStart(); });
             InjectorCommand = new RelayCommand(new Action<object>(SelectPreviousTest));
             ResetCommand = new RelayCommand(new Action<object>(FlowMeterReset));
+            // The engineers' commands, by name: the device jobs that have no F-key.
+            engineersCommandLibrary["Firmware update"] = new RelayCommand(parameter => FirmwareUpdate());
+            engineersCommandLibrary["Calibration"] = new RelayCommand(parameter => ShowDialog(new CalibrationViewModel(communicator)));
+            engineersCommandLibrary["Diagnostics"] = new RelayCommand(RunDiagnostics);
+            engineersCommandLibrary["Licences"] = new RelayCommand(parameter => ShowDialog(LicenseManagerViewModel));
+            engineersCommandLibrary["Debug options"] = new RelayCommand(parameter => { dbgOptions.GetData(); ShowDialog(dbgOptions); });
         }
         #endregion
 
