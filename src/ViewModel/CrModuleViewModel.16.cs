@@ -283,7 +283,13 @@ namespace Cascade.ViewModel
             engineersCommandLibrary["Calibration"] = new RelayCommand(parameter => ShowDialog(new CalibrationViewModel(communicator)));
             engineersCommandLibrary["Diagnostics"] = new RelayCommand(RunDiagnostics);
             engineersCommandLibrary["Licences"] = new RelayCommand(parameter => ShowDialog(LicenseManagerViewModel));
-            engineersCommandLibrary["Debug options"] = new RelayCommand(parameter => { dbgOptions.GetData(); ShowDialog(dbgOptions); });
+            engineersCommandLibrary["Debug options"] = new RelayCommand(parameter =>
+            {
+                // Made once, when first opened: the PID sets read the device as they are made.
+                dbgOptions ??= new DebugOptionsViewModel(this) { communicator = communicator, crtester = crTester };
+                dbgOptions.GetData();
+                ShowDialog(dbgOptions);
+            });
         }
         #endregion
 

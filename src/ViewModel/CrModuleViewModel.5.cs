@@ -180,7 +180,6 @@ namespace Cascade.ViewModel
 
             CurrentInjectorUser = new CrInjectorUser();
             CurrentBlocks = new CurrentBlocksViewModel(this, communicator);
-            dbgOptions = new DebugOptionsViewModel(this) { communicator = communicator, crtester = crTester };
 
             // The commands exist before the F-key buttons take them.
             SubscribeViewActions();
