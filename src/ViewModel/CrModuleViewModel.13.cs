@@ -2,6 +2,7 @@ using Cascade.Model;
 using Cascade.Model.DeviceCommunication;
 using Cascade.Resources;
 using System;
+using System.Windows.Threading;
 using Cascade.Model.Coding;
 using System.Windows;
 using System.Windows.Interop;
@@ -47,6 +48,8 @@ namespace Cascade.ViewModel
                     ApplyStoredAdjustments(this, EventArgs.Empty);
                     // The licences are read once the tester answers; the coding gate follows them.
                     await LicenseManagerViewModel.ReadLicensesStatus();
+                    // The screen takes the connected tester on the UI thread.
+                    uiDispatcher.BeginInvoke(new Action(On_connect), DispatcherPriority.Normal);
                     break;
             }
         }

@@ -35,6 +35,7 @@ namespace Cascade.ViewModel
             RefreshCrTester();
             isConnected = true;
             UpdateCommands();
+            pollingTimer.Start();
 
             await LoadTestPlanAsync();
 
@@ -79,6 +80,8 @@ namespace Cascade.ViewModel
             DPPConnectionWatchdog.Stop();
 
             debuglogger.log("On_comms_lost");
+            isConnected = false;
+            UpdateCommands();
 
             if (communicator != null)
             {
