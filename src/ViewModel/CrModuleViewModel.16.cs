@@ -278,6 +278,13 @@ namespace Cascade.ViewModel
             PowerOnAndStart = new RelayCommand(parameter => { if (!PowerOn) TogglePower(parameter); CheckInjectorsAndStart(); });
             InjectorCommand = new RelayCommand(new Action<object>(SelectPreviousTest));
             ResetCommand = new RelayCommand(new Action<object>(FlowMeterReset));
+            // The test commands, by name: the settings and the coding tools, which have no F-key.
+            testCommandLibrary["Settings"] = new RelayCommand(Configure);
+            testCommandLibrary["Pulse"] = new RelayCommand(parameter => ShowPulse());
+            testCommandLibrary["Code"] = new RelayCommand(async parameter => await ShowCodeDialog());
+            testCommandLibrary["Decode code"] = new RelayCommand(parameter => Open_Offset_Files_Tool("Command24"));
+            testCommandLibrary["Bridelix code"] = new RelayCommand(parameter => EnterBridelixCode());
+            testCommandLibrary["Target parameters"] = new RelayCommand(parameter => EditTargetParameters());
             // The engineers' commands, by name: the device jobs that have no F-key.
             engineersCommandLibrary["Firmware update"] = new RelayCommand(parameter => FirmwareUpdate());
             engineersCommandLibrary["Calibration"] = new RelayCommand(parameter => ShowDialog(new CalibrationViewModel(communicator)));
