@@ -297,6 +297,9 @@ namespace Cascade.ViewModel
                 dbgOptions.GetData();
                 ShowDialog(dbgOptions);
             });
+            // Until the tester connects, the commands that need it are refused, on every module
+            // the F-keys reach.
+            UpdateCommands();
         }
         #endregion
 
