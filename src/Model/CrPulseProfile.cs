@@ -35,9 +35,9 @@ namespace Cascade.Model
     [XmlInclude(typeof(PrPulseProfileUser))]
     [XmlInclude(typeof(CrPulseProfileFenberenSolenoid))]
     [XmlInclude(typeof(PrPulseProfilePetrol))]
-    // [XmlInclude(typeof(PrPulseProfilePetrol6bar))] (its class is not in the build yet)
-    // [XmlInclude(typeof(PrPulseProfilePetrolVDO))] (its class is not in the build yet)
-    // [XmlInclude(typeof(PrPulseProfilePetrolBoschPiezo))] (its class is not in the build yet)
+    [XmlInclude(typeof(PrPulseProfilePetrol6bar))]
+    // [XmlInclude(typeof(PrPulseProfilePetrolVDO))] (its class is out of the build: README)
+    // [XmlInclude(typeof(PrPulseProfilePetrolBoschPiezo))] (its class is out of the build: README)
     public abstract class CrPulseProfile : FactoryDatabaseMember, ICorrectionsTargetInterface
     {
         private List<Correction> _corrections;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Cascade.Resources;
@@ -6,6 +7,7 @@ using System.Windows;
 using System.Windows.Threading;
 using Cascade.Model.Coding.Bosch;
 using Cascade.Model.Coding;
+using Cascade.Model.Testplans;
 
 
 namespace Cascade.ViewModel
@@ -104,7 +106,7 @@ namespace Cascade.ViewModel
         private async void OpenTestPlanSelection(object sender)
         {
             // The common rail makers, each with its factory plans listed before the dialog shows them.
-            var manufacturers = new System.Collections.Generic.List<Cascade.Model.Testplans.CrManufacturer> { new Cascade.Model.Testplans.CrManufacturerBosch(), new Cascade.Model.Testplans.CrManufacturerBoschNew(), new Cascade.Model.Testplans.CrManufacturerBoschDCI2(), new Cascade.Model.Testplans.CrManufacturerBridelix(), new Cascade.Model.Testplans.CrManufacturerSiemens(), new Cascade.Model.Testplans.CrManufacturerFenberen(), new Cascade.Model.Testplans.CrManufacturerHEUI(), new Cascade.Model.Testplans.CrManufactureriArt() };
+            var manufacturers = new List<CrManufacturer> { new CrManufacturerBosch(), new CrManufacturerBoschNew(), new CrManufacturerBoschDCI2(), new CrManufacturerBridelix(), new CrManufacturerSiemens(), new CrManufacturerFenberen(), new CrManufacturerHEUI(), new CrManufactureriArt() };
             foreach (var maker in manufacturers)
                 await maker.GetInjectorsList();
             TestPlanSelectionBaseDialogViewModel dialog = new TestPlanSelectionDialogViewModel(LastSearch, manufacturers);

@@ -108,15 +108,14 @@ namespace Cascade.ViewModel
                 graphTrace.GlobalTraceColor = StringTable.Get(33182);
                 graphTrace.TraceLabel = matcher.TraceIndex.ToString() + StringTable.Get(33254);
                 IEnumerable<TestPlanStepViewModel> injectorSteps = steps.Where(matcher.MatchesTraceIndex);
-                // Results are filtered with MatchesResult while steps use MatchesTraceIndex, so
-                // results are grouped by injector through the matcher rather than by the step
-                // grouping above.
+                // Results are filtered with MatchesResult while steps use MatchesTraceIndex; both
+                // match by the step index of the group.
                 IEnumerable<TestPlanStepResultViewModel> injectorResults = TestPlanItems.OfType<TestPlanStepResultViewModel>().Where(matcher.MatchesResult);
-                // Points are added in ascending speed order so each trace is drawn left to right
-                // without folding back.
+                // Points are added in ascending measure-time order so each trace is drawn left to
+                // right without folding back.
                 foreach (TestPlanStepViewModel step in injectorSteps.OrderBy(_ => _.TestPlanStep.QuantityMeasureTime))
                 {
-                    // Steps with a setpoint of zero or below are left off the graph, because they
+                    // Steps with a lower limit of zero or below are left off the graph, because they
                     // carry no flow target to draw.
                     if (step.TestPlanStep.LowerLimit > 0)
                     {
@@ -128,7 +127,7 @@ namespace Cascade.ViewModel
                             graphTrace.UpperBoundTrace = new PointCollection();
                             graphTrace.LowerBoundTrace = new PointCollection();
                             // Both lines start at the origin so the plotted curve runs from zero
-                            // speed and zero flow up to the first setpoint.
+                            // time and zero flow up to the first limits.
                             graphTrace.LowerBoundTrace.Add(new Point(0, 0));
                             graphTrace.UpperBoundTrace.Add(new Point(0, 0));
                         }
@@ -322,8 +321,7 @@ namespace Cascade.ViewModel
                 // equal, testConfig.PulseBIPType keeps its previous value.
                 if (bipModeArray_[0] != bipModeArray_[1])
                 {
-                    // Index 0 set selects the fixed 10 degree pulse mode, and index 1 selects the
-                    // 2600 RPM mode.
+                    // Index 0 set measures the pulse from the BIP, index 1 from the pulse start.
                     BIPType mode = System.Array.IndexOf(bipModeArray_, true) == 0 ? BIPType.FROM_BIP : BIPType.FROM_START;
                     OnPropertyChanged(StringTable.Get(47139));
                     testConfig.PulseBIPType = mode;
@@ -383,6 +381,8 @@ namespace Cascade.ViewModel
             manufacturers.Add(new Cascade.Model.Testplans.BridelixUIS.CrManufacturerVDOUIS());
             manufacturers.Add(new Cascade.Model.Testplans.CatepillarUIS.CrManufacturerCatepillarUIS());
             manufacturers.Add(new CrManufacturerUserUIS());
+            foreach (CrManufacturer maker in manufacturers)
+                await maker.GetInjectorsList();
             TestPlanSelectionBaseDialogViewModel selectionDialog = new TestPlanSelectionDialogViewModel(LastSearch, manufacturers);
             selectionDialog.Closed += DialogViewModel_Closed;
             selectionDialog.ShowModal = true;

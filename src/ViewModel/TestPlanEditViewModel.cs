@@ -651,8 +651,8 @@ namespace Cascade.ViewModel
 
         /// <summary>
         /// Only Valderia injectors take this setting. For any other injector the set is ignored and no
-        /// notification is raised. The Valderia injector class is not in the build, so the
-        /// injector of a Valderia maker keeps its code in its Code text.
+        /// notification is raised. The injector of a Valderia maker keeps its code in its Code
+        /// text.
         /// </summary>
         public bool CodingEnabled
         {

@@ -25,13 +25,13 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrInjectorUserUIS))]
     [XmlInclude(typeof(PrInjectorUser))]
     [XmlInclude(typeof(CrInjectorFenberen))]
-    // [XmlInclude(typeof(CrInjectorBoschUIS))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrInjectorBoschUIS))] (its class is out of the build: README)
     [XmlInclude(typeof(CrInjectorBridelixUIS))]
     [XmlInclude(typeof(CrInjectorCatepillarUIS))]
     [XmlInclude(typeof(PrInjectorPetrol6bar))]
-    // [XmlInclude(typeof(PrInjectorPetrolVDO))] (its class is not in the build yet)
-    // [XmlInclude(typeof(PrInjectorPetrolBoschPiezo))] (its class is not in the build yet)
-    // [XmlInclude(typeof(PrInjectorPetrol))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PrInjectorPetrolVDO))] (its class is out of the build: README)
+    // [XmlInclude(typeof(PrInjectorPetrolBoschPiezo))] (its class is out of the build: README)
+    // [XmlInclude(typeof(PrInjectorPetrol))] (its class is out of the build: README)
     public abstract class CrInjector : FactoryDatabaseMember, ICrInjector, ICorrectionsTargetInterface
     {
         /// <summary>The injector's information text, when it has one.</summary>

@@ -15,7 +15,7 @@ namespace Cascade.Model.Testplans
     /// </summary>
     [XmlInclude(typeof(CrManufacturerBosch))]
     [XmlInclude(typeof(CrManufacturerBoschNew))]
-    // [XmlInclude(typeof(CrManufacturerBoschUIS))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrManufacturerBoschUIS))] (its class is out of the build: README)
     [XmlInclude(typeof(CrManufacturerBridelix))]
     [XmlInclude(typeof(Testplans.BridelixUIS.CrManufacturerBridelixUIS))]
     [XmlInclude(typeof(Testplans.CatepillarUIS.CrManufacturerCatepillarUIS))]
@@ -24,14 +24,14 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrManufacturerUserBosch))]
     [XmlInclude(typeof(CrManufacturerUserBridelix))]
     [XmlInclude(typeof(CrManufacturerUserValderia))]
-    // [XmlInclude(typeof(PrManufacturerUser))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrManufacturerValderia))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PrManufacturerUser))] (its class is out of the build: README)
+    // [XmlInclude(typeof(CrManufacturerValderia))] (its class is out of the build: README)
     [XmlInclude(typeof(CrManufacturerSiemens))]
     [XmlInclude(typeof(CrManufacturerFenberen))]
-    // [XmlInclude(typeof(PetrolBase.PrManufacturerPetrol))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PetrolBase.PrManufacturerPetrol))] (its class is out of the build: README)
     [XmlInclude(typeof(PetrolBase.PrManufacturerPetrol6bar))]
-    // [XmlInclude(typeof(PetrolBase.PrManufacturerPetrolBoschPiezo))] (its class is not in the build yet)
-    // [XmlInclude(typeof(PetrolBase.PrManufacturerPetrolVDO))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PetrolBase.PrManufacturerPetrolBoschPiezo))] (its class is out of the build: README)
+    // [XmlInclude(typeof(PetrolBase.PrManufacturerPetrolVDO))] (its class is out of the build: README)
     [XmlRoot("CrManufacturer")]
     public abstract class CrManufacturer : FactoryDatabaseMember, ICrManufacturer
     {

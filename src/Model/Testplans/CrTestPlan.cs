@@ -22,25 +22,25 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrTestPlanBridelixC3IShort))]
     [XmlInclude(typeof(CrTestPlanBridelixC4I))]
     [XmlInclude(typeof(CrTestPlanBridelixRS))]
-    // [XmlInclude(typeof(CrTestPlanValderia))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrTestPlanValderia))] (its class is out of the build: README)
     [XmlInclude(typeof(CrTestPlanValderiaRS))]
     [XmlInclude(typeof(CrTestPlanValderiaOther))]
     [XmlInclude(typeof(CrTestPlanValderiaOtherDLW))]
-    // [XmlInclude(typeof(CrTestPlanValderiaDLW))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrTestPlanValderiaDLW))] (its class is out of the build: README)
     [XmlInclude(typeof(CrTestPlanSiemens))]
     [XmlInclude(typeof(CrTestPlanHEUI))]
     [XmlInclude(typeof(CrTestPlanUser))]
     [XmlInclude(typeof(CrTestPlanUserUIS))]
     [XmlInclude(typeof(PrTestPlanUser))]
     [XmlInclude(typeof(CrTestPlanFenberen))]
-    // [XmlInclude(typeof(CrTestPlanValderiaDLC))] (its class is not in the build yet)
-    // [XmlInclude(typeof(CrTestPlanBoschUIS))] (its class is not in the build yet)
+    // [XmlInclude(typeof(CrTestPlanValderiaDLC))] (its class is out of the build: README)
+    // [XmlInclude(typeof(CrTestPlanBoschUIS))] (its class is out of the build: README)
     [XmlInclude(typeof(CrTestPlanBridelixUIS))]
     [XmlInclude(typeof(CrTestPlanCatepillarUIS))]
     [XmlInclude(typeof(PrTestplanPetrol6bar))]
-    // [XmlInclude(typeof(PrTestplanPetrol))] (its class is not in the build yet)
-    // [XmlInclude(typeof(PrTestplanPetrolVDO))] (its class is not in the build yet)
-    // [XmlInclude(typeof(PrTestplanPetrolBoschPiezo))] (its class is not in the build yet)
+    // [XmlInclude(typeof(PrTestplanPetrol))] (its class is out of the build: README)
+    // [XmlInclude(typeof(PrTestplanPetrolVDO))] (its class is out of the build: README)
+    // [XmlInclude(typeof(PrTestplanPetrolBoschPiezo))] (its class is out of the build: README)
     public abstract class CrTestPlan : FactoryDatabaseMember, ICrTestPlan, System.ComponentModel.INotifyPropertyChanged
     {
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
