@@ -3,7 +3,8 @@
 // command the program writes (ended by a carriage return) and answers it AES-framed as the program
 // parses replies: the reply's JSON and a carriage return, NUL-padded to 16-byte blocks, each block
 // enciphered on its own with the program's cipher set-up (AesSetup). Replies are computed from its
-// own small state: power, pump, flow totals that grow while the pump runs, EEPROM settings.
+// own small state: power, pump, flow totals that grow while the pump runs, EEPROM settings, the
+// debug options' PID sets and pressure correction.
 // It runs the test sequence the CR tester sends: it keeps the sequence's pulse width, goes through
 // the sequence states on each test status read (running, main pulses, done) with its injectors
 // present, and its flow meter reads each present injector's flow as the pulse width times
@@ -53,7 +54,14 @@ internal sealed partial class TesterDevice : IDisposable
     public bool PowerOn;
     public bool PumpOn;
     public double FlowTotal;
-    public readonly Dictionary<string, JToken> Eeprom = new Dictionary<string, JToken> { ["Cal Offset"] = 12, ["Disc Max"] = "0x3F" };
+    // Numbers in decimal, as the program reads them; the injector drive's voltage in hexadecimal
+    // steps, as the response graph reads it.
+    public readonly Dictionary<string, JToken> Eeprom = new Dictionary<string, JToken> { ["Cal Offset"] = 12, ["Disc Max"] = 63, ["BTERM_CMC_SET1_Voltage1 (uC)"] = "2A" };
+    // The debug options' values: PID sets by workflow (proportional, integral, differential),
+    // pressure correction and spring compensation.
+    public readonly Dictionary<string, double[]> Pids = new Dictionary<string, double[]>();
+    public readonly JObject PressureCorrection = new JObject { ["PressureCorrection"] = 1.0, ["PressureSensorNominal"] = 2000.0, ["PressureSupplyVoltage"] = 5.0 };
+    public double SpringCompensation;
     public readonly List<string> Commands = new List<string>();
     public readonly string UniqueCode = Guid.NewGuid().ToString("N").Substring(0, 16).ToUpperInvariant();
     public readonly List<string> LicensesRefused = new List<string>();
@@ -199,10 +207,22 @@ internal sealed partial class TesterDevice : IDisposable
             reply["transducers"] = new JArray(new[] { "injector 1", "injector 2", "qFlow", "qoverflow", "qTank" }.Select((s, i) =>
                 new JObject { ["sensor"] = s, ["measurement"] = (PowerOn ? 40.0 : 20.0) + i, ["valid"] = true, ["status"] = 0 }));
         }
-        else if ((string)request["device"] == "termoController")
+        else if ((string)request["device"] == "termoController" || command == "InterfaceVersion")
         {
-            // The set-up requests are acknowledged.
+            // The set-up requests and the interface version request are acknowledged.
         }
+        else if (command == "AESTRACT GET_ACTIVE_PIDS" || command == "AESTRACT SET_PNEUMATICS_FORMAT")
+            Pid(request, reply);
+        else if (command == StringTable.rnf(46771))
+            reply.Merge(PressureCorrection);
+        else if (command == StringTable.rnf(45105))
+        {
+            PressureCorrection["PressureCorrection"] = request["PressureCorrection"];
+            PressureCorrection["PressureSensorNominal"] = request["PressureSensorNominal"];
+            PressureCorrection["PressureSupplyVoltage"] = request["PressureSensorSupplyVoltage"];
+        }
+        else if (command == StringTable.rnf(45811))
+            SpringCompensation = (double)request["springCompensation"];
         else if (command == "Get Settings" && action == "Get Settings List")
             reply["ram"] = new JArray(Eeprom.Select(kv => new JObject { [kv.Key] = kv.Value }));
         else if (command == "Get Settings" && action == "Get Settings Value")
@@ -281,6 +301,22 @@ internal sealed partial class TesterDevice : IDisposable
             ["pulse_count"] = PulseCount,
             ["resistance"] = 0.4,
         }));
+    }
+
+    /// <summary>
+    /// A PID set, by the workflow the request names: a write keeps the terms it carries, and the
+    /// reply gives the set's terms.
+    /// </summary>
+    private void Pid(JObject request, JObject reply)
+    {
+        string[] terms = { "pid1_proportional", "pid2_integral", "pid3_differential" };
+        string workflow = (string)request["parameter"];
+        if (!Pids.TryGetValue(workflow, out double[] pid)) Pids[workflow] = pid = new[] { 1.0, 0.5, 0.1 };
+        for (int i = 0; i < terms.Length; i++)
+        {
+            if (request[terms[i]] != null) pid[i] = (double)request[terms[i]];
+            reply[terms[i]] = pid[i];
+        }
     }
 
     // The flow meter's reading of a present injector's flow (or overflow) sensor: the names the

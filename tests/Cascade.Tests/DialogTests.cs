@@ -122,7 +122,7 @@ namespace Cascade.Tests
             dialog.Settings.Add(new EEPROMSettingViewModel { Label = "Disc Max", Type = EEPROMSettingTypes.UINT, Value = "40" });
             dialog.Settings.Add(new EEPROMSettingViewModel { Label = "Cal Offset", Type = EEPROMSettingTypes.INT, Value = "abc" });
             Assert.False(await dialog.SetSettingsToDevice());
-            Assert.Equal("0x3F", (string)device.Eeprom["Disc Max"]);
+            Assert.Equal(63, (int)device.Eeprom["Disc Max"]);
 
             dialog.Settings[1].Value = "007";
             Assert.True(await dialog.SetSettingsToDevice());

@@ -111,8 +111,6 @@ namespace Cascade.Tests
         public async System.Threading.Tasks.Task SettingsScreenReadsTheDeviceSettingsAndWritesAnEditBack()
         {
             using var device = new TesterDevice();
-            // "Disc Max" holds hex text that the screen's number parsing refuses.
-            device.Eeprom.Remove("Disc Max");
             var product = new TriumphProduct();
             var communicator = new Cascade.Model.DeviceCommunication.DeviceCommunicator(product) { Logger = new DebugLogger() };
             // As in DeviceLinkTests: a cold first attempt can miss the stand-in's short reply times.
