@@ -34,6 +34,7 @@ namespace Cascade.Model
             ThermoController = new ThermoController(communicator);
             pressurePoller = new PressurePoller(communicator);
             MeasurementDevice = new CrDeviceBMA(communicator);
+            StimulationDevice = this;
             communicator.ConnectionStatusChanged += OnConnectionStateChanged;
             flowRateLow = MinPollingFrequency;
             flowRateHigh = MaxPollingFrequency;
@@ -45,7 +46,7 @@ namespace Cascade.Model
         public DeviceBase MeasurementDevice { get; private set; }
 
         /// <summary>
-        /// The device that drives the injectors' pulses, when the tester has one apart from the base device.
+        /// The device that drives the injectors' pulses: the tester itself, which runs the test sequence.
         /// </summary>
         public DeviceBase StimulationDevice { get; private set; }
 
@@ -395,15 +396,14 @@ namespace Cascade.Model
 
         #region Members the module uses
 
-        private bool powerState;
-
         /// <summary>
-        /// The bench's main power: setting it switches the product's power.
+        /// The bench's main power, as the product last reported it: setting it switches the
+        /// product's power.
         /// </summary>
         public bool PowerState
         {
-            get { return powerState; }
-            set { powerState = value; Communicator.Product?.SetPower(value); }
+            get { return Communicator.Product?.ExtendedSystemVariables?.mainPowerOn == true; }
+            set { Communicator.Product?.SetPower(value); }
         }
 
         /// <summary>

@@ -87,9 +87,9 @@ namespace Cascade.ViewModel
         }
         private void ShowResponse()
         {
-            // The device is the one holding the voltage setting the response dialog reads; First
-            // throws if no device holds it.
-            EEPROMDeviceViewModel injector = Settings.AllSettings.First(a => a.Settings.Any(s => s.Label == "BTERM_CMC_SET1_Voltage1 (uC)"));
+            // The settings of the device that drives the injectors, as read at connect; First
+            // throws if that device gave none.
+            EEPROMDeviceViewModel injector = Settings.AllSettings.First(a => a.DeviceInstance == crTester.StimulationDevice);
             ResponseGraphDialogViewModel responseGraphDialogViewModel = new ResponseGraphDialogViewModel(communicator, crTester.Injectors, injector);
             responseGraphDialogViewModel.ShowModal = true;
             ShowDialog(responseGraphDialogViewModel);

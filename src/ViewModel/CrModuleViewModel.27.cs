@@ -41,6 +41,9 @@ namespace Cascade.ViewModel
 
             await LoadTestPlanAsync();
 
+            // The connected devices' settings are read before they are used.
+            await Setup();
+
             EEPROMSettingViewModel setting;
             try
             {

@@ -68,23 +68,84 @@ namespace Cascade.Tests
         }
 
         [Fact]
-        public async Task ConnectFindsTheTesterAndReadsTheProductStatus()
+        public async Task ConnectFindsTheTesterAndF7SwitchesOffThePowerItReports()
         {
             using var device = new TesterDevice();
             var product = new TriumphProduct();
             var communicator = await ConnectAsync(product);
+            var tester = CrTesterFactory.MakeCrTester(communicator);
 
             Assert.Equal(ConnectionStateEnum.CONNECTED, communicator.ConnectionState);
             Assert.Equal(device.PortName, communicator.ConnectionPort);
             Assert.Contains(communicator.DetectedDevices, d => d.Name == "flowMeter");
 
+            // At connect the product switches the power on (OnDeviceConnected) and is polled.
             product.SetPower(true);
             product.IsDevicePollingEnabled = true;
             await product.ProductBasePoll<ProductStatusResponse>();
 
             Assert.True(device.PowerOn);
             Assert.True(product.SystemStatusVariables.systemReadyStatus);
-            Assert.True(product.ExtendedSystemVariables.mainPowerOn);
+            Assert.True(tester.PowerState);
+
+            // F7 (the module's TogglePower).
+            tester.PowerState = !tester.PowerState;
+            await product.ProductBasePoll<ProductStatusResponse>();
+
+            Assert.False(device.PowerOn);
+            Assert.False(tester.PowerState);
+            await communicator.CloseAsync();
+        }
+
+        /// <summary>
+        /// The CR module's connect path (On_comms_established, then On_connect) against the
+        /// stand-in: no command fails, the settings are read and the root is polled.
+        /// </summary>
+        [Fact]
+        public async Task TheModulesConnectPathReadsTheSettingsAndReachesAPolledRoot()
+        {
+            using var device = new TesterDevice();
+            var product = new TriumphProduct();
+            var communicator = await ConnectAsync(product);
+            var failed = new List<string>();
+            communicator.CommandFailed += (s, e) => { lock (failed) failed.Add(((CommunicationErrorCodeEventArgs)e).Command); };
+            var tester = CrTesterFactory.MakeCrTester(communicator);
+            var root = new Root { Communicator = communicator };
+            var polled = new TaskCompletionSource<bool>();
+            root.TaskListChanged += (s, e) => polled.TrySetResult(true);
+
+            await communicator.SendCommandWaitForResultAsync(new InterfaceVersionCommand { DeviceName = CrTester.DeviceName });
+            await tester.enableAutomaticSolenoidAndInputsUpdates();
+            var settings = new Cascade.ViewModel.SettingsViewModel();
+            await settings.ConfigureDevices(new List<DeviceBase> { tester, tester.MeasurementDevice, tester.StimulationDevice, product, root });
+            root.startIO();
+
+            Assert.Same(polled.Task, await Task.WhenAny(polled.Task, Task.Delay(5000)));
+            Assert.Equal(new[] { "main", "comms" }, root.TaskList.Select(t => t.Name));
+            Assert.Contains(settings.AllSettings, d => d.DeviceInstance == tester.StimulationDevice && d.Settings.Any(s => s.Label == "BTERM_CMC_SET1_Voltage1 (uC)"));
+            lock (failed) Assert.Empty(failed);
+            await communicator.CloseAsync();
+        }
+
+        [Fact]
+        public async Task APidSetOfTheDebugOptionsIsWrittenAndReadBack()
+        {
+            using var device = new TesterDevice();
+            var communicator = await ConnectAsync(new TriumphProduct());
+            async Task<PIDs> ReadAsync()
+            {
+                // A set reads the device as it is made; the differential term comes last.
+                var read = new TaskCompletionSource<bool>();
+                var pids = new PIDs("main", communicator);
+                pids.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(PIDs.pid3_differential)) read.TrySetResult(true); };
+                Assert.Same(read.Task, await Task.WhenAny(read.Task, Task.Delay(3000)));
+                return pids;
+            }
+
+            (await ReadAsync()).pid2_integral = 0.25;
+            var again = await ReadAsync();
+
+            Assert.Equal(new[] { 1.0, 0.25, 0.1 }, new[] { again.pid1_proportional, again.pid2_integral, again.pid3_differential });
             await communicator.CloseAsync();
         }
 
@@ -179,7 +240,7 @@ namespace Cascade.Tests
         }
 
         [Fact]
-        public async Task TheTesterGoingAwayRaisesConnectionLostAndItCanBeFoundAgain()
+        public async Task ATesterLostAndBackIsConnectedAgain()
         {
             var communicator = new DeviceCommunicator(new TriumphProduct()) { Logger = new DebugLogger() };
             using (var device = new TesterDevice())
@@ -187,7 +248,10 @@ namespace Cascade.Tests
                 Assert.True(await TryConnectAsync(communicator));
             }
             var lost = new TaskCompletionSource<bool>();
-            communicator.comms_lost += (s, e) => lost.TrySetResult(true);
+            var back = new TaskCompletionSource<bool>();
+            // As the CR module's On_comms_lost: the cyclic comms are stopped.
+            communicator.comms_lost += async (s, e) => { await communicator.StopCyclicCommsAsync(); lost.TrySetResult(true); };
+            communicator.comms_established += (s, e) => back.TrySetResult(true);
 
             await communicator.SendCommandWaitForResultAsync(new DeviceCommand { Command = "HeapFree" });
 
@@ -195,7 +259,9 @@ namespace Cascade.Tests
             Assert.Equal(ConnectionStateEnum.DISCONNECTED, communicator.ConnectionState);
             using (new TesterDevice())
             {
-                Assert.True(await TryConnectAsync(communicator));
+                // The reconnect timer finds it (every PollTimerSeconds, 12 s with the stand-in's numbers).
+                Assert.Same(back.Task, await Task.WhenAny(back.Task, Task.Delay(40000)));
+                Assert.Equal(ConnectionStateEnum.CONNECTED, communicator.ConnectionState);
             }
             await communicator.CloseAsync();
         }

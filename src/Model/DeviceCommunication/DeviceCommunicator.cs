@@ -366,11 +366,11 @@ namespace Cascade.Model.DeviceCommunication
 		}
 
 		/// <summary>
-		/// Stops the cyclic polling: the loop ends after its current pass. True once stopped.
+		/// Stops the cyclic polling: the link is no longer connected, so the loop ends after its
+		/// current pass, while the reconnect timer goes on looking for the device. True once stopped.
 		/// </summary>
 		public Task<bool> StopCyclicCommsAsync()
 		{
-			closing = true;
 			return Task.FromResult(true);
 		}
 

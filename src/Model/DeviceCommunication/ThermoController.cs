@@ -39,7 +39,7 @@ namespace Cascade.Model.DeviceCommunication
 
             // The setup commands are awaited one at a time, so each is sent only after the
             // previous reply arrives.
-            var activationCMD = new ActivationCommand(false);
+            var activationCMD = new ActivationCommand(false) { DeviceName = DeviceName };
             (await this.SendCommandWaitForResultAsync<DeviceResponse>(activationCMD)).LogResponse("activationCMD");
             (await this.SendCommandWaitForResultAsync<DeviceResponse>(new InterfaceVersionCommand())).LogResponse("InterfaceVersionRequest");
             (await this.SendCommandWaitForResultAsync<DeviceResponse>(new ProductTypeCommand())).LogResponse("ProductTypeRequest");
