@@ -251,6 +251,8 @@ namespace Cascade.ViewModel
             // Commands are created once in the constructor; the panel starts hidden and non-modal.
             ForceReconnect = new RelayCommand(new Action<object>(ForceReconnect_Command));
             ShowDebugOptions = new RelayCommand(new Action<object>(btn_get_message_queue_Click));
+            // The device is asked to enter its bootloader, as the firmware update asks it.
+            Bootloader = new RelayCommand(async o => await communicator.SendCommandWaitForResultAsync(new DeviceCommand { DeviceName = Root.DeviceName, Command = "bootloader" }));
             liveChanges = false;
             DebugVisible = Visibility.Collapsed;
             ShowModal = false;

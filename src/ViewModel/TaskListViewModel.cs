@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Input;
 
 namespace Cascade.ViewModel
@@ -15,9 +16,9 @@ namespace Cascade.ViewModel
         {
             get
             {
-                // Returns the device's list itself, so the view shows it only as refreshed by the
-                // change notification below.
-                return (this.dev.TaskList);
+                // A copy of the device's list, so the view shows it anew on each change
+                // notification below (the same list again would not be read again).
+                return (this.dev.TaskList?.ToList());
             }
         }
 
