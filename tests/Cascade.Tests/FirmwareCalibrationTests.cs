@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Cascade.Model;
 using Cascade.Model.DeviceCommunication;
-using Cascade.Model.Settings;
 using Cascade.ViewModel;
 using Xunit;
 
@@ -98,8 +97,6 @@ namespace Cascade.Tests
         {
             using var device = new TesterDevice();
             var communicator = await ConnectAsync(new TriumphProduct());
-            AppSettings.Instance.ref_start = 1.5;
-            AppSettings.Instance.ref_start_stage2 = 2.5;
             var dialog = new CalibrationViewModel(communicator);
             var texts = new List<string>();
             dialog.PropertyChanged += (s, e) => { lock (texts) texts.Add(dialog.CalibrationStatus); };
@@ -112,6 +109,7 @@ namespace Cascade.Tests
             await WaitForAsync(() => Finished() == 2);
             dialog.CloseCommand.Execute(null);
 
+            // The start references of the program's settings file (App.config).
             Assert.Equal(new[] { 1.5, 2.5 }, device.CalibrationReferences);
             Assert.Equal(new[] { "WaitingForDevice", "MeasurementInProgress", "CalibrationFinished", "MeasurementInProgress", "CalibrationFinished" }, texts);
             await communicator.CloseAsync();
