@@ -4,6 +4,7 @@ using Cascade.Model.Licenses;
 using Cascade.Resources;
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.IO;
@@ -317,9 +318,23 @@ namespace Cascade.ViewModel
         private void SetPassWordPopup(object sender) => AddNamedLicense(sender);
         private void HelpPopup(object sender) => DeleteNamedLicense(sender);
         /// <summary>
-        /// Opens the restricted area: the debug options (serial, temporary licences, add/delete by name).
+        /// Passes the executing assembly's name to ReceiveUserName.
         /// </summary>
-        private void RestrictedAreaPopup(object sender) => LicenseDebugOptionsVisible = true;
+        private void RestrictedAreaPopup(object sender) => ReceiveUserName(this, Assembly.GetExecutingAssembly().GetName().Name);
+
+        /// <summary>
+        /// The user-name/password step before the restricted area (serial, temporary licences,
+        /// add/delete by name): the password dialog asks for the user's password, and only an
+        /// accepted one shows the area. The password is not in this tree, so the dialog is given
+        /// none and no entry passes.
+        /// </summary>
+        private static void ReceiveUserName(LicenseManagerViewModel owner, string userName)
+        {
+            var vm = new PWInputDialogViewModel(null) { Title = userName };
+            owner.ShowDialog(vm);
+            if (vm.DialogResult == true)
+                owner.LicenseDebugOptionsVisible = true;
+        }
 
         private ICommand keyProcessCommand;
 

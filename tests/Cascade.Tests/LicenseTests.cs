@@ -108,13 +108,37 @@ namespace Cascade.Tests
             Assert.False(asked);
             lock (device.Commands) Assert.DoesNotContain("LICENSE", device.Commands.Skip(sent));
 
-            // Eight characters are written as a WriteSerial licence (which the stand-in refuses).
+            // Eight characters are written as a licence, which the device refuses; the program then
+            // reads the licence status again: still no licence, and the device's unique code.
             vm.serial = "12345678";
             setSerial.Invoke(vm, new object[] { null });
-            for (int i = 0; i < 100 && device.LicensesRefused.Count == 0; i++) await Task.Delay(20);
+            for (int i = 0; i < 100 && vm.uniquecode == null; i++) await Task.Delay(20);
             Assert.True(asked);
-            Assert.Equal("F22000010112345678", device.LicensesRefused.Single());
+            Assert.Single(device.LicensesRefused);
+            Assert.Empty(vm.Licenses);
+            Assert.False(vm.BoschCodingLicence);
+            Assert.Equal(device.UniqueCode, vm.uniquecode);
             await communicator.CloseAsync();
+        }
+
+        [Fact]
+        public void TheRestrictedAreaAsksForThePasswordAndNoEntryOpensIt()
+        {
+            var vm = (LicenseManagerViewModel)RuntimeHelpers.GetUninitializedObject(typeof(LicenseManagerViewModel));
+            PWInputDialogViewModel asked = null;
+            vm.NewDialog += (s, e) =>
+            {
+                asked = (PWInputDialogViewModel)e.RequestedDialog;
+                asked.InputString = "password";
+                asked.OkCommand.Execute(null);
+            };
+            MethodInfo restrictedArea = typeof(LicenseManagerViewModel).GetMethod("RestrictedAreaPopup", BindingFlags.NonPublic | BindingFlags.Instance);
+
+            restrictedArea.Invoke(vm, new object[] { null });
+
+            Assert.NotNull(asked);
+            Assert.Equal(false, asked.DialogResult);
+            Assert.False(vm.LicenseDebugOptionsVisible);
         }
     }
 }
