@@ -88,7 +88,6 @@ namespace Cascade.Model {
         public void LogRecord(string info) => DebugLog(info);
         public void LogMessage(string info) => DebugLog(info);
         public void Info(string info) => DebugLog(info);
-        public void Write(string info) => DebugLog(info);
         public void WriteLine(string info) => DebugLog(info);
         public void WriteCoding(object codingData) => DebugLog(Convert.ToString(codingData));
         public void Error(string info) => ErrorLogger.LogError(info);

@@ -9,7 +9,6 @@ namespace Cascade.Model
     {
         // Other names callers use for the provider's members.
         public static Stream GetFileStream(this IFileIOProvider fileIOProvider, string path) => fileIOProvider.OpenFileForRead(path);
-        public static Stream OpenFIleStreamRead(this IFileIOProvider fileIOProvider, string path) => fileIOProvider.OpenFileForRead(path);
         public static Stream LoadFile(this IFileIOProvider fileIOProvider, string path) => fileIOProvider.OpenFileForRead(path);
         public static IEnumerable<string> GetFileList(this IFileIOProvider fileIOProvider, string folderPath, string searchPattern) => fileIOProvider.EnumerateFilesInFolder(folderPath, searchPattern);
         public static IEnumerable<string> EnumerateFiles(this IFileIOProvider fileIOProvider, string folderPath, string searchPattern) => fileIOProvider.EnumerateFilesInFolder(folderPath, searchPattern);

@@ -1,5 +1,3 @@
-using System.Threading.Tasks;
-
 namespace Cascade.Model
 {
     /// <summary>
@@ -7,6 +5,5 @@ namespace Cascade.Model
     /// </summary>
     public interface IPulseProfileSource
     {
-        Task LoadPulseProfileData();
     }
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Newtonsoft.Json;
 
 namespace Cascade.Model.DeviceCommunication
@@ -49,8 +48,6 @@ namespace Cascade.Model.DeviceCommunication
 
     public class DeviceStateListResponse : DeviceResponse
     {
-        [JsonProperty("strings")]
-        public List<string> States { get; set; }
     }
 
     public static class DeviceResponseLog

@@ -8,11 +8,3 @@ public static class DebugLogWriter
     public static void Write(DebugLogger logger, string message) => logger?.DebugLog(message);
     public static void ubu(DebugLogger logger, string message) => Write(logger, message);
 }
-
-/// <summary>
-/// Hands out the program's debug logger.
-/// </summary>
-public static class LoggerFactory
-{
-    public static DebugLogger ubm() => DebugLogger.GetLogger();
-}

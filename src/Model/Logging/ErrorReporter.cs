@@ -12,8 +12,6 @@ public static class ErrorReporter
         lock (pending) pending.Append(text);
     }
 
-    public static void xjh(string text) => Report(text);
-
     public static void Flush()
     {
         string text;

@@ -4,8 +4,6 @@ namespace Cascade.Model
 {
     public enum LogLevel
     {
-        Debug,
-        Info,
         Warning,
         Error
     }

@@ -12,8 +12,6 @@ namespace Cascade.Model.Testplans.Valderia
             Name = CrInjectorValderiaDeviceIO.MEASEURE_ID_MDP;
         }
 
-        public bool IsCylinderOffset { get; set; }
-
         public bool SendAlignmentStep { get; set; }
 
         public bool RecalculateMDPByAlignmentStep { get; set; }
