@@ -60,7 +60,6 @@ namespace Cascade.Resources
         public static string Checked => ResourceManager.GetString("Checked", Culture);
         public static string CodeNotConfigured => ResourceManager.GetString("CodeNotConfigured", Culture);
         public static string CodeType => ResourceManager.GetString("CodeType", Culture);
-        public static string CompatibilityTables => ResourceManager.GetString("CompatibilityTables", Culture);
         public static string CrTestPlanBoschGetTestPlanStepsFailed => ResourceManager.GetString("CrTestPlanBoschGetTestPlanStepsFailed", Culture);
         public static string DefaultFuelGalleryPressure => ResourceManager.GetString("DefaultFuelGalleryPressure", Culture);
         public static string EndNofCycle => ResourceManager.GetString("EndNofCycle", Culture);
@@ -113,6 +112,7 @@ namespace Cascade.Resources
         public static string NetOil => ResourceManager.GetString("NetOil", Culture);
         public static string NetOilCorrelation => ResourceManager.GetString("NetOilCorrelation", Culture);
         public static string NoResultAvailable => ResourceManager.GetString("NoResultAvailable", Culture);
+        public static string NoResultsToReport => ResourceManager.GetString("NoResultsToReport", Culture);
         public static string NoTestRunAvailable => ResourceManager.GetString("NoTestRunAvailable", Culture);
         public static string NumberOfDrops => ResourceManager.GetString("NumberOfDrops", Culture);
         public static string OutOfRange => ResourceManager.GetString("OutOfRange", Culture);

@@ -1,6 +1,7 @@
 using System.Linq;
 using Cascade.Model;
 using Cascade.Model.Coding;
+using Cascade.Resources;
 
 namespace Cascade.ViewModel
 {
@@ -49,7 +50,7 @@ namespace Cascade.ViewModel
             // report window is built.
             if (!TestPlanItems.Any(i => i is TestPlanStepResultViewModel))
             {
-                ShowDialog(new InformationDialogViewModel("There are no test results to report."));
+                ShowDialog(new InformationDialogViewModel(Strings.NoResultsToReport));
                 return;
             }
 

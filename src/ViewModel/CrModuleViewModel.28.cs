@@ -173,7 +173,6 @@ namespace Cascade.ViewModel
                                     {
                                         code = "0" + code;
                                     }
-                                    List<double> valderiaFactors = valderiaContext.ParseCode(code).Values;
                                     List<CrTestPlanStepValderiaMeasureWidth> widthSteps = this.CurrentInjector.Testplan.Steps.OfType<CrTestPlanStepValderiaMeasureWidth>().ToList<CrTestPlanStepValderiaMeasureWidth>();
                                     int valderiaIndex = 0;
                                     // Width steps are reversed so that the first decoded factor
@@ -181,6 +180,9 @@ namespace Cascade.ViewModel
                                     widthSteps.Reverse();
                                     try
                                     {
+                                        // A malformed code (status not hex) throws here and is
+                                        // logged like a missing factor.
+                                        List<double> valderiaFactors = valderiaContext.ParseCode(code).Values;
                                         foreach (CrTestPlanStepValderiaMeasureWidth widthStep in widthSteps)
                                         {
                                             // If there are more width steps than factors, this

@@ -16,7 +16,7 @@ namespace Cascade.Tests
             coding.InjectorForCoding = new CrInjectorBridelix();
             Assert.Equal(CodeType.BRIDELIX_C2I, coding.CodeType);
 
-            // A Valderia plan codes WDLLR when it is a DLW plan or measures widths, else DLLRS.
+            // A Valderia plan codes ValderiaIDW when it is a DLW plan or measures widths, else ValderiaID.
             var valderia = new CrInjectorValderia { Testplan = new CrTestPlanValderiaOtherDLW() };
             coding.InjectorForCoding = valderia;
             Assert.Equal(CodeType.VALDERIA_IDW, coding.CodeType);

@@ -23,7 +23,7 @@ namespace Cascade.Model.Coding
         private List<CodeType> enabledCodeTypes;
 
         /// <summary>
-        /// Valderia reverse variant for DLLR(S)/WDLLR(S)
+        /// Valderia reverse variant for ValderiaID/ValderiaIDW
         /// </summary>
         public bool ValderiaReverseCode;
 
@@ -71,7 +71,7 @@ namespace Cascade.Model.Coding
             {
                 // Case order matters: more specific injector types must come before
                 // CrInjectorBridelix and CrInjectorValderia, or a subclass would be matched by its base
-                // case. Unknown injectors get ZeroCode, so code is never null after a set.
+                // case. Unknown injectors get InjectorCoding, so code is never null after a set.
                 switch (value as ICrInjector)
                 {
                     case CrInjectorBoschSolenoid _:
@@ -93,9 +93,9 @@ namespace Cascade.Model.Coding
                             this.code = new ValderiaIDW();
                              else
                         {
-                            // A Valderia plan that is not DLW still gets the WDLLR code when it has
-                            // at least one width-measuring step; otherwise the code falls back to
-                            // DLLRS.
+                            // A Valderia plan that is not DLW still gets the ValderiaIDW code when it
+                            // has at least one width-measuring step; otherwise the code falls back to
+                            // ValderiaID.
                             if ((value as CrInjectorValderia).Testplan.Steps.OfType<CrTestPlanStepValderiaMeasureWidth>().Count() > 0)
                                 this.code = new ValderiaIDW();
                             else
@@ -164,7 +164,7 @@ namespace Cascade.Model.Coding
                 enabledCodeTypes.Add(CodeType.BRIDELIX_C4I);
             }
             if (manager.IsLicensed(LicensedFeature.CodingValderiaWDLLR)) enabledCodeTypes.Add(CodeType.VALDERIA_IDW);
-            // With debug options on, ValderiaReal10Bit is enabled even without a licence; it may then
+            // With debug options on, VALDERIA_ID is enabled even without a licence; it may then
             // appear twice, which Any tolerates.
             if (areDebugOptionsEnabled) enabledCodeTypes.Add(CodeType.VALDERIA_ID);
         }
