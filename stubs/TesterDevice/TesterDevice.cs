@@ -7,7 +7,8 @@
 // It runs the test sequence the CR tester sends: it keeps the sequence's pulse width, goes through
 // the sequence states on each test status read (running, main pulses, done) with its injectors
 // present, and its flow meter reads each present injector's flow as the pulse width times
-// FlowPerPulseWidth; stop, pause and next injector change that state.
+// FlowPerPulseWidth; stop, pause and next injector change that state. It keeps the C3I results
+// written to it, per injector.
 // It is also the licence store: it reports its unique code, holds no licence and refuses every
 // licence written to it, always.
 // A command it does not know gets an error code. The tests compile it in and start it with
@@ -57,6 +58,7 @@ internal sealed partial class TesterDevice : IDisposable
     public readonly List<string> Commands = new List<string>();
     public readonly string UniqueCode = Guid.NewGuid().ToString("N").Substring(0, 16).ToUpperInvariant();
     public readonly List<string> LicensesRefused = new List<string>();
+    public readonly Dictionary<string, string> C3iResults = new Dictionary<string, string>();
 
     // The CR tester's test sequence: its four injector channels, how many are present, the
     // sequence's pulse width, the sequence state (CrTesterState's numbers) and the status reads
@@ -191,6 +193,10 @@ internal sealed partial class TesterDevice : IDisposable
             TesterState = 9;
         else if (command == "select_next_injector")
             ActiveInjector = (ActiveInjector + 1) % InjectorsPresent;
+        else if (command == "c3i_results")
+        {
+            lock (C3iResults) C3iResults[action] = (string)request["parameter"];
+        }
         else if (command == "FMDrain" || command == "FMReset")
             FlowTotal = 0;
         else if (command == StringTable.GetString(12257))
