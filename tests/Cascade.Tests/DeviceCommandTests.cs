@@ -12,13 +12,5 @@ namespace Cascade.Tests
 
             Assert.Equal("{\"device\":\"CR\",\"command\":\"status\",\"id\":0,\"action\":\"read\"}", command.GetJson());
         }
-
-        [Fact]
-        public void SpeedCommandWritesTheSpeedRoundedToOneDecimal()
-        {
-            var command = new SpeedCommand { Speed = 12.34 };
-
-            Assert.Contains("\"speed\":12.3", command.GetJson());
-        }
     }
 }

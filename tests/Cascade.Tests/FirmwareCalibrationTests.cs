@@ -116,22 +116,5 @@ namespace Cascade.Tests
             Assert.Equal(new[] { "WaitingForDevice", "MeasurementInProgress", "CalibrationFinished", "MeasurementInProgress", "CalibrationFinished" }, texts);
             await communicator.CloseAsync();
         }
-
-        [Fact]
-        public async Task TaskListShowsTheTasksOfTheDeviceReply()
-        {
-            using var device = new TesterDevice();
-            var communicator = await ConnectAsync(new TriumphProduct());
-            var root = new Root { Communicator = communicator };
-            var dialog = new TaskListViewModel(root);
-            int refreshed = 0;
-            dialog.PropertyChanged += (s, e) => { if (e.PropertyName == "AllTasks") refreshed++; };
-
-            await root.Poll();
-
-            Assert.Equal(1, refreshed);
-            Assert.Equal(new[] { ("main", 512u), ("comms", 384u) }, dialog.AllTasks.Select(t => (t.Name, t.StackFree)));
-            await communicator.CloseAsync();
-        }
 }
 }

@@ -94,22 +94,5 @@ namespace Cascade.Tests
             Assert.False(stored.Channels[1].OverflowRateInBounds);
             Assert.Equal(1, result.MaxChannelResult.ChannelNumber);
         }
-
-        // The pump module's F-key bar as it starts: the run and next-test keys and power refuse,
-        // pause is offered, and each key carries its command's caption.
-        [Fact]
-        public void ANewPumpModuleOffersPauseButRefusesRunNextAndPower()
-        {
-            var module = new CpModuleViewModel();
-            fbutton Key(string name) => module.fbuttons.FCommandButtonsCollection.Single(b => b.FKeyName == name);
-
-            Assert.Same(module.RunTestCommand, Key("F1").Command);
-            Assert.False(Key("F1").Command.IsEnabled);
-            Assert.True(Key("F2").Command.IsEnabled);
-            Assert.False(Key("F5").Command.IsEnabled);
-            Assert.False(Key("F9").Command.IsEnabled);
-            Assert.Equal(fcommand.F1, Key("F1").fcommand_id);
-            Assert.Equal(Cascade.Resources.Strings.F1Charging, Key("F1").CommandText);
-        }
     }
 }

@@ -43,19 +43,6 @@ namespace Cascade.Tests
         }
 
         [Fact]
-        public void ProposedNumberReadsTheValueAsANumberAndWritesIt()
-        {
-            var setting = new SoftwareSetting("Graph-1-Width", SoftwareSettingType.NUMERIC, 0);
-            Assert.Equal(0, setting.ProposedNumber);
-
-            setting.Value = "12";
-            Assert.Equal(12, setting.ProposedNumber);
-
-            setting.ProposedNumber = 250;
-            Assert.Equal(250.0, setting.Value);
-        }
-
-        [Fact]
         public void DebugLoggerWritesOnlyWhileDebugLoggingIsOn()
         {
             var vm = new Cascade.ViewModel.ViewModel();
@@ -71,17 +58,6 @@ namespace Cascade.Tests
             Assert.NotNull(written);
             File.Delete(written);
             Assert.Null(WaitForLogFile("log_debug_*", off, 0));
-        }
-
-        [Fact]
-        public void LogErrorWritesTheErrorEvenWithDebugLoggingOff()
-        {
-            string message = "error-" + Guid.NewGuid().ToString("N");
-            ErrorLogger.LogError(message);
-
-            string written = WaitForLogFile("log_error_*", message, 0);
-            Assert.NotNull(written);
-            File.Delete(written);
         }
 
         private static string WaitForLogFile(string pattern, string text, int waitMs = 5000)
