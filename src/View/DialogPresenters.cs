@@ -23,7 +23,6 @@ namespace Cascade.View
         TestPlanSelection,
         DebugOptions,
         PlainDialog,
-        C3iView,
         SettingsView,
         TestPlanSelectionBase,
         TestPlanEdit,
