@@ -65,7 +65,10 @@ CREATE TABLE IF NOT EXISTS CRProfil (
 
 -- Bridelix and VDO UIS: the maker's project, its plans and its serial lists; the UIS pulse profiles.
 CREATE TABLE IF NOT EXISTS Project (ProjectId INTEGER PRIMARY KEY);
-CREATE TABLE IF NOT EXISTS TestPlan (TestPlanId INTEGER, TestPlanName TEXT, ProjectId INTEGER);
+-- (TestPlan also holds the iArt plan sheets of each series: SQLite names are not case-sensitive.)
+CREATE TABLE IF NOT EXISTS TestPlan (
+    TestPlanId INTEGER, TestPlanName TEXT, ProjectId INTEGER, KMID INTEGER, KMID_Serie TEXT, Filename TEXT, Filepath TEXT
+);
 CREATE TABLE IF NOT EXISTS serialschange (
     id INTEGER, ProjectId INTEGER, customer TEXT, serialno TEXT, date TEXT, testplanno INTEGER, "Part No." TEXT, gradeCode REAL
 );
@@ -129,4 +132,71 @@ CREATE TABLE IF NOT EXISTS FlowCorrectionValderiaRS (
     CrPulseProfileUsageMapID INTEGER, MinFlow REAL, MaxFlow REAL, RSMinFlow REAL, RSMaxFlow REAL, MinPressure INTEGER,
     MaxPressure INTEGER, X0 REAL DEFAULT 0, X1 REAL DEFAULT 0, Y0 REAL DEFAULT 0, Y1 REAL DEFAULT 0, XOffset REAL DEFAULT 0,
     YOffset REAL DEFAULT 0
+);
+
+-- Bosch: the plan count and the injectors of the maker (named with its Id, 0); the new series.
+CREATE TABLE IF NOT EXISTS TestPlanInjector0 (TestPlanInjName_S INTEGER);
+CREATE TABLE IF NOT EXISTS ISAInjector0 (
+    ISA_ITypeID INTEGER, ISA_IStatus INTEGER, ISA_Correction INTEGER DEFAULT 0, ISA_ClassCode INTEGER DEFAULT 0, ISA_CODE TEXT,
+    ISA_IMA INTEGER DEFAULT 0, ISA_CQMin REAL DEFAULT 0, ISA_RankMinFlow TEXT, ISA_RankMaxFlow TEXT, ISA_DESC TEXT
+);
+CREATE TABLE IF NOT EXISTS InjectorsBoschNew (
+    Name TEXT, SerialNumber TEXT, SerialNumberLength INTEGER, CodeType INTEGER DEFAULT 0, Checked INTEGER DEFAULT 0,
+    IMAInjectorCalibFile TEXT DEFAULT '', IMAInjectorCalibFlow INTEGER DEFAULT 0, TempCompensationIntercept2 REAL DEFAULT 0,
+    TempCompensationSlope2 REAL DEFAULT 0, Model2 TEXT DEFAULT ''
+);
+
+-- Bridelix: the injectors of each test stand, their plans (C2I program steps, C4I steps), the
+-- injectors that have results or pending plans, and the solenoid pulse settings.
+CREATE TABLE IF NOT EXISTS CrInjectorBridelix (IQA INTEGER, IQCode TEXT, REF TEXT, O INTEGER, E_Min INTEGER, E_Max INTEGER, I_Min INTEGER, D TEXT);
+CREATE TABLE IF NOT EXISTS CrInjectorBridelixC3i (
+    IQA INTEGER, IQCode TEXT, REF TEXT, O INTEGER, E_Min INTEGER, D TEXT, Origine REAL, P2_CMin REAL, P2_CMax REAL, P4_CMin REAL,
+    P4_CMax REAL, Q1_P3 REAL, Q2_P3 REAL, Q3_P3 REAL, Q4_P3 REAL, Q0_P4 REAL, Q1_P4 REAL, Q2_P4 REAL, Q3_P4 REAL, Q4_P4 REAL
+);
+CREATE TABLE IF NOT EXISTS CrInjectorBridelixC4i (
+    IQA INTEGER, IQCode TEXT, REF TEXT, O INTEGER, E_Min INTEGER, D TEXT, Origine REAL, P2_CMin REAL, P2_CMax REAL, P4_CMin REAL,
+    P4_CMax REAL, P5_CMin REAL, P5_CMax REAL, Q1_P3 REAL, Q2_P3 REAL, Q3_P3 REAL, Q4_P3 REAL, Q1_P4 REAL, Q2_P4 REAL, Q3_P4 REAL,
+    Q4_P4 REAL, Q1_P5 REAL, Q2_P5 REAL, Q3_P5 REAL, Q4_P5 REAL
+);
+CREATE TABLE IF NOT EXISTS CrInjectorBridelixOthers (IQA INTEGER, IQCode TEXT, REF TEXT, TestStand TEXT);
+CREATE TABLE IF NOT EXISTS IQResults (InjectorId INTEGER);
+CREATE TABLE IF NOT EXISTS PendingC3ITestPlans (InjectorId INTEGER);
+CREATE TABLE IF NOT EXISTS CR_MeasurementAmbiancePressure (InjectorId INTEGER);
+CREATE TABLE IF NOT EXISTS ProgSchritt (
+    Programm TEXT, Optionen TEXT, Nr INTEGER, "Sprungzl." INTEGER, Typ TEXT, VK TEXT, Sol REAL DEFAULT 0, Sollwert REAL DEFAULT 0,
+    Steuerzeit INTEGER, "Grenzwert Max" INTEGER
+);
+CREATE TABLE IF NOT EXISTS StepCA (
+    plan_name TEXT, plan_id INTEGER, nr INTEGER, original TEXT, Tagging TEXT DEFAULT '', value REAL DEFAULT 0, "limit" REAL DEFAULT 0,
+    decimals INTEGER DEFAULT 0, channel INTEGER DEFAULT 0
+);
+CREATE TABLE IF NOT EXISTS CrPulseProfileSettingsBridelixSolenoid (PartNo TEXT, UNorm INTEGER, IBeginning REAL, IHold REAL, TBeginningMax INTEGER);
+
+-- HEUI injectors.
+CREATE TABLE IF NOT EXISTS t_1_0_injector_master (
+    WRITING_DATE TEXT, SUPPLIER_ZEXEL_NUMBER TEXT, MANUFACTURING_ID_ZEXEL TEXT, KEY_CODE_OBSOLETE INTEGER, MAJOR_VERSION INTEGER
+);
+
+-- iArt: the series of each maker and the pulse profiles (the plan sheets are in TestPlan).
+CREATE TABLE IF NOT EXISTS Serie (
+    KMID INTEGER, KMID_Manufacturer INTEGER, Code TEXT, Label TEXT, cam_timings_offset_low INTEGER DEFAULT 0, IsSensingAIS INTEGER DEFAULT 0
+);
+CREATE TABLE IF NOT EXISTS PulseProfiles (
+    IID INTEGER, SpecialInjectAddControlVariate REAL, SpecialInjectAddValue REAL, SpecialInjectMaxTBeginning INTEGER,
+    TestResultProcessingStrategy INTEGER, TSoeAbs INTEGER, SecondPulseProfileID INTEGER, IMinValidity INTEGER, OffsetST INTEGER
+);
+
+-- Catepillar UIS: the injectors, the description and steps of each plan, the pulse profile of each plan.
+CREATE TABLE IF NOT EXISTS Testplan_Header (ID INTEGER, Core_ID INTEGER, Serial_Number TEXT, Draft_Name TEXT, Version INTEGER, Date TEXT);
+CREATE TABLE IF NOT EXISTS Testplan_Info (
+    TESTPLAN_ID INTEGER, TESTPLAN_ERROR TEXT, TOOL_NAME TEXT, TOOL_NAME_LINE TEXT, TOOL_NAME_STATION TEXT, FAM_LEVEL1 TEXT,
+    FAM_LEVEL2 TEXT, FAM_LEVEL3 TEXT, TESTPLAN_STATUS TEXT, TESTP_TYPE TEXT, DESC_TESTPLAN TEXT
+);
+CREATE TABLE IF NOT EXISTS Testplan_Step (
+    TESTPLAN_ID INTEGER, TESTPLAN_STEP_ID INTEGER, DATA_TYPE INTEGER, DESCRIPTION TEXT, MIN_ANALOG REAL DEFAULT 0,
+    MAX_ANALOG REAL DEFAULT 0, MIN_ANALOG_2 REAL DEFAULT 0, MAX_ANALOG_2 REAL DEFAULT 0, MIN_COMPENSATION REAL DEFAULT 0,
+    MAX_COMPENSATION REAL DEFAULT 0, STEP_SUBTYPE INTEGER
+);
+CREATE TABLE IF NOT EXISTS pulse_profile_gen1_catepillar_uis_calc (
+    id_test_plan INTEGER, t_beginning_y REAL, t_beginning_x REAL, t_drop_y REAL, t_drop_x REAL, t_beginning_max REAL, t_hold_max REAL
 );

@@ -65,7 +65,7 @@ INSERT INTO rSweepStep (SectionId, SweepStepIndex, NozzleId, SprayCode, PulseSec
         {
             MakeFactoryDatabase(folder, @"
 INSERT INTO Project VALUES (0), (1);
-INSERT INTO TestPlan VALUES (31, 'UIS-A', 0);
+INSERT INTO TestPlan (TestPlanId, TestPlanName, ProjectId) VALUES (31, 'UIS-A', 0);
 INSERT INTO serialschange VALUES (5, 0, 'ACME', 'S-5', '2021-02-03', 31, 'B123', 2.5), (6, 0, 'ACME', 'S-6', '2021-02-04', 31, 'X9', 1.5),
  (7, 1, 'other', 'S-7', '2021-02-05', 32, 'B1', 9);
 INSERT INTO serialschangebx VALUES (8, 'BX-8', 'A', 33, 'B77'), (9, 'BX-9', '', 34, 'B78');
@@ -87,6 +87,29 @@ INSERT INTO PPSDATA VALUES ('E1', 4, 2.5, 12, 48, 0.5, 14, 9);");
             // of 1 A or more keeps the hold current.
             Assert.Equal(48, profile.IBoost);
             Assert.Equal(9, profile.IHold);
+        }
+
+        [Fact]
+        public async Task CatepillarUISMakerListsItsInjectorsAndTheirPlanLoadsItsSteps()
+        {
+            MakeFactoryDatabase(folder, @"
+INSERT INTO Testplan_Header VALUES (7, 70, 'CAT-1', 'Draft A', 3, '2022-01-02');
+INSERT INTO Testplan_Info (TESTPLAN_ID, DESC_TESTPLAN) VALUES (7, 'Plan A');
+INSERT INTO Testplan_Step (TESTPLAN_ID, TESTPLAN_STEP_ID, DATA_TYPE, DESCRIPTION, MIN_ANALOG, MAX_ANALOG, MIN_COMPENSATION, MAX_COMPENSATION) VALUES
+ (7, 1, 2, 'FuelC prime', 0, 0, 0, 0), (7, 2, 3, 'Flow', 4, 6, 1, 2), (8, 1, 1, 'other plan', 1, 1, 1, 1);");
+            var maker = new Cascade.Model.Testplans.CatepillarUIS.CrManufacturerCatepillarUIS();
+            var injector = Assert.IsType<CrInjectorCatepillarUIS>(Assert.Single(await maker.GetInjectorsList()));
+            Assert.Equal("CAT-1", injector.SerialNumber);
+
+            // The plan keeps the version of the injector's header row.
+            var plan = Assert.Single(await injector.GetTestplansList());
+            Assert.Equal(3, plan.Version);
+            var steps = await plan.GetTestPlanSteps();
+            // A step with limits measures; the FuelC preparation before it takes its limits.
+            Assert.Equal(new[] { 1, 2 }, steps.Select(s => s.Id));
+            Assert.IsType<CrTestPlanStepMeasureUIS>(steps[1]);
+            var prepare = Assert.IsType<CrTestPlanStepPrepareUIS>(steps[0]);
+            Assert.Equal(new[] { 4.0, 6, 1, 2 }, new[] { prepare.MeasurementMin, prepare.MeasurementMax, prepare.CompensationMin, prepare.CompensationMax });
         }
 
         [Fact]

@@ -17,6 +17,10 @@ namespace Cascade.Model.Testplans
         {
             this.Name = "Catepillar UIS";
             this.Manufacturer = "Catepillar";
+            // The factory table that describes each plan.
+            this.TestplansTableName = "Testplan_Info";
+            // The plan the maker gives its version; GetTestplansList gives it its Id.
+            this.Testplan = new CrTestPlanCatepillarUIS();
         }
 
         /// <summary>
@@ -41,7 +45,7 @@ namespace Cascade.Model.Testplans
             // are not read, and no row gives an empty list.
             if (queryResultTable.Rows.Count > 0)
             {
-                CrTestPlanCatepillarUIS testplanContainer = new CrTestPlanCatepillarUIS();
+                CrTestPlanCatepillarUIS testplanContainer = (CrTestPlanCatepillarUIS)this.Testplan;
                 testplanContainer.TestPlanType = TestPlanType.TESTPLAN_TYPE_CHECK;
                 testplanContainer.Id = TestplanID;
 

@@ -21,7 +21,7 @@ namespace Cascade.Model.Testplans
         {
             // The plan table's first row holds the injector count the cached list is checked
             // against.
-            DataTable testPlanDataTable = await GetSQLSelectResult(string.Concat("TestPlanInjector", Id));
+            DataTable testPlanDataTable = await ReadDataTableAsync(string.Concat("TestPlanInjector", Id));
             // Reuse the cached list only when its size matches that count; an empty plan table
             // always forces a reload.
             if(InjectorsList != null && testPlanDataTable.Rows.Count > 0 && InjectorsList.Count == Convert.ToInt32(testPlanDataTable.Rows[0]["TestPlanInjName_S"]))
@@ -29,7 +29,7 @@ namespace Cascade.Model.Testplans
                 return InjectorsList;
             }
 
-            DataTable uisInjectorTable = await GetSQLSelectResult(string.Concat("ISAInjector", Id));
+            DataTable uisInjectorTable = await ReadDataTableAsync(string.Concat("ISAInjector", Id));
             var injectors = new List<ICrInjector>();
 
             foreach(DataRow injectRow in uisInjectorTable.Rows)
@@ -78,5 +78,11 @@ namespace Cascade.Model.Testplans
             InjectorsList = injectors;
             return InjectorsList;
         }
+
+        /// <summary>
+        /// Reads the whole of one of the maker's tables (its plan count and its injectors, each
+        /// named with the maker's Id).
+        /// </summary>
+        private Task<DataTable> ReadDataTableAsync(string tableName) => GetSQLSelectResult("SELECT * FROM " + tableName);
     }
 }

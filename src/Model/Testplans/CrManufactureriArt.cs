@@ -56,6 +56,9 @@ namespace Cascade.Model.Testplans
             return injectors;
         }
 
-        public string CompleteKMID { get; set; }
+        /// <summary>
+        /// The maker's key in the iArt series table: its Id.
+        /// </summary>
+        public string CompleteKMID => Id.ToString();
     }
 }

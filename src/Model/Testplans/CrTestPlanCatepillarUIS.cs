@@ -14,6 +14,8 @@ namespace Cascade.Model.Testplans
         public CrTestPlanCatepillarUIS()
         {
             this.Name = "Catepillar UIS";
+            // The factory table that holds the steps of each plan.
+            this.TestPlansTableName = "Testplan_Step";
         }
 
         public override async Task<List<CrTestPlanStep>> GetTestPlanSteps()
