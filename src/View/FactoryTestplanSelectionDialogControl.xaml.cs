@@ -17,6 +17,15 @@ public partial class FactoryTestplanSelectionDialogControl : UserControl
 		factoryTestPlanSelectionDialogViewModel.DialogResult = null;
 	}
 
+	/// <summary>
+	/// Runs after the list has handed the new selection to SelectedInjector: the chosen injector's
+	/// plans are loaded and the buttons (Open among them) follow it.
+	/// </summary>
+	private void OnSelectionChanged(object _, SelectionChangedEventArgs _1)
+	{
+		((FactoryTestPlanSelectionDialogViewModel)base.DataContext).CheckInjectorCommand.Execute(null);
+	}
+
 	public FactoryTestplanSelectionDialogControl()
 	{
 		InitializeComponent();

@@ -27,24 +27,27 @@ namespace Cascade.ViewModel
             InitLimits();
         }
 
-        private void ApplySearch()
+        private async void ApplySearch()
         {
             // With no test plan there is nothing to open, so the dialog stays open and the last
             // search is not recorded.
             if (SelectedInjector.Testplan == null)
                 return;
 
-            // The dialog closes before the plan opens, and the search is recorded only after the
-            // plan has opened.
+            // A plan found by a search over every maker opens with the maker that lists it.
+            if (Manufacturer == null) Manufacturer = Manufacturers.Find(m => m.TestPlans.Contains(SelectedInjector));
+            // The plan opens and the search is recorded before the dialog closes, so the module's
+            // closing handler finds the opened plan and the search; a plan that fails to open
+            // leaves the dialog open.
             SelectedInjector.Testplan.CrInjector = null;
-            this.FastClose();
-            Manufacturer.OpenTestPlan(SelectedInjector);
+            await Manufacturer.OpenTestPlan(SelectedInjector);
             // This search is kept so it can be restored the next time the dialog opens.
             this.LastSearch = new LastSearchObject
             {
                 Manufacturer = this.Manufacturer,
                 SearchString = this.SearchString
             };
+            this.FastClose();
         }
 
         private void OnSelectionChanged(object sender) => HandleSelectionChanged(sender, EventArgs.Empty);

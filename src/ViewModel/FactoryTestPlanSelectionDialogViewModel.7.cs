@@ -93,8 +93,8 @@ namespace Cascade.ViewModel
 
         /// <summary>
         /// Lists the plans of the selected maker (of every maker when none is selected) whose
-        /// part number, identification, name, code or information holds the search text. A
-        /// change of the selected injector alone keeps the list.
+        /// part number, identification, name, code, information or maker's part number holds the
+        /// search text. A change of the selected injector alone keeps the list.
         /// </summary>
         private async void HandleSelectionChanged(object sender, EventArgs e)
         {
@@ -123,7 +123,7 @@ namespace Cascade.ViewModel
         {
             if (string.IsNullOrWhiteSpace(search)) return true;
             var crInjector = injector as CrInjector;
-            return new[] { injector.PartNumber, injector.Identificator, injector.Info, crInjector?.Name, crInjector?.Code }
+            return new[] { injector.PartNumber, injector.Identificator, injector.Info, crInjector?.Name, crInjector?.Code, crInjector?.ManufacturerPartNumber }
                 .Any(text => text != null && text.IndexOf(search.Trim(), StringComparison.OrdinalIgnoreCase) >= 0);
         }
 

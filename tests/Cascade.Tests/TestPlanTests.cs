@@ -28,7 +28,8 @@ namespace Cascade.Tests
 
         /// <summary>
         /// A factory database made from the shipped schema, holding two Siemens and two Fenberen
-        /// injectors, a Fenberen plan of three sweep steps and one Siemens piezo profile.
+        /// injectors, a Fenberen plan of three sweep steps, one Siemens piezo profile, and
+        /// injectors of the Bosch (both series), HEUI, iArt and Bridelix makers.
         /// </summary>
         internal static string MakeFactoryDatabase(string folder)
         {
@@ -47,7 +48,13 @@ INSERT INTO t_universal_testplan VALUES (10, 'SWEEP-A');
 INSERT INTO rTestSection VALUES (1, 'SWEEP-A', '10'), (2, 'OTHER', '10');
 INSERT INTO rSweepStep (SectionId, SweepStepIndex, NozzleId, RepetitionCount, InjectorCount, SignalType, C1InMicroSeconds, C4InMicroSeconds) VALUES
  (1, 1, 1, 0, 2, 'BMEU', 0, 0), (1, 2, 1, 3, 0, 'PLS', 250, 0), (1, 3, 2, 1, 1, 'PLS', 0, 180), (2, 9, 9, 1, 1, 'PLS', 0, 0);
-INSERT INTO siemens_injectors_piezo_profiles (name, PulseProfileType, profile_id, u_piezo, t_charge_piezo) VALUES ('VDO piezo', 7, 3, 148.5, 120);";
+INSERT INTO siemens_injectors_piezo_profiles (name, PulseProfileType, profile_id, u_piezo, t_charge_piezo) VALUES ('VDO piezo', 7, 3, 148.5, 120);
+INSERT INTO InjectorsBoschNew (Name, SerialNumber, SerialNumberLength, CodeType) VALUES ('A', 'BN-1', 10, 39), ('B', 'BN-2', 14, 0);
+INSERT INTO TestPlanInjector0 VALUES (2);
+INSERT INTO ISAInjector0 VALUES (3, 68, 7, 0, 'C1', 1, 0.5, 'A', '2020-05-06', 'piezo'), (4, 1, 0, 9, 'C2', 0, 0.25, 'B', '2020-05-07', 'solenoid');
+INSERT INTO t_1_0_injector_master VALUES ('2018-01-02', 'ZX-1', 'M1', 17, 2);
+INSERT INTO Serie (KMID, KMID_Manufacturer, Code) VALUES (21, 0, 'IA1'), (22, 5, 'IA2');
+INSERT INTO CrInjectorBridelixOthers VALUES (5, 'Q5', 'R5', 'C4i');";
                 command.ExecuteNonQuery();
             }
             gXDatabaseConnection.GetInstance().sqlitePath = path;
@@ -65,6 +72,61 @@ INSERT INTO siemens_injectors_piezo_profiles (name, PulseProfileType, profile_id
             Assert.Equal(new[] { "5WS40000", "5WS40156" }, siemens.Select(i => i.PartNumber));
             Assert.Equal("-", ((CrInjectorSiemens)siemens[1]).Code);
             Assert.Equal(new[] { 4711u, 4712u }, fenberen.Cast<CrInjectorFenberen>().Select(i => i.ProgrammingCheckSum));
+        }
+
+        [Fact]
+        public async Task EachMakerListsTheRowsOfItsOwnTables()
+        {
+            MakeFactoryDatabase(folder);
+
+            // Siemens rows in Injectors are not read as new-series Bosch injectors; a serial number
+            // of 14 or more makes a HEUI injector, code type 39 an IntV one.
+            var boschNew = (await new CrManufacturerBoschNew().GetInjectorsList()).Cast<CrInjectorBoschNew>().ToList();
+            Assert.Equal(new[] { "BN-1", "BN-2" }, boschNew.Select(i => i.SerialNumber));
+            Assert.Equal(InjectorType.IntVBoschNew, boschNew[0].TypeC);
+            Assert.IsType<CrInjectorHEUIBoschNew>(boschNew[1]);
+            // The Bosch tables carry the maker's Id; status 68 (the stand-in's value) is a piezo
+            // injector, corrected by its own column.
+            var bosch = (await new CrManufacturerBosch().GetInjectorsList()).Cast<CrInjector>().ToList();
+            Assert.Equal(new[] { typeof(CrInjectorBosch), typeof(CrInjectorBoschSolenoid) }, bosch.Select(i => i.GetType()));
+            Assert.Equal(new[] { 7, 9 }, bosch.Select(i => i.Parameters.Correction));
+            // iArt lists only the series of its own maker.
+            Assert.Equal("IA1", Assert.IsType<CrInjectoriArt>(Assert.Single(await new CrManufactureriArt().GetInjectorsList())).Code);
+            Assert.Equal("ZX-1", Assert.IsType<CrInjectorHEUI>(Assert.Single(await new CrManufacturerHEUI().GetInjectorsList())).ManufacturerPartNumber);
+            Assert.Equal("Others", Assert.IsType<CrInjectorBridelix>(Assert.Single(await new CrManufacturerBridelix().GetInjectorsList())).Q_Category);
+        }
+
+        [Fact]
+        public async Task PlanChosenInTheSelectionDialogReachesTheModuleWithItsSteps()
+        {
+            MakeFactoryDatabase(folder);
+            // The makers F8 lists, each with its plans listed first (the Bosch DCI2 maker's query is
+            // string-table text, so it is left out).
+            var makers = new System.Collections.Generic.List<CrManufacturer> { new CrManufacturerBosch(), new CrManufacturerBoschNew(), new CrManufacturerBridelix(), new CrManufacturerSiemens(), new CrManufacturerFenberen(), new CrManufacturerHEUI(), new CrManufactureriArt() };
+            foreach (var maker in makers)
+                await maker.GetInjectorsList();
+            var dialog = new TestPlanSelectionDialogViewModel(new LastSearchObject(), makers);
+            // As the dialog window does: a close request closes it and raises Closed, which the
+            // module handles by applying the chosen maker (ApplyManufacturer).
+            dialog.CloseRequested += (s, e) => dialog.DialogClosed();
+            // ApplyManufacturer loads the injector the maker holds at that moment.
+            var applied = new TaskCompletionSource<CrInjector>();
+            dialog.Closed += (s, e) => applied.TrySetResult((((TestPlanSelectionBaseDialogViewModel)s).SelectedTestPlan as CrManufacturer)?.SelectedInjector);
+            var factory = dialog.FactoryTestplansViewModel;
+            Assert.Equal(7, factory.Manufacturers.Count);
+
+            // Fenberen keeps its number as the maker's part number; no maker is chosen.
+            factory.SearchString = "110101";
+            factory.SelectedInjector = (CrInjector)Assert.Single(factory.FactoryInjectors.VisibleList);
+            // The list's selection checks the injector, which enables Open.
+            factory.CheckInjectorCommand.Execute(null);
+            Assert.True(factory.LoadButtonEnabled);
+            factory.OpenSelectedFactoryTestPlanCommand.Execute(null);
+
+            var chosen = Assert.IsType<CrInjectorFenberen>(await applied.Task);
+            Assert.Equal("SWEEP-A", chosen.Testplan.Name);
+            Assert.Equal(TestplanRepository.GeneralSteps().Count + 3, chosen.Testplan.Steps.Count);
+            Assert.Equal("110101", dialog.LastSearch.SearchString);
         }
 
         private static async Task<FactoryTestPlanSelectionDialogViewModel> MakeDialog()
