@@ -377,8 +377,9 @@ namespace Cascade.ViewModel
             List<CrManufacturer> manufacturers = new List<CrManufacturer>();
             // The UIS makers of this tree: Siemens UIS plans are the VDO UIS family; Bosch UIS is
             // out of the build and Valderia has no UIS family.
-            manufacturers.Add(new Cascade.Model.Testplans.BridelixUIS.CrManufacturerBridelixUIS());
-            manufacturers.Add(new Cascade.Model.Testplans.BridelixUIS.CrManufacturerVDOUIS());
+            // Each reads the serials of its own project in the factory database.
+            manufacturers.Add(new Cascade.Model.Testplans.BridelixUIS.CrManufacturerBridelixUIS { ProjectID = 1 });
+            manufacturers.Add(new Cascade.Model.Testplans.BridelixUIS.CrManufacturerVDOUIS { ProjectID = 2 });
             manufacturers.Add(new Cascade.Model.Testplans.CatepillarUIS.CrManufacturerCatepillarUIS());
             manufacturers.Add(new CrManufacturerUserUIS());
             foreach (CrManufacturer maker in manufacturers)
