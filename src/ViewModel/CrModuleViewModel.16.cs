@@ -467,11 +467,11 @@ namespace Cascade.ViewModel
 
             string title = Strings.TestInfoTitle;
             // The list order sets the order the dialog receives them in: the injector's own info
-            // first, then the test plan info.
+            // first, then the info of its test plan.
             List<TestPlanInfo> objects = new List<TestPlanInfo>
             {
                 CurrentInjector.TestPlanInfo,
-                CurrentInjector.InjectorTestplanInfo
+                CurrentInjector.Testplan?.TestplanInfo
             };
             InformationDialogWithTestInfoViewModel informationDialogWithTestInfoViewModel = new InformationDialogWithTestInfoViewModel(title, objects);
             ShowDialog(informationDialogWithTestInfoViewModel);

@@ -77,9 +77,8 @@ namespace Cascade.ViewModel
         {
             string directory = PropertyManager.Instance.ExecutableDirectory;
             string manualPath = directory + a;
-            // Process.Start on a file path opens it in the application associated with that file
-            // type.
-            Process.Start(manualPath);
+            // With UseShellExecute the file opens in the application associated with its type.
+            Process.Start(new ProcessStartInfo(manualPath) { UseShellExecute = true });
         }
 
         private void OnClose(object a)
