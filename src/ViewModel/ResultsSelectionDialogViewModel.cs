@@ -96,12 +96,14 @@ namespace Cascade.ViewModel
             CrManufacturerUser userdb = null;
 
             // The data source follows the first matching type in the visible list. UIS takes
-            // precedence, and anything else falls back to Bridelix (the Petrol user data is not
-            // in the build).
+            // precedence over Pr, and anything else falls back to Bridelix.
             bool is_uis = VisibleManufacturers.OfType<CrManufacturerUserUIS>().Count() > 0;
+            bool is_pr = VisibleManufacturers.OfType<PrManufacturerUser>().Count() > 0;
 
             if (is_uis)
                 userdb = new CrManufacturerUserUIS();
+            else if (is_pr)
+                userdb = new PrManufacturerUser();
             else
                 userdb = new CrManufacturerUserBridelix();
 

@@ -113,11 +113,15 @@ namespace Cascade.ViewModel
         /// </summary>
         public async Task FetchPulseProfiles()
         {
-            // The user profiles are read by the user injectors (the Petrol user plans are not in
-            // the build).
             if (Manufacturer is CrManufacturerUserUIS)
             {
                 List<CrPulseProfile> list = await new CrInjectorUserUIS().GetProfilesList();
+                PulseProfiles = list;
+                list = null;
+            }
+            else if (Manufacturer is PrManufacturerUser)
+            {
+                List<CrPulseProfile> list = await new PrInjectorUser().GetProfilesList();
                 PulseProfiles = list;
                 list = null;
             }

@@ -281,9 +281,10 @@ namespace Cascade.ViewModel
         /// </summary>
         private async Task LoadInjectorsAsync()
         {
-            // When UIS manufacturers are visible, the UIS user data is chosen below (the Petrol
-            // user data is not in the build).
+            // When both UIS and PR manufacturers are visible, UIS takes precedence when the user
+            // data type is chosen below.
             bool isUIS = visibleManufacturers.OfType<CrManufacturerUserUIS>().Count() > 0;
+            bool isPR = visibleManufacturers.OfType<PrManufacturerUser>().Count() > 0;
 
             // The manufacturer list is built only on the first load and reused afterwards: the
             // makes the module shows (none for the common rail module).
@@ -297,7 +298,7 @@ namespace Cascade.ViewModel
             CrManufacturerUser userdata;
             if (isUIS)
                 userdata = new CrManufacturerUserUIS();
-            else userdata = new CrManufacturerUserBosch();
+            else if (isPR) userdata = new PrManufacturerUser(); else userdata = new CrManufacturerUserBosch();
 
             // The user data object only chooses which stored plans are fetched, and it is created
             // fresh for every load.

@@ -276,6 +276,34 @@ namespace Cascade.Tests
         }
 
         [Fact]
+        public async Task PetrolUserPlansAndResultsAreListedApartFromTheCommonRailOnes()
+        {
+            var petrol = new PrManufacturerUser { Injector = new PrInjectorUser { Name = "petrol" } };
+            petrol.Injector.Testplan = new PrTestPlanUser { Name = "petrol plan", Steps = new List<CrTestPlanStep> { new CrTestPlanStepMeasure { Name = "idle", Pressure = 3 } } };
+            foreach (string path in new[] { CrInjector.GetCrJsonUserFolder(), CrInjector.GetCrJsonResultFolder() })
+            {
+                using (Stream stream = File.Create(Path.Combine(path, "petrol.json")))
+                    petrol.Save(stream);
+                using (Stream stream = File.Create(Path.Combine(path, "rail.json")))
+                    UserPlan("rail").Save(stream);
+            }
+
+            // The Petrol maker among the visible ones lists the Petrol user plans alone.
+            var visible = new List<CrManufacturer> { new PrManufacturerUser() };
+            var plans = new UserTestPlanSelectionDialogViewModel(visible);
+            plans.FileIOProvider = new FileIOProvider();
+            var results = new ResultsSelectionDialogViewModel(visible);
+            results.FileIOProvider = new FileIOProvider();
+            for (int i = 0; i < 100 && (plans.UserInjectors.Count == 0 || results.UserInjectors.Count == 0); i++) await Task.Delay(20);
+
+            var row = Assert.Single(plans.UserInjectors);
+            Assert.IsType<PrInjectorUser>(row.Injector);
+            Assert.Equal("petrol", row.InjectorIdentifier);
+            Assert.Equal(3, Assert.Single(row.TestPlan.Steps).Pressure);
+            Assert.IsType<PrManufacturerUser>(Assert.Single(results.UserInjectors).Item);
+        }
+
+        [Fact]
         public async Task BridelixCodesAreImportedIntoTheMatchingMeasureSteps()
         {
             string codes = Path.Combine(folder, "codes.xml");

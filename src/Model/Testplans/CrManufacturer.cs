@@ -24,7 +24,7 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrManufacturerUserBosch))]
     [XmlInclude(typeof(CrManufacturerUserBridelix))]
     [XmlInclude(typeof(CrManufacturerUserValderia))]
-    // [XmlInclude(typeof(PrManufacturerUser))] (its class is out of the build: README)
+    [XmlInclude(typeof(PrManufacturerUser))]
     // [XmlInclude(typeof(CrManufacturerValderia))] (its class is out of the build: README)
     [XmlInclude(typeof(CrManufacturerSiemens))]
     [XmlInclude(typeof(CrManufacturerFenberen))]

@@ -37,10 +37,7 @@ namespace Cascade.Model.Testplans
             // manufacturer class must be added here to appear.
             return list.Where(x =>
                 x is PrManufacturerUser ||
-                x is PrManufacturerPetrol ||
-                x is PrManufacturerPetrol6bar ||
-                x is PrManufacturerPetrolVDO ||
-                x is PrManufacturerPetrolBoschPiezo).ToList();
+                x is PrManufacturerPetrol6bar).ToList();
         }
     }
 }
