@@ -130,3 +130,20 @@ CREATE TABLE IF NOT EXISTS FlowCorrectionValderiaRS (
     MaxPressure INTEGER, X0 REAL DEFAULT 0, X1 REAL DEFAULT 0, Y0 REAL DEFAULT 0, Y1 REAL DEFAULT 0, XOffset REAL DEFAULT 0,
     YOffset REAL DEFAULT 0
 );
+
+-- Valderia maker (CrManufacturerValderia): its five injector lists. The RS and Other plans of a
+-- list's TPID are the rTestSection and TestPlans rows of that ID.
+CREATE TABLE IF NOT EXISTS ValderiaIntroductionList ("Label on injector" TEXT, ReferenceID INTEGER);
+CREATE TABLE IF NOT EXISTS ValderiaMasterCIDList (
+    "Label on injector" TEXT, ReferenceID INTEGER, Hardware TEXT, "Cam drive injection" TEXT, TPID INTEGER, "Code type" TEXT,
+    "Number of cylinder" TEXT, "Introduction date" TEXT
+);
+CREATE TABLE IF NOT EXISTS ValderiaRISList (
+    "Label on injector" TEXT, ReferenceID INTEGER, "Injector type" TEXT, PulseProfileManufacturerID INTEGER, "Test plan" INTEGER,
+    CylindersCount TEXT, Date TEXT, Code INTEGER
+);
+CREATE TABLE IF NOT EXISTS ValderiaRISCidAtXQueryList (
+    "Injector name" TEXT, ReferenceID INTEGER, Hardware TEXT, "Cam drive injection" TEXT, TPID INTEGER, "Code type" TEXT,
+    "Number of cylinder" TEXT, "Introduction date" TEXT
+);
+CREATE TABLE IF NOT EXISTS ValderiaRISAssoList ("Label on injector" TEXT, ReferenceID INTEGER);

@@ -376,8 +376,9 @@ namespace Cascade.ViewModel
         {
             List<CrManufacturer> manufacturers = new List<CrManufacturer>();
             // The UIS makers of this tree: Siemens UIS plans are the VDO UIS family; Bosch UIS is
-            // out of the build and Valderia has no UIS family.
+            // out of the build.
             manufacturers.Add(new Cascade.Model.Testplans.BridelixUIS.CrManufacturerBridelixUIS());
+            manufacturers.Add(new CrManufacturerValderia());
             manufacturers.Add(new Cascade.Model.Testplans.BridelixUIS.CrManufacturerVDOUIS());
             manufacturers.Add(new Cascade.Model.Testplans.CatepillarUIS.CrManufacturerCatepillarUIS());
             manufacturers.Add(new CrManufacturerUserUIS());

@@ -44,10 +44,11 @@ namespace Cascade.ViewModel
         public override async void OpenOrCloseTestPlan(object parameter)
         {
             // Only these makers are offered in the dialog, in this order; Continental's plans are
-            // the Siemens branch, and the Valderia family is out of the build.
+            // the Siemens branch.
             List<CrManufacturer> manufacturers = new List<CrManufacturer>();
             manufacturers.Add(new CrManufacturerBosch());
             manufacturers.Add(new CrManufacturerBridelix());
+            manufacturers.Add(new CrManufacturerValderia());
             manufacturers.Add(new CrManufacturerSiemens());
             foreach (CrManufacturer maker in manufacturers)
                 await maker.GetInjectorsList();

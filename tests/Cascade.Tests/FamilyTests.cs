@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Cascade.Model;
+using Cascade.Model.Coding.Valderia;
 using Cascade.Model.Testplans;
 using Cascade.Model.Testplans.BridelixUIS;
 using Cascade.Model.Testplans.Valderia;
@@ -117,6 +118,44 @@ INSERT INTO TestSteps (TestStepID, TestID, Description, MeasureLowerStat, Measur
             // The DLW form turns the measuring steps into width steps and ends on the MDP step.
             var dlw = (await new CrTestPlanValderiaOtherDLW { Id = 12 }.GetTestPlanSteps()).Skip(TestplanRepository.GeneralSteps().Count).ToList();
             Assert.Equal(new[] { typeof(CrTestPlanStepValderiaMeasureWidth), typeof(CrTestPlanStepValderiaMeasureWidth), typeof(CrTestPlanStepValderiaMeasureMDP) }, dlw.Select(s => s.GetType()));
+        }
+
+        [Fact]
+        public async Task ValderiaMakerListsItsInjectorsAndOpensTheirRSOrOtherPlan()
+        {
+            MakeFactoryDatabase(folder, @"
+INSERT INTO ValderiaIntroductionList VALUES ('V-1', 5);
+INSERT INTO ValderiaMasterCIDList VALUES ('V-1', 5, 'CR', '2016', 7, '4', '4', '2020-03-04'), ('V-2', 6, 'DI', '2029', 12, 'NA', '6', '2021-05-06');
+INSERT INTO ValderiaRISList VALUES ('R-1', 8, 'DI', 3, 12, '4', '2019-01-02', 2);
+INSERT INTO ValderiaRISCidAtXQueryList VALUES ('X-1', 9, 'CR', 'INT', 7, '', '3', '2022-01-01');
+INSERT INTO ValderiaRISAssoList VALUES ('A-1', 10);
+INSERT INTO rTestSection VALUES (1, 'RS-1', '7');
+INSERT INTO TestPlans (TestPlanID) VALUES (12);");
+            var maker = new CrManufacturerValderia();
+
+            var injectors = (await maker.GetInjectorsList()).Cast<CrInjectorValderia>().ToList();
+
+            // Each master CID and RIS row gives a CID entry and its RIS copy.
+            Assert.Equal(new[] { "V-1", "V-1", "V-2", "V-2", "R-1", "R-1", "X-1", "A-1" }, injectors.Select(i => i.Name));
+            Assert.Equal(new[] { "CID", "RIS", "CID", "RIS", "CID", "RIS", "CID at X", "RIS Asso" }, injectors.Select(i => i.Catalog));
+            Assert.Equal(new[] { 5, 5, 6, 6, 8, 8, 9, 10 }, injectors.Select(i => i.ReferenceId));
+            Assert.Equal(new DateTime(2000, 1, 1), injectors[1].CreationDate);
+            Assert.Equal(ValderiaCodeType.VALDERIA_TYPE4_16, injectors[0].CodeType);
+            // The cam drive code gives the pulse profile; a CR injector of the CID at X list with
+            // cam drive "INT" gets profile 1.
+            Assert.IsType<CrHardwareCR>(injectors[0].Hardware);
+            Assert.Equal((int)ValderiaPulseProfileType.DI_BRAKE_1, injectors[0].Hardware.PulseProfileID);
+            Assert.IsType<CrHardwareValderia>(injectors[2].Hardware);
+            Assert.Equal(3, injectors[4].Hardware.PulseProfileID);
+            Assert.Equal(1, injectors[6].Hardware.PulseProfileID);
+
+            // A plan ID with RS sections opens the RS plan, another the Other plan, none no plan.
+            await maker.OpenTestPlan(injectors[0]);
+            Assert.Equal("RS-1", Assert.IsType<CrTestPlanValderiaRS>(injectors[0].Testplan).Name);
+            await maker.OpenTestPlan(injectors[2]);
+            Assert.Equal(12u, Assert.IsType<CrTestPlanValderiaOther>(injectors[2].Testplan).Id);
+            Assert.Same(injectors[2], maker.SelectedInjector);
+            Assert.Empty(await injectors[7].GetTestplansList());
         }
 
         [Fact]

@@ -25,7 +25,7 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrManufacturerUserBridelix))]
     [XmlInclude(typeof(CrManufacturerUserValderia))]
     [XmlInclude(typeof(PrManufacturerUser))]
-    // [XmlInclude(typeof(CrManufacturerValderia))] (its class is out of the build: README)
+    [XmlInclude(typeof(CrManufacturerValderia))]
     [XmlInclude(typeof(CrManufacturerSiemens))]
     [XmlInclude(typeof(CrManufacturerFenberen))]
     // [XmlInclude(typeof(PetrolBase.PrManufacturerPetrol))] (its class is out of the build: README)

@@ -16,7 +16,7 @@ namespace Cascade.Model.Testplans
         public CrManufacturerValderia()
         {
             Label = "VALDERIA";
-            Brand = ManufacturerType.VALDERIA;
+            ManufacturerType = ManufacturerType.MANUFACTURER_VALDERIA;
         }
 
         List<CrValderiaReference> _valderiaReferences;
@@ -71,7 +71,7 @@ namespace Cascade.Model.Testplans
         /// </summary>
         public override async Task<List<ICrInjector>> GetInjectorsList()
         {
-            if (Injectors != null) return Injectors;
+            if (InjectorsList != null) return InjectorsList;
 
             List<ICrInjector> injectors = new List<ICrInjector>();
             DataTable table = new DataTable();
@@ -81,17 +81,17 @@ namespace Cascade.Model.Testplans
             _valderiaReferences = new List<CrValderiaReference>();
 
             //Valderia CID
-            table = await SQLiteViewModel.LoadTableAsync(BuildQuery("ValderiaIntroductionList"));// Valderia CID Select
+            table = await GetSQLSelectResult("SELECT * FROM ValderiaIntroductionList");// Valderia CID Select
             foreach (DataRow row in table.Rows)
             {
                 _valderiaReferences.Add(new CrValderiaReference
                 {
                     InjectorName = row["Label on injector"].ToString(),
-                    ReferenceID = ConvertViewModel.ConvertToUInt(row["ReferenceID"].ToString())
+                    ReferenceID = Convert.ToInt32(row["ReferenceID"].ToString())
                 });
             }
 
-            table = await SQLiteViewModel.LoadTableAsync(BuildQuery("ValderiaMasterCIDList"));// Valderia CID Select
+            table = await GetSQLSelectResult("SELECT * FROM ValderiaMasterCIDList");// Valderia CID Select
             foreach (DataRow row in table.Rows)
             {
                 CrInjectorValderia injector = new CrInjectorValderia();
@@ -104,9 +104,9 @@ namespace Cascade.Model.Testplans
                 // This table stores a cam drive code, which goes through GetValderiaPulseProfileID,
                 // whereas the RIS list stores the numeric profile ID directly.
                 injector.Hardware.PulseProfileID = GetValderiaPulseProfileID(row["Cam drive injection"].ToString());
-                injector.TestPlan = (uint)ConvertViewModel.ConvertToUInt(row["TPID"].ToString());
-                injector.InjectorName = row["Label on injector"].ToString();
-                injector.ReferenceID = ConvertViewModel.ConvertToUInt(row["ReferenceID"].ToString());
+                injector.TestPlan = (uint)Convert.ToInt32(row["TPID"].ToString());
+                injector.Name = row["Label on injector"].ToString();
+                injector.ReferenceId = Convert.ToInt32(row["ReferenceID"].ToString());
 
                 string codeType = row["Code type"].ToString();
                 injector.CylindersCount = Convert.ToString(row["Number of cylinder"]);
@@ -114,10 +114,10 @@ namespace Cascade.Model.Testplans
                 // value instead of being converted.
                 if (codeType != "NA" && codeType.Length >= 1)
                 {
-                    injector.CodeType = (ValderiaCodeType)ConvertViewModel.ConvertToUInt(codeType);
+                    injector.CodeType = (ValderiaCodeType)Convert.ToInt32(codeType);
                 }
 
-                injector.ReleaseDate = Convert.ToDateTime(row["Introduction date"]);
+                injector.CreationDate = Convert.ToDateTime(row["Introduction date"]);
                 injector.Catalog = "CID";
                 injector.CatalogType = "CID at X";
                 injectors.Add(injector);
@@ -126,13 +126,13 @@ namespace Cascade.Model.Testplans
                 // is dated 2000-01-01 instead of the introduction date. It keeps CatalogType "CID
                 // at X" because only Catalog is overwritten after Clone.
                 CrInjectorValderia copy = injector.Clone() as CrInjectorValderia;
-                copy.ReleaseDate = Convert.ToDateTime("2000-01-01");
+                copy.CreationDate = Convert.ToDateTime("2000-01-01");
                 copy.Catalog = "RIS";
                 injectors.Add(copy);
             }
 
             //Valderia OES/Corp
-            table = await SQLiteViewModel.LoadTableAsync(BuildQuery("ValderiaRISList"));// Valderia OES Corp Select
+            table = await GetSQLSelectResult("SELECT * FROM ValderiaRISList");// Valderia OES Corp Select
             foreach (DataRow row in table.Rows)
             {
                 CrInjectorValderia injector = new CrInjectorValderia();
@@ -145,18 +145,18 @@ namespace Cascade.Model.Testplans
                 {
                     injector.Hardware = new CrHardwareCR();
                 }
-                injector.Hardware.PulseProfileID = ConvertViewModel.ConvertToUInt(row["PulseProfileManufacturerID"]);
+                injector.Hardware.PulseProfileID = Convert.ToInt32(row["PulseProfileManufacturerID"]);
 
-                injector.InjectorName = row["Label on injector"].ToString();
-                injector.ReferenceID = ConvertViewModel.ConvertToUInt(row["ReferenceID"].ToString());
+                injector.Name = row["Label on injector"].ToString();
+                injector.ReferenceId = Convert.ToInt32(row["ReferenceID"].ToString());
 
                 CrTestPlanValderiaOther testPlan = new CrTestPlanValderiaOther();
-                testPlan.TestPlanID = (uint)ConvertViewModel.ConvertToUInt(row["Test plan"]);
-                injector.ValderiaTestPlan = testPlan;
+                testPlan.Id = (uint)Convert.ToInt32(row["Test plan"]);
+                injector.Testplan = testPlan;
 
                 injector.CylindersCount = Convert.ToString(row["CylindersCount"]);
-                injector.ReleaseDate = Convert.ToDateTime(row["Date"]);
-                injector.CodeType = (ValderiaCodeType)ConvertViewModel.ConvertToUInt(row["Code"]);
+                injector.CreationDate = Convert.ToDateTime(row["Date"]);
+                injector.CodeType = (ValderiaCodeType)Convert.ToInt32(row["Code"]);
                 injector.Catalog = "CID";
                 injector.CatalogType = "RIS Asso";
                 injectors.Add(injector);
@@ -169,7 +169,7 @@ namespace Cascade.Model.Testplans
             }
 
             //Valderia CID at X
-            table = await SQLiteViewModel.LoadTableAsync(BuildQuery("ValderiaRISCidAtXQueryList"));// Valderia OES Corp Select
+            table = await GetSQLSelectResult("SELECT * FROM ValderiaRISCidAtXQueryList");// Valderia OES Corp Select
             foreach (DataRow row in table.Rows)
             {
                 CrInjectorValderia injector = new CrInjectorValderia();
@@ -191,18 +191,18 @@ namespace Cascade.Model.Testplans
                         injector.Hardware.PulseProfileID = 1;
                 }
 
-                injector.TestPlan = (uint)ConvertViewModel.ConvertToUInt(row["TPID"].ToString());
-                injector.InjectorName = row["Injector name"].ToString();
-                injector.ReferenceID = ConvertViewModel.ConvertToUInt(row["ReferenceID"]);
+                injector.TestPlan = (uint)Convert.ToInt32(row["TPID"].ToString());
+                injector.Name = row["Injector name"].ToString();
+                injector.ReferenceId = Convert.ToInt32(row["ReferenceID"]);
 
                 string codeType = row["Code type"].ToString();
                 injector.CylindersCount = Convert.ToString(row["Number of cylinder"]);
                 if (codeType != "NA" && codeType.Length >= 1)
                 {
-                    injector.CodeType = (ValderiaCodeType)ConvertViewModel.ConvertToUInt(codeType);
+                    injector.CodeType = (ValderiaCodeType)Convert.ToInt32(codeType);
                 }
 
-                injector.ReleaseDate = Convert.ToDateTime(row["Introduction date"]);
+                injector.CreationDate = Convert.ToDateTime(row["Introduction date"]);
                 // These rows get no CatalogType and no RIS copy.
                 injector.Catalog = "CID at X";
 
@@ -210,22 +210,22 @@ namespace Cascade.Model.Testplans
             }
 
             //Valderia OES/Corp Asso
-            table = await SQLiteViewModel.LoadTableAsync(BuildQuery("ValderiaRISAssoList"));// Valderia OES/Corp Asso Select
+            table = await GetSQLSelectResult("SELECT * FROM ValderiaRISAssoList");// Valderia OES/Corp Asso Select
             foreach (DataRow row in table.Rows)
             {
                 // Association rows carry only a name, a reference ID and the catalogue label.
                 // Hardware, test plan, date and code type stay at their defaults.
                 CrInjectorValderia injector = new CrInjectorValderia();
 
-                injector.InjectorName = row["Label on injector"].ToString();
-                injector.ReferenceID = ConvertViewModel.ConvertToUInt(row["ReferenceID"]);
+                injector.Name = row["Label on injector"].ToString();
+                injector.ReferenceId = Convert.ToInt32(row["ReferenceID"]);
                 injector.Catalog = "RIS Asso";
 
                 injectors.Add(injector);
             }
             // The cache is stored only after all four tables load. If a query or conversion
             // throws, nothing is cached and the next call starts over.
-            Injectors = injectors;
+            InjectorsList = injectors;
 
             return injectors;
         }

@@ -11,6 +11,11 @@ namespace Cascade.Model.Testplans
 	[Serializable]
 	public class CrTestPlanValderiaOther : CrTestPlan
 	{
+		/// <summary>
+		/// The plan of a plan ID (@TestPlanID).
+		/// </summary>
+		public const string SQLselect = "SELECT TestPlanID FROM TestPlans WHERE TestPlanID = @TestPlanID";
+
 		List<string> _injectorList;
 
 		public CrTestPlanValderiaOther() : base()

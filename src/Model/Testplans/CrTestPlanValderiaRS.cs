@@ -15,6 +15,11 @@ namespace Cascade.Model.Testplans
     /// </summary>
     public class CrTestPlanValderiaRS : CrTestPlan
     {
+        /// <summary>
+        /// The RS sections of a plan ID (@TestPlanID), with the plan's name.
+        /// </summary>
+        public const string SQLselect = "SELECT TestplanName FROM rTestSection WHERE TestplanId = @TestPlanID";
+
         public CrTestPlanValderiaRS()
         { TestplanFilename = "091010.mst2"; }
 
