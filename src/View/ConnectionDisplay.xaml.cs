@@ -69,23 +69,23 @@ namespace Cascade.View
             switch (State)
             {
                 case ConnectionStateEnum.DISCONNECTED:
-                    message = Resource.TXT_DISCONNECTED;
+                    message = State.ToString();
                     this.BackColor = new SolidColorBrush(Colors.White);
                     break;
                 case ConnectionStateEnum.CONNECTED:
-                    message = Resource.TXT_CONNECTED;
+                    message = State.ToString();
                     this.BackColor = new SolidColorBrush(Colors.LightGreen);
                     break;
                 case ConnectionStateEnum.CONNECTING:
-                    message = Resource.TXT_CONNECTING;
+                    message = State.ToString();
                     this.BackColor = new SolidColorBrush(Colors.LightBlue);
                     break;
             }
 
-            // Reports a status message on every State or Port change, even when State matches no
-            // case and the message stays empty. Reads Port through GetValue, so the value is the
-            // one just set.
-            DisplayHandler.Instance.Message(new DisplayEventArgs(message, Resource.TXT_ARM_INTERFACE, (string)GetValue(PortProperty), Resource.TXT_SUCCESS));
+            // Shows the state with its port on every State or Port change, even when State matches
+            // no case and the message stays empty. Reads Port through GetValue, so the value is
+            // the one just set.
+            DisplayText = message + " " + (string)GetValue(PortProperty);
         }
 
         /// <summary>

@@ -176,8 +176,6 @@ namespace Cascade.View
         public InfoScreen()
         {
             InitializeComponent();
-            _ = FontSizingHelper.RigisterForFontSizing(infoscreenRoot);
-            _ = FontSizingHelper.RegisterForFontIncrease(this);
         }
 
         #endregion
