@@ -200,3 +200,20 @@ CREATE TABLE IF NOT EXISTS Testplan_Step (
 CREATE TABLE IF NOT EXISTS pulse_profile_gen1_catepillar_uis_calc (
     id_test_plan INTEGER, t_beginning_y REAL, t_beginning_x REAL, t_drop_y REAL, t_drop_x REAL, t_beginning_max REAL, t_hold_max REAL
 );
+
+-- Valderia maker (CrManufacturerValderia): its five injector lists. The RS and Other plans of a
+-- list's TPID are the rTestSection and TestPlans rows of that ID.
+CREATE TABLE IF NOT EXISTS ValderiaIntroductionList ("Label on injector" TEXT, ReferenceID INTEGER);
+CREATE TABLE IF NOT EXISTS ValderiaMasterCIDList (
+    "Label on injector" TEXT, ReferenceID INTEGER, Hardware TEXT, "Cam drive injection" TEXT, TPID INTEGER, "Code type" TEXT,
+    "Number of cylinder" TEXT, "Introduction date" TEXT
+);
+CREATE TABLE IF NOT EXISTS ValderiaRISList (
+    "Label on injector" TEXT, ReferenceID INTEGER, "Injector type" TEXT, PulseProfileManufacturerID INTEGER, "Test plan" INTEGER,
+    CylindersCount TEXT, Date TEXT, Code INTEGER
+);
+CREATE TABLE IF NOT EXISTS ValderiaRISCidAtXQueryList (
+    "Injector name" TEXT, ReferenceID INTEGER, Hardware TEXT, "Cam drive injection" TEXT, TPID INTEGER, "Code type" TEXT,
+    "Number of cylinder" TEXT, "Introduction date" TEXT
+);
+CREATE TABLE IF NOT EXISTS ValderiaRISAssoList ("Label on injector" TEXT, ReferenceID INTEGER);

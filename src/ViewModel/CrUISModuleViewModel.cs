@@ -376,9 +376,10 @@ namespace Cascade.ViewModel
         {
             List<CrManufacturer> manufacturers = new List<CrManufacturer>();
             // The UIS makers of this tree: Siemens UIS plans are the VDO UIS family; Bosch UIS is
-            // out of the build and Valderia has no UIS family.
+            // out of the build.
             // Each reads the serials of its own project in the factory database.
             manufacturers.Add(new Cascade.Model.Testplans.BridelixUIS.CrManufacturerBridelixUIS { ProjectID = 1 });
+            manufacturers.Add(new CrManufacturerValderia());
             manufacturers.Add(new Cascade.Model.Testplans.BridelixUIS.CrManufacturerVDOUIS { ProjectID = 2 });
             manufacturers.Add(new Cascade.Model.Testplans.CatepillarUIS.CrManufacturerCatepillarUIS());
             manufacturers.Add(new CrManufacturerUserUIS());
