@@ -69,9 +69,9 @@ namespace Cascade.Model
             PulseCurveCommand dt = null;
             PulseCurveResponse Pump = null;
 
-            // A poll only sends the request when PolleBIPOnly is set;
+            // A poll only sends the request when ValveResponsePoller.EnableBIPonly() returns true;
             // otherwise nothing is sent and the stored values stay as they are.
-            if (!(PolleBIPOnly == false))
+            if (!(ValveResponsePoller.EnableBIPonly() == false))
             {
                 dt = new PulseCurveCommand();
                 dt.InjectorNumberToPoll = InjectorNumber;

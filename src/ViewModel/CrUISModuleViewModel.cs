@@ -195,7 +195,8 @@ namespace Cascade.ViewModel
             // An inactive correction yields zero, so applying it clears any earlier angle
             // correction instead of leaving it in place.
             correction += CorrectionValue * (IsCorrectionActive ? 1 : 0);
-            testConfig.PulseBIPStartCorrection = correction;
+            // The angle after the BIP that the UIS pulse width is derived from (Settings_PropertyChanged).
+            testConfig.PulseBIPStopCorrection = correction;
         }
 
         private void OpenReportPrintingWindow(object parameter)
@@ -241,6 +242,7 @@ namespace Cascade.ViewModel
             await pulsePoller.InitializeAsync();
             pulseGraph = communicator.AnglePoller;
             pulsePoller.IsDevicePollingEnabled = true;
+            pulseGraph.IsDevicePollingEnabled = true;
             // This handler is attached on every comms-established event, and nothing here detaches
             // it.
             pulseGraph.AngleChanged += PulseGraph_AngleChanged;

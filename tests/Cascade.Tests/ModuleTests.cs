@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Cascade.Model;
+using Cascade.Model.DeviceCommunication;
 using Cascade.Model.Testplans;
 using Cascade.ViewModel;
 using Cascade.ViewModel.Commands;
@@ -110,6 +112,46 @@ namespace Cascade.Tests
             Assert.False(Key("F9").Command.IsEnabled);
             Assert.Equal(fcommand.F1, Key("F1").fcommand_id);
             Assert.Equal(Cascade.Resources.Strings.F1Charging, Key("F1").CommandText);
+        }
+    }
+
+    /// <summary>
+    /// The CR UIS module's view model builds a Dispatcher, which the test host lacks: its pollers
+    /// are registered with the communicator here as its On_comms_established registers them.
+    /// </summary>
+    [Collection("Tester device")]
+    public class UisModuleLinkTests
+    {
+        static UisModuleLinkTests()
+        {
+            System.Threading.ThreadPool.SetMinThreads(32, 32);
+        }
+
+        // The BIP angle (the rotation sensor's second angle) and the pulse curve come in through
+        // the communicator's polling loop once the module has registered the two pollers.
+        [Fact]
+        public async Task TheRegisteredAngleAndPulsePollersDeliverTheTestersAngleAndCurve()
+        {
+            using var device = new TesterDevice();
+            var communicator = new DeviceCommunicator(new TriumphProduct()) { Logger = new DebugLogger() };
+            bool connected = false;
+            for (int attempt = 0; attempt < 3 && !connected; attempt++)
+                connected = await communicator.ConnectAsync();
+            Assert.True(connected);
+            var pulsePoller = new PulseCurvePoller(communicator, 0, 0);
+            var angle = new TaskCompletionSource<bool>();
+            var curve = new TaskCompletionSource<bool>();
+            communicator.AnglePoller.AngleChanged += (s, e) => angle.TrySetResult(true);
+            pulsePoller.DataChanged += (s, e) => curve.TrySetResult(true);
+
+            pulsePoller.IsDevicePollingEnabled = true;
+            communicator.AnglePoller.IsDevicePollingEnabled = true;
+
+            Task both = Task.WhenAll(angle.Task, curve.Task);
+            Assert.Same(both, await Task.WhenAny(both, Task.Delay(5000)));
+            Assert.Equal(90, communicator.AnglePoller.SecondaryAngle);
+            Assert.Equal(new[] { 0, 7, 12, 15, 16, 15, 12, 7 }, pulsePoller.Curve);
+            await communicator.CloseAsync();
         }
     }
 }
