@@ -74,6 +74,17 @@ namespace Cascade.Tests
             Assert.Equal(new List<double> { 2, -3 }, encoder.ParseCode(code).Values.GetRange(0, 2));
         }
 
+        // The decode tool's (Command24) Valderia encoder branch: a code the program's own encoder
+        // writes reads back to its factors (multiples of the stand-in's scale, 37).
+        [Fact]
+        public void ValderiaEncoderCodeDecodesBackToItsFactors()
+        {
+            var factors = new List<double> { 74, -37, 0, 111 };
+            string code = new ValderiaCodeEncoder().FormatCode(new MeasurementBuffer { Status = 1, Values = new List<double>(factors) }, false);
+
+            Assert.Equal(factors, new ValderiaCodeEncoder().ParseCode(code).Values);
+        }
+
         [Fact]
         public void ValderiaIdCodeCarriesEachActiveStepsDeviationFromNominal()
         {
