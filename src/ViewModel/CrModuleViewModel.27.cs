@@ -109,7 +109,7 @@ namespace Cascade.ViewModel
         private async void OpenTestPlanSelection(object sender)
         {
             // The common rail makers, each with its factory plans listed before the dialog shows them.
-            var manufacturers = new List<CrManufacturer> { new CrManufacturerBosch(), new CrManufacturerBoschNew(), new CrManufacturerBoschDCI2(), new CrManufacturerBridelix(), new CrManufacturerSiemens(), new CrManufacturerFenberen(), new CrManufacturerHEUI(), new CrManufactureriArt() };
+            var manufacturers = new List<CrManufacturer> { new CrManufacturerBosch(), new CrManufacturerBoschNew(), new CrManufacturerBoschDCI2(), new CrManufacturerBridelix(), new CrManufacturerSiemens(), new CrManufacturerFenberen(), new CrManufacturerHEUI(), new CrManufactureriArt(), new CrManufacturerValderia() };
             foreach (var maker in manufacturers)
                 await maker.GetInjectorsList();
             TestPlanSelectionBaseDialogViewModel dialog = new TestPlanSelectionDialogViewModel(LastSearch, manufacturers);

@@ -50,6 +50,8 @@ namespace Cascade.ViewModel
             manufacturers.Add(new CrManufacturerBridelix());
             manufacturers.Add(new CrManufacturerValderia());
             manufacturers.Add(new CrManufacturerSiemens());
+            // The Petrol user maker: with it the dialog's user-plan and results tabs list Petrol plans.
+            manufacturers.Add(new PrManufacturerUser());
             foreach (CrManufacturer maker in manufacturers)
                 await maker.GetInjectorsList();
 
