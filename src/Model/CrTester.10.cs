@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Threading.Tasks;
 using Cascade.Model.DeviceCommunication;
 using Cascade.Model.Testplans;
@@ -10,9 +9,8 @@ using Cascade.Model.Testplans;
 namespace Cascade.Model
 {
     /// <summary>
-    /// The tester's construction, its test-sequence upload and the run of a test plan on the
-    /// injectors present: each step is sent, run until the tester reports it done, and its result
-    /// recorded.
+    /// The tester's construction, its test-sequence upload with the values of the plan step the
+    /// module selected, and the result of that step, recorded when the tester reports it done.
     /// </summary>
     public partial class CrTester : CrTesterBase, ICrTestHost, IDevicePoller
     {
@@ -134,11 +132,18 @@ namespace Cascade.Model
             => typeof(CrTestConfiguration).GetProperties().Where(p => p.CanWrite).ToList();
 
         /// <summary>
-        /// Sends the test sequence and the pulse data of the configuration's pulse type: each
-        /// listed setting goes out under the command property of the same name.
+        /// Sends the test sequence and the pulse data of the configuration's pulse type, with the
+        /// current step's values: each listed setting goes out under the command property of the
+        /// same name.
         /// </summary>
         private async Task<bool> UploadTestSequenceAsync(CrTestConfiguration config, List<PropertyInfo> properties, bool useOxyBlade)
         {
+            if (CurrentStep != null)
+                config = GetStepConfiguration(CurrentStep, config);
+            // A Bosch ISA step detects the injectors' ISA classes while it runs.
+            if (CurrentStep is CrTestPlanStepBoschISA)
+                foreach (Injector injector in GetAttachedInjectors())
+                    injector.StartISAClassDetection();
             testConfiguration = config;
             var sequence = new CrTesterSetTestSequenceDataCommand { DeviceName = BaseDeviceName, Command = CrTesterSetTestSequenceDataCommand.CommandName };
             DeviceCommand pulses;
@@ -168,30 +173,15 @@ namespace Cascade.Model
 
         #region Test plan run
 
-        private CrTestPlan testPlan;
-        private int currentStepIndex;
-        private TaskCompletionSource<bool> stepDone;
-        private bool stopRequested;
+        /// <summary>
+        /// The plan the module opened.
+        /// </summary>
+        public CrTestPlan TestPlan { get; set; }
 
         /// <summary>
-        /// The plan that runs on the injectors; setting it goes back to its first step.
+        /// The plan step the module selected; the next test runs it and records its result.
         /// </summary>
-        public CrTestPlan TestPlan
-        {
-            get { return testPlan; }
-            set { testPlan = value; currentStepIndex = 0; }
-        }
-
-        /// <summary>
-        /// The index of the plan's step that runs next; an index outside the plan keeps the step.
-        /// </summary>
-        public int CurrentStepIndex
-        {
-            get { return currentStepIndex; }
-            set { if (testPlan?.Steps != null && value >= 0 && value < testPlan.Steps.Count) currentStepIndex = value; }
-        }
-
-        public CrTestPlanStep CurrentStep => testPlan?.Steps?.ElementAtOrDefault(currentStepIndex);
+        public CrTestPlanStep CurrentStep { get; private set; }
 
         /// <summary>
         /// True once a run was stopped, until the next one starts.
@@ -199,26 +189,10 @@ namespace Cascade.Model
         public bool IsStopped { get; private set; }
 
         /// <summary>
-        /// Goes to the previous step; the first step stays.
-        /// </summary>
-        public void PreviousStep()
-        {
-            if (currentStepIndex > 0) currentStepIndex--;
-        }
-
-        /// <summary>
-        /// Goes to the next step; the last step stays.
-        /// </summary>
-        public void NextStep()
-        {
-            if (testPlan?.Steps != null && currentStepIndex + 1 < testPlan.Steps.Count) currentStepIndex++;
-        }
-
-        /// <summary>
         /// The test configuration a step runs with: the module's configuration with the step's
         /// pressure, pulses and pulse profile.
         /// </summary>
-        public CrTestConfiguration GetStepConfiguration(CrTestPlanStep step, CrTestConfiguration baseConfiguration)
+        private CrTestConfiguration GetStepConfiguration(CrTestPlanStep step, CrTestConfiguration baseConfiguration)
         {
             CrTestConfiguration config = baseConfiguration.ShallowCopy();
             config.SequencePressure = step.Pressure;
@@ -233,84 +207,25 @@ namespace Cascade.Model
         }
 
         /// <summary>
-        /// Runs the plan from its current step to its end on the injectors present: each step is
-        /// sent and started, and its result recorded when the tester reports it done. A stop ends
-        /// the run after the running step. Returns false when a step could not be started.
-        /// </summary>
-        public async Task<bool> RunTestPlanAsync(CrTestConfiguration baseConfiguration)
-        {
-            stopRequested = false;
-            IsStopped = false;
-            await FindInjectorsPresentAsync();
-            while (!stopRequested && CurrentStep != null)
-            {
-                if (!await RunStepAsync(CurrentStep, GetStepConfiguration(CurrentStep, baseConfiguration)))
-                    return false;
-                if (stopRequested || currentStepIndex + 1 >= testPlan.Steps.Count)
-                    break;
-                currentStepIndex++;
-            }
-            return !stopRequested;
-        }
-
-        /// <summary>
-        /// Reads the tester's status once, so the injectors it reports present are enabled, makes
-        /// the first of them the active one, and polls the tester from then on.
-        /// </summary>
-        private async Task FindInjectorsPresentAsync()
-        {
-            await LocalReadStatusCallback(null);
-            ActiveInjector = GetAttachedInjectors().FirstOrDefault();
-            IsDevicePollingEnabled = true;
-        }
-
-        /// <summary>
-        /// Runs one step and waits until its result is recorded or the run is stopped.
-        /// </summary>
-        public async Task<bool> RunStepAsync(CrTestPlanStep step, CrTestConfiguration config)
-        {
-            stepDone = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
-            TestDoneAllowedToTrigger = true;
-            // The thermo controller is read all through a temperature check.
-            if (step is CrTestPlanStepTemperatureCheck)
-            {
-                await ThermoController.InitializeAsync(Injectors);
-                ThermoController.IsDevicePollingEnabled = true;
-            }
-            if (step is CrTestPlanStepBoschISA)
-                foreach (Injector injector in GetAttachedInjectors())
-                    injector.StartISAClassDetection();
-            if (await SendTestConfigurationCommandAsync(config, false) != CommandErrorResult.SEND_OK)
-                return false;
-            return await stepDone.Task;
-        }
-
-        /// <summary>
-        /// The tester reported the running test done: the step's result is recorded, the test-done
-        /// trigger is spent and the listeners are told.
+        /// The tester reported the running test done: the current step's result is recorded, the
+        /// test-done trigger is spent until the next start and the listeners are told.
         /// </summary>
         private async Task CompleteTestAsync()
         {
             TestDoneAllowedToTrigger = false;
             IsTestRunning = false;
             IsTestActive = false;
-            if (CurrentStep is CrTestPlanStepTemperatureCheck)
-                await ThermoController.Poll();
-            if (CurrentStep != null && !stopRequested)
+            if (CurrentStep != null)
                 RecordStepResult(CurrentStep);
             await OnTestDone();
-            // The trigger is allowed again a second later, once the done state has been read.
-            _ = Task.Run(RunTestDoneCheck);
-            stepDone?.TrySetResult(!stopRequested);
         }
 
         /// <summary>
         /// Records the step's measurement on each injector present: a measuring step gets one
         /// result with a channel per injector, in bounds when the flow and overflow lie within the
-        /// step's tolerances; a temperature check compares the flow temperature with the step's
-        /// limits. Every step kind keeps whether it passed.
+        /// step's tolerances.
         /// </summary>
-        public void RecordStepResult(CrTestPlanStep step)
+        private void RecordStepResult(CrTestPlanStep step)
         {
             var result = new CrTestPlanStepResult { Channels = new List<FlowChannelMeasurementResult>() };
             foreach (Injector injector in GetAttachedInjectors())
@@ -332,54 +247,11 @@ namespace Cascade.Model
                     OverflowRateInBounds = !step.IsOverFlowMeasurementActive || Math.Abs(overflow - step.OverFlowRate) <= step.OverFlowTolerance,
                 });
             }
-            if (step is CrTestPlanStepTemperatureCheck)
-                step.Passed = ThermoController.FlowTemperature >= step.Temperature_Min && ThermoController.FlowTemperature <= step.Temperature_Max;
-            else
-                step.Passed = result.Channels.All(c => c.FlowRateInBounds && c.OverflowRateInBounds);
             if (step is CrTestPlanStepMeasure measure)
             {
                 if (measure.Results == null) measure.Results = new ResultsList();
                 measure.Results.AddNext(result);
             }
-        }
-
-        /// <summary>
-        /// Stops the running test and the plan run: the tester is told to stop and goes back to
-        /// idle.
-        /// </summary>
-        public async Task<bool> StopTestPlanAsync()
-        {
-            stopRequested = true;
-            IsStopped = true;
-            bool stopped = await StopTestAsync();
-            TestDoneAllowedToTrigger = false;
-            IsTestRunning = false;
-            IsTestActive = false;
-            stepDone?.TrySetResult(false);
-            return stopped;
-        }
-
-        /// <summary>
-        /// Runs the pulse-width search of a step: the flow calibrator moves the pulse width, each
-        /// width is run on the tester, until the active injector's flow meets the step's nominal
-        /// flow. Returns the width found.
-        /// </summary>
-        public async Task<int> RunPulseWidthSearchAsync(CrTestPlanStep step, CrTestConfiguration config, CancellationToken cancellationToken)
-        {
-            var calibrator = new FlowCalibrator(this);
-            calibrator.TestFinished += async (s, e) =>
-            {
-                config.PulseWidth = calibrator.pulseWidth;
-                FlowMeter.IsDevicePollingEnabled = false;
-                ActiveInjector.ClearFlows();
-                await SendTestConfigurationCommandAsync(config, false);
-            };
-            await FindInjectorsPresentAsync();
-            TestType = EmbeddedData.GetInt(55);
-            await calibrator.RunStepAsync(config.PulseWidth, step, cancellationToken);
-            while (calibrator.TestActive && !cancellationToken.IsCancellationRequested)
-                await Task.Delay(EmbeddedData.GetInt(58));
-            return ActiveInjector.AdjustedPulseWidth;
         }
 
         /// <summary>
@@ -422,11 +294,12 @@ namespace Cascade.Model
         public event EventHandler ChangeRequested;
 
         /// <summary>
-        /// A plan step was chosen: the flows of the step before are cleared, the injectors'
-        /// pulses are to be applied again and the listeners are told.
+        /// A plan step was chosen: it is the step the next test runs, the flows of the step before
+        /// are cleared, the injectors' pulses are to be applied again and the listeners are told.
         /// </summary>
-        public void NotifyStepChanged()
+        public void NotifyStepChanged(CrTestPlanStep step)
         {
+            CurrentStep = step;
             ClearMeasurementResults();
             ApplyPulsesToInjectors(this, EventArgs.Empty);
             ChangeRequested?.Invoke(this, EventArgs.Empty);
@@ -497,11 +370,11 @@ namespace Cascade.Model
         public async Task<int> WriteC3IResults(DeviceCommunicator communicator)
         {
             int written = 0;
-            if (testPlan?.Steps == null)
+            if (TestPlan?.Steps == null)
                 return written;
             foreach (Injector injector in GetAttachedInjectors())
             {
-                var flows = testPlan.Steps.OfType<CrTestPlanStepMeasure>()
+                var flows = TestPlan.Steps.OfType<CrTestPlanStepMeasure>()
                     .Select(step => step.Results?.LastOrDefault()?.GetChannel(injector.ChannelNumber))
                     .Where(channel => channel != null)
                     .Select(channel => channel.FlowRate.ToString(System.Globalization.CultureInfo.InvariantCulture));

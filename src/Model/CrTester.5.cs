@@ -131,6 +131,9 @@ namespace Cascade.Model
 
         public async Task<bool> StopTestAsync()
         {
+            // A stopped test reports no done.
+            IsStopped = true;
+            TestDoneAllowedToTrigger = false;
             // The && short-circuits, so the component finish-loop command is sent only if the
             // first command succeeds.
             return await FinishLoopCommand.OneShot(this.Hhnfc) && await StopComponentFinishLoopCommand.OneShot(this.Hhnfc);

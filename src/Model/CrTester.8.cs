@@ -97,6 +97,9 @@ namespace Cascade.Model
                 : StringTable.GetString(62864));
 
             DeviceResponse response = await SendCommandAndAwaitResponse(command, EmbeddedData.GetInt(58));
+            // The started test reports its done once.
+            TestDoneAllowedToTrigger = true;
+            IsStopped = false;
             isPaused = false;
         }
 

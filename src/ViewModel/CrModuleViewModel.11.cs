@@ -50,7 +50,7 @@ namespace Cascade.ViewModel
 
         private async Task ResetTestAsync()
         {
-            await crTester.StopTestPlanAsync();
+            await crTester.StopTestAsync();
         }
 
         private void ApplyMdpWidths(object sender, EventArgs args)

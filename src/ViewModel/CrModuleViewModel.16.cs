@@ -330,12 +330,44 @@ namespace Cascade.ViewModel
             await crTester.RunTestAsync(testConfig, false);
         }
 
+        /// <summary>
+        /// The tester finished the selected step and recorded its result on it: the result is
+        /// listed under its step, as an opened plan lists them, and the next step runs; after the
+        /// last step the run ends. The step list is bound to the view, so this runs on its thread.
+        /// </summary>
+        private void HandleTestDone(object sender, EventArgs e) => uiDispatcher.InvokeAsync(async () =>
+        {
+            if (!isRunning) return;
+            TestPlanStepViewModel step = CurrentTestPlanItem;
+            if (step.TestPlanStep is CrTestPlanStepMeasure measure)
+            {
+                CrTestPlanStepResult result = measure.Results.Last();
+                var resultViewModel = new TestPlanStepResultViewModel { Name = StringTable.Get(35900) + result.ResultNumber.ToString(), ResultNumber = result.ResultNumber, TestPlanStep = step };
+                resultViewModel.Channels.AddRange(result.Channels);
+                TestPlanItems.Insert(TestPlanItems.IndexOf(step) + 1 + TestPlanItems.OfType<TestPlanStepResultViewModel>().Count(r => r.TestPlanStep == step), resultViewModel);
+            }
+            if (await SelectTestPlanStepAsync((uint)CurrentTestPlanStepsNumber))
+                await RunTestAsync();
+            else
+                EndRun();
+        });
+
         private async void StopTest(object parameter)
         {
+            EndRun();
             await crTester.StopTestAsync();
+        }
+
+        /// <summary>
+        /// Leaves the running state: the commands follow and the live readings, held while the
+        /// test ran, go on.
+        /// </summary>
+        private void EndRun()
+        {
             isRunning = false;
             IsTestPaused = false;
             UpdateCommands();
+            pollingTimer.Start();
         }
 
         /// <summary>

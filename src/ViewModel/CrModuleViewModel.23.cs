@@ -131,7 +131,7 @@ namespace Cascade.ViewModel
                 }
                 selectedPlanStep.IsSelected = true;
                 FlowMeter.ClearAllChannels();
-                crTester.NotifyStepChanged();
+                crTester.NotifyStepChanged(value.TestPlanStep);
                 uiDispatcher.Invoke(new Action(InitializeCommands));
                 if (CurrentInjector != null)
                 {

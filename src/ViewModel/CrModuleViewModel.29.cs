@@ -200,6 +200,8 @@ namespace Cascade.ViewModel
                 await injector.Testplan.LoadStepsAsync();
             }
 
+            this.crTester.TestPlan = injector.Testplan;
+
             this.Corrections = manufacturer.SelectedInjector.Corrections;
             this.NotifyPropertyChanged(StringTable.Get(36092));
             this.UpdateCorrectionOptions();

@@ -123,7 +123,7 @@ namespace Cascade.ViewModel
             communicator.CommandFailed += OnCommunicationErrorCodeEventArgsReceived;
             crTester = CrTesterFactory.MakeCrTester(communicator);
             crTester.dbg = debuglogger;
-            crTester.TestDone += HandleEmptyEvent;
+            crTester.TestDone += HandleTestDone;
             crTester.StatusChanged += CrTester_StatusChanged;
 
             settingsStore = new SettingsManager(communicator);

@@ -100,12 +100,6 @@ namespace Cascade.Model.Testplans
         /// </summary>
         public bool StepSkippingEnabled;
 
-        /// <summary>
-        /// Whether the step's last run passed; null until the tester ran it.
-        /// </summary>
-        [XmlIgnore]
-        public bool? Passed { get; set; }
-
         #endregion // ICrTestStep Interface
 
         #region Step settings read by the plans, the step editor and the tester
