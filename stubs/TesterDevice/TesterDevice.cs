@@ -5,8 +5,8 @@
 // enciphered on its own with the program's cipher set-up (AesSetup). Replies are computed from its
 // own small state: power, pump, flow totals that grow while the pump runs, EEPROM settings.
 // It runs the test sequence the CR tester sends: it keeps the sequence's pulse width, goes through
-// the sequence states on each test status read (running, main pulses, done) with its injectors
-// present, and its flow meter reads each present injector's flow as the pulse width times
+// the sequence states on each test status read (running, main pulses, done) with its (solenoid)
+// injectors present, and its flow meter reads each present injector's flow as the pulse width times
 // FlowPerPulseWidth; stop, pause and next injector change that state.
 // It is also the licence store: it reports its unique code, holds no licence and refuses every
 // licence written to it, always.
@@ -259,7 +259,8 @@ internal sealed partial class TesterDevice : IDisposable
 
     /// <summary>
     /// A test status read: the sequence goes from running to its main pulses, which last
-    /// MainPulseReads reads, then to done and back to idle; each present injector is listed.
+    /// MainPulseReads reads, then to done and back to idle; each present injector is listed, as
+    /// a solenoid injector.
     /// </summary>
     private void TestStatus(JObject reply)
     {
@@ -275,6 +276,7 @@ internal sealed partial class TesterDevice : IDisposable
         {
             ["injector_name"] = name,
             ["is_detected"] = true,
+            ["detected_type"] = 1,
             ["is_active"] = running,
             ["test_state"] = running ? 1 : 0,
             ["response_time"] = 250,

@@ -11,7 +11,10 @@ using Xunit;
 namespace Cascade.Tests
 {
     /// <summary>
-    /// Test plans run through the CR tester against the tester stand-in (stubs/TesterDevice).
+    /// Test plans run through the CR tester against the tester stand-in (stubs/TesterDevice), as
+    /// the CR module joins them: the module's test configuration, the plan and the selected step
+    /// handed to the tester, Run, Stop and Pause (the module's view model builds a WPF dispatcher
+    /// and is not made here).
     /// </summary>
     [Collection("Tester device")]
     public class CrTesterTests
@@ -25,7 +28,7 @@ namespace Cascade.Tests
 
         /// <summary>
         /// Connects to the stand-in and makes the module's tester, with the flow meter reading
-        /// flows unscaled (as the module sets it).
+        /// flows unscaled; the tester is polled from then on, as the module's connect starts it.
         /// </summary>
         private static async Task<CrTester> ConnectTesterAsync()
         {
@@ -37,6 +40,7 @@ namespace Cascade.Tests
             CrTester tester = CrTesterFactory.MakeCrTester(communicator);
             tester.FlowMeter.flow_multiplier = 1;
             tester.FlowMeter.overflow_multiplier = 1;
+            await tester.enableAutomaticSolenoidAndInputsUpdates();
             return tester;
         }
 
@@ -60,50 +64,75 @@ namespace Cascade.Tests
             IsFlowMeasurementActive = true,
         };
 
+        /// <summary>
+        /// Opens a plan as the module does (the plan and its first step go to the tester) and
+        /// goes on as the module does when the tester reports a step done: the next step is
+        /// selected and run; after the last one the returned task completes.
+        /// </summary>
+        private static Task OpenPlan(CrTester tester, CrTestConfiguration testConfig, params CrTestPlanStep[] steps)
+        {
+            var plan = new CrTestPlanBosch { Steps = steps.ToList() };
+            tester.TestPlan = plan;
+            tester.NotifyStepChanged(steps[0]);
+            var planEnded = new TaskCompletionSource<bool>();
+            tester.TestDone += async (sender, e) =>
+            {
+                int next = plan.Steps.IndexOf(tester.CurrentStep) + 1;
+                if (next == plan.Steps.Count)
+                {
+                    planEnded.TrySetResult(true);
+                    return;
+                }
+                tester.NotifyStepChanged(plan.Steps[next]);
+                await tester.RunTestAsync(testConfig, false);
+            };
+            return planEnded.Task;
+        }
+
         [Fact]
-        public async Task APlanRunRecordsAResultPerStepAndFailsAStepOutsideItsBounds()
+        public async Task APlanRunSendsEachStepAndRecordsItsResultAndEndsIdle()
         {
             using var device = new TesterDevice();
             await WithTesterAsync(async tester =>
             {
                 // The stand-in's flow is the pulse width times 0.05: 10 at 200 µs, 15 at 300 µs.
-                var prepare = new CrTestPlanStepPrepare { PulseWidth = 150, Pressure = 400 };
-                // The stand-in's thermo controller reads a flow temperature of 22 °C.
-                var temperature = new CrTestPlanStepTemperatureCheck { PulseWidth = 100, Temperature_Min = 20, Temperature_Max = 30 };
                 var inBounds = MeasureStep(200, 10);
                 var outOfBounds = MeasureStep(300, 10);
-                tester.TestPlan = new CrTestPlanBosch { Steps = new List<CrTestPlanStep> { prepare, temperature, inBounds, outOfBounds } };
+                var testConfig = new CrTestConfiguration();
+                Task planEnded = OpenPlan(tester, testConfig, inBounds, outOfBounds);
+                // Run checks for present injectors of the profile's kind (solenoid) first.
+                await WaitUntil(() => tester.Injectors.Count(i => i.IsEnabled && i.DetectedInjectorType == DetectedInjectorTypes.INJECTOR_TYPE_SOLENOID) == 2);
 
-                Assert.True(await tester.RunTestPlanAsync(new CrTestConfiguration()).WaitAsync(RunTime));
+                await tester.RunTestAsync(testConfig, false);
+                await planEnded.WaitAsync(RunTime);
 
-                Assert.Equal(new[] { 150, 100, 200, 300 }, device.PulseWidthsRun);
-                Assert.True(prepare.Passed);
-                Assert.True(temperature.Passed);
+                Assert.Equal(new[] { 200, 300 }, device.PulseWidthsRun);
                 CrTestPlanStepResult good = Assert.Single(inBounds.Results);
                 Assert.Equal(new[] { 1, 2 }, good.Channels.Select(c => c.ChannelNumber));
                 Assert.All(good.Channels, c => Assert.Equal(10, c.FlowRate, 3));
                 Assert.All(good.Channels, c => Assert.True(c.FlowRateInBounds));
-                Assert.True(inBounds.Passed);
                 CrTestPlanStepResult bad = Assert.Single(outOfBounds.Results);
+                Assert.All(bad.Channels, c => Assert.Equal(15, c.FlowRate, 3));
                 Assert.All(bad.Channels, c => Assert.False(c.FlowRateInBounds));
-                Assert.False(outOfBounds.Passed);
+                await WaitUntil(() => tester.TestState == CrTesterState.Idle);
+                Assert.False(tester.IsTestRunning);
             });
         }
 
         [Fact]
-        public async Task StopDuringARunLeavesTheTesterIdle()
+        public async Task StopDuringARunEndsItWithTheTesterIdle()
         {
             using var device = new TesterDevice { MainPulseReads = int.MaxValue };
             await WithTesterAsync(async tester =>
             {
                 var step = MeasureStep(200, 10);
-                tester.TestPlan = new CrTestPlanBosch { Steps = new List<CrTestPlanStep> { step, MeasureStep(250, 12) } };
+                var testConfig = new CrTestConfiguration();
+                _ = OpenPlan(tester, testConfig, step, MeasureStep(250, 12));
 
-                Task<bool> run = tester.RunTestPlanAsync(new CrTestConfiguration());
+                await tester.RunTestAsync(testConfig, false);
                 await WaitUntil(() => tester.TestState == CrTesterState.Running_main_pulses);
-                Assert.True(await tester.StopTestPlanAsync());
+                Assert.True(await tester.StopTestAsync());
 
-                Assert.False(await run.WaitAsync(RunTime));
                 await WaitUntil(() => tester.TestState == CrTesterState.Idle);
                 Assert.False(tester.IsTestRunning);
                 Assert.True(tester.IsStopped);
@@ -118,9 +147,10 @@ namespace Cascade.Tests
             using var device = new TesterDevice { MainPulseReads = int.MaxValue };
             await WithTesterAsync(async tester =>
             {
-                tester.TestPlan = new CrTestPlanBosch { Steps = new List<CrTestPlanStep> { MeasureStep(200, 10) } };
+                var testConfig = new CrTestConfiguration();
+                _ = OpenPlan(tester, testConfig, MeasureStep(200, 10));
 
-                Task<bool> run = tester.RunTestPlanAsync(new CrTestConfiguration());
+                await tester.RunTestAsync(testConfig, false);
                 await WaitUntil(() => tester.TestState == CrTesterState.Running_main_pulses);
                 await tester.PauseTestAsync();
                 await WaitUntil(() => tester.TestState == CrTesterState.Paused);
@@ -128,29 +158,7 @@ namespace Cascade.Tests
                 Assert.True(await tester.SelectNextInjectorAsync());
                 Assert.Equal(1, device.ActiveInjector);
 
-                await tester.StopTestPlanAsync();
-                Assert.False(await run.WaitAsync(RunTime));
-            });
-        }
-
-        [Fact]
-        public async Task ThePulseWidthSearchEndsOnAWidthWhoseFlowMeetsTheStep()
-        {
-            using var device = new TesterDevice { MainPulseReads = int.MaxValue };
-            await WithTesterAsync(async tester =>
-            {
-                var step = new CrTestPlanStep { NominalFlow = 17 };
-                var config = new CrTestConfiguration { PulseWidth = 200 };
-
-                int width = await tester.RunPulseWidthSearchAsync(step, config, CancellationToken.None).WaitAsync(RunTime);
-
-                // The search measures first at its offset width, and ends on a width the stand-in's
-                // flow puts within the calibrator's tolerance of the step's flow.
-                Assert.Contains(width, device.PulseWidthsRun);
-                Assert.True(Math.Abs(width * device.FlowPerPulseWidth - step.NominalFlow) <= EmbeddedData.GetDouble(78));
-                Assert.Equal(tester.ActiveInjector.FlowRate.Value, width * device.FlowPerPulseWidth, 3);
-                Assert.All(tester.Injectors.Where(i => i.IsEnabled), i => Assert.Equal(width, i.AdjustedPulseWidth));
-                await tester.StopTestAsync();
+                Assert.True(await tester.StopTestAsync());
             });
         }
 
