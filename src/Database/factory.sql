@@ -145,6 +145,36 @@ CREATE TABLE IF NOT EXISTS InjectorsBoschNew (
     IMAInjectorCalibFile TEXT DEFAULT '', IMAInjectorCalibFlow INTEGER DEFAULT 0, TempCompensationIntercept2 REAL DEFAULT 0,
     TempCompensationSlope2 REAL DEFAULT 0, Model2 TEXT DEFAULT ''
 );
+-- Bosch tests and plan steps; the Bosch solenoid pulse profiles; the new series' plans (by
+-- injector key), their steps and the applications (calibration files) the steps name.
+CREATE TABLE IF NOT EXISTS InjectorTests (inj_id INTEGER, CYUS INTEGER, Date TEXT);
+CREATE TABLE IF NOT EXISTS TestPlan1 (IMA_ID SINGLE, IMA_Code TEXT, IMA_Name TEXT, IMA_IsEnabled BOOLEAN, Kunststoffhouder INTEGER);
+CREATE TABLE IF NOT EXISTS pulse_profile_data (
+    profile_name TEXT, profile_id INTEGER, u_norm REAL, u_boost REAL, i_boost REAL, i_beginning REAL, i_hold REAL,
+    t_beginning_max INTEGER, t_min_hold INTEGER, start_set_id INTEGER, end_set_id INTEGER
+);
+CREATE TABLE IF NOT EXISTS TestPlansBoschNew (Injector_UID INTEGER, TEST_SUB_TYPE_UID INTEGER);
+CREATE TABLE IF NOT EXISTS TestStepsBoschNew (
+    EventIndex INTEGER, EventID INTEGER, EventMessage TEXT, Application INTEGER, Temperature INTEGER, FuelGalleryPressure INTEGER,
+    DefaultFuelGalleryPressure INTEGER, BipCalibrationStep1FuelGalleryPressureChange INTEGER, BipCalibrationStep1BitMaskBytes BLOB,
+    BipCalibrationStep1ValuePlusBytes BLOB, BipCalibrationStep1ValueMinusBytes BLOB, BipCalibrationStep1NumberOfMeasurements INTEGER,
+    BipCalibrationStep2BitMaskBytes BLOB, BipCalibrationStep2ValueBytes BLOB, BipCalibrationStep3StartCurrent REAL,
+    BipCalibrationStep3CurrentStep REAL, BipCalibrationStep3NumberOfSteps INTEGER, BipCalibrationStep4BitMaskBytes BLOB,
+    BipCalibrationStep4ValueBytes BLOB, BipCalibrationStep4FlowRate REAL, BipCalibrationStep4MeasurementTime INTEGER,
+    BipCalibrationStep4FlowTolerance REAL, BipCalibrationStep4NumberOfTestPoints INTEGER, BipMeasurementException REAL,
+    BipMeasurementBitMaskBytes BLOB, BipMeasurementValueBytes BLOB, BipMeasurementMinQbr REAL, BipMeasurementMaxQbr REAL,
+    BipMeasurementNumberOfBits INTEGER, BipMeasurementBypassState INTEGER, BipMeasurementRbfadBasedConditioning INTEGER,
+    AciAnalysisType INTEGER, AciAdjustmentType INTEGER, AciMeasurementBitMaskBytes BLOB, AciMeasurementValueBytes BLOB,
+    AciMeasurementTimeout INTEGER, LtaCodingBitMaskBytes BLOB, LtaCodingValueBytes BLOB, LtaDeviationLimit REAL, LtaPulseTestType INTEGER,
+    LtaStartCorrection REAL, LtaEndCorrection REAL, LtaStartPulseWidth INTEGER, LtaEndPulseWidth INTEGER, LtaPulseWidth INTEGER,
+    LtaRailPressureDependentMeasurement INTEGER, LtaNumberOfPulsewidthMeasurements INTEGER, LtaNumberOfOffsetflowMeasurements INTEGER,
+    LtaRailPressureIncrement INTEGER, TriggerTimeout INTEGER, WriteIuvaData INTEGER, IuvaDataBitMaskBytes BLOB, IuvaDataValueBytes BLOB,
+    ReadEtgData INTEGER, AddInjectorTemperatureOffset REAL DEFAULT 0, AddFluidTemperatureOffset REAL DEFAULT 0,
+    AddBipMeasurementTemperatureOffset REAL DEFAULT 0, StartNofCycle INT, EndNofCycle INT, AssignResultToNofCycle INT, Leakrate REAL,
+    NumberOfDrops INTEGER, FuelLubricationIndication INTEGER, ProposedTemp1 REAL, ProposedTemp2 REAL, MeasuredTemp REAL, NetOil TEXT,
+    NetOilCorrelation TEXT, MaxMinViscosity TEXT, TargetFile1 TEXT DEFAULT '', TargetFile2 TEXT DEFAULT '', TargetFile3 TEXT DEFAULT ''
+);
+CREATE TABLE IF NOT EXISTS Applications ("Index" INTEGER, FileName TEXT);
 
 -- Bridelix: the injectors of each test stand, their plans (C2I program steps, C4I steps), the
 -- injectors that have results or pending plans, and the solenoid pulse settings.
@@ -159,7 +189,7 @@ CREATE TABLE IF NOT EXISTS CrInjectorBridelixC4i (
     Q4_P4 REAL, Q1_P5 REAL, Q2_P5 REAL, Q3_P5 REAL, Q4_P5 REAL
 );
 CREATE TABLE IF NOT EXISTS CrInjectorBridelixOthers (IQA INTEGER, IQCode TEXT, REF TEXT, TestStand TEXT);
-CREATE TABLE IF NOT EXISTS IQResults (InjectorId INTEGER);
+CREATE TABLE IF NOT EXISTS IQResults (InjectorId INTEGER, Programm TEXT, Optionen TEXT);
 CREATE TABLE IF NOT EXISTS PendingC3ITestPlans (InjectorId INTEGER);
 CREATE TABLE IF NOT EXISTS CR_MeasurementAmbiancePressure (InjectorId INTEGER);
 CREATE TABLE IF NOT EXISTS ProgSchritt (

@@ -69,12 +69,14 @@ namespace Cascade.Model.Testplans
             {
                 return TestplansList;
             }
+            // The tests are ordered first by the column the injector's sort key (its type ID)
+            // numbers.
             DataTable table = await GetSQLSelectResult(string.Concat(new string[]
             {
                 "SELECT * FROM InjectorTests WHERE inj_id=",
                 IdentCodeTrim,
                 " ORDER BY ",
-                Id.ToString(),
+                SortId.ToString(),
                 ", CYUS DESC, Date DESC"
             }));
             List<CrTestPlan> testPlans = new List<CrTestPlan>();
@@ -99,7 +101,10 @@ namespace Cascade.Model.Testplans
 
         public bool CodingEnabled { get; set; }
         public int CodingPointsPerInjector { get; set; }
-        public string IdentCodeTrim { get; set; }
+        /// <summary>
+        /// The injector's ident code: its ISA code (BarCode) without padding.
+        /// </summary>
+        public string IdentCodeTrim => BarCode?.Trim();
         public string BarCode { get; set; }
         public double ISAMinLeakageCurrent { get; set; }
         public string ISARankVariationMinFlow { get; set; }

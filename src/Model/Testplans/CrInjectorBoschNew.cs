@@ -28,6 +28,8 @@ namespace Cascade.Model.Testplans
         public CrInjectorBoschNew()
         {
             this.Checked = false;
+            // The factory table of the new series' plans (chosen: nothing names it).
+            this.TestplansTableName = "TestPlansBoschNew";
         }
 
         /// <summary>

@@ -217,11 +217,15 @@ namespace Cascade.Model.Testplans
         [XmlIgnore]
         public CrInjectorSettings Settings { get; set; }
 
-        public string Manufacturer { get; set; }
+        /// <summary>
+        /// The maker, injector type and injector key the plans are found by: the factory list's
+        /// category, test stand (the plain Bridelix stand tests C2I injectors) and IQA number.
+        /// </summary>
+        public string Manufacturer => Q_Category;
 
-        public new string InjectorType { get; set; }
+        public new string InjectorType => Q_TestStand == "Bridelix" ? "C2I" : Q_TestStand?.ToUpperInvariant();
 
-        public string InjectorId { get; set; }
+        public string InjectorId => Q_IQA.ToString();
 
         /// <summary>
         /// The folders of the factory and the user targets, with the files named
@@ -270,6 +274,10 @@ namespace Cascade.Model.Testplans
                         var tp = new CrTestPlanBridelixC2I();
                         tp.TestPlanType = TestPlanType.TESTPLAN_TYPE_CHECK;
                         tp.InjectorInfo = InjectorId;
+                        // The program and options whose steps the plan reads (chosen: nothing
+                        // sets them).
+                        tp.TestName = Convert.ToString(iqDataTableRow["Programm"]);
+                        tp.TestOptions = Convert.ToString(iqDataTableRow["Optionen"]);
                         testPlans.Add(tp);
                     }
                 }

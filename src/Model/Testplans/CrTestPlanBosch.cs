@@ -19,7 +19,8 @@ namespace Cascade.Model.Testplans
         public async override Task<List<CrTestPlanStep> > GetTestPlanSteps()
         {
             // Each row becomes one step, and steps are appended to the existing Steps list
-            // in table order.
+            // in table order (a new list when the plan has none yet).
+            Steps ??= new List<CrTestPlanStep>();
             DataTable testPlanDataTable = await GetSQLSelectResult("SELECT * FROM TestPlan1 ORDER BY Kunststoffhouder");
             foreach (DataRow testPlanRow in testPlanDataTable.Rows)
             {
