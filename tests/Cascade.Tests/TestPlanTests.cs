@@ -28,8 +28,9 @@ namespace Cascade.Tests
 
         /// <summary>
         /// A factory database made from the shipped schema, holding two Siemens and two Fenberen
-        /// injectors, a Fenberen plan of three sweep steps, one Siemens piezo profile, and
-        /// injectors of the Bosch (both series), HEUI, iArt and Bridelix makers.
+        /// injectors, a Fenberen plan of three sweep steps, one Siemens piezo profile, injectors
+        /// of the Bosch (both series), HEUI, iArt and Bridelix makers, and a plan of two steps for
+        /// Bosch (both series) and Bridelix C2I, and the Siemens plans' settings.
         /// </summary>
         internal static string MakeFactoryDatabase(string folder)
         {
@@ -51,7 +52,16 @@ INSERT INTO rSweepStep (SectionId, SweepStepIndex, NozzleId, RepetitionCount, In
 INSERT INTO siemens_injectors_piezo_profiles (name, PulseProfileType, profile_id, u_piezo, t_charge_piezo) VALUES ('VDO piezo', 7, 3, 148.5, 120);
 INSERT INTO InjectorsBoschNew (Name, SerialNumber, SerialNumberLength, CodeType) VALUES ('A', 'BN-1', 10, 39), ('B', 'BN-2', 14, 0);
 INSERT INTO TestPlanInjector0 VALUES (2);
-INSERT INTO ISAInjector0 VALUES (3, 68, 7, 0, 'C1', 1, 0.5, 'A', '2020-05-06', 'piezo'), (4, 1, 0, 9, 'C2', 0, 0.25, 'B', '2020-05-07', 'solenoid');
+INSERT INTO ISAInjector0 VALUES (3, 68, 7, 0, ' 4711 ', 1, 0.5, 'A', '2020-05-06', 'piezo'), (4, 1, 0, 9, '4712', 0, 0.25, 'B', '2020-05-07', 'solenoid');
+INSERT INTO InjectorTests VALUES (4711, 1, '2020-05-06');
+INSERT INTO TestPlan1 VALUES (1, 'Prepare', 'Prepare', 1, 2), (2, 'HV', 'High voltage', 1, 1);
+INSERT INTO TestPlansBoschNew VALUES (0, 7);
+INSERT INTO TestStepsBoschNew (EventIndex, EventID, Application) VALUES (2, 1, 1), (1, 5, 0);
+INSERT INTO Applications VALUES (1, 'cal.hex');
+INSERT INTO IQResults VALUES (5, '12', '3');
+INSERT INTO ProgSchritt (Programm, Optionen, Nr, Typ, VK, Sol, Sollwert, Steuerzeit) VALUES
+ ('12', '3', 1, 'F_DURCHFL', '', 800, 10, 5), ('12', '3', 2, 'P', '1', 0, 0, 0), ('13', '3', 1, 'P', '', 0, 0, 0);
+INSERT INTO TestPlanSettings VALUES ('');
 INSERT INTO t_1_0_injector_master VALUES ('2018-01-02', 'ZX-1', 'M1', 17, 2);
 INSERT INTO Serie (KMID, KMID_Manufacturer, Code) VALUES (21, 0, 'IA1'), (22, 5, 'IA2');
 INSERT INTO CrInjectorBridelixOthers VALUES (5, 'Q5', 'R5', 'C4i');";
@@ -127,6 +137,24 @@ INSERT INTO CrInjectorBridelixOthers VALUES (5, 'Q5', 'R5', 'C4i');";
             Assert.Equal("SWEEP-A", chosen.Testplan.Name);
             Assert.Equal(TestplanRepository.GeneralSteps().Count + 3, chosen.Testplan.Steps.Count);
             Assert.Equal("110101", dialog.LastSearch.SearchString);
+
+            // Each other maker's chosen plan opens as the dialog opens it, with the steps of its own
+            // tables: Bosch's (in their column's order) and the new series' alone, Bridelix C2I's
+            // and Siemens' after the steps every plan starts with. The C2I injector is made as its
+            // maker lists it (a listing that also reads the program's Bridelix target folders).
+            int common = (await new CrTestPlanSiemens().GetTestPlanSteps()).Count;
+            var c2i = new CrInjectorBridelix { Q_IQA = 5, Q_Category = "Bridelix", Q_TestStand = "Bridelix" };
+            var cases = new (CrManufacturer Maker, ICrInjector Injector, int Steps)[]
+            {
+                (makers[0], makers[0].TestPlans[0], 2), (makers[1], makers[1].TestPlans[0], 2), (makers[2], c2i, common + 2), (makers[3], makers[3].TestPlans[0], common)
+            };
+            foreach (var c in cases)
+            {
+                await c.Maker.OpenTestPlan((CrInjector)c.Injector);
+                Assert.Equal(c.Steps, c.Maker.SelectedInjector.Testplan.Steps.Count);
+            }
+            Assert.Equal(new[] { "HV", "Prepare" }, makers[0].SelectedInjector.Testplan.Steps.Select(s => s.Name));
+            Assert.Equal("cal.hex", makers[1].SelectedInjector.Testplan.Steps[1].Application.FileName);
         }
 
         private static async Task<FactoryTestPlanSelectionDialogViewModel> MakeDialog()
