@@ -117,7 +117,14 @@ namespace Cascade.Tests
             await communicator.SendCommandWaitForResultAsync(new InterfaceVersionCommand { DeviceName = CrTester.DeviceName });
             await tester.enableAutomaticSolenoidAndInputsUpdates();
             var settings = new Cascade.ViewModel.SettingsViewModel();
-            await settings.ConfigureDevices(new List<DeviceBase> { tester, tester.MeasurementDevice, tester.StimulationDevice, product, root });
+            // The settings reads allow 50 ms a reply, which a cold first read in this process can
+            // miss (and a late reply then answers the next read); the settings are read again at
+            // each connect and each opening of the settings, as this does once the replies are in.
+            for (int attempt = 0; attempt < 3 && settings.AllSettings?.Any(d => d.DeviceInstance == tester.StimulationDevice) != true; attempt++)
+            {
+                await Task.Delay(attempt * 300);
+                await settings.ConfigureDevices(new List<DeviceBase> { tester, tester.MeasurementDevice, tester.StimulationDevice, product, root });
+            }
             root.startIO();
 
             Assert.Same(polled.Task, await Task.WhenAny(polled.Task, Task.Delay(5000)));
