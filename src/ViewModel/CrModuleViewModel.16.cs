@@ -446,9 +446,9 @@ namespace Cascade.ViewModel
             // Nothing happens without a tester or with no injectors loaded. The dialog needs
             // CurrentInjector further down.
             if (crTester == null || crTester.Injectors.Count() < 1) return;
-            // The command parameter must be the test plan step itself. Any other argument is
-            // silently ignored.
-            if (!(sender is TestPlanStepViewModel tpsvm)) return;
+            // The screen button passes the selected item, the keys and the F-key bar none: then
+            // the selection is meant. Anything but a step is silently ignored.
+            if (!((sender as TestPlanItemViewModel ?? SelectedTestPlanItem) is TestPlanStepViewModel tpsvm)) return;
             // A step without a corrections object gets one here, before the dialog opens, so the
             // dialog always edits a non-null object on the step.
             if (tpsvm.TestPlanStep.CorrectionsObject == null) tpsvm.TestPlanStep.CreateCorrectionObject(null);

@@ -23,7 +23,9 @@ namespace Cascade.ViewModel
 
             if (crTester.Injectors.Count() < 1) return;
 
-            var controller = a as TestPlanStepViewModel;
+            // The screen button passes the selected item; the keys and the F-key bar pass none
+            // (the bar's view model or null), so the selection is meant.
+            var controller = (a as TestPlanItemViewModel ?? SelectedTestPlanItem) as TestPlanStepViewModel;
             if (controller == null)  return;
 
             resultAddingViewModel = new TestResultAddingViewModel();
@@ -104,7 +106,7 @@ namespace Cascade.ViewModel
         {
             if (!IsEditParametersEnabled) return;
 
-            var simpleResult = a as TestPlanStepResultViewModel;
+            var simpleResult = (a as TestPlanItemViewModel ?? SelectedTestPlanItem) as TestPlanStepResultViewModel;
             if (simpleResult == null) return;
 
             // Selection moves to the item above the removed one. The result always sits below its

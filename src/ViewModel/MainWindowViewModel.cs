@@ -110,15 +110,16 @@ namespace Cascade.ViewModel
 
         private void ForwardFKey(object obj)
         {
-            // Every module receives each key, not just SelectedTestModule.
+            // Only the module on screen receives the key, as with the menu.
             foreach (TestModuleViewModel current in TestModules)
             {
-                current.ProcessKeys(obj);
+                if (current == SelectedTestModule)
+                    current.ProcessKeys(obj);
             }
         }
 
         /// <summary>
-        /// Menu entries go to the module on screen only, unlike the F-keys.
+        /// Menu entries go to the module on screen only, as the F-keys do.
         /// </summary>
         private void HandleMenuCommand(object obj)
         {
