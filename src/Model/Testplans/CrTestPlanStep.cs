@@ -116,9 +116,13 @@ namespace Cascade.Model.Testplans
         public int Duration { get; set; }
         public int PulseCount { get; set; }
         public int CycleCount { get; set; }
-        public double NominalFlow { get; set; }
-        public double NominalOverflow { get; set; }
-        public double OverflowTolerance { get; set; }
+        // Other names of the flow and overflow limits, as the plans and the tester keep them.
+        [XmlIgnore]
+        public double NominalFlow { get => FlowRate; set => FlowRate = value; }
+        [XmlIgnore]
+        public double NominalOverflow { get => OverFlowRate; set => OverFlowRate = value; }
+        [XmlIgnore]
+        public double OverflowTolerance { get => OverFlowTolerance; set => OverFlowTolerance = value; }
         public double ToleranceMeasure1 { get; set; }
         /// <summary>
         /// Marks the steps whose results go to the coding list; the offset tool pairs decoded offsets with them.
