@@ -166,7 +166,7 @@ namespace Cascade.ViewModel
             try
             {
                 stream = this.crTester.ExportTable(filePath);
-                Manufacturer.Save(stream);
+                ReportSource.Save(stream);
             }
             catch (Exception ex)
             {
@@ -177,6 +177,11 @@ namespace Cascade.ViewModel
                 if (stream != null) stream.Close();
             }
         }
+
+        /// <summary>
+        /// What F4 exports: the plan's steps with their results, as the report holds them.
+        /// </summary>
+        private Report.ReportViewModel ReportSource => new Report.ReportViewModel { TestPlanItems = TestPlanItems };
 
         private void OnTemperaturesChanged(object a, EventArgs b)
         {

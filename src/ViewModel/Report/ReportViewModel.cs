@@ -1,5 +1,9 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
 using Cascade.Model;
 using Cascade.Model.Testplans;
 
@@ -30,6 +34,23 @@ namespace Cascade.ViewModel.Report
                 // announced by the collection itself.
                 testPlanItems = value;
                 NotifyOfPropertyChange("TestPlanItems");
+            }
+        }
+
+        /// <summary>
+        /// Writes the results among the items as a table (tab-separated text, as a table program
+        /// opens it): one line per channel of each result, under a line of column names.
+        /// </summary>
+        public void Save(Stream stream)
+        {
+            using (var writer = new StreamWriter(stream, new UTF8Encoding(false), 1024, true))
+            {
+                writer.WriteLine("Step\tResult\tChannel\tFlow\tFlow in bounds\tOverflow\tOverflow in bounds");
+                foreach (TestPlanStepResultViewModel result in TestPlanItems.OfType<TestPlanStepResultViewModel>())
+                    foreach (FlowChannelMeasurementResult channel in result.Channels)
+                        writer.WriteLine(string.Join("\t", result.TestPlanStep?.TestPlanStep?.Name, result.Name, channel.ChannelNumber,
+                            channel.FlowRate.ToString(CultureInfo.InvariantCulture), channel.FlowRateInBounds,
+                            channel.OverflowRate.ToString(CultureInfo.InvariantCulture), channel.OverflowRateInBounds));
             }
         }
 
