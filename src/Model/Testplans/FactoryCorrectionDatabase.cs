@@ -104,14 +104,13 @@ namespace Cascade.Model.Testplans
                 ";Version=3;"
                 + "Max Pool Size=2000;Pooling=True;Connection Timeout=60;Synchronous=Off;"
             });
-            // Checked before connecting because opening a missing file would create a new empty
-            // database instead of failing.
+            // Checked before connecting because opening a missing file would create a database
+            // without tables: a missing one is made from the schema shipped with the program.
             bool fileExists = System.IO.File.Exists(dbPath);
             if (!fileExists)
             {
-                // Callers get an exception with no message, so the missing path must be inferred
-                // from context.
-                throw new Exception();
+                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(dbPath));
+                gXDatabaseConnection.CreateDatabase(dbPath);
             }
             return new SQLiteConnection(fileName).OpenAndReturn();
         }
