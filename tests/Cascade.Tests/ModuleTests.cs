@@ -1,5 +1,8 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using Cascade.Model;
 using Cascade.Model.Testplans;
 using Cascade.ViewModel;
@@ -52,7 +55,7 @@ namespace Cascade.Tests
             var step = new CrTestPlanStepMeasureUIS
             {
                 DescriptionOfStep = "Full load",
-                NominalFlow = 10,
+                FlowRate = 10,
                 FlowTolerance = 2,
                 PulseStartAngle = 12,
                 PulseWidthAngle = 30,
@@ -68,7 +71,7 @@ namespace Cascade.Tests
 
             var edited = Assert.IsType<CrTestPlanStepMeasureUIS>(viewModel.GetTestPlanStep());
             Assert.Equal("Full load", edited.DescriptionOfStep);
-            Assert.Equal(11, edited.NominalFlow);
+            Assert.Equal(11, edited.FlowRate);
             Assert.Equal(3, edited.FlowTolerance);
             Assert.Equal(12, edited.PulseStartAngle);
             Assert.Equal(30, edited.PulseWidthAngle);
@@ -76,12 +79,14 @@ namespace Cascade.Tests
             Assert.Equal(40, edited.BIPTimeTolerance);
         }
 
-        // A result is stored with each channel marked against the step's limits: the lower bound
-        // is outside, the upper bound inside.
+        // A result is stored with each channel marked against the limits the plan gives the step
+        // (FlowRate 10 +- 2, OverFlowRate 1.5 +- 0.5): the lower bound is outside, the upper
+        // bound inside.
         [Fact]
         public void AStoredResultMarksEachChannelAgainstTheStepLimits()
         {
-            var step = new TestPlanStepViewModel { FlowLowerBound = 8, FlowUpperBound = 12, OverflowLowerBound = 1, OverflowUpperBound = 2 };
+            var step = new TestPlanStepViewModel();
+            step.LoadInformationFromTestPlanStep(new CrTestPlanStepMeasure { FlowRate = 10, FlowTolerance = 2, OverFlowRate = 1.5, OverFlowTolerance = 0.5 });
             var result = new TestPlanStepResultViewModel { TestPlanStep = step };
             result.Channels.Add(new FlowChannelMeasurementResult { ChannelNumber = 1, FlowRate = 12, OverflowRate = 1.5 });
             result.Channels.Add(new FlowChannelMeasurementResult { ChannelNumber = 2, FlowRate = 8, OverflowRate = 2.5 });
@@ -93,6 +98,59 @@ namespace Cascade.Tests
             Assert.False(stored.Channels[1].FlowRateInBounds);
             Assert.False(stored.Channels[1].OverflowRateInBounds);
             Assert.Equal(1, result.MaxChannelResult.ChannelNumber);
+        }
+
+        // F3 and F6 on the selected step and result, as the CR module's handlers join the classes
+        // (the module itself needs a Dispatcher the test host lacks): the channel entered in the
+        // add dialog is stored on the step under the next number, and deleting the result takes
+        // that entry away again.
+        [Fact]
+        public void AResultAddedToTheSelectedStepIsStoredUnderTheNextNumberAndDeletedByIt()
+        {
+            var measure = new CrTestPlanStepMeasure { FlowRate = 15, FlowTolerance = 1, Results = new ResultsList() };
+            measure.Results.AddNext(new CrTestPlanStepResult { Channels = new List<FlowChannelMeasurementResult>() });
+            var step = new TestPlanStepViewModel();
+            step.LoadInformationFromTestPlanStep(measure);
+            var dialog = new TestResultAddingViewModel();
+            dialog.Result.Channels[0].FlowRate = 14.6;
+
+            dialog.AddCommand.Execute(null);
+            Assert.True(dialog.IsResultAdded);
+            TestPlanStepResultViewModel result = dialog.Result;
+            result.TestPlanStep = step;
+            CrTestPlanStepResult stored = result.GetResultForOriginalStep();
+            measure.Results.AddNext(stored);
+            result.ResultNumber = stored.ResultNumber;
+
+            Assert.Equal(2u, stored.ResultNumber);
+            Assert.True(Assert.Single(stored.Channels).FlowRateInBounds);
+            measure.Results.Remove(measure.Results.Find(i => i.ResultNumber == result.ResultNumber));
+            Assert.Equal(1u, Assert.Single(measure.Results).ResultNumber);
+        }
+
+        // The window's key binding passes the key name; of the modules it holds, one per tab, only
+        // the one on screen gets it. (The window's constructor builds the CR module, which needs a
+        // Dispatcher: the window is made without it and given two modules.)
+        [Fact]
+        public void AKeyReachesOnlyTheModuleOnScreen()
+        {
+            var window = (MainWindowViewModel)RuntimeHelpers.GetUninitializedObject(typeof(MainWindowViewModel));
+            var behind = new KeyRecordingModule();
+            var onScreen = new KeyRecordingModule();
+            window.TestModules = new ObservableCollection<TestModuleViewModel> { behind, onScreen };
+            window.SelectedTestModule = onScreen;
+
+            typeof(MainWindowViewModel).GetMethod("ForwardFKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { "F4" });
+
+            Assert.Equal(new object[] { "F4" }, onScreen.Keys);
+            Assert.Empty(behind.Keys);
+        }
+
+        private class KeyRecordingModule : TestModuleViewModel
+        {
+            public readonly List<object> Keys = new List<object>();
+
+            public override void ProcessKeys(object sender) => Keys.Add(sender);
         }
 
         // The pump module's F-key bar as it starts: the run and next-test keys and power refuse,

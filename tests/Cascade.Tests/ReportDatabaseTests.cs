@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Data;
 using System.Data.SQLite;
 using System.IO;
@@ -9,6 +10,7 @@ using Cascade.Model;
 using Cascade.Model.DeviceCommunication;
 using Cascade.Model.Testplans;
 using Cascade.ViewModel;
+using Cascade.ViewModel.Report;
 using Xunit;
 
 namespace Cascade.Tests
@@ -146,36 +148,30 @@ namespace Cascade.Tests
         }
 
         [Fact]
-        public void ExportWritesTheResultsOfAFinishedTestOverAnOlderFile()
+        public void ExportWritesTheResultsTableOfTheStepsOverAnOlderFile()
         {
-            var step = new CrTestPlanStepMeasure { Name = "full load", Pressure = 1600 };
-            step.Results = new ResultsList
-            {
-                new CrTestPlanStepResult
-                {
-                    ResultNumber = 1,
-                    Channels = new List<FlowChannelMeasurementResult> { new FlowChannelMeasurementResult { ChannelNumber = 1, FlowRate = 41.9, OverflowRate = 3.2 } }
-                }
-            };
-            var maker = new CrManufacturerUser
-            {
-                Name = "User",
-                Injector = new CrInjectorUser { Name = "tested", Testplan = new CrTestPlanUser { Name = "tested plan", Steps = new List<CrTestPlanStep> { step } } }
-            };
+            var step = new TestPlanStepViewModel();
+            step.LoadInformationFromTestPlanStep(new CrTestPlanStepMeasure { Name = "full load", FlowRate = 42, FlowTolerance = 1 });
+            var result = new TestPlanStepResultViewModel { TestPlanStep = step, Name = "Result 1" };
+            result.Channels.Add(new FlowChannelMeasurementResult { ChannelNumber = 1, FlowRate = 41.9, OverflowRate = 3.2 });
+            result.Channels.Add(new FlowChannelMeasurementResult { ChannelNumber = 2, FlowRate = 43.5, OverflowRate = 3.4 });
+            result.GetResultForOriginalStep();
             string path = Path.Combine(folder, "Results", "export.xls");
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllText(path, new string('x', 100000));
 
-            // As the module's ExportResults does: the tester opens the file, the maker writes into it.
+            // As the module's ExportResults does: the tester opens the file, the report source
+            // (the module's steps and results) writes the table into it.
             var tester = new CrTester(new DeviceCommunicator(new TriumphProduct()));
             using (Stream stream = tester.ExportTable(path))
-                maker.Save(stream);
+                new ReportViewModel { TestPlanItems = new ObservableCollection<TestPlanItemViewModel> { step, result } }.Save(stream);
 
-            CrManufacturer exported;
-            using (Stream stream = File.OpenRead(path))
-                exported = (CrManufacturer)CrInjector.LoadFromJSON(stream);
-            var result = ((CrTestPlanStepMeasure)exported.Injector.Testplan.Steps.Single()).Results.Single();
-            Assert.Equal(new[] { 41.9, 3.2 }, new[] { result.GetChannel(1).FlowRate, result.GetChannel(1).OverflowRate });
+            Assert.Equal(new[]
+            {
+                "Step\tResult\tChannel\tFlow\tFlow in bounds\tOverflow\tOverflow in bounds",
+                "full load\tResult 1\t1\t41.9\tTrue\t3.2\tTrue",
+                "full load\tResult 1\t2\t43.5\tFalse\t3.4\tTrue"
+            }, File.ReadAllLines(path));
         }
     }
 }

@@ -209,11 +209,9 @@ INSERT INTO siemens_injectors_piezo_profiles (name, PulseProfileType, profile_id
         [Fact]
         public async Task CorrectionEnteredInTheDialogIsSavedAndReadBack()
         {
-            // The corrections database is the factory schema under the user's profile folder.
+            // A fresh install: the corrections database under the user's profile folder does not
+            // exist yet, and the first use makes it from the shipped schema.
             Environment.SetEnvironmentVariable("USERPROFILE", folder);
-            string dbFolder = Path.Combine(folder, "Documents", "MATLAB", "Line_Proj");
-            Directory.CreateDirectory(dbFolder);
-            gXDatabaseConnection.CreateDatabase(Path.Combine(dbFolder, "factory.db"));
 
             var step = new CrTestPlanStepMeasure();
             uint linked = 0;
