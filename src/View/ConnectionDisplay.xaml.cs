@@ -69,23 +69,23 @@ namespace Cascade.View
             switch (State)
             {
                 case ConnectionStateEnum.DISCONNECTED:
-                    message = State.ToString();
+                    message = Resource.TXT_DISCONNECTED;
                     this.BackColor = new SolidColorBrush(Colors.White);
                     break;
                 case ConnectionStateEnum.CONNECTED:
-                    message = State.ToString();
+                    message = Resource.TXT_CONNECTED;
                     this.BackColor = new SolidColorBrush(Colors.LightGreen);
                     break;
                 case ConnectionStateEnum.CONNECTING:
-                    message = State.ToString();
+                    message = Resource.TXT_CONNECTING;
                     this.BackColor = new SolidColorBrush(Colors.LightBlue);
                     break;
             }
 
-            // Shows the state with its port on every State or Port change, even when State matches
-            // no case and the message stays empty. Reads Port through GetValue, so the value is
-            // the one just set.
-            DisplayText = message + " " + (string)GetValue(PortProperty);
+            // Reports a status message on every State or Port change, even when State matches no
+            // case and the message stays empty. Reads Port through GetValue, so the value is the
+            // one just set.
+            DisplayHandler.Instance.Message(new DisplayEventArgs(message, Resource.TXT_ARM_INTERFACE, (string)GetValue(PortProperty), Resource.TXT_SUCCESS));
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ namespace Cascade.View
     #region Using Directives
 
     using Cascade.Model;
+    using Cascade.View.Helpers;
     using Cascade.ViewModel;
     using System.Windows;
     using System.Windows.Controls;
@@ -176,6 +177,8 @@ namespace Cascade.View
         public InfoScreen()
         {
             InitializeComponent();
+            _ = FontSizingHelper.RigisterForFontSizing(infoscreenRoot);
+            _ = FontSizingHelper.RegisterForFontIncrease(this);
         }
 
         #endregion

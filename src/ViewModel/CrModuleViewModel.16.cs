@@ -297,8 +297,7 @@ namespace Cascade.ViewModel
                 dbgOptions.GetData();
                 ShowDialog(dbgOptions);
             });
-            // Until the tester connects, the commands that need it are refused, on every module
-            // the F-keys reach.
+            // Until the tester connects, the commands that need it are refused.
             UpdateCommands();
         }
         #endregion

@@ -379,7 +379,8 @@ namespace Cascade.ViewModel
             List<CrManufacturer> manufacturers = new List<CrManufacturer>();
             // The UIS makers of this tree: Siemens UIS plans are the VDO UIS family; Bosch UIS is
             // out of the build.
-            // Each reads the serials of its own project in the factory database.
+            // The Bridelix UIS and VDO UIS makers each read the serials of their own project in the
+            // factory database.
             manufacturers.Add(new Cascade.Model.Testplans.BridelixUIS.CrManufacturerBridelixUIS { ProjectID = 1 });
             manufacturers.Add(new CrManufacturerValderia());
             manufacturers.Add(new Cascade.Model.Testplans.BridelixUIS.CrManufacturerVDOUIS { ProjectID = 2 });

@@ -1,3 +1,4 @@
+using Cascade.TPSDK;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
@@ -12,10 +13,11 @@ namespace Cascade.ViewModel
 
         public FlowModuleViewModel()
         {
-            // The module's F-key buttons are made with it, as the other modules make theirs (the
-            // routing and binding helpers this called exist nowhere, and their targets are
-            // string-table text).
-            fbuttons = new FCommandButtonsViewModel();
+            // The wiring runs in the constructor, so every new instance is routed, attached and
+            // bound as soon as it is created.
+            ModuleCommandRouter.Route(this, StringTable.GetString(41428));
+            ModuleHookup.Attach(this, InstanceHolder277.GetInstance());
+            ModuleBinding.Bind(this, StringTable.GetString(41409));
         }
 
         /// <summary>

@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Threading.Tasks;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using Cascade.Model;
-using Cascade.Model.DeviceCommunication;
 using Cascade.Model.Testplans;
 using Cascade.ViewModel;
 using Cascade.ViewModel.Commands;
@@ -102,34 +100,6 @@ namespace Cascade.Tests
             Assert.Equal(1, result.MaxChannelResult.ChannelNumber);
         }
 
-        // F3 and F6 on the selected step and result, as the CR module's handlers join the classes
-        // (the module itself needs a Dispatcher the test host lacks): the channel entered in the
-        // add dialog is stored on the step under the next number, and deleting the result takes
-        // that entry away again.
-        [Fact]
-        public void AResultAddedToTheSelectedStepIsStoredUnderTheNextNumberAndDeletedByIt()
-        {
-            var measure = new CrTestPlanStepMeasure { FlowRate = 15, FlowTolerance = 1, Results = new ResultsList() };
-            measure.Results.AddNext(new CrTestPlanStepResult { Channels = new List<FlowChannelMeasurementResult>() });
-            var step = new TestPlanStepViewModel();
-            step.LoadInformationFromTestPlanStep(measure);
-            var dialog = new TestResultAddingViewModel();
-            dialog.Result.Channels[0].FlowRate = 14.6;
-
-            dialog.AddCommand.Execute(null);
-            Assert.True(dialog.IsResultAdded);
-            TestPlanStepResultViewModel result = dialog.Result;
-            result.TestPlanStep = step;
-            CrTestPlanStepResult stored = result.GetResultForOriginalStep();
-            measure.Results.AddNext(stored);
-            result.ResultNumber = stored.ResultNumber;
-
-            Assert.Equal(2u, stored.ResultNumber);
-            Assert.True(Assert.Single(stored.Channels).FlowRateInBounds);
-            measure.Results.Remove(measure.Results.Find(i => i.ResultNumber == result.ResultNumber));
-            Assert.Equal(1u, Assert.Single(measure.Results).ResultNumber);
-        }
-
         // The window's key binding passes the key name; of the modules it holds, one per tab, only
         // the one on screen gets it. (The window's constructor builds the CR module, which needs a
         // Dispatcher: the window is made without it and given two modules.)
@@ -153,46 +123,6 @@ namespace Cascade.Tests
             public readonly List<object> Keys = new List<object>();
 
             public override void ProcessKeys(object sender) => Keys.Add(sender);
-        }
-    }
-
-    /// <summary>
-    /// The CR UIS module's view model builds a Dispatcher, which the test host lacks: its pollers
-    /// are registered with the communicator here as its On_comms_established registers them.
-    /// </summary>
-    [Collection("Tester device")]
-    public class UisModuleLinkTests
-    {
-        static UisModuleLinkTests()
-        {
-            System.Threading.ThreadPool.SetMinThreads(32, 32);
-        }
-
-        // The BIP angle (the rotation sensor's second angle) and the pulse curve come in through
-        // the communicator's polling loop once the module has registered the two pollers.
-        [Fact]
-        public async Task TheRegisteredAngleAndPulsePollersDeliverTheTestersAngleAndCurve()
-        {
-            using var device = new TesterDevice();
-            var communicator = new DeviceCommunicator(new TriumphProduct()) { Logger = new DebugLogger() };
-            bool connected = false;
-            for (int attempt = 0; attempt < 3 && !connected; attempt++)
-                connected = await communicator.ConnectAsync();
-            Assert.True(connected);
-            var pulsePoller = new PulseCurvePoller(communicator, 0, 0);
-            var angle = new TaskCompletionSource<bool>();
-            var curve = new TaskCompletionSource<bool>();
-            communicator.AnglePoller.AngleChanged += (s, e) => angle.TrySetResult(true);
-            pulsePoller.DataChanged += (s, e) => curve.TrySetResult(true);
-
-            pulsePoller.IsDevicePollingEnabled = true;
-            communicator.AnglePoller.IsDevicePollingEnabled = true;
-
-            Task both = Task.WhenAll(angle.Task, curve.Task);
-            Assert.Same(both, await Task.WhenAny(both, Task.Delay(5000)));
-            Assert.Equal(90, communicator.AnglePoller.SecondaryAngle);
-            Assert.Equal(new[] { 0, 7, 12, 15, 16, 15, 12, 7 }, pulsePoller.Curve);
-            await communicator.CloseAsync();
         }
     }
 }

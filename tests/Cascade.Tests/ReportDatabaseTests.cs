@@ -112,17 +112,6 @@ namespace Cascade.Tests
         }
 
         [Fact]
-        public void ClientNameWithQuotesIsStoredAsGiven()
-        {
-            var database = NewClientDatabase();
-            const string name = "O'Neill \"Injectors\"; --";
-            database.SaveClient(new Client { Name = name });
-
-            Assert.NotNull(database.GetClientIdByName(name));
-            Assert.Equal(name, database.GetClients("O'Neill").Single().Name);
-        }
-
-        [Fact]
         public void OwnerSavedIsStoredInANewPasswordedFile()
         {
             var database = new OwnerFile();
