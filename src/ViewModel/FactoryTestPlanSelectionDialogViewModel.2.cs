@@ -70,13 +70,16 @@ namespace Cascade.ViewModel
 			// value keeps the default instead of being overwritten with null.
 			if (search != null)
 			{
-				if (search.Manufacturer != null) this.Manufacturer = search.Manufacturer;
+				// The last search's maker is the earlier dialog's; this dialog lists its own of that kind.
+				if (search.Manufacturer != null) this.Manufacturer = Manufacturers.Find(m => m.GetType() == search.Manufacturer.GetType());
 				if (search.SearchString != null) this.SearchString = search.SearchString;
 			}
 
 			// Subscribed after the restore above, so setting Manufacturer and SearchString during
 			// construction does not reach HandleSelectionChanged.
 			SelectionChanged += new EventHandler(HandleSelectionChanged);
+			// The dialog opens with the plans of its maker and search listed.
+			HandleSelectionChanged(this, EventArgs.Empty);
 		}
 
 		#endregion Public Constructors

@@ -93,8 +93,9 @@ namespace Cascade.ViewModel
 
         /// <summary>
         /// Lists the plans of the selected maker (of every maker when none is selected) whose
-        /// part number, identification, name, code, information or maker's part number holds the
-        /// search text. A change of the selected injector alone keeps the list.
+        /// part number, identification, name, code, information, maker's part number, Bosch ISA
+        /// code, serial number or Bridelix IQ code holds the search text. A change of the selected
+        /// injector alone keeps the list.
         /// </summary>
         private async void HandleSelectionChanged(object sender, EventArgs e)
         {
@@ -123,7 +124,8 @@ namespace Cascade.ViewModel
         {
             if (string.IsNullOrWhiteSpace(search)) return true;
             var crInjector = injector as CrInjector;
-            return new[] { injector.PartNumber, injector.Identificator, injector.Info, crInjector?.Name, crInjector?.Code, crInjector?.ManufacturerPartNumber }
+            return new[] { injector.PartNumber, injector.Identificator, injector.Info, crInjector?.Name, crInjector?.Code, crInjector?.ManufacturerPartNumber,
+                (injector as CrInjectorBosch)?.BarCode, crInjector?.SerialNumber, (injector as CrInjectorBridelix)?.Q_IqCode }
                 .Any(text => text != null && text.IndexOf(search.Trim(), StringComparison.OrdinalIgnoreCase) >= 0);
         }
 

@@ -196,6 +196,28 @@ INSERT INTO CrInjectorBridelixOthers VALUES (5, 'Q5', 'R5', 'C4i');";
         }
 
         [Fact]
+        public async Task F8DialogOpensWithItsMakersPlansAndFindsRowsByTheirNumbers()
+        {
+            MakeFactoryDatabase(folder);
+            var makers = new System.Collections.Generic.List<CrManufacturer> { new CrManufacturerBosch(), new CrManufacturerBoschNew(), new CrManufacturerBridelix(), new CrManufacturerSiemens() };
+            foreach (var maker in makers)
+                await maker.GetInjectorsList();
+            // The last search holds the Bosch maker of the dialog F8 opened before.
+            var dialog = new TestPlanSelectionDialogViewModel(new LastSearchObject { Manufacturer = new CrManufacturerBosch(), SearchString = "" }, makers);
+            var factory = dialog.FactoryTestplansViewModel;
+
+            Assert.Same(makers[0], factory.Manufacturer);
+            Assert.Equal(makers[0].TestPlans, factory.FactoryInjectors.VisibleList);
+            factory.SearchString = "4711";
+            Assert.Equal(" 4711 ", Assert.IsType<CrInjectorBosch>(Assert.Single(factory.FactoryInjectors.VisibleList)).BarCode);
+            factory.Manufacturer = null;
+            factory.SearchString = "bn-2";
+            Assert.Same(makers[1].TestPlans[1], Assert.Single(factory.FactoryInjectors.VisibleList));
+            factory.SearchString = "99999";
+            Assert.Empty(factory.FactoryInjectors.VisibleList);
+        }
+
+        [Fact]
         public async Task ReferenceInjectorSearchFiltersByBatchYearWeekAndLot()
         {
             MakeFactoryDatabase(folder);
