@@ -24,6 +24,8 @@ namespace Cascade.Helpers
             await user.OpenTestPlan(copy);
             CrTestPlan plan = copy.Testplan;
             if (plan == null) return null;
+            // An injector listed by its maker's part number alone (Fenberen, HEUI) is named after it.
+            copy.Name = copy.Name ?? copy.ManufacturerPartNumber ?? plan.Name;
             copy.Testplan = new CrTestPlanUser
             {
                 Name = plan.Name,
@@ -33,7 +35,7 @@ namespace Cascade.Helpers
                 InjectorType = plan.InjectorType,
                 Steps = plan.Steps
             };
-            path = path ?? Path.Combine(CrInjector.GetCrJsonUserFolder(), new FileIOProvider().RemoveInvalidCharsFromFileName(copy.Name ?? plan.Name, '_') + ".json");
+            path = path ?? Path.Combine(CrInjector.GetCrJsonUserFolder(), new FileIOProvider().RemoveInvalidCharsFromFileName(copy.Name, '_') + ".json");
             using (Stream stream = File.Create(path))
                 user.Save(stream);
             return path;

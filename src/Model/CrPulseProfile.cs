@@ -97,11 +97,19 @@ namespace Cascade.Model
         /// </summary>
         public abstract Task LoadPulseProfileData();
 
+        // A profile read from a plan file holds its values there; its Id is left out of the file.
+        private bool _readFromPlanFile;
+
+        [System.Runtime.Serialization.OnDeserialized]
+        private void OnReadFromPlanFile(System.Runtime.Serialization.StreamingContext context) => _readFromPlanFile = true;
+
         /// <summary>
-        /// Loads the profile's values; a profile whose row is not in the database is an error.
+        /// Loads the profile's values; a profile whose row is not in the database is an error. A
+        /// profile read from a plan file keeps the values the file holds.
         /// </summary>
         public async Task LoadAsync()
         {
+            if (_readFromPlanFile) return;
             await LoadPulseProfileData();
             if (LastRowCount == 0)
             {

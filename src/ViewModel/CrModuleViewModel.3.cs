@@ -93,7 +93,7 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
         // ids above were applied.
         if (!ApplyBridelixCode(dialog.Text)) return false;
 
-        (CurrentInjector as CrInjectorBridelix).Code = dialog.Text;
+        (CurrentInjector as CrInjectorBridelix).OldCode = dialog.Text;
         return true;
     }
 
@@ -102,14 +102,14 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
         CrInjectorBridelix injector = CurrentInjector as CrInjectorBridelix;
         // A null code on the injector is replaced with an empty string first, so the code read
         // into the dialog below is never null.
-        if (injector.Code == null) injector.Code = "";
+        if (injector.OldCode == null) injector.OldCode = "";
         // C3i and C4i injectors take codes of length GetInt(20); every other Bridelix injector takes
         // GetInt(17). The two round-trip checks below are chosen by this length, not by type.
         int codeLength = CurrentInjector is CrInjectorBridelixC3i || CurrentInjector is CrInjectorBridelixC4i
             ? EmbeddedData.GetInt(20)
             : EmbeddedData.GetInt(17);
 
-        InputDialogViewModel dialog = new InputDialogViewModel(Strings.MsgEnterBridelixCode, injector.Code);
+        InputDialogViewModel dialog = new InputDialogViewModel(Strings.MsgEnterBridelixCode, injector.OldCode);
         dialog.ShowModal = true;
         ShowDialog(dialog);
         bool confirmed = (int)dialog.Result == 1;
@@ -117,7 +117,7 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
         {
             // On cancel the injector's code is overwritten with a table string, not left as it
             // was, and false is returned.
-            injector.Code = StringTable.rnf(41931);
+            injector.OldCode = StringTable.rnf(41931);
             return false;
         }
 
@@ -174,7 +174,7 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
 
         // The code is stored only after every check above has passed; any rejection returns false
         // with the injector's code unchanged.
-        injector.Code = dialog.Text.ToUpper();
+        injector.OldCode = dialog.Text.ToUpper();
         return true;
     }
 
@@ -183,7 +183,7 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
         // Same rules as EnterBridelixCode, but the code comes from the caller instead of a dialog,
         // and nothing is written to the injector on failure.
         CrInjectorBridelix injector = CurrentInjector as CrInjectorBridelix;
-        if (injector.Code == null) injector.Code = "";
+        if (injector.OldCode == null) injector.OldCode = "";
         int codeLength = CurrentInjector is CrInjectorBridelixC3i || CurrentInjector is CrInjectorBridelixC4i
             ? EmbeddedData.GetInt(20)
             : EmbeddedData.GetInt(17);
@@ -235,7 +235,7 @@ public partial class CrModuleViewModel : TestModuleViewModel, GraphInterface, Ap
             }
         }
 
-        injector.Code = code.ToUpper();
+        injector.OldCode = code.ToUpper();
         return true;
     }
 

@@ -128,7 +128,8 @@ namespace Cascade.Tests
                 copies = await new CrManufacturerUser().GetInjectorsList();
             }
             var copy = (CrInjector)Assert.Single(copies);
-            Assert.Equal(injector.Name, copy.Name);
+            // Listed by its maker's part number, the copy is named after it.
+            Assert.Equal("0445110101", copy.Name);
             Assert.IsType<CrTestPlanUser>(copy.Testplan);
             await copy.Testplan.LoadStepsAsync();
             Assert.Equal(factorySteps.Select(st => st.GetType()), copy.Testplan.Steps.Select(st => st.GetType()));
@@ -140,6 +141,31 @@ namespace Cascade.Tests
             var opened = Common.OpenTestPlanFromFile(new DialogRecorder(), new FileIOProvider(), exported);
             var exportedSteps = await ((CrManufacturer)opened.Item1).Injector.Testplan.GetTestPlanSteps();
             Assert.Equal(factorySteps.Select(st => st.GetType()), exportedSteps.Select(st => st.GetType()));
+        }
+
+        [Fact]
+        public async Task ABoschPlanOpenedAndCopiedTwiceKeepsItsSteps()
+        {
+            TestPlanTests.MakeFactoryDatabase(folder);
+            var maker = new CrManufacturerBosch();
+            var injector = (CrInjector)(await maker.GetInjectorsList()).First(i => ((CrInjectorBosch)i).IdentCodeTrim == "4711");
+            // Opened from F8 twice, then copied as a user plan and exported.
+            await maker.OpenTestPlan(injector);
+            await maker.OpenTestPlan(injector);
+            Assert.Equal(2, injector.Testplan.Steps.Count);
+            string exported = Path.Combine(folder, "bosch.json");
+            await Cascade.Helpers.HelperClass.FactoryTpCopyAsUserTp(maker, injector);
+            await Cascade.Helpers.HelperClass.FactoryTpCopyAsUserTp(maker, injector, exported);
+
+            var dialog = new UserTestPlanSelectionDialogViewModel(new List<CrManufacturer>());
+            dialog.FileIOProvider = new FileIOProvider();
+            for (int i = 0; i < 100 && dialog.UserInjectors.Count == 0; i++) await Task.Delay(20);
+            dialog.SelectedInjector = Assert.Single(dialog.UserInjectors);
+            dialog.OpenSelectedTestPlanCommand.Execute(null);
+            Assert.Equal(new[] { "HV", "Prepare" }, dialog.UserData.Injector.Testplan.Steps.Select(st => st.Name));
+            var opened = Common.OpenTestPlanFromFile(new DialogRecorder(), new FileIOProvider(), exported);
+            Assert.Equal(2, (await ((CrManufacturer)opened.Item1).Injector.Testplan.GetTestPlanSteps()).Count);
+            Assert.Equal(2, injector.Testplan.Steps.Count);
         }
 
         [Fact]
@@ -221,6 +247,7 @@ namespace Cascade.Tests
         [Fact]
         public async Task APlanMadeInTheEditorIsSavedAndListedAgainWithItsSteps()
         {
+            TestPlanTests.MakeFactoryDatabase(folder);
             string path = Path.Combine(CrInjector.GetCrJsonUserFolder(), "edited.json");
             var editor = new TestPlanEditViewModel();
             editor.NewDialog += (s, e) =>
@@ -231,7 +258,8 @@ namespace Cascade.Tests
             };
             editor.GenerateSampleTestPlan();
             editor.TypeNumber = "0445110101";
-            editor.selectedPulseProfile = new CrPulseProfileUser { Name = "own profile", UNorm = 48 };
+            // A profile of the user profile table; the plan file keeps its values, not its Id.
+            editor.selectedPulseProfile = new CrPulseProfileUser { Id = 7, Name = "own profile", UNorm = 48 };
             editor.SelectedTestPlanItem = editor.TestPlanItems[1];
             editor.SelectedStepType = editor.StepTypes.OfType<StepLeakage>().Single();
             editor.DeleteItemCommand.Execute(editor.TestPlanItems[4]);
@@ -255,9 +283,11 @@ namespace Cascade.Tests
             dialog.SelectedInjector = row;
             dialog.OpenSelectedTestPlanCommand.Execute(null);
             Assert.Same(row.Injector, dialog.UserData.Injector);
+            // The module opening it loads the profile (ApplyManufacturer): it keeps the file's values.
+            await dialog.UserData.Injector.PulseProfile.LoadAsync();
+            Assert.Equal(48, ((CrPulseProfileUser)dialog.UserData.Injector.PulseProfile).UNorm);
 
             // Opened again in the editor, the plan shows its steps and type number.
-            TestPlanTests.MakeFactoryDatabase(folder);
             var again = new TestPlanEditViewModel();
             again.NewDialog += (s, e) =>
             {

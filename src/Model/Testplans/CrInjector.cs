@@ -81,9 +81,16 @@ namespace Cascade.Model.Testplans
 
         public uint ProgrammingCheckSum { get; set; }
 
+        /// <summary>
+        /// A copy of the injector with plans of its own: they are listed and loaded again for it,
+        /// so loading the copy's steps leaves this injector's plans as they are.
+        /// </summary>
         public CrInjector Clone()
         {
-            return (CrInjector)MemberwiseClone();
+            CrInjector copy = (CrInjector)MemberwiseClone();
+            copy.TestplansList = null;
+            copy._Testplan = null;
+            return copy;
         }
 
         [XmlIgnore]

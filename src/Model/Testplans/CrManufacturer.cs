@@ -89,7 +89,7 @@ namespace Cascade.Model.Testplans
 
         /// <summary>
         /// Opens a factory plan of this maker: the injector's pulse profile and its plan's steps
-        /// are loaded, then the injector becomes the selected one. A profile missing from the
+        /// (once) are loaded, then the injector becomes the selected one. A profile missing from the
         /// database stops the open with an error and the selection stays as it was.
         /// </summary>
         public async Task OpenTestPlan(CrInjector injector)
@@ -99,7 +99,8 @@ namespace Cascade.Model.Testplans
                 await injector.PulseProfile.LoadAsync();
             }
             await injector.GetTestplansList();
-            if (injector.Testplan != null)
+            // Steps are loaded once, as the module loads them: a plan opened again keeps its steps.
+            if (injector.Testplan != null && injector.Testplan.Steps == null)
             {
                 await injector.Testplan.LoadStepsAsync();
             }
