@@ -172,7 +172,7 @@ namespace Cascade.Model
             return true;
         }
 
-        #region Test plan run
+        #region Test plan steps
 
         /// <summary>
         /// The plan the module opened.
@@ -197,7 +197,7 @@ namespace Cascade.Model
         {
             CrTestConfiguration config = baseConfiguration.ShallowCopy();
             config.SequencePressure = step.Pressure;
-            config.PulseWidth = step.PulseWidth;
+            config.PulseWidth = GetStepPulseWidth(step);
             config.PulseRepetitionRate = step.PulsesPerMinute;
             config.PulseTotalCount = step.MaxCycleCount;
             config.PreparePulseCount = step.PreparePulseCount;
@@ -206,6 +206,13 @@ namespace Cascade.Model
                 config.PulseType = step.PulseProfile.PulseProfileType;
             return config;
         }
+
+        /// <summary>
+        /// The width a step pulses with: the Valderia and Fenberen sweep steps keep it in
+        /// C1InMicroSeconds, the other steps in PulseWidth.
+        /// </summary>
+        private static int GetStepPulseWidth(CrTestPlanStep step)
+            => step is CrTestPlanStepFenberen ? (int)Math.Round(step.C1InMicroSeconds) : step.PulseWidth;
 
         /// <summary>
         /// The tester reported the running test done: the current step's result is recorded, the
@@ -264,7 +271,7 @@ namespace Cascade.Model
                 injector.ClearFlows();
         }
 
-        #endregion Test plan run
+        #endregion Test plan steps
 
         #region Members the module uses
 

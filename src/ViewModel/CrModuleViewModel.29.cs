@@ -45,7 +45,10 @@ namespace Cascade.ViewModel
 
         public event EventHandler CorrectionOptionsChanged;
 
-        private void UpdateCorrectionOptions() => this.CorrectionOptionsChanged?.Invoke(this, EventArgs.Empty);
+        /// <summary>
+        /// The rows read the sender as the selected row: the current step is sent.
+        /// </summary>
+        private void UpdateCorrectionOptions() => this.CorrectionOptionsChanged?.Invoke(this.CurrentTestPlanItem, EventArgs.Empty);
 
         /// <summary>
         /// Tells the view that the graph sources changed, so it draws their traces again.
@@ -219,7 +222,9 @@ namespace Cascade.ViewModel
             this.Coder.InjectorForCoding = this.Manufacturer.SelectedInjector;
 
             // Old rows are cleared before the empty-plan return, so a plan with no steps shows an
-            // empty list.
+            // empty list; they no longer follow the correction options.
+            foreach (TestPlanItemViewModel oldItem in this.TestPlanItems)
+                this.CorrectionOptionsChanged -= oldItem.CorrectionOptionsChangedHandler;
             this.TestPlanItems.Clear();
 
             if (injector.Testplan.Steps.Count < 1)
@@ -240,8 +245,7 @@ namespace Cascade.ViewModel
                 // step's adjustments.
                 stepViewModel.ApplyCorrections += this.AttachInjector;
                 stepViewModel.LoadInformationFromTestPlanStep(step);
-                // Each step subscribes to correction changes here and is never unsubscribed in
-                // this method, so reapplying a manufacturer adds more handlers.
+                // Each step follows the correction options until the next plan replaces it.
                 this.CorrectionOptionsChanged += stepViewModel.CorrectionOptionsChangedHandler;
 
                 if (step.PulseProfile != null)

@@ -111,6 +111,7 @@ namespace Cascade.ViewModel
             OnTestPlanItemsChanged(TestPlanItems, null);
             TestPlanItems.CollectionChanged += OnTestPlanItemsChanged;
             ProgressViewModel = new CrProgressViewModel(this);
+            FlowMeter = new FlowMeterViewModel();
 
             lastUpdate = DateTime.Now;
             Product = GetProduct;

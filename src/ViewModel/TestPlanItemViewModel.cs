@@ -173,7 +173,7 @@ namespace Cascade.ViewModel
         /// </summary>
         public void CorrectionOptionsChangedHandler(Object sender, EventArgs e)
         {
-            // The sender must be a ViewModel: a sender of any other type makes the cast yield null
+            // The sender must be a plan row: a sender of any other type makes the cast yield null
             // and this line throws. The options stay visible while either the sender or this step
             // is selected, so deselecting one of two selected steps keeps them shown.
             this.CorrectionOptionsVisible = (sender as TestPlanItemViewModel).IsSelected | this.IsSelected;
