@@ -65,48 +65,44 @@ namespace Cascade.Tests
         };
 
         /// <summary>
-        /// Opens a plan as the module does (the plan and its first step go to the tester) and
-        /// goes on as the module does when the tester reports a step done: the next step is
-        /// selected and run; after the last one the returned task completes.
+        /// Opens a plan as the module does: the plan goes to the tester (ApplyManufacturer), and
+        /// so does the step the module selects (the CurrentTestPlanItem setter).
         /// </summary>
-        private static Task OpenPlan(CrTester tester, CrTestConfiguration testConfig, params CrTestPlanStep[] steps)
+        private static void Select(CrTester tester, CrTestPlan plan, CrTestPlanStep step)
         {
-            var plan = new CrTestPlanBosch { Steps = steps.ToList() };
             tester.TestPlan = plan;
-            tester.NotifyStepChanged(steps[0]);
-            var planEnded = new TaskCompletionSource<bool>();
-            tester.TestDone += async (sender, e) =>
-            {
-                int next = plan.Steps.IndexOf(tester.CurrentStep) + 1;
-                if (next == plan.Steps.Count)
-                {
-                    planEnded.TrySetResult(true);
-                    return;
-                }
-                tester.NotifyStepChanged(plan.Steps[next]);
-                await tester.RunTestAsync(testConfig, false);
-            };
-            return planEnded.Task;
+            tester.NotifyStepChanged(step);
         }
 
         [Fact]
-        public async Task APlanRunSendsEachStepAndRecordsItsResultAndEndsIdle()
+        public async Task EachRunSendsTheSelectedStepsWidthAndRecordsItsResultAndEndsIdle()
         {
             using var device = new TesterDevice();
             await WithTesterAsync(async tester =>
             {
-                // The stand-in's flow is the pulse width times 0.05: 10 at 200 µs, 15 at 300 µs.
+                // The stand-in's flow is the pulse width times 0.05: 10 at 200 µs, 15 at 300 µs. A
+                // factory sweep step keeps its width in C1InMicroSeconds, as the Fenberen and
+                // Valderia plans load it.
                 var inBounds = MeasureStep(200, 10);
                 var outOfBounds = MeasureStep(300, 10);
+                var plan = new CrTestPlanFenberen { Steps = new List<CrTestPlanStep> { inBounds, new CrTestPlanStepFenberen { C1InMicroSeconds = 350, Pressure = 800 }, outOfBounds } };
                 var testConfig = new CrTestConfiguration();
-                Task planEnded = OpenPlan(tester, testConfig, inBounds, outOfBounds);
                 // Run checks for present injectors of the profile's kind (solenoid) first.
                 await WaitUntil(() => tester.Injectors.Count(i => i.IsEnabled && i.DetectedInjectorType == DetectedInjectorTypes.INJECTOR_TYPE_SOLENOID) == 2);
 
-                await tester.RunTestAsync(testConfig, false);
-                await planEnded.WaitAsync(RunTime);
+                // Each step chosen and run in turn, as the operator does.
+                foreach (CrTestPlanStep step in plan.Steps)
+                {
+                    var done = new TaskCompletionSource<bool>();
+                    EventHandler onDone = (s, e) => done.TrySetResult(true);
+                    tester.TestDone += onDone;
+                    Select(tester, plan, step);
+                    await tester.RunTestAsync(testConfig, false);
+                    await done.Task.WaitAsync(RunTime);
+                    tester.TestDone -= onDone;
+                }
 
-                Assert.Equal(new[] { 200, 300 }, device.PulseWidthsRun);
+                Assert.Equal(new[] { 200, 350, 300 }, device.PulseWidthsRun);
                 CrTestPlanStepResult good = Assert.Single(inBounds.Results);
                 Assert.Equal(new[] { 1, 2 }, good.Channels.Select(c => c.ChannelNumber));
                 Assert.All(good.Channels, c => Assert.Equal(10, c.FlowRate, 3));
@@ -127,7 +123,7 @@ namespace Cascade.Tests
             {
                 var step = MeasureStep(200, 10);
                 var testConfig = new CrTestConfiguration();
-                _ = OpenPlan(tester, testConfig, step, MeasureStep(250, 12));
+                Select(tester, new CrTestPlanBosch { Steps = new List<CrTestPlanStep> { step } }, step);
 
                 await tester.RunTestAsync(testConfig, false);
                 await WaitUntil(() => tester.TestState == CrTesterState.Running_main_pulses);
@@ -148,7 +144,8 @@ namespace Cascade.Tests
             await WithTesterAsync(async tester =>
             {
                 var testConfig = new CrTestConfiguration();
-                _ = OpenPlan(tester, testConfig, MeasureStep(200, 10));
+                var step = MeasureStep(200, 10);
+                Select(tester, new CrTestPlanBosch { Steps = new List<CrTestPlanStep> { step } }, step);
 
                 await tester.RunTestAsync(testConfig, false);
                 await WaitUntil(() => tester.TestState == CrTesterState.Running_main_pulses);

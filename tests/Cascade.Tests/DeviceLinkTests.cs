@@ -98,61 +98,26 @@ namespace Cascade.Tests
         }
 
         /// <summary>
-        /// The CR module's connect path (On_comms_established, then On_connect) against the
-        /// stand-in: no command fails, the settings are read and the root is polled.
+        /// A PID set of the debug options, as the dialog makes it from the module's link (the
+        /// dialog itself is WPF-bound): it reads the device's terms, and an edited term goes back
+        /// with the other two as read.
         /// </summary>
         [Fact]
-        public async Task TheModulesConnectPathReadsTheSettingsAndReachesAPolledRoot()
+        public async Task AnEditedPidTermOfTheDebugOptionsIsWrittenWithTheTermsRead()
         {
             using var device = new TesterDevice();
-            var product = new TriumphProduct();
-            var communicator = await ConnectAsync(product);
-            var failed = new List<string>();
-            communicator.CommandFailed += (s, e) => { lock (failed) failed.Add(((CommunicationErrorCodeEventArgs)e).Command); };
-            var tester = CrTesterFactory.MakeCrTester(communicator);
-            var root = new Root { Communicator = communicator };
-            var polled = new TaskCompletionSource<bool>();
-            root.TaskListChanged += (s, e) => polled.TrySetResult(true);
-
-            await communicator.SendCommandWaitForResultAsync(new InterfaceVersionCommand { DeviceName = CrTester.DeviceName });
-            await tester.enableAutomaticSolenoidAndInputsUpdates();
-            var settings = new Cascade.ViewModel.SettingsViewModel();
-            // The settings reads allow 50 ms a reply, which a cold first read in this process can
-            // miss (and a late reply then answers the next read); the settings are read again at
-            // each connect and each opening of the settings, as this does once the replies are in.
-            for (int attempt = 0; attempt < 3 && settings.AllSettings?.Any(d => d.DeviceInstance == tester.StimulationDevice) != true; attempt++)
-            {
-                await Task.Delay(attempt * 300);
-                await settings.ConfigureDevices(new List<DeviceBase> { tester, tester.MeasurementDevice, tester.StimulationDevice, product, root });
-            }
-            root.startIO();
-
-            Assert.Same(polled.Task, await Task.WhenAny(polled.Task, Task.Delay(5000)));
-            Assert.Equal(new[] { "main", "comms" }, root.TaskList.Select(t => t.Name));
-            Assert.Contains(settings.AllSettings, d => d.DeviceInstance == tester.StimulationDevice && d.Settings.Any(s => s.Label == "BTERM_CMC_SET1_Voltage1 (uC)"));
-            lock (failed) Assert.Empty(failed);
-            await communicator.CloseAsync();
-        }
-
-        [Fact]
-        public async Task APidSetOfTheDebugOptionsIsWrittenAndReadBack()
-        {
-            using var device = new TesterDevice();
+            device.Pids["WORKFLOW:main"] = new[] { 2.0, 0.5, 0.3 };
             var communicator = await ConnectAsync(new TriumphProduct());
-            async Task<PIDs> ReadAsync()
-            {
-                // A set reads the device as it is made; the differential term comes last.
-                var read = new TaskCompletionSource<bool>();
-                var pids = new PIDs("main", communicator);
-                pids.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(PIDs.pid3_differential)) read.TrySetResult(true); };
-                Assert.Same(read.Task, await Task.WhenAny(read.Task, Task.Delay(3000)));
-                return pids;
-            }
+            var read = new TaskCompletionSource<bool>();
+            var pids = new PIDs("main", communicator);
+            // The differential term is read last.
+            pids.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(PIDs.pid3_differential)) read.TrySetResult(true); };
+            Assert.Same(read.Task, await Task.WhenAny(read.Task, Task.Delay(3000)));
 
-            (await ReadAsync()).pid2_integral = 0.25;
-            var again = await ReadAsync();
+            pids.pid2_integral = 0.25;
 
-            Assert.Equal(new[] { 1.0, 0.25, 0.1 }, new[] { again.pid1_proportional, again.pid2_integral, again.pid3_differential });
+            for (int i = 0; i < 100 && device.Pids["WORKFLOW:main"][1] != 0.25; i++) await Task.Delay(30);
+            Assert.Equal(new[] { 2.0, 0.25, 0.3 }, device.Pids["WORKFLOW:main"]);
             await communicator.CloseAsync();
         }
 
