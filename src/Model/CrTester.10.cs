@@ -209,10 +209,11 @@ namespace Cascade.Model
 
         /// <summary>
         /// The width a step pulses with: the Valderia and Fenberen sweep steps keep it in
-        /// C1InMicroSeconds, the other steps in PulseWidth.
+        /// C1InMicroSeconds, or in C5InMicroSeconds when only the second pulse has one (a Valderia
+        /// "Second" section), the other steps in PulseWidth.
         /// </summary>
         private static int GetStepPulseWidth(CrTestPlanStep step)
-            => step is CrTestPlanStepFenberen ? (int)Math.Round(step.C1InMicroSeconds) : step.PulseWidth;
+            => step is CrTestPlanStepFenberen ? (int)Math.Round(step.C1InMicroSeconds > 0 ? step.C1InMicroSeconds : step.C5InMicroSeconds) : step.PulseWidth;
 
         /// <summary>
         /// The tester reported the running test done: the current step's result is recorded, the
@@ -315,14 +316,15 @@ namespace Cascade.Model
 
         /// <summary>
         /// Runs the bench diagnostics: the tester's status, the flow meter and the temperatures are
-        /// read once, and the listeners told.
+        /// read once, and the piezo settings are requested for each injector detected as piezo.
         /// </summary>
         public async Task runDiagnostics()
         {
             await LocalReadStatusCallback(null);
             await FlowMeter.DoPoll();
             await ThermoController.Poll();
-            PiezoSettingsRequested?.Invoke(this, EventArgs.Empty);
+            foreach (Injector injector in Injectors.Where(i => i.DetectedInjectorType == DetectedInjectorTypes.INJECTRO_TYPE_PIEZO))
+                PiezoSettingsRequested?.Invoke(injector, EventArgs.Empty);
         }
 
         /// <summary>

@@ -6,8 +6,8 @@
 // own small state: power, pump, flow totals that grow while the pump runs, EEPROM settings, the
 // debug options' PID sets and pressure correction.
 // It runs the test sequence the CR tester sends: it keeps the sequence's pulse width, goes through
-// the sequence states on each test status read (running, main pulses, done) with its (solenoid)
-// injectors present, and its flow meter reads each present injector's flow as the pulse width times
+// the sequence states on each test status read (running, main pulses, done) with its injectors
+// present (solenoid, the first PiezoInjectorsPresent piezo), and its flow meter reads each present injector's flow as the pulse width times
 // FlowPerPulseWidth; stop, pause and next injector change that state. It keeps the C3I results
 // written to it, per injector.
 // It is also the licence store: it reports its unique code, holds no licence and refuses every
@@ -73,6 +73,7 @@ internal sealed partial class TesterDevice : IDisposable
     // the main pulses last.
     public static readonly string[] InjectorNames = { "One", "Two", "Three", "Four" };
     public int InjectorsPresent = 2;
+    public int PiezoInjectorsPresent;
     public double FlowPerPulseWidth = 0.05;
     public int MainPulseReads = 3;
     public int PulseWidth;
@@ -298,11 +299,11 @@ internal sealed partial class TesterDevice : IDisposable
         reply["cr_tester_state"] = TesterState;
         reply["current_count"] = PulseCount;
         reply["current_pwm"] = PumpOn ? 50.0 : 0.0;
-        reply["transducers"] = new JArray(InjectorNames.Take(InjectorsPresent).Select(name => new JObject
+        reply["transducers"] = new JArray(InjectorNames.Take(InjectorsPresent).Select((name, index) => new JObject
         {
             ["injector_name"] = name,
             ["is_detected"] = true,
-            ["detected_type"] = 1,
+            ["detected_type"] = index < PiezoInjectorsPresent ? 2 : 1,
             ["is_active"] = running,
             ["test_state"] = running ? 1 : 0,
             ["response_time"] = 250,

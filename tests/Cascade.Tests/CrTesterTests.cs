@@ -82,10 +82,10 @@ namespace Cascade.Tests
             {
                 // The stand-in's flow is the pulse width times 0.05: 10 at 200 µs, 15 at 300 µs. A
                 // factory sweep step keeps its width in C1InMicroSeconds, as the Fenberen and
-                // Valderia plans load it.
+                // Valderia plans load it, or in C5InMicroSeconds (a Valderia "Second" section).
                 var inBounds = MeasureStep(200, 10);
                 var outOfBounds = MeasureStep(300, 10);
-                var plan = new CrTestPlanFenberen { Steps = new List<CrTestPlanStep> { inBounds, new CrTestPlanStepFenberen { C1InMicroSeconds = 350, Pressure = 800 }, outOfBounds } };
+                var plan = new CrTestPlanFenberen { Steps = new List<CrTestPlanStep> { inBounds, new CrTestPlanStepFenberen { C1InMicroSeconds = 350, Pressure = 800 }, new CrTestPlanStepFenberen { C5InMicroSeconds = 250, Pressure = 800 }, outOfBounds } };
                 var testConfig = new CrTestConfiguration();
                 // Run checks for present injectors of the profile's kind (solenoid) first.
                 await WaitUntil(() => tester.Injectors.Count(i => i.IsEnabled && i.DetectedInjectorType == DetectedInjectorTypes.INJECTOR_TYPE_SOLENOID) == 2);
@@ -102,7 +102,7 @@ namespace Cascade.Tests
                     tester.TestDone -= onDone;
                 }
 
-                Assert.Equal(new[] { 200, 350, 300 }, device.PulseWidthsRun);
+                Assert.Equal(new[] { 200, 350, 250, 300 }, device.PulseWidthsRun);
                 CrTestPlanStepResult good = Assert.Single(inBounds.Results);
                 Assert.Equal(new[] { 1, 2 }, good.Channels.Select(c => c.ChannelNumber));
                 Assert.All(good.Channels, c => Assert.Equal(10, c.FlowRate, 3));
@@ -112,6 +112,24 @@ namespace Cascade.Tests
                 Assert.All(bad.Channels, c => Assert.False(c.FlowRateInBounds));
                 await WaitUntil(() => tester.TestState == CrTesterState.Idle);
                 Assert.False(tester.IsTestRunning);
+            });
+        }
+
+        [Fact]
+        public async Task DiagnosticsRequestsThePiezoSettingsOfEachPiezoInjectorAlone()
+        {
+            using var device = new TesterDevice { PiezoInjectorsPresent = 1 };
+            await WithTesterAsync(async tester =>
+            {
+                var senders = new List<object>();
+                tester.PiezoSettingsRequested += (s, e) => senders.Add(s);
+                await WaitUntil(() => tester.Injectors.Count(i => i.IsEnabled) == 2);
+
+                await tester.runDiagnostics();
+
+                Injector piezo = Assert.IsType<Injector>(Assert.Single(senders));
+                Assert.Equal(DetectedInjectorTypes.INJECTRO_TYPE_PIEZO, piezo.DetectedInjectorType);
+                Assert.Equal(1, piezo.ChannelNumber);
             });
         }
 

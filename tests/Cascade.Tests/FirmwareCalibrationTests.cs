@@ -97,6 +97,8 @@ namespace Cascade.Tests
         {
             using var device = new TesterDevice();
             var communicator = await ConnectAsync(new TriumphProduct());
+            // The module's root device polls the calibration status too, from connect on.
+            new Root { Communicator = communicator }.startIO();
             var dialog = new CalibrationViewModel(communicator);
             var texts = new List<string>();
             dialog.PropertyChanged += (s, e) => { lock (texts) texts.Add(dialog.CalibrationStatus); };

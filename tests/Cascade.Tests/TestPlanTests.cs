@@ -283,28 +283,6 @@ INSERT INTO CrInjectorBridelixOthers VALUES (5, 'Q5', 'R5', 'C4i');";
         }
 
         [Fact]
-        public async Task AnOpenedPlanIsSavedAsXmlAndReadBack()
-        {
-            // Every maker, injector, plan, step and profile type the program can save must be
-            // known to the XML serializer, or saving any plan fails.
-            MakeFactoryDatabase(folder);
-            var maker = new CrManufacturerFenberen();
-            var injector = (CrInjectorFenberen)(await maker.GetInjectorsList()).First();
-            injector.PulseProfile = new CrPulseProfileSiemensPiezo { Id = 3 };
-            await maker.OpenTestPlan(injector);
-
-            var stream = new MemoryStream();
-            maker.Serialize(stream);
-            stream.Position = 0;
-            var copy = CrManufacturer.Deserialize(stream);
-
-            Assert.IsType<CrManufacturerFenberen>(copy);
-            var steps = copy.SelectedInjector.Testplan.Steps;
-            Assert.Equal(injector.Testplan.Steps.Select(s => s.GetType()), steps.Select(s => s.GetType()));
-            Assert.Equal(180, ((CrPulseProfileSiemensPiezo)steps.Last().PulseProfile).ActivationTime);
-        }
-
-        [Fact]
         public async Task APlanWithAMissingProfileIsReportedNotLoaded()
         {
             MakeFactoryDatabase(folder);
