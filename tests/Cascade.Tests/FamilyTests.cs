@@ -178,6 +178,9 @@ INSERT INTO TestPlans (TestPlanID) VALUES (12);");
             await maker.OpenTestPlan(injectors[2]);
             Assert.Equal(12u, Assert.IsType<CrTestPlanValderiaOther>(injectors[2].Testplan).Id);
             Assert.Same(injectors[2], maker.SelectedInjector);
+            // The RIS copy of a RIS list row, whose plan is held by the row alone, opens with it.
+            await maker.OpenTestPlan(injectors[5]);
+            Assert.Equal(12u, Assert.IsType<CrTestPlanValderiaOther>(injectors[5].Testplan).Id);
             Assert.Empty(await injectors[7].GetTestplansList());
         }
 

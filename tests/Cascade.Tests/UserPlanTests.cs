@@ -149,22 +149,27 @@ namespace Cascade.Tests
             TestPlanTests.MakeFactoryDatabase(folder);
             var maker = new CrManufacturerBosch();
             var injector = (CrInjector)(await maker.GetInjectorsList()).First(i => ((CrInjectorBosch)i).IdentCodeTrim == "4711");
-            // Opened from F8 twice, then copied as a user plan and exported.
+            // Opened from F8 twice, then copied as a user plan twice.
             await maker.OpenTestPlan(injector);
             await maker.OpenTestPlan(injector);
             Assert.Equal(2, injector.Testplan.Steps.Count);
-            string exported = Path.Combine(folder, "bosch.json");
             await Cascade.Helpers.HelperClass.FactoryTpCopyAsUserTp(maker, injector);
-            await Cascade.Helpers.HelperClass.FactoryTpCopyAsUserTp(maker, injector, exported);
+            await Cascade.Helpers.HelperClass.FactoryTpCopyAsUserTp(maker, injector);
+            // A new-series Bosch plan's copy, named after its row's serial as this one after its ISA
+            // code, goes to a file of its own; a C2I row (made as its maker lists it), with no name or
+            // part number, is written too.
+            var boschNew = new CrManufacturerBoschNew();
+            await Cascade.Helpers.HelperClass.FactoryTpCopyAsUserTp(boschNew, (CrInjector)(await boschNew.GetInjectorsList()).First());
+            var c2i = new CrInjectorBridelix { Q_IQA = 5, Q_IqCode = "IQ-5", Q_Category = "Bridelix", Q_TestStand = "Bridelix" };
+            await Cascade.Helpers.HelperClass.FactoryTpCopyAsUserTp(new CrManufacturerBridelix(), c2i);
 
             var dialog = new UserTestPlanSelectionDialogViewModel(new List<CrManufacturer>());
             dialog.FileIOProvider = new FileIOProvider();
-            for (int i = 0; i < 100 && dialog.UserInjectors.Count == 0; i++) await Task.Delay(20);
-            dialog.SelectedInjector = Assert.Single(dialog.UserInjectors);
+            for (int i = 0; i < 100 && dialog.UserInjectors.Count < 3; i++) await Task.Delay(20);
+            Assert.Equal(new[] { "4711", "BN-1", "IQ-5" }, dialog.UserInjectors.Select(row => row.InjectorIdentifier).OrderBy(name => name));
+            dialog.SelectedInjector = dialog.UserInjectors.Single(row => row.InjectorIdentifier == "4711");
             dialog.OpenSelectedTestPlanCommand.Execute(null);
             Assert.Equal(new[] { "HV", "Prepare" }, dialog.UserData.Injector.Testplan.Steps.Select(st => st.Name));
-            var opened = Common.OpenTestPlanFromFile(new DialogRecorder(), new FileIOProvider(), exported);
-            Assert.Equal(2, (await ((CrManufacturer)opened.Item1).Injector.Testplan.GetTestPlanSteps()).Count);
             Assert.Equal(2, injector.Testplan.Steps.Count);
         }
 

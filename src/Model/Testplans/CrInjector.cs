@@ -81,16 +81,9 @@ namespace Cascade.Model.Testplans
 
         public uint ProgrammingCheckSum { get; set; }
 
-        /// <summary>
-        /// A copy of the injector with plans of its own: they are listed and loaded again for it,
-        /// so loading the copy's steps leaves this injector's plans as they are.
-        /// </summary>
         public CrInjector Clone()
         {
-            CrInjector copy = (CrInjector)MemberwiseClone();
-            copy.TestplansList = null;
-            copy._Testplan = null;
-            return copy;
+            return (CrInjector)MemberwiseClone();
         }
 
         [XmlIgnore]

@@ -71,9 +71,9 @@ namespace Cascade.Model.Testplans
         {
             get
             {
-                // Without a finished test the response time is 0.0, which is the same as when no
-                // reading passes the filter.
-                if (Testplan != null)
+                // Without a finished test of a Bridelix plan (a copy as a user plan has none) the
+                // response time is 0.0, which is the same as when no reading passes the filter.
+                if (Testplan is CrTestPlanBridelix)
                 {
                     var resultSteps = (Testplan as CrTestPlanBridelix).GetAllMeasurementSteps();
 

@@ -70,9 +70,10 @@ namespace Cascade.Model.Testplans
         }
 
         /// <summary>
-        /// The name shown for the maker in the selection dialog.
+        /// The name shown for the maker in the selection dialog; its Name when it sets none.
         /// </summary>
-        public string Label { get; set; }
+        private string _label;
+        public string Label { get => _label ?? Name; set => _label = value; }
 
         public uint Id { get; set; }
 
