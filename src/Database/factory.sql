@@ -77,6 +77,10 @@ CREATE TABLE IF NOT EXISTS PPSDATA (
     KZ_Profilart TEXT, Nr INTEGER, Init_UClose REAL, Init_UNom REAL, EV_Uboost REAL, EV_Iboost REAL, StepIni_Ion REAL, EV_Ihold REAL
 );
 
+-- The Petrol user profiles the plan editor lists (PrInjectorUser.GetProfilesList reads
+-- tblPulseProfiles and the injector's Id, 0 for the editor's); their values are in the next table.
+CREATE TABLE IF NOT EXISTS tblPulseProfiles0 (Id INTEGER PRIMARY KEY, ProfileType INTEGER, Name TEXT);
+
 -- Petrol user pulse profiles (PrPulseProfileUser).
 CREATE TABLE IF NOT EXISTS user_pulse_profiles (
     profile_id INTEGER PRIMARY KEY, pulse_profile_type INTEGER, name TEXT, u_close REAL, second_low_voltage REAL,

@@ -47,7 +47,7 @@ namespace Cascade.ViewModel
         private ObservableCollection<TestPlanStepViewModel> testPlanItems;
         private TestPlanStepViewModel selectedTestPlanItem;
 
-        public TestPlanEditViewModel() : base()
+        public TestPlanEditViewModel(CrManufacturer manufacturer = null) : base()
         {
             InitializeCommands();
             TestPlanItems = new ObservableCollection<TestPlanStepViewModel>();
@@ -66,8 +66,8 @@ namespace Cascade.ViewModel
                 new StepCoding()
             };
             // The setter runs OnManufacturerChanged, so a manufacturer is always set before
-            // ShowTestPlan replaces it.
-            Manufacturer = new CrManufacturerUser();
+            // ShowTestPlan replaces it. The Petrol tab gives its user maker, for Petrol plans.
+            Manufacturer = manufacturer ?? new CrManufacturerUser();
             Date = DateTime.Now.Date;
             Title = Strings.TestPlanEditTitle;
         }
@@ -259,9 +259,9 @@ namespace Cascade.ViewModel
                 throw new ArgumentNullException(Strings.MsgManufacturerIsUndefined);
             }
 
-            // All UIS makes share the user UIS manufacturer, and Valderia is kept as passed. Every
-            // other make becomes the generic user manufacturer, and each of these assignments runs
-            // OnManufacturerChanged.
+            // All UIS makes share the user UIS manufacturer, Valderia is kept as passed and a
+            // Petrol user plan gets the Petrol user maker. Every other make becomes the generic
+            // user manufacturer, and each of these assignments runs OnManufacturerChanged.
             if (manufacturer.ManufacturerType == ManufacturerType.MANUFACTURER_BOSCH_UIS ||
                 manufacturer is CrManufacturerUserUIS ||
                 manufacturer.ManufacturerType == ManufacturerType.MANUFACTURER_BRIDELIX_UIS ||
@@ -273,6 +273,10 @@ namespace Cascade.ViewModel
             else if (manufacturer.ManufacturerType == ManufacturerType.MANUFACTURER_VALDERIA)
             {
                 Manufacturer = manufacturer;
+            }
+            else if (manufacturer.Injector is PrInjectorUser)
+            {
+                Manufacturer = new PrManufacturerUser();
             }
             else
             {
@@ -720,21 +724,32 @@ namespace Cascade.ViewModel
         /// </summary>
         private CrInjector CreateInjector(CrManufacturer manufacturer)
         {
-            bool uis = manufacturer is CrManufacturerUserUIS;
-            CrInjectorUser injector = uis ? new CrInjectorUserUIS() : new CrInjectorUser();
+            bool uis = manufacturer is CrManufacturerUserUIS, petrol = manufacturer is PrManufacturerUser;
+            CrInjectorUser injector = uis ? new CrInjectorUserUIS() : petrol ? new PrInjectorUser() : new CrInjectorUser();
             injector.Name = TypeNumber;
             injector.InjectorInfo = Info;
             injector.CreationDate = Date;
             injector.PulseProfile = selectedPulseProfile;
-            CrTestPlanUser plan = uis ? new CrTestPlanUserUIS() : new CrTestPlanUser();
+            CrTestPlanUser plan = uis ? new CrTestPlanUserUIS() : petrol ? new PrTestPlanUser() : new CrTestPlanUser();
             plan.Name = TypeNumber;
             plan.TestPlanType = CodingEnabled ? TestPlanType.TESTPLAN_TYPE_CODING : TestPlanType.TESTPLAN_TYPE_CHECK;
             plan.Steps = new List<CrTestPlanStep>();
             foreach (TestPlanStepViewModel item in TestPlanItems)
             {
-                // The step view model builds the measure and prepare kinds from its values; the
-                // user step kinds are kept as they are, with the item's description.
-                CrTestPlanStep step = item.GetTestPlanStep() ?? item.TestPlanStep;
+                // The step view model builds the measure and prepare kinds from its values; a user
+                // step kind is saved as a copy of its step (an added row shares its source row's
+                // step) with the row's description, pressure, width and bounds.
+                CrTestPlanStep step = item.GetTestPlanStep();
+                if (step == null)
+                {
+                    step = item.TestPlanStep.ConvertTo(item.TestPlanStep);
+                    step.Pressure = item.Pressure;
+                    step.PulseWidth = item.PulseDuration;
+                    step.NominalFlow = (item.FlowLowerBound + item.FlowUpperBound) / 2.0;
+                    step.FlowTolerance = (item.FlowUpperBound - item.FlowLowerBound) / 2.0;
+                    step.NominalOverflow = (item.OverflowLowerBound + item.OverflowUpperBound) / 2.0;
+                    step.OverflowTolerance = (item.OverflowUpperBound - item.OverflowLowerBound) / 2.0;
+                }
                 step.DescriptionOfStep = item.DescriptionOfStep;
                 plan.Steps.Add(step);
             }

@@ -325,6 +325,8 @@ namespace Cascade.ViewModel
 				CrTestPlanStepMeasure basestep =
 					new CrTestPlanStepMeasure();
 				basestep.DescriptionOfStep = this.DescriptionOfStep;
+				basestep.Pressure = this.Pressure;
+				basestep.PulseWidth = this.PulseDuration;
 				// Midpoint and half-width invert the split done on load: bounds 8 and 12 give
 				// nominal 10 and tolerance 2.
 				basestep.NominalFlow =
@@ -400,6 +402,8 @@ namespace Cascade.ViewModel
 					new CrTestPlanStepPrepare();
 				prepare.DescriptionOfStep =
 					this.DescriptionOfStep;
+				prepare.Pressure = this.Pressure;
+				prepare.PulseWidth = this.PulseDuration;
 				prepare.MinimiumAllowablePressure =
 					this.MinimiumAllowablePressure;
 				prepare.MaximumAllowablePressure =

@@ -68,7 +68,8 @@ namespace Cascade.ViewModel
 
         private async void ExecuteOpenTestPlanEditorCommand(object parameter)
         {
-            var dialog = new TestPlanEditViewModel();
+            // The Petrol tab's editor makes Petrol user plans.
+            var dialog = new TestPlanEditViewModel(visibleManufacturers.OfType<PrManufacturerUser>().Any() ? new PrManufacturerUser() : null);
             // The grid is reloaded when the editor closes, so new or changed plans appear.
             dialog.Closed += OnTestPlanEditorClosed;
 

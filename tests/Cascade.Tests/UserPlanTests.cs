@@ -387,5 +387,118 @@ namespace Cascade.Tests
             Assert.IsType<OpenFileDialogViewModel>(Assert.Single(dialogs.Shown));
             Assert.Null(((CrTestPlanStepMeasure)injector.Testplan.Steps[0]).Results);
         }
+
+        [Fact]
+        public async Task StepValuesSetInTheEditorAreSavedAndOpenAgainInTheEditorAndTheModule()
+        {
+            TestPlanTests.MakeFactoryDatabase(folder);
+            string source = Path.Combine(CrInjector.GetCrJsonUserFolder(), "rail.json");
+            using (Stream stream = File.Create(source))
+                UserPlan("rail").Save(stream);
+            string path = Path.Combine(CrInjector.GetCrJsonUserFolder(), "edited.json");
+            string open = source;
+            EventHandler<NewDialogEventArgs> answer = (s, e) =>
+            {
+                var file = (FileDialogViewModel)e.Dialog;
+                file.FileName = e.Dialog is OpenFileDialogViewModel ? open : path;
+                file.DialogResult = true;
+            };
+            var editor = new TestPlanEditViewModel();
+            editor.NewDialog += answer;
+            await editor.FetchPulseProfiles();
+            editor.OpenTestPlanCommand.Execute(null);
+            for (int i = 0; i < 100 && editor.TestPlanItems.Count < 2; i++) await Task.Delay(20);
+            // The prepare step shows the width it keeps.
+            Assert.Equal(1500, editor.TestPlanItems[0].PulseDuration);
+
+            // The measure row set to 1200 bar and 30 µs; a row added after it, made a leakage step,
+            // and a row added after that one (sharing its step) each get their own values.
+            editor.TestPlanItems[1].Pressure = 1200;
+            editor.TestPlanItems[1].PulseDuration = 30;
+            editor.SelectedTestPlanItem = editor.TestPlanItems[1];
+            editor.AddTestPlanItemCommand.Execute(null);
+            editor.SelectedStepType = editor.StepTypes.OfType<StepLeakage>().Single();
+            TestPlanStepViewModel leak = editor.TestPlanItems[2];
+            leak.Pressure = 900;
+            leak.PulseDuration = 45;
+            leak.FlowLowerBound = 5;
+            leak.FlowUpperBound = 9;
+            leak.OverflowUpperBound = 2;
+            editor.AddTestPlanItemCommand.Execute(null);
+            editor.TestPlanItems[3].Pressure = 950;
+            editor.TestPlanItems[3].PulseDuration = 50;
+            editor.TypeNumber = "edited";
+            editor.SaveTestPlanAsCommand.Execute(null);
+
+            // Opened as the module opens it: each step's row (ApplyManufacturer) and the width the
+            // tester runs (PulseWidth).
+            var dialog = new UserTestPlanSelectionDialogViewModel(new List<CrManufacturer>());
+            dialog.FileIOProvider = new FileIOProvider();
+            for (int i = 0; i < 100 && dialog.UserInjectors.Count < 2; i++) await Task.Delay(20);
+            dialog.SelectedInjector = dialog.UserInjectors.Single(r => r.InjectorIdentifier == "edited");
+            dialog.OpenSelectedTestPlanCommand.Execute(null);
+            List<CrTestPlanStep> steps = dialog.UserData.Injector.Testplan.Steps;
+            var rows = steps.Select(st => { var row = new TestPlanStepViewModel(); row.LoadInformationFromTestPlanStep(st); return row; }).ToList();
+            Assert.Equal(new[] { typeof(CrTestPlanStepPrepare), typeof(CrTestPlanStepMeasure), typeof(StepLeakage), typeof(StepLeakage) }, steps.Select(st => st.GetType()));
+            Assert.Equal(new[] { 300, 1200, 900, 950 }, rows.Select(r => r.Pressure));
+            Assert.Equal(new[] { 1500, 30, 45, 50 }, rows.Select(r => r.PulseDuration));
+            Assert.Equal(new[] { 1500, 30, 45, 50 }, steps.Select(st => st.PulseWidth));
+            Assert.Equal(new[] { 0, 40.5, 5, 5 }, rows.Select(r => r.FlowLowerBound));
+            Assert.Equal(new[] { 0, 44.5, 9, 9 }, rows.Select(r => r.FlowUpperBound));
+            Assert.Equal(2, rows[2].OverflowUpperBound);
+
+            // Opened again in the editor, the rows show them.
+            open = path;
+            var again = new TestPlanEditViewModel();
+            again.NewDialog += answer;
+            await again.FetchPulseProfiles();
+            again.OpenTestPlanCommand.Execute(null);
+            for (int i = 0; i < 100 && again.TestPlanItems.Count < 4; i++) await Task.Delay(20);
+            Assert.Equal(new[] { 300, 1200, 900, 950 }, again.TestPlanItems.Select(r => r.Pressure));
+            Assert.Equal(new[] { 1500, 30, 45, 50 }, again.TestPlanItems.Select(r => r.PulseDuration));
+            Assert.Equal(new[] { 0, 44.5, 9, 9 }, again.TestPlanItems.Select(r => r.FlowUpperBound));
+        }
+
+        [Fact]
+        public async Task APlanSavedFromThePetrolTabsEditorIsListedByThePetrolUserMaker()
+        {
+            TestPlanTests.MakeFactoryDatabase(folder);
+            string path = Path.Combine(CrInjector.GetCrJsonUserFolder(), "petrol.json");
+            var tab = new UserTestPlanSelectionDialogViewModel(new List<CrManufacturer> { new PrManufacturerUser() });
+            tab.FileIOProvider = new FileIOProvider();
+            var editors = new List<TestPlanEditViewModel>();
+            tab.NewDialog += (s, e) =>
+            {
+                var editor = (TestPlanEditViewModel)e.Dialog;
+                editor.NewDialog += (s2, e2) =>
+                {
+                    var save = Assert.IsType<SaveFileDialogViewModel>(e2.Dialog);
+                    save.FileName = path;
+                    save.DialogResult = true;
+                };
+                editors.Add(editor);
+            };
+
+            // A new plan from the Petrol tab's editor.
+            tab.OpenTestPlanEditorCommand.Execute(null);
+            for (int i = 0; i < 100 && editors.Count == 0; i++) await Task.Delay(20);
+            editors[0].TypeNumber = "petrol";
+            editors[0].selectedPulseProfile = new PrPulseProfileUser { Name = "petrol profile" };
+            editors[0].AddTestPlanItemCommand.Execute(null);
+            editors[0].SaveTestPlanCommand.Execute(null);
+            var injector = Assert.IsType<PrInjectorUser>(Assert.Single(await new PrManufacturerUser().GetInjectorsList()));
+            Assert.IsType<PrTestPlanUser>(injector.Testplan);
+
+            // Edited from the Petrol tab and saved again, it stays a Petrol plan (the tab lists it
+            // again when the editor's window has closed).
+            editors[0].DialogClosed();
+            for (int i = 0; i < 100 && tab.UserInjectors.Count == 0; i++) await Task.Delay(20);
+            tab.SelectedInjector = Assert.Single(tab.UserInjectors);
+            tab.EditSelectedTestPlanCommand.Execute(null);
+            for (int i = 0; i < 100 && (editors.Count < 2 || editors[1].TestPlanItems.Count == 0); i++) await Task.Delay(20);
+            editors[1].SaveTestPlanCommand.Execute(null);
+            Assert.False(editors[1].HasChanged);
+            Assert.IsType<PrTestPlanUser>(Assert.Single(await new PrManufacturerUser().GetInjectorsList()).Testplan);
+        }
     }
 }

@@ -45,7 +45,7 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(StepLeakageVacuum))]
     [XmlInclude(typeof(StepCoding))]
     [XmlInclude(typeof(StepMeasureRamp))]
-    public class CrTestPlanStep : ICrTestPlanStep, ICorrectionsTargetInterface
+    public class CrTestPlanStep : ICrTestPlanStep, ICorrectionsTargetInterface, ICrTestPlanStepSolenoidPulse
     {
         #region ICrTestStep Interface
 
@@ -71,6 +71,11 @@ namespace Cascade.Model.Testplans
         public int PumpSpeed { get; set; }
 
         public int PulseWidth { get; set; }
+
+        // The plan editor reads and sets a step's width through the pulse interface; the step
+        // keeps it in PulseWidth (a Fenberen step runs with its C1InMicroSeconds instead).
+        int ICrTestPlanStepSolenoidPulse.PulseDuration { get => PulseWidth; set => PulseWidth = value; }
+        int ICrTestPlanStepSolenoidPulse.PulseTiming { get; set; }
 
         public int PulsesPerMinute { get; set; }
 
