@@ -73,7 +73,7 @@ namespace Cascade.Model.Testplans
         public int PulseWidth { get; set; }
 
         // The plan editor reads and sets a step's width through the pulse interface; the step
-        // keeps it in PulseWidth (a Fenberen step runs with its C1InMicroSeconds instead).
+        // keeps it in PulseWidth (a Fenberen step runs with its C1 or C5 width instead).
         int ICrTestPlanStepSolenoidPulse.PulseDuration { get => PulseWidth; set => PulseWidth = value; }
         int ICrTestPlanStepSolenoidPulse.PulseTiming { get; set; }
 
