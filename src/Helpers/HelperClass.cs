@@ -25,8 +25,9 @@ namespace Cascade.Helpers
             await user.OpenTestPlan(copy);
             CrTestPlan plan = copy.Testplan;
             if (plan == null) return null;
-            // The copy is named after what its F8 row shows (name, part numbers, code, ISA code, serial,
-            // IQ code), so copies of two rows go to two files; a row showing none takes its plan's name.
+            // The copy is named after what its F8 row shows (name, part numbers, code, ISA code,
+            // serial, IQ code), so copies of two rows go to two files; a row showing none takes its
+            // plan's name.
             string[] shown = { copy.Name, copy.PartNumber, copy.ManufacturerPartNumber, copy.Code, (copy as CrInjectorBosch)?.BarCode, copy.SerialNumber, (copy as CrInjectorBridelix)?.Q_IqCode };
             copy.Name = string.Join(" ", shown.Where(text => !string.IsNullOrWhiteSpace(text)).Select(text => text.Trim()).DefaultIfEmpty(plan.Name));
             copy.Testplan = new CrTestPlanUser
