@@ -51,6 +51,11 @@ CREATE TABLE IF NOT EXISTS user_injectors_profiles (
     c_quantity_3 REAL, t_close INTEGER, delay REAL, delta_q_min REAL, t_offset INTEGER, t_offset_2 INTEGER,
     t_arrival_max INTEGER, i_hold REAL, u_norm REAL, active_type INTEGER, u_boost REAL
 );
+-- The UIS user profiles' values (CrPulseProfileUserUIS), by the profile_id of their row above.
+CREATE TABLE IF NOT EXISTS user_uis_profiles (
+    xml_id INTEGER PRIMARY KEY, Type_id INTEGER, Ical_index INTEGER, BankNo INTEGER, Phase1_current INTEGER,
+    Phase2_current INTEGER, Phase3_current INTEGER, PCA_isc INTEGER, PCA_v INTEGER, Name TEXT
+);
 CREATE TABLE IF NOT EXISTS PulseProfile (PulseProfileID INTEGER PRIMARY KEY, PulseProfileType INTEGER, Description TEXT);
 CREATE TABLE IF NOT EXISTS PulseProfileSolenoid (
     PulseProfileID INTEGER PRIMARY KEY, NormVoltageCriticalSingleDischarge REAL, BoostVoltageCriticalSingleDischarge REAL,

@@ -68,8 +68,9 @@ namespace Cascade.ViewModel
 
         private async void ExecuteOpenTestPlanEditorCommand(object parameter)
         {
-            // The Petrol tab's editor makes Petrol user plans.
-            var dialog = new TestPlanEditViewModel(visibleManufacturers.OfType<PrManufacturerUser>().Any() ? new PrManufacturerUser() : null);
+            // The UIS and Petrol tabs' editors make their own user plans (UIS first, as the grid's list).
+            bool isUIS = visibleManufacturers.OfType<CrManufacturerUserUIS>().Any();
+            var dialog = new TestPlanEditViewModel(isUIS ? new CrManufacturerUserUIS() : visibleManufacturers.OfType<PrManufacturerUser>().Any() ? new PrManufacturerUser() : null);
             // The grid is reloaded when the editor closes, so new or changed plans appear.
             dialog.Closed += OnTestPlanEditorClosed;
 

@@ -8,8 +8,8 @@
 // It runs the test sequence the CR tester sends: it keeps the sequence's pulse width, goes through
 // the sequence states on each test status read (running, main pulses, done) with its injectors
 // present (solenoid, the first PiezoInjectorsPresent piezo), and its flow meter reads each
-// present injector's flow as the pulse width times FlowPerPulseWidth; stop, pause and next injector change that state. It keeps the C3I results
-// written to it, per injector.
+// present injector's flow as the pulse width times FlowPerPulseWidth; stop, pause and next
+// injector change that state. It keeps the C3I results written to it, per injector.
 // It is also the licence store: it reports its unique code, holds no licence and refuses every
 // licence written to it, always.
 // A command it does not know gets an error code. The tests compile it in and start it with

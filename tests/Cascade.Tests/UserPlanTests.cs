@@ -505,5 +505,48 @@ namespace Cascade.Tests
             Assert.False(editors[1].HasChanged);
             Assert.IsType<PrTestPlanUser>(Assert.Single(await new PrManufacturerUser().GetInjectorsList()).Testplan);
         }
+
+        [Fact]
+        public async Task APlanSavedFromTheUISTabsEditorIsAUISPlanListedOnThatTab()
+        {
+            string database = TestPlanTests.MakeFactoryDatabase(folder);
+            using (var connection = new SQLiteConnection("Data Source=" + database + ";Version=3;").OpenAndReturn())
+            using (var command = connection.CreateCommand())
+            {
+                int type = (int)CrPulseProfileType.PULSE_TYPE_SIMPLE_UIS;
+                command.CommandText = $"INSERT INTO user_injectors_profiles (profile_id, profile_type) VALUES (5, {type});" +
+                    $"INSERT INTO user_uis_profiles VALUES (5, {type}, 2, 1, 10, 20, 30, 4, 6, 'uis profile');";
+                command.ExecuteNonQuery();
+            }
+            var tab = new UserTestPlanSelectionDialogViewModel(new List<CrManufacturer> { new CrManufacturerUserUIS() });
+            tab.FileIOProvider = new FileIOProvider();
+            TestPlanEditViewModel editor = null;
+            tab.NewDialog += (s, e) =>
+            {
+                editor = (TestPlanEditViewModel)e.Dialog;
+                editor.NewDialog += (s2, e2) =>
+                {
+                    var save = Assert.IsType<SaveFileDialogViewModel>(e2.Dialog);
+                    save.FileName = Path.Combine(CrInjector.GetCrJsonUserFolder(), "uis.json");
+                    save.DialogResult = true;
+                };
+            };
+
+            // A new plan from the UIS tab's editor, with the UIS profile it lists.
+            tab.OpenTestPlanEditorCommand.Execute(null);
+            for (int i = 0; i < 100 && editor == null; i++) await Task.Delay(20);
+            var profile = Assert.IsType<CrPulseProfileUserUIS>(Assert.Single(editor.PulseProfiles));
+            Assert.Equal(("uis profile", 20), (profile.Name, profile.Phase2Current));
+            editor.TypeNumber = "uis";
+            editor.selectedPulseProfile = profile;
+            editor.AddTestPlanItemCommand.Execute(null);
+            editor.SaveTestPlanCommand.Execute(null);
+            editor.DialogClosed();
+            for (int i = 0; i < 100 && tab.UserInjectors.Count == 0; i++) await Task.Delay(20);
+            Assert.Equal("uis", Assert.Single(tab.UserInjectors).InjectorIdentifier);
+            var injector = Assert.IsType<CrInjectorUserUIS>(Assert.Single(await new CrManufacturerUserUIS().GetInjectorsList()));
+            Assert.IsType<CrTestPlanUserUIS>(injector.Testplan);
+            Assert.Equal("uis profile", Assert.IsType<CrPulseProfileUserUIS>(injector.PulseProfile).Name);
+        }
     }
 }

@@ -20,6 +20,8 @@ namespace Cascade.Model.Testplans {
                 CrPulseProfileUserUIS profile = new CrPulseProfileUserUIS();
                 profile.PulseProfileType = (CrPulseProfileType)profileType;
                 profile.Id = Convert.ToInt32(rProfile["profile_id"]);
+                // The profile's values are read by its XmlId.
+                profile.XmlId = profile.Id;
 
                 // Each profile loads in turn, so n profiles make n further awaited loads after the
                 // one list query.
