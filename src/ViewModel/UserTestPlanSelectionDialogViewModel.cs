@@ -68,15 +68,23 @@ namespace Cascade.ViewModel
 
         private async void ExecuteOpenTestPlanEditorCommand(object parameter)
         {
-            // The UIS and Petrol tabs' editors make their own user plans (UIS first, as the grid's list).
-            bool isUIS = visibleManufacturers.OfType<CrManufacturerUserUIS>().Any();
-            var dialog = new TestPlanEditViewModel(isUIS ? new CrManufacturerUserUIS() : visibleManufacturers.OfType<PrManufacturerUser>().Any() ? new PrManufacturerUser() : null);
+            var dialog = new TestPlanEditViewModel(EditorManufacturer());
             // The grid is reloaded when the editor closes, so new or changed plans appear.
             dialog.Closed += OnTestPlanEditorClosed;
 
             await dialog.FetchPulseProfiles();
 
             ShowDialog(dialog);
+        }
+
+        /// <summary>
+        /// The UIS and Petrol tabs' editors list their own user profiles and make their own user
+        /// plans (UIS first, as the grid's list); the others take the common rail user maker.
+        /// </summary>
+        private CrManufacturer EditorManufacturer()
+        {
+            if (visibleManufacturers.OfType<CrManufacturerUserUIS>().Any()) return new CrManufacturerUserUIS();
+            return visibleManufacturers.OfType<PrManufacturerUser>().Any() ? new PrManufacturerUser() : null;
         }
 
         #endregion
@@ -106,7 +114,7 @@ namespace Cascade.ViewModel
         {
             if (SelectedInjector == null) return;
 
-            var tp = new TestPlanEditViewModel();
+            var tp = new TestPlanEditViewModel(EditorManufacturer());
             tp.Closed += OnTestPlanEditorClosed;
 
             await tp.FetchPulseProfiles();

@@ -520,10 +520,11 @@ namespace Cascade.Tests
             }
             var tab = new UserTestPlanSelectionDialogViewModel(new List<CrManufacturer> { new CrManufacturerUserUIS() });
             tab.FileIOProvider = new FileIOProvider();
-            TestPlanEditViewModel editor = null;
+            var editors = new List<TestPlanEditViewModel>();
             tab.NewDialog += (s, e) =>
             {
-                editor = (TestPlanEditViewModel)e.Dialog;
+                var editor = (TestPlanEditViewModel)e.Dialog;
+                editors.Add(editor);
                 editor.NewDialog += (s2, e2) =>
                 {
                     var save = Assert.IsType<SaveFileDialogViewModel>(e2.Dialog);
@@ -534,16 +535,23 @@ namespace Cascade.Tests
 
             // A new plan from the UIS tab's editor, with the UIS profile it lists.
             tab.OpenTestPlanEditorCommand.Execute(null);
-            for (int i = 0; i < 100 && editor == null; i++) await Task.Delay(20);
-            var profile = Assert.IsType<CrPulseProfileUserUIS>(Assert.Single(editor.PulseProfiles));
+            for (int i = 0; i < 100 && editors.Count == 0; i++) await Task.Delay(20);
+            var profile = Assert.IsType<CrPulseProfileUserUIS>(Assert.Single(editors[0].PulseProfiles));
             Assert.Equal(("uis profile", 20), (profile.Name, profile.Phase2Current));
-            editor.TypeNumber = "uis";
-            editor.selectedPulseProfile = profile;
-            editor.AddTestPlanItemCommand.Execute(null);
-            editor.SaveTestPlanCommand.Execute(null);
-            editor.DialogClosed();
+            editors[0].TypeNumber = "uis";
+            editors[0].selectedPulseProfile = profile;
+            editors[0].AddTestPlanItemCommand.Execute(null);
+            editors[0].SaveTestPlanCommand.Execute(null);
+            editors[0].DialogClosed();
             for (int i = 0; i < 100 && tab.UserInjectors.Count == 0; i++) await Task.Delay(20);
             Assert.Equal("uis", Assert.Single(tab.UserInjectors).InjectorIdentifier);
+
+            // Edited from the UIS tab and saved again, it stays a UIS plan with its UIS profile.
+            tab.SelectedInjector = Assert.Single(tab.UserInjectors);
+            tab.EditSelectedTestPlanCommand.Execute(null);
+            for (int i = 0; i < 100 && (editors.Count < 2 || editors[1].TestPlanItems.Count == 0); i++) await Task.Delay(20);
+            editors[1].SaveTestPlanCommand.Execute(null);
+            Assert.False(editors[1].HasChanged);
             var injector = Assert.IsType<CrInjectorUserUIS>(Assert.Single(await new CrManufacturerUserUIS().GetInjectorsList()));
             Assert.IsType<CrTestPlanUserUIS>(injector.Testplan);
             Assert.Equal("uis profile", Assert.IsType<CrPulseProfileUserUIS>(injector.PulseProfile).Name);
