@@ -143,7 +143,7 @@ namespace Cascade.ViewModel
             // A null tuple means no plan was loaded, and nothing else happens.
             if (tuple == null) return;
 
-            var dialog = new TestPlanEditViewModel();
+            var dialog = new TestPlanEditViewModel(EditorManufacturer());
             // No Closed handler is attached here, so the grid is not reloaded after editing a plan
             // taken from a file.
             await dialog.FetchPulseProfiles();
