@@ -259,9 +259,9 @@ namespace Cascade.ViewModel
                 throw new ArgumentNullException(Strings.MsgManufacturerIsUndefined);
             }
 
-            // All UIS makes and UIS user plans share the user UIS manufacturer, Valderia is kept as passed and a
-            // Petrol user plan gets the Petrol user maker. Every other make becomes the generic
-            // user manufacturer, and each of these assignments runs OnManufacturerChanged.
+            // All UIS makes and UIS user plans share the user UIS manufacturer, Valderia is kept as
+            // passed and a Petrol user plan gets the Petrol user maker. Every other make becomes the
+            // generic user manufacturer, and each of these assignments runs OnManufacturerChanged.
             if (manufacturer.ManufacturerType == ManufacturerType.MANUFACTURER_BOSCH_UIS ||
                 manufacturer is CrManufacturerUserUIS || manufacturer.Injector is CrInjectorUserUIS ||
                 manufacturer.ManufacturerType == ManufacturerType.MANUFACTURER_BRIDELIX_UIS ||
