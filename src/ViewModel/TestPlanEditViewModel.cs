@@ -66,7 +66,7 @@ namespace Cascade.ViewModel
                 new StepCoding()
             };
             // The setter runs OnManufacturerChanged, so a manufacturer is always set before
-            // ShowTestPlan replaces it. The Petrol tab gives its user maker, for Petrol plans.
+            // ShowTestPlan replaces it. The UIS and Petrol tabs give their user makers, for their plans.
             Manufacturer = manufacturer ?? new CrManufacturerUser();
             Date = DateTime.Now.Date;
             Title = Strings.TestPlanEditTitle;
