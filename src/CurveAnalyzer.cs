@@ -191,9 +191,9 @@ internal sealed partial class CurveAnalyzer
 
             if (measure.Results.Count > 0)
             {
-                // The channel value is read from the first found measure, which need not be the
-                // active measure whose results were checked above.
-                CrTestPlanStepResult stepResult = measures.First().Results.First();
+                // The channel value is read from the active measure whose results were checked
+                // above.
+                CrTestPlanStepResult stepResult = measure.Results.First();
 
                 if (stepResult.DoesChannelHaveResult(chanelNumber))
                 {

@@ -100,6 +100,17 @@ namespace Cascade.Tests
             Assert.NotEqual(code, new ValderiaID(injector).GetCode(1, 1));
         }
 
+        // Bridelix coding's correction check reads the flow of the active measure at a coding
+        // pressure (the stand-in's 126; flows above its 138 count), not of an inactive one before it.
+        [Fact]
+        public void BridelixCorrectionCheckReadsTheActiveMeasure()
+        {
+            var active = Measured(new CrTestPlanStepMeasure { Pressure = 126, PulseWidth = 20, IsFlowMeasurementActive = true }, 1, 200);
+            var plan = new Plan { Steps = new List<CrTestPlanStep> { new CrTestPlanStepMeasure { Pressure = 126 }, active } };
+
+            Assert.True(new CurveAnalyzer { Injector = new CrInjectorBridelix { Testplan = plan } }.HasMatchingResult(1));
+        }
+
         [Fact]
         public void CodingNeedsEveryStepMeasuredOnTheChannelAndWithinBounds()
         {

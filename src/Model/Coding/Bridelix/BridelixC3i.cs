@@ -75,7 +75,7 @@ namespace Cascade.Model.Coding.Bridelix
 
                     if (steps.First(y => y.IsFlowMeasurementActive).Results.Count > 0)
                     {
-                        var result = steps.First().Results.First();
+                        var result = steps.First(y => y.IsFlowMeasurementActive).Results.First();
                         if (result.DoesChannelHaveResult(channel_no))
                         {
                             if (result.GetChannel(channel_no).FlowRate > 180)
