@@ -140,9 +140,9 @@ namespace Cascade.Model.Coding.Bosch
                 if (num == 0.03125)
                     return 1;
                 if (num == 0.125)
-                    return 4;
+                    return 2;
                 if (num == 0.5)
-                    return 9;
+                    return 3;
 
                 return 0;
             }
