@@ -114,7 +114,10 @@ namespace Cascade.Model.Coding.Bridelix
 			//
 			while (return_points.Count < 2)
 			{
-				Point next_point = points.Find(a => a.Y > max_limit);
+				int next_index = points.FindIndex(a => a.Y > max_limit);
+				if (next_index < 0)
+					break;
+				Point next_point = points[next_index];
 				return_points.Add(next_point);
 				max_limit = next_point.Y;
 			}
