@@ -115,6 +115,8 @@ namespace Cascade.Model.Coding
         {
             foreach (CrTestPlanStepMeasure step in plan.Steps.OfType<CrTestPlanStepMeasure>())
             {
+                if (step.Results == null) return false;
+
                 if (step.Results.Count < resultno) return false;
 
                 List<FlowChannelMeasurementResult> res = step.Results[resultno - 1].Channels.Where(r => r.ChannelNumber == channel).ToList();
