@@ -44,10 +44,10 @@ namespace Cascade.Model.Coding.Siemens
                     return string.Empty;
 
                 code += offset.OffsetLetter.ToString();
-                // Each sign is weighted by its 1-based position, so the sum records the sign
+                // Each sign is weighted by a power of two, so the sum records the sign
                 // pattern of all offsets together.
                 offsetSum += offset.Sign * multiplier;
-                multiplier++;
+                multiplier *= 2;
             }
 
             // The width of the sign field grows with the number of offsets: 4 bits for up to 3, 6
