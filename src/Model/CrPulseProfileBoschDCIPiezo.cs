@@ -85,8 +85,8 @@ namespace Cascade.Model
 
                 // Only strictly positive high-pressure voltages count toward the minimum, so
                 // unused classes stored as zero don't pull it down. If no class in the list is
-                // above zero, Min throws on the empty sequence.
-                double min = this.ISADefinitions.FindAll(isa => isa.UHighPressure > 0).Min(isa => isa.UHighPressure);
+                // above zero, the minimum is reported as zero.
+                double min = this.ISADefinitions.FindAll(isa => isa.UHighPressure > 0).Select(isa => isa.UHighPressure).DefaultIfEmpty(0).Min();
                 // The maximum spans every class, zeros included, and both figures cover every row
                 // read so far, since the list is never cleared between rows.
                 double max = this.ISADefinitions.Max(isa => isa.UHighPressure);

@@ -48,9 +48,9 @@ namespace Cascade.Model
 					isa.IsaCodeChar = Convert.ToString(dr["Parameter_h_Wert" + i]);
 					ISADefinitions.Add(isa);
 				}
-				// Min throws InvalidOperationException when no classification has UChar above
-				// zero. Zero entries are left out of Umin but not out of Umax.
-				Description = "Umin: " + ISADefinitions.FindAll((BoschISAClass x) => x.UChar > 0.0).Min((BoschISAClass x) => x.UChar).ToString() + ", Umax: " + ISADefinitions.Max((BoschISAClass x) => x.UHighPressure).ToString() + " V";
+				// Umin is zero when no classification has UChar above zero. Zero entries are left
+				// out of Umin but not out of Umax.
+				Description = "Umin: " + ISADefinitions.FindAll((BoschISAClass x) => x.UChar > 0.0).Select((BoschISAClass x) => x.UChar).DefaultIfEmpty(0).Min().ToString() + ", Umax: " + ISADefinitions.Max((BoschISAClass x) => x.UHighPressure).ToString() + " V";
 				TChargePiezo = GetIntFromNull(dr["Parameter17_Wert"]);
 			}
 		}
