@@ -27,10 +27,9 @@ namespace Cascade.Model
             foreach(DataRow dr in dt.Rows)
             {
                 UNorm = Convert.ToInt32(dr["UNorm"]);
-                UNorm = 0;
                 IBeginning = Convert.ToDouble(dr["IBeginning"]);
                 IHold = Convert.ToDouble(dr["IHold"]);
-                TBeginningMax = Convert.ToInt32(dr["TBeginningMax"]) - 1;
+                TBeginningMax = Convert.ToInt32(dr["TBeginningMax"]);
             }
         }
 
