@@ -175,6 +175,7 @@ namespace Cascade.Model
             profile.UBoost = this.UBoost;
             profile.Corrections = this.Corrections;
             profile.IBoost = this.IBoost;
+            profile.IBeginning = this.IBeginning;
             profile.TBeginningMax = this.TBeginningMax;
             profile.IHold = this.IHold;
             profile.UNorm = this.UNorm;
