@@ -22,9 +22,12 @@ namespace Cascade.Model
         public double PiezoVoltage
         {
             get { return piezoVoltage; }
-            // This setter raises no change event, so a screen bound to it shows a new value only
-            // when it reads the property again.
-            set { piezoVoltage = value; }
+            // This setter raises a change event, so a screen bound to it shows the new value at once.
+            set
+            {
+                piezoVoltage = value;
+                PropertyChangeNotifier.RaisePropertyChanged(this, "PiezoVoltage");
+            }
         }
 
         public double PiezoPulseEnergy
