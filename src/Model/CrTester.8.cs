@@ -76,16 +76,23 @@ namespace Cascade.Model
 
             isPaused = true;
 
-            await StartTestInternalAsync(config, false);
+            if (!await StartTestInternalAsync(config, false))
+            {
+                isPaused = false;
+                return;
+            }
             await Task.Run(() => { });
 
             DeviceCommand command = new DeviceCommand();
             command.DeviceName = BaseDeviceName;
 
-            // This early return leaves isPaused set to true, so later speed or run commands are
-            // refused until something clears it.
+            // This early return clears isPaused first, so later speed or run commands are still
+            // accepted.
             if (RequestedPulseTime > EmbeddedData.GetDouble(0) && flag)
+            {
+                isPaused = false;
                 return;
+            }
 
             // A pulse time equal to the configured zero value is replaced by the configured
             // default before choosing the run argument.
