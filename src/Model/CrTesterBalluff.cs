@@ -96,8 +96,9 @@ namespace Cascade.Model
                 Device.RegisterPoller(this);
             }
 
-            // This subscribes on every call, so each repeat call adds another OnStatusChangedAsync
-            // handler.
+            // Any earlier subscription is removed first, so only one OnStatusChangedAsync
+            // handler stays attached.
+            FlowMeter.StatusChanged -= new EventHandler(OnStatusChangedAsync);
             FlowMeter.StatusChanged += new EventHandler(OnStatusChangedAsync);
         }
 
