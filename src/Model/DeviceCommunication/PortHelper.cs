@@ -122,13 +122,13 @@ namespace Cascade.Model.DeviceCommunication
                 searcher = new ManagementObjectSearcher("Select * from Win32_PnPEntity");
 
                 // The first PnP entity whose Name equals portName exactly is used.
-                // Convert.ToString turns a missing Name into an empty string, which never passes
+                // Convert.ToString turns a missing DeviceID into an empty string, which never passes
                 // the whitespace check below.
                 foreach (ManagementObject obj in searcher.Get())
                 {
                     if (string.Equals(Convert.ToString(obj["Name"]), portName))
                     {
-                        portId = Convert.ToString(obj["Name"]);
+                        portId = Convert.ToString(obj["DeviceID"]);
                         break;
                     }
                 }
