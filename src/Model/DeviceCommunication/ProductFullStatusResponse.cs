@@ -31,6 +31,13 @@ namespace Cascade.Model.DeviceCommunication
         /// The key contains spaces and matches the controller's text exactly.
         /// </summary>
         [JsonProperty("Motor connection lost")]
+        private bool motorConnectionLost
+        {
+            get { return !motorOK; }
+            set { motorOK = !value; }
+        }
+
+        [JsonIgnore]
         public bool motorOK { get; set; }
 
         /// <summary>
