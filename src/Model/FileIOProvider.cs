@@ -42,12 +42,12 @@ namespace Cascade.Model
         }
 
         /// <summary>
-        /// OpenOrCreate does not truncate; writing fewer bytes than the file already holds leaves
-        /// the old trailing bytes in place.
+        /// Create truncates an existing file, so writing fewer bytes than the file already held
+        /// leaves none of the old trailing bytes in place.
         /// </summary>
         public Stream OpenFileForWrite(string path)
         {
-            return System.IO.File.Open(path, System.IO.FileMode.OpenOrCreate);
+            return System.IO.File.Open(path, System.IO.FileMode.Create);
         }
 
         public char[] GetInvalidFileNameChars()
