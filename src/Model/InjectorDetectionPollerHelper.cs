@@ -11,6 +11,7 @@ namespace Cascade.Model
         #region -------------------------------------------- Member Variables --------------------------------------------
 
         private CrTester crTester;
+        private bool emptyPlanPolled;
 
         #endregion
 
@@ -73,12 +74,13 @@ namespace Cascade.Model
             {
                 var detectedList = detectedResponse.Transducers;
                 var existingList = crTester.Injectors.Where(i => i.IsEnabled).ToList();
-                // An empty plan counts as a difference, so the first poll always fills the plan,
+                // An empty plan counts as a difference on the first poll, so it always fills the plan,
                 // starts the session and raises Detected, even when the bench reports no
-                // injectors.
+                // injectors; later polls with an empty plan count only when injectors are reported.
                 if (existingList.Count == 0)
                 {
-                    differenceFound = true;
+                    differenceFound = !emptyPlanPolled || detectedList.Any();
+                    emptyPlanPolled = true;
                 }
                 else
                 {
