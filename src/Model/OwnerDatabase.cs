@@ -179,6 +179,7 @@ namespace Cascade.Model
             }
             catch (Exception ex)
             {
+                throw;
             }
             finally
             {
@@ -187,8 +188,7 @@ namespace Cascade.Model
 
             Registry reg = Registry.Instance;
 
-            // This runs even when the database write failed above, so the marker can be stored
-            // while the row is not.
+            // This runs only after the database write above succeeded.
             reg.set_value("IxdalinMysqlDatabaseCurrentDataInitialized", ow.IxdalinMysqlDatabaseCurrentDataNow);
         }
 
