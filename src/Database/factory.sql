@@ -89,7 +89,8 @@ CREATE TABLE IF NOT EXISTS tblPulseProfiles0 (Id INTEGER PRIMARY KEY, ProfileTyp
 -- Petrol user pulse profiles (PrPulseProfileUser).
 CREATE TABLE IF NOT EXISTS user_pulse_profiles (
     profile_id INTEGER PRIMARY KEY, pulse_profile_type INTEGER, name TEXT, u_close REAL, second_low_voltage REAL,
-    second_high_voltage REAL, second_boost_current REAL, second_first_current REAL, second_beginning_time INTEGER
+    second_high_voltage REAL, second_boost_current REAL, second_first_current REAL, second_hold_current REAL,
+    second_beginning_time INTEGER
 );
 
 -- Petrol pulse profiles, found by characteristic and BIP window.

@@ -29,6 +29,7 @@ namespace Cascade.Model
                 // stored 2.5 arrives as 2, because Convert rounds half to even.
                 second_boost_current = Convert.ToInt32(row["second_boost_current"]);
                 second_first_current = Convert.ToInt32(row["second_first_current"]);
+                second_hold_current = Convert.ToDouble(row["second_hold_current"]);
                 second_beginning_time = Convert.ToInt32(row["second_beginning_time"]);
             }
         }

@@ -52,7 +52,9 @@ INSERT INTO TestSteps (TS_ID, Step_Name, LS, LW, LR, B_energised, B_ontime, B_de
         {
             FamilyTests.MakeFactoryDatabase(folder, @"
 INSERT INTO PulseProfilePetrol VALUES ('7', 1, 'A', 12, 65, 11, 2.5, 1.2, 300), ('7', 2, 'B', 13, 66, 12, 3, 1.5, 310),
- ('8', 1, 'C', 14, 67, 13, 3.5, 1.8, 320);");
+ ('8', 1, 'C', 14, 67, 13, 3.5, 1.8, 320);
+INSERT INTO tblPulseProfiles0 VALUES (4, 8, 'user');
+INSERT INTO user_pulse_profiles VALUES (4, 8, 'user', 1, 2, 3, 4, 5, 1.5, 6);");
             var profile = new PrPulseProfilePetrol { Char_Profile = "7", BIP_PROF = 2 };
 
             await profile.LoadAsync();
@@ -65,6 +67,9 @@ INSERT INTO PulseProfilePetrol VALUES ('7', 1, 'A', 12, 65, 11, 2.5, 1.2, 300), 
             var copy = Assert.IsType<PrPulseProfileUser>(await profile.CloneAsUserProfile());
             Assert.Equal("B", copy.BpCheck);
             Assert.Equal(66, copy.UBoost);
+            // The plan editor's Petrol user profiles keep their stored values.
+            var user = Assert.IsType<PrPulseProfileUser>(Assert.Single(await new PrInjectorUser().GetProfilesList()));
+            Assert.Equal(new[] { 5, 1.5, 6 }, new[] { user.second_first_current, user.second_hold_current, user.second_beginning_time });
             // A characteristic the database does not hold is reported, not loaded half.
             await Assert.ThrowsAsync<InvalidDataException>(() => new PrPulseProfilePetrol { Char_Profile = "9", BIP_PROF = 1 }.LoadAsync());
         }
