@@ -32,8 +32,8 @@ namespace Cascade.Model
             catch (NullReferenceException nre)
             {
                 // If the application key is missing, OpenSubKey returns null with no exception, so
-                // RootKey stays null and every later read returns null and every later write does
-                // nothing.
+                // RootKey stays null and every later read returns null and every later write
+                // throws.
                 Console.WriteLine(nre.Message);
             }
         }
@@ -112,7 +112,7 @@ namespace Cascade.Model
             // Declare local variables
             RegistryKey sub = null;
             // A missing subkey makes OpenSubKey return null, and the SetValue call on it throws
-            // and is swallowed, so writes never create subkeys and failures are silent.
+            // to the caller, so writes never create subkeys.
             try
             {
                 // If the registry subkey has value greater than zero
@@ -131,6 +131,7 @@ namespace Cascade.Model
             }
             catch (Exception)
             {
+                throw;
             }
         }
     }
