@@ -19,7 +19,7 @@ namespace Cascade.Model.Settings
                     if (setting == null) return DefaultValue;
                     // Only "o" text parses; anything else throws FormatException instead of
                     // falling back to the default.
-                    return DateTime.ParseExact(Convert.ToString(setting), "o", null);
+                    return DateTime.ParseExact(Convert.ToString(setting), "o", null, System.Globalization.DateTimeStyles.RoundtripKind);
                 }
                 else return DefaultValue;
             }
