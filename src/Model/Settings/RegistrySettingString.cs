@@ -15,7 +15,7 @@ namespace Cascade.Model.Settings
                     object setting = reg.GetValue(Key);
                     value = (string)setting;
                 }
-                else value = null;
+                else value = defaultValue;
                 return value;
             }
             set
