@@ -59,9 +59,8 @@ namespace Cascade.Model.Testplans
                 CrTestPlanBoschDCI2 testPlan = new CrTestPlanBoschDCI2();
                 // Every plan of this family gets the same plan type, whatever the row holds.
                 testPlan.TestPlanType = TestPlanType.TESTPLAN_TYPE_CHECK;  // fixed to 2.04 Bosch Testplan
-                // Convert.ToInt16 throws on ids above 32767, so the whole load fails on such a
-                // row.
-                testPlan.Id = (uint)Convert.ToInt16(dr[StringTable.Get(65391)]);
+                // The id is read over the full unsigned 32-bit range of the Id field.
+                testPlan.Id = Convert.ToUInt32(dr[StringTable.Get(65391)]);
                 // Plans take the injector's design, which was chosen when the injector list was
                 // loaded.
                 testPlan.Design = this.Design;

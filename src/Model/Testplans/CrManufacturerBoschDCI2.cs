@@ -44,12 +44,12 @@ namespace Cascade.Model.Testplans
                 injector_bosch.Design = primaryDesign
                     ? TestDetailDesign.CrInjectorBoschDCI2Design
                     : TestDetailDesign.CrInjectorBoschDCI2AltDesign;
-                // Each of these columns goes through Convert.ToInt16, so a value outside the Int16
-                // range throws and aborts the load. Rows read before the failing one are dropped
+                // The offset goes through Convert.ToInt16, so a value outside the Int16 range
+                // throws and aborts the load. Rows read before the failing one are dropped
                 // because the list is only stored at the end.
                 injector_bosch.Coding.Offset = Convert.ToInt16(dr[StringTable.Get(62308)]);
                 injector_bosch.Code = Convert.ToString(dr[StringTable.Get(62637)]);
-                injector_bosch.Id = (uint)Convert.ToInt16(dr[StringTable.Get(62597)]);
+                injector_bosch.Id = Convert.ToUInt32(dr[StringTable.Get(62597)]);
                 injector_bosch.Name = Convert.ToString(dr[StringTable.Get(62521)]);
                 // Any non-zero flag counts as checked. Only checked injectors report a testing
                 // plan.
