@@ -65,7 +65,7 @@ namespace Cascade.Model.Testplans
 
         /// <summary>
         /// Built from the steps above step 29, latest first: up to four readings whose second value
-        /// lies between 0 and 5 are folded into the result.
+        /// lies between 0 and 5 are averaged.
         /// </summary>
         public double ResponseTime
         {
@@ -99,14 +99,13 @@ namespace Cascade.Model.Testplans
                         if (step.Item2 > 0 && step.Item2 < 5 && k < 4)
                         {
                             k++;
-                            // This folds each reading into the running value and then divides by
-                            // the new count. Readings 2, 4 and 6 give 2, then (2+4)/2 = 3, then
-                            // (3+6)/3 = 3.
-                            result = (result + step.Item1) / k;
+                            // This adds each reading to the running sum; the sum is divided by
+                            // the count after the loop. Readings 2, 4 and 6 give (2+4+6)/3 = 4.
+                            result += step.Item1;
                         }
                         i++;
                     }
-                    return result;
+                    return k > 0 ? result / k : result;
                 }
                 else
                 {
