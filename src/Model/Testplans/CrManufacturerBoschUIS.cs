@@ -28,7 +28,7 @@ namespace Cascade.Model.Testplans
         /// Fills ReferencedInjectors as (FKName, TestPlanRef) pairs, one per row of
         /// TestPlanReferences. The list is assigned only after the query completes.
         /// </summary>
-        private async void LoadInjectorSelection()
+        private async Task LoadInjectorSelection()
         {
             DataTable dt = await this.DLL.ReadFileAsync("SELECT FKName, TestPlanRef FROM TestPlanReferences");
 
@@ -46,8 +46,8 @@ namespace Cascade.Model.Testplans
         /// </summary>
         private System.Collections.Generic.List<string> GetReferencedTestPlans(string injectorId)
         {
-            // LoadInjectorSelection is async void and is not awaited, so ReferencedInjectors can
-            // still be null right after this call. The first lookups then return an empty list.
+            // LoadInjectorSelection is not awaited here, so ReferencedInjectors can still be null
+            // right after this call. GetInjectorsList awaits the load before any lookup.
             if (this.ReferencedInjectors == null)
             {
                 LoadInjectorSelection();
@@ -109,6 +109,11 @@ namespace Cascade.Model.Testplans
                 return CustomInjectors;
             }
 
+            if (this.ReferencedInjectors == null)
+            {
+                await LoadInjectorSelection();
+            }
+
             dt = await DLL.ReadFileAsync("SELECT * FROM " + Instruments);
 
             System.Collections.Generic.List<ICrInjector> injectors = new System.Collections.Generic.List<ICrInjector>();
@@ -140,7 +145,7 @@ namespace Cascade.Model.Testplans
                     Notes = new List<string>
                     {
                         $"Implausible: {Convert.ToString(dr["Implausible"])}\r\n",
-                        "Anmerkung: " + Convert.ToString(dtRevision.Rows[0]["ToPrintF"]),
+                        "Anmerkung: " + (dtRevision.Rows.Count > 0 ? Convert.ToString(dtRevision.Rows[0]["ToPrintF"]) : ""),
                         "Achtung: Bitte ggf. ein Grundservice mit IMA an der UIS durchführen.",
                     },
                     Warnings = new List<string>
@@ -161,9 +166,9 @@ namespace Cascade.Model.Testplans
                 injectors.Add(i);
             }
 
-            // The parameter-table injectors are cached before the second query. The overview
-            // entries are later appended to this same list.
-            this.CustomInjectors = injectors;
+            // The parameter-table injectors are kept before the second query. The overview
+            // entries are later appended to this same list, which is cached only at the end.
+            System.Collections.Generic.List<ICrInjector> result = injectors;
 
             // Injectors defined outside of the parameter table
             System.Data.DataTable dt2 = await DLL.ReadFileAsync("SELECT * FROM TPi_Overview");
@@ -197,7 +202,8 @@ namespace Cascade.Model.Testplans
                 }
             }
 
-            this.CustomInjectors.AddRange(injectors);
+            result.AddRange(injectors);
+            this.CustomInjectors = result;
 
             return this.CustomInjectors;
         }
