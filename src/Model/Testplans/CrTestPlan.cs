@@ -37,6 +37,13 @@ namespace Cascade.Model.Testplans
     // [XmlInclude(typeof(CrTestPlanBoschUIS))] (its class is out of the build: README)
     [XmlInclude(typeof(CrTestPlanBridelixUIS))]
     [XmlInclude(typeof(CrTestPlanCatepillarUIS))]
+    [XmlInclude(typeof(CrTestPlan4pinUIS))]
+    [XmlInclude(typeof(CrTestPlanBoschDCI2))]
+    [XmlInclude(typeof(CrTestPlanBridelixUISTemplate))]
+    [XmlInclude(typeof(CrTestPlanVDOUIS))]
+    [XmlInclude(typeof(CrTestPlanValderiaDLN))]
+    [XmlInclude(typeof(CrTestPlanValderiaDLWR))]
+    [XmlInclude(typeof(CrTestPlaniArt))]
     [XmlInclude(typeof(PrTestplanPetrol6bar))]
     // [XmlInclude(typeof(PrTestplanPetrol))] (its class is out of the build: README)
     // [XmlInclude(typeof(PrTestplanPetrolVDO))] (its class is out of the build: README)
