@@ -90,10 +90,10 @@ namespace Cascade.Model.Testplans
                 if (specificCodingMax < Constants.DBL_MIN_LIMIT)
                     specificCodingMax = specificCodingMin * 1.16;
 
-                crTestPlan.SpecificCodingMin = lowerLimit;
-                crTestPlan.SpecificCodingMax = upperLimit;
-                crTestPlan.LowerLimit = specificCodingMin;
-                crTestPlan.UpperLimit = specificCodingMax;
+                crTestPlan.SpecificCodingMin = specificCodingMin;
+                crTestPlan.SpecificCodingMax = specificCodingMax;
+                crTestPlan.LowerLimit = lowerLimit;
+                crTestPlan.UpperLimit = upperLimit;
 
                 // These flags are computed after the derivations, so a derived upper value can
                 // make a step valid.
