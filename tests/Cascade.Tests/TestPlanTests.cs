@@ -109,7 +109,7 @@ INSERT INTO CrInjectorBridelixOthers VALUES (5, 'Q5', 'R5', 'C4i');";
         [Fact]
         public async Task PlanChosenInTheSelectionDialogReachesTheModuleWithItsSteps()
         {
-            MakeFactoryDatabase(folder);
+            string database = MakeFactoryDatabase(folder);
             // The makers F8 lists, each with its plans listed first (the Bosch DCI2 maker's query is
             // string-table text, so it is left out).
             var makers = new System.Collections.Generic.List<CrManufacturer> { new CrManufacturerBosch(), new CrManufacturerBoschNew(), new CrManufacturerBridelix(), new CrManufacturerSiemens(), new CrManufacturerFenberen(), new CrManufacturerHEUI(), new CrManufactureriArt() };
@@ -155,6 +155,10 @@ INSERT INTO CrInjectorBridelixOthers VALUES (5, 'Q5', 'R5', 'C4i');";
             }
             Assert.Equal(new[] { "HV", "Prepare" }, makers[0].SelectedInjector.Testplan.Steps.Select(s => s.Name));
             Assert.Equal("cal.hex", makers[1].SelectedInjector.Testplan.Steps[1].Application.FileName);
+            // A C2I program named in letters opens its steps too.
+            using (var connection = new SQLiteConnection("Data Source=" + database + ";Version=3;").OpenAndReturn())
+                new SQLiteCommand("INSERT INTO ProgSchritt (Programm, Optionen, Nr, Typ, VK) VALUES ('P12', '3', 1, 'P', '')", connection).ExecuteNonQuery();
+            Assert.Equal(common + 1, (await new CrTestPlanBridelixC2I { TestName = "P12", TestOptions = "3" }.GetTestPlanSteps()).Count);
         }
 
         private static async Task<FactoryTestPlanSelectionDialogViewModel> MakeDialog()

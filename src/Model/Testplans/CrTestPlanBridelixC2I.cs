@@ -28,7 +28,7 @@ namespace Cascade.Model.Testplans
             DataTable resultPinHi = await BridelixTestPlanImport.GetBridelixOpenTestPlan(this,
                   "SELECT * FROM [ProgSchritt]"
                   + " WHERE "
-                  + " [Programm] = " + TestName?.Replace("'", "''")
+                  + " [Programm] = '" + TestName?.Replace("'", "''") + "'"
                   + " AND [Optionen] = " + TestOptions
                   + " ORDER BY [Nr]"
             );
