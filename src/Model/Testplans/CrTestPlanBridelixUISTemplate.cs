@@ -49,8 +49,8 @@ namespace Cascade.Model.Testplans
                         testplanStepMeasure.T_Start = num;
                         testplanStepMeasure.T_Target = GetDoubleFromNull(row["t_target"]);
                         testplanStepMeasure.Activated = num > 0.0;
-                        testplanStepMeasure.NominalVoltage = voltageLowLimit;
-                        testplanStepMeasure.LowVoltage = voltageHighLimit;
+                        testplanStepMeasure.NominalVoltage = voltageHighLimit;
+                        testplanStepMeasure.LowVoltage = voltageLowLimit;
                         testplanStepStart = testplanStepMeasure;
                     }
                     else
