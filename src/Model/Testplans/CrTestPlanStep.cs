@@ -231,15 +231,15 @@ namespace Cascade.Model.Testplans
                 // pressure and the supply start time.
                 clone_step =   new CrTestPlanStepPrepareUIS { FlowRate = FlowRate, FlowTolerance = FlowTolerance,
                                                         IsFlowMeasurementActive = IsFlowMeasurementActive,
-                                                        PreLiftPressure = (this as CrTestPlanStepPrepare4pinUIS).PreLiftPressure,
-                                                        SupplyStartTime = (this as CrTestPlanStepPrepare4pinUIS).SupplyStartTime};
+                                                        PreLiftPressure = (this as CrTestPlanStepPrepare4pinUIS)?.PreLiftPressure ?? (this as CrTestPlanStepPrepareUIS)?.PreLiftPressure ?? 0,
+                                                        SupplyStartTime = (this as CrTestPlanStepPrepare4pinUIS)?.SupplyStartTime ?? (this as CrTestPlanStepPrepareUIS)?.SupplyStartTime ?? 0};
             }
             else if (step_type is CrTestPlanStepPrepare4pinUIS)
             {
                 clone_step =   new CrTestPlanStepPrepare4pinUIS { FlowRate = FlowRate, FlowTolerance = FlowTolerance,
                                                         IsFlowMeasurementActive = IsFlowMeasurementActive,
-                                                        PreLiftPressure = (this as CrTestPlanStepPrepareUIS).PreLiftPressure,
-                                                        SupplyStartTime = (this as CrTestPlanStepPrepareUIS).SupplyStartTime};
+                                                        PreLiftPressure = (this as CrTestPlanStepPrepareUIS)?.PreLiftPressure ?? (this as CrTestPlanStepPrepare4pinUIS)?.PreLiftPressure ?? 0,
+                                                        SupplyStartTime = (this as CrTestPlanStepPrepareUIS)?.SupplyStartTime ?? (this as CrTestPlanStepPrepare4pinUIS)?.SupplyStartTime ?? 0};
             }
             else if (step_type is CrTestPlanStepPrepare)
             {
@@ -255,8 +255,8 @@ namespace Cascade.Model.Testplans
                     FlowRate = FlowRate,
                     FlowTolerance = FlowTolerance,
                     IsFlowMeasurementActive = IsFlowMeasurementActive,
-                    SmallFlowMaxPressure = (this as CrTestPlanStepMeasure4pinUIS).SmallFlowMaxPressure,
-                    SmallFlowMaxPressureTolerance = (this as CrTestPlanStepMeasure4pinUIS).SmallFlowMaxPressureTolerance
+                    SmallFlowMaxPressure = (this as CrTestPlanStepMeasure4pinUIS)?.SmallFlowMaxPressure ?? (this as CrTestPlanStepMeasureUIS)?.SmallFlowMaxPressure ?? 0,
+                    SmallFlowMaxPressureTolerance = (this as CrTestPlanStepMeasure4pinUIS)?.SmallFlowMaxPressureTolerance ?? (this as CrTestPlanStepMeasureUIS)?.SmallFlowMaxPressureTolerance ?? 0
                 };
             }
             else if (step_type is CrTestPlanStepMeasure4pinUIS)
@@ -266,11 +266,11 @@ namespace Cascade.Model.Testplans
                     FlowRate = FlowRate,
                     FlowTolerance = FlowTolerance,
                     IsFlowMeasurementActive = IsFlowMeasurementActive,
-                    SmallFlowMaxPressure = (this as CrTestPlanStepMeasureUIS).SmallFlowMaxPressure,
-                    SmallFlowMaxPressureTolerance = (this as CrTestPlanStepMeasureUIS).SmallFlowMaxPressureTolerance
+                    SmallFlowMaxPressure = (this as CrTestPlanStepMeasureUIS)?.SmallFlowMaxPressure ?? (this as CrTestPlanStepMeasure4pinUIS)?.SmallFlowMaxPressure ?? 0,
+                    SmallFlowMaxPressureTolerance = (this as CrTestPlanStepMeasureUIS)?.SmallFlowMaxPressureTolerance ?? (this as CrTestPlanStepMeasure4pinUIS)?.SmallFlowMaxPressureTolerance ?? 0
                 };
             }
-            else if (step_type is CrTestPlanStepMeasure)
+            else if (step_type is CrTestPlanStepMeasure && !(step_type is CrTestPlanStepBoschISA))
             {
                 // Only the plain measure step also takes the over-flow rate and over-flow
                 // tolerance.
@@ -295,6 +295,10 @@ namespace Cascade.Model.Testplans
             else if (step_type is CrTestPlanStepBoschISA)
             {
                 clone_step = new CrTestPlanStepBoschISA();
+            }
+            else if (step_type is CrTestPlanStepCleanRun)
+            {
+                clone_step = new CrTestPlanStepCleanRun();
             }
 
             // An empty name keeps the default name of the new step instead of blanking it.
