@@ -22,7 +22,7 @@ namespace Cascade.Model.Testplans
             base.Pressure_Max = 0f;
             base.Density_Min = 0f;
             base.Density_Max = 0f;
-            base.Temperature_Min = 204.49162f;
+            base.Temperature_Min = 0f;
             base.Temperature_Max = 0f;
             base.Volume_Min = 0f;
             base.Volume_Max = 0f;
