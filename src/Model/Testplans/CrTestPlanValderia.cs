@@ -39,7 +39,7 @@ namespace Cascade.Model.Testplans
 			List<CrTestPlanStep> lvc = new List<CrTestPlanStep>();
 			string[] obj = new string[EmbeddedData.GetInt(23)];
 			obj[EmbeddedData.GetInt(0)] = StringTable.GetString(10831);
-			obj[EmbeddedData.GetInt(1)] = Name;
+			obj[EmbeddedData.GetInt(1)] = Name?.Replace("'", "''");
 			obj[EmbeddedData.GetInt(4)] = StringTable.GetString(11362);
 			uint testPlanId = TestPlanID;
 			obj[EmbeddedData.GetInt(9)] = testPlanId.ToString();
