@@ -139,8 +139,11 @@ INSERT INTO TestSteps (TestStepID, TestID, Description, MeasureLowerStat, Measur
             Assert.Equal(7, Assert.IsType<CrPulseProfileValderiaPiezo>(steps[1].Pulse2).Id);
 
             // The DLW form turns the measuring steps into width steps and ends on the MDP step.
-            var dlw = (await new CrTestPlanValderiaOtherDLW { Id = 12 }.GetTestPlanSteps()).Skip(TestplanRepository.GeneralSteps().Count).ToList();
+            var dlwPlan = new CrTestPlanValderiaOtherDLW { Id = 12 };
+            var dlw = (await dlwPlan.GetTestPlanSteps()).Skip(TestplanRepository.GeneralSteps().Count).ToList();
             Assert.Equal(new[] { typeof(CrTestPlanStepValderiaMeasureWidth), typeof(CrTestPlanStepValderiaMeasureWidth), typeof(CrTestPlanStepValderiaMeasureMDP) }, dlw.Select(s => s.GetType()));
+            // Loaded again, the plan keeps its steps.
+            Assert.Same(dlwPlan.Steps, await dlwPlan.GetTestPlanSteps());
         }
 
         [Fact]

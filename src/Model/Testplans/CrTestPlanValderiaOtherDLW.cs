@@ -23,6 +23,10 @@ namespace Cascade.Model.Testplans
 		/// </summary>
 		public override async Task<List<CrTestPlanStep>> GetTestPlanSteps()
 		{
+			// The converted list is cached, so the conversion runs at most once per instance.
+			if (Steps != null)
+				return Steps;
+
 			var steps        = await base.GetTestPlanSteps();
 			var stepsDLW     = new List<CrTestPlanStep>();
 
