@@ -43,8 +43,8 @@ namespace Cascade.Model.Testplans
             try
             {
                 // The command runs on a thread-pool thread so the caller is not blocked, and the
-                // inner catch swallows every SQL error, so the outer catch and its log only see
-                // failures from scheduling the task.
+                // inner catch rethrows every SQL error, so the outer catch and its log see both
+                // SQL failures and failures from scheduling the task.
                 await Task.Run(() =>
                 {
                     try
@@ -53,6 +53,7 @@ namespace Cascade.Model.Testplans
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                 });
             }
