@@ -22,9 +22,9 @@ namespace Cascade.Model.Testplans.IxdalinUIS
     {
       // Copy properties from CrTestPlanStepMeasure to CrTestPlanStepMeasureUIS
       var properties = ch.GetType().GetProperties();
-      // The loop starts at index 1, so the first property in the reflection result is never
-      // copied. Every other public property of the source's runtime type is copied by name.
-      for (int i = 1; i < properties.Length; i++)
+      // The loop starts at index 0, so every property in the reflection result is visited.
+      // Every public property of the source's runtime type is copied by name.
+      for (int i = 0; i < properties.Length; i++)
       {
         var prop = properties[i];
         // The lookup returns null if this type has no property of that name, and the next line
