@@ -130,11 +130,12 @@ namespace Cascade.Model.Testplans
         /// <param name="limitId">identification number for test in question</param>
         public void ClearStatisticsForLimitsWithId(int limitId)
         {
-            // FailSkipped is not listed here, so its counts for this limit id stay in place.
+            // Every statistics list, FailSkipped included, drops its counts for this limit id.
             this.NoRun = StatisticsPropertyGroup.removeStatisticsWithLimitId(this.NoRun, limitId);
             this.Pass = StatisticsPropertyGroup.removeStatisticsWithLimitId(this.Pass, limitId);
             this.Fail = StatisticsPropertyGroup.removeStatisticsWithLimitId(this.Fail, limitId);
             this.FailIgnore = StatisticsPropertyGroup.removeStatisticsWithLimitId(this.FailIgnore, limitId);
+            this.FailSkipped = StatisticsPropertyGroup.removeStatisticsWithLimitId(this.FailSkipped, limitId);
             this.PassStopOnError = StatisticsPropertyGroup.removeStatisticsWithLimitId(this.PassStopOnError, limitId);
             this.ValueInputError = StatisticsPropertyGroup.removeStatisticsWithLimitId(this.ValueInputError, limitId);
             this.Warning = StatisticsPropertyGroup.removeStatisticsWithLimitId(this.Warning, limitId);
