@@ -155,6 +155,7 @@ namespace Cascade.Model.Testplans.Valderia
                 }
                 oldslope = currslope;
             }
+            oldmeasurement = currmeasurement;
             // Flow below 0.5 counts as stopped, so the current width is recorded as the minimum
             // drive pulse.
             if (currmeasurement < .5)
