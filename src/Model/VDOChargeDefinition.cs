@@ -28,12 +28,14 @@ namespace Cascade.Model
             // Samples at zero or negative pressure are skipped as the lower point. If no sample
             // has a positive pressure, including when the list is empty, First throws
             // InvalidOperationException.
-            sampleBelow = samples.First(s => s.Pressure > 0);
+            sampleBelow = samples.Where(s => s.Pressure > 0 && s.Pressure < pressure)
+                                 .OrderBy(s => s.Pressure).LastOrDefault()
+                          ?? samples.First(s => s.Pressure > 0);
 
 
-            // Find takes the first sample in list order with a higher pressure, not necessarily
-            // the nearest one. It returns null if there is none.
-            sampleAbove = samples.Find(s => s.Pressure > sampleBelow.Pressure);
+            // The nearest sample with a higher pressure is taken. It is null if there is none.
+            sampleAbove = samples.Where(s => s.Pressure > sampleBelow.Pressure)
+                                 .OrderBy(s => s.Pressure).FirstOrDefault();
 
             // Pressure in (below, above] is interpolated linearly. For example, with 100 bar → 2.0
             // and 200 bar → 4.0, 150 bar gives a slope of 0.02 and 3.0.
