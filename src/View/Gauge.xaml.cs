@@ -26,7 +26,7 @@ namespace Cascade.View
         public static readonly DependencyProperty UnitProperty = DependencyProperty.Register(nameof(Unit), typeof(string), typeof(Gauge), new PropertyMetadata(null));
         public static readonly DependencyProperty StepProperty = DependencyProperty.Register(nameof(Step), typeof(double), typeof(Gauge), new PropertyMetadata(EmbeddedData.GetDouble(15), GaugeMaximumChanged));
         public static readonly DependencyProperty RatioProperty = DependencyProperty.Register(nameof(Ratio), typeof(double), typeof(Gauge), new PropertyMetadata(EmbeddedData.GetDouble(13), OnRatioChanged));
-        public static readonly DependencyProperty DigitalReadoutDecimalPlacesProperty = DependencyProperty.Register(nameof(DigitalReadoutDecimalPlaces), typeof(int), typeof(Gauge), new PropertyMetadata(0));
+        public static readonly DependencyProperty DigitalReadoutDecimalPlacesProperty = DependencyProperty.Register(nameof(DigitalReadoutDecimalPlaces), typeof(int), typeof(Gauge), new PropertyMetadata(4));
         public static readonly DependencyProperty ValueProperty = DependencyProperty.Register(nameof(Value), typeof(double), typeof(Gauge), new PropertyMetadata(default(double), ChartInvalidated));
         public static readonly DependencyProperty Value2Property = DependencyProperty.Register(nameof(Value2), typeof(double), typeof(Gauge), new PropertyMetadata(default(double), ChartInvalidated));
         public static readonly DependencyProperty MaxValueProperty = DependencyProperty.Register(nameof(MaxValue), typeof(double), typeof(Gauge), new PropertyMetadata(EmbeddedData.GetDouble(25), new PropertyChangedCallback(GaugeMaximumChanged), new CoerceValueCallback(OnMaximumChanged)));
@@ -219,8 +219,8 @@ namespace Cascade.View
             gaugeNeedlePath.RenderTransform = needleTransform;
             gaugeNeedlePath2.RenderTransform = needle2Transform;
 
-            // The readout always shows four decimals.
-            digitalReadoutTextBlock.Text = lastValue.ToString("F4");
+            // The readout shows DigitalReadoutDecimalPlaces decimals.
+            digitalReadoutTextBlock.Text = lastValue.ToString("F" + this.DigitalReadoutDecimalPlaces);
         }
 
         private void UpdateRatio()
