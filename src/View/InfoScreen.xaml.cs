@@ -163,7 +163,7 @@ namespace Cascade.View
         static InfoScreen()
         {
             IdenificatorTextProperty = DependencyProperty.Register(nameof(IdenificatorText), typeof(string), typeof(InfoScreen), new PropertyMetadata(null));
-            ScreenFontSizeProperty = DependencyProperty.Register(nameof(ScreenFontSize), typeof(double), typeof(InfoScreen), new PropertyMetadata(null));
+            ScreenFontSizeProperty = DependencyProperty.Register(nameof(ScreenFontSize), typeof(double), typeof(InfoScreen), new PropertyMetadata());
             DisplayTextProperty = DependencyProperty.Register(nameof(DisplayText), typeof(string), typeof(InfoScreen), new PropertyMetadata(null));
             UnitProperty = DependencyProperty.Register(nameof(Unit), typeof(string), typeof(InfoScreen), new PropertyMetadata(null));
             TextProperty = DependencyProperty.Register(nameof(Text), typeof(string), typeof(InfoScreen), new PropertyMetadata(null, OnTextChanged));
