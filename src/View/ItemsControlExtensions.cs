@@ -99,7 +99,7 @@ namespace Cascade.View
             {
                 // Only reached under content scrolling, where stack panel offsets count items
                 // rather than pixels, so the item index replaces the pixel position.
-                var centerY = itemsControl.ItemContainerGenerator.IndexFromContainer(container) + 16;
+                var centerY = itemsControl.ItemContainerGenerator.IndexFromContainer(container) + 0.5;
                 var itemInfoStackOrientation = iteminfo is StackPanel
                                                    ? ((StackPanel)iteminfo).Orientation
                                                    : ((VirtualizingStackPanel)iteminfo).Orientation;
