@@ -37,7 +37,10 @@ namespace Cascade.View
       {
         foreach (object obj in ((FixedPage) page.Visual).Children)
         {
-          UIElement uiElement = (UIElement) obj.GetType().GetProperty("_uiElement", BindingFlags.GetField | BindingFlags.Instance | BindingFlags.NonPublic).GetValue(obj, null);
+          PropertyInfo property = obj.GetType().GetProperty("_uiElement", BindingFlags.GetField | BindingFlags.Instance | BindingFlags.NonPublic);
+          UIElement uiElement = property != null ? (UIElement) property.GetValue(obj, null) : obj as UIElement;
+          if (uiElement == null)
+            continue;
           FieldInfo field = uiElement.GetType().GetField("PersistId", BindingFlags.GetField | BindingFlags.Instance | BindingFlags.NonPublic);
           // Only children whose element has a PersistId field are cleared and moved into the new
           // container.
