@@ -50,6 +50,7 @@ namespace Cascade.View
         private void NotImperial_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             CrModuleViewModel thisViewModel = (CrModuleViewModel)this.DataContext;
+            if (thisViewModel == null) return;
             // The new GridLength values are pixel widths, so these columns stop being star-sized
             // once restored.
             Maingrid.ColumnDefinitions[0].Width = new GridLength(thisViewModel.col1w);

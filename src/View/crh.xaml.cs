@@ -49,6 +49,7 @@ namespace Cascade.View
         void svideo_ChangedSpaltenbreite(object sender, DependencyPropertyChangedEventArgs p)
         {
             CrModuleViewModel vm = (CrModuleViewModel)this.DataContext;
+            if (vm == null) return;
             // Runs on each DataContext change, so widths come from the new model before onInit.
             this.Maingrid.ColumnDefinitions[0].Width = new GridLength(vm.col1w);
             this.Maingrid.ColumnDefinitions[2].Width = new GridLength(vm.col2w);
