@@ -129,14 +129,14 @@ namespace Cascade.ViewModel
                     // Value is the parsed value turned back into text, so "007" as INT is stored
                     // as "7". A type outside the switch leaves obj null and stores an empty
                     // string.
-                    eepromSettingsModel.Value = Convert.ToString(obj);
+                    eepromSettingsModel.Value = Convert.ToString(obj, CultureInfo.InvariantCulture);
                     eepromSettingsModel.Type = s.Type;
                     setting.Add(eepromSettingsModel);
                 }
-                catch (FormatException)
+                catch (Exception ex) when (ex is FormatException || ex is OverflowException)
                 {
-                    // Only FormatException is caught; an overflowing number throws
-                    // OverflowException and leaves the method as a faulted task.
+                    // A value that is malformed or out of range for its type makes the whole
+                    // save return false.
                     return false;
                 }
             }

@@ -107,6 +107,9 @@ namespace Cascade.Tests
             // The save's steps (its progress messages come from resources the test host cannot load):
             // the edit counts as changed until the device reads back the same value.
             var deviceSettings = screen.AllSettings.Single();
+            // A number too large for its type fails the save, as a malformed one does.
+            offset.Value = "99999999999999999999";
+            Assert.False(await deviceSettings.SetSettingsToDevice());
             offset.Value = "15";
             Assert.False(deviceSettings.AllSettings.ToList().Check_2().Item1);
             Assert.True(await deviceSettings.SetSettingsToDevice());
