@@ -22,7 +22,7 @@ namespace Cascade.ViewModel
 				injector = (lookupResult.Item1 as CrManufacturer).SelectedInjector;
 			}
 			List<CrTestPlanStep> planSteps = await injector.Testplan.GetTestPlanSteps();
-			int stepIndex = 0;
+			int stepIndex = -1;
 			foreach (CrTestPlanStep step in planSteps)
 			{
 				stepIndex++;
