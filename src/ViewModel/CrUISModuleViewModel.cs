@@ -212,9 +212,9 @@ namespace Cascade.ViewModel
                 return;
             }
             ReportConfigurationViewModel report;
-            // The pulse dialog is built only when the poller or the derivative graph is still
-            // null; once both exist, the report is configured with no pulse graph.
-            if (pulsePoller == null || pulseDerivativeGraph == null)
+            // The pulse dialog is built only once both the poller and the derivative graph
+            // exist; while either is still null, the report is configured with no pulse graph.
+            if (pulsePoller != null && pulseDerivativeGraph != null)
             {
                 PulseGraphDialogViewModel crQAPulseDialog = new PulseGraphDialogViewModel(pulsePoller, pulseDerivativeGraph, testConfig, CurrentTestPlanItem?.TestPlanStep as ICrTestPlanStepUIS, CurrentPulseProfile as CrPulseProfileBoschUIS, this);
                 report = new ReportConfigurationViewModel(Manufacturer, Coder, crQAPulseDialog.PulseGraphViewModel, ResultSelectionList);
