@@ -77,8 +77,8 @@ namespace Cascade.ViewModel
             set
             {
                 _s3Command = value;
-                // The change notice uses this text rather than the property name "Command".
-                OnPropertyChanged("No Command Assigned");
+                // The change notice uses the property name "Command".
+                OnPropertyChanged("Command");
             }
         }
 
