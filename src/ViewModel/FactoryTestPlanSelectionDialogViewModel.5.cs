@@ -117,9 +117,9 @@ namespace Cascade.ViewModel
             // If this injector can still be found, adopt the corresponding testplan
             if (matchInNewList != null)
             {
-                // Written as a field rather than through the property, so restoring the old
-                // selection may not raise the same notifications as a user selection.
-                this.EditField(nameof(this.SelectedInjector), matchInNewList);
+                // Written through the property, so restoring the old selection raises the same
+                // notifications as a user selection.
+                this.EditProperty(nameof(this.SelectedInjector), matchInNewList);
             }
         }
 

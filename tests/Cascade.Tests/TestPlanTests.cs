@@ -257,6 +257,12 @@ INSERT INTO CrInjectorBridelixOthers VALUES (5, 'Q5', 'R5', 'C4i');";
             dialog.SelectedInjector = (CrInjector)dialog.FactoryInjectors.VisibleList.First();
             Assert.False(dialog.LoadButtonEnabled);
 
+            // Reloading the plans keeps the selection, and the screen is told of it again.
+            CrInjector shown = null;
+            dialog.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(dialog.SelectedInjector)) shown = dialog.SelectedInjector; };
+            await dialog.ReloadFactoryTestplans();
+            Assert.Same(dialog.SelectedInjector, shown);
+
             dialog.CheckInjectorCommand.Execute(null);
 
             Assert.True(dialog.LoadButtonEnabled);
