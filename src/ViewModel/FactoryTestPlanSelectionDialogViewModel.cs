@@ -15,9 +15,7 @@ namespace Cascade.ViewModel
             {
 
                 isSearching = value;
-                // The notification names the user-target button rather than this property, so
-                // bindings on EnabledShortPlan are not refreshed by this setter.
-                this.RaisePropertyChanged("CodeWithUserTargetButtonEnabled");
+                this.RaisePropertyChanged(nameof(EnabledShortPlan));
             }
         }
 
@@ -28,7 +26,7 @@ namespace Cascade.ViewModel
         public bool CodeWithUserTargetButtonEnabled
         {
             get => codeWithUserTargetButtonEnabled;
-            private set => codeWithUserTargetButtonEnabled = value;
+            private set { codeWithUserTargetButtonEnabled = value; RaisePropertyChanged(nameof(CodeWithUserTargetButtonEnabled)); }
         }
 
         /// <summary>
@@ -38,7 +36,7 @@ namespace Cascade.ViewModel
         public bool CodeWithFactoryTargetButtonEnabled
         {
             get => codeWithFactoryTargetButtonEnabled;
-            private set => codeWithFactoryTargetButtonEnabled = value;
+            private set { codeWithFactoryTargetButtonEnabled = value; RaisePropertyChanged(nameof(CodeWithFactoryTargetButtonEnabled)); }
         }
 
         /// <summary>
@@ -48,7 +46,7 @@ namespace Cascade.ViewModel
         public bool MakeUserTargetButtonEnabled
         {
             get => isFiltering;
-            private set => isFiltering = value;
+            private set { isFiltering = value; RaisePropertyChanged(nameof(MakeUserTargetButtonEnabled)); }
         }
 
         /// <summary>
@@ -65,19 +63,17 @@ namespace Cascade.ViewModel
                 {
                     selectedInjector = value;
 
-                    // Handlers run before the four flags below are cleared, so any flag a handler
-                    // sets here ends up false again. The event arguments are null, so handlers
-                    // must not read them.
-                    injectorChanged?.Invoke(this, null);
-
                     // A new injector disables every coding option until they are enabled again.
-                    // Only the EnabledShortPlan assignment raises a change notification, and it
-                    // names CodeWithUserTargetButtonEnabled; the other three flags change
-                    // silently.
+                    // Each flag raises its own change notification.
                     EnabledShortPlan = false;
                     CodeWithUserTargetButtonEnabled = false;
                     CodeWithFactoryTargetButtonEnabled = false;
                     MakeUserTargetButtonEnabled = false;
+
+                    // Handlers run after the four flags above are cleared, so any flag a handler
+                    // sets here is kept. The event arguments are null, so handlers
+                    // must not read them.
+                    injectorChanged?.Invoke(this, null);
 
                     // This is raised last, so bindings read the injector and the cleared flags
                     // together.

@@ -267,6 +267,13 @@ INSERT INTO CrInjectorBridelixOthers VALUES (5, 'Q5', 'R5', 'C4i');";
 
             Assert.True(dialog.LoadButtonEnabled);
             Assert.Equal("SWEEP-A", dialog.SelectedInjector.Testplan.Name);
+
+            // Another injector clears the coding options, and the screen is told of each.
+            var notified = new System.Collections.Generic.List<string>();
+            dialog.PropertyChanged += (s, e) => notified.Add(e.PropertyName);
+            dialog.SelectedInjector = null;
+            Assert.Empty(new[] { nameof(dialog.EnabledShortPlan), nameof(dialog.CodeWithUserTargetButtonEnabled),
+                nameof(dialog.CodeWithFactoryTargetButtonEnabled), nameof(dialog.MakeUserTargetButtonEnabled) }.Except(notified));
         }
 
         [Fact]
