@@ -207,9 +207,10 @@ namespace Cascade.ViewModel
 			{
 				showMiddleValues = value;
 				this.NotifyOfPropertyChange(() => this.ShowMiddleValues);
-				// UpdateFlowChannelsConf reads CurrentTestPlanItem without a null check, so a step
-				// must be set before this toggles.
-				this.UpdateFlowChannelsConf();
+				// UpdateFlowChannelsConf reads CurrentTestPlanItem without a null check, so it only
+				// runs once a step is set; setting a step applies this value later.
+				if (this.CurrentTestPlanItem != null)
+					this.UpdateFlowChannelsConf();
 			}
 		}
 
