@@ -133,10 +133,12 @@ namespace Cascade.ViewModel
                 // samples are sorted by ascending X. For example, with step 4 and p.X 10,
                 // leftPoint is the first sample past 8 and rightPoint the first past 12.
                 Point leftPoint = pointSamples.Find((o) => o.X > p.X - stpo2);
-                Point rightPoint = pointSamples.Find((o) => o.X > p.X + stpo2);
+                int rightIndex = pointSamples.FindIndex((o) => o.X > p.X + stpo2);
+                Point rightPoint = rightIndex >= 0 ? pointSamples[rightIndex] : pointSamples[pointSamples.Count - 1];
                 // This is a central difference over roughly one step, centred on p, rather than a
                 // slope between neighbouring samples.
-                double p2val = (rightPoint.Y - leftPoint.Y) / (rightPoint.X - leftPoint.X);
+                double dx = rightPoint.X - leftPoint.X;
+                double p2val = dx != 0.0 ? (rightPoint.Y - leftPoint.Y) / dx : 0.0;
                 p2val = last ? Math.Abs(p2val) : p2val;
                 retVal.Add(new Point(p.X, gausswidth * p2val));
             }
