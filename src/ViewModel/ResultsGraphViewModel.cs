@@ -30,8 +30,8 @@ namespace Cascade.ViewModel
 
             _dispatcher_timer_refresh = new DispatcherTimer();
             _dispatcher_timer_refresh.Tick += UpdateGraph;
-            // TimeSpan(hours, minutes, seconds), so this interval is 1 h 1 min 4 s, not 4 seconds.
-            _dispatcher_timer_refresh.Interval = new TimeSpan(1, 1, _refresh_interval_in_seconds);
+            // TimeSpan(hours, minutes, seconds), so this interval is the refresh interval in seconds.
+            _dispatcher_timer_refresh.Interval = new TimeSpan(0, 0, _refresh_interval_in_seconds);
             _graphs_registered = new ObservableCollection<ResultsGraphInterface>();
         }
 
@@ -41,6 +41,7 @@ namespace Cascade.ViewModel
             // update.
             if (!_graphs_registered.Contains(item))
                 _graphs_registered.Add(item);
+            _dispatcher_timer_refresh.Start();
         }
 
         public void UnRegisterGraph(ResultsGraphInterface item)
