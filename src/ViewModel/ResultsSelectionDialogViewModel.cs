@@ -91,8 +91,11 @@ namespace Cascade.ViewModel
             set => _visibleManufacturers = value;
         }
 
+        private int _loadVersion;
+
         private async Task loadManufacturers()
         {
+            int version = ++_loadVersion;
             CrManufacturerUser userdb = null;
 
             // The data source follows the first matching type in the visible list. UIS takes
@@ -141,7 +144,8 @@ namespace Cascade.ViewModel
 
             // The whole collection is replaced in one step, so the bound grid gets a single change
             // notification instead of one per item.
-            UserInjectors = injectors;
+            if (version == _loadVersion)
+                UserInjectors = injectors;
         }
 
         private async void openTestPlanFile(object args)

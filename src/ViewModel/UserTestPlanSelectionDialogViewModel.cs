@@ -25,7 +25,7 @@ namespace Cascade.ViewModel
                 _searchString = value;
                 OnPropertyChanged(nameof(searchString));
                 // The reload is started but not awaited. Each keystroke starts its own load, and
-                // the last load to finish sets the grid.
+                // only the last load started sets the grid.
                 LoadInjectorsAsync();
             }
         }
@@ -211,8 +211,8 @@ namespace Cascade.ViewModel
             {
                 selectedOriginalManufacturer = value;
                 OnPropertyChanged(nameof(SelectedOriginalManufacturer));
-                // Like the search string, this starts an unawaited reload, so overlapping loads
-                // can finish in any order.
+                // Like the search string, this starts an unawaited reload; overlapping loads can
+                // finish in any order, and only the last one started sets the grid.
                 LoadInjectorsAsync();
             }
         }
@@ -286,11 +286,14 @@ namespace Cascade.ViewModel
         #endregion
 
 
+        private int loadVersion;
+
         /// <summary>
         /// Filter user database on manufacturer of active selection and display in DataGrid
         /// </summary>
         private async Task LoadInjectorsAsync()
         {
+            int version = ++loadVersion;
             // When both UIS and PR manufacturers are visible, UIS takes precedence when the user
             // data type is chosen below.
             bool isUIS = visibleManufacturers.OfType<CrManufacturerUserUIS>().Count() > 0;
@@ -354,7 +357,8 @@ namespace Cascade.ViewModel
             }
             // The whole collection is replaced rather than changed in place, so the grid sees a
             // single property change.
-            UserInjectors = injectorItems;
+            if (version == loadVersion)
+                UserInjectors = injectorItems;
         }
 
 
