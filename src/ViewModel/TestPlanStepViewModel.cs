@@ -111,19 +111,19 @@ namespace Cascade.ViewModel
 			this.TestPlanStep.CorrectionsObjectChangedEvent -= this.OnApplyCorrections;
 			this.TestPlanStep.CorrectionsObjectChangedEvent += this.OnApplyCorrections;
 
-			// Integer division: PulsesPerMinute / 60 is computed first, so any rate below 60 gives
-			// 0 pulses and 58 (the fallback) also gives 0. For example Duration 30 with 120 per
-			// minute gives 30 * 2 = 60, but with 90 per minute gives 30 * 1 = 30. When Duration is
+			// Duration is multiplied by the per-minute rate before dividing by 60, so rates below
+			// 60 (including the fallback 58) still give pulses. For example Duration 30 with 120 per
+			// minute gives 60, and with 90 per minute gives 45. When Duration is
 			// zero or negative the stored PulseCount is used, falling back to 58.
 			this.PulseCount = crTestPlanStep.Duration <= 0
 				? (crTestPlanStep.PulseCount > 0
 					? crTestPlanStep.PulseCount
 					: 58)
 				: crTestPlanStep.Duration
-				  * ((crTestPlanStep.PulsesPerMinute > 0
+				  * (crTestPlanStep.PulsesPerMinute > 0
 					      ? crTestPlanStep.PulsesPerMinute
 					      : 58)
-				     / 60);
+				  / 60;
 
 			this.DescriptionOfStep = crTestPlanStep.DescriptionOfStep;
 			// A prepare pulse count of zero or less is replaced by 50.
