@@ -99,7 +99,10 @@ namespace Cascade.ViewModel
             if (SelectedInjector == null) return;
 
             // The chosen plan is written into UserData, which the caller reads after the dialog
-            // closes.
+            // closes. A Valderia user object left by editing a Valderia plan takes only a Valderia
+            // plan; any other plan gets the default Bosch user data again.
+            if (UserData is CrManufacturerUserValderia && !(SelectedInjector.Injector is CrInjectorValderia))
+                UserData = new CrManufacturerUserBosch();
             UserData.SetInjector(SelectedInjector.Injector);
             Close();
         }
@@ -119,10 +122,12 @@ namespace Cascade.ViewModel
 
             await tp.FetchPulseProfiles();
 
-            // Only a Valderia plan swaps UserData for a Valderia instance. For any other plan, the
-            // current UserData instance is reused and receives the injector.
+            // A Valderia plan swaps UserData for a Valderia instance. Any other plan gets a fresh
+            // instance of the default Bosch user data, which receives the injector.
             if (SelectedInjector.Injector is CrInjectorValderia)
                 UserData = new CrManufacturerUserValderia();
+            else
+                UserData = new CrManufacturerUserBosch();
             UserData.SetInjector(SelectedInjector.Injector);
 
             // The editor gets the selected plan's file path, so the edit is tied to that file.
