@@ -22,8 +22,8 @@ namespace Cascade.ViewModel
                 // stored as given.
                 this.highVoltageLevel = value;
                 // Using nameof keeps the passed name in step with the property if it is renamed.
-                PropertyNotifier.uaa(this, nameof(CurrentHighVoltageLevel));
-                PropertyNotifier.uaa(this, nameof(CurrentHighVoltageLevel));
+                PropertyNotifier.RaisePropertyChanged(this, nameof(CurrentHighVoltageLevel));
+                PropertyNotifier.RaisePropertyChanged(this, nameof(CurrentHighVoltageLevel));
             }
         }
         
@@ -37,8 +37,8 @@ namespace Cascade.ViewModel
             {
                 // As with the high level, any double is stored unchecked.
                 this.lowVoltageLevel = value;
-                PropertyNotifier.uaa(this, nameof(CurrentLowVoltageLevel));
-                PropertyNotifier.uaa(this, nameof(CurrentLowVoltageLevel));
+                PropertyNotifier.RaisePropertyChanged(this, nameof(CurrentLowVoltageLevel));
+                PropertyNotifier.RaisePropertyChanged(this, nameof(CurrentLowVoltageLevel));
             }
         }
 	}

@@ -52,8 +52,8 @@ namespace Cascade.ViewModel
                 // The setter raises two change notifications, so bindings that depend on the
                 // loaded plan refresh together.
                 loadedTestPlan = value;
-                PropertyNotifier.uaa(this, StringTable.rnf(51291));
-                PropertyNotifier.uaa(this, StringTable.rnf(51641));
+                PropertyNotifier.RaisePropertyChanged(this, StringTable.rnf(51291));
+                PropertyNotifier.RaisePropertyChanged(this, StringTable.rnf(51641));
             }
         }
 
@@ -68,7 +68,7 @@ namespace Cascade.ViewModel
             set
             {
                 pulseProfileList = value;
-                PropertyNotifier.uaa(this, StringTable.rnf(51597));
+                PropertyNotifier.RaisePropertyChanged(this, StringTable.rnf(51597));
             }
         }
 

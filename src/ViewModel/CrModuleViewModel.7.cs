@@ -32,7 +32,7 @@ namespace Cascade.ViewModel
             set
             {
                 boschPiezoState = value;
-                PropertyNotifier.uaa(this, StringTable.rnf(51488));
+                PropertyNotifier.RaisePropertyChanged(this, StringTable.rnf(51488));
             }
         }
 
@@ -45,7 +45,7 @@ namespace Cascade.ViewModel
             set
             {
                 piezoState = value;
-                PropertyNotifier.uaa(this, StringTable.rnf(51536));
+                PropertyNotifier.RaisePropertyChanged(this, StringTable.rnf(51536));
             }
         }
 
@@ -66,7 +66,7 @@ namespace Cascade.ViewModel
                     // mode the tester was not given.
                     crTester.FlowMeter.ReadLongAverage = value;
                     averageFlowState = value;
-                    PropertyNotifier.uaa(this, StringTable.rnf(53025));
+                    PropertyNotifier.RaisePropertyChanged(this, StringTable.rnf(53025));
                 }
             }
         }
@@ -83,7 +83,7 @@ namespace Cascade.ViewModel
                 // tester, so the screen can show vacuum on while nothing was configured.
                 crTester?.SetVacuumPumpState(value);
                 vacuumState = value;
-                PropertyNotifier.uaa(this, StringTable.rnf(61850));
+                PropertyNotifier.RaisePropertyChanged(this, StringTable.rnf(61850));
             }
         }
 
@@ -96,7 +96,7 @@ namespace Cascade.ViewModel
             set
             {
                 bridelixState = value;
-                PropertyNotifier.uaa(this, StringTable.rnf(61736));
+                PropertyNotifier.RaisePropertyChanged(this, StringTable.rnf(61736));
             }
         }
     }

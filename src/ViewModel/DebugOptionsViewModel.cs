@@ -43,7 +43,7 @@ namespace Cascade.ViewModel
                 // The value is stored before the follow-up handling and the change notification,
                 // so both see the new value.
                 SetSpringCompensation();
-                PropertyNotifier.uaa(this, StringTable.rnf(45252));
+                PropertyNotifier.RaisePropertyChanged(this, StringTable.rnf(45252));
             }
         }
 
@@ -58,7 +58,7 @@ namespace Cascade.ViewModel
                 // The three pressure settings share the same follow-up handling on every change.
                 PressureCorrection_m = value;
                 SetPressureCorrection();
-                PropertyNotifier.uaa(this, StringTable.rnf(45487));
+                PropertyNotifier.RaisePropertyChanged(this, StringTable.rnf(45487));
             }
         }
 
@@ -72,7 +72,7 @@ namespace Cascade.ViewModel
             {
                 PressureSupplyVoltage_m = value;
                 SetPressureCorrection();
-                PropertyNotifier.uaa(this, StringTable.rnf(45419));
+                PropertyNotifier.RaisePropertyChanged(this, StringTable.rnf(45419));
             }
         }
         public double PressureSenosorNominal
@@ -85,7 +85,7 @@ namespace Cascade.ViewModel
             {
                 PressureSenosorNominal_m = value;
                 SetPressureCorrection();
-                PropertyNotifier.uaa(this, StringTable.rnf(45779));
+                PropertyNotifier.RaisePropertyChanged(this, StringTable.rnf(45779));
             }
         }
         public Visibility DebugVisible
@@ -97,7 +97,7 @@ namespace Cascade.ViewModel
             private set
             {
                 DebugVisible_m = value;
-                PropertyNotifier.uaa(this, StringTable.rnf(45685));
+                PropertyNotifier.RaisePropertyChanged(this, StringTable.rnf(45685));
             }
         }
 
@@ -185,9 +185,9 @@ namespace Cascade.ViewModel
                 PressureCorrection_m = response.PresssureCorrection;
                 PressureSenosorNominal_m = response.PressureSensorNominal;
                 PressureSupplyVoltage_m = response.PressureSupplyVoltage;
-                PropertyNotifier.uaa(this, StringTable.rnf(46607));
-                PropertyNotifier.uaa(this, StringTable.rnf(46633));
-                PropertyNotifier.uaa(this, StringTable.rnf(46827));
+                PropertyNotifier.RaisePropertyChanged(this, StringTable.rnf(46607));
+                PropertyNotifier.RaisePropertyChanged(this, StringTable.rnf(46633));
+                PropertyNotifier.RaisePropertyChanged(this, StringTable.rnf(46827));
             }
         }
 

@@ -62,8 +62,6 @@ namespace Cascade.ViewModel
 
 		protected static class PropertyNotifier
 		{
-			internal static void uaa(ViewModel viewModel, string propertyName) => viewModel.OnPropertyChanged(propertyName);
-
 			internal static void RaisePropertyChanged(ViewModel viewModel, string propertyName) => viewModel.OnPropertyChanged(propertyName);
 		}
 
