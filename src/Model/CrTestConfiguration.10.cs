@@ -21,7 +21,7 @@ namespace Cascade.Model
                 this.retryLimit = value;
                 // The notice carries a name looked up from StringTable, so it only refreshes a
                 // binding if that looked-up name matches the property.
-                PropertyChangeNotifier.adbh(this, StringTable.rnf(13362));
+                PropertyChangeNotifier.RaisePropertyChanged(this, StringTable.rnf(13362));
             }
         }
         public int SequencePressureShutdownTimeout
@@ -33,7 +33,7 @@ namespace Cascade.Model
             set
             {
                 this.shutdownTimeoutValue = value;
-                PropertyChangeNotifier.adbh(this, StringTable.rnf(9204));
+                PropertyChangeNotifier.RaisePropertyChanged(this, StringTable.rnf(9204));
             }
         }
         public int PulseWidth
@@ -45,7 +45,7 @@ namespace Cascade.Model
             set
             {
                 this.pollIntervalMs = value;
-                PropertyChangeNotifier.adbh(this, StringTable.rnf(9172));
+                PropertyChangeNotifier.RaisePropertyChanged(this, StringTable.rnf(9172));
             }
         }
         public int PulseTotalCount
@@ -57,7 +57,7 @@ namespace Cascade.Model
             set
             {
                 this.bufferSize = value;
-                PropertyChangeNotifier.adbh(this, StringTable.rnf(9161));
+                PropertyChangeNotifier.RaisePropertyChanged(this, StringTable.rnf(9161));
             }
         }
         public int PulseRepetitionRate
@@ -69,7 +69,7 @@ namespace Cascade.Model
             set
             {
                 this.pulseRepetitionRateValue = value;
-                PropertyChangeNotifier.adbh(this, StringTable.rnf(8999));
+                PropertyChangeNotifier.RaisePropertyChanged(this, StringTable.rnf(8999));
             }
         }
         /// <summary>
@@ -85,7 +85,7 @@ namespace Cascade.Model
             set
             {
                 this.filterOrder = value;
-                PropertyChangeNotifier.adbh(this, StringTable.rnf(8961));
+                PropertyChangeNotifier.RaisePropertyChanged(this, StringTable.rnf(8961));
             }
         }
     }

@@ -84,11 +84,9 @@ namespace Cascade.Model
                 propertyChanged((object)this, new PropertyChangedEventArgs(propertyName));
             }
         }
-        // The outlined helper the setters of the other parts call for OnPropertyChanged.
+        // Raises PropertyChanged for the setters of the other parts.
         private static class PropertyChangeNotifier
         {
-            internal static void adbh(CrTestConfiguration configuration, string propertyName) => configuration.OnPropertyChanged(propertyName);
-
             internal static void RaisePropertyChanged(CrTestConfiguration configuration, string propertyName) => configuration.OnPropertyChanged(propertyName);
         }
 

@@ -16,7 +16,7 @@ namespace Cascade.Model
                 dwellTime = value;
                 // A notice is raised on every assignment, even when the value is unchanged, so
                 // observers may refresh for repeated equal sets.
-                PropertyChangeNotifier.adbh(this, StringTable.rnf(4150));
+                PropertyChangeNotifier.RaisePropertyChanged(this, StringTable.rnf(4150));
             }
         }
 
@@ -26,7 +26,7 @@ namespace Cascade.Model
             set
             {
                 injectionPressure = value;
-                PropertyChangeNotifier.adbh(this, StringTable.rnf(4590));
+                PropertyChangeNotifier.RaisePropertyChanged(this, StringTable.rnf(4590));
             }
         }
 
@@ -36,7 +36,7 @@ namespace Cascade.Model
             set
             {
                 secondLowVoltageValue = value;
-                PropertyChangeNotifier.adbh(this, StringTable.rnf(4381));
+                PropertyChangeNotifier.RaisePropertyChanged(this, StringTable.rnf(4381));
             }
         }
 
@@ -48,7 +48,7 @@ namespace Cascade.Model
             set
             {
                 cycleCount = value;
-                PropertyChangeNotifier.adbh(this, StringTable.rnf(4421));
+                PropertyChangeNotifier.RaisePropertyChanged(this, StringTable.rnf(4421));
             }
         }
 
@@ -58,7 +58,7 @@ namespace Cascade.Model
             set
             {
                 secondStartOffsetValue = value;
-                PropertyChangeNotifier.adbh(this, StringTable.rnf(4781));
+                PropertyChangeNotifier.RaisePropertyChanged(this, StringTable.rnf(4781));
             }
         }
 
@@ -68,7 +68,7 @@ namespace Cascade.Model
             set
             {
                 pulseProfileType = value;
-                PropertyChangeNotifier.adbh(this, StringTable.rnf(4741));
+                PropertyChangeNotifier.RaisePropertyChanged(this, StringTable.rnf(4741));
             }
         }
     }

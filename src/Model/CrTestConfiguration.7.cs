@@ -16,7 +16,7 @@ public partial class CrTestConfiguration : INotifyPropertyChanged
                         this.minCurrent = value;
 // Each setter raises the change notice unconditionally, even when the value is unchanged, so bound
 // screens refresh on every assignment.
-PropertyChangeNotifier.adbh(this, StringTable.rnf(2013));
+PropertyChangeNotifier.RaisePropertyChanged(this, StringTable.rnf(2013));
 		}
         }
 	
@@ -26,7 +26,7 @@ PropertyChangeNotifier.adbh(this, StringTable.rnf(2013));
 		}
 		set {
                         this.maxCurrent = value;
-PropertyChangeNotifier.adbh(this, StringTable.rnf(2288));
+PropertyChangeNotifier.RaisePropertyChanged(this, StringTable.rnf(2288));
 		}
         }
 	
@@ -36,7 +36,7 @@ PropertyChangeNotifier.adbh(this, StringTable.rnf(2288));
 		}
 		set {
                         this.pumpVolPwmValue = value;
-PropertyChangeNotifier.adbh(this, StringTable.rnf(2084));
+PropertyChangeNotifier.RaisePropertyChanged(this, StringTable.rnf(2084));
 		}
         }
 	
@@ -46,7 +46,7 @@ PropertyChangeNotifier.adbh(this, StringTable.rnf(2084));
 		}
 		set {
                         this.piezoBoostTimeValue = value;
-PropertyChangeNotifier.adbh(this, StringTable.rnf(2131));
+PropertyChangeNotifier.RaisePropertyChanged(this, StringTable.rnf(2131));
 		}
         }
 	
@@ -57,7 +57,7 @@ PropertyChangeNotifier.adbh(this, StringTable.rnf(2131));
 		}
 		set {
                         this.delayCycles = value;
-PropertyChangeNotifier.adbh(this, StringTable.rnf(2477));
+PropertyChangeNotifier.RaisePropertyChanged(this, StringTable.rnf(2477));
 		}
         }
 

@@ -20,7 +20,7 @@ namespace Cascade.Model
                 boostPulseVoltage = value;
                 // The notification fires on every assignment, even when the value is unchanged,
                 // and no range check is made on the drive setting.
-                PropertyChangeNotifier.adbh(this, StringTable.rnf(2336));
+                PropertyChangeNotifier.RaisePropertyChanged(this, StringTable.rnf(2336));
             }
         }
 
@@ -33,7 +33,7 @@ namespace Cascade.Model
             set
             {
                 boostPulseCurrent = value;
-                PropertyChangeNotifier.adbh(this, StringTable.rnf(2389));
+                PropertyChangeNotifier.RaisePropertyChanged(this, StringTable.rnf(2389));
             }
         }
 
@@ -47,7 +47,7 @@ namespace Cascade.Model
             {
                 boostMaxWidth = value;
                 // Unlike the other settings, the boost width is a whole number.
-                PropertyChangeNotifier.adbh(this, StringTable.rnf(2763));
+                PropertyChangeNotifier.RaisePropertyChanged(this, StringTable.rnf(2763));
             }
         }
 
@@ -60,7 +60,7 @@ namespace Cascade.Model
             set
             {
                 firstPulseVoltage = value;
-                PropertyChangeNotifier.adbh(this, StringTable.rnf(12473));
+                PropertyChangeNotifier.RaisePropertyChanged(this, StringTable.rnf(12473));
             }
         }
 
@@ -73,7 +73,7 @@ namespace Cascade.Model
             set
             {
                 firstPulseCurrent = value;
-                PropertyChangeNotifier.adbh(this, StringTable.rnf(12480));
+                PropertyChangeNotifier.RaisePropertyChanged(this, StringTable.rnf(12480));
             }
         }
     }

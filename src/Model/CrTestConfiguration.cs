@@ -94,7 +94,7 @@ namespace Cascade.Model
                 // The property key comes from the string table rather than a literal, so renaming
                 // the property does not change which key is raised; the table entry must be kept
                 // in step with the name bindings use.
-                PropertyChangeNotifier.adbh(this, StringTable.rnf(58072));
+                PropertyChangeNotifier.RaisePropertyChanged(this, StringTable.rnf(58072));
             }
         }
 
@@ -107,7 +107,7 @@ namespace Cascade.Model
             set
             {
                 pulseWidthAngleValue = value;
-                PropertyChangeNotifier.adbh(this, StringTable.rnf(58265));
+                PropertyChangeNotifier.RaisePropertyChanged(this, StringTable.rnf(58265));
             }
         }
 
@@ -124,7 +124,7 @@ namespace Cascade.Model
             set
             {
                 pulseStartAngle2Value = value;
-                PropertyChangeNotifier.adbh(this, StringTable.rnf(58191));
+                PropertyChangeNotifier.RaisePropertyChanged(this, StringTable.rnf(58191));
             }
         }
 
@@ -137,7 +137,7 @@ namespace Cascade.Model
             set
             {
                 pulseWidthAngle2Value = value;
-                PropertyChangeNotifier.adbh(this, StringTable.rnf(58605));
+                PropertyChangeNotifier.RaisePropertyChanged(this, StringTable.rnf(58605));
             }
         }
 
@@ -150,7 +150,7 @@ namespace Cascade.Model
             set
             {
                 pulseBipStartCorrectionValue = value;
-                PropertyChangeNotifier.adbh(this, StringTable.rnf(58560));
+                PropertyChangeNotifier.RaisePropertyChanged(this, StringTable.rnf(58560));
             }
         }
     }
