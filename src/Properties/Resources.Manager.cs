@@ -28,8 +28,6 @@ namespace Cascade.Properties
     internal static class ResourceManagerProvider
     {
         internal static ResourceManager GetResourceManager() => Resources.ResourceManager;
-
-        internal static ResourceManager aazj() => Resources.ResourceManager;
     }
 
     /// <summary>Reads one string of a resource manager in a culture.</summary>
