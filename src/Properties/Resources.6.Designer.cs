@@ -19,7 +19,7 @@ namespace Cascade.Properties
         {
             get
             {
-                return ResourceStringLookup.aazl(ResourceManagerProvider.GetResourceManager(), StringTable.rnf(59254), resourceCulture);
+                return ResourceStringLookup.GetString(ResourceManagerProvider.GetResourceManager(), StringTable.rnf(59254), resourceCulture);
             }
         }
 
@@ -30,7 +30,7 @@ namespace Cascade.Properties
         {
             get
             {
-                return ResourceStringLookup.aazl(ResourceManagerProvider.GetResourceManager(), StringTable.rnf(59957), resourceCulture);
+                return ResourceStringLookup.GetString(ResourceManagerProvider.GetResourceManager(), StringTable.rnf(59957), resourceCulture);
             }
         }
 
@@ -41,7 +41,7 @@ namespace Cascade.Properties
         {
             get
             {
-                return ResourceStringLookup.aazl(ResourceManagerProvider.GetResourceManager(), StringTable.rnf(60653), resourceCulture);
+                return ResourceStringLookup.GetString(ResourceManagerProvider.GetResourceManager(), StringTable.rnf(60653), resourceCulture);
             }
         }
 
@@ -52,7 +52,7 @@ namespace Cascade.Properties
         {
             get
             {
-                return ResourceStringLookup.aazl(ResourceManagerProvider.GetResourceManager(), StringTable.rnf(60434), resourceCulture);
+                return ResourceStringLookup.GetString(ResourceManagerProvider.GetResourceManager(), StringTable.rnf(60434), resourceCulture);
             }
         }
 
@@ -63,7 +63,7 @@ namespace Cascade.Properties
         {
             get
             {
-                return ResourceStringLookup.aazl(ResourceManagerProvider.GetResourceManager(), StringTable.rnf(60824), resourceCulture);
+                return ResourceStringLookup.GetString(ResourceManagerProvider.GetResourceManager(), StringTable.rnf(60824), resourceCulture);
             }
         }
 
@@ -74,7 +74,7 @@ namespace Cascade.Properties
         {
             get
             {
-                return ResourceStringLookup.aazl(ResourceManagerProvider.GetResourceManager(), StringTable.rnf(60775), resourceCulture);
+                return ResourceStringLookup.GetString(ResourceManagerProvider.GetResourceManager(), StringTable.rnf(60775), resourceCulture);
             }
         }
 
@@ -85,7 +85,7 @@ namespace Cascade.Properties
         {
             get
             {
-                return ResourceStringLookup.aazl(ResourceManagerProvider.GetResourceManager(), StringTable.rnf(61356), resourceCulture);
+                return ResourceStringLookup.GetString(ResourceManagerProvider.GetResourceManager(), StringTable.rnf(61356), resourceCulture);
             }
         }
 
@@ -96,7 +96,7 @@ namespace Cascade.Properties
         {
             get
             {
-                return ResourceStringLookup.aazl(ResourceManagerProvider.GetResourceManager(), StringTable.rnf(61413), resourceCulture);
+                return ResourceStringLookup.GetString(ResourceManagerProvider.GetResourceManager(), StringTable.rnf(61413), resourceCulture);
             }
         }
 
@@ -107,7 +107,7 @@ namespace Cascade.Properties
         {
             get
             {
-                return ResourceStringLookup.aazl(ResourceManagerProvider.GetResourceManager(), StringTable.rnf(61228), resourceCulture);
+                return ResourceStringLookup.GetString(ResourceManagerProvider.GetResourceManager(), StringTable.rnf(61228), resourceCulture);
             }
         }
 
@@ -118,7 +118,7 @@ namespace Cascade.Properties
         {
             get
             {
-                return ResourceStringLookup.aazl(ResourceManagerProvider.GetResourceManager(), StringTable.rnf(61262), resourceCulture);
+                return ResourceStringLookup.GetString(ResourceManagerProvider.GetResourceManager(), StringTable.rnf(61262), resourceCulture);
             }
         }
 
@@ -129,7 +129,7 @@ namespace Cascade.Properties
         {
             get
             {
-                return ResourceStringLookup.aazl(ResourceManagerProvider.GetResourceManager(), StringTable.rnf(4346), resourceCulture);
+                return ResourceStringLookup.GetString(ResourceManagerProvider.GetResourceManager(), StringTable.rnf(4346), resourceCulture);
             }
         }
     }

@@ -34,7 +34,5 @@ namespace Cascade.Properties
     internal static class ResourceStringLookup
     {
         internal static string GetString(ResourceManager manager, string name, CultureInfo culture) => manager.GetString(name, culture);
-
-        internal static string aazl(ResourceManager manager, string name, CultureInfo culture) => manager.GetString(name, culture);
     }
 }
