@@ -163,7 +163,7 @@ namespace Cascade.ViewModel
             // values stay as edited.
             if (deviceResponse == null)
             {
-                ErrorLogger.ruy(StringTable.rnf(45445));
+                ErrorLogger.Log(StringTable.rnf(45445));
             }
         }
 

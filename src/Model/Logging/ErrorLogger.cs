@@ -9,7 +9,6 @@ public static class ErrorLogger
 {
     public static void Log(string message) => DebugLogger.Logger?.DebugLog(message);
     public static void Write(string message) => Log(message);
-    public static void ruy(string message) => Log(message);
 
     public static void LogError(string message)
     {
