@@ -53,7 +53,7 @@ namespace Cascade.Model
 				// transitions instead of one line per poll.
 				if ((int)TestState != (int)testStatusResponse.CrTesterState)
 				{
-					DebugLogWriter.ubu(this.dbg, "Tester state: " + testStatusResponse.CrTesterState);
+					DebugLogWriter.Write(this.dbg, "Tester state: " + testStatusResponse.CrTesterState);
 				}
 				TestState = testStatusResponse.CrTesterState;
 				CrTesterState currentState = testStatusResponse.CrTesterState;

@@ -113,7 +113,7 @@ namespace Cascade.ViewModel
             {
                 InformationDialogViewModel atmDialog = new InformationDialogViewModel();
 
-                DebugLogWriter.ubu(debuglogger, StringTable.rnf(51012));
+                DebugLogWriter.Write(debuglogger, StringTable.rnf(51012));
 
                 atmDialog.Message = (StringTable.rnf(51374));
 

@@ -6,5 +6,4 @@ using Cascade.Model;
 public static class DebugLogWriter
 {
     public static void Write(DebugLogger logger, string message) => logger?.DebugLog(message);
-    public static void ubu(DebugLogger logger, string message) => Write(logger, message);
 }
