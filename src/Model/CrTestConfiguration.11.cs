@@ -78,10 +78,9 @@ namespace Cascade.Model
             // Reads the handler into a local once, so an unsubscribe on another thread cannot null
             // it between the check and the call.
             PropertyChangedEventHandler propertyChanged = this.propertyChangedHandler;
-            bool flag = propertyChanged == null;
-            if (!flag)
+            if (propertyChanged != null)
             {
-                propertyChanged((object)this, new PropertyChangedEventArgs(propertyName));
+                propertyChanged(this, new PropertyChangedEventArgs(propertyName));
             }
         }
         // Raises PropertyChanged for the setters of the other parts.
