@@ -59,11 +59,6 @@ namespace Cascade.Model
         private CrTester Main => this;
 
         /// <summary>
-        /// The tester as the commands' control handle.
-        /// </summary>
-        public CrTester Hhnfc => this;
-
-        /// <summary>
         /// True while the link to the tester is up, so commands may be sent.
         /// </summary>
         public bool IsInControl => Communicator.ConnectionState == ConnectionStateEnum.CONNECTED;

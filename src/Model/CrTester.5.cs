@@ -18,7 +18,7 @@ namespace Cascade.Model
     {
         public async Task<bool> SetHPPumpRate(int RPM)
         {
-            return await HPPumpRPMSetCommand.OneShot(this.Hhnfc, RPM);
+            return await HPPumpRPMSetCommand.OneShot(this, RPM);
         }
 
         /// <summary>
@@ -28,7 +28,7 @@ namespace Cascade.Model
         public async void SetVacuumPumpState(bool state)
         {
             // The state is sent as 1 for on and 0 for off.
-            await VacuumPumpSetStateCommand.OneShot(this.Hhnfc, state ? 1 : 0);
+            await VacuumPumpSetStateCommand.OneShot(this, state ? 1 : 0);
         }
 
         public bool CanRunTest
@@ -95,7 +95,7 @@ namespace Cascade.Model
 
         public async Task<bool> SelectNextInjectorAsync()
         {
-            return await InjectorNextCommand.OneShot(this.Hhnfc);
+            return await InjectorNextCommand.OneShot(this);
         }
 
         public async Task<bool> SendStaticSettings(List<SoftwareSetting> settingsToSend)
@@ -114,13 +114,13 @@ namespace Cascade.Model
                 this.Himcg.EmitMessageByParameters(PParam);
                 // The checks run in this order: control first, then busy, then ready. Forcing
                 // skips only the ready check, never the control or busy checks.
-                if (!(this.Hhnfc.IsInControl))
+                if (!this.IsInControl)
                     return CommandErrorResult.NoControl;
                 if (this.IsTestRunning)
                     return CommandErrorResult.Busy;
                 if (this.TestState == CrTesterState.Idle || forced)
                 {
-                    var result = await C.OneShot(this.Hhnfc);
+                    var result = await C.OneShot(this);
                     IsTestActive = result == CommandErrorResult.SEND_OK;
                     return result;
                 }
@@ -136,7 +136,7 @@ namespace Cascade.Model
             TestDoneAllowedToTrigger = false;
             // The && short-circuits, so the component finish-loop command is sent only if the
             // first command succeeds.
-            return await FinishLoopCommand.OneShot(this.Hhnfc) && await StopComponentFinishLoopCommand.OneShot(this.Hhnfc);
+            return await FinishLoopCommand.OneShot(this) && await StopComponentFinishLoopCommand.OneShot(this);
         }
     }
 }
