@@ -81,7 +81,7 @@ namespace Cascade.Model
         /// <summary>
         /// Emits the run's messages to the debug log.
         /// </summary>
-        public CrTesterMessages Himcg => new CrTesterMessages(dbg);
+        public CrTesterMessages Messages => new CrTesterMessages(dbg);
 
         /// <summary>
         /// The injectors counted in a run, and those of them whose pulses are being measured.

@@ -111,7 +111,7 @@ namespace Cascade.Model
                 // This message goes out before any check, so it is emitted even when the start is
                 // refused.
                 Parameter PParam = new Parameter(ParameterType.PSettingsTest, StepTestType.Blank, 0, Printf.ParameterNone, "");
-                this.Himcg.EmitMessageByParameters(PParam);
+                this.Messages.EmitMessageByParameters(PParam);
                 // The checks run in this order: control first, then busy, then ready. Forcing
                 // skips only the ready check, never the control or busy checks.
                 if (!this.IsInControl)
