@@ -15,20 +15,20 @@ namespace Cascade.Model
 
     public class CrPulseProfileBoschDCIPiezo : CrPulseProfileBoschPiezo
     {
-        private int lft;
+        private int tChargePiezo;
 
-        private double lfu;
+        private double uPiezo;
 
         public int TChargePiezo
         {
             get
             {
-                return this.lft;
+                return this.tChargePiezo;
             }
 
             set
             {
-                this.lft = value;
+                this.tChargePiezo = value;
             }
         }
 
@@ -36,12 +36,12 @@ namespace Cascade.Model
         {
             get
             {
-                return this.lfu;
+                return this.uPiezo;
             }
 
             set
             {
-                this.lfu = value;
+                this.uPiezo = value;
             }
         }
 

@@ -189,34 +189,34 @@ namespace Cascade.ViewModel
             Close();
         }
 
-        private ObservableCollection<TestPlanDataGridItemViewModel> kop;
+        private ObservableCollection<TestPlanDataGridItemViewModel> userInjectors;
         
         public ObservableCollection<TestPlanDataGridItemViewModel> UserInjectors
         {
-            get => kop;
+            get => userInjectors;
             set
             {
-                kop = value;
+                userInjectors = value;
                 OnPropertyChanged( "UserInjectors" );
             }
         }
 
-        private TestPlanDataGridItemViewModel koq;
+        private TestPlanDataGridItemViewModel selectedInjector;
 
         public TestPlanDataGridItemViewModel SelectedInjector
         {
-            get => koq;
+            get => selectedInjector;
             set
             {
-                koq = value;
+                selectedInjector = value;
                 OnPropertyChanged( "SelectedInjector" );
             }
         }
 
-        private object kor;
+        private object resultInjector;
         public object ResultInjector
         {
-            get => kor;
+            get => resultInjector;
         }
 
         private void cancel(object args)

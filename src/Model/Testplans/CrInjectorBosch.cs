@@ -8,7 +8,7 @@ namespace Cascade.Model.Testplans
 {
     public class CrInjectorBosch : CrInjector
     {
-        private string ojj;
+        private string injectorHolder;
         public uint CodeType;
 
         /// <summary>
@@ -16,43 +16,43 @@ namespace Cascade.Model.Testplans
         /// </summary>
         public string IVM_Unit { get; set; }
         public bool IsOnline { get; set; }
-        private bool ojk;
-        private double ojl;
-        private string ojm;
+        private bool allowRelaxedCodingTolerances;
+        private double imaQuantifier;
+        private string identificatorExtender;
         public override string InjectorHolder
         {
-            get => ojj;
+            get => injectorHolder;
             set
             {
                 if (string.IsNullOrEmpty(value))
                 {
                     return;
                 }
-                ojj = value;
+                injectorHolder = value;
             }
         }
 
         public bool AllowRelaxedCodingTolerances
         {
-            get => ojk;
-            set => ojk = value;
+            get => allowRelaxedCodingTolerances;
+            set => allowRelaxedCodingTolerances = value;
         }
 
         public double IMAQuantifier
         {
-            get => ojl;
-            set => ojl = value;
+            get => imaQuantifier;
+            set => imaQuantifier = value;
         }
 
         public string IdentificatorExtender
         {
-            get => ojm;
-            set => ojm = value;
+            get => identificatorExtender;
+            set => identificatorExtender = value;
         }
 
         public CrInjectorBosch()
         {
-            ojj = "D";
+            injectorHolder = "D";
         }
 
         public override bool CodingPlanPresent

@@ -9,7 +9,7 @@ namespace Cascade.Model.Testplans
 {
     public class CrInjectorBoschNew : CrInjectorBosch
     {
-        private string ncm;
+        private string boschInjectorType;
 
         public bool Checked;
 
@@ -17,11 +17,11 @@ namespace Cascade.Model.Testplans
         {
             get
             {
-                return this.ncm;
+                return this.boschInjectorType;
             }
             set
             {
-                this.ncm = value;
+                this.boschInjectorType = value;
             }
         }
 
