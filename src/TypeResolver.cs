@@ -3,13 +3,13 @@ using System.Reflection;
 
 internal sealed class TypeResolver
 {
-    private static Module rjk;
-    private static ModuleHandle rjl;
+    private static Module manifestModule;
+    private static ModuleHandle moduleHandle;
     static TypeResolver()
     {
         AppDomain.CurrentDomain.AssemblyResolve += OnAssemblyResolve;
-        rjk = typeof(TypeResolver).Assembly.ManifestModule;
-        rjl = rjk.ModuleHandle;
+        manifestModule = typeof(TypeResolver).Assembly.ManifestModule;
+        moduleHandle = manifestModule.ModuleHandle;
     }
     internal static Type ResolveType(TypeSpec a, MethodEntry b = null)
     {
@@ -23,7 +23,7 @@ internal sealed class TypeResolver
                 else
                 {
                     RuntimeTypeHandle rth;
-                    rth = rjl.ResolveTypeHandle(((SigNode)a).Flags);
+                    rth = moduleHandle.ResolveTypeHandle(((SigNode)a).Flags);
                     t = Type.GetTypeFromHandle(rth);
                 }
             }
