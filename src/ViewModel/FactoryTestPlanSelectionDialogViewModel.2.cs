@@ -88,7 +88,7 @@ namespace Cascade.ViewModel
 		{
 			// The cast assumes Manufacturers.Source is the List built in the constructor; Find
 			// returns null when no manufacturer matches, which leaves Manufacturer null.
-			this.Manufacturer = Manufacturers.Find(FilterCache.Instance.IsManufacturerKind1);
+			this.Manufacturer = Manufacturers.Find(FilterCache.Instance.IsBoschNew);
 			// Picking a manufacturer group always clears the search text, so an earlier query does
 			// not carry over into the new list.
 			this.SearchString = "";
@@ -96,7 +96,7 @@ namespace Cascade.ViewModel
 
 		void FilterSecondManufacturerGroup(object o)
 		{
-			this.Manufacturer = Manufacturers.Find(FilterCache.Instance.IsManufacturerKind2);
+			this.Manufacturer = Manufacturers.Find(FilterCache.Instance.IsBoschDci2);
 			this.SearchString = "";
 		}
 
@@ -108,13 +108,13 @@ namespace Cascade.ViewModel
 
 		void FilterThirdManufacturerGroup(object o)
 		{
-			this.Manufacturer = Manufacturers.Find(FilterCache.Instance.IsManufacturerKind4);
+			this.Manufacturer = Manufacturers.Find(FilterCache.Instance.Is4PinUis);
 			this.SearchString = "";
 		}
 
 		void ClearSearchAndFilter(object o)
 		{
-			this.Manufacturer = Manufacturers.Find(FilterCache.Instance.IsManufacturerKind5);
+			this.Manufacturer = Manufacturers.Find(FilterCache.Instance.IsAny);
 			this.SearchString = "";
 		}
 

@@ -24,13 +24,13 @@ namespace Cascade.ViewModel
             // FindAll narrows the current list, so filters stack: applying a second filter without
             // reloading Codes leaves only entries that match both. The category is reset
             // afterwards.
-            this.Codes = this.Codes.FindAll(FilterCache.Instance.IsManufacturerKind6);
+            this.Codes = this.Codes.FindAll(FilterCache.Instance.IsPetrol);
             this.SelectedCategory = "";
         }
 
         private void FilterManufacturersAlternate(object obj)
         {
-            this.Codes = this.Codes.FindAll(FilterCache.Instance.IsManufacturerKind7);
+            this.Codes = this.Codes.FindAll(FilterCache.Instance.IsUser);
             this.SelectedCategory = "";
         }
 
@@ -65,25 +65,25 @@ namespace Cascade.ViewModel
 
         public void setbosch(object o)
         {
-            this.Codes = this.Codes.FindAll(FilterCache.Instance.IsManufacturerKind8);
+            this.Codes = this.Codes.FindAll(FilterCache.Instance.IsBosch);
             this.SelectedCategory = "";
         }
 
         public void setboschnew(object o)
         {
-            this.Codes = this.Codes.FindAll(FilterCache.Instance.IsManufacturerKind9);
+            this.Codes = this.Codes.FindAll(FilterCache.Instance.IsBoschNew);
             this.SelectedCategory = "";
         }
 
         public void setboschuis(object o)
         {
-            this.Codes = this.Codes.FindAll(FilterCache.Instance.IsManufacturerKind10);
+            this.Codes = this.Codes.FindAll(FilterCache.Instance.IsBoschUis);
             this.SelectedCategory = "";
         }
 
         public void setdelphiuis(object o)
         {
-            this.Codes = this.Codes.FindAll(FilterCache.Instance.IsManufacturerKind11);
+            this.Codes = this.Codes.FindAll(FilterCache.Instance.IsBridelixUis);
             this.SelectedCategory = "";
         }
     }

@@ -17,7 +17,7 @@ namespace Cascade.ViewModel
         {
             // FindAll builds a new visible list from the full manufacturer list each time, so
             // pressing one maker button after another never narrows an already filtered list.
-            this.Codes = this.Manufacturers.FindAll(FilterCache.Instance.IsManufacturerKind12);
+            this.Codes = this.Manufacturers.FindAll(FilterCache.Instance.IsCatepillarUis);
             this.OnPropertyChanged("");
         }
         /// <summary>
@@ -25,7 +25,7 @@ namespace Cascade.ViewModel
         /// </summary>
         public void setdenso(object o)
         {
-            this.Codes = this.Manufacturers.FindAll(FilterCache.Instance.IsManufacturerKind13);
+            this.Codes = this.Manufacturers.FindAll(FilterCache.Instance.IsValderia);
             this.OnPropertyChanged("");
         }
         /// <summary>
@@ -33,7 +33,7 @@ namespace Cascade.ViewModel
         /// </summary>
         public void setdelphi(object o)
         {
-            this.Codes = this.Manufacturers.FindAll(FilterCache.Instance.IsManufacturerKind14);
+            this.Codes = this.Manufacturers.FindAll(FilterCache.Instance.IsBridelix);
             this.OnPropertyChanged("");
         }
 
@@ -42,7 +42,7 @@ namespace Cascade.ViewModel
         /// </summary>
         public void setazpi(object o)
         {
-            this.Codes = this.Manufacturers.FindAll(FilterCache.Instance.IsManufacturerKind15);
+            this.Codes = this.Manufacturers.FindAll(FilterCache.Instance.IsFenberen);
             this.OnPropertyChanged("");
         }
         /// <summary>
@@ -50,14 +50,14 @@ namespace Cascade.ViewModel
         /// </summary>
         public void setheui(object o)
         {
-            this.Codes = this.Manufacturers.FindAll(FilterCache.Instance.IsManufacturerKind16);
+            this.Codes = this.Manufacturers.FindAll(FilterCache.Instance.IsHeui);
             this.OnPropertyChanged("");
         }
         /// <summary>
         /// Shows only the VDO manufacturers.
         /// </summary>
         public void setvdouis(object o) {
-            this.Codes = this.Manufacturers.FindAll(FilterCache.Instance.IsManufacturerKind17);
+            this.Codes = this.Manufacturers.FindAll(FilterCache.Instance.IsVdoUis);
             this.OnPropertyChanged("");
         }
 
@@ -83,7 +83,7 @@ namespace Cascade.ViewModel
         /// </summary>
         public void setsiemens(object o)
         {
-            this.Codes = this.Manufacturers.FindAll(FilterCache.Instance.IsManufacturerKind18);
+            this.Codes = this.Manufacturers.FindAll(FilterCache.Instance.IsSiemens);
             // An empty property name tells WPF bindings that every property may have changed, so
             // the whole view refreshes after the filter.
             this.OnPropertyChanged("");

@@ -14,24 +14,23 @@ namespace Cascade.ViewModel
 
         private static Predicate<CrManufacturer> Of(params ManufacturerType[] types) => m => Array.IndexOf(types, m.ManufacturerType) >= 0;
 
-        public readonly Predicate<CrManufacturer> IsManufacturerKind1 = Of(ManufacturerType.MANUFACTURER_BOSCH_NEW);
-        public readonly Predicate<CrManufacturer> IsManufacturerKind2 = Of(ManufacturerType.MANUFACTURER_BOSCH_DCI2);
-        public readonly Predicate<CrManufacturer> IsManufacturerKind4 = Of(ManufacturerType.MANUFACTURER_4PIN_UIS);
+        public readonly Predicate<CrManufacturer> IsBoschNew = Of(ManufacturerType.MANUFACTURER_BOSCH_NEW);
+        public readonly Predicate<CrManufacturer> IsBoschDci2 = Of(ManufacturerType.MANUFACTURER_BOSCH_DCI2);
+        public readonly Predicate<CrManufacturer> Is4PinUis = Of(ManufacturerType.MANUFACTURER_4PIN_UIS);
         /// <summary>Clearing the filter selects the first maker.</summary>
-        public readonly Predicate<CrManufacturer> IsManufacturerKind5 = m => true;
-        public readonly Predicate<CrManufacturer> IsManufacturerKind6 = Of(ManufacturerType.MANUFACTURER_PETROL, ManufacturerType.MANUFACTURER_PETROL_VDO, ManufacturerType.MANUFACTURER_PETROL_6BAR, ManufacturerType.MANUFACTURER_PETROL_BOSCH_PIEZO);
-        public readonly Predicate<CrManufacturer> IsManufacturerKind7 = Of(ManufacturerType.MANUFACTURER_USER, ManufacturerType.MANUFACTURER_USER_UIS, ManufacturerType.MANUFACTURER_USER_PETROL);
-        public readonly Predicate<CrManufacturer> IsManufacturerKind8 = Of(ManufacturerType.MANUFACTURER_BOSCH);
-        public readonly Predicate<CrManufacturer> IsManufacturerKind9 = Of(ManufacturerType.MANUFACTURER_BOSCH_NEW);
-        public readonly Predicate<CrManufacturer> IsManufacturerKind10 = Of(ManufacturerType.MANUFACTURER_BOSCH_UIS);
-        public readonly Predicate<CrManufacturer> IsManufacturerKind11 = Of(ManufacturerType.MANUFACTURER_BRIDELIX_UIS);
-        public readonly Predicate<CrManufacturer> IsManufacturerKind12 = Of(ManufacturerType.MANUFACTURER_CATEPILLAR_UIS);
-        public readonly Predicate<CrManufacturer> IsManufacturerKind13 = Of(ManufacturerType.MANUFACTURER_VALDERIA);
-        public readonly Predicate<CrManufacturer> IsManufacturerKind14 = Of(ManufacturerType.MANUFACTURER_BRIDELIX);
-        public readonly Predicate<CrManufacturer> IsManufacturerKind15 = Of(ManufacturerType.MANUFACTURER_FENBEREN);
-        public readonly Predicate<CrManufacturer> IsManufacturerKind16 = Of(ManufacturerType.MANUFACTURER_HEUI);
-        public readonly Predicate<CrManufacturer> IsManufacturerKind17 = Of(ManufacturerType.MANUFACTURER_VDO_UIS);
-        public readonly Predicate<CrManufacturer> IsManufacturerKind18 = Of(ManufacturerType.MANUFACTURER_SIEMENS);
+        public readonly Predicate<CrManufacturer> IsAny = m => true;
+        public readonly Predicate<CrManufacturer> IsPetrol = Of(ManufacturerType.MANUFACTURER_PETROL, ManufacturerType.MANUFACTURER_PETROL_VDO, ManufacturerType.MANUFACTURER_PETROL_6BAR, ManufacturerType.MANUFACTURER_PETROL_BOSCH_PIEZO);
+        public readonly Predicate<CrManufacturer> IsUser = Of(ManufacturerType.MANUFACTURER_USER, ManufacturerType.MANUFACTURER_USER_UIS, ManufacturerType.MANUFACTURER_USER_PETROL);
+        public readonly Predicate<CrManufacturer> IsBosch = Of(ManufacturerType.MANUFACTURER_BOSCH);
+        public readonly Predicate<CrManufacturer> IsBoschUis = Of(ManufacturerType.MANUFACTURER_BOSCH_UIS);
+        public readonly Predicate<CrManufacturer> IsBridelixUis = Of(ManufacturerType.MANUFACTURER_BRIDELIX_UIS);
+        public readonly Predicate<CrManufacturer> IsCatepillarUis = Of(ManufacturerType.MANUFACTURER_CATEPILLAR_UIS);
+        public readonly Predicate<CrManufacturer> IsValderia = Of(ManufacturerType.MANUFACTURER_VALDERIA);
+        public readonly Predicate<CrManufacturer> IsBridelix = Of(ManufacturerType.MANUFACTURER_BRIDELIX);
+        public readonly Predicate<CrManufacturer> IsFenberen = Of(ManufacturerType.MANUFACTURER_FENBEREN);
+        public readonly Predicate<CrManufacturer> IsHeui = Of(ManufacturerType.MANUFACTURER_HEUI);
+        public readonly Predicate<CrManufacturer> IsVdoUis = Of(ManufacturerType.MANUFACTURER_VDO_UIS);
+        public readonly Predicate<CrManufacturer> IsSiemens = Of(ManufacturerType.MANUFACTURER_SIEMENS);
 
         /// <summary>The stored date the Siemens VDO notice is timed from.</summary>
         public readonly Predicate<SoftwareSetting> IsSoftwareSettingMatch = s => s.Label == SettingsCol.CurrentDateTime;
