@@ -90,7 +90,7 @@ namespace Cascade.ViewModel
             SettingsManager settings = new SettingsManager();
             // The setting found by the filter is cast with "as", so a match of another type
             // reaches GetDate as null.
-            DateTime storedDate = (settings.StoredSettings.Find(FilterCache.Instance.IsSoftwareSettingMatch) as RegistrySettingDate).Value;
+            DateTime storedDate = (settings.StoredSettings.Find(FilterCache.Instance.IsCurrentDateTimeSetting) as RegistrySettingDate).Value;
             // Returns unless the time since the stored date exceeds EmbeddedData.GetDouble(30)
             // days, so a date exactly that many days back shows nothing. A future date gives a
             // negative span and also returns.

@@ -33,7 +33,7 @@ namespace Cascade.ViewModel
         public readonly Predicate<CrManufacturer> IsSiemens = Of(ManufacturerType.MANUFACTURER_SIEMENS);
 
         /// <summary>The stored date the Siemens VDO notice is timed from.</summary>
-        public readonly Predicate<SoftwareSetting> IsSoftwareSettingMatch = s => s.Label == SettingsCol.CurrentDateTime;
+        public readonly Predicate<SoftwareSetting> IsCurrentDateTimeSetting = s => s.Label == SettingsCol.CurrentDateTime;
     }
 
     /// <summary>
