@@ -37,11 +37,11 @@ namespace Cascade.ViewModel
 			SetSiemens = new RelayCommand(setsiemens);
 			SetVDOUIS = new RelayCommand(setvdouis);
 			SetiArt = new RelayCommand(setiart);
-			FilterSecondManufacturerGroupCommand = new RelayCommand(FilterSecondManufacturerGroup);
-			FilterThirdManufacturerGroupCommand = new RelayCommand(FilterThirdManufacturerGroup);
+			FilterBoschDci2ManufacturersCommand = new RelayCommand(FilterBoschDci2Manufacturers);
+			Filter4PinUisManufacturersCommand = new RelayCommand(Filter4PinUisManufacturers);
 			ClearSearchAndFilterCommand = new RelayCommand(ClearSearchAndFilter);
-			FilterManufacturersCommand = new RelayCommand(FilterManufacturers);
-			FilterManufacturersAlternateCommand = new RelayCommand(FilterManufacturersAlternate);
+			FilterPetrolManufacturersCommand = new RelayCommand(FilterPetrolManufacturers);
+			FilterUserManufacturersCommand = new RelayCommand(FilterUserManufacturers);
 
 			OpenSelectedFactoryCodingTestPlanCommand = new RelayCommand(OpenSelectedFactoryCodingTestPlan);
 			ExportCommand = new RelayCommand(RunAsyncAction);
@@ -94,7 +94,7 @@ namespace Cascade.ViewModel
 			this.SearchString = "";
 		}
 
-		void FilterSecondManufacturerGroup(object o)
+		void FilterBoschDci2Manufacturers(object o)
 		{
 			this.Manufacturer = Manufacturers.Find(FilterCache.Instance.IsBoschDci2);
 			this.SearchString = "";
@@ -106,7 +106,7 @@ namespace Cascade.ViewModel
 			this.SearchString = "";
 		}
 
-		void FilterThirdManufacturerGroup(object o)
+		void Filter4PinUisManufacturers(object o)
 		{
 			this.Manufacturer = Manufacturers.Find(FilterCache.Instance.Is4PinUis);
 			this.SearchString = "";

@@ -19,7 +19,7 @@ namespace Cascade.ViewModel
             remove { this.selectionChangedHandler -= value; }
         }
 
-        private void FilterManufacturers(object obj)
+        private void FilterPetrolManufacturers(object obj)
         {
             // FindAll narrows the current list, so filters stack: applying a second filter without
             // reloading Codes leaves only entries that match both. The category is reset
@@ -28,7 +28,7 @@ namespace Cascade.ViewModel
             this.SelectedCategory = "";
         }
 
-        private void FilterManufacturersAlternate(object obj)
+        private void FilterUserManufacturers(object obj)
         {
             this.Codes = this.Codes.FindAll(FilterCache.Instance.IsUser);
             this.SelectedCategory = "";

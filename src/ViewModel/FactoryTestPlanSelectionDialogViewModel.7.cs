@@ -21,11 +21,11 @@ namespace Cascade.ViewModel
         private string listedSearch;
 
         public ICommand FilterBoschNewManufacturersCommand { get; set; }
-        public ICommand FilterSecondManufacturerGroupCommand { get; set; }
-        public ICommand FilterThirdManufacturerGroupCommand { get; set; }
+        public ICommand FilterBoschDci2ManufacturersCommand { get; set; }
+        public ICommand Filter4PinUisManufacturersCommand { get; set; }
         public ICommand ClearSearchAndFilterCommand { get; set; }
-        public ICommand FilterManufacturersCommand { get; set; }
-        public ICommand FilterManufacturersAlternateCommand { get; set; }
+        public ICommand FilterPetrolManufacturersCommand { get; set; }
+        public ICommand FilterUserManufacturersCommand { get; set; }
         public ICommand ExportCommand { get; set; }
         public ICommand CheckInjectorCommand { get; set; }
         public ICommand SelectionChangedCommand { get; set; }
