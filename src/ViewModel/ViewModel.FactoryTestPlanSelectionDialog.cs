@@ -209,7 +209,7 @@ namespace Cascade.ViewModel
 			{
 				this.selectedManufacturer = value;
 				OnPropertyChanged(nameof(Manufacturer));
-				// Setting a maker raises OnManufacturerChanged on SingletonHolder309 with this
+				// Setting a maker raises SelectionChanged (the injectorChanged handlers) with this
 				// dialog as sender and null args, after the change notice for Manufacturer, so
 				// handlers read the new value. It fires on every set, even when the same maker is
 				// assigned again.
