@@ -25,8 +25,8 @@ namespace Cascade.Model
 
         public bool IsTestPaused
         {
-             get { return isConnected; }
-             private set { isConnected = value; }
+             get { return testPaused; }
+             private set { testPaused = value; }
         }
 
 
@@ -91,10 +91,10 @@ namespace Cascade.Model
 
         public double CurrentTargetPressure
         {
-            get { return ambientTemperature; }
+            get { return targetPressure; }
             private set
             {
-                ambientTemperature = value;
+                targetPressure = value;
                 // Only values above the embedded limit change the polling rate; lower values keep
                 // whatever rate was set before.
                 if (value > EmbeddedData.GetDouble(17)) PollingFrequency = flowRateLow;

@@ -183,7 +183,7 @@ namespace Cascade.Model
         }
 
         bool isTestRunning;
-        bool isConnected;
+        bool testPaused;
         public bool TestDoneAllowedToTrigger = true;
 
         CrTesterState testState = CrTesterState.Idle;
@@ -194,7 +194,7 @@ namespace Cascade.Model
         private double currentLowVoltageLevel = 0;
         private double actualHighVoltageLevel = 0;
         private double actualLowVoltageLevel = 0;
-        private double ambientTemperature = 0;
+        private double targetPressure = 0;
 
         FlowMeter flowMeter;
         DeviceCommunication.ThermoController thermoController;
