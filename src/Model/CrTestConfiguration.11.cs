@@ -78,17 +78,14 @@ namespace Cascade.Model
             // Reads the handler into a local once, so an unsubscribe on another thread cannot null
             // it between the check and the call.
             PropertyChangedEventHandler propertyChanged = this.propertyChangedHandler;
-            bool flag = propertyChanged == null;
-            if (!flag)
+            if (propertyChanged != null)
             {
-                propertyChanged((object)this, new PropertyChangedEventArgs(propertyName));
+                propertyChanged(this, new PropertyChangedEventArgs(propertyName));
             }
         }
-        // The outlined helper the setters of the other parts call for OnPropertyChanged.
+        // Raises PropertyChanged for the setters of the other parts.
         private static class PropertyChangeNotifier
         {
-            internal static void adbh(CrTestConfiguration configuration, string propertyName) => configuration.OnPropertyChanged(propertyName);
-
             internal static void RaisePropertyChanged(CrTestConfiguration configuration, string propertyName) => configuration.OnPropertyChanged(propertyName);
         }
 

@@ -59,11 +59,6 @@ namespace Cascade.Model
         private CrTester Main => this;
 
         /// <summary>
-        /// The tester as the commands' control handle.
-        /// </summary>
-        public CrTester Hhnfc => this;
-
-        /// <summary>
         /// True while the link to the tester is up, so commands may be sent.
         /// </summary>
         public bool IsInControl => Communicator.ConnectionState == ConnectionStateEnum.CONNECTED;
@@ -86,7 +81,7 @@ namespace Cascade.Model
         /// <summary>
         /// Emits the run's messages to the debug log.
         /// </summary>
-        public CrTesterMessages Himcg => new CrTesterMessages(dbg);
+        public CrTesterMessages Messages => new CrTesterMessages(dbg);
 
         /// <summary>
         /// The injectors counted in a run, and those of them whose pulses are being measured.

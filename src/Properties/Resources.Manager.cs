@@ -28,15 +28,11 @@ namespace Cascade.Properties
     internal static class ResourceManagerProvider
     {
         internal static ResourceManager GetResourceManager() => Resources.ResourceManager;
-
-        internal static ResourceManager aazj() => Resources.ResourceManager;
     }
 
     /// <summary>Reads one string of a resource manager in a culture.</summary>
     internal static class ResourceStringLookup
     {
         internal static string GetString(ResourceManager manager, string name, CultureInfo culture) => manager.GetString(name, culture);
-
-        internal static string aazl(ResourceManager manager, string name, CultureInfo culture) => manager.GetString(name, culture);
     }
 }

@@ -37,11 +37,11 @@ namespace Cascade.ViewModel
 			SetSiemens = new RelayCommand(setsiemens);
 			SetVDOUIS = new RelayCommand(setvdouis);
 			SetiArt = new RelayCommand(setiart);
-			FilterSecondManufacturerGroupCommand = new RelayCommand(FilterSecondManufacturerGroup);
-			FilterThirdManufacturerGroupCommand = new RelayCommand(FilterThirdManufacturerGroup);
+			FilterBoschDci2ManufacturersCommand = new RelayCommand(FilterBoschDci2Manufacturers);
+			Filter4PinUisManufacturersCommand = new RelayCommand(Filter4PinUisManufacturers);
 			ClearSearchAndFilterCommand = new RelayCommand(ClearSearchAndFilter);
-			FilterManufacturersCommand = new RelayCommand(FilterManufacturers);
-			FilterManufacturersAlternateCommand = new RelayCommand(FilterManufacturersAlternate);
+			FilterPetrolManufacturersCommand = new RelayCommand(FilterPetrolManufacturers);
+			FilterUserManufacturersCommand = new RelayCommand(FilterUserManufacturers);
 
 			OpenSelectedFactoryCodingTestPlanCommand = new RelayCommand(OpenSelectedFactoryCodingTestPlan);
 			ExportCommand = new RelayCommand(RunAsyncAction);
@@ -88,15 +88,15 @@ namespace Cascade.ViewModel
 		{
 			// The cast assumes Manufacturers.Source is the List built in the constructor; Find
 			// returns null when no manufacturer matches, which leaves Manufacturer null.
-			this.Manufacturer = Manufacturers.Find(FilterCache.Instance.IsManufacturerKind1);
+			this.Manufacturer = Manufacturers.Find(FilterCache.Instance.IsBoschNew);
 			// Picking a manufacturer group always clears the search text, so an earlier query does
 			// not carry over into the new list.
 			this.SearchString = "";
 		}
 
-		void FilterSecondManufacturerGroup(object o)
+		void FilterBoschDci2Manufacturers(object o)
 		{
-			this.Manufacturer = Manufacturers.Find(FilterCache.Instance.IsManufacturerKind2);
+			this.Manufacturer = Manufacturers.Find(FilterCache.Instance.IsBoschDci2);
 			this.SearchString = "";
 		}
 
@@ -106,15 +106,15 @@ namespace Cascade.ViewModel
 			this.SearchString = "";
 		}
 
-		void FilterThirdManufacturerGroup(object o)
+		void Filter4PinUisManufacturers(object o)
 		{
-			this.Manufacturer = Manufacturers.Find(FilterCache.Instance.IsManufacturerKind4);
+			this.Manufacturer = Manufacturers.Find(FilterCache.Instance.Is4PinUis);
 			this.SearchString = "";
 		}
 
 		void ClearSearchAndFilter(object o)
 		{
-			this.Manufacturer = Manufacturers.Find(FilterCache.Instance.IsManufacturerKind5);
+			this.Manufacturer = Manufacturers.Find(FilterCache.Instance.IsAny);
 			this.SearchString = "";
 		}
 
