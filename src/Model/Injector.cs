@@ -380,8 +380,7 @@ public partial class Injector : IDisposable
 	/// </summary>
 	private double ComputeSlope(IEnumerable<double> values)
 	{
-		bool flag = Enumerable.Count<double>(values) < 1;
-		if (flag)
+		if (Enumerable.Count<double>(values) < 1)
 		{
 			return 0.0;
 		}

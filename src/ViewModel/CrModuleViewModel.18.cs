@@ -38,8 +38,7 @@ namespace Cascade.ViewModel
                                 // Deduplicates by the category's string name, not its integer
                                 // value, so two enum members sharing a number would still both
                                 // appear.
-                                bool flag = List.Find(p => p.Item2 == result.ResultNumber.ToString()) == null;
-                                if (flag)
+                                if (List.Find(p => p.Item2 == result.ResultNumber.ToString()) == null)
                                 {
                                     // Item1 carries the numeric enum value for selection, Item2
                                     // the display text; order follows first appearance in step

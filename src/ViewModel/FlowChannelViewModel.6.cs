@@ -47,8 +47,7 @@ namespace Cascade.ViewModel
             string result = FormatMeasurement(MDPWidth, StringTable.rnf(53622), EmbeddedData.GetDouble(19), EmbeddedData.GetDouble(61));
             // Pulse-width lines are appended only when their formatted value differs from the
             // compared table string.
-            bool flag = result != StringTable.rnf(53310);
-            if (flag)
+            if (result != StringTable.rnf(53310))
             {
                 additionalResults = additionalResults + StringTable.rnf(55662) + result + StringTable.rnf(53597);
             }

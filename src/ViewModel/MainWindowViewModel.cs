@@ -88,8 +88,7 @@ namespace Cascade.ViewModel
             requestedDialog.NewDialog += this.DialogWasCreated;
             // A provider the dialog already has is kept; only a dialog without one gets the
             // window's provider.
-            bool flag = requestedDialog.FileIOProvider == null;
-            if (flag)
+            if (requestedDialog.FileIOProvider == null)
             {
                 requestedDialog.FileIOProvider = FileIOProvider;
             }
