@@ -380,14 +380,14 @@ public partial class Injector : IDisposable
 	/// </summary>
 	private double ComputeSlope(IEnumerable<double> values)
 	{
-		if (Enumerable.Count<double>(values) < 1)
+		if (values.Count() < 1)
 		{
 			return 0.0;
 		}
 		double num = 0.0;
 		double num3 = 0.0;
-		int num4 = Enumerable.Count<double>(values) / 2;
-		double num5 = Enumerable.Average(values);
+		int num4 = values.Count() / 2;
+		double num5 = values.Average();
 		int num6 = 0;
 		foreach (double num7 in values)
 		{
