@@ -158,7 +158,7 @@ namespace Cascade.Model.DeviceCommunication
         {
             uint requiredSize = 0;
             var guidArray = new Guid[1];
-            var succeeded = Native.SetupClassGuidsFromName(name, ref guidArray[0], (uint)1, ref requiredSize);
+            var succeeded = Native.SetupClassGuidsFromName(name, ref guidArray[0], 1, ref requiredSize);
 
             if (!succeeded)
             {

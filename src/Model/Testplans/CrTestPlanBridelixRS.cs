@@ -113,8 +113,8 @@ namespace Cascade.Model.Testplans
 
                     // ff_from and ff_to are divided by 1000, so 1500 gives a flow of 1.5; a start
                     // above zero enables measurement.
-                    flowStart = Convert.ToDouble(val(row[nameof(CrTestPlanStep.ff_from)])) / (double)1000;
-                    flowEnd = Convert.ToDouble(val(row[nameof(CrTestPlanStep.ff_to)])) / (double)1000;
+                    flowStart = Convert.ToDouble(val(row[nameof(CrTestPlanStep.ff_from)])) / 1000.0;
+                    flowEnd = Convert.ToDouble(val(row[nameof(CrTestPlanStep.ff_to)])) / 1000.0;
 
                 step3Duration = Convert.ToDouble(val(row[nameof(CrTestPlanStep.Step3Duration)]));
                 step3DelayTime = Convert.ToDouble(val(row[nameof(CrTestPlanStep.MeasurementDelay)]));
