@@ -388,7 +388,6 @@ namespace Cascade.ViewModel
                     // Edits made to a loaded step mark the plan as changed.
                     tsvm.PropertyChanged += HandleChanged;
                     TestPlanItems.Add(tsvm);
-                    tsvm = null;
                 }
             }
             if (TestPlanItems.Count > 0)
