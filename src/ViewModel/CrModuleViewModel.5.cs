@@ -140,11 +140,11 @@ namespace Cascade.ViewModel
             // Find returns null when no setting has this name, and the handler attachment below
             // then throws, so both named settings must exist in the store.
             SoftwareSetting MinimumEventCycleTime = SoftwareSettings.Find(s =>
-                s.Name == "Minimum Event Cycle Time"
+                s.Name == SettingsCol.MinimumEventCycleTime
             );
             MinimumEventCycleTime.ValueChanged += OnCrStatusReceived;
 
-            SoftwareSetting framerate = SoftwareSettings.Find(s => s.Name == "Adjustments Loop Frame Rate");
+            SoftwareSetting framerate = SoftwareSettings.Find(s => s.Name == SettingsCol.AdjustmentsLoopFrameRate);
             framerate.ValueChanged += ApplyStoredAdjustments;
 
             communicator.Logger = debuglogger;

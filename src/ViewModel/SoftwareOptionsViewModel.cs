@@ -25,11 +25,11 @@ namespace Cascade.ViewModel
             {
                 // Names must match exactly; only these three settings are kept, in the order they
                 // arrive, and a repeated name is added again.
-                if (reg.Name == "PDCA Server")
+                if (reg.Name == SettingsCol.PdcaServer)
                     EditableOptions.Add(reg);
-                if (reg.Name == "CC-ESB Server")
+                if (reg.Name == SettingsCol.CcEsbServer)
                     EditableOptions.Add(reg);
-                if (reg.Name == "CR-ESB Server")
+                if (reg.Name == SettingsCol.CrEsbServer)
                     EditableOptions.Add(reg);
             }
             // Both commands pass null as the second argument, so they are never disabled.
