@@ -258,8 +258,7 @@ internal class CalibrationData
         var c = ValidateMeasurements(a);
 
         var d = c.ErrorsList.FirstOrDefault(x => x.Item1 == EmbeddedData.GetInt(4));
-        var e = d != null;
-        if (e)
+        if (d != null)
         {
             var f = d.Item2 != StringTable.rnf(21285) ? MinLimits[EmbeddedData.GetInt(4)] : MaxLimits[EmbeddedData.GetInt(4)];
             a[EmbeddedData.GetInt(4)] = f;

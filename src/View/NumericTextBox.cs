@@ -174,8 +174,7 @@ namespace Cascade.View
         private void ReceivePreviewKeyDown(object a, KeyEventArgs b)
         {
             // Read-only suppresses Enter, Up and Down here. Other keys still reach the text box.
-            bool isReadOnly = IsReadOnly;
-            if (isReadOnly) return;
+            if (IsReadOnly) return;
             if (b.Key == Key.Enter)
             {
                 // Marking the key handled stops the TextBox from moving the caret or acting on

@@ -30,8 +30,7 @@ namespace Cascade.ViewModel
                     foreach (CrTestPlanStepMeasure crTestPlanStepMeasure in Measures)
                     {
                         // Steps without results are skipped rather than treated as empty.
-                        bool Test = crTestPlanStepMeasure.Results != null;
-                        if (Test)
+                        if (crTestPlanStepMeasure.Results != null)
                         {
                             foreach (var result in crTestPlanStepMeasure.Results)
                             {

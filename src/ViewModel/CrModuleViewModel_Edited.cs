@@ -48,8 +48,7 @@ namespace Cascade.ViewModel
             // The sender is assumed to be a TestPlanSelectionBaseDialogViewModel; any other sender
             // throws an InvalidCastException.
             var dialog = (TestPlanSelectionBaseDialogViewModel)sender;
-            var isTum = dialog.SelectedTestPlan != null;
-            if (!isTum) return;
+            if (dialog.SelectedTestPlan == null) return;
 
             // If the selected plan is not a CrManufacturer, ApplyManufacturer receives null.
             ApplyManufacturer(dialog.SelectedTestPlan as CrManufacturer);
