@@ -79,11 +79,11 @@ internal sealed partial class FlowCalibrator
         this.tester.ResetFlowMeasurement();
         // Type 0 and the other listed types end the wait, but only the type checked below goes on
         // to calibrate.
-        while ((Int32)this.tester.TestType != EmbeddedData.GetInt(55)
-            && (Int32)this.tester.TestType != 0
-            && (Int32)this.tester.TestType != EmbeddedData.GetInt(68)
-            && (Int32)this.tester.TestType != EmbeddedData.GetInt(38)
-            && (Int32)this.tester.TestType != EmbeddedData.GetInt(99))
+        while (this.tester.TestType != EmbeddedData.GetInt(55)
+            && this.tester.TestType != 0
+            && this.tester.TestType != EmbeddedData.GetInt(68)
+            && this.tester.TestType != EmbeddedData.GetInt(38)
+            && this.tester.TestType != EmbeddedData.GetInt(99))
         {
             try
             {
@@ -94,7 +94,7 @@ internal sealed partial class FlowCalibrator
                 return;
             }
         }
-        if ((Int32)this.tester.TestType != EmbeddedData.GetInt(55))
+        if (this.tester.TestType != EmbeddedData.GetInt(55))
         {
             return;
         }

@@ -135,7 +135,7 @@ namespace Cascade.Model
 				FlowMeter.IsDevicePollingEnabled = true;
 			}
 			// A null response or a nonzero code counts as failure.
-			if (deviceResponse == null || (int)deviceResponse.Code != 0)
+			if (deviceResponse == null || deviceResponse.Code != 0)
 			{
 				return false;
 			}
@@ -149,7 +149,7 @@ namespace Cascade.Model
 			// given prefix.
 			prepareCommand.DoorClosedDetection = (bool)softwareSettings.First((SoftwareSetting item) => item.Label.StartsWith("prep_test_pulses_all_injectors")).Value;
 			DeviceResponse deviceResponse = await Communicator.SendCommandWaitForResultAsync(prepareCommand, EmbeddedData.GetInt(105));
-			if (deviceResponse == null || (int)deviceResponse.Code != 0)
+			if (deviceResponse == null || deviceResponse.Code != 0)
 			{
 				return false;
 			}

@@ -151,7 +151,7 @@ namespace Cascade.ViewModel
 
             // Any CrInjectorBoschNew whose test plan has ValveSpringType 0 gets a bilingual
             // notice, but loading goes on; the dialog does not stop the apply.
-            if (this.CurrentInjector is CrInjectorBoschNew && (int)this.CurrentInjector.Testplan.ValveSpringType == 0)
+            if (this.CurrentInjector is CrInjectorBoschNew && this.CurrentInjector.Testplan.ValveSpringType == 0)
             {
                 InformationDialogViewModel dialogVm7 = new InformationDialogViewModel("В форсунке установлен дифференцированный клапан!" + Environment.NewLine + "A differentiated valve is installed in the injector!");
                 this.LoadDialog(dialogVm7);

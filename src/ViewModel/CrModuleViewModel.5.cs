@@ -85,7 +85,7 @@ namespace Cascade.ViewModel
             }
             else if (x >= c.PLowPressure)
             {
-                y = (double)c.ULowPressure + dx * (x - c.PLowPressure);
+                y = c.ULowPressure + dx * (x - c.PLowPressure);
             }
             else
             {

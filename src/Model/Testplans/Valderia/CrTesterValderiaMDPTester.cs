@@ -89,7 +89,7 @@ namespace Cascade.Model.Testplans.Valderia
 
             // Waits until the device request settles on one of these codes; only 55 lets detection
             // go on.
-            while ((int)crTester.TestType != 55 && (int)crTester.TestType != 0 && (int)crTester.TestType != 68 && (int)crTester.TestType != 38 && (int)crTester.TestType != 99)
+            while (crTester.TestType != 55 && crTester.TestType != 0 && crTester.TestType != 68 && crTester.TestType != 38 && crTester.TestType != 99)
             {
                 try
                 {
@@ -101,7 +101,7 @@ namespace Cascade.Model.Testplans.Valderia
                 }
             }
 
-            if ((int)crTester.TestType != 55)
+            if (crTester.TestType != 55)
             {
                 return;
             }
