@@ -97,7 +97,7 @@ namespace Cascade.Model
                 List<string> innerNames = new List<string>();
                 foreach (var setting in readResponse.Settings)
                 {
-                    innerNames.Add(((IEnumerable<KeyValuePair<string, JToken>>)setting.Data).First().Key);
+                    innerNames.Add(setting.Data.First().Key);
                 }
                 DeviceCommand cmd = new DeviceCommand();
                 cmd.DeviceName = BaseDeviceName;
@@ -113,11 +113,11 @@ namespace Cascade.Model
                     {
                         var model = new EEPROMSettingsModel();
                         _settings.Add(model);
-                        model.Name = ((IEnumerable<KeyValuePair<string, JToken>>)setting.Data).First().Key;
+                        model.Name = setting.Data.First().Key;
                         // The type label is found by setting name, so the two responses may list
                         // the settings in different orders.
-                        var match = cmdResponse.Settings.Find(x => ((IEnumerable<KeyValuePair<string, JToken>>)x.Data).First().Key == model.Name);
-                        var value = (string)(((IEnumerable<KeyValuePair<string, JToken>>)match.Data).First().Value);
+                        var match = cmdResponse.Settings.Find(x => x.Data.First().Key == model.Name);
+                        var value = (string)match.Data.First().Value;
                         // The type comes from the label the second response gives for this name.
                         // Any label not listed below is stored as String.
                         switch (value)
@@ -150,7 +150,7 @@ namespace Cascade.Model
                         }
                         // The stored value comes from the first response, not from the type
                         // lookup.
-                        model.Value = ((IEnumerable<KeyValuePair<string, JToken>>)setting.Data).First().Value;
+                        model.Value = setting.Data.First().Value;
                     }
                 }
             }
@@ -194,7 +194,7 @@ namespace Cascade.Model
                 {
                     if (SettingIndex < WrittenSettings.Count())
                     {
-                        DeviceDebugLog.Log(((IEnumerable<KeyValuePair<string, JToken>>)WrittenSettings[SettingIndex].Data).First().Key);
+                        DeviceDebugLog.Log(WrittenSettings[SettingIndex].Data.First().Key);
                         block.Add(WrittenSettings[SettingIndex]);
                     }
                     // The index advances even past the end of the list, so the outer loop always

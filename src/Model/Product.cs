@@ -67,14 +67,14 @@ namespace Cascade.Model
       EventHandler systemNotReadyAlert = this.SystemNotReadyAlert;
       if (systemNotReadyAlert == null)
         return;
-      systemNotReadyAlert((object) this, (EventArgs) e);
+      systemNotReadyAlert(this, e);
     }
 
     public void ProductInit(DeviceCommunicator comms)
     {
       this.Communicator = comms;
-      ((DevicePollerBase) this).PollingFrequency = this._pollingFrequency;
-      ((DevicePollerBase) this).IsDevicePollingEnabled = true;
+      this.PollingFrequency = this._pollingFrequency;
+      this.IsDevicePollingEnabled = true;
       this.Communicator.comms_established += new EventHandler(this.OnDeviceConnected);
       // Removing before adding keeps a single com_lost subscription if ProductInit runs more than
       // once. DeviceConnectedEvent has no such guard, so a repeated call subscribes
@@ -124,7 +124,7 @@ namespace Cascade.Model
         {
           EventHandler powerNotDetected = this.PowerNotDetected;
           if (powerNotDetected != null)
-            powerNotDetected((object) this, (EventArgs) null);
+            powerNotDetected(this, null);
           this._ips3MissingPowerMsg.Stop();
         }
       }
@@ -223,7 +223,7 @@ namespace Cascade.Model
       EventHandler productStatusChanged = this.ProductStatusChanged;
       if (productStatusChanged == null)
         return;
-      productStatusChanged((object) this, (EventArgs) null);
+      productStatusChanged(this, null);
     }
 
     public async Task GetExtendedStatus()

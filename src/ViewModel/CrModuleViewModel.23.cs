@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cascade.Model;
-using System.Collections;
 using Cascade.Model.Testplans;
 using System.Threading;
 
@@ -122,7 +121,7 @@ namespace Cascade.ViewModel
                 selectedPlanStep = value;
                 // All items are deselected before the new one is marked, so only one step shows as
                 // selected.
-                using (IEnumerator<TestPlanStepViewModel> enumerator = ((IEnumerable)TestPlanItems).OfType<TestPlanStepViewModel>().GetEnumerator())
+                using (IEnumerator<TestPlanStepViewModel> enumerator = TestPlanItems.OfType<TestPlanStepViewModel>().GetEnumerator())
                 {
                     while (enumerator.MoveNext())
                     {

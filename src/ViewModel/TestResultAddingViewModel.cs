@@ -49,7 +49,7 @@ namespace Cascade.ViewModel
                 // Each channel is cloned so edits in the dialog never touch the previous result's
                 // channel objects; cancelling after edits leaves that result unchanged.
                 Result.Channels.AddRange(previousResult.Channels.Select(
-                        x => (FlowChannelMeasurementResult)x.Clone()));
+                        x => x.Clone()));
             }
             else
             {

@@ -72,7 +72,7 @@ namespace Cascade.Model.Coding
                 // Case order matters: more specific injector types must come before
                 // CrInjectorBridelix and CrInjectorValderia, or a subclass would be matched by its base
                 // case. Unknown injectors get InjectorCoding, so code is never null after a set.
-                switch (value as ICrInjector)
+                switch (value)
                 {
                     case CrInjectorBoschSolenoid _:
                     case CrInjectorBoschPiezo _:

@@ -37,7 +37,7 @@ namespace Cascade.Model.Testplans
                 bool isEnabled = (double)row["LoopSeconds"] + (double)row["LoopWait"] + (double)row["EnergizedDuration"]
                     + (double)row["DeenergizedDuration"] > 0.0 && (((string)row["Name"]).ToLower() != "dummy");
 
-                CrTestPlanStep step = isEnabled ? new PrTestPlanStepPetrol6bar() as CrTestPlanStep : new CrTestPlanStepCommand() as CrTestPlanStep;
+                CrTestPlanStep step = isEnabled ? new PrTestPlanStepPetrol6bar() : new CrTestPlanStepCommand();
                 step.Id = (int)(long)row["Id"];
                 step.Name = (string)row["Name"];
                 step.LoopSeconds = (double)row["LoopSeconds"];

@@ -44,7 +44,7 @@ namespace Cascade.Model.Testplans.BridelixUIS
                 _injector.SequenceNumber = (uint)Convert.ToInt32(injector["YAJProdSeqNr"]);
                 _injector.ArtNr = Convert.ToString(injector["XHPPartIDMeas"]);
                 _injector.MeasurementDate = Convert.ToDateTime(injector["MeasDate"]);
-                ((CrInjector4pinUIS)_injector).TestplanID = (uint)Convert.ToInt32(injector["TestPlanID"]);
+                _injector.TestplanID = (uint)Convert.ToInt32(injector["TestPlanID"]);
                 TestPlanInfo _testplaninfo = new TestPlanInfo();
                 // The last used test plans are stored as one dot-separated string, so "A.B" gives
                 // two entries. An empty value still gives one empty entry.

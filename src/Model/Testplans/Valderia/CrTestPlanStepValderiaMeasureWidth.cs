@@ -19,7 +19,7 @@ namespace Cascade.Model.Testplans.Valderia
         {
             // Copies every public property of the source, read by its runtime type, onto this
             // step; the step's Name is not set here and comes from the source.
-            PropertyInfo[] ar = (ch as object).GetType().GetProperties();
+            PropertyInfo[] ar = ch.GetType().GetProperties();
             for (int i = 0; i < ar.Length; i++)
             {
                 PropertyInfo p = ar[i];
