@@ -30,8 +30,8 @@ namespace Cascade.Model
 					{
 						injector.IsEnabled = transducerStatus.IsDetected;
 						injector.DetectedInjectorType = transducerStatus.DetectedInjectorType;
-						injector.FlowPulseCount = new int?(transducerStatus.PulseCount);
-						injector.ResponseTime = new int?(transducerStatus.ResponseTime);
+						injector.FlowPulseCount = transducerStatus.PulseCount;
+						injector.ResponseTime = transducerStatus.ResponseTime;
 						injector.PulsePower = transducerStatus.PulsePower;
 						injector.Resistance = transducerStatus.Resistance;
 						injector.IsTestRunning = (int)transducerStatus.TestState == 1;
@@ -107,7 +107,7 @@ namespace Cascade.Model
 				// status adds its whole value to sequenceId; for example a stored 10 and a
 				// reported 14 add 4.
 				int statusDelta = testStatusResponse.CurrentPulseCount - (CurrentPulseCount.HasValue ? CurrentPulseCount.Value : 0);
-				CurrentPulseCount = new int?(testStatusResponse.CurrentPulseCount);
+				CurrentPulseCount = testStatusResponse.CurrentPulseCount;
 				// A smaller reported value gives a negative delta, and the uint cast then wraps
 				// sequenceId.
 				sequenceId += (uint)statusDelta;

@@ -347,7 +347,7 @@ public partial class Injector : IDisposable
 	internal void SetFlowRates(double a, double b, bool c, bool d, bool e, bool f)
 	{
 		int maxFlowRate = EmbeddedData.GetInt(105);
-		this.FlowRate = new double?((a < 0.0) ? 0.0 : ((a > maxFlowRate) ? (double)maxFlowRate : a));
+		this.FlowRate = (a < 0.0) ? 0.0 : ((a > maxFlowRate) ? (double)maxFlowRate : a);
 		double? overflowRate = new double?(b);
 		this.OverflowRate = overflowRate;
 		this.FlowStable = c;

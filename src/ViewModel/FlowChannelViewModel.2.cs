@@ -13,12 +13,12 @@ namespace Cascade.ViewModel
 
         private void ApplyResistanceCorrection(object sender, EventArgs e)
         {
-            Resistance = new double?(Injector.Resistance + Injector.ResistanceCorrection);
+            Resistance = Injector.Resistance + Injector.ResistanceCorrection;
         }
 
         private void CacheMdpWidth(object sender, EventArgs e)
         {
-            cachedMdpWidth = new double?((double)Injector.MDPWidth);
+            cachedMdpWidth = Injector.MDPWidth;
             OnPropertyChanged(StringTable.rnf(42995));
         }
 
@@ -55,9 +55,9 @@ namespace Cascade.ViewModel
 
         private void ApplyMeasurementSet(object sender, EventArgs e)
         {
-            InjectorTemperature = new double?(Injector.BackFlowTemperature);
-            FlowTemperature = new double?(Injector.FlowTemperature);
-            OverflowTemperature = new double?(Injector.OverflowTemperature);
+            InjectorTemperature = Injector.BackFlowTemperature;
+            FlowTemperature = Injector.FlowTemperature;
+            OverflowTemperature = Injector.OverflowTemperature;
         }
 
         private void ApplyLiveChanges(object sender, EventArgs e)
