@@ -20,12 +20,9 @@ namespace Cascade.Model
 
         public override async Task LoadPulseProfileData()
         {
-            DataTable mainDataTable;
-
             // The query string is built by joining ProfileID into it, so a quote inside ProfileID
             // changes the SQL.
-            DataTable pulseProfileTable = await GetSQLSelectResult("SELECT * FROM " + PulseProfilesTableName + " WHERE Id = '" + Id + "'");
-            mainDataTable = pulseProfileTable;
+            DataTable mainDataTable = await GetSQLSelectResult("SELECT * FROM " + PulseProfilesTableName + " WHERE Id = '" + Id + "'");
 
             // With no matching row the fields keep their current values; with several rows the
             // last row read wins.

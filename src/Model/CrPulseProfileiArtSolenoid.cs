@@ -249,22 +249,17 @@ namespace Cascade.Model
 
         public override async Task LoadPulseProfileData()
         {
-            DataTable table = null;
             // The ID is concatenated into the SQL text, so it is assumed to be a plain integer;
             // the table name comes from base.FileType and must name an existing table that has an
             // IID column.
-            DataTable dataTable = await GetSQLSelectResult(string.Concat(new string[] { "SELECT * FROM ", base.FileType, " WHERE IID = ", this.Id.ToString(), " LIMIT 1;" }));
-            table = dataTable;
-            dataTable = null;
+            DataTable table = await GetSQLSelectResult(string.Concat(new string[] { "SELECT * FROM ", base.FileType, " WHERE IID = ", this.Id.ToString(), " LIMIT 1;" }));
             // If the type-specific table has no row for this ID, the generic PulseProfiles table
             // is queried instead, and it must have the same column names.
             if (table.Rows.Count < 1)
             {
                 // This result replaces the first one even when it is empty too. In that case the
                 // loop below never runs and every property keeps its previous value.
-                DataTable data = await GetSQLSelectResult("SELECT * FROM PulseProfiles WHERE IID = " + this.Id.ToString() + " LIMIT 1;");
-                table = data;
-                data = null;
+                table = await GetSQLSelectResult("SELECT * FROM PulseProfiles WHERE IID = " + this.Id.ToString() + " LIMIT 1;");
             }
             // With LIMIT 1 this runs at most once. Each column named below must exist in the row,
             // otherwise the indexer throws.
@@ -282,7 +277,6 @@ namespace Cascade.Model
                 this.IMinValidity = GetIntFromNull(row["IMinValidity"]);
                 this.OffsetST = GetIntFromNull(row["OffsetST"]);
             }
-            table = null;
         }
 
         /// <summary>

@@ -44,9 +44,7 @@ namespace Cascade.Model
 						// response time is set to null rather than left at the last value.
 						injector.IsEnabled = false;
 						injector.IsTestRunning = false;
-						Injector obj = injector;
-						int? responseTime = null;
-						obj.ResponseTime = responseTime;
+						injector.ResponseTime = null;
 					}
 				}
 				// The state is logged only when it differs from the stored one, so the log holds

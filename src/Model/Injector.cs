@@ -348,8 +348,7 @@ public partial class Injector : IDisposable
 	{
 		int maxFlowRate = EmbeddedData.GetInt(105);
 		this.FlowRate = (a < 0.0) ? 0.0 : ((a > maxFlowRate) ? (double)maxFlowRate : a);
-		double? overflowRate = new double?(b);
-		this.OverflowRate = overflowRate;
+		this.OverflowRate = b;
 		this.FlowStable = c;
 		this.OverflowStable = d;
 		this.FlowValid = e;

@@ -115,21 +115,15 @@ namespace Cascade.ViewModel
         {
             if (Manufacturer is CrManufacturerUserUIS)
             {
-                List<CrPulseProfile> list = await new CrInjectorUserUIS().GetProfilesList();
-                PulseProfiles = list;
-                list = null;
+                PulseProfiles = await new CrInjectorUserUIS().GetProfilesList();
             }
             else if (Manufacturer is PrManufacturerUser)
             {
-                List<CrPulseProfile> list = await new PrInjectorUser().GetProfilesList();
-                PulseProfiles = list;
-                list = null;
+                PulseProfiles = await new PrInjectorUser().GetProfilesList();
             }
             else if (Manufacturer is CrManufacturerUser)
             {
-                List<CrPulseProfile> list = await new CrInjectorUser().GetProfilesList();
-                PulseProfiles = list;
-                list = null;
+                PulseProfiles = await new CrInjectorUser().GetProfilesList();
             }
             // Clearing through the property also raises the three profile-type flags, so bound
             // views drop settings from the last profile.

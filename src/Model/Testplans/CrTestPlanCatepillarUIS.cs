@@ -60,7 +60,6 @@ namespace Cascade.Model.Testplans
     			step.Description = Convert.ToString(row_step["StepDescription"]);
     			step.Id = Convert.ToInt32(row_step["StepID"]);
     			stepReturnList.Add(step);
-    			step = null;
     		}
     		int i = 0;
     		// Runs after all steps exist because a step reads limits from the one after it, which
