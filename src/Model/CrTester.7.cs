@@ -30,8 +30,8 @@ namespace Cascade.Model
 					{
 						injector.IsEnabled = transducerStatus.IsDetected;
 						injector.DetectedInjectorType = transducerStatus.DetectedInjectorType;
-						injector.FlowPulseCount = new int?(transducerStatus.PulseCount);
-						injector.ResponseTime = new int?(transducerStatus.ResponseTime);
+						injector.FlowPulseCount = transducerStatus.PulseCount;
+						injector.ResponseTime = transducerStatus.ResponseTime;
 						injector.PulsePower = transducerStatus.PulsePower;
 						injector.Resistance = transducerStatus.Resistance;
 						injector.IsTestRunning = (int)transducerStatus.TestState == 1;
@@ -44,9 +44,7 @@ namespace Cascade.Model
 						// response time is set to null rather than left at the last value.
 						injector.IsEnabled = false;
 						injector.IsTestRunning = false;
-						Injector obj = injector;
-						int? responseTime = null;
-						obj.ResponseTime = responseTime;
+						injector.ResponseTime = null;
 					}
 				}
 				// The state is logged only when it differs from the stored one, so the log holds
@@ -107,7 +105,7 @@ namespace Cascade.Model
 				// status adds its whole value to sequenceId; for example a stored 10 and a
 				// reported 14 add 4.
 				int statusDelta = testStatusResponse.CurrentPulseCount - (CurrentPulseCount.HasValue ? CurrentPulseCount.Value : 0);
-				CurrentPulseCount = new int?(testStatusResponse.CurrentPulseCount);
+				CurrentPulseCount = testStatusResponse.CurrentPulseCount;
 				// A smaller reported value gives a negative delta, and the uint cast then wraps
 				// sequenceId.
 				sequenceId += (uint)statusDelta;
@@ -135,7 +133,7 @@ namespace Cascade.Model
 				FlowMeter.IsDevicePollingEnabled = true;
 			}
 			// A null response or a nonzero code counts as failure.
-			if (deviceResponse == null || (int)deviceResponse.Code != 0)
+			if (deviceResponse == null || deviceResponse.Code != 0)
 			{
 				return false;
 			}
@@ -149,7 +147,7 @@ namespace Cascade.Model
 			// given prefix.
 			prepareCommand.DoorClosedDetection = (bool)softwareSettings.First((SoftwareSetting item) => item.Label.StartsWith("prep_test_pulses_all_injectors")).Value;
 			DeviceResponse deviceResponse = await Communicator.SendCommandWaitForResultAsync(prepareCommand, EmbeddedData.GetInt(105));
-			if (deviceResponse == null || (int)deviceResponse.Code != 0)
+			if (deviceResponse == null || deviceResponse.Code != 0)
 			{
 				return false;
 			}

@@ -347,9 +347,8 @@ public partial class Injector : IDisposable
 	internal void SetFlowRates(double a, double b, bool c, bool d, bool e, bool f)
 	{
 		int maxFlowRate = EmbeddedData.GetInt(105);
-		this.FlowRate = new double?((a < 0.0) ? 0.0 : ((a > maxFlowRate) ? (double)maxFlowRate : a));
-		double? overflowRate = new double?(b);
-		this.OverflowRate = overflowRate;
+		this.FlowRate = (a < 0.0) ? 0.0 : ((a > maxFlowRate) ? (double)maxFlowRate : a);
+		this.OverflowRate = b;
 		this.FlowStable = c;
 		this.OverflowStable = d;
 		this.FlowValid = e;
@@ -380,15 +379,14 @@ public partial class Injector : IDisposable
 	/// </summary>
 	private double ComputeSlope(IEnumerable<double> values)
 	{
-		bool flag = Enumerable.Count<double>(values) < 1;
-		if (flag)
+		if (values.Count() < 1)
 		{
 			return 0.0;
 		}
 		double num = 0.0;
 		double num3 = 0.0;
-		int num4 = Enumerable.Count<double>(values) / 2;
-		double num5 = Enumerable.Average(values);
+		int num4 = values.Count() / 2;
+		double num5 = values.Average();
 		int num6 = 0;
 		foreach (double num7 in values)
 		{
