@@ -512,9 +512,10 @@ namespace Cascade.Model.Testplans
 namespace Cascade.Model
 {
     /// <summary>
-    /// The Bosch injector list the tester keeps (CrTester.3's Get_Available_Injectors): the
-    /// injectors its serial number read reports installed, those attached to a test, and those
-    /// gone offline; each read is a command whose reply the tester keeps.
+    /// The Bosch injector list the tester keeps (Get_Available_Injectors in
+    /// CrTester.InjectorEvents.cs): the injectors its serial number read reports installed, those
+    /// attached to a test, and those gone offline; each read is a command whose reply the tester
+    /// keeps.
     /// </summary>
     public partial class CrTester
     {

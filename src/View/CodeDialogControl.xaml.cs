@@ -1,13 +1,12 @@
 namespace Cascade.View
 {
     /// <summary>
-    /// Interaction logic for _InformationDialogControl.xaml
+    /// Interaction logic for CodeDialogControl.xaml
     /// </summary>
     public partial class CodeDialogControl 
     {
         /// <summary>
-        /// Loads the layout declared for this partial class; the file name differs from the class
-        /// name.
+        /// Loads the layout declared for this partial class.
         /// </summary>
         public CodeDialogControl()
         {

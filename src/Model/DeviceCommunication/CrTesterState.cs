@@ -1,25 +1,24 @@
 namespace Cascade.Model.DeviceCommunication
 {
-    /// <summary>
-    /// State of a (flow meter) tester.
-    /// </summary>
+    // please keep conform with cr_tester.h
     public enum CrTesterState
     {
         /// <summary>
-        /// Only Running lets a run start; every other state, including Initializing and Paused,
-        /// keeps the flow meter's CanStart false.
+        /// Values follow declaration order from 0; the Running states span 1 to 7.
         /// </summary>
-        NotRunning,
-        NotRunning_TwoConnectionsFailed,
-        NotRunning_ControlConnectionFailed,
-        NotRunning_MeasureConnectionFailed,
-        NotRunning_MainboardTypeNotMatching,
-        NotRunning_ParametersInvalid,
-        ExecutingGeneralCommFail,
-        Initializing,
+        Idle,
         Running,
-        Pausing,
+        Running_wait_voltage,
+        Running_wait_motor,
+        Running_wait_pressure,
+        Running_wait_pressure_shutdown,
+        Running_prepare_pulses,
+        Running_main_pulses,
+        Results_ok,
         Paused,
-        ProgressInfoFallback
-    }
+        Done,
+        Error,
+        MotorError,
+        PressureError
+    };
 }
