@@ -197,15 +197,6 @@ namespace Cascade.ViewModel
             field = value;
             OnPropertyChanged(name);
         }
-
-        /// <summary>
-        /// Sets a property's backing value without the notices its setter raises.
-        /// </summary>
-        private void EditField(string name, object value)
-        {
-            if (name == nameof(SelectedInjector)) selectedInjector = value as CrInjector;
-            else GetType().GetProperty(name).SetValue(this, value);
-        }
     }
 
     /// <summary>
