@@ -22,9 +22,9 @@ internal sealed class TypeResolver
                     t = ResolveTypeByName(a);
                 else
                 {
-                    RuntimeTypeHandle rth;
-                    rth = moduleHandle.ResolveTypeHandle(((SigNode)a).Flags);
-                    t = Type.GetTypeFromHandle(rth);
+                    RuntimeTypeHandle typeHandle;
+                    typeHandle = moduleHandle.ResolveTypeHandle(((SigNode)a).Flags);
+                    t = Type.GetTypeFromHandle(typeHandle);
                 }
             }
             else if (a.IsGeneric)
