@@ -4,7 +4,7 @@ using System.Windows.Data;
 
 namespace Cascade.View
 {
-    public class fsconv:IValueConverter
+    public class DoubleToGridLengthConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
