@@ -47,6 +47,10 @@ namespace Cascade.Tests
 
             injector.Testplan.Steps[0] = SiemensStep(10, 1, 11);
             Assert.Equal("ACTP", new SiemensID(injector).GetCode(1, 1));
+            // Each step's sign has a bit of its own: only the third of three negative is 4 ("0100":
+            // B, A), which a sign on the first two together does not give.
+            injector.Testplan.Steps = new List<CrTestPlanStep> { SiemensStep(10, 1, 10.5), SiemensStep(20, 1, 20.5), SiemensStep(30, 1, 29) };
+            Assert.Equal("BASSP", new SiemensID(injector).GetCode(1, 1));
             // Channel 2 has no measured flow: the coding error, not a code.
             Assert.Equal("Coding is not configured for this injector", new SiemensID(injector).GetCode(2, 1));
         }
