@@ -107,10 +107,10 @@ namespace Cascade.Model
         /// <returns></returns>
         public override async Task LoadPulseProfileData()
         {
-            // The table name is the profile's display name, and the ID is concatenated into the
-            // SQL text rather than passed as a parameter. Renaming PulseProfileName therefore
+            // The table name is the profile's display name, quoted, and the ID is concatenated into
+            // the SQL text rather than passed as a parameter. Renaming PulseProfileName therefore
             // changes which table is queried.
-            DataTable dataTable = await GetSQLSelectResult("SELECT* FROM " + PulseProfileName + @" WHERE " + DataBaseModel.Configuration.CrInjectorBoschDCI2SolenoidID + "=" + PulseProfileID + DataBaseModel.SortCrInjectorBoschDCI2Solenoid);
+            DataTable dataTable = await GetSQLSelectResult("SELECT* FROM \"" + PulseProfileName + "\" WHERE " + DataBaseModel.Configuration.CrInjectorBoschDCI2SolenoidID + "=" + PulseProfileID + DataBaseModel.SortCrInjectorBoschDCI2Solenoid);
             // Each row overwrites the same fields, so if the query returns several rows the last
             // row in the sort order wins. If it returns no rows, the properties keep their
             // previous values without any error.

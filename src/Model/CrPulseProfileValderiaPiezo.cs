@@ -20,8 +20,7 @@ namespace Cascade.Model
 
         public override async Task LoadPulseProfileData()
         {
-            // The query string is built by joining ProfileID into it, so a quote inside ProfileID
-            // changes the SQL.
+            // The query string is built by joining Id into it; Id is a number, so it holds no quote.
             DataTable mainDataTable = await GetSQLSelectResult("SELECT * FROM " + PulseProfilesTableName + " WHERE Id = '" + Id + "'");
 
             // With no matching row the fields keep their current values; with several rows the

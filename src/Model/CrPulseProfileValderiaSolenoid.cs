@@ -148,6 +148,11 @@ namespace Cascade.Model
                         if (Id == Convert.ToInt32(dataRow["ID"]))
                         {
                             IsDeactivated = Convert.ToBoolean(dataRow["Archived"]);
+                            FuelFlowTemperature = Convert.ToDouble(dataRow["FuelFlowTemperature"]);
+                            FuelFlowTemperatureCalculated = Convert.ToDouble(dataRow["FuelFlowTemperatureCalculated"]);
+                            HighPressureFuelPumpOffsetBase = Convert.ToDouble(dataRow["HighPressureFuelPumpOffsetBase"]);
+                            EnergyOffsetQC = Convert.ToDouble(dataRow["EnergyOffsetQC"]);
+                            DampingForceInverseBase = Convert.ToDouble(dataRow["DampingForceInverseBase"]);
                             UNorm = Convert.ToDouble(dataRow["UNormal"]);
                             UNegative = Convert.ToDouble(dataRow["UNegative"]);
                             UBoost = Convert.ToDouble(dataRow["UBoost"]);

@@ -374,8 +374,8 @@ public partial class Injector : IDisposable
 
 	/// <summary>
 	/// Least-squares slope of the samples against their index, with the index centred on Count/2.
-	/// Example: for 1, 2, 3 the mean is 2 and the cross-sum is 2, so the slope comes out as 2
-	/// divided by the squared-offset sum. Returns 0 for an empty sequence.
+	/// Example: for 1, 2, 3 the mean is 2, the cross-sum is 2 and the squared-offset sum is 2, so
+	/// the slope is 1. Returns 0 for an empty sequence.
 	/// </summary>
 	private double ComputeSlope(IEnumerable<double> values)
 	{
@@ -390,11 +390,10 @@ public partial class Injector : IDisposable
 		int num6 = 0;
 		foreach (double num7 in values)
 		{
-			// The cross term uses the offset before the increment, while the squared term below
-			// uses the offset after it, so the two sums run over index ranges shifted by one.
+			// Both sums use the same offset of the sample's index.
 			num3 += (num7 - num5) * (double)(num6 - num4);
-			num6++;
 			num += (double)(num6 - num4) * (double)(num6 - num4);
+			num6++;
 		}
 		return num3 / num;
 	}

@@ -257,7 +257,7 @@ namespace Cascade.Model
       ProductStatusResponse response = null;
       try
       {
-        response = await this.Communicator.SendCommandWaitForResultAsync<ProductStatusResponse>(command, EmbeddedData.GetInt(58));
+        response = await this.Communicator.SendCommandWaitForResultAsync<TProductStatusResponse>(command, EmbeddedData.GetInt(58));
       }
       catch (Exception ex)
       {
@@ -282,8 +282,7 @@ namespace Cascade.Model
       this.SystemStatusVariables = response;
       await this.GetExtendedStatus();
       this.OnProductStatusChanged();
-      // The response is requested as the base ProductStatusResponse, so the cast yields null
-      // unless the communicator actually returned a TProductStatusResponse.
+      // The response is requested as TProductStatusResponse, so the cast holds.
       return response as TProductStatusResponse;
     }
 

@@ -37,15 +37,18 @@ namespace Cascade.View
             UpdateLayout();
         }
 
+        private bool isShutDown;
+
         /// <summary>
-        /// A module that refuses keeps the window open. Async void returns at the first await, so
-        /// closing proceeds before the database update and the disconnects finish.
+        /// A module that refuses keeps the window open. Otherwise the close waits for the database
+        /// update and the disconnects, and then closes the window.
         /// </summary>
         private async void OnClosing(object sender, System.ComponentModel.CancelEventArgs e)
         {
+            if (isShutDown) return;
+            e.Cancel = true;
             if (!ViewModel.CanShutdown)
             {
-                e.Cancel = true;
                 return;
             }
             if (!ViewModel.IsDatabaseUpToDate)
@@ -53,6 +56,8 @@ namespace Cascade.View
                 await ViewModel.UpdateDatabaseAsync();
             }
             await ViewModel.ShutdownAsync();
+            isShutDown = true;
+            Close();
         }
 
         private void MenuItemEditConnectionSettings_Click(object sender, RoutedEventArgs e)

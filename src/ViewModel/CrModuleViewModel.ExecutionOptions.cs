@@ -66,7 +66,8 @@ namespace Cascade.ViewModel
                 if (inj != null)
                 {
                     List<Tuple<string, BoschISAClass>> isaclasses = new List<Tuple<string, BoschISAClass>>();
-                    var isadef = (this.CurrentInjector.PulseProfile as CrPulseProfileBoschPiezo).ISADefinitions;
+                    // A profile of another type, or none, offers no class.
+                    var isadef = (this.CurrentInjector.PulseProfile as CrPulseProfileBoschPiezo)?.ISADefinitions ?? new List<BoschISAClass>();
                     foreach (var isaDefinition in isadef)
                     {
                         // Definitions with a zero or negative UChar are not offered as a choice.
@@ -79,7 +80,7 @@ namespace Cascade.ViewModel
                 if (inj2 != null)
                 {
                     List<Tuple<string, BoschISAClass>> isaclasses = new List<Tuple<string, BoschISAClass>>();
-                    foreach (var isaDefinition in (this.CurrentInjector.PulseProfile as CrPulseProfileBoschDCIPiezo).ISADefinitions)
+                    foreach (var isaDefinition in (this.CurrentInjector.PulseProfile as CrPulseProfileBoschDCIPiezo)?.ISADefinitions ?? new List<BoschISAClass>())
                     {
                         // For the newer piezo type the filter is UHighPressure instead of UChar.
                         if (isaDefinition.UHighPressure <= 0) { continue; }

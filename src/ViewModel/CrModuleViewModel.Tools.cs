@@ -245,14 +245,21 @@ namespace Cascade.ViewModel
                                 string str2 = new SiemensCode(this.CurrentInjector as Cascade.Model.Testplans.CrInjectorSiemens).GetCodeFromOffsets(siemensOffset);
                                 List<CrTestPlanStepSiemensCoding> list5 = this.CurrentInjector.Testplan.Steps.OfType<CrTestPlanStepSiemensCoding>().Where(f => f.IncludeInCsv).ToList<CrTestPlanStepSiemensCoding>();
                                 int num15 = 0;
-                                foreach (SiemensOffset current in siemensOffset)
+                                try
                                 {
-                                    // Unlike the other branches, the offset is added to
-                                    // ToleranceMeasure1. For example, 5 plus 1.5 gives 6.5. This
-                                    // list index has no try/catch, so having fewer coding steps
-                                    // than offsets throws out of the whole command.
-                                    result = result + "Offset = " + current.OffsetValue.ToString() + "  Tolerance = " + (list5[num15].ToleranceMeasure1 + current.OffsetValue).ToString() + "\n";
-                                    ++num15;
+                                    foreach (SiemensOffset current in siemensOffset)
+                                    {
+                                        // Unlike the other branches, the offset is added to
+                                        // ToleranceMeasure1. For example, 5 plus 1.5 gives 6.5. With
+                                        // fewer coding steps than offsets the index throws; as in the
+                                        // other branches it is logged and the partial result shown.
+                                        result = result + "Offset = " + current.OffsetValue.ToString() + "  Tolerance = " + (list5[num15].ToleranceMeasure1 + current.OffsetValue).ToString() + "\n";
+                                        ++num15;
+                                    }
+                                }
+                                catch (Exception ex)
+                                {
+                                    this.debuglogger.Log(ex.ToString());
                                 }
                                 result = result + "\n" + str2;
                             }

@@ -232,6 +232,7 @@ namespace Cascade.ViewModel
             PolleCurveAveragingWindow = 10;
             Averaged = true;
             DialogIsClosed += OnDialogClosed;
+            DialogIsClosed += (sender, args) => com.ConnectionStatusChanged -= ComOnConnectionStatusChange;
         }
 
         private void VoltagePollerDataRdy(object sender, EventArgs args)

@@ -676,16 +676,17 @@ namespace Cascade.ViewModel
                 inputDialogViewModel.Message = Strings.MsgEnterValderiaCode;
                 inputDialogViewModel.ShowModal = true;
                 ShowDialog(inputDialogViewModel);
-                // On cancel both the flag and the code stay unchanged.
-                if (inputDialogViewModel.Result != InputDialogResult.OK)
+                // On cancel both the flag and the code stay unchanged, and so they do for input
+                // shorter than two characters or not in hex.
+                if (inputDialogViewModel.Result != InputDialogResult.OK || inputDialogViewModel.Text.Length < 2
+                    || !byte.TryParse(inputDialogViewModel.Text.Substring(0, 2), NumberStyles.HexNumber, null, out byte code))
                 {
                     return;
                 }
                 codingEnabled = value;
                 // Only the first two characters of the input are read, as a hex byte. For example,
-                // "3F" gives 63, kept as "3F". Input shorter than two characters or not in hex
-                // throws here.
-                valderiaInjector.Code = byte.Parse(inputDialogViewModel.Text.Substring(0, 2), NumberStyles.HexNumber).ToString("X2");
+                // "3F" gives 63, kept as "3F".
+                valderiaInjector.Code = code.ToString("X2");
                 OnPropertyChanged(nameof(CodingEnabled));
             }
         }

@@ -88,13 +88,15 @@ namespace Cascade.Tests
             Assert.True(product.SystemStatusVariables.systemReadyStatus);
             Assert.True(tester.PowerState);
 
-            // F7 (the module's TogglePower).
+            // F7 (the module's TogglePower); the product's own poll reads its own status type.
             tester.PowerState = !tester.PowerState;
-            await product.ProductBasePoll<ProductStatusResponse>();
+            Assert.NotNull(await product.ProductBasePoll<TriumphStatusResponse>());
 
             Assert.False(device.PowerOn);
             Assert.False(tester.PowerState);
             await communicator.CloseAsync();
+            Assert.True(communicator.IsClosed);
+            Assert.Equal(ConnectionStateEnum.DISCONNECTED, communicator.ConnectionState);
         }
 
         /// <summary>

@@ -227,8 +227,9 @@ INSERT INTO CrProfilePulses VALUES ('VDO UIS Piezo', 3, 110, 140.5, 19);");
         public async Task ValderiaSolenoidProfileLoadsItsValuesAndFlowAdjustments()
         {
             MakeFactoryDatabase(folder, @"
-INSERT INTO CrPulseProfileValderiaSolenoid (ID, Archived, UNormal, UNegative, UBoost, IBoost, IBeginning, IHold, TBeginningMax, TMinHold) VALUES
- (1, 0, 12, -5, 48, 18, 14, 9, 300, 150), (2, 1, 13, -6, 50, 20, 15, 10, 310, 160);
+INSERT INTO CrPulseProfileValderiaSolenoid (ID, Archived, UNormal, UNegative, UBoost, IBoost, IBeginning, IHold, TBeginningMax, TMinHold,
+ FuelFlowTemperature, FuelFlowTemperatureCalculated, HighPressureFuelPumpOffsetBase, EnergyOffsetQC, DampingForceInverseBase) VALUES
+ (1, 0, 12, -5, 48, 18, 14, 9, 300, 150, 1, 1, 1, 1, 1), (2, 1, 13, -6, 50, 20, 15, 10, 310, 160, 40, 42, 3, 7, 0.5);
 INSERT INTO CrPulseProfileUsageMap VALUES (10, 2), (11, 1);
 INSERT INTO FlowCorrectionValderiaRS (CrPulseProfileUsageMapID, MinFlow, MaxFlow, RSMinFlow, RSMaxFlow, MinPressure, MaxPressure) VALUES
  (10, 2, 40, 1, 38, 300, 1600), (11, 9, 9, 9, 9, 1, 2);");
@@ -242,6 +243,10 @@ INSERT INTO FlowCorrectionValderiaRS (CrPulseProfileUsageMapID, MinFlow, MaxFlow
             // Only the adjustments of the profile's own use.
             var adjustment = Assert.IsType<CorrectionValderiaRS>(Assert.Single(profile.Corrections));
             Assert.Equal(new[] { 300, 1600 }, new[] { adjustment.MinPressure, adjustment.MaxPressure });
+            // Copied as a user profile, it keeps its five base values.
+            var user = await profile.CloneAsUserProfile();
+            Assert.Equal(new[] { 40, 42, 3, 7, 0.5 }, new[] { user.FuelFlowTemperature, user.FuelFlowTemperatureCalculated,
+                user.HighPressureFuelPumpOffsetBase, user.EnergyOffsetQC, user.DampingForceInverseBase });
         }
     }
 }

@@ -222,6 +222,29 @@ namespace Cascade.Tests
         }
 
         [Fact]
+        public void TheEditorsCodingBoxTakesAValderiaCodeOnlyAsAHexByte()
+        {
+            var injector = new CrInjectorValderia();
+            var editor = new TestPlanEditViewModel(new CrManufacturerValderia { Injector = injector });
+            string typed = "3";
+            editor.NewDialog += (s, e) =>
+            {
+                var input = Assert.IsType<InputDialogViewModel>(e.Dialog);
+                input.Text = typed;
+                input.OkCommand.Execute(null);
+            };
+
+            editor.CodingEnabled = true;
+            Assert.False(editor.CodingEnabled);
+            Assert.True(string.IsNullOrEmpty(injector.Code));
+
+            typed = "3fz";
+            editor.CodingEnabled = true;
+            Assert.True(editor.CodingEnabled);
+            Assert.Equal("3F", injector.Code);
+        }
+
+        [Fact]
         public async Task ASavedResultIsListedAndOpensInTheResultsDialog()
         {
             var result = UserPlan("tested");

@@ -375,12 +375,15 @@ namespace Cascade.Model.DeviceCommunication
 		}
 
 		/// <summary>
-		/// Close the communication port
+		/// Close the communication port; no new connection is searched for afterwards
 		/// </summary>
         public async Task CloseAsync()
 		{
 			closing = true;
-            var opening = await ConnectAsync();
+			// OpenPortAsync closes the port that is open.
+			if (thePeicommunication != null) await thePeicommunication.OpenPortAsync();
+			IsClosed = true;
+			ConnectionState = ConnectionStateEnum.DISCONNECTED;
         }
 
 		#endregion

@@ -15,9 +15,12 @@ namespace Cascade.Model.Testplans
     /// </summary>
     [XmlInclude(typeof(CrManufacturerBosch))]
     [XmlInclude(typeof(CrManufacturerBoschNew))]
+    [XmlInclude(typeof(CrManufacturerBoschDCI2))]
     // [XmlInclude(typeof(CrManufacturerBoschUIS))] (its class is out of the build: README)
     [XmlInclude(typeof(CrManufacturerBridelix))]
     [XmlInclude(typeof(Testplans.BridelixUIS.CrManufacturerBridelixUIS))]
+    [XmlInclude(typeof(Testplans.BridelixUIS.CrManufacturerVDOUIS))]
+    [XmlInclude(typeof(Testplans.BridelixUIS.CrManufacturer4pinUIS))]
     [XmlInclude(typeof(Testplans.CatepillarUIS.CrManufacturerCatepillarUIS))]
     [XmlInclude(typeof(CrManufacturerUser))]
     [XmlInclude(typeof(CrManufacturerUserUIS))]
@@ -28,6 +31,8 @@ namespace Cascade.Model.Testplans
     [XmlInclude(typeof(CrManufacturerValderia))]
     [XmlInclude(typeof(CrManufacturerSiemens))]
     [XmlInclude(typeof(CrManufacturerFenberen))]
+    [XmlInclude(typeof(CrManufactureriArt))]
+    [XmlInclude(typeof(CrManufacturerHEUI))]
     // [XmlInclude(typeof(PetrolBase.PrManufacturerPetrol))] (its class is out of the build: README)
     [XmlInclude(typeof(PetrolBase.PrManufacturerPetrol6bar))]
     // [XmlInclude(typeof(PetrolBase.PrManufacturerPetrolBoschPiezo))] (its class is out of the build: README)

@@ -26,10 +26,6 @@ namespace Cascade.Model.Testplans
                 return InjectorsList;
 
             _injectors = new List<ICrInjector>();
-            // The list is cached before it is filled. A second call made during the await gets
-            // this same list while it is still filling. If the query or a conversion throws, the
-            // cache keeps a partial list.
-            InjectorsList = _injectors;
             var dt = await GetSQLSelectResult($"SELECT * FROM Injectors WHERE Branch = 'Siemens' AND Deleted = '0' ORDER BY ID");
             foreach (DataRow dr in dt.Rows)
             {
@@ -84,6 +80,8 @@ namespace Cascade.Model.Testplans
             // Copies are added only after the loop, because adding to _injectors while iterating
             // it would throw.
             _injectors.AddRange(_missingInjectors);
+            // Cached only once filled, so a load that throws is read again by the next call.
+            InjectorsList = _injectors;
             return _injectors;
         }
     }

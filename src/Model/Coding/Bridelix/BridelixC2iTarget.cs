@@ -52,7 +52,7 @@ namespace Cascade.Model.Coding.Bridelix
             {
                 var plot = new TraceWithBounds()
                 {
-                    GlobalTraceColor = colors[color_index],
+                    GlobalTraceColor = colors[color_index % colors.Length],
                     ResultTraces = [],
                     LowerBoundTrace = [],
                     UpperBoundTrace = [],
