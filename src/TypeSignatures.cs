@@ -22,7 +22,7 @@ internal sealed class TypeMatchBinder : System.Reflection.Binder
 		{
 			System.Reflection.FieldInfo field = match[i];
 			bool flag = true;
-			if (flag && !field.GetType().Equals(value.GetType()))
+			if (flag && !field.FieldType.Equals(value?.GetType()))
 			{
 				flag = false;
 			}
@@ -129,7 +129,7 @@ internal sealed class TypeMatchBinder : System.Reflection.Binder
 		{
 			System.Reflection.PropertyInfo propertyInfo = match[i];
 			bool flag = true;
-			if (flag && !propertyInfo.GetType().Equals(returnType))
+			if (flag && !propertyInfo.PropertyType.Equals(returnType))
 			{
 				flag = false;
 			}
@@ -149,7 +149,7 @@ internal sealed class TypeMatchBinder : System.Reflection.Binder
 		}
 		for (int i = 0; i < parameters.Length; i++)
 		{
-			bool mismatch = !parameters[i].ParameterType.Equals(args[i].GetType());
+			bool mismatch = !parameters[i].ParameterType.Equals(args[i]?.GetType());
 			if (mismatch)
 			{
 				return false;

@@ -19,12 +19,12 @@ namespace Cascade.ViewModel
             await crTester.enableAutomaticSolenoidAndInputsUpdates();
 
             // Removing before adding keeps one subscription when connect runs again, so the
-            // handler does not fire twice per event.
+            // handlers do not fire twice per event.
             crTester.PiezoInjectorSettingsChanged -= ApplyPiezoInjectorSettings;
             crTester.PiezoInjectorSettingsChanged += ApplyPiezoInjectorSettings;
-            // Unlike the lines above, these two are added without removing first, so each repeated
-            // connect adds another call per event.
+            crTester.InjectorOperationChanged -= ApplyInjectorOperation;
             crTester.InjectorOperationChanged += ApplyInjectorOperation;
+            crTester.InjectorPiezoChargesChanged -= HandleInjectorSelected;
             crTester.InjectorPiezoChargesChanged += HandleInjectorSelected;
 
             ControlsEnabled.Value = true;

@@ -31,8 +31,8 @@ namespace Cascade.ViewModel
                 NotificationTargets.Add(mdpGraphViewModel);
             }
 
-            // A result is added for every injector on each call, including invalid ones, and
-            // existing entries are kept.
+            // Each call starts the graph afresh with a result for every injector.
+            mdpGraphViewModel.MDPInjectors.Clear();
             foreach (var injector in crTester.Injectors)
             {
                 var mdpResult = new MDPResult();

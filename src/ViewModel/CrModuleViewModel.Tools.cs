@@ -210,7 +210,7 @@ namespace Cascade.ViewModel
                                         code = "0" + code;
                                     }
                                     List<double> calcFactors = valderiaEncoder.ParseCode(code).Values;
-                                    List<CrTestPlanStep> calcSteps = this.CurrentInjector.Testplan.Steps.OfType<CrTestPlanStep>().Where(f => f.IncludeInCsv).ToList<CrTestPlanStep>();
+                                    List<CrTestPlanStep> calcSteps = this.CurrentInjector.Testplan?.Steps.OfType<CrTestPlanStep>().Where(f => f.IncludeInCsv).ToList<CrTestPlanStep>();
                                     int calcIndex = 0;
                                     // Here the factors are reversed, not the steps, which is the
                                     // opposite of the width branch. The last decoded factor pairs
@@ -220,9 +220,9 @@ namespace Cascade.ViewModel
                                     {
                                         foreach (double calcValue in calcFactors)
                                         {
-                                            // If there are more factors than IncludeInCsv steps,
-                                            // this index throws. The exception is only logged, and
-                                            // the dialog shows the partial result.
+                                            // If there are more factors than IncludeInCsv steps, or
+                                            // no plan, this index throws. The exception is only
+                                            // logged, and the dialog shows the partial result.
                                             CrTestPlanStep calcStep = calcSteps[calcIndex];
                                             // The tolerance is ToleranceMeasure1 minus the offset.
                                             // For example, 5 minus 1.5 gives 3.5.
@@ -236,7 +236,9 @@ namespace Cascade.ViewModel
                                     }
                                 }
                             }
-                            else if (this.CurrentInjector is Cascade.Model.Testplans.CrInjectorSiemens)
+                            // The code is read along the plan's coding steps, so without a plan the
+                            // dialog stays empty, as for Bosch.
+                            else if (this.CurrentInjector is Cascade.Model.Testplans.CrInjectorSiemens && this.CurrentInjector.Testplan != null)
                             {
                                 // Converts the entered code to measure data, evaluates it into
                                 // offsets, and then re-evaluates those offsets into a text that is

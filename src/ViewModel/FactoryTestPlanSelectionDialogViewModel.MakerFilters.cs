@@ -21,16 +21,15 @@ namespace Cascade.ViewModel
 
         private void FilterPetrolManufacturers(object obj)
         {
-            // FindAll narrows the current list, so filters stack: applying a second filter without
-            // reloading Codes leaves only entries that match both. The category is reset
-            // afterwards.
-            this.Codes = this.Codes.FindAll(FilterCache.Instance.IsPetrol);
+            // Each filter picks from all makers, as the other maker buttons do. The category is
+            // reset afterwards.
+            this.Codes = this.Manufacturers.FindAll(FilterCache.Instance.IsPetrol);
             this.SelectedCategory = "";
         }
 
         private void FilterUserManufacturers(object obj)
         {
-            this.Codes = this.Codes.FindAll(FilterCache.Instance.IsUser);
+            this.Codes = this.Manufacturers.FindAll(FilterCache.Instance.IsUser);
             this.SelectedCategory = "";
         }
 
@@ -65,25 +64,25 @@ namespace Cascade.ViewModel
 
         public void setbosch(object o)
         {
-            this.Codes = this.Codes.FindAll(FilterCache.Instance.IsBosch);
+            this.Codes = this.Manufacturers.FindAll(FilterCache.Instance.IsBosch);
             this.SelectedCategory = "";
         }
 
         public void setboschnew(object o)
         {
-            this.Codes = this.Codes.FindAll(FilterCache.Instance.IsBoschNew);
+            this.Codes = this.Manufacturers.FindAll(FilterCache.Instance.IsBoschNew);
             this.SelectedCategory = "";
         }
 
         public void setboschuis(object o)
         {
-            this.Codes = this.Codes.FindAll(FilterCache.Instance.IsBoschUis);
+            this.Codes = this.Manufacturers.FindAll(FilterCache.Instance.IsBoschUis);
             this.SelectedCategory = "";
         }
 
         public void setdelphiuis(object o)
         {
-            this.Codes = this.Codes.FindAll(FilterCache.Instance.IsBridelixUis);
+            this.Codes = this.Manufacturers.FindAll(FilterCache.Instance.IsBridelixUis);
             this.SelectedCategory = "";
         }
     }

@@ -68,13 +68,20 @@ namespace Cascade.ViewModel
         }
 
         /// <summary>
-        /// async void: an exception from the device query is not seen by the constructor that
-        /// starts it.
+        /// async void, so a date the device gives that cannot be read is shown in the status
+        /// instead of escaping.
         /// </summary>
         private async void RetrieveCurrFwDateClick()
         {
-            DateTime date = await product.GetFirmwareDate();
-            CurrentFirmwareDate = date;
+            try
+            {
+                DateTime date = await product.GetFirmwareDate();
+                CurrentFirmwareDate = date;
+            }
+            catch (Exception ex)
+            {
+                Status = ex.Message;
+            }
         }
 
         public FirmwareUpdateDialog(DeviceCommunicator communicator, Product cprod) : base()

@@ -45,7 +45,7 @@ namespace Cascade.ViewModel
 
         private void OnSeriesReset()
         {
-            PulseGraphViewModel.SetDisplayRange(_displayStartTime, _displayStopTime);
+            SelectedInjector.GraphViewModel.SetDisplayRange(_displayStartTime, _displayStopTime);
         }
 
         private double _displayStartTime;

@@ -21,11 +21,12 @@ namespace Cascade.ViewModel
         public EEPROMDeviceViewModel Settings;
 
         /// <summary>
-        /// Start and stop are always sent as a pair, so a change to either end resends both.
+        /// Start and stop are always sent as a pair, so a change to either end resends both, to the
+        /// selected injector's graphs.
         /// </summary>
         private void UpdateDisplayRange()
         {
-            PulseGraphViewModel.SetDisplayRange(_DisplayStartTime, _DisplayStopTime);
+            SelectedInjector.PulseGraphViewModel.SetDisplayRange(_DisplayStartTime, _DisplayStopTime);
         }
 
         private int _PinLength;

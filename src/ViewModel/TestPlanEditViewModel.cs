@@ -85,12 +85,10 @@ namespace Cascade.ViewModel
                 OnPropertyChanged(nameof(SelectedStepType));
                 if (SelectedTestPlanItem.TestPlanStep != null)
                 {
-                    // The conversion is taken from the old step before anything is swapped. The
-                    // item is then reloaded from that old step, and only after that is the
-                    // converted step assigned. Changing this order changes which values the item
-                    // shows.
+                    // The conversion is taken from the old step, and the item is reloaded from the
+                    // converted step, so it shows the new kind's values.
                     CrTestPlanStep convertedStep = SelectedTestPlanItem.TestPlanStep.ConvertTo(value);
-                    SelectedTestPlanItem.LoadInformationFromTestPlanStep(SelectedTestPlanItem.TestPlanStep);
+                    SelectedTestPlanItem.LoadInformationFromTestPlanStep(convertedStep);
                     SelectedTestPlanItem.TestPlanStep = convertedStep;
                 }
                 else
@@ -630,7 +628,7 @@ namespace Cascade.ViewModel
         }
 
         /// <summary>
-        /// Unchanged plans close at once. After Yes, the window closes whatever the save outcome.
+        /// Unchanged plans close at once. After Yes, the window closes only once the plan is saved.
         /// No closes without saving, and any other answer keeps the window open.
         /// </summary>
         public override bool CanClose()
@@ -645,7 +643,7 @@ namespace Cascade.ViewModel
             if (confirmationDialogViewModel.Result == ConfirmationDialogResult.Yes)
             {
                 HandleSaveTestPlan(null);
-                return true;
+                return !HasChanged;
             }
             return confirmationDialogViewModel.Result == ConfirmationDialogResult.No;
         }

@@ -142,6 +142,7 @@ INSERT INTO TestSteps (TestStepID, TestID, Description, MeasureLowerStat, Measur
             var dlwPlan = new CrTestPlanValderiaOtherDLW { Id = 12 };
             var dlw = (await dlwPlan.GetTestPlanSteps()).Skip(TestplanRepository.GeneralSteps().Count).ToList();
             Assert.Equal(new[] { typeof(CrTestPlanStepValderiaMeasureWidth), typeof(CrTestPlanStepValderiaMeasureWidth), typeof(CrTestPlanStepValderiaMeasureMDP) }, dlw.Select(s => s.GetType()));
+            Assert.Equal(7, Assert.IsType<CrPulseProfileValderiaPiezo>(dlw[1].Pulse2).Id);
             // Loaded again, the plan keeps its steps.
             Assert.Same(dlwPlan.Steps, await dlwPlan.GetTestPlanSteps());
         }

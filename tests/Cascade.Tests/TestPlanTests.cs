@@ -53,7 +53,7 @@ INSERT INTO siemens_injectors_piezo_profiles (name, PulseProfileType, profile_id
 INSERT INTO InjectorsBoschNew (Name, SerialNumber, SerialNumberLength, CodeType) VALUES ('A', 'BN-1', 10, 39), ('B', 'BN-2', 14, 0);
 INSERT INTO TestPlanInjector0 VALUES (2);
 INSERT INTO ISAInjector0 VALUES (3, 68, 7, 0, ' 4711 ', 1, 0.5, 'A', '2020-05-06', 'piezo'), (4, 1, 0, 9, '4712', 0, 0.25, 'B', '2020-05-07', 'solenoid');
-INSERT INTO InjectorTests VALUES (4711, 1, '2020-05-06');
+INSERT INTO InjectorTests VALUES (4711, 1, '2020-05-06'), (4712, 1, '2020-05-07');
 INSERT INTO TestPlan1 VALUES (1, 'Prepare', 'Prepare', 1, 2), (2, 'HV', 'High voltage', 1, 1);
 INSERT INTO TestPlansBoschNew VALUES (0, 7);
 INSERT INTO TestStepsBoschNew (EventIndex, EventID, Application) VALUES (2, 1, 1), (1, 5, 0);
@@ -100,6 +100,8 @@ INSERT INTO CrInjectorBridelixOthers VALUES (5, 'Q5', 'R5', 'C4i');";
             var bosch = (await new CrManufacturerBosch().GetInjectorsList()).Cast<CrInjector>().ToList();
             Assert.Equal(new[] { typeof(CrInjectorBosch), typeof(CrInjectorBoschSolenoid) }, bosch.Select(i => i.GetType()));
             Assert.Equal(new[] { 7, 9 }, bosch.Select(i => i.Parameters.Correction));
+            // Type ID 4 is more than the test table's columns; the tests are still found.
+            Assert.Single(await bosch[1].GetTestplansList());
             // iArt lists only the series of its own maker.
             Assert.Equal("IA1", Assert.IsType<CrInjectoriArt>(Assert.Single(await new CrManufactureriArt().GetInjectorsList())).Code);
             Assert.Equal("ZX-1", Assert.IsType<CrInjectorHEUI>(Assert.Single(await new CrManufacturerHEUI().GetInjectorsList())).ManufacturerPartNumber);
@@ -219,6 +221,10 @@ INSERT INTO CrInjectorBridelixOthers VALUES (5, 'Q5', 'R5', 'C4i');";
             Assert.Same(makers[1].TestPlans[1], Assert.Single(factory.FactoryInjectors.VisibleList));
             factory.SearchString = "99999";
             Assert.Empty(factory.FactoryInjectors.VisibleList);
+            // A maker button picks from all makers, not from the last button's pick.
+            factory.setbosch(null);
+            factory.setboschnew(null);
+            Assert.Same(makers[1], Assert.Single(factory.Codes));
         }
 
         [Fact]

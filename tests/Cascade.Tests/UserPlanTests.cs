@@ -245,6 +245,24 @@ namespace Cascade.Tests
         }
 
         [Fact]
+        public void AChangedPlanKeepsTheEditorOpenWhenTheSaveAfterYesIsCancelled()
+        {
+            var editor = new TestPlanEditViewModel();
+            editor.GenerateSampleTestPlan();
+            editor.selectedPulseProfile = new CrPulseProfileUser();
+            editor.AddTestPlanItemCommand.Execute(null);
+            editor.NewDialog += (s, e) =>
+            {
+                if (e.Dialog is ConfirmationDialogViewModel confirmation)
+                    confirmation.YesCommand.Execute(null);
+                else
+                    Assert.IsType<SaveFileDialogViewModel>(e.Dialog).DialogResult = false;
+            };
+
+            Assert.False(editor.CanClose());
+        }
+
+        [Fact]
         public async Task ASavedResultIsListedAndOpensInTheResultsDialog()
         {
             var result = UserPlan("tested");

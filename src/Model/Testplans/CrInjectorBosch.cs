@@ -69,15 +69,12 @@ namespace Cascade.Model.Testplans
             {
                 return TestplansList;
             }
-            // The tests are ordered first by the column the injector's sort key (its type ID)
-            // numbers.
+            // The injector's tests, newest first.
             DataTable table = await GetSQLSelectResult(string.Concat(new string[]
             {
                 "SELECT * FROM InjectorTests WHERE inj_id=",
                 IdentCodeTrim,
-                " ORDER BY ",
-                SortId.ToString(),
-                ", CYUS DESC, Date DESC"
+                " ORDER BY CYUS DESC, Date DESC"
             }));
             List<CrTestPlan> testPlans = new List<CrTestPlan>();
             if (table.Rows.Count > 0)

@@ -35,9 +35,9 @@ public class CrTestPlanBridelix : CrTestPlan
         List<Point> curve = new();
 
         foreach (CrTestPlanStepMeasure measurement in steps) {
-            // resultno counts from 1 and indexes Results directly. Steps without the channel are
-            // left out of the curve.
-            if (measurement.Results[resultno - 1].DoesChannelHaveResult(channel)) {
+            // resultno counts from 1 and indexes Results directly. Steps without results or
+            // without the channel are left out of the curve.
+            if (measurement.Results != null && measurement.Results[resultno - 1].DoesChannelHaveResult(channel)) {
                 curve.Add(new Point(measurement._Pressure,
                     (double)measurement.Results[resultno - 1].GetChannel(channel)));
             }
@@ -258,8 +258,8 @@ public class CrTestPlanBridelix : CrTestPlan
         while (i < count) {
             var odmean = GetODMeanAtPressure(channel_no, sorted[i], result_no);
             // At most five pressures go into the average, taken from the highest down. A pressure
-            // whose evaluation returned (0, 0) also passes this check and adds 0 to the average.
-            if (odmean.Item2 < 1000 && j < 5) {
+            // whose evaluation returned (0, 0) has no values and is skipped.
+            if (odmean.Item1 > 0 && odmean.Item2 < 1000 && j < 5) {
                 // Running mean over the accepted pressures, e.g. OD means 10 and then 20 give 10
                 // and then (10*1 + 20) / 2 = 15.
                 od = (od * j + odmean.Item1) / (j + 1);

@@ -55,6 +55,7 @@ namespace Cascade.Model.Testplans
 					tStep.DelayOff          = EmbeddedData.GetInt(123);
 					tStep.Remark            = measure.Description;
 					tStep.Description       = measure.Description;
+					tStep.Pulse2            = measure.Pulse2;
 
 					stepsDLW.Add(tStep);
 				}

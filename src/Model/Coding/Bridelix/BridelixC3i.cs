@@ -416,10 +416,11 @@ namespace Cascade.Model.Coding.Bridelix
 
             var c3i = InjectorForCoding as CrInjectorBridelixC3i;
             // Response times below 19 give a response of 0 instead of applying the decoded offset.
+            // The offset is measured minus target, so it is taken off as the curve offsets are.
             if (c3i.ResponseTime < 19)
                 corrected_target.ResponseTime = 0;
             else
-                corrected_target.ResponseTime = Math.Round(c3i.ResponseTime + offsets.response);
+                corrected_target.ResponseTime = Math.Round(c3i.ResponseTime - offsets.response);
 
             if (!corrected_target.CheckTargetValidity())
                 corrected_target = null;
@@ -481,11 +482,11 @@ namespace Cascade.Model.Coding.Bridelix
             var Q1_Q4_Curve_800bar = CalculateLinearParametersForCurve(points_800bar_Q1Q4, 800, injector);
             var Q1_Q4_Curve_Pmax = CalculateLinearParametersForCurve(points_pmax_Q1Q4, hpToUse, injector);
 
-            var q_pmax = FindQ2Q3(GetErrorGraphForPressure(hpToUse, channel).ToList(), injector.Q1_P4, injector.Q2_P4, injector.Q3_P4, injector.Q4_P4);
+            var q_pmax = FindQ2Q3(GetErrorGraphForPressure(hpToUse, channel, resultno).ToList(), injector.Q1_P4, injector.Q2_P4, injector.Q3_P4, injector.Q4_P4);
             var Q1_local = q_pmax.Item1;
             var Q3_local = q_pmax.Item2;
 
-            var q_800 = FindQ2Q3(GetErrorGraphForPressure(800, channel).ToList(), injector.Q1_P3, injector.Q2_P3, injector.Q3_P3, injector.Q4_P3);
+            var q_800 = FindQ2Q3(GetErrorGraphForPressure(800, channel, resultno).ToList(), injector.Q1_P3, injector.Q2_P3, injector.Q3_P3, injector.Q4_P3);
             var Q1 = q_800.Item1;
             var Q3 = q_800.Item2;
 
@@ -620,10 +621,10 @@ namespace Cascade.Model.Coding.Bridelix
 
             foreach (var x in errorValues)
             {
-                // Finds the last target point whose flow is above the measured flow. Index 0 has
-                // no point before it and -1 means there is no match, so those measurements are
-                // left out of the graph.
-                int index = targetCurve.FindLastIndex(p => p.Delivery > x.Y);
+                // Finds the first target point whose flow is above the measured flow (the points
+                // rise in flow). Index 0 has no point before it and -1 means there is no match, so
+                // those measurements are left out of the graph.
+                int index = targetCurve.FindIndex(p => p.Delivery > x.Y);
                 if (index > 0)
                 {
                     var previousPoint = targetCurve[index - 1];
