@@ -227,6 +227,8 @@ namespace Cascade.ViewModel
             // harmless.
             Closing += Dialog_Closed;
             Closed += Dialog_Closed;
+            // A closed dialog no longer restarts its pollers when the communicator reconnects.
+            Closed += (sender, args) => com.ConnectionStatusChanged -= Communicator_Reconnected;
         }
 
         /// <summary>

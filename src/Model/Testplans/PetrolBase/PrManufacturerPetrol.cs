@@ -12,7 +12,7 @@ namespace Cascade.Model.Testplans.PetrolBase
         {
             this.Label = StringTable.GetString(13729);
             this.Name = StringTable.GetString(13758);
-            this.Type = ManufacturerType.PETROL_Bosch;
+            this.ManufacturerType = ManufacturerType.MANUFACTURER_PETROL;
         }
 
         /// <summary>
